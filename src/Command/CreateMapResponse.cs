@@ -1,0 +1,90 @@
+using System.IO;
+using Google.ProtocolBuffers;
+namespace Command {
+    /// <summary>
+    /// Response to CreateMapCommand; it has only field 2, with no field 1.
+    /// </summary>
+    public sealed class CreateMapResponse : Google.ProtocolBuffers.Message {
+        /// <summary>
+        /// Uses field number 2, the same as UiName in CreateMapCommand.
+        /// </summary>
+        public string UiName = "";
+        public CreateMapResponse() {}
+        public static CreateMapResponse CreateInstance() {
+            CreateMapResponse newCreateMapResponse__ = new CreateMapResponse();
+            newCreateMapResponse__.Finish();
+            return newCreateMapResponse__;
+        }
+        public static CreateMapResponse CreateEmpty() {
+            return new CreateMapResponse();
+        }
+        public static CreateMapResponse DefaultInstance { get { return defaultInstance; } }
+        private static readonly CreateMapResponse defaultInstance = new CreateMapResponse();
+        public override void Init() {
+        }
+        public override void Finish() {
+        }
+        public static CreateMapResponse ParseFrom( byte[] data ) {
+            CreateMapResponse parseFrom__ = CreateInstance();
+            parseFrom__.MergeFrom( data );
+            return parseFrom__;
+        }
+        public static CreateMapResponse ParseFrom( Stream input ) {
+            CreateMapResponse parseFrom__ = CreateInstance();
+            parseFrom__.MergeFrom( input );
+            return parseFrom__;
+        }
+        public static CreateMapResponse ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
+            CreateMapResponse parseFrom__ = CreateInstance();
+            parseFrom__.MergeFrom( input );
+            return parseFrom__;
+        }
+        /// <summary>
+        /// Only tag 18 (field 2, length-delimited) is read; a field 1 sent by a peer is skipped.
+        /// </summary>
+        public override void MergeFrom( CodedInputStream input ) {
+            uint tag = 0;
+            while (input.ReadTag(ref tag)) {
+                switch ( tag ) {
+                    case 0: {
+                        throw InvalidProtocolBufferException.InvalidTag();
+                    }
+                    default: {
+                        if ( WireFormat.IsEndGroupTag( tag ) ) {
+                            return;
+                        }
+                        input.SkipField();
+                        break;
+                    }
+                    case 18: {
+                        input.ReadString(ref UiName);
+                        break;
+                    }
+                }
+            } // while
+        }
+        /// <summary>
+        /// Writes field 2 and nothing else; an empty name gives a zero-length message.
+        /// </summary>
+        public override void WriteTo( CodedOutputStream output ) {
+            if ( UiName != "" ) {
+                output.WriteString( 2, UiName );
+            }
+        }
+        /// <summary>
+        /// Returns 0 when UiName is empty, matching WriteTo writing nothing.
+        /// </summary>
+        private int CalcSerializedSize() {
+            int size__ = 0;
+            if ( UiName != "" ) {
+                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 2, UiName );
+            }
+            return size__;
+        }
+        public override int SerializedSize {
+            get  {
+                return CalcSerializedSize();
+            }
+        }
+    } // class CreateMapResponse
+} // namespace Command

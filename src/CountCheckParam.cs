@@ -1,0 +1,8 @@
+/// <summary>
+/// Pairs a message with a count limit.
+/// </summary>
+public struct CountCheckParam
+{
+    public string Message;
+    public int CountLimit;
+}

@@ -1,0 +1,7 @@
+public interface IActGimmickRule
+{
+    /// <summary>
+    /// Decides whether the figure may use the gimmick.
+    /// </summary>
+    bool CanActGimmick(IReadOnlyFigure figure);
+}

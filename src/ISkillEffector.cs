@@ -1,0 +1,27 @@
+using UnityEngine;
+using Cysharp.Threading.Tasks;
+using System.Threading;
+
+public interface ISkillEffector
+{
+    string PrefabName { get; set; }
+    /// <summary>
+    /// Returns null when no prefab name is set; callers must handle that case.
+    /// </summary>
+    async UniTask<SimpleAutoDestroyEffect> Play(CancellationToken token, Transform parent)
+    {
+        if (PrefabName.IsNullOrEmpty())
+        {
+            return null;
+        }
+
+        var obj = await Singleton<Toybox>.Instance.CreateEffect(PrefabName, token, parent);
+        // The effect spawns at the parent's position and is then detached, so it stays in place in
+        // the world and does not follow the parent.
+        obj.transform.localPosition = Vector3.zero;
+        obj.transform.SetParent(null);
+        var ret = obj.GetComponent<SimpleAutoDestroyEffect>();
+
+        return ret;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the current value of a slider.
+/// </summary>
+internal interface ISliderController
+{
+    float CurrentValue { set; }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives the lower limit for a slider minus button.
+/// </summary>
+internal interface ISliderSubButton
+{
+    float LowerLimit { set; }
+}

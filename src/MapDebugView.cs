@@ -1,0 +1,78 @@
+using Quabetro.Middleware;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+
+public class MapDebugView : StateMachine<MapDebugView.Status>
+{
+	public enum Status
+	{
+		None,
+		Initialize,
+		Main,
+		Reload,
+	}
+
+	[SerializeField]
+	TMP_Dropdown dropdown_;
+
+	int mapId_;
+
+	protected void Awake()
+	{
+	}
+
+	public void Activate(Command.CreateMapResponse res)
+	{
+		setMode(Status.Initialize);
+	}
+
+	protected override void onUpdate(Status status)
+	{
+		switch (status)
+		{
+			case Status.None: processNone(); break;
+			// Initialize runs once and moves straight to Main in the same update.
+			case Status.Initialize: processInitialize(); setMode(Status.Main); break;
+			case Status.Main: processMain(); break;
+			case Status.Reload: processReload(); break;
+		}
+	}
+
+	void processNone()
+	{
+		dropdown_.gameObject.SetActiveEx(false);
+	}
+
+	void processInitialize()
+	{
+		dropdown_.ClearOptions();
+		dropdown_.AddOptions(Game.G.MapTemplates.Select(v => new TMP_Dropdown.OptionData() { text = v.Name }).ToList());
+		var prefab = GameMaster.ReadField.Map.Template.Prefab;
+		var template = Game.G.MapTemplates.FirstOrDefault(v => v.Prefab == prefab);
+
+		// If no template matches the current prefab, IndexOf returns -1.
+		dropdown_.value = Game.G.MapTemplates.IndexOf(template);
+		// Map ids are one-based while dropdown indices are zero-based.
+		mapId_ = dropdown_.value + 1;
+
+		dropdown_.gameObject.SetActiveEx(true);
+	}
+
+	void processMain()
+	{
+		// A change of selection in the dropdown triggers one reload, after which the view goes
+		// back to None and hides.
+		if (mapId_ != dropdown_.value + 1)
+		{
+			mapId_ = dropdown_.value + 1;
+			setMode(Status.Reload);
+		}
+	}
+
+	void processReload()
+	{
+        GameManager.LoadMap(mapId_);
+		setMode(Status.None);
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using Quabetro.Utility.Tiled.Data.Layer;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
+{
+    [Serializable]
+    public class Part
+    {
+        /// <summary>
+        /// Position that GetPart matches against.
+        /// </summary>
+        public PartPositions PartPosition;
+        public GameObject Object;
+        public bool HasThemeMaker;
+    }
+}

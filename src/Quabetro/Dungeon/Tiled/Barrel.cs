@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class Barrel : Object, IVariant, IFilterableByConnection, IFilter, IParser, IDispenser, Protocol.IItemLot, IRoomGroup, Theme.ObjectData.IThemeMaker
+	{
+		int IVariant.Id { get; set; }
+		Enums.Direction IFilterableByConnection.Dir { get; set; }
+		int Protocol.IItemLot.Prob { get; set; }
+		int Protocol.IItemLot.Lottery { get; set; }
+		int Protocol.IItemLot.Fixed { get; set; }
+
+		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		{
+			// Id equal to Count still passes this check. The index below is one less than the
+			// chosen value, clamped to 0.
+			if ((this as IVariant).Id > palette.Barrels.Count) throw new System.Exception(Game.Marker.D("Id: {0} のタルはありません.\n{1}".F((this as IVariant).Id, this)).Text);
+
+			// The random range is Count-1, and one is then subtracted, so the value is treated as
+			// 1-based.
+			var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.Barrels.Count - 1) - 1);
+			return (palette.Barrels[index], string.Empty);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class Bonfire : Object
+	{
+		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		{
+			return (Prefab: palette.Bonfire, Path: string.Empty);
+		}
+	}
+}

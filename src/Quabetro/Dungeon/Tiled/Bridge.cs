@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class Bridge : Object
+	{
+		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		{
+			return (Prefab: palette.Bridge, Path: string.Empty);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class CampZone : Object
+	{
+		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		{
+			return (palette.CampZone, string.Empty);
+		}
+	}
+}

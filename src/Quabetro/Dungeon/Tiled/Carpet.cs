@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class Carpet : Object, IVariant
+	{
+		int IVariant.Id { get; set; }
+
+		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		{
+			return (Prefab: (this as IVariant).GetOrRandom(palette.Carpets), Path: string.Empty);
+		}
+	}
+}

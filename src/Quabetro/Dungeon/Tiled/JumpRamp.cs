@@ -1,0 +1,20 @@
+using System;
+using System.Xml.Serialization;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+    public class JumpRamp : Object
+    {
+        /// <summary>
+        /// Unityオブジェクトを生成
+        /// </summary>
+        /// <param name="palette"></param>
+        /// <returns></returns>
+        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        {
+            // This returns a fixed prefab with no variants.
+            return (palette.JumpRamp, string.Empty);
+        }
+    }
+}

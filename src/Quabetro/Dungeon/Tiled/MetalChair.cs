@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+	public class MetalChair : Object, IVariant
+	{
+		int IVariant.Id { get; set; }
+		override public (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
+		{
+			// The chair prefab is chosen from the palette by variant Id.
+			return (((IVariant)this).GetOrRandom(palette.MetalChairs), string.Empty);
+		}
+	}
+
+}

@@ -1,0 +1,23 @@
+using System.Linq;
+using System.Security.Policy;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+    public class SpotLight : Object, ILight, IColor, IHeight, IVariant
+    {
+        public float Height { get; set; }
+        public int Intensity { get; protected set; }
+        public float Range { get; protected set; }
+        public Color Color { get; protected set; }
+        int IVariant.Id { get; set; }
+
+        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        {
+            // 1-based like StructureObject. For example, id 1 picks index 0, and ids of 0 or below
+            // clamp to index 0.
+            var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.SpotLight.Count) - 1);
+            return (palette.SpotLight[index], string.Empty);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Quabetro.Dungeon.Theme;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+    public class StructureObject : Object, IVariant, Theme.ObjectData.IThemeMaker, IHeight
+    {
+        int IVariant.Id { get; set; }
+        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        {
+            // Variant ids are 1-based here. For example, id 3 picks index 2, and id 0 or below
+            // clamps to index 0.
+            var index = Math.Max(0,(this as IVariant).GetOrRandom(palette.StructureObject.Count) -1);
+            return (palette.StructureObject[index], string.Empty);
+        }
+
+        public float Height { get; set; }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using Master.SituationActors.Types;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+  public class Tent : Core.Object, IVariant, Theme.ObjectData.IThemeMaker, IRole, IStandBy, IRoomGroup
+  {
+    int IVariant.Id { get; set; }
+
+    public int RoleId { get; private set; }
+
+    public string Turn { get; private set; }
+
+    /// <summary>
+    /// RoleId is one-based; zero means no role and leaves the tent's actor data untouched.
+    /// </summary>
+    void IRole.Set(List<Actor> actors)
+    {
+      if (actors == null || RoleId == 0)
+      {
+        return;
+      }
+      var role = actors[RoleId - 1];
+      //キャラ判定
+      (this as IActor).ActorKey = role.ActorKey;
+      (this as IIdentificationTag).SetIdentificationTags(role.Tags);
+    }
+    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    {
+      // The variant id is one-based, so subtracting one maps id 1 to the first prefab; zero or
+      // below clamps to index 0.
+      int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.Tent.Count - 1) - 1);
+      return (palette.Tent[idx], string.Empty);
+    }
+  }
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+  public class TerrainObject : Core.Object, IVariant
+  {
+    int IVariant.Id { get; set; }
+
+    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    {
+      // The variant id chooses the prefab from the palette list.
+      return (((IVariant)this).TryGetObjectFromList(palette.TerrainObject), string.Empty);
+    }
+  }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+    public class Tester : MonoBehaviour
+    {
+    }
+}

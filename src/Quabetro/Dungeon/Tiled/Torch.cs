@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using Quabetro.Dungeon.Tiled.Enums;
+using NaughtyAttributes;
+using UnityEngine;
+using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
+
+namespace Quabetro.Dungeon.Tiled
+{
+  /// <summary>
+  /// A wall-mounted torch that claims a grid cell next to its position, chosen by its rotation.
+  /// </summary>
+  public class Torch : Core.Object, IMappable, IFilterableByConnection, IRoomGroup
+  {
+    Enums.Direction IFilterableByConnection.Dir { get; set; }
+
+    public int GroupId { get; set; }
+    public string Style { get; set; }
+    public string Torchs { get; set; }
+
+    public bool IncludeDownPart { get; set; }
+
+    public bool IsNeedUnlockCallingByPlayer { get; set; }
+
+
+    public override bool CanFloating { get; set; } = false;
+
+    public bool IncludeWallBase { get; set; } = true;
+    public Vector2Int MappingPosition { get; set; } = Vector2Int.zero;
+    int IMappable.Height { get; }
+
+    public bool IsInWall { get; set; } = false;
+
+    /// <summary>
+    ///  松明に隠された領域.
+    ///  マップ外の可能性もある.
+    /// </summary>
+    public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile { get; private set; } = new();
+
+    public Action<(Core.Object, GameObject)> Action { private get; set; }
+
+    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    {
+      return (palette.WallWithTorch, string.Empty);
+    }
+
+    /// <summary>
+    /// Turns a wall tile under the torch into a breakable block, so the torch sits inside the wall.
+    /// </summary>
+    public void Mapping(Layer layer)
+    {
+      // Objects with this gid are allowed to float.
+      if (Gid == 24)
+      {
+        CanFloating = true;
+      }
+
+      var vec2 = CalculateMappingPosition();
+      MappingPosition = vec2;
+      var tile = (TileTypes)layer.Get(vec2.x, vec2.y);
+
+      // Only wall tiles in the Wall..WallEnd range or WallA are replaced; other tiles are left as
+      // they are.
+      if (TileTypes.Wall <= tile && tile <= TileTypes.WallEnd || tile == TileTypes.WallA)
+      {
+        layer.Set(vec2.x, vec2.y, (int)TileTypes.BreakBrock3, false);
+        IsInWall = true;
+      }
+    }
+
+    /// <summary>
+    /// Moves the cell by rotation: 90 adds one in z, 180 adds (-1, 0, 1), 270 subtracts one in x,
+    /// and any other angle keeps the position. Negative angles act like positive ones.
+    /// </summary>
+    public Vector2Int CalculateMappingPosition()
+    {
+      var vec = Position;
+      if (Mathf.Approximately(Mathf.Abs(Rotate), 90))
+      {
+        vec += Vector3Int.forward;
+      }
+      else if (Mathf.Approximately(Mathf.Abs(Rotate), 180))
+      {
+        vec += new Vector3Int(-1, 0, 1);
+      }
+      else if (Mathf.Approximately(Mathf.Abs(Rotate), 270))
+      {
+        vec += Vector3Int.left;
+      }
+      return new Vector2Int(Mathf.RoundToInt(vec.x), Mathf.RoundToInt(vec.z));
+    }
+
+    /// <summary>
+    /// Places a torch wall tile only where the cell is void or undefined, and records it so the
+    /// cell can be traced back to this torch.
+    /// </summary>
+    public void Mapping(Layer layer, TileTypes tileTypes)
+    {
+      if (Gid == 24)
+      {
+        CanFloating = true;
+      }
+
+      var vec2 = CalculateMappingPosition();
+      MappingPosition = vec2;
+
+      if (Util.IsVoidOrUndefined(layer.Get(vec2.x, vec2.y)))
+      {
+        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallTorch, false);
+        MappedTile.Add(new KeyValuePair<Layer, Vector2Int>(layer, vec2));
+        IsInWall = true;
+      }
+    }
+  }
+}

@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+namespace Quabetro.Dungeon.Tiled
+{
+  public class TortureDevices : Core.Object, IVariant
+  {
+    int IVariant.Id { get; set; }
+
+    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    {
+      // The variant id or a random pick chooses the prefab.
+      return (((IVariant)this).GetOrRandom(palette.TortureDevices), string.Empty);
+    }
+  }
+}

@@ -1,0 +1,9 @@
+namespace Quabetro.Dungeon.Tiled
+{
+  /// <summary>
+  /// Its behaviour comes entirely from Core.Polygon.
+  /// </summary>
+  public class TransparentWall : Core.Polygon
+  {
+  }
+}

@@ -1,0 +1,10 @@
+namespace Quabetro.Protocol
+{
+    /// <summary>
+    /// A single Init entry point, kept apart from constructors.
+    /// </summary>
+    public interface IInitializable
+    {
+        void Init();
+    }
+}

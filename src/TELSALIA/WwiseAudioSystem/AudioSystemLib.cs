@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace TELSALIA.WwiseAudioSystem
+{
+	/// <summary>
+	/// オーバーライド用
+	/// </summary>
+	public class AudioSystemLib : AudioSystemLibBase
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using Quabetro.Middleware;
+using UnityEngine.InputSystem;
+namespace TdInputAction
+{
+    public class FixedRightRotateCamera : TdInputActionBase
+    {
+        protected override void onAction(InputAction.CallbackContext context, Master.InputKeyMappingOption option)
+        {
+            if (context.started)
+            {
+                GameMaster.Camera.NextStepRotation();
+            }
+        }
+    }
+}
