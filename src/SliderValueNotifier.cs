@@ -1,11 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public interface IValueNotifier<in T>
-{
-    void SetSource(T source, bool sync);
-}
-
 public interface ISliderBehaviour
 {
     void OnValueChanged(GameObject g);

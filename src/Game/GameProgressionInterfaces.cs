@@ -30,12 +30,6 @@ namespace Game
         
     }
 
-    public interface IReadOnlyKeyAmountRecord
-    {
-        string Key { get; }
-        int Amount { get; }
-
-    }
 
     /// <summary>
     /// Three separate counter stores; the same key can hold different amounts in each.

@@ -30,9 +30,4 @@ namespace Game
         List<IReadOnlyItemData> Items { get; }
     }
 
-    public interface IReadOnlyItemShortcutData
-    {
-        int ItemId { get; }
-        ItemShortcutData.Types.ShortcutType Type { get; }
-    }
 }

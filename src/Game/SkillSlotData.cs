@@ -7,26 +7,6 @@ using Master;
 
 namespace Game
 {
-    /// <summary>
-    /// <para> スキルスロット情報 </para>
-    /// </summary>
-    public interface IReadOnlySkillSlotData
-    {
-        /// <summary>
-        /// <para> スロット番号 </para>
-        /// </summary>
-        int Index { get; }
-        
-        /// <summary>
-        /// <para> スロットタイプ </para>
-        /// </summary>
-        SkillSlotData.Types.SlotType SlotType { get; }
-	    
-        /// <summary>
-        /// <para> アイテム ID 情報 </para>
-        /// </summary>
-        int ItemId { get; }
-    }
 
     public sealed class SkillSlotData : Message, IReadOnlySkillSlotData
     {

@@ -8,17 +8,6 @@ namespace Game
 {
 #region Messages
 
-public interface IReadOnlyStatusData
-{
-	String TemplateId { get; }
-	Int32 Count { get; }
-	Int32 DelayFrame { get; }
-	Int32 ActiveFrame { get; }
-	Int32 CurrentFrame { get; }
-	String ActionSkillId { get; }
-	Boolean Preactive { get; }
-	StatusData.Types.Category Category { get; }
-}
 
 public sealed class StatusData : Message, IReadOnlyStatusData, IRefreshMasterData
 {
