@@ -7,7 +7,6 @@ namespace UnityEngine
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
     public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
     public enum Space { World = 0, Self = 1 }
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     [Flags]
     public enum HideFlags
     {
@@ -27,71 +26,43 @@ namespace UnityEngine
     public static partial class Debug
     {
         public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
 
         internal static void Write(LogType type, string message, Object context)
         {
             string tag = type switch { LogType.Warning => "Warning", LogType.Error => "Error", LogType.Assert => "Assert", LogType.Exception => "Exception", _ => "Log" };
             message = (message ?? "Null").Replace("\r", "").Replace("\n", " | ");
             Console.Out.WriteLine($"[{tag}] {message}");
-            Application.Raise(message, type);
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString(), null);
         public static void Log(object message, Object context) => Write(LogType.Log, message?.ToString(), context);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
-        public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, string.Format(format, args), context);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString(), null);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message?.ToString(), context);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
-        public static void LogWarningFormat(Object context, string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), context);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString(), null);
         public static void LogError(object message, Object context) => Write(LogType.Error, message?.ToString(), context);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
-        public static void LogErrorFormat(Object context, string format, params object[] args) => Write(LogType.Error, string.Format(format, args), context);
         public static void LogException(Exception exception) => LogException(exception, null);
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception?.ToString(), context);
-        public static void LogAssertion(object message) => Write(LogType.Assert, message?.ToString(), null);
         public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message?.ToString(), null); }
         public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message?.ToString(), context); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f, bool depthTest = true) { }
         public static void Break() { }
-        public static void ClearDeveloperConsole() { }
     }
 
     public static partial class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-        public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
-        public static event Action quitting;
-        internal static void Raise(string message, LogType type)
-        {
-            logMessageReceived?.Invoke(message, "", type);
-            logMessageReceivedThreaded?.Invoke(message, "", type);
-        }
 
         public static bool isPlaying => true;
         public static bool isEditor => false;
-        public static bool isFocused => true;
-        public static bool isBatchMode => true;
-        public static bool runInBackground { get; set; } = true;
         public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static string companyName => "DefaultCompany";
-        public static string productName => "Game";
-        public static string identifier => "com.DefaultCompany.Game";
+        const string companyName = "DefaultCompany";
+        const string productName = "Game";
         public static string version => "1.0";
-        public static string unityVersion => "2022.3.0f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.Japanese;
         public static int targetFrameRate { get; set; } = -1;
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, "Game_Data");
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static string persistentDataPath => Dir(Environment.SpecialFolder.LocalApplicationData);
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), companyName, productName);
         static string Dir(Environment.SpecialFolder f)
         {
             var root = Environment.GetFolderPath(f);
@@ -103,22 +74,16 @@ namespace UnityEngine
         public static void Quit() => Quit(0);
         public static void Quit(int exitCode)
         {
-            quitting?.Invoke();
             EngineLoop.Quit();
             EngineLoop.QuitRequested = true;
         }
-        public static void OpenURL(string url) { }
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Unknown = 43 }
 
     public static partial class Screen
     {
-        public static int width { get; internal set; } = 1920;
-        public static int height { get; internal set; } = 1080;
-        public static float dpi => 96f;
-        public static bool fullScreen { get; set; } = true;
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
+        public static int width => 1920;
+        public static int height => 1080;
     }
 
     /// <summary>Gizmos draw nothing here.</summary>
@@ -127,14 +92,10 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawRay(Ray r) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
     }
 }
 
@@ -142,12 +103,8 @@ namespace UnityEngine.Profiling
 {
     public static class Profiler
     {
-        public static bool enabled { get; set; }
         public static void BeginSample(string name) { }
-        public static void BeginSample(string name, Object targetObject) { }
         public static void EndSample() { }
         public static long usedHeapSizeLong => GC.GetTotalMemory(false);
-        public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
-        public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
     }
 }

@@ -267,6 +267,17 @@ namespace UnityEngine
             return Expression.Lambda<Func<object, object>>(call, p).Compile();
         }
 
+        /// <summary>Sends a message with arguments (e.g. OnTriggerEnter(Collider)) if the type declares it; a method with no parameters is called without them.</summary>
+        public static bool Send(Object target, string name, params object[] args)
+        {
+            var m = Find(target.GetType(), name);
+            if (m == null) return false;
+            var ps = m.GetParameters();
+            if (ps.Length != 0 && ps.Length != args.Length) return false;
+            Call(target, o => m.Invoke(o, ps.Length == 0 ? null : args));
+            return true;
+        }
+
         /// <summary>Calls a message, logging an exception thrown by it as Unity does.</summary>
         public static object Call(Object target, Func<object, object> f)
         {
@@ -286,19 +297,10 @@ namespace UnityEngine
         public static float deltaTime => s_InFixed ? fixedDeltaTime : (float)s_Delta;
         public static float unscaledTime => (float)s_Unscaled;
         public static float unscaledDeltaTime => (float)s_UnscaledDelta;
-        public static float fixedTime => (float)s_FixedTime;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => (float)s_Unscaled;
-        public static double realtimeSinceStartupAsDouble => s_Unscaled;
-        public static double timeAsDouble => s_InFixed ? s_FixedTime : s_Time;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoad);
-        internal static double s_LevelLoad;
-        public static bool inFixedTimeStep => s_InFixed;
 
         internal static void BeginFrame(float step)
         {

@@ -16,7 +16,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
         public void RemoveAllListeners() => m_Listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         internal void Add(Delegate d) { if (d != null) m_Listeners.Add(d); }
         internal void Remove(Delegate d) { int i = m_Listeners.LastIndexOf(d); if (i >= 0) m_Listeners.RemoveAt(i); }
         internal Delegate[] Snapshot() => m_Listeners.ToArray();
@@ -89,15 +88,8 @@ namespace UnityEngine.Assertions
 
 namespace UnityEngine.Pool
 {
-    public interface IObjectPool<T> where T : class
-    {
-        int CountInactive { get; }
-        T Get();
-        void Release(T element);
-        void Clear();
-    }
 
-    public class ObjectPool<T> : IObjectPool<T>, IDisposable where T : class
+    public class ObjectPool<T> : IDisposable where T : class
     {
         readonly Stack<T> m_Stack;
         readonly Func<T> m_Create;
@@ -116,7 +108,6 @@ namespace UnityEngine.Pool
         }
 
         public int CountAll { get; private set; }
-        public int CountActive => CountAll - CountInactive;
         public int CountInactive => m_Stack.Count;
 
         public T Get()
@@ -127,7 +118,6 @@ namespace UnityEngine.Pool
             m_OnGet?.Invoke(e);
             return e;
         }
-        public PooledObject<T> Get(out T v) => new PooledObject<T>(v = Get(), this);
         public void Release(T element)
         {
             if (m_Check && m_Stack.Count > 0 && m_Stack.Contains(element))
@@ -145,11 +135,4 @@ namespace UnityEngine.Pool
         public void Dispose() => Clear();
     }
 
-    public struct PooledObject<T> : IDisposable where T : class
-    {
-        readonly T m_Value;
-        readonly IObjectPool<T> m_Pool;
-        internal PooledObject(T value, IObjectPool<T> pool) { m_Value = value; m_Pool = pool; }
-        void IDisposable.Dispose() => m_Pool.Release(m_Value);
-    }
 }

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal Scene m_Scene;
         internal Transform m_Transform;
+        /// <summary>Hook for stand-ins: called once when this GameObject is destroyed (after OnDestroy of its components).</summary>
+        internal Action m_OnDestroyed;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, typeof(Transform), true) { }
@@ -177,43 +179,17 @@ namespace UnityEngine
             return default;
         }
         public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
-        public Component GetComponentInParent(Type type, bool includeInactive) => GetComponentsInParent(type, includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive)
+        public Component GetComponentInParent(Type type, bool includeInactive)
         {
-            var l = new List<T>();
-            GetComponentsInParent(includeInactive, l);
-            return l.ToArray();
-        }
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
             for (var t = m_Transform; t != null; t = t.m_Parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) results.AddRange(t.gameObject.GetComponents<T>());
+                if (includeInactive || t.gameObject.activeInHierarchy)
+                {
+                    var c = t.gameObject.GetComponent(type);
+                    if (c != null) return c;
+                }
+            return null;
         }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) =>
-            GetComponentsInParent<Component>(includeInactive).Where(type.IsInstanceOfType).ToArray();
 
-        // ---- messages ----
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            foreach (var c in m_Components.OfType<MonoBehaviour>().ToArray())
-            {
-                var m = Messages.Find(c.GetType(), methodName);
-                if (m == null || m.GetParameters().Length > 1) continue;
-                any = true;
-                Messages.Call(c, o => m.Invoke(o, m.GetParameters().Length == 0 ? null : new[] { value }));
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var c in GetComponentsInChildren<Transform>(true)) c.gameObject.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---- find ----
         public static GameObject Find(string name)
@@ -288,6 +264,7 @@ namespace UnityEngine
                 go.m_Destroyed = true;
             }
             m_Transform.m_Parent?.m_Children.Remove(m_Transform);
+            foreach (var go in all) if (go.m_OnDestroyed != null) EngineLoop.Safe(go.m_OnDestroyed);
         }
     }
 
@@ -331,15 +308,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
         public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type, false);
         public Component GetComponentInParent(Type type, bool includeInactive) => m_GameObject.GetComponentInParent(type, includeInactive);
-        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInParent(includeInactive, results);
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) => m_GameObject.GetComponentsInParent(type, includeInactive);
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            m_GameObject.BroadcastMessage(methodName, parameter, options);
 
         // ---- lifecycle hooks for stand-in components (MonoBehaviour turns them into messages) ----
         internal virtual bool IsEnabledInternal => true;

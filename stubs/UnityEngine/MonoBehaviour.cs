@@ -11,7 +11,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Started, m_StartQueued;
         [NonSerialized] CancellationTokenSource m_DestroyCts;
 
-        public bool useGUILayout { get; set; } = true;
         public static void print(object message) => Debug.Log(message);
 
         public CancellationToken destroyCancellationToken
@@ -74,25 +73,11 @@ namespace UnityEngine
             co.Step();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = Messages.Find(GetType(), methodName);
-            if (m == null) { Debug.LogError($"Coroutine '{methodName}' couldn't be started!"); return null; }
-            var co = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-            if (co != null) co.m_Name = methodName;
-            return co;
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_Owner == this) routine.Stop(); }
         public void StopCoroutine(IEnumerator routine)
         {
             foreach (var c in EngineLoop.s_Coroutines.ToArray())
                 if (c.m_Owner == this && c.m_Root == routine) c.Stop();
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (var c in EngineLoop.s_Coroutines.ToArray())
-                if (c.m_Owner == this && c.m_Name == methodName) c.Stop();
         }
         public void StopAllCoroutines()
         {
@@ -106,8 +91,6 @@ namespace UnityEngine
             EngineLoop.s_Invokes.Add(new InvokeEntry { Owner = this, Method = methodName, Time = Time.s_Time + Math.Max(0, time), Repeat = repeatRate });
         public void CancelInvoke() { foreach (var i in EngineLoop.s_Invokes) if (i.Owner == (object)this) i.Cancelled = true; }
         public void CancelInvoke(string methodName) { foreach (var i in EngineLoop.s_Invokes) if (i.Owner == (object)this && i.Method == methodName) i.Cancelled = true; }
-        public bool IsInvoking() => EngineLoop.s_Invokes.Exists(i => i.Owner == (object)this && !i.Cancelled);
-        public bool IsInvoking(string methodName) => EngineLoop.s_Invokes.Exists(i => i.Owner == (object)this && !i.Cancelled && i.Method == methodName);
     }
 
     public class YieldInstruction { }
@@ -162,7 +145,6 @@ namespace UnityEngine
         internal enum Wait { Frame, Fixed, EndOfFrame }
         internal readonly MonoBehaviour m_Owner;
         internal readonly IEnumerator m_Root;
-        internal string m_Name;
         internal bool m_Done;
         readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         Wait m_Kind;

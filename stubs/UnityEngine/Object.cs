@@ -41,7 +41,6 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) => DestroyNow(obj);
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyNow(obj);
-        public static void DestroyObject(Object obj) => Destroy(obj);
 
         internal static void DestroyNow(Object obj)
         {
@@ -73,8 +72,6 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Live(typeof(T), includeInactive).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type type) => Live(type, false).ToArray();
         public static Object[] FindObjectsOfType(Type type, bool includeInactive) => Live(type, includeInactive).ToArray();
-        public static T FindFirstObjectByType<T>() where T : Object => FindObjectOfType<T>();
-        public static T FindAnyObjectByType<T>() where T : Object => FindObjectOfType<T>();
 
         internal static IEnumerable<Object> Live(Type type, bool includeInactive)
         {
@@ -144,6 +141,11 @@ namespace UnityEngine
             var copy = (Object)CloneMap.New(GetType());
             map.Add(this, copy);
             copy.CopyFrom(this, map);
+            if (copy is ScriptableObject)
+            {
+                Messages.Call(copy, Messages.Of(GetType()).Awake);
+                Messages.Call(copy, Messages.Of(GetType()).OnEnable);
+            }
             return copy;
         }
 
@@ -293,6 +295,5 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) => new Object[0];
         public static Object[] FindObjectsOfTypeAll(Type type) => Object.Live(type, true).ToArray();
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.Live(typeof(T), true).Cast<T>().ToArray();
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 }

@@ -14,17 +14,14 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
         public int handle => m_Handle;
         public string name => SceneManager.s_Names.TryGetValue(m_Handle, out var n) ? n : null;
-        public string path => name == null ? "" : "Assets/Scenes/" + name + ".unity";
         public int buildIndex => name == null ? -1 : SceneManager.s_Order.IndexOf(name);
         public bool isLoaded => SceneManager.s_Loaded.Contains(m_Handle);
         public bool IsValid() => m_Handle != 0;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             int h = m_Handle;
             return GameObject.s_All.Where(g => !g.m_Destroyed && g.m_Transform.m_Parent == null && g.m_Scene.m_Handle == h).ToArray();
         }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects) { rootGameObjects.Clear(); rootGameObjects.AddRange(GetRootGameObjects()); }
         public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
         public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene other) => m_Handle == other.m_Handle;
@@ -49,8 +46,6 @@ namespace UnityEngine.SceneManagement
         static Scene s_Active = new Scene(1);
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>Stand-in only: how to build the scene of that name (its build index is the order of registration).</summary>
         public static void Register(string name, Action build)
@@ -59,20 +54,7 @@ namespace UnityEngine.SceneManagement
             if (!s_Order.Contains(name)) s_Order.Add(name);
         }
 
-        public static int sceneCount => s_Loaded.Count(h => h != 2);
-        public static int sceneCountInBuildSettings => s_Order.Count;
         public static Scene GetActiveScene() => s_Active;
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            var old = s_Active;
-            s_Active = s_Current = scene;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneByName(string name) => new Scene(s_Names.FirstOrDefault(p => p.Value == name && s_Loaded.Contains(p.Key)).Key);
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded.Where(h => h != 2).OrderBy(h => h).ElementAt(index));
-        public static Scene GetSceneByBuildIndex(int buildIndex) => buildIndex >= 0 && buildIndex < s_Order.Count ? GetSceneByName(s_Order[buildIndex]) : default;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(string sceneName, LoadSceneMode mode)
@@ -82,14 +64,12 @@ namespace UnityEngine.SceneManagement
         }
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(sceneBuildIndex >= 0 && sceneBuildIndex < s_Order.Count ? s_Order[sceneBuildIndex] : "#" + sceneBuildIndex, mode);
-        public static void UnloadScene(Scene scene) => Unload(scene.m_Handle);
 
         static void Unload(int handle)
         {
             var s = new Scene(handle);
             foreach (var go in s.GetRootGameObjects()) Object.DestroyNow(go);
             s_Loaded.Remove(handle);
-            sceneUnloaded?.Invoke(s);
         }
 
         internal static void ProcessPending()
@@ -105,7 +85,7 @@ namespace UnityEngine.SceneManagement
                 s_Loaded.Add(scene.m_Handle);
                 var prev = s_Current;
                 s_Current = scene;
-                if (mode == LoadSceneMode.Single) { s_Active = scene; Time.s_LevelLoad = Time.s_Time; }
+                if (mode == LoadSceneMode.Single) s_Active = scene;
                 try { s_Builders[name](); }
                 catch (Exception e) { Debug.LogException(e); }
                 finally { s_Current = mode == LoadSceneMode.Single ? scene : prev; }
