@@ -154,6 +154,8 @@ namespace Game
     /// </summary>
     public bool Equals(QuabetroVector2 v) => v != null && X == v.X && Y == v.Y;
 
+    public static QuabetroVector2 operator -(QuabetroVector2 a, QuabetroVector2 b) => new QuabetroVector2(a.X - b.X, a.Y - b.Y);
+
     public static QuabetroVector2 operator *(QuabetroVector2 a, float b) => new QuabetroVector2(a.X * b, a.Y * b);
 
     #endregion
