@@ -1,4 +1,5 @@
 // Stand-in for Unity's legacy Input keys and KeyCode (UnityEngine.InputLegacyModule).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -28,21 +29,70 @@ namespace UnityEngine
         JoystickButton14 = 344, JoystickButton15 = 345, JoystickButton16 = 346, JoystickButton17 = 347, JoystickButton18 = 348, JoystickButton19 = 349
     }
 
-    /// <summary>Keys pressed by the host with Press: down (and held) for one frame, released the frame after.</summary>
+    /// <summary>
+    /// Keys (mouse buttons are KeyCode.Mouse0..Mouse6) pressed by the host with Press: down and held in that frame, released the
+    /// frame after; pressing again every frame holds the key (GetKeyDown only in the first). Axes come from keys
+    /// (Horizontal: A/D, arrows; Vertical: W/S, arrows) or from SetAxis; named buttons from Unity's default keys or PressButton.
+    /// </summary>
     public static partial class Input
     {
-        static readonly Dictionary<KeyCode, int> s_DownFrame = new Dictionary<KeyCode, int>();
+        static readonly Dictionary<object, (int first, int last)> s_Down = new Dictionary<object, (int, int)>();
+        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+
+        static int PressFrame => EngineLoop.CurrentPhase == null ? Time.frameCount + 1 : Time.frameCount;
+        static void Down(object key)
+        {
+            int f = PressFrame;
+            s_Down[key] = s_Down.TryGetValue(key, out var d) && d.last >= f - 1 ? (d.first, f) : (f, f);
+        }
+        static bool Held(object key) => s_Down.TryGetValue(key, out var d) && d.last == Time.frameCount;
+        static bool Began(object key) => s_Down.TryGetValue(key, out var d) && d.first == Time.frameCount;
+        static bool Ended(object key) => s_Down.TryGetValue(key, out var d) && d.last + 1 == Time.frameCount;
 
         /// <summary>Stand-in only: presses a key; called between frames it is down in the next frame, during a frame in this one.</summary>
-        public static void Press(KeyCode key) => s_DownFrame[key] = EngineLoop.CurrentPhase == null ? Time.frameCount + 1 : Time.frameCount;
+        public static void Press(KeyCode key) => Down(key);
+        /// <summary>Stand-in only: presses a virtual button by name (as Press does for a key), e.g. "Fire1", "ButtonStickR".</summary>
+        public static void PressButton(string buttonName) => Down(buttonName);
+        /// <summary>Stand-in only: sets an axis ("Mouse X", "Mouse ScrollWheel", "HorizontalR", ...) until set again; 0 clears it.</summary>
+        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
+        /// <summary>Stand-in only: moves the mouse (pixels from the bottom-left of the screen).</summary>
+        public static void MoveMouse(Vector2 position) => mousePosition = position;
 
-        public static bool GetKey(KeyCode key) => s_DownFrame.TryGetValue(key, out var f) && f == Time.frameCount;
-        public static bool GetKeyDown(KeyCode key) => GetKey(key);
-        public static bool GetKeyUp(KeyCode key) => s_DownFrame.TryGetValue(key, out var f) && f + 1 == Time.frameCount;
-        public static bool GetKey(string name) => System.Enum.TryParse<KeyCode>(name, true, out var k) && GetKey(k);
-        public static bool GetKeyDown(string name) => System.Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyDown(k);
-        public static bool GetKeyUp(string name) => System.Enum.TryParse<KeyCode>(name, true, out var k) && GetKeyUp(k);
-        public static bool anyKey => s_DownFrame.ContainsValue(Time.frameCount);
-        public static bool anyKeyDown => anyKey;
+        public static bool GetKey(KeyCode key) => Held(key);
+        public static bool GetKeyDown(KeyCode key) => Began(key);
+        public static bool GetKeyUp(KeyCode key) => Ended(key);
+
+        public static Vector3 mousePosition { get; private set; }
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+
+        static KeyCode[] ButtonKeys(string name) => name switch
+        {
+            "Fire1" => new[] { KeyCode.LeftControl, KeyCode.Mouse0 },
+            "Fire2" => new[] { KeyCode.LeftAlt, KeyCode.Mouse1 },
+            "Fire3" => new[] { KeyCode.LeftShift, KeyCode.Mouse2 },
+            "Jump" => new[] { KeyCode.Space },
+            "Submit" => new[] { KeyCode.Return, KeyCode.KeypadEnter, KeyCode.Space },
+            "Cancel" => new[] { KeyCode.Escape },
+            _ => Array.Empty<KeyCode>(),
+        };
+        public static bool GetButton(string buttonName) => Held(buttonName) || Array.Exists(ButtonKeys(buttonName), k => GetKey(k));
+        public static bool GetButtonDown(string buttonName) => Began(buttonName) || Array.Exists(ButtonKeys(buttonName), k => GetKeyDown(k));
+
+        /// <summary>The value set by SetAxis if not 0, else -1/0/1 from the keys held (Horizontal, Vertical).</summary>
+        public static float GetAxis(string axisName)
+        {
+            if (s_Axes.TryGetValue(axisName, out var v) && v != 0f) return v;
+            return axisName switch
+            {
+                "Horizontal" => KeyAxis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D),
+                "Vertical" => KeyAxis(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W),
+                _ => 0f,
+            };
+        }
+        public static float GetAxisRaw(string axisName) => Math.Sign(GetAxis(axisName));
+        static float KeyAxis(KeyCode neg1, KeyCode neg2, KeyCode pos1, KeyCode pos2) =>
+            (GetKey(pos1) || GetKey(pos2) ? 1f : 0f) - (GetKey(neg1) || GetKey(neg2) ? 1f : 0f);
     }
 }
