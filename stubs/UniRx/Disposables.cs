@@ -17,11 +17,7 @@ namespace UniRx
     public sealed class CompositeDisposable : IDisposable
     {
         readonly System.Reactive.Disposables.CompositeDisposable m_Inner = new System.Reactive.Disposables.CompositeDisposable();
-        public bool IsDisposed => m_Inner.IsDisposed;
-        public int Count => m_Inner.Count;
         public void Add(IDisposable item) => m_Inner.Add(item);
-        public bool Remove(IDisposable item) => m_Inner.Remove(item);
-        public void Clear() => m_Inner.Clear();
         public void Dispose() => m_Inner.Dispose();
     }
 

@@ -20,7 +20,6 @@ namespace UniRx
     public sealed class Subject<T> : IObservable<T>, IObserver<T>, IDisposable
     {
         readonly Rx.Subject<T> m_Subject = new Rx.Subject<T>();
-        public bool HasObservers => m_Subject.HasObservers;
         public void OnNext(T value) => m_Subject.OnNext(value);
         public void OnError(Exception error) => m_Subject.OnError(error);
         public void OnCompleted() => m_Subject.OnCompleted();
@@ -33,14 +32,9 @@ namespace UniRx
         T Value { get; }
     }
 
-    public interface IReactiveProperty<T> : IReadOnlyReactiveProperty<T>
-    {
-        new T Value { get; set; }
-    }
-
     /// <summary>A value that notifies its changes; a new subscriber gets the current value first.</summary>
     [Serializable]
-    public class ReactiveProperty<T> : IReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
     {
         static readonly IEqualityComparer<T> s_Comparer = EqualityComparer<T>.Default;
         [NonSerialized] readonly Rx.Subject<T> m_Changes = new Rx.Subject<T>();
@@ -58,12 +52,6 @@ namespace UniRx
                 m_Value = value;
                 m_Changes.OnNext(value);
             }
-        }
-
-        public void SetValueAndForceNotify(T value)
-        {
-            m_Value = value;
-            m_Changes.OnNext(value);
         }
 
         public IDisposable Subscribe(IObserver<T> observer)

@@ -157,7 +157,6 @@ namespace Cysharp.Threading.Tasks
             }
             return new UniTask<T[]>(p);
         }
-        public static UniTask<T[]> WhenAll<T>(params UniTask<T>[] tasks) => WhenAll((IEnumerable<UniTask<T>>)tasks);
 
         /// <summary>Completes with the index of the first task to complete (or its fault).</summary>
         public static UniTask<int> WhenAny(params UniTask[] tasks)

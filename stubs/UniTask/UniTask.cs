@@ -151,8 +151,6 @@ namespace Cysharp.Threading.Tasks
         readonly Promise<T> m_Promise = new Promise<T>();
         public UniTask<T> Task => new UniTask<T>(m_Promise);
         public bool TrySetResult(T result) => m_Promise.TrySetResult(result);
-        public bool TrySetCanceled(CancellationToken token = default) => m_Promise.TrySetCanceled(token);
-        public bool TrySetException(Exception exception) => m_Promise.TrySetException(exception);
     }
 }
 

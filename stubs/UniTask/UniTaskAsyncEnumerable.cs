@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace Cysharp.Threading.Tasks
 {
-    public readonly struct AsyncUnit { public static readonly AsyncUnit Default; }
+    public readonly struct AsyncUnit { }
 
     public interface IUniTaskAsyncDisposable { UniTask DisposeAsync(); }
     public interface IUniTaskAsyncEnumerator<out T> : IUniTaskAsyncDisposable

@@ -80,7 +80,6 @@ namespace Cysharp.Threading.Tasks
         }
 
         public static UniTask<T[]>.Awaiter GetAwaiter<T>(this IEnumerable<UniTask<T>> tasks) => UniTask.WhenAll(tasks).GetAwaiter();
-        public static UniTask.Awaiter GetAwaiter(this IEnumerable<UniTask> tasks) => UniTask.WhenAll(tasks).GetAwaiter();
 
         static readonly ConditionalWeakTable<GameObject, CancellationTokenSource> s_DestroyTokens = new ConditionalWeakTable<GameObject, CancellationTokenSource>();
 
