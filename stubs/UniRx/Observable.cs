@@ -10,7 +10,7 @@ namespace UniRx
 {
     public enum FrameCountType { Update, FixedUpdate, EndOfFrame }
 
-    public static partial class Observable
+    public static class Observable
     {
         internal static EnginePhase Phase(FrameCountType type) =>
             type == FrameCountType.FixedUpdate ? EnginePhase.FixedUpdate : type == FrameCountType.EndOfFrame ? EnginePhase.PostLateUpdate : EnginePhase.Update;
@@ -19,8 +19,7 @@ namespace UniRx
         internal static IObservable<T> OnLoop<T>(EnginePhase phase, Func<IObserver<T>, Action> tick) =>
             Rx.Create<T>(o => EngineLoop.Subscribe(phase, tick(o)));
 
-        public static IObservable<long> EveryUpdate() => EveryFrame(EnginePhase.Update);
-        internal static IObservable<long> EveryFrame(EnginePhase phase) => OnLoop<long>(phase, o => { long n = 0; return () => o.OnNext(n++); });
+        public static IObservable<long> EveryUpdate() => OnLoop<long>(EnginePhase.Update, o => { long n = 0; return () => o.OnNext(n++); });
 
         public static IObservable<long> IntervalFrame(int intervalFrameCount, FrameCountType frameCountType = FrameCountType.Update) =>
             OnLoop<long>(Phase(frameCountType), o =>
