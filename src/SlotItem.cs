@@ -1,7 +1,6 @@
 using DG.Tweening;
 using NaughtyAttributes;
 using TMPro;
-using UIPlayable;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using NaughtyAttributes;
 using UiAction;
-using UiAction.GamePadIconFactory;
+using static UiAction.GamePadIconFactory;
 using UnityEngine;
 using UniRx;
 

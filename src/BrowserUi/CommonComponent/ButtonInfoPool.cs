@@ -2,7 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using UiAction;
-using UiAction.GamePadIconFactory;
+using static UiAction.GamePadIconFactory;
 using NaughtyAttributes;
 
 namespace BrowserUi.CommonComponent
