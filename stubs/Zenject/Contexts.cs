@@ -51,7 +51,6 @@ namespace Zenject
     {
         static ProjectContext s_Instance;
 
-        public static bool HasInstance => s_Instance != null;
         public static ProjectContext Instance
         {
             get
@@ -104,7 +103,6 @@ namespace Zenject
     {
         readonly Dictionary<SceneContext, Scene> m_Contexts = new Dictionary<SceneContext, Scene>();
 
-        public IEnumerable<SceneContext> SceneContexts => m_Contexts.Keys;
         public void Add(SceneContext context, Scene scene) => m_Contexts[context] = scene;
         public void Remove(SceneContext context) => m_Contexts.Remove(context);
 

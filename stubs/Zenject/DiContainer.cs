@@ -26,7 +26,6 @@ namespace Zenject
         public DiContainer() { }
         DiContainer(DiContainer parent) { m_Parent = parent; }
 
-        public DiContainer ParentContainer => m_Parent;
         public DiContainer CreateSubContainer() => new DiContainer(this);
 
         public ConcreteIdBinderGeneric<TContract> Bind<TContract>() => new ConcreteIdBinderGeneric<TContract>(this, new[] { typeof(TContract) });
@@ -118,8 +117,6 @@ namespace Zenject
             copy.SetActive(wasActive);
             return copy;
         }
-
-        public T InstantiatePrefabForComponent<T>(Object prefab, Transform parentTransform = null) => InstantiatePrefab(prefab, parentTransform).GetComponentInChildren<T>(true);
     }
 
     public class FromBinderNonGeneric
