@@ -1,0 +1,63 @@
+// Stand-in for Unity's RectTransform (UnityEngine.CoreModule): anchors, pivot, size and the rect worked out from the parent's rect.
+using System;
+
+namespace UnityEngine
+{
+    public sealed partial class RectTransform : Transform
+    {
+        internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
+        internal Vector2 m_SizeDelta = new Vector2(100f, 100f), m_Pivot = new Vector2(0.5f, 0.5f);
+
+        Rect ParentRect => m_Parent is RectTransform p ? p.rect : default;
+        Vector2 AnchorReference
+        {
+            get
+            {
+                var pr = ParentRect;
+                var a = new Vector2(Mathf.Lerp(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x), Mathf.Lerp(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
+                return pr.min + Mul(pr.size, a);
+            }
+        }
+
+        /// <summary>The pivot's position relative to the anchor reference point; kept in localPosition.</summary>
+        public Vector2 anchoredPosition
+        {
+            get => (Vector2)m_LocalPosition - AnchorReference;
+            set { var p = AnchorReference + value; m_LocalPosition = new Vector3(p.x, p.y, m_LocalPosition.z); }
+        }
+        public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
+        public Vector2 anchorMin { get => m_AnchorMin; set => Keep(() => m_AnchorMin = value); }
+        public Vector2 anchorMax { get => m_AnchorMax; set => Keep(() => m_AnchorMax = value); }
+        public Vector2 pivot { get => m_Pivot; set => Keep(() => m_Pivot = value); }
+        static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
+        void Keep(Action change) { var a = anchoredPosition; change(); anchoredPosition = a; }
+
+        public Rect rect
+        {
+            get
+            {
+                var size = Mul(ParentRect.size, m_AnchorMax - m_AnchorMin) + m_SizeDelta;
+                return new Rect(-Mul(m_Pivot, size), size);
+            }
+        }
+        public enum Axis { Horizontal = 0, Vertical = 1 }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            var d = m_SizeDelta;
+            d[i] = size - ParentRect.size[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
+            m_SizeDelta = d;
+        }
+
+        /// <summary>The rect's corners in world space (screen pixels under a screen-space canvas).</summary>
+        internal void GetWorldCorners(Vector3[] fourCornersArray)
+        {
+            var r = rect;
+            fourCornersArray[0] = new Vector3(r.xMin, r.yMin);
+            fourCornersArray[1] = new Vector3(r.xMin, r.yMax);
+            fourCornersArray[2] = new Vector3(r.xMax, r.yMax);
+            fourCornersArray[3] = new Vector3(r.xMax, r.yMin);
+            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
+        }
+    }
+}
