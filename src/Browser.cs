@@ -47,7 +47,12 @@ public class Browser : MonoSingleton<Browser>
     /// </summary>
     public IUiInputAction GetCurrentUiAction() => modals_.Count > 0 ? GetTopModal() : current_;
 
-    public void SetCamera(Camera camera) => Canvas.worldCamera = camera;
+    /// <summary>
+    /// The camera the canvas is drawn through in ScreenSpaceCamera mode (ResidentUiSystem's UI camera).
+    /// </summary>
+    public Camera UiCamera { get; private set; }
+
+    public void SetCamera(Camera camera) => UiCamera = camera;
 
     public static UniTask GoTo(string pagePath, PageOption opt = null) => Instance.goTo(pagePath, opt, true);
 
@@ -153,7 +158,7 @@ public class Browser : MonoSingleton<Browser>
         old?.OnSaveState(currentOption_);
 
         var page = (Page)create(path, type);
-        page.transform.SetAsFirstSibling();
+        page.transform.SetSiblingIndex(0);
         current_ = page;
         currentOption_ = opt;
         currentLeft_ = new UniTaskCompletionSource<object>();

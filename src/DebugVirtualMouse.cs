@@ -1,7 +1,6 @@
 // A debug cursor for the gamepad: the right stick moves it, the right and left stick buttons click left and right.
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.InputSystem.Controls;
 
 /// <summary>
 /// It becomes active when the right stick moves and inactive when the real mouse moves. The object is created on
@@ -28,14 +27,17 @@ public class DebugVirtualMouse : MonoBehaviour
 
     private Vector3 position_;
     private Vector3 lastMousePosition_;
+    private readonly bool[] held_ = new bool[2];
+    private readonly bool[] down_ = new bool[2];
+    private readonly bool[] up_ = new bool[2];
 
     public bool IsActive { get; private set; }
 
     public Vector3 MousePosition() => position_;
 
-    public bool GetButtonDown(VitualMouseButton button) => IsActive && control(button)?.wasPressedThisFrame == true;
+    public bool GetButtonDown(VitualMouseButton button) => IsActive && down_[(int)button];
 
-    public bool GetButtonUp(VitualMouseButton button) => IsActive && control(button)?.wasReleasedThisFrame == true;
+    public bool GetButtonUp(VitualMouseButton button) => IsActive && up_[(int)button];
 
     void Update()
     {
@@ -46,6 +48,15 @@ public class DebugVirtualMouse : MonoBehaviour
         }
 
         var pad = Gamepad.current;
+        for (int i = 0; i < held_.Length; i++)
+        {
+            var button = pad == null ? null : i == (int)VitualMouseButton.Left ? pad.rightStickButton : pad.leftStickButton;
+            var now = button != null && button.isPressed;
+            down_[i] = now && !held_[i];
+            up_[i] = !now && held_[i];
+            held_[i] = now;
+        }
+
         if (pad == null) return;
         var stick = pad.rightStick.ReadValue();
         if (stick.sqrMagnitude < 0.04f) return;
@@ -54,12 +65,5 @@ public class DebugVirtualMouse : MonoBehaviour
         position_ += (Vector3)(stick * speed_ * Time.unscaledDeltaTime);
         position_.x = Mathf.Clamp(position_.x, 0f, Screen.width);
         position_.y = Mathf.Clamp(position_.y, 0f, Screen.height);
-    }
-
-    static ButtonControl control(VitualMouseButton button)
-    {
-        var pad = Gamepad.current;
-        if (pad == null) return null;
-        return button == VitualMouseButton.Left ? pad.rightStickButton : pad.leftStickButton;
     }
 }
