@@ -15,7 +15,7 @@ namespace Cinemachine
     [Serializable]
     public struct LensSettings
     {
-        public float FieldOfView, OrthographicSize, NearClipPlane, FarClipPlane, Dutch;
+        public float FieldOfView, OrthographicSize, NearClipPlane, FarClipPlane;
         public static LensSettings Default => new LensSettings { FieldOfView = 40f, OrthographicSize = 10f, NearClipPlane = 0.1f, FarClipPlane = 5000f };
     }
 
@@ -94,10 +94,7 @@ namespace Cinemachine
         }
     }
 
-    public abstract class CinemachineComponentBase : MonoBehaviour
-    {
-        public CinemachineVirtualCameraBase VirtualCamera => GetComponentInParent<CinemachineVirtualCameraBase>();
-    }
+    public abstract class CinemachineComponentBase : MonoBehaviour { }
 
     public class CinemachineTransposer : CinemachineComponentBase
     {

@@ -22,7 +22,6 @@ namespace UnityEngine.AddressableAssets
         sealed class Locator : IResourceLocator
         {
             internal readonly Dictionary<object, Object> m_Assets = new Dictionary<object, Object>();
-            public string LocatorId => "AddressablesMainContentCatalog";
             public IEnumerable<object> Keys => m_Assets.Keys;
         }
         static readonly Locator s_Locator = new Locator();
@@ -67,7 +66,6 @@ namespace UnityEngine.AddressableAssets.ResourceLocators
 {
     public interface IResourceLocator
     {
-        string LocatorId { get; }
         IEnumerable<object> Keys { get; }
     }
 }

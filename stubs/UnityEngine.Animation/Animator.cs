@@ -86,7 +86,6 @@ namespace UnityEngine
         // ---- layers and states ----
         public int layerCount => LayerNames.Length;
         public int GetLayerIndex(string layerName) => Array.IndexOf(LayerNames, layerName);
-        public string GetLayerName(int layerIndex) => LayerNames[layerIndex];
         public float GetLayerWeight(int layerIndex) => 1f;
 
         State Make(int hash, int layer)
@@ -116,6 +115,7 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             if (layer < 0) layer = 0;
+            if (layer >= Layers.Length) { Debug.LogWarning($"Animator.Play: invalid layer index {layer} ({name})"); return; }
             var L = Layers[layer];
             var s = Make(stateNameHash, layer);
             if (float.IsNegativeInfinity(normalizedTime) && L.next == null && L.cur != null && L.cur.full == s.full) return;
@@ -127,6 +127,7 @@ namespace UnityEngine
         public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
         {
             if (layer < 0) layer = 0;
+            if (layer >= Layers.Length) { Debug.LogWarning($"Animator.CrossFadeInFixedTime: invalid layer index {layer} ({name})"); return; }
             var L = Layers[layer];
             var s = Make(StringToHash(stateName), layer);
             s.time = fixedTimeOffset;

@@ -14,8 +14,6 @@ namespace UnityEngine
 namespace UnityEngine.Playables
 {
     public enum DirectorUpdateMode { DSPClock = 0, GameTime = 1, UnscaledGameTime = 2, Manual = 3 }
-    public enum DirectorWrapMode { Hold = 0, Loop = 1, None = 2 }
-    public enum PlayState { Paused = 0, Playing = 1 }
 
     public struct FrameData
     {
@@ -48,13 +46,8 @@ namespace UnityEngine.Playables
     /// <summary>Its callbacks are declared for subclasses; no graph here calls them.</summary>
     public abstract class PlayableBehaviour
     {
-        public virtual void OnGraphStart(Playable playable) { }
-        public virtual void OnGraphStop(Playable playable) { }
-        public virtual void OnPlayableCreate(Playable playable) { }
-        public virtual void OnPlayableDestroy(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
         public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
-        public virtual void PrepareFrame(Playable playable, FrameData info) { }
         public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
     }
 
@@ -66,9 +59,17 @@ namespace UnityEngine.Playables
         public static Playable Null => default;
         public bool IsValid() => m_Node != null;
         public double GetTime() => m_Node?.time ?? 0;
-        public void SetTime(double value) { if (m_Node != null) m_Node.time = value; }
         public double GetSpeed() => m_Node?.speed ?? 0;
         public void SetSpeed(double value) { if (m_Node != null) m_Node.speed = value; }
+    }
+
+    public struct ScriptPlayable<T> where T : PlayableBehaviour, new()
+    {
+        Playable m_Playable;
+        public static ScriptPlayable<T> Create(PlayableGraph graph, int inputCount = 0) => Create(graph, new T(), inputCount);
+        public static ScriptPlayable<T> Create(PlayableGraph graph, T template, int inputCount = 0) => new ScriptPlayable<T> { m_Playable = graph.Add(template ?? new T()) };
+        public T GetBehaviour() => m_Playable.m_Node?.data as T;
+        public static implicit operator Playable(ScriptPlayable<T> p) => p.m_Playable;
     }
 
     /// <summary>While playing, its playables' time advances each frame (after Update) by deltaTime * speed.</summary>
@@ -84,7 +85,6 @@ namespace UnityEngine.Playables
         public bool IsValid() => m_Graph != null;
         public bool IsPlaying() => m_Graph != null && m_Graph.playing;
         public void SetTimeUpdateMode(DirectorUpdateMode value) => m_Graph.mode = value;
-        public int GetRootPlayableCount() => m_Graph?.nodes.Count ?? 0;
         public Playable GetRootPlayable(int index) => new Playable { m_Node = m_Graph.nodes[index] };
         internal Playable Add(object data) { var n = new Playable.Node { data = data }; m_Graph.nodes.Add(n); return new Playable { m_Node = n }; }
         public void Play()
@@ -105,20 +105,16 @@ namespace UnityEngine.Playables
         public void Destroy() { Stop(); m_Graph = null; }
     }
 
+    /// <summary>Runs the clock of its asset in game time, emits Timeline signals on the way, and stops (raising stopped) at the end.</summary>
     public class PlayableDirector : Behaviour
     {
         [NonSerialized] Dictionary<Object, Object> m_Bindings = new Dictionary<Object, Object>();
-        [NonSerialized] PlayState m_State;
         static readonly List<PlayableDirector> s_Playing = new List<PlayableDirector>();
         static IDisposable s_Hook;
 
         public PlayableAsset playableAsset { get; set; }
-        public DirectorUpdateMode timeUpdateMode { get; set; } = DirectorUpdateMode.GameTime;
-        /// <summary>None (stop at the end and raise stopped) unless set otherwise.</summary>
-        public DirectorWrapMode extrapolationMode { get; set; } = DirectorWrapMode.None;
         public double time { get; set; }
         public double duration => playableAsset != null ? playableAsset.duration : 0;
-        public PlayState state => m_State;
         public event Action<PlayableDirector> stopped;
 
         public void SetGenericBinding(Object key, Object value) { if (key != null) m_Bindings[key] = value; }
@@ -127,31 +123,26 @@ namespace UnityEngine.Playables
         public void Play(PlayableAsset asset) { playableAsset = asset; Play(); }
         public void Play()
         {
-            if (m_State != PlayState.Playing && time >= duration) time = 0;
-            m_State = PlayState.Playing;
-            if (!s_Playing.Contains(this)) s_Playing.Add(this);
+            if (s_Playing.Contains(this)) return;
+            if (time >= duration) time = 0;
+            s_Playing.Add(this);
             s_Hook ??= EngineLoop.Subscribe(EnginePhase.PreLateUpdate, () => { foreach (var d in s_Playing.ToArray()) d.Tick(); });
         }
         public void Stop()
         {
-            bool was = s_Playing.Remove(this);
-            m_State = PlayState.Paused;
             time = 0;
-            if (was) stopped?.Invoke(this);
+            if (s_Playing.Remove(this)) stopped?.Invoke(this);
         }
 
         void Tick()
         {
-            if (!this || !isActiveAndEnabled || timeUpdateMode == DirectorUpdateMode.Manual) return;
+            if (!this || !isActiveAndEnabled) return;
             double from = time;
-            time += timeUpdateMode == DirectorUpdateMode.GameTime ? Time.deltaTime : Time.unscaledDeltaTime;
+            time += Time.deltaTime;
             Timeline.SignalReceiver.Emit(this, from, Math.Min(time, duration));
-            if (time < duration) return;
-            if (extrapolationMode == DirectorWrapMode.Loop && duration > 0) time %= duration;
-            else if (extrapolationMode == DirectorWrapMode.Hold) time = duration;
-            else Stop();
+            if (time >= duration) Stop();
         }
-        internal override void OnDisableInternal() { if (m_State == PlayState.Playing) Stop(); }
+        internal override void OnDisableInternal() => Stop();
     }
 }
 
@@ -164,7 +155,6 @@ namespace UnityEngine.Animations
         Playable m_Playable;
         public static AnimationClipPlayable Create(PlayableGraph graph, AnimationClip clip) => new AnimationClipPlayable { m_Playable = graph.Add(clip) };
         public static implicit operator Playable(AnimationClipPlayable p) => p.m_Playable;
-        public AnimationClip GetAnimationClip() => m_Playable.m_Node?.data as AnimationClip;
     }
 
     public struct AnimationPlayableOutput
@@ -173,6 +163,5 @@ namespace UnityEngine.Animations
         public Animator target { get; private set; }
         public static AnimationPlayableOutput Create(PlayableGraph graph, string name, Animator target) => new AnimationPlayableOutput { target = target };
         public void SetSourcePlayable(Playable value) => m_Source = value;
-        public Playable GetSourcePlayable() => m_Source;
     }
 }

@@ -9,12 +9,6 @@ namespace UnityEngine.Timeline
 {
     [AttributeUsage(AttributeTargets.Class)]
     public class TrackBindingTypeAttribute : Attribute { public readonly Type type; public TrackBindingTypeAttribute(Type type) { this.type = type; } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class TrackClipTypeAttribute : Attribute { public readonly Type inspectedType; public TrackClipTypeAttribute(Type clipClass) { inspectedType = clipClass; } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public class TrackColorAttribute : Attribute { public TrackColorAttribute(float r, float g, float b) { } }
-    [Flags] public enum ClipCaps { None = 0, Looping = 1, Extrapolation = 2, ClipIn = 4, SpeedMultiplier = 8, Blending = 16, All = ~None }
-    public interface ITimelineClipAsset { ClipCaps clipCaps { get; } }
 
     public class TimelineAsset : PlayableAsset
     {
@@ -50,7 +44,6 @@ namespace UnityEngine.Timeline
         internal List<IMarker> m_Markers = new List<IMarker>();
 
         public IEnumerable<TimelineClip> GetClips() => m_Clips;
-        public IEnumerable<IMarker> GetMarkers() => m_Markers;
         public TimelineClip CreateClip<T>() where T : ScriptableObject, IPlayableAsset
         {
             var c = new TimelineClip { asset = CreateInstance<T>(), displayName = typeof(T).Name, start = End };
@@ -72,6 +65,7 @@ namespace UnityEngine.Timeline
             get { yield return new PlayableBinding(name, this, ((TrackBindingTypeAttribute)Attribute.GetCustomAttribute(GetType(), typeof(TrackBindingTypeAttribute)))?.type); }
         }
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner) => graph.Add(this);
+        public virtual Playable CreateTrackMixer(PlayableGraph graph, GameObject go, int inputCount) => graph.Add(this);
     }
 
     [TrackBindingType(typeof(Animator))] public class AnimationTrack : TrackAsset { }
@@ -94,7 +88,6 @@ namespace UnityEngine.Timeline
     {
         readonly List<(SignalAsset signal, UnityEvent reaction)> m_Reactions = new List<(SignalAsset, UnityEvent)>();
         public void AddReaction(SignalAsset asset, UnityEvent reaction) => m_Reactions.Add((asset, reaction));
-        public UnityEvent GetReaction(SignalAsset key) => m_Reactions.FirstOrDefault(r => r.signal == key).reaction;
 
         /// <summary>Signals whose time lies in (from, to] go to the receivers on the director's object and on the track's bound object.</summary>
         internal static void Emit(PlayableDirector director, double from, double to)

@@ -59,12 +59,11 @@ namespace UnityEngine
     public struct AudioConfiguration
     {
         public AudioSpeakerMode speakerMode;
-        public int sampleRate;
     }
 
     public static class AudioSettings
     {
-        static AudioConfiguration s_Config = new AudioConfiguration { speakerMode = AudioSpeakerMode.Stereo, sampleRate = 48000 };
+        static AudioConfiguration s_Config = new AudioConfiguration { speakerMode = AudioSpeakerMode.Stereo };
         public static AudioConfiguration GetConfiguration() => s_Config;
         public static bool Reset(AudioConfiguration config) { s_Config = config; return true; }
     }

@@ -53,7 +53,6 @@ namespace UnityEngine
             if (subMeshCount <= submesh) subMeshCount = submesh + 1;
             m_SubMeshes[submesh] = (int[])tris.Clone();
         }
-        public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
         // Bounds follow the vertices; normals and tangents are not kept.
         public void RecalculateBounds() { }
         public void RecalculateNormals() { }

@@ -35,7 +35,6 @@ namespace UnityEngine.U2D
         List<Sprite> m_Sprites = new List<Sprite>();
         /// <summary>Stand-in entry (no atlas assets exist): an atlas holding these sprites, found by name.</summary>
         public SpriteAtlas(params Sprite[] sprites) { m_Sprites.AddRange(sprites); }
-        public int spriteCount => m_Sprites.Count;
         /// <summary>A clone of the packed sprite, as in Unity; null if the atlas has none of that name.</summary>
         public Sprite GetSprite(string name)
         {
