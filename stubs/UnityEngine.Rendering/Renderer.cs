@@ -1,5 +1,6 @@
-// Stand-in for Unity's Renderer, MeshRenderer, SkinnedMeshRenderer and SpriteRenderer (UnityEngine.CoreModule): they keep materials and settings, draw nothing.
+// Stand-in for Unity's Renderer, MeshRenderer, SkinnedMeshRenderer, SpriteRenderer and LineRenderer (UnityEngine.CoreModule): they keep materials and settings, draw nothing.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -7,7 +8,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
-        [NonSerialized] bool[] m_Own = new bool[0];
+        [NonSerialized] HashSet<Material> m_Instances;
         MaterialPropertyBlock m_Block;
 
         public bool enabled { get; set; } = true;
@@ -39,9 +40,9 @@ namespace UnityEngine
         public Material[] sharedMaterials
         {
             get => (Material[])m_Materials.Clone();
-            set { m_Materials = (Material[])(value ?? new Material[0]).Clone(); m_Own = new bool[m_Materials.Length]; }
+            set => m_Materials = (Material[])(value ?? new Material[0]).Clone();
         }
-        /// <summary>As in Unity, reading gives this renderer its own copies of its shared materials.</summary>
+        /// <summary>As in Unity, reading gives this renderer its own copies of the materials it did not copy yet.</summary>
         public Material material
         {
             get => m_Materials.Length > 0 ? Own(0) : null;
@@ -54,9 +55,11 @@ namespace UnityEngine
         }
         Material Own(int i)
         {
-            if (m_Own.Length != m_Materials.Length) Array.Resize(ref m_Own, m_Materials.Length);
-            if (!m_Own[i] && m_Materials[i] != null) { m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" }; m_Own[i] = true; }
-            return m_Materials[i];
+            var m = m_Materials[i];
+            m_Instances ??= new HashSet<Material>();
+            if (m == null || m_Instances.Contains(m)) return m;
+            m_Instances.Add(m = m_Materials[i] = new Material(m) { name = m.name + " (Instance)" });
+            return m;
         }
 
         public void GetPropertyBlock(MaterialPropertyBlock properties)
@@ -80,6 +83,19 @@ namespace UnityEngine
         public override Bounds bounds => sharedMesh != null ? WorldBounds(sharedMesh.bounds) : new Bounds(transform.position, Vector3.zero);
         /// <summary>No skinning here: the baked mesh is a copy of the shared mesh.</summary>
         public void BakeMesh(Mesh mesh) { if (sharedMesh != null) mesh.CopyData(sharedMesh); }
+    }
+
+    public sealed class LineRenderer : Renderer
+    {
+        Vector3[] m_Positions = new Vector3[0];
+        public float startWidth { get; set; } = 1f;
+        public float endWidth { get; set; } = 1f;
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, Math.Max(0, value)); }
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
+        public Vector3 GetPosition(int index) => m_Positions[index];
+        /// <summary>Sets up to positionCount points, as in Unity.</summary>
+        public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
+        public int GetPositions(Vector3[] positions) { int n = Math.Min(positions.Length, m_Positions.Length); Array.Copy(m_Positions, positions, n); return n; }
     }
 
     public sealed class SpriteRenderer : Renderer
