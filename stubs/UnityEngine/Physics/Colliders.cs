@@ -80,6 +80,7 @@ namespace UnityEngine
     public partial class MeshCollider : Collider
     {
         public bool convex { get; set; }
+        public Mesh sharedMesh { get; set; }
     }
 
     public class CharacterController : Collider

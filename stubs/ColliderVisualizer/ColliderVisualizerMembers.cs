@@ -1,4 +1,4 @@
-// Stand-in for HC.Debug's ColliderVisualizer: the member that needs UnityEngine.Collider (rename to .cs once Collider exists).
+// Stand-in for HC.Debug's ColliderVisualizer: the member that needs UnityEngine.Collider.
 using UnityEngine;
 
 namespace HC.Debug

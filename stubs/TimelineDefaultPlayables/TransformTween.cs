@@ -1,4 +1,4 @@
-// Stand-in for the Timeline "Default Playables" sample's TransformTweenClip and TransformTweenTrack (rename to .cs once UnityEngine.Timeline/Playables exist).
+// Stand-in for the Timeline "Default Playables" sample's TransformTweenClip and TransformTweenTrack.
 using System;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -16,6 +16,8 @@ public class TransformTweenClip : PlayableAsset
     public bool tweenRotation = true;
     public TweenType tweenType;
     public AnimationCurve customCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+
+    public override Playable CreatePlayable(PlayableGraph graph, GameObject owner) => graph.Add(this);
 }
 
 /// <summary>The track holding TransformTweenClips; it binds a Transform.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Easy Decal's EasyDecal: the member that needs UnityEngine.Renderer (rename to .cs once Renderer exists).
+// Stand-in for Easy Decal's EasyDecal: the member that needs UnityEngine.Renderer.
 using UnityEngine;
 
 namespace ch.sycoforge.Decal

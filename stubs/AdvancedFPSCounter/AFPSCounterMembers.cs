@@ -1,4 +1,4 @@
-// Stand-in for CodeStage's Advanced FPS Counter: the member that needs UnityEngine.FontStyle (rename to .cs once FontStyle exists).
+// Stand-in for CodeStage's Advanced FPS Counter: the member that needs UnityEngine.FontStyle.
 using UnityEngine;
 
 namespace CodeStage.AdvancedFPSCounter
