@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Quabetro.GameMapScene;
-using IllusionScene;
-using Toybox.Projectile;
 using UnityEngine;
 using Utage;
-using Views.Battle.Domain.Attacks;
 
 namespace ProjectileSkillInfo
 {

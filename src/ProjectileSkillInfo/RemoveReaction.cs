@@ -1,10 +1,6 @@
-using Quabetro.GameMapScene;
-using IllusionScene;
-using Toybox.Projectile;
 using Game;
 using UnityEngine;
 using Utage;
-using Views.Battle.Domain.Attacks;
 
 namespace ProjectileSkillInfo
 {
