@@ -29,5 +29,10 @@ namespace Quabetro.CameraSystem
         /// デバッグ、フリールック
         /// </summary>
         DebugFreeLook,
+        /// <summary>
+        /// A camera held on one figure. None of this type is set up; EmoteMessagePool stops
+        /// following while it is active.
+        /// </summary>
+        Figure,
     }
 }

@@ -54,7 +54,7 @@ namespace Views.FigureUi.FigureTextMessageView
         /// </summary>
         private bool needKeepUpdatePosition_ =>
             GameManager.CameraHandler.PlayerCamera.CameraDriver.CurrentCMCameraInfo.CMCameraType
-                != CameraCM.CMCameraInfo.CMCameraTypeMaster.Figure;
+                != Quabetro.CameraSystem.CinemachineCameraTypes.Figure;
         
         
         private void Update()
