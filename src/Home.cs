@@ -70,7 +70,7 @@ public class Home : BaseViewModel
         };
         foreach (var item in items)
         {
-            (player.Inventory.ItemBox as Game.ItemBoxData).AddItem(item, 1);    
+            (player.Inventory.ItemBox as Game.ItemBox).AddItem(item, 1);    
         }
 
         // パーティメンバー作成

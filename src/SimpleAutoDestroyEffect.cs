@@ -56,9 +56,9 @@ public class SimpleAutoDestroyEffect : MonoBehaviour
     {
         if (DestroyMethod == null)
         {
-            // Default disposal returns the object through Fendelix.Release; a handler assigned
+            // Default disposal returns the object through Toybox.Release; a handler assigned
             // before Start is kept.
-            this.DestroyMethod = Fendelix.Release;
+            this.DestroyMethod = Toybox.Release;
         }
     }
 

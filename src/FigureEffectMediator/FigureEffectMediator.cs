@@ -1,5 +1,6 @@
 using CharacterSystem;
 using Common;
+using FigureEffectMediator.ConditionImplement;
 using FigureEffectMediator.ProcessImplement;
 using NaughtyAttributes;
 using System.Collections.Generic;
