@@ -1,0 +1,233 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Cysharp.Threading.Tasks;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+namespace RenriRia.AddressableAssets
+{
+    /// <summary>
+    /// The asset loader behind Toybox. No assets are shipped, so a key gives:
+    /// - a prefab registered by the host (Register), else a blank placeholder prefab: a GameObject named by the
+    ///   key's last segment, carrying the game's component class of that name if there is one (and the
+    ///   component a caller asks for), whose null serialized references to GameObjects/components are filled
+    ///   with blank child objects of those types and whose null serialized data (strings, lists, arrays,
+    ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
+    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
+    /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes.
+    /// Scenes are the ones the host registers with SceneManager.Register(key, build).
+    /// </summary>
+    public class Addressables
+    {
+        const int FillDepth = 2;
+        static readonly Dictionary<string, Func<GameObject>> factories_ = new Dictionary<string, Func<GameObject>>();
+        static readonly Dictionary<string, Object> assets_ = new Dictionary<string, Object>();
+        static Dictionary<string, Type> classes_;
+        static readonly Dictionary<Type, Type> concretes_ = new Dictionary<Type, Type>();
+        static GameObject holder_;
+
+        static Addressables()
+        {
+            // The scenario player (ScenarioPlayer.Reload) needs the engine on the Utage prefab.
+            Register("Utage/Utage", () => new GameObject("Utage", typeof(Utage.AdvEngine)));
+        }
+
+        /// <summary>
+        /// Lets the host give a real prefab for a key. The factory runs once, on the first load; its object
+        /// becomes the prefab asset (build it inactive to keep its components asleep until copied).
+        /// </summary>
+        public static void Register(string key, Func<GameObject> factory)
+        {
+            factories_[key] = factory;
+            assets_.Remove(key);
+        }
+
+        public static void Release(GameObject obj)
+        {
+            if (obj) Object.Destroy(obj);
+        }
+
+#pragma warning disable 1998
+        public async UniTask<GameObject> Create(string key, CancellationToken token, Transform parent = null)
+        {
+            token.ThrowIfCancellationRequested();
+            return Object.Instantiate(prefab(key, null), parent);
+        }
+
+        public async UniTask<T> Create<T>(string key, CancellationToken token, Transform parent = null) where T : Component
+        {
+            token.ThrowIfCancellationRequested();
+            return Object.Instantiate(prefab(key, typeof(T)), parent).GetComponent<T>();
+        }
+
+        public async UniTask<T> LoadAsync<T>(string key, CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+            return Load<T>(key);
+        }
+
+        public async UniTask<IList<T>> LoadAssets<T>(IEnumerable<string> keys, CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+            return keys.Select(Load<T>).ToList();
+        }
+
+        /// <summary>No asset carries a label.</summary>
+        public async UniTask<IList<T>> LoadAssetsByLabel<T>(string label, CancellationToken token)
+        {
+            token.ThrowIfCancellationRequested();
+            return new List<T>();
+        }
+#pragma warning restore 1998
+
+        public UniTask<IList<T>> LoadAssetsByLabelOneByOne<T>(string label, CancellationToken token) => LoadAssetsByLabel<T>(label, token);
+
+        public T Load<T>(string key)
+        {
+            var t = typeof(T);
+            if (t == typeof(GameObject)) return (T)(object)prefab(key, null);
+            if (typeof(Component).IsAssignableFrom(t)) return (T)(object)prefab(key, t).GetComponent(t);
+            if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract) return default;
+            if (!assets_.TryGetValue(key + "\n" + t.FullName, out var asset))
+            {
+                asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
+                    : t == typeof(TextAsset) ? new TextAsset() : null;
+                if (asset) asset.name = lastSegment(key);
+                assets_[key + "\n" + t.FullName] = asset;
+            }
+            return asset is T a ? a : default;
+        }
+
+        /// <summary>
+        /// Loads the scene that the host registered under the key (SceneManager.Register); the default scene
+        /// when there is none (the load error is logged).
+        /// </summary>
+        public async UniTask<Scene> LoadScene(string key, CancellationToken token, LoadSceneMode mode, bool activate, int priority)
+        {
+            Scene loaded = default;
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> onLoaded = (s, m) => { if (s.name == key) loaded = s; };
+            SceneManager.sceneLoaded += onLoaded;
+            try
+            {
+                SceneManager.LoadScene(key, mode);
+                for (int i = 0; i < 2 && !loaded.IsValid(); i++) await UniTask.NextFrame(PlayerLoopTiming.Update, token);
+            }
+            finally { SceneManager.sceneLoaded -= onLoaded; }
+            return loaded;
+        }
+
+        static string lastSegment(string key) => key.Substring(key.LastIndexOf('/') + 1);
+
+        /// <summary>The prefab asset of the key, with a component of type need (if given) on its root.</summary>
+        static GameObject prefab(string key, Type need)
+        {
+            if (!(assets_.TryGetValue(key, out var asset) && asset is GameObject go && go))
+            {
+                if (!holder_)
+                {
+                    holder_ = new GameObject("Addressables");
+                    holder_.SetActive(false);
+                    Object.DontDestroyOnLoad(holder_);
+                }
+                if (factories_.TryGetValue(key, out var factory)) go = factory();
+                else
+                {
+                    go = new GameObject(lastSegment(key));
+                    go.transform.SetParent(holder_.transform, false);
+                    var named = classNamed(lastSegment(key));
+                    if (named != null) fill(go.AddComponent(named), 0);
+                }
+                go.transform.SetParent(holder_.transform, false);
+                assets_[key] = go;
+            }
+            if (need != null && need != typeof(GameObject) && go.GetComponent(need) == null && concrete(need) is Type c) fill(go.AddComponent(c), 0);
+            return go;
+        }
+
+        /// <summary>The game's component class with this name (first by full name), or null.</summary>
+        static Type classNamed(string name)
+        {
+            classes_ ??= typeof(Addressables).Assembly.GetTypes()
+                .Where(v => !v.IsAbstract && !v.IsGenericType && typeof(Component).IsAssignableFrom(v))
+                .GroupBy(v => v.Name).ToDictionary(g => g.Key, g => g.OrderBy(v => v.FullName, StringComparer.Ordinal).First());
+            return classes_.TryGetValue(name, out var t) ? t : null;
+        }
+
+        /// <summary>The type itself, or for an abstract one a concrete subclass: one that declares nothing of its own if any, else the first by name.</summary>
+        static Type concrete(Type t)
+        {
+            if (!t.IsAbstract) return t;
+            if (concretes_.TryGetValue(t, out var found)) return found;
+            var subs = new[] { t.Assembly, typeof(Addressables).Assembly }.Distinct().SelectMany(a => a.GetTypes())
+                .Where(v => !v.IsAbstract && !v.IsGenericType && t.IsAssignableFrom(v)).OrderBy(v => v.FullName, StringComparer.Ordinal).ToList();
+            return concretes_[t] = subs.FirstOrDefault(v => v.GetMembers(BindingFlags.DeclaredOnly | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+                       .All(m => m is ConstructorInfo)) ?? subs.FirstOrDefault();
+        }
+
+        static bool serialized(FieldInfo f) => !f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute))
+                                               && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference)));
+
+        /// <summary>Fills the null serialized fields of a component on a placeholder (see the class summary).</summary>
+        static void fill(Component owner, int depth)
+        {
+            if (owner) fillFields(owner, owner.GetType(), owner.transform, depth);
+        }
+
+        static void fillFields(object target, Type type, Transform parent, int depth)
+        {
+            for (var c = type; c != null && c != typeof(MonoBehaviour) && c != typeof(Behaviour) && c != typeof(Component) && c != typeof(object); c = c.BaseType)
+                foreach (var f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!serialized(f)) continue;
+                    var v = f.GetValue(target);
+                    if (v is Object o ? !o : v == null)
+                    {
+                        var blank = value(f.FieldType, f.Name, parent, depth);
+                        if (blank != null) f.SetValue(target, blank);
+                    }
+                }
+        }
+
+        /// <summary>A blank value of a serialized field's type, or null for none (assets, interfaces, too deep).</summary>
+        static object value(Type t, string name, Transform parent, int depth)
+        {
+            if (t == typeof(string)) return "";
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+            {
+                if (depth >= FillDepth || concrete(t) is not Type c) return null;
+                var child = new GameObject(name);
+                child.transform.SetParent(parent, false);
+                if (t == typeof(GameObject)) return child;
+                var component = child.GetComponent(c) ?? child.AddComponent(c);
+                fill(component, depth + 1);
+                return component;
+            }
+            if (t.IsArray && t.GetArrayRank() == 1)
+            {
+                var e = value(t.GetElementType(), name, parent, depth);
+                var array = Array.CreateInstance(t.GetElementType(), e is Object ? 1 : 0);
+                if (e is Object) array.SetValue(e, 0);
+                return array;
+            }
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var list = (IList)Activator.CreateInstance(t);
+                if (value(t.GetGenericArguments()[0], name, parent, depth) is Object e) list.Add(e);
+                return list;
+            }
+            if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                && t.IsDefined(typeof(SerializableAttribute), false) && depth < FillDepth && t.GetConstructor(Type.EmptyTypes) != null)
+            {
+                var data = Activator.CreateInstance(t);
+                fillFields(data, t, parent, depth + 1);
+                return data;
+            }
+            return null;
+        }
+    }
+}
