@@ -1,5 +1,4 @@
-using Quabetro.Middleware.GameMaster;
-using Quabetro.Middleware.GameMaster.Service;
+using static Quabetro.Middleware.GameMaster;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Command;
-using Quabetro.Middleware.GameMaster;
-using Quabetro.Middleware.GameMaster.Service;
+using static Quabetro.Middleware.GameMaster;
 using UnityEngine;
 
 /// <summary>

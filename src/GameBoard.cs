@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Command;
+using Cysharp.Threading.Tasks;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+
+/// <summary>
+/// The scene's view of the board (GameMaster.GameBoard). On CreateMapResponse it builds the floor: a
+/// dungeon stage through the scene's DungeonGenerator, or the map prefab of MapTemplate.Prefab through
+/// Toybox; then Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
+/// before the game start exist. On CreateFigureResponse it creates the figure's model ("Figure/&lt;model&gt;")
+/// with a Figure on it.
+/// </summary>
+public class GameBoard : MonoBehaviour
+{
+    [SerializeField] Quabetro.Dungeon.DungeonGenerator dungeonGenerator_;
+
+    readonly Dictionary<int, Figure> figures_ = new Dictionary<int, Figure>();
+    readonly Subject<IReadOnlyFigure> onCreatePlayer_ = new Subject<IReadOnlyFigure>();
+
+    public IReadOnlyMap Map { get; private set; }
+
+    public IObservable<IReadOnlyFigure> OnCreatePlayer => onCreatePlayer_;
+
+    /// <summary>Asks the board (GameBoardManager) to create a figure; its view follows.</summary>
+    public static CreateFigureResponse CreateFigure(CreateFigureCommand command) => GameMaster.GameBoard.CreateFigure(command);
+
+    void Awake()
+    {
+        var token = this.GetCancellationTokenOnDestroy();
+        GameMaster.GameBoard.OnCreateMap.Subscribe(_ => createMap(token).Forget()).AddTo(this);
+        GameMaster.GameBoard.OnCreateFigure.Subscribe(res => createFigure(res, token).Forget()).AddTo(this);
+    }
+
+    public bool TryGetFigure(int figureId, out IReadOnlyFigure figure)
+    {
+        figure = figures_.TryGetValue(figureId, out var f) && f ? f : null;
+        return figure != null;
+    }
+
+    public IReadOnlyFigure GetFigure(int figureId) => TryGetFigure(figureId, out var figure) ? figure : null;
+
+    public UniTask WaitCreateFigure(int figureId, CancellationToken token)
+        => UniTask.WaitUntil(() => figures_.ContainsKey(figureId), cancellationToken: token);
+
+    public UniTask<GameObject> CreateFieldUi(string name)
+        => Toybox.Instance.CreateFieldUi(name, this.GetCancellationTokenOnDestroy(), transform);
+
+    async UniTaskVoid createMap(CancellationToken token)
+    {
+        var model = GameMaster.ReadField.Map;
+        global::Map map;
+        if (string.IsNullOrEmpty(model.Template.Prefab))
+        {
+            var dungeon = dungeonGenerator_ ? dungeonGenerator_ : FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
+            await dungeon.Generate(token, model.TemplateId, model.CurrentStageId, Home.Narrative.GetStoryNodesByMap(model.CurrentStage));
+            // The generated floor lies under the generator, so the map and the marker generator sit on it or above.
+            map = dungeon.GetComponentInParent<global::Map>();
+            if (!map) map = dungeon.gameObject.AddComponent<SimpleMap>();
+        }
+        else
+        {
+            map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
+        }
+        Map = map;
+        await map.Init();
+        var generator = map.GetComponentInParent<MapObjectGenerator>();
+        if (!generator) generator = map.gameObject.AddComponent<MapObjectGenerator>();
+        generator.GenerateObjects();
+        await UniTask.WaitUntil(() => model.FigureCreateCompleted, cancellationToken: token);
+        GameMaster.GameBoard.MapComplete();
+    }
+
+    async UniTaskVoid createFigure(CreateFigureResponse res, CancellationToken token)
+    {
+        var avatar = res.Template.Avatar;
+        var model = await Toybox.Instance.CreateModel(string.IsNullOrEmpty(avatar.Model) ? avatar.AvatarKey : avatar.Model, token);
+        // Built inactive so that the figure is constructed before its Awake/OnEnable, as Zenject injects.
+        model.SetActive(false);
+        model.transform.SetPositionAndRotation(res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()));
+        if (!model.TryGetComponent(out Figure figure)) figure = model.AddComponent<Figure>();
+        figure.Construct(res.FigureViewModel, this);
+        figures_[res.FigureId] = figure;
+        model.SetActive(true);
+        GameMaster.GameBoard.CompletedFigureObjectCreation(res.FigureId);
+        if (res.FigureData.IsPlayer) onCreatePlayer_.OnNext(figure);
+    }
+}
