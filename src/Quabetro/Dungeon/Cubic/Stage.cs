@@ -9,8 +9,7 @@ using UnityEngine;
 using Debug = UnityEngine.Debug;
 
 using Scrmizu;
-using Scrmizu.Extentions;
-using Randomizer = Scrmizu.Services.Randomizer;
+using Randomizer = Quabetro.Randomizer;
 
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.MetaMap;

@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.Profiling;
 using static Quabetro.Dungeon.Cubic.AttachRoomPlacer;
 using static Master.Extension;
-using Blueprint = Quabetro.Dungeon.Cubic.Blueprint;
+using Blueprint = Quabetro.Dungeon.Blueprint;
 using ConnectionType = Master.MapStage.Types.ConnectionType;
 
 namespace Quabetro.Dungeon.Tiled
