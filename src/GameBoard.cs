@@ -56,6 +56,7 @@ public class GameBoard : MonoBehaviour
         if (string.IsNullOrEmpty(model.Template.Prefab))
         {
             var dungeon = dungeonGenerator_ ? dungeonGenerator_ : FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
+            if (!dungeon) throw new InvalidOperationException($"Map {model.TemplateId} is a dungeon, and the scene has no DungeonGenerator.");
             await dungeon.Generate(token, model.TemplateId, model.CurrentStageId, Home.Narrative.GetStoryNodesByMap(model.CurrentStage));
             // The generated floor lies under the generator, so the map and the marker generator sit on it or above.
             map = dungeon.GetComponentInParent<global::Map>();
