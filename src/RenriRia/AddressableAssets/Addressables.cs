@@ -13,7 +13,7 @@ namespace RenriRia.AddressableAssets
 {
     /// <summary>
     /// The asset loader behind Toybox. No assets are shipped, so a key gives:
-    /// - a prefab registered by the host (Register), else a blank placeholder prefab: a GameObject named by the
+    /// - the object the host registers for it (Register), else a blank placeholder prefab: a GameObject named by the
     ///   key's last segment, carrying the game's component class of that name if there is one (and the
     ///   component a caller asks for), whose null serialized references to GameObjects/components are filled
     ///   with blank child objects of those types and whose null serialized data (strings, lists, arrays,
@@ -38,8 +38,8 @@ namespace RenriRia.AddressableAssets
         }
 
         /// <summary>
-        /// Lets the host give a real prefab for a key. The factory runs once, on the first load; its object
-        /// becomes the prefab asset (build it inactive to keep its components asleep until copied).
+        /// Lets the host give the object of a key: the factory makes a fresh one for each Create, and one
+        /// kept as the asset for Load.
         /// </summary>
         public static void Register(string key, Func<GameObject> factory)
         {
@@ -56,13 +56,13 @@ namespace RenriRia.AddressableAssets
         public async UniTask<GameObject> Create(string key, CancellationToken token, Transform parent = null)
         {
             token.ThrowIfCancellationRequested();
-            return Object.Instantiate(prefab(key, null), parent);
+            return instantiate(key, null, parent);
         }
 
         public async UniTask<T> Create<T>(string key, CancellationToken token, Transform parent = null) where T : Component
         {
             token.ThrowIfCancellationRequested();
-            return Object.Instantiate(prefab(key, typeof(T)), parent).GetComponent<T>();
+            return instantiate(key, typeof(T), parent).GetComponent<T>();
         }
 
         public async UniTask<T> LoadAsync<T>(string key, CancellationToken token)
@@ -123,6 +123,20 @@ namespace RenriRia.AddressableAssets
 
         static string lastSegment(string key) => key.Substring(key.LastIndexOf('/') + 1);
 
+        static GameObject instantiate(string key, Type need, Transform parent)
+        {
+            if (!factories_.TryGetValue(key, out var factory)) return Object.Instantiate(prefab(key, need), parent);
+            var go = factory();
+            go.transform.SetParent(parent, false);
+            return ensure(go, need);
+        }
+
+        static GameObject ensure(GameObject go, Type need)
+        {
+            if (need != null && need != typeof(GameObject) && go.GetComponent(need) == null && concrete(need) is Type c) fill(go.AddComponent(c), 0);
+            return go;
+        }
+
         /// <summary>The prefab asset of the key, with a component of type need (if given) on its root.</summary>
         static GameObject prefab(string key, Type need)
         {
@@ -145,8 +159,7 @@ namespace RenriRia.AddressableAssets
                 go.transform.SetParent(holder_.transform, false);
                 assets_[key] = go;
             }
-            if (need != null && need != typeof(GameObject) && go.GetComponent(need) == null && concrete(need) is Type c) fill(go.AddComponent(c), 0);
-            return go;
+            return ensure(go, need);
         }
 
         /// <summary>The game's component class with this name (first by full name), or null.</summary>
