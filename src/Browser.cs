@@ -6,8 +6,8 @@ using Cysharp.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>
-/// A page or modal path is its type name (typeof(T).ToString() or nameof); its prefab is "Ui/" + path, loaded through
-/// Toybox, and the instance gets the type's component if the prefab lacks it. GoTo makes the new page current before
+/// A page or modal path is its type's name, full (typeof(T).ToString()) or short (nameof); its prefab is "Ui/" + the
+/// short name, loaded through Toybox, and the instance gets the type's component if the prefab lacks it. GoTo makes the new page current before
 /// its first await, then runs the old page's exit hooks and the new page's entry hooks, with the IPageListener on the
 /// Browser (if any) around them. Pages are rebuilt on every visit; Back goes to the previous page in the history.
 /// </summary>
@@ -157,7 +157,7 @@ public class Browser : MonoSingleton<Browser>
         var oldLeft = currentLeft_;
         old?.OnSaveState(currentOption_);
 
-        var page = (Page)create(path, type);
+        var page = (Page)create(type);
         page.transform.SetSiblingIndex(0);
         current_ = page;
         currentOption_ = opt;
@@ -204,7 +204,7 @@ public class Browser : MonoSingleton<Browser>
         opt ??= new ModalOption();
         if (opt.CloseWhenShow) CloseAllModal();
 
-        var modal = (Modal)create(path, type);
+        var modal = (Modal)create(type);
         modal.transform.SetAsLastSibling();
         modal.OnClose = new UniTaskCompletionSource<object>();
         modals_.Add(modal);
@@ -235,11 +235,11 @@ public class Browser : MonoSingleton<Browser>
     }
 
     /// <summary>
-    /// Instantiates "Ui/" + path under the canvas and returns its component of the page or modal type.
+    /// Instantiates "Ui/" + the type's name under the canvas and returns its component of that type.
     /// </summary>
-    Component create(string path, Type type)
+    Component create(Type type)
     {
-        var prefab = Toybox.Instance.LoadAsset<GameObject>("Ui/" + path);
+        var prefab = Toybox.Instance.LoadAsset<GameObject>("Ui/" + type.Name);
         GameObject go;
         if (prefab != null)
         {

@@ -23,12 +23,13 @@ public class ResourceCache : MonoSingleton<ResourceCache>
     public static Preloader PreloadResource { get; } = new Preloader();
 
     /// <summary>
-    /// A clone of the registered prefab (inactive, as registered), else of Resources/name; null if neither exists.
-    /// For a component type, the clone's component is returned.
+    /// A clone of the registered prefab (inactive, as registered), else of Resources/name, else of the "Debug/" + name
+    /// prefab through Toybox. For a component type, the clone's component is returned.
     /// </summary>
     public static UniTask<T> Create<T>(string name) where T : Object
     {
         Object source = PreloadResource.Prefabs.TryGetValue(name, out var prefab) && prefab != null ? prefab : Resources.Load<T>(name);
+        if (source == null) source = Toybox.Instance.LoadAsset<GameObject>("Debug/" + name);
         if (source == null)
         {
             Logger.LogWarning($"no resource {name}", nameof(ResourceCache));
