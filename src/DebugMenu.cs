@@ -24,7 +24,7 @@ public class DebugMenu : MonoBehaviour
     public class Level
     {
         public string Title;
-        public List<string> Names;
+        public IReadOnlyList<string> Names;
         internal Action<int> OnSelect;
     }
 
@@ -72,7 +72,7 @@ public class DebugMenu : MonoBehaviour
     /// <summary>
     /// Shows names as a new level; choosing entry i calls onSelect(i). The level stays open until closed.
     /// </summary>
-    public static void OpenTree(string title, List<string> names, Action<int> onSelect)
+    public static void OpenTree(string title, IReadOnlyList<string> names, Action<int> onSelect)
     {
         var menu = Instance;
         menu.levels_.Add(new Level { Title = title, Names = names, OnSelect = onSelect });

@@ -22,6 +22,24 @@ namespace Scrmizu
         private readonly List<object> itemData_ = new List<object>();
         private readonly List<IInfiniteScrollItem> items_ = new List<IInfiniteScrollItem>();
 
+        public int Count => itemData_.Count;
+
+        /// <summary>
+        /// The entry at the top of the view.
+        /// </summary>
+        public int CurrentItemIndex { get; private set; }
+
+        /// <summary>
+        /// Scrolls the content so that entry index is at the top (items are as high as the template).
+        /// </summary>
+        public void MovePositionAt(int index)
+        {
+            CurrentItemIndex = Mathf.Clamp(index, 0, Mathf.Max(0, Count - 1));
+            var height = template().transform is RectTransform rect ? rect.sizeDelta.y : 0f;
+            var root = content;
+            if (root != null) root.anchoredPosition = new Vector2(root.anchoredPosition.x, CurrentItemIndex * height);
+        }
+
         public void AddItemData(object data)
         {
             itemData_.Add(data);
