@@ -18,7 +18,6 @@ using static EventExtensions;
 using UniRx;
 using NaughtyAttributes;
 
-using static AppUtil.PrefsKey.AppPrefs;
 using Game.Front;
 using Game.Front.Util;
 using static Game.ModeType;

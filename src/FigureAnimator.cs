@@ -14,7 +14,6 @@ using Master;
 using UnityEngine;
 using UnityEngine.Profiling;
 using UniRx;
-using Logger = Quabetro.Utility.Logger;
 
 /// <summary>
 /// Turns figure model changes and command responses into animator calls, and publishes its own

@@ -4,7 +4,6 @@ using Game;
 using UnityEngine;
 using UnityEngine.Profiling;
 using Zenject;
-using Logger = Quabetro.Utility.Logger;
 
 /// <summary>
 /// 管理するな

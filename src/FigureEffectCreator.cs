@@ -8,7 +8,6 @@ using System;
 using System.Threading;
 using UnityEngine.Animations;
 using Quabetro.Middleware;
-using Logger = Lib.LoggingSystem.Logger;
 using Profiler = UnityEngine.Profiling.Profiler;
 
 public class FigureEffectCreator : FigureCommandResponseHandler

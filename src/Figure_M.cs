@@ -471,7 +471,7 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     private async UniTaskVoid onCollaboEnd(CollaboEndEventResponse res)
     {
         if(GameMaster.ReadField.TryGetCollaboSession(res.OwnerFigureId, out var session)){
-            if(session.EndType == Command.CollaboEndType.Drop && session.EndDelayFrame > 0){
+            if(session.EndType == CollaboSession.EndTypes.End && session.EndDelayFrame > 0){
                 // A drop-type end waits the configured number of fixed-update frames before
                 // release.
                 await UniTask.DelayFrame(session.EndDelayFrame, PlayerLoopTiming.FixedUpdate);

@@ -84,7 +84,7 @@ public class GetItemMessagePlayer
             return true;
         }
         //ポーション以外でレア度が一般より高く初取得の場合はアイテム詳細
-        if (res.ItemTemplate.GetRarityRank() > EnhanceItemRarityRank.Normal && res.FirstAcquisition)
+        if (res.ItemTemplate.GetRarityRank() > RarityRank.Common && res.FirstAcquisition)
         {
             return true;
         }

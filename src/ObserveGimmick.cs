@@ -154,7 +154,7 @@ public class ObserveGimmickOld : BaseGimmick
             MoveCameraToPoint.CalculateMoveToPosition(figure.Transform, FaceDirection == Direction.Front, out var value);
             // ActionPoint is replaced by the created camera's action, or set to null when the
             // camera setting is missing.
-            ActionPoint = await moveCamera(value.position, figure.Transform, value.isLocalPosition);
+            ActionPoint = await moveCamera(value.position, figure.Transform, value.fixLook);
         }
 
         ActionPoint?.PlayEvent();
@@ -232,7 +232,7 @@ public class ObserveGimmickWithViewSpot : ObserveGimmickStaging
         if (observeGimmick.OnObserveParamSetting.MoveCameraToPoint != null)
         {
             observeGimmick.OnObserveParamSetting.MoveCameraToPoint.CalculateMoveToPosition(figure.Transform, observeGimmick.ObjectParamSetting.FaceDirection == ObserveGimmick.Direction.Front, out var value);
-            observeGimmick.OnObserveParamSetting.ActionPoint = await observeGimmick.MoveCamera(value.position, figure.Transform, value.isLocalPosition);
+            observeGimmick.OnObserveParamSetting.ActionPoint = await observeGimmick.MoveCamera(value.position, figure.Transform, value.fixLook);
         }
         
         observeGimmick.OnObserveParamSetting.ActionPoint?.PlayEvent();
@@ -257,7 +257,7 @@ public class ObserveGimmickWithWindow : ObserveGimmickStaging
         if (observeGimmick.OnObserveParamSetting.MoveCameraToPoint != null)
         {
             observeGimmick.OnObserveParamSetting.MoveCameraToPoint.CalculateMoveToPosition(figure.Transform, observeGimmick.ObjectParamSetting.FaceDirection == ObserveGimmick.Direction.Front, out var value);
-            observeGimmick.OnObserveParamSetting.ActionPoint = await observeGimmick.MoveCamera(value.position, figure.Transform, value.isLocalPosition);
+            observeGimmick.OnObserveParamSetting.ActionPoint = await observeGimmick.MoveCamera(value.position, figure.Transform, value.fixLook);
         }
 
         observeGimmick.OnObserveParamSetting.ActionPoint?.PlayEvent();

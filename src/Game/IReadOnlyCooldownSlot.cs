@@ -27,7 +27,7 @@ namespace Game
         /// included, checks the common skill slots.
         /// </summary>
         bool HasEmpty( string key ) => key switch {
-            GameDefine.WeaponSkill1Key => IsEmptyWeaponSkill,
+            CombatActionData.WEAPON_SKILL_ACTION_KEY => IsEmptyWeaponSkill,
             _                          => IsEmptyCommonSkill,
         };
     }

@@ -164,6 +164,11 @@ namespace Game
 
     public QuabetroVector3 Clone => new QuabetroVector3(X, Y, Z);
 
+    /// <summary>
+    /// This vector taken as forward, turned to the given direction (Direction.GetVector3ByRotateDirection).
+    /// </summary>
+    public QuabetroVector3 GetVector3ByRotateDirection(Directions direction) => Direction.GetVector3ByRotateDirection(this, direction);
+
     public UnityEngine.Vector3 ToUnity() => new UnityEngine.Vector3(X, Y, Z);
 
     public void SetToUnity(ref UnityEngine.Vector3 target)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using static TELSALIA.EffectSystem;
 using UnityEngine;
-using GS.RLD;
+using RLD;
 
 namespace TELSALIA
 {

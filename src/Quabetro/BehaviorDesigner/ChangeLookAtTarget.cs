@@ -4,7 +4,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using RSG;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 
 namespace Quabetro.BehaviorDesigner
 {
@@ -32,7 +31,7 @@ namespace Quabetro.BehaviorDesigner
 
         /// <summary>
         /// When this is CancelForceLook, TargetType is ignored and the look-at is cleared with
-        /// FigureId.None.
+        /// UniqueId.DEFAULT_VALUE (no figure).
         /// </summary>
         public Command.SetLookAtResponse.Types.LookAtSetting Mode;
 
@@ -43,7 +42,7 @@ namespace Quabetro.BehaviorDesigner
         {
             if (Mode == Command.SetLookAtResponse.Types.LookAtSetting.CancelForceLook)
             {
-                figureViewModel_.UpdateLookAtTarget(FigureId.None, Mode);
+                figureViewModel_.UpdateLookAtTarget(UniqueId.DEFAULT_VALUE, Mode);
             }
             else
             {

@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon
     /// Lottery box whose draws are weighted, and each drawn item is removed so it can't be drawn
     /// again.
     /// </summary>
-    public class WeightedLotteryBox<T> : LotteryBox<T>
+    public class WeightedLotteryBox<T> : LotteryBox<T>, IWeightedLotteryBox<T>
     {
         private readonly List<(T item, int weight)> lotWeight_;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Quabetro.Dungeon.Tiled;
-using Logger = Quabetro.Dungeon.Tiled.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 using Rect = Quabetro.Dungeon.Tiled.Rect;
 
 namespace Quabetro.Dungeon.Patterned

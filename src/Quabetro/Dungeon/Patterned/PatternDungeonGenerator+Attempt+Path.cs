@@ -3,7 +3,7 @@ using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.Enums;
 using UnityEngine;
 using static Constant;
-using Logger = Quabetro.Dungeon.Tiled.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Patterned
 {

@@ -9,7 +9,7 @@ using static Constant;
 using Quabetro.Dungeon.Tiled.Enums;
 using Quabetro.Dungeon.Tiled.Extras;
 using Object = System.Object;
-using Logger = Quabetro.Dungeon.Tiled.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Patterned
 {

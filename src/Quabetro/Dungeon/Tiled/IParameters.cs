@@ -6,6 +6,7 @@ using Quabetro.Gimmick;
 using RenriRia;
 using UnityEngine;
 using Random = System.Random;
+using Math = System.Math;
 
 namespace Quabetro.Dungeon.Tiled
 {

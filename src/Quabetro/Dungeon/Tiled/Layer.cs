@@ -8,7 +8,7 @@ using Quabetro.Dungeon.Theme.ObjectData;
 using Quabetro.Dungeon.Tiled.Enums;
 using Quabetro.Dungeon.Tiled.MetaMap;
 using UnityEngine;
-using Logger = Macro.Platform.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 using Object = UnityEngine.Object;
 
 namespace Quabetro.Dungeon.Tiled

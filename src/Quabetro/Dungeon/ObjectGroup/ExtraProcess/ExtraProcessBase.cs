@@ -79,7 +79,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
         {
             if(GroupPoint == null)
             {
-                SCrmizu.Logger.Log($"[{name}::ExtraProcessHelper] GroupPointは設定されていませんので、拡張プロセスの処理が中止しました ", "ExtraProcessHelper");
+                global::Logger.Log($"[{name}::ExtraProcessHelper] GroupPointは設定されていませんので、拡張プロセスの処理が中止しました ", "ExtraProcessHelper");
                 return;
             }
 
@@ -92,7 +92,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
             }
             else
 			{
-                SCrmizu.Logger.Log($"[{name}::ExtraProcessHelper] 指定の処理 ({extraProcessCommand})　のCommandが見つかりませんでした! ", "ExtraProcessHelper");
+                global::Logger.Log($"[{name}::ExtraProcessHelper] 指定の処理 ({extraProcessCommand})　のCommandが見つかりませんでした! ", "ExtraProcessHelper");
             }
         }
 
@@ -100,7 +100,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
         {
             if (GroupPoint == null)
             {
-                SCrmizu.Logger.Log($"[{name}::ExtraProcessHelper] GroupPointは設定されていませんので、拡張プロセスの処理が中止しました ", "ExtraProcessHelper");
+                global::Logger.Log($"[{name}::ExtraProcessHelper] GroupPointは設定されていませんので、拡張プロセスの処理が中止しました ", "ExtraProcessHelper");
                 return;
             }
 
@@ -112,7 +112,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
             }
             else
             {
-                SCrmizu.Logger.Log($"[{name}::ExtraProcessHelper] 指定の処理 ({extraProcessCommand})　のCommandが見つかりませんでした! ", "ExtraProcessHelper");
+                global::Logger.Log($"[{name}::ExtraProcessHelper] 指定の処理 ({extraProcessCommand})　のCommandが見つかりませんでした! ", "ExtraProcessHelper");
             }
         }
     }

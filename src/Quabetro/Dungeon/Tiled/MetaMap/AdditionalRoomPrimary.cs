@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Quabetro.Dungeon.Tiled.Enums;
 using UnityEngine;
-using Logger = Quabetro.Util.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Tiled.MetaMap
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Logger = Quabetro.Util.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Tiled.MetaMap
 {

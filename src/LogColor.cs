@@ -1,0 +1,8 @@
+/// <summary>
+/// Log channel names, used through nameof.
+/// </summary>
+public enum LogColor
+{
+    FigureWarpMove,
+    RigActiveSetting,
+}
