@@ -45,6 +45,9 @@ public static partial class UnityExtensions
 
     public static T AddComponentSingle<T>(this Component c) where T : Component => c.gameObject.AddComponentSingle<T>();
 
+    public static Component AddComponentSingle(this GameObject g, System.Type type)
+        => g.TryGetComponent(type, out var c) ? c : g.AddComponent(type);
+
     /// <summary>
     /// GetComponent that reports a missing component as an error instead of failing later.
     /// </summary>
@@ -203,9 +206,11 @@ public static partial class UnityExtensions
     public static Vector3 ToVector3(this Vector2Int v) => new Vector3(v.x, 0, v.y);
 
     /// <summary>
-    /// The tile under a point of the ground plane: (x, z) rounded.
+    /// The ground-plane part (x, z) as a tile: rounded to the nearest, or cut to whole numbers
+    /// when round is false.
     /// </summary>
-    public static Vector2Int ToVector2Int(this Vector3 v) => new Vector2Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.z));
+    public static Vector2Int ToVector2Int(this Vector3 v, bool round = true)
+        => round ? new Vector2Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.z)) : new Vector2Int((int)v.x, (int)v.z);
 
     /// <summary>
     /// Fits size in both directions.

@@ -6,7 +6,6 @@ using Cysharp.Threading.Tasks;
 using NaughtyAttributes;
 using UniRx;
 
-using Common.Singleton;
 
 using Views.Gimmick;
 using Views.Physics.Fragment.RecoveryProperty;
