@@ -41,4 +41,9 @@ public static partial class UnityExtensions
         materials[index] = material;
         renderer.sharedMaterials = materials.ToArray();
     }
+
+    /// <summary>
+    /// The object's LineRenderer (added when missing), for debug lines.
+    /// </summary>
+    public static LineRenderer AddLineRender(GameObject g) => g.AddComponentSingle<LineRenderer>();
 }
