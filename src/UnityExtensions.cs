@@ -206,6 +206,26 @@ public static partial class UnityExtensions
     public static Vector3 ToVector3(this Vector2Int v) => new Vector3(v.x, 0, v.y);
 
     /// <summary>
+    /// The ground-plane part (x, z) of a grid offset.
+    /// </summary>
+    public static Vector2Int ToVector2Int(this Vector3Int v) => new Vector2Int(v.x, v.z);
+
+    /// <summary>
+    /// A grid offset along one ground axis only (x or z); the height may differ.
+    /// </summary>
+    public static bool IsStraight(this Vector3Int v) => (v.x != 0) != (v.z != 0);
+
+    /// <summary>
+    /// A grid offset along both ground axes.
+    /// </summary>
+    public static bool IsDiagonal(this Vector3Int v) => v.x != 0 && v.z != 0;
+
+    /// <summary>
+    /// A grid offset straight up or down.
+    /// </summary>
+    public static bool IsVertical(this Vector3Int v) => v.x == 0 && v.z == 0 && v.y != 0;
+
+    /// <summary>
     /// The ground-plane part (x, z) as a tile: rounded to the nearest, or cut to whole numbers
     /// when round is false.
     /// </summary>
