@@ -1,4 +1,4 @@
-using Game.Story.Types;
+using static Game.Story.Types;
 using Home.Narrative;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Text;
-using TELSALIA.UnityAudioSystem.AudioSystemLib;
 using Cysharp.Threading.Tasks;
 
 public class AudioSystemLibBase : MonoBehaviour, IAudioSystem

@@ -1,4 +1,4 @@
-using TELSALIA.UnityAudioSystem.AudioSystemLib;
+using static TELSALIA.UnityAudioSystem.AudioSystemLib;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Quabetro.Middleware.GameMaster;
 using Game;
 using System.Linq;
 using UniRx;

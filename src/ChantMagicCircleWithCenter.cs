@@ -1,4 +1,3 @@
-using Quabetro.Middleware.GameMaster;
 using Game;
 using NaughtyAttributes;
 using System;

@@ -1,4 +1,3 @@
-using CustomizedButton;
 using Quabetro.Generic;
 using Game;
 using NaughtyAttributes;

@@ -3,7 +3,6 @@ using System.Linq;
 using BrowserUi;
 using BrowserUi.CommonComponent;
 using BrowserUi.Pages.PartySettingPage;
-using CustomizedButton;
 using Cysharp.Threading.Tasks;
 using Quabetro.Generic;
 using Quabetro.Middleware;

@@ -8,7 +8,6 @@ using System.Linq;
 using UnityEngine;
 using Game;
 using Zenject;
-using Command = Game.Command;
 using Pathfinding;
 using Master;
 using Quabetro.Ai;

@@ -675,7 +675,7 @@ public class FigureDebugInfo : FigureCommandResponseHandler
         public void Init(FigureDebugInfo figureDebugInfo, IFigureViewModel figureViewModel)
         {
             // The stream covers every figure, so it is filtered down to this figure's id.
-            FigureAll.OnBeSkillHit
+            Quabetro.Middleware.GameMaster.FigureAll.OnBeSkillHit
                 .Where(res => res.ValidFigureId && figureViewModel.Figure.IsSameFigureId(res.FigureId))
                 .Subscribe(res => lastBeSkillHitResponse_ = res)
                 .AddTo(figureDebugInfo.gameObject);

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UniRx;
 using Cysharp.Threading.Tasks;
-using CharacterSystem.AvatarPartsInfo;
+using static CharacterSystem.AvatarPartsInfo;
 using Command;
 
 /// <summary>

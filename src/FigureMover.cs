@@ -9,7 +9,6 @@ using Quabetro.Util;
 using Quabetro.Middleware;
 using AppUtil = Quabetro.Util.Utils;
 using UnityExtensions = Quabetro.Util.UnityExtensions;
-using NavmeshUtility = Quabetro.Util.Utils.Navmesh;
 using Pathfinding;
 using Pathfinding.RVO;
 using Unity.Mathematics;

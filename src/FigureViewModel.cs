@@ -26,6 +26,7 @@ using Option = Game.DamageOption;
 public class FigureViewModel : BaseViewModel, IFigureViewModel
 {
     public IReadOnlyFigureModel Figure => figure_;    
+    static FigureAll FigureAll => GameMaster.FigureAll;
 
     #region Property
     // 攻撃命令

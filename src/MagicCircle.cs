@@ -1,5 +1,4 @@
 using Command;
-using Quabetro.Middleware.GameMaster;
 using Game;
 using System.Linq;
 using UniRx;

@@ -1,4 +1,4 @@
-using Quabetro.Middleware.GameMaster;
+using static Quabetro.Middleware.GameMaster;
 using Quabetro.Middleware.GameMaster.Service;
 using System.Collections.Generic;
 using System.Linq;

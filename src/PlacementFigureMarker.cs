@@ -1,5 +1,5 @@
 using Command;
-using Quabetro.Middleware.GameMaster;
+using static Quabetro.Middleware.GameMaster;
 using Quabetro.Middleware.GameMaster.Service;
 using UnityEngine;
 

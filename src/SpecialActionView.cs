@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using UniRx;
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
-using Quabetro.Middleware.GameMaster;
+using static Quabetro.Middleware.GameMaster;
 using Game;
 using EquipmentID = Master.EquipmentID;
 using TMPro;
@@ -15,7 +15,6 @@ using UnityEngine.UI;
 using Views.GameResidentUi.SpecialActionView;
 using AssetReferences = Master.AssetReferences;
 using Master;
-using Command = ActionClient.Command;
 
 public class SpecialActionView : MonoBehaviour
 {
@@ -92,7 +91,7 @@ public class SpecialActionView : MonoBehaviour
 
 			// While in combat, or while a countdown is still showing, a request to hide is
 			// ignored, so a running cooldown stays visible after the fight ends.
-			if (Player.Figure.Infight || Progress.gameObject.activeSelf)
+			if (GameMaster.Player.Figure.Infight || Progress.gameObject.activeSelf)
 			{
 				return;
 			}
@@ -175,7 +174,7 @@ public class SpecialActionView : MonoBehaviour
 		{
 			stickArrow_.SetGetArrowAngleFunc(() =>
 			{
-				return -(Player.OnUpdatePartyActionSelect.Value.Angle);
+				return -(GameMaster.Player.OnUpdatePartyActionSelect.Value.Angle);
 			});
 		}
 
@@ -442,7 +441,7 @@ public class SpecialActionView : MonoBehaviour
 				var weaponSkillIcon = await getItemIcon(weaponSkillNode.Context.Icon);
 
 				playerActionSlotList_[0].Set(weaponSkillIcon, weaponSkillNode.Context.Name, weaponSkillNode.Context.CooldownSeconds);
-				playerActionSlotList_[0].Usable = () => Player.Figure.CooldownSlot.IsEmptyWeaponSkill && Player.Figure.IsAlive && !Player.Figure.IsDying;
+				playerActionSlotList_[0].Usable = () => GameMaster.Player.Figure.CooldownSlot.IsEmptyWeaponSkill && GameMaster.Player.Figure.IsAlive && !GameMaster.Player.Figure.IsDying;
 				playerActionSlotList_[0].IdentificationKey = weaponSkillNode.ActionKey;
 				playerActionSlotList_[0].SetEnable(true);
 
@@ -450,7 +449,7 @@ public class SpecialActionView : MonoBehaviour
 				var commonSkillIcon = await getItemIcon(commonSkillNode.Context.Icon);
 
 				playerActionSlotList_[1].Set(commonSkillIcon, commonSkillNode.Context.Name, commonSkillNode.Context.CooldownSeconds);
-				playerActionSlotList_[1].Usable = () => Player.Figure.CooldownSlot.IsEmptyCommonSkill && Player.Figure.IsAlive && !Player.Figure.IsDying;
+				playerActionSlotList_[1].Usable = () => GameMaster.Player.Figure.CooldownSlot.IsEmptyCommonSkill && GameMaster.Player.Figure.IsAlive && !GameMaster.Player.Figure.IsDying;
 				playerActionSlotList_[1].IdentificationKey = commonSkillNode.ActionKey;
 				playerActionSlotList_[1].SetEnable(true);
 
@@ -480,7 +479,7 @@ public class SpecialActionView : MonoBehaviour
 				partyActionSlot_.SetRightStickArrow();
 				// The index comes from the current selection state, so a selection made while
 				// icons were loading is still shown.
-				partyActionSlot_.Select(Player.OnUpdatePartyActionSelect.Value.Index);
+				partyActionSlot_.Select(GameMaster.Player.OnUpdatePartyActionSelect.Value.Index);
 
 				break;
 		}

@@ -1,4 +1,3 @@
-using Quabetro.Middleware.GameMaster;
 
 namespace Game
 {

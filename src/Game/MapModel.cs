@@ -4,10 +4,8 @@ using System.Linq;
 using UniRx;
 using Command;
 using Quabetro.Middleware;
-using Quabetro.Middleware.GameMaster;
 using Google.ProtocolBuffers;
 using Master;
-using ItemBox = Quabetro.Middleware.GameMaster.Player.Figure.Inventory.ItemBox;
 using pb = global::Google.ProtocolBuffers;
 
 namespace Game
@@ -288,7 +286,7 @@ namespace Game
                 var getItem = GetDropItems(lottId)[0];
 
                 // 最大所持数を超えていない場合
-                var isOverPossessItem = ItemBox.HasMaxItemPossess(getItem.TemplateId);
+                var isOverPossessItem = GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(getItem.TemplateId);
                 if (isOverPossessItem) continue;
 
                 // 同じアイテムがある場合
@@ -306,8 +304,8 @@ namespace Game
             // Items at their cap are split off, and each is then swapped for an item of the same
             // rarity and same ItemType. Items already in the list are excluded. If there is no
             // candidate, the slot is dropped, so the result can be shorter than the input.
-            List<DropItemResponse.Types.DropItemInfo> newItems = items.Where(i => !ItemBox.HasMaxItemPossess(i.TemplateId)).ToList();
-            List<DropItemResponse.Types.DropItemInfo> deletedItems = items.Where(i => ItemBox.HasMaxItemPossess(i.TemplateId)).ToList();
+            List<DropItemResponse.Types.DropItemInfo> newItems = items.Where(i => !GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(i.TemplateId)).ToList();
+            List<DropItemResponse.Types.DropItemInfo> deletedItems = items.Where(i => GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(i.TemplateId)).ToList();
 
             // アイテムを更新
             foreach (var info in deletedItems)
@@ -317,7 +315,7 @@ namespace Game
                 var dropItemSets = dropItemLott.GetAvailableItems(rand_)
                     .Select(item => G.FindItemById(item.TemplateId)!)
                     // 被ってるアイテム防止
-                    .Where(i => !ItemBox.HasMaxItemPossess(i.Id))
+                    .Where(i => !GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(i.Id))
                     // レア被りアイテム防止
                     .Where(i => i.Rarity == deletedItem.Rarity)
                     // 武器タイプ被り防止

@@ -1,5 +1,4 @@
 using Game;
-using Home;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -207,8 +206,8 @@ namespace Master {
 
     public string LogDebugInfo3 {
       get {
-        var state = Narrative.Story.GetStoryState(Id);
-        var node = Narrative.Story.GetStoryCurrentNode(Id);
+        var state = Home.Narrative.Story.GetStoryState(Id);
+        var node = Home.Narrative.Story.GetStoryCurrentNode(Id);
         var info = state == Story.Types.State.InProgress ?
             ", " + node.LogHeader : string.Empty;
         return $"状態: {state}{info}";

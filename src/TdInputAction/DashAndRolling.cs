@@ -1,6 +1,5 @@
 using Quabetro.Middleware;
 using Game;
-using Player;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Debug = System.Diagnostics.Debug;

@@ -1,5 +1,5 @@
 using UnityEngine.InputSystem;
-using Player;
+using static Player;
 using Quabetro.Middleware;
 
 namespace TdInputAction

@@ -2,7 +2,6 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using UniRx;
-using FigureAi;
 using System;
 
 namespace Quabetro.BehaviorDesigner

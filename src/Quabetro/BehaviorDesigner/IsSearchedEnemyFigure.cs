@@ -2,7 +2,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using UniRx;
 using BehaviorDesigner.Runtime;
-using FigureAi;
 
 namespace Quabetro.BehaviorDesigner
 {

@@ -1,6 +1,6 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using FigureAi;
+using static FigureAi;
 using UnityEngine;
 
 namespace Quabetro.BehaviorDesigner

@@ -6,7 +6,7 @@ using Quabetro.Middleware.BattleCalculator;
 using NodeGraphProcessor.Examples;
 using UnityEngine;
 using UniRx;
-using FigureAi;
+using static FigureAi;
 using System;
 
 namespace Quabetro.BehaviorDesigner

@@ -1,6 +1,5 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using FigureAi;
 using UnityEngine;
 
 namespace Quabetro.BehaviorDesigner

@@ -1,7 +1,6 @@
 using System;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using FigureAi;
 using UnityEngine;
 
 namespace Quabetro.BehaviorDesigner

@@ -1,7 +1,7 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using FigureAi;
-using Quabetro.Middleware.GameMaster;
+using static FigureAi;
+using static Quabetro.Middleware.GameMaster;
 
 namespace Quabetro.BehaviorDesigner
 {

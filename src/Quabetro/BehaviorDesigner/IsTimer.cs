@@ -3,7 +3,6 @@ using System.Threading;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Cysharp.Threading.Tasks;
-using FigureAi;
 using UnityEngine;
 using Quabetro.Battle;
 using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;

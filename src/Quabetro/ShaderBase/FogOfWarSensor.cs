@@ -1,6 +1,5 @@
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
-using Quabetro.Middleware.GameMaster;
 using Game;
 using System.Collections.Generic;
 using System.Threading;
@@ -203,7 +202,7 @@ namespace Quabetro.ShaderBase
             {
                 // Default rule: shown only when strictly closer to the player than the configured
                 // distance.
-                isVisible = Vector3.Distance(transform.position, Player.Figure.Position.ToUnity()) < G.PlayerConfig.FigureObjectActiveDistanceFromPlayer;
+                isVisible = Vector3.Distance(transform.position, GameMaster.Player.Figure.Position.ToUnity()) < G.PlayerConfig.FigureObjectActiveDistanceFromPlayer;
                 gameObject.SetActiveEx(isVisible);
                 return isVisible;
             }

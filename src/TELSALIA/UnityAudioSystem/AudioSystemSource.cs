@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Audio;
 
-using AudioSystem = global::AudioSystem;
 
 using System.Reflection;
 

@@ -11,7 +11,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem.LowLevel;
 using BrowserUi.Modals;
-using BrowserUi.Modals.DiffInfoModal.DiffInfoView;
+using static BrowserUi.Modals.DiffInfoModal.DiffInfoView;
 using Ui.UiMediator.UiSetting;
 using Object = UnityEngine.Object;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Master;
-using Master.SituationActors.Types;
+using static Master.SituationActors.Types;
 
 namespace Quabetro.Dungeon.Tiled {
     /// <summary>

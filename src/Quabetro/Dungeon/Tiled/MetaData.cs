@@ -5,7 +5,7 @@ using UnityEngine;
 using Cysharp.Threading.Tasks;
 using System.Threading;
 using Master;
-using Master.Extension;
+using static Master.Extension;
 
 namespace Quabetro.Dungeon.Tiled
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Master.SituationActors.Types;
+using static Master.SituationActors.Types;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
@@ -27,7 +27,7 @@ namespace Quabetro.Dungeon.Tiled
       (this as IActor).ActorKey = role.ActorKey;
       (this as IIdentificationTag).SetIdentificationTags(role.Tags);
     }
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // The variant id is one-based, so subtracting one maps id 1 to the first prefab; zero or
       // below clamps to index 0.

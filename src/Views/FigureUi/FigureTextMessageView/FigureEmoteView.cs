@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Command;
 using Cysharp.Threading.Tasks;
-using FigureViewModel;
 using Master;
 using NaughtyAttributes;
 using UniRx;

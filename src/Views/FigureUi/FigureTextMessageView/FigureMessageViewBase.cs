@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FigureViewModel;
 using NaughtyAttributes;
 using UnityEngine;
 using Ui.UiMediator.UiSetting;

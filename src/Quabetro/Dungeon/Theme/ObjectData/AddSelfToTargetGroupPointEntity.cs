@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Quabetro.Dungeon.Tiled;
-using Quabetro.Dungeon.Theme.TileData.TileBase;
+using static Quabetro.Dungeon.Theme.TileData.TileBase;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Theme.ObjectData

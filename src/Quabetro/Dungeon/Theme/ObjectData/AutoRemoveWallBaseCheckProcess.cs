@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Quabetro.Dungeon.Theme.TileData.TileBase;
 using Quabetro.Dungeon.Tiled;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Quabetro.Dungeon.Theme.TileData.TileBase;
 using Quabetro.Dungeon.Tiled;
 using UnityEngine;
 
