@@ -8,7 +8,6 @@ using Quabetro.Middleware;
 using Quabetro.MiniMap;
 using Quabetro.Protocol;
 using Game;
-using Home;
 using Master;
 using NaughtyAttributes;
 using RenriRia;
@@ -71,7 +70,7 @@ public interface IMiniMapIconable
 /// inspector から入力した文字列   →  GimmickKey
 /// Tag「Gimmick」 + InteractionKey  →  GimmickKey (例: GimmickNPCSearch)
 /// </remarks>
-public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, IMessageText, IMiniMapIconable, IReuse
+public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, IMessageText, IMiniMapIconable, Quabetro.Protocol.IReuse
 {
     [BoxGroup("ギミック共通 [パラメータ]"), Label("使用するインタラクション"), Header("指定されている場合、InteractionType の内容が GimmickKey になります")]
     public InteractionEntity.Type InteractionType;
@@ -150,7 +149,7 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
     public UiMapIcon MiniMapIcon { get; set; }
 
     public IMiniMapIconAction MiniMapAction { get; set; }
-    bool IReuse.Reusable { get => OneShot; set => OneShot = !value; }
+    bool Quabetro.Protocol.IReuse.Reusable { get => OneShot; set => OneShot = !value; }
 
     [Inject]
     public void Construct(GameBoard gameBoard)
@@ -298,7 +297,7 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
 
         if (AppUtil.TryGetIdentificationTags(gameObject, out var tags))
         {
-            Narrative.ExecuteEventActGimmick(tags);
+            Home.Narrative.ExecuteEventActGimmick(tags);
         }
 
         // 演出データの処理

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 using Game;
 using Quabetro.Dungeon.Tiled.Enums;
+using Direction = Quabetro.Dungeon.Tiled.Enums.Direction;
 
 namespace Master
 {

@@ -219,12 +219,12 @@ namespace Quabetro.BehaviorDesigner
 
             if (debugShowRay)
             {
-                Debug.DrawRay(centerPos_, end, Color.red);
-                Debug.DrawRay(centerPos_, start, Color.cyan);
-                Debug.DrawRay(transform.position, transform.right * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, -transform.right * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, transform.forward * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, -transform.forward * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(centerPos_, end, Color.red);
+                UnityEngine.Debug.DrawRay(centerPos_, start, Color.cyan);
+                UnityEngine.Debug.DrawRay(transform.position, transform.right * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, -transform.right * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, transform.forward * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, -transform.forward * WallCheckDis, Color.yellow);
             }
         }
 
@@ -240,10 +240,10 @@ namespace Quabetro.BehaviorDesigner
 
             if (debugShowRay)
             {
-                Debug.DrawRay(transform.position, transform.right * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, -transform.right * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, transform.forward * WallCheckDis, Color.yellow);
-                Debug.DrawRay(transform.position, -transform.forward * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, transform.right * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, -transform.right * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, transform.forward * WallCheckDis, Color.yellow);
+                UnityEngine.Debug.DrawRay(transform.position, -transform.forward * WallCheckDis, Color.yellow);
             }
         }
 

@@ -1,6 +1,7 @@
 using BehaviorDesigner.Runtime.Tasks;
 using Game;
 using UnityEngine;
+using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 namespace Quabetro.BehaviorDesigner
 {

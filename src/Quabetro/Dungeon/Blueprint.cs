@@ -151,7 +151,7 @@ namespace Quabetro.Dungeon
 				foreach (var obj in tmx.GetObjects<Object>())
 				{
 					// 必要ないオブジェクトを除外
-					if (obj is Connection || ((obj is FogOfWar || obj is MapUiCurtain) && !param.FogEnabled)) continue;
+					if (obj is Connection || ((obj is Tiled.FogOfWar || obj is MapUiCurtain) && !param.FogEnabled)) continue;
 
 					// 各ステージ固有のオブジェクトにエリア番号を割り当てる
 					if (obj is IAreaId)

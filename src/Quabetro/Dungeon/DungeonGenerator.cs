@@ -432,7 +432,7 @@ namespace Quabetro.Dungeon
                 return;
             uiMap_ = Instantiate(UiMap, Map);
             await uiMap_.Create(token, map, labels_, tmxes);
-            uiMap_.AddSections(sections.Select(v => new Rect
+            uiMap_.AddSections(sections.Select(v => new UnityEngine.Rect
             {
                 position = new Vector2Int((int)v.Position.x, (int)v.Position.z),
                 size = v.Scale,
@@ -526,7 +526,7 @@ namespace Quabetro.Dungeon
 				;
             
 			if (!FogEnabled)
-				objects = objects.Where(v => v is not FogOfWar);
+				objects = objects.Where(v => v is not Tiled.FogOfWar);
 			
 			// In stroll mode Figures with RoleId 0 are dropped, except Start figures.
 			if (StrollMode)
@@ -941,7 +941,7 @@ namespace Quabetro.Dungeon
 			}
 			
 			// Fogの設定からRoomIDとRoomPositionの設定
-			List<RoomInfo> infos = tmx.GetObjects<FogOfWar>()
+			List<RoomInfo> infos = tmx.GetObjects<Tiled.FogOfWar>()
 				.Select(i=> new RoomInfo()
 				{
 					RoomGroupId = i.Id,

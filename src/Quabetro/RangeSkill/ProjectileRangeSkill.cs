@@ -461,7 +461,7 @@ namespace Quabetro.RangeSkill
             // no automatic release path.
             if (ActiveFrame <= 0) return null;
 
-            var frameDestroyInfo = new DelayTimeInfo() {TimeData = new SerializableInterface<IRangeSKillEngineTime>()};
+            var frameDestroyInfo = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.DelayTimeInfo() {TimeData = new SerializableInterface<IRangeSKillEngineTime>()};
             frameDestroyInfo.TimeData.Value = new RangeSkillEngineFrame() {FrameCount = ActiveFrame};
             var release = new ReleaseGameObjectInfo() {Target = new List<GameObject>() {gameObject}};
             return new NodePathInfo(frameDestroyInfo, new INodePathProcessInfo[] {release}) {PathName = "自動削除"};

@@ -4,6 +4,7 @@ using System.Linq;
 using Quabetro.Dungeon.Patterned;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.Enums;
+using Direction = Quabetro.Dungeon.Tiled.Enums.Direction;
 using Enums;
 using Game;
 using UnityEngine;

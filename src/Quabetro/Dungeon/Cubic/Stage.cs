@@ -14,6 +14,7 @@ using Randomizer = Scrmizu.Services.Randomizer;
 
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.MetaMap;
+using TileTypes = Quabetro.Dungeon.Tiled.TileTypes;
 using Quabetro.Dungeon.Tiled.Enums;
 using Object = Quabetro.Dungeon.Tiled.Object;
 using Quabetro.Dungeon.Patterned;

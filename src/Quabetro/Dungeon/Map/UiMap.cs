@@ -333,7 +333,7 @@ namespace Quabetro.Dungeon.Map
                 return (m, sprite);
             }
         }
-        public void AddSections(IEnumerable<Rect> sections)
+        public void AddSections(IEnumerable<UnityEngine.Rect> sections)
         {
             foreach (var section in sections)
             {

@@ -100,7 +100,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// Picks a uniform point inside the rect centred on the position; height is left unchanged.
     /// </summary>
-    public Vector3 GetPosition (Rect rect, Vector3 position)
+    public Vector3 GetPosition (UnityEngine.Rect rect, Vector3 position)
     {
       float x = Randomizer.RandomRange((-rect.width / 2f), (rect.width / 2f));
       float z = Randomizer.RandomRange((-rect.height / 2f), (rect.height / 2f));

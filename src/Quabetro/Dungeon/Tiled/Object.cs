@@ -28,7 +28,7 @@ namespace Quabetro.Dungeon.Tiled
 		public string GroupName { get; set; } = Tmx.DefaultGroup;
 		public string Name = string.Empty;
 
-		protected Rect rect_;
+		protected UnityEngine.Rect rect_;
 		protected Vector3 offset_;      // 四捨五入時の差異
 		protected Vector3 localOffset_;
 		private float rotate_;

@@ -1141,14 +1141,14 @@ namespace Quabetro.Dungeon.Tiled
 
         public void CreateFogOfWarData()
         {
-            List<Rect> fogs = new();
+            List<UnityEngine.Rect> fogs = new();
 
             List<FogOfWar> fowList = new();
 
             // トンネルの設置部分を繋げる
             foreach (Layer layer in Map)
             {
-                Rect area = default;
+                UnityEngine.Rect area = default;
                 // Cells are walked in row-major order, so the running rectangle only grows east
                 // along a row; a cell that cannot extend it closes the current rectangle and
                 // starts a new one-cell rectangle.
@@ -1167,7 +1167,7 @@ namespace Quabetro.Dungeon.Tiled
                             continue;
                     }
 
-                    Rect r = new()
+                    UnityEngine.Rect r = new()
                     {
                         position = new Vector2(i % layer.Width, Mathf.FloorToInt((i - i % layer.Width) / layer.Width)),
                         size = Vector2.one
@@ -1196,7 +1196,7 @@ namespace Quabetro.Dungeon.Tiled
                 {
                     for (int j = i + 1; j < fogs.Count;)
                     {
-                        Rect parent = fogs[i];
+                        UnityEngine.Rect parent = fogs[i];
                         if (canMergeSquare(ref parent, fogs[j]))
                         {
                             fogs[i] = parent;
@@ -1210,17 +1210,17 @@ namespace Quabetro.Dungeon.Tiled
                 }
 
                 // 霧情報
-                List<List<Rect>> grouping = new();
+                List<List<UnityEngine.Rect>> grouping = new();
                 // Each pass pulls one rectangle and gathers every rectangle touching it, directly
                 // or through others, into one group by a breadth-first walk.
                 while (fogs.Count > 0)
                 {
-                    Rect fog = fogs[0];
+                    UnityEngine.Rect fog = fogs[0];
                     fogs.RemoveAt(0);
 
-                    Queue<Rect> queue = new();
+                    Queue<UnityEngine.Rect> queue = new();
                     queue.Enqueue(fog);
-                    List<Rect> parent = new();
+                    List<UnityEngine.Rect> parent = new();
                     while (queue.Count > 0)
                     {
                         fog = queue.Dequeue();
@@ -1243,10 +1243,10 @@ namespace Quabetro.Dungeon.Tiled
                     grouping.Add(parent);
                 }
 
-                foreach (List<Rect> child in grouping)
+                foreach (List<UnityEngine.Rect> child in grouping)
                 {
                     List<Vector2> points = new();
-                    foreach (Rect fog in child)
+                    foreach (UnityEngine.Rect fog in child)
                     {
                         // Points are relative to the group's first rectangle with y negated, so
                         // each rectangle becomes four corners in the mesh's xz plane.
@@ -1286,7 +1286,7 @@ namespace Quabetro.Dungeon.Tiled
             AddObjects(MergeFog(fowList));
 
             // 四角判定
-            bool canMergeSquare(ref Rect parent, Rect target)
+            bool canMergeSquare(ref UnityEngine.Rect parent, UnityEngine.Rect target)
             {
                 // Only a south or east neighbour can be merged, and only when the shared edge is
                 // exactly as long as the parent's, so the result stays a rectangle.
@@ -1485,7 +1485,7 @@ namespace Quabetro.Dungeon.Tiled
         }
 
         /// 方角の判定
-        Direction checkDirection(Rect from, Rect to)
+        Direction checkDirection(UnityEngine.Rect from, UnityEngine.Rect to)
         {
             // yMax は上
             bool south = from.yMax == to.yMin;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Game;
 using Quabetro.Dungeon.Tiled.Enums;
+using Direction = Quabetro.Dungeon.Tiled.Enums.Direction;
 using UnityEngine;
 using System.Xml.Linq;
 

@@ -40,7 +40,7 @@ namespace Views.FigureResponseHandler.FigureWarpMode
 
             // The cast runs along the offset direction for the rolled distance against the field
             // layers only.
-            while (Physics.Raycast(ReferencePosition, info_.OffsetDirection.ToUnity(),
+            while (UnityEngine.Physics.Raycast(ReferencePosition, info_.OffsetDirection.ToUnity(),
                 out var hitInfo, info_.DistanceToPlayer, LayerTagPack.FieldLayerMask))
             {
                 // When field geometry is hit short of the rolled distance, the goal is pulled back

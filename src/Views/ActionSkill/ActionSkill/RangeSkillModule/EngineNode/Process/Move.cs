@@ -80,7 +80,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         private async UniTask correctionRigidGravity(float gravity)
         {
             float upForce = gravity * rigidbody_.mass;
-            Vector3 gravityForce = Physics.gravity * rigidbody_.mass;
+            Vector3 gravityForce = UnityEngine.Physics.gravity * rigidbody_.mass;
             Vector3 force = new Vector3(0, -upForce - gravityForce.y, 0);
             
             while (true)
