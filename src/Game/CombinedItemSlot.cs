@@ -15,7 +15,7 @@ namespace Game
         /// <summary>
         /// EnabledSlots is indexed together with Slots, so both lists must have the same length.
         /// </summary>
-        public IEnumerable<(IEnumerable<IReadOnlyItemData> ItemDatas, bool IsEquipped)> ItemDatas => Slots.Indexed().Select((_, i) => (Slots[i].Items, EnabledSlots[i]));
+        public IEnumerable<(IEnumerable<IReadOnlyItemData> items, bool allEmpty)> ItemDatas => Slots.Indexed().Select((_, i) => (Slots[i].Items, EnabledSlots[i]));
         public IEnumerable<IReadOnlyItemData> Items => Slots.SelectMany(v => v.Items);
 
         public int Index { get; private set; } // 選択中のインデックス

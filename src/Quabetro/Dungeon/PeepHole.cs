@@ -26,7 +26,7 @@ namespace Quabetro.Dungeon
             return Gid == 349 ? Quaternion.Euler(0, 90 + RotateOffset, 0) : Quaternion.Euler(0, RotateOffset, 0);
         }
 
-        public override (GameObject prefab, string error) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             return (palette.Peephole, null);
         }

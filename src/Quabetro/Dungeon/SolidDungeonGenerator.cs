@@ -35,7 +35,7 @@ namespace Quabetro.Dungeon
         /// Returns either a blueprint or an error message; running out of retries throws rather
         /// than returning an error.
         /// </summary>
-        public async UniTask<(Blueprint.Param? param, string error)> GenerateAsync(CancellationToken token, Master.MapStage masterData, IDungeonGenerator.Param param)
+        public async UniTask<(Blueprint.Param?, string)> GenerateAsync(CancellationToken token, Master.MapStage masterData, IDungeonGenerator.Param param)
         {
             // Fails early only when both the plain area list and the area groups are empty.
             if (masterData.AreaIds.Count == 0 && !masterData.AreaGroups.Valid())

@@ -25,7 +25,7 @@ namespace Quabetro.Dungeon.Patterned
         /// </summary>
         public static bool DirectConnectAll;
 
-        public async UniTask<(Blueprint.Param Blueprint, string Message)> GenerateAsync(System.Threading.CancellationToken token,
+        public async UniTask<(Blueprint.Param, string)> GenerateAsync(System.Threading.CancellationToken token,
             Master.MapStage masterData, IDungeonGenerator.Param param)
         {
             // Validation runs once, before the retry loop, since the master data does not change

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
 			alarmTrap.GropuId = PartyId + 1;
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette = null)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
 		{
 			return (Prefab: palette.AlarmToParty, Path: null);
 		}

@@ -21,7 +21,7 @@ namespace Quabetro.Dungeon.Tiled
 			alarmTrap.GroupId = GroupId;
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette = null)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
 		{
 			return (Prefab: null, Path: "Map/Object/002_AlarmTrap");
 		}

@@ -74,7 +74,7 @@ namespace Quabetro.Dungeon.Tiled
 			}
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (Prefab: this?.TryGetObjectFromList(palette.AreaStair), Path: string.Empty);
 		}

@@ -24,7 +24,7 @@ namespace Quabetro.Dungeon.Tiled
 			return true;
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (palette.ArrowTrap, string.Empty);
 		}

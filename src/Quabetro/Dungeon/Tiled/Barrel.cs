@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
 		int Protocol.IItemLot.Lottery { get; set; }
 		int Protocol.IItemLot.Fixed { get; set; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// Id equal to Count still passes this check. The index below is one less than the
 			// chosen value, clamped to 0.

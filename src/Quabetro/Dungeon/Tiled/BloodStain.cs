@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
 		int IVariant.Id { get; set; }
 		Enums.Direction IFilterableByConnection.Dir { get; set; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// Same rule as for barrels: the Id is treated as 1-based and the index is clamped at
 			// 0.

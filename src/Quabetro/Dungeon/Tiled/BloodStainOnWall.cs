@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
 		Enums.Direction IFilterableByConnection.Dir { get; set; }
 		public override bool CanRotate { get; set; } = true;
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (this.GetOrRandom(palette.BloodStainOnWall), string.Empty);
 		}

@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
 		int IMappable.Height => 1;
 		int IVariant.Id { get; set; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// Only 6 m and 8 m lengths have prefabs. Any other length throws with the name,
 			// length, tile type and position.

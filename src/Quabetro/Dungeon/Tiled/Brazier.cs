@@ -28,7 +28,7 @@ namespace Quabetro.Dungeon.Tiled
 			}
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (Prefab: (this as IVariant)?.GetOrRandom(palette.Brazier), Path: string.Empty);
 		}

@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Tiled
 		public int KeyId { get; set; }
 		int IMappable.Height { get; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// The Id is used zero-based here, unlike Barrel, and must be below Count.
 			if ((this as IVariant).Id >= palette.BreakableWall.Count) throw new System.Exception(Game.Marker.D("Id:{0}の破壊できる壁はありません.\n{1}".F((this as IVariant).Id, this)).Text);

@@ -4,7 +4,7 @@ namespace Quabetro.Dungeon.Tiled
 {
 	public class Bridge : Object
 	{
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (Prefab: palette.Bridge, Path: string.Empty);
 		}

@@ -6,7 +6,7 @@ namespace Quabetro.Dungeon.Tiled
 	{
 		int IVariant.Id { get; set; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (Prefab: (this as IVariant).GetOrRandom(palette.Cabinets), Path: string.Empty);
 		}

@@ -16,7 +16,7 @@ namespace Quabetro.Dungeon.Tiled
 		public int VisableRangeDown { get;set; } = -1;
 		public int VisableRangeUp { get;set; } = -1;
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette = null)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
 		{
 			// The Id is zero-based and must be below Count.
 			if ((this as IVariant).Id >= palette.CameraViewSpot.Count) throw new System.Exception(Game.Marker.D($"Id:{(this as IVariant).Id}のオブジェクトはありません.\n{this}").Text);

@@ -12,7 +12,7 @@ namespace Quabetro.Dungeon.Tiled
 		public int Prob { get; set; }
 		int IVariant.Id { get; set; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette = null)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
 		{
 			return (Prefab: (this as IVariant).TryGetObjectFromList(palette.Campfire), Path: string.Empty);
 		}

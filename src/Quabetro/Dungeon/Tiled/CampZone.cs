@@ -5,7 +5,7 @@ namespace Quabetro.Dungeon.Tiled
 {
 	public class CampZone : Object
 	{
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (palette.CampZone, string.Empty);
 		}

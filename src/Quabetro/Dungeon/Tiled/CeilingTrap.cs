@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
 		int IVariant.Id { get; set; }
 		public float Height { get; set; } = Layer.CeilingHeight;
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// The Id is 1-based within Count-1 and clamped at 0, the same rule as Barrel.
 			int index = Mathf.Max(0, (this as IVariant).GetOrRandom(palette.CeilingTrap.Count - 1) - 1);

@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon.Tiled
 		int IVariant.Id { get; set; }
 		List<bool> IVariable.Switches { get; }
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// The range is the full Count, then minus one, clamped at 0.
 			var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.ClimbableObject.Count) - 1);

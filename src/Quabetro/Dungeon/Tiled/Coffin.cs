@@ -22,7 +22,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Id is 1-based: Id 1 picks palette.Coffin[0]. An Id above the palette count throws here,
         /// but Id 0 or below is not checked and fails on the index instead.
         /// </summary>
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             if (((IVariant)this).Id > palette.Coffin.Count)
             {

@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
     {
         int IVariant.Id { get; set; }
         
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // GetOrRandom is given Count - 1 and one is subtracted from the result, clamped at 0
             // so the palette index never goes negative. For example, a result of 1 picks element

@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Tiled
                 
         public HashSet<IObject> References { get; } = new HashSet<IObject>();
         
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return (palette.CollapseWall, string.Empty);
         }

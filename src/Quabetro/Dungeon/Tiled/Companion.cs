@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Tiled
     {
         public int FriendId;
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             // A zero FriendId is only filled in randomly outside play mode. At run time it is
             // expected to be set already, for example by Companions.Filtering, or the switch

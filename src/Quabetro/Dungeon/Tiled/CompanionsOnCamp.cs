@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
     {
         int IVariant.Id { get; set; }
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Id is 1-based. Id 1 maps to palette.CompanionsOnCamp[0].
             if (((IVariant)this).Id > palette.CompanionsOnCamp.Count)

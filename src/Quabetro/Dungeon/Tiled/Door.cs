@@ -176,7 +176,7 @@ namespace Quabetro.Dungeon.Tiled
             }
         }
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Each type exists only in fixed lengths. Normal doors come in 2, 4, 6 and 8, iron
             // fences in 4 and 8, and one-way doors in 6 and 8. Any other length falls through to

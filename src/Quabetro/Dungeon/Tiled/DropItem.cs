@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
         int IItemLot.Lottery { get; set; }
         int IItemLot.Fixed { get; set; }
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette) 
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) 
             => (palette.DropItem, string.Empty);
     }
 }

@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Tiled
 
         void ILinkable.Link(IEnumerable<IObject> objects) => this?.Link(objects, Target);
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette) 
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) 
             => (palette.Elevator, string.Empty);
 
         void ILinkable.Link(GameObject self, Dictionary<Object, GameObject> objects)

@@ -20,7 +20,7 @@ namespace Quabetro.Dungeon.Tiled
             set;
         }
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette) 
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) 
             => (palette.Entrance, string.Empty);
     }
 }

@@ -32,7 +32,7 @@ namespace Quabetro.Dungeon.Tiled
         int IMappable.Height => 0;
         public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile { get; private set; } = new HashSet<KeyValuePair<Layer, Vector2Int>>();
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
             => (palette.EventTriggers[((IVariant)this).Id], null);
 
         public override void Setup(GameObject g)

@@ -9,7 +9,7 @@ namespace Quabetro.Dungeon.Tiled
 
         int IVariant.Id { get; set; }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Only 6 m gates have a prefab; any other length throws with the object's name, tile
             // type and original position.

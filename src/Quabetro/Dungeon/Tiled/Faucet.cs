@@ -44,7 +44,7 @@ namespace Quabetro.Dungeon.Tiled
             return true;
         }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // An Id at or past the palette count throws, while a negative Id is clamped to index 0
             // below.

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Picks the fence prefab through the variant Id, or at random when the Id does not select
         /// one.
         /// </summary>
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) =>
             (((IVariant)this).GetOrRandom(palette.Fence), string.Empty);
     }
 }

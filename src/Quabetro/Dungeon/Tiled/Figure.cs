@@ -96,7 +96,7 @@ namespace Quabetro.Dungeon.Tiled
             return true;
         }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette = null) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null) =>
             (palette.FigureMarker, null);
 
         public override void Setup(GameObject g)

@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Loads its prefab by addressable path rather than from the palette.
         /// </summary>
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette = null) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null) =>
             (null, "Map/Object/001_StoneStatue");
     }
 }

@@ -13,7 +13,7 @@ namespace Quabetro.Dungeon.Tiled
 
         bool IReversible.IsReverse { get; set; }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Only 4 m fireplaces have a prefab; any other length throws.
             return Length switch

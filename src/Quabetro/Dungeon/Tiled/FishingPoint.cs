@@ -19,7 +19,7 @@ namespace Quabetro.Dungeon.Tiled
 
         // ==============================
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) =>
             (palette.FishingPoint, string.Empty);
     }
 }

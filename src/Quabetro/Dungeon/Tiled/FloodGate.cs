@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
 
         float IHeight.Height { get; set; }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) =>
             (palette.FloodGate, string.Empty);
 
         void ILinkable.Link(GameObject self, Dictionary<Object, GameObject> objects)

@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
     {
         public Color Color { get; private set; }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette = null) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null) =>
             (palette.FloorPattern, null);
 
         /// <summary>

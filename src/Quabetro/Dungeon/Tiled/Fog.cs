@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
 
         int IVariant.Id { get; set; }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) =>
             ((this as IVariant)?.TryGetRandomObject(palette.Fog), string.Empty);
 
         public override void Setup(GameObject g)

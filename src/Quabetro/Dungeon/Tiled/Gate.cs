@@ -19,7 +19,7 @@ namespace Quabetro.Dungeon.Tiled
 		//------------------------------------------------------------
 		#region メソッド
 		#region 公開メソッド
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			// Only 2, 4, 6 and 8 m gates have prefabs. Any other length throws, naming the object
 			// and its position.

@@ -12,7 +12,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // GetOrRandom's result is treated as starting at 1, so it is lowered to index from 0.
             var v = ((IVariant)this).GetOrRandom(palette.GodLight.Count) - 1;

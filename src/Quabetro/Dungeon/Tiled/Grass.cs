@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // The fixed path is handed back with the prefab.
             return (palette.Grass, "Map/Object/1000_Grass");

@@ -13,7 +13,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // The variant is treated as starting at 1 and is moved to an index from 0, clamped at
             // 0.

@@ -44,7 +44,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // The check is greater-than, so Id equal to Count passes and the indexing below then
             // goes out of range.

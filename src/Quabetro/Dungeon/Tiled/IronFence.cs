@@ -20,7 +20,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             // Only 4 m and 8 m fences exist; other lengths throw.
             return Length switch

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Picks the ladder prefab that matches the variant id, or a random one.
             return (((IVariant)this).GetOrRandom(palette.Ladder), null);

@@ -14,7 +14,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Picks a landmark prefab by variant id, or a random one.
             return (((IVariant)this).GetOrRandom(palette.LandMarks), string.Empty);

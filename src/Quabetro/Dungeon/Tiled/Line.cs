@@ -27,7 +27,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Equal x and y scale counts as vertical.
         /// </summary>
         public virtual AxisTypes Axis => Scale.x > Scale.y ? AxisTypes.Horizontal : AxisTypes.Vertical;
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             return (null, null);
         }

@@ -35,7 +35,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Returns only the address, and the caller loads the prefab. Resolving it here would
         /// create a dependency, so it is resolved once at start.
         /// </summary>
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // 解決処理を呼び出す場合、ここで解決すると依存が生まれるので、
             // 開始時に一度だけ解決を行うとよい。

@@ -9,7 +9,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Uses the set variant, or a random one from the palette props.
         /// </summary>
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return ((this as IVariant).GetOrRandom(palette.Props), string.Empty);
         }

@@ -14,7 +14,7 @@ namespace Quabetro.Dungeon.Tiled
             g.transform.localScale = s;
         }
 
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette = default)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = default)
         {
             return (palette.Rock, null);
         }

@@ -41,7 +41,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Only lengths 6 and 8 have prefabs; any other length throws.
         /// </summary>
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return Length switch
             {

@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
     {
         int IVariant.Id { get; set; }
 
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             // Picks the signboard by variant id from the palette list.
             return (((IVariant)this).TryGetObjectFromList(palette.Signboard), string.Empty);

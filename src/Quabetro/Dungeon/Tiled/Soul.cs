@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// One fixed prefab, with no variants.
         /// </summary>
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return (palette.Soul, string.Empty);
         }

@@ -12,7 +12,7 @@ namespace Quabetro.Dungeon.Tiled
         public Color Color { get; protected set; }
         int IVariant.Id { get; set; }
 
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // 1-based like StructureObject. For example, id 1 picks index 0, and ids of 0 or below
             // clamp to index 0.

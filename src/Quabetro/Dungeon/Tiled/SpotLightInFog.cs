@@ -9,7 +9,7 @@ namespace Quabetro.Dungeon.Tiled
     public class SpotLightInFog : SpotLight, ILinkable
     {
         HashSet<IObject> ILinkable.References { get; } = new HashSet<IObject>();
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return (palette.SpotLightInFog, string.Empty);
         }

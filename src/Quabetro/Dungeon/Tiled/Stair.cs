@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
         int IVariant.Id { get; set; }
         public int AreaId { get; set; }
         int IMappable.Height { get; }
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             return ((this as IVariant).TryGetObjectFromList(palette.Stair), string.Empty);
         }

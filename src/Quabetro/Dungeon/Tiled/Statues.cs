@@ -32,7 +32,7 @@ namespace Quabetro.Dungeon.Tiled
             (this as IIdentificationTag).SetIdentificationTags(a.Tags);
         }
 
-        public override (UnityEngine.GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (UnityEngine.GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Ids at or past the palette count throw. Negative ids fall back to index 0.
             if ((this as IVariant).Id >= palette.Statues.Count)

@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
     public class StructureObject : Object, IVariant, Theme.ObjectData.IThemeMaker, IHeight
     {
         int IVariant.Id { get; set; }
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Variant ids are 1-based here. For example, id 3 picks index 2, and id 0 or below
             // clamps to index 0.

@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
         int IItemLot.Fixed { get; set; } = 0; // 配置制限 全マップの総数
         Enums.Direction IFilterableByConnection.Dir { get; set; }
         int IVariant.Id { get; set; }
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Uses the set variant, or a random sundry.
             return ((this as IVariant).GetOrRandom(palette.Sundries), string.Empty);

@@ -6,7 +6,7 @@ namespace Quabetro.Dungeon.Tiled
     public class TableSet : Object, IVariant, Theme.ObjectData.IThemeMaker
     {
         int IVariant.Id { get; set; }
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Uses the set variant, or a random table set.
             return ((this as IVariant).GetOrRandom(palette.TableSets), string.Empty);

@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Tiled
         }
         int IVariant.Id { get; set ; }
 
-        public override (GameObject gameObject, string address) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // Uses the set variant, or a random tapestry.
             return ((this as IVariant).GetOrRandom(palette.Tapestries), string.Empty);

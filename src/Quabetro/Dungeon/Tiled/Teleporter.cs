@@ -26,7 +26,7 @@ namespace Quabetro.Dungeon.Tiled
     /// Picks the teleporter prefab from the palette, using the variant id directly as the list
     /// index.
     /// </summary>
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // An id equal to the palette count still passes this check and then fails on the index
       // below.
@@ -58,7 +58,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     public string Key { get; set; } = string.Empty;
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       return (palette.Pointer, null);
     }

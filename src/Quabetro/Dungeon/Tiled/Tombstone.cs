@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     int IVariant.Id { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // Rejects ids above the palette size before falling back to a random variant.
       if (((IVariant)this).Id > palette.Tombstones.Count)

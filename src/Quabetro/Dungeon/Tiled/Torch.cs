@@ -39,7 +39,7 @@ namespace Quabetro.Dungeon.Tiled
 
     public Action<(Core.Object, GameObject)> Action { private get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       return (palette.WallWithTorch, string.Empty);
     }

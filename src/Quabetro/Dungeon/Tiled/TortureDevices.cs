@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     int IVariant.Id { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // The variant id or a random pick chooses the prefab.
       return (((IVariant)this).GetOrRandom(palette.TortureDevices), string.Empty);

@@ -47,7 +47,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// The palette must be given despite the null default, because it is dereferenced here.
     /// </summary>
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       return (palette.Chest, string.Empty);
     }

@@ -14,7 +14,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// The variant id is one-based; zero or below clamps to the first prefab.
     /// </summary>
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.Tree.Count - 1) - 1);
       return (palette.Tree[idx], string.Empty);

@@ -7,7 +7,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     int IVariant.Id { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // Windows exist only in the 4 m length; any other length throws.
       if (Length != 4)

@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon.Tiled
     int IVariant.Id { get; set; }
     int IMappable.Height { get; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // Only 2 m and 4 m holed walls exist; any other length throws.
       return Length switch

@@ -12,7 +12,7 @@ namespace Quabetro.Dungeon.Tiled
     public float Height { get; set; }
 
     public bool IsOverwriteGrid { get; private set; }
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       return (palette.Water, string.Empty);
     }

@@ -5,7 +5,7 @@ namespace Quabetro.Dungeon.Tiled
 {
   public class Waterfall : Core.Object
   {
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       return (palette.Waterfall, string.Empty);
     }

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     int IVariant.Id { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       return (((IVariant)this).GetOrRandom(palette.WeaponRacks), string.Empty);
     }

@@ -25,7 +25,7 @@ namespace Quabetro.Dungeon.Tiled
 
     public int Prob { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       // Rejects ids above the box palette size before the one-based lookup.
       if (((IVariant)this).Id > palette.WoodenBox.Count)
