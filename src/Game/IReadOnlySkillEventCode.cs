@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace Game
 {
     /// <summary>
-    /// スキルイベントのコマンドコードです。 <see cref="Command.SkillEventCode"/>
+    /// スキルイベントのコマンドコードです。 <see cref="SkillEventCode"/>
     /// </summary>
     public interface IReadOnlySkillEventCode
     {
@@ -28,7 +28,7 @@ namespace Game
         CurveType Curve { get; }
         List<string> Status { get; }
         HitbackLevel Hblv { get; }
-        Command.SkillEventCode.Types.HitbackPattern Hbpt { get; }
+        SkillEventCode.Types.HitbackPattern Hbpt { get; }
         string Key { get; }
         int Id { get; }
       
@@ -44,14 +44,14 @@ namespace Game
         float Size { get; }
         SkillElement DmgElem { get; }
         BoolParam Show { get; }
-        List<Command.SkillEventCode.Types.IReadOnlyExtraDamageParam> ExDmg { get; }
+        List<SkillEventCode.Types.IReadOnlyExtraDamageParam> ExDmg { get; }
         int ResDelayF { get; }
 
         /// <summary>
         /// Bit flags from SkillEventAttribute; several may be combined.
         /// </summary>
         SkillEventAttribute Attr { get; }
-        Command.ItemShortcutData.Types.ShortcutType Shortcut { get; }
+        ItemShortcutData.Types.ShortcutType Shortcut { get; }
 
         /// <summary>
         /// Selects items by type next to the id-based use.

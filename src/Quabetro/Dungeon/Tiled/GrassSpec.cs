@@ -4,7 +4,7 @@ using Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-    public class GrassSpec : Object, IMultipleSpec, IRandomPlace, IThemeMaker
+    public class GrassSpec : Object, IVariant, IMultipleSpec, IRandomPlace, IThemeMaker
     {
         int IVariant.Id { get; set; }
 

@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// 床設置のトラップ（投石器など）
     /// </summary>
-    public class GroundTrap : Object, IFilterableByConnection, IParser, IThemeMaker, IMappable
+    public class GroundTrap : Object, IVariant, IFilterableByConnection, IParser, IThemeMaker, IMappable
     {
         Direction IFilterableByConnection.Dir { get; set; }
         int IVariant.Id { get; set; }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-    public class Sundries : Object, IDispenser, Theme.ObjectData.IThemeMaker
+    public class Sundries : Object, IVariant, IFilterableByConnection, IDispenser, Theme.ObjectData.IThemeMaker
     {
         int IItemLot.Prob { get; set; } = 0;
         int IItemLot.Lottery { get; set; }
