@@ -1,5 +1,4 @@
 using static Game.Story.Types;
-using Home.Narrative;
 using System.Collections.Generic;
 using System.Linq;
 using Master;
@@ -24,7 +23,7 @@ public class ActorAll
     /// <summary>
     ///     [ゲームログ進行中]ストーリー情報一覧
     /// </summary>
-    public IEnumerable<StoryInfo> InProgressStoryInfos => StoryInfos.Where(storyInfo => Story.IsStoryInState(storyInfo.Id, State.InProgress));
+    public IEnumerable<StoryInfo> InProgressStoryInfos => StoryInfos.Where(storyInfo => Home.Narrative.Story.IsStoryInState(storyInfo.Id, State.InProgress));
 
     void log(string message) => Logger.Log(message, "Scenario");
 

@@ -71,7 +71,7 @@ public class CampGimmick : BaseGimmick
 
     protected override async UniTask onAct(IReadOnlyFigure figure)
     {
-        GameManager.Ui.SetCurrentSetting(UiMediator.UiSetting.UiMediatorSettingType.Cooking);
+        GameManager.Ui.SetCurrentSetting(Ui.UiMediator.UiSetting.UiMediatorSettingType.Cooking);
         GameMaster.Instance.PerformanceStart();
         GameMaster.Player.ChangeOperationMode(Player.OperationMode.None);
         figure.Transform.LookAt(transform);
@@ -79,7 +79,7 @@ public class CampGimmick : BaseGimmick
         await campAction(figure);
         GameMaster.Instance.PerformanceEnd();
         GameMaster.Player.ChangeOperationModeByBattle();
-        GameManager.Ui.SetCurrentSetting(UiMediator.UiSetting.UiMediatorSettingType.Default);
+        GameManager.Ui.SetCurrentSetting(Ui.UiMediator.UiSetting.UiMediatorSettingType.Default);
     }
 
     private List<FigurePerformanceInfo> getFigurePerformanceInfo(IReadOnlyFigure playerFigure)

@@ -6,6 +6,7 @@ using Game;
 using UniRx;
 using UnityEngine;
 using Views.FigureUi;
+using FigureTextMessageView = Views.FigureUi.FigureTextMessageView;
 using Random = UnityEngine.Random;
 
 public class DamageMessage : FigureTextMessageView.Message.FigureMessage

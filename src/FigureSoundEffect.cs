@@ -17,11 +17,11 @@ public class FigureSoundEffect : FigureCommandResponseHandler
     /// <summary>
     /// 足音制御用ハンドラ
     /// </summary>
-    private FigureResponseHandler.FootStepKeyHandler footStepKeyHandler_;
+    private Views.FigureResponseHandler.FootStepKeyHandler footStepKeyHandler_;
 
     protected override void afterInit()
     {
-        footStepKeyHandler_ = gameObject.AddComponentSingle<FigureResponseHandler.FootStepKeyHandler>();
+        footStepKeyHandler_ = gameObject.AddComponentSingle<Views.FigureResponseHandler.FootStepKeyHandler>();
     }
 
     private async UniTask onPlaySound(Command.PlaySoundResponse cmd)

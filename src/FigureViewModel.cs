@@ -2035,7 +2035,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         };
 
         var pattern = skillEvent.Hbpt;
-        if(pattern != HitbackPattern.None)
+        if(pattern != SkillEventCode.Types.HitbackPattern.NoneHitbackPattern)
         {
             var displacementPerFrame = Hitback.CalcHitbackDisplacementPerFrame(new Hitback.HitbackParam
             {

@@ -6,7 +6,6 @@ using Command;
 using Google.ProtocolBuffers;
 using Master;
 using System;
-using Quabetro.Util;
 using static Command.SetLookAtResponse.Types;
 using static Command.ShareLookAtBidRequest.Types;
 

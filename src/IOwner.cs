@@ -34,8 +34,8 @@ public interface IOwner {
         return worker switch
         {
             DoorGimmick => "OpenShutter",
-            LiftGimmick => "Lift",
-            LightGimmick => "Light",
+            Quabetro.Dungeon.LiftGimmick => "Lift",
+            Quabetro.Dungeon.LightGimmick => "Light",
             _ => string.Empty,
         };
     }

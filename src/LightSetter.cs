@@ -35,7 +35,7 @@ public class LightSetter : MonoBehaviour
 
     public void Start()
     {
-        var cameraSetter = FindObjectOfType<CameraFogAndVolumeChangeSender>();
+        var cameraSetter = FindObjectOfType<Quabetro.CameraSystem.CameraFogAndVolumeChangeSender>();
 
         if (cameraSetter == null)
         {

@@ -4,7 +4,7 @@ using Command;
 using System.Linq;
 using System.Threading;
 using System.Collections.Generic;
-using static Common.MultiAttributeValue;
+using Common.MultiAttributeValue;
 using Cysharp.Threading.Tasks;
 using Unity.Mathematics;
 using static Common.MemberExtension;

@@ -41,7 +41,7 @@ public static class MenuAction
 
         var shopMenuParam = new MenuPageParam
         {
-            MenuSettingKey = nameof(UiMediator.MenuSetting.MenuType.TraderMenu),
+            MenuSettingKey = "TraderMenu",
             ButtonInfoList = buttonInfoList
         };
         await open(shopMenuParam);
@@ -91,7 +91,7 @@ public static class MenuAction
             new(){ButtonMessage = "システム" ,IsDisable = true}
         };
         var menuParam = new MenuPageParam{
-            MenuSettingKey = nameof(UiMediator.MenuSetting.MenuType.MainMenu), CloseWithStartButton = true,
+            MenuSettingKey = "MainMenu", CloseWithStartButton = true,
             ButtonInfoList = buttonInfoList,
             ButtonHintUnderMenu = new(){
                     new(){ButtonType = GamePadIconFactory.QuabetroGamePadIconType.South,Message="決定"}

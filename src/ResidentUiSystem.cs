@@ -96,7 +96,7 @@ public class ResidentUiSystem : MonoBehaviour
 
         g.transform.SetSiblingIndex(index);
 
-        if (g.TryGetComponent(out UiMediator.UiSetting.IMediatorSettingMember member))
+        if (g.TryGetComponent(out Ui.UiMediator.UiSetting.IMediatorSettingMember member))
         {
             GameManager.Ui.AddControlUi(member);
         }

@@ -83,7 +83,7 @@ public abstract class ShopModal : Modal, UiSettingTarget
         int count = 0;
         if (maxCount > 1)
         {
-            count = await GameManager.Ui.OpenModal<CountCheckModal, int>(new ModalOption
+            count = await GameManager.Ui.OpenModal<BrowserUi.Modals.CountCheckModal, int>(new ModalOption
             {
                 Param = new CountCheckParam() { Message = askMsg, CountLimit = maxCount }
             });

@@ -1,6 +1,7 @@
 using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using UnityEngine;
+using Scrmizu;
 
 /// <summary>
 /// Builds a child object under the renderer whose combined mesh carries the effect material, named

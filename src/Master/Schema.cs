@@ -809,7 +809,7 @@ namespace Master {
 		/// </summary>
 		public int FixWidth()
 		{
-			FixedWidth = Quabetro.Dungeon.Randomizer.GetOrRandomRange(Width);
+			FixedWidth = Quabetro.Randomizer.GetOrRandomRange(Width);
 			return FixedWidth;
 		}
 

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon
         
         public class Param
         {
-            public FileList UsedFiles;
+            public DungeonGenerator.FileList UsedFiles;
             public StoryNodeCollection StoryNodes;
             public bool IsFirstTime;
 

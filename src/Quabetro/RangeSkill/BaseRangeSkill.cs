@@ -8,7 +8,6 @@ using Cysharp.Threading.Tasks;
 using UniRx;
 
 using Quabetro.Middleware;
-using Quabetro.Util;
 
 using HC.Debug;
 

@@ -2,7 +2,7 @@ using Quabetro.Scenario;
 using Game;
 using UnityEngine;
 using Utage;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 
 namespace Quabetro.Scenario
 {

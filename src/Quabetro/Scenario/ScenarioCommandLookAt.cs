@@ -1,5 +1,5 @@
 using System;
-using ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using Utage;
 
 namespace Quabetro.Scenario

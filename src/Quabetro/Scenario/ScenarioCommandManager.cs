@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using Cysharp.Threading.Tasks;
-using ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using UnityEngine;
 using Utage;
 using CharacterAnimator = CharacterSystem.CharacterAnimator;

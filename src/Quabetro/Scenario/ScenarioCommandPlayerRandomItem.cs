@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using Utage;
 
 namespace Quabetro.Scenario

@@ -1,7 +1,7 @@
 using Cysharp.Threading.Tasks;
 using Game;
 using Utage;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 
 namespace Quabetro.Scenario
 {

@@ -3,7 +3,7 @@ using Game;
 using UnityEngine;
 using Utage;
 using Zenject;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using RandomExtensions;
 
 namespace Quabetro.Scenario

@@ -3,7 +3,7 @@ using Game;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Utage;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using RandomExtensions;
 using static UnityEngine.GraphicsBuffer;
 

@@ -2,7 +2,7 @@ using Game;
 using Unity.Mathematics;
 using UnityEngine;
 using Utage;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 using static UnityEngine.GraphicsBuffer;
 
 namespace Quabetro.Scenario

@@ -1,7 +1,7 @@
 using Game;
 using UnityEngine;
 using Utage;
-using static ScenarioPlayer;
+using static Quabetro.Scenario.ScenarioPlayer;
 
 namespace Quabetro.Scenario
 {

@@ -300,7 +300,7 @@ namespace Quabetro.Scenario
       onScenarioStart_.OnNext(new Unit());
 
       enableCamera();
-      Quabetro.Middleware.GameMaster.Player.ChangeOperationMode(Quabetro.Player.OperationMode.Talk);
+      Quabetro.Middleware.GameMaster.Player.ChangeOperationMode(global::Player.OperationMode.Talk);
 
       GameMaster.Instance.PerformanceStart();
 

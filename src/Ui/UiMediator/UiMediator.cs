@@ -11,6 +11,7 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem.LowLevel;
 using BrowserUi.Modals;
+using BrowserUi.Modals.DiffInfoModal;
 using static BrowserUi.Modals.DiffInfoModal.DiffInfoView;
 using Ui.UiMediator.UiSetting;
 using Object = UnityEngine.Object;

@@ -6,6 +6,7 @@ using Cinemachine;
 using Command;
 using Common;
 using Cysharp.Threading.Tasks;
+using BrowserUi.Modals.CookingModal;
 using Quabetro.Middleware;
 using Game;
 using Master;

@@ -28,7 +28,7 @@ namespace BrowserUi.Modals.CookingModal
         /// Old detail lines are released before cloning new ones, so reusing a button for another
         /// dish does not stack lines.
         /// </summary>
-        public override void Set(ItemTemplate item, global::CookingModal cookingModal)
+        public override void Set(ItemTemplate item, CookingModal cookingModal)
         {
             ItemTemplateId = item.Id;
             name_.text = item.Name;

@@ -19,7 +19,7 @@ namespace BrowserUi.Modals.CookingModal
 
         ItemTemplate ingredient_;
 
-        public override void Set(ItemTemplate item, global::CookingModal cookingModal)
+        public override void Set(ItemTemplate item, CookingModal cookingModal)
         {
             ingredient_ = item;
             // The icon is hidden first so a pooled button never shows its previous item's icon

@@ -21,7 +21,7 @@ namespace BrowserUi.Modals.CookingModal
 
         public int ItemTemplateId { get; protected set; }
 
-        public abstract void Set(ItemTemplate item, global::CookingModal cookingModal);
+        public abstract void Set(ItemTemplate item, CookingModal cookingModal);
 
         public void SetDecideAction(Action onDecide, Action afterDecide)
         {

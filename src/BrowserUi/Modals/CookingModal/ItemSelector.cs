@@ -30,7 +30,7 @@ namespace BrowserUi.Modals.CookingModal
 
         bool goBack_;
 
-        public async UniTask<global::CookingModal.ItemSelectedResult> Select(List<ItemTemplate> selectableList, global::CookingModal modal, int defaultSelectedItemId = -1)
+        public async UniTask<CookingModal.ItemSelectedResult> Select(List<ItemTemplate> selectableList, CookingModal modal, int defaultSelectedItemId = -1)
         {
             // The modal stays non-interactive while buttons are built and afterOpen animations
             // play.
@@ -73,14 +73,14 @@ namespace BrowserUi.Modals.CookingModal
             // item was also decided.
             await uiPlayable_.PlayAsync("Close");
 
-            return new global::CookingModal.ItemSelectedResult()
+            return new CookingModal.ItemSelectedResult()
             {
                 IsBack = goBack_,
                 Item = selectedResult
             };
         }
 
-        private List<ItemSelection> getBtnList(List<ItemTemplate> selectableList, System.Action<ItemTemplate> afterDecideBtn, global::CookingModal cookingModal)
+        private List<ItemSelection> getBtnList(List<ItemTemplate> selectableList, System.Action<ItemTemplate> afterDecideBtn, CookingModal cookingModal)
         {
             var list = new List<ItemSelection>();
             foreach (var item in selectableList)
@@ -98,7 +98,7 @@ namespace BrowserUi.Modals.CookingModal
             return list;
         }
 
-        private ItemSelection getBtn(ItemTemplate item, System.Action<ItemTemplate> afterDecideBtn, global::CookingModal cookingModal)
+        private ItemSelection getBtn(ItemTemplate item, System.Action<ItemTemplate> afterDecideBtn, CookingModal cookingModal)
         {
             var ingredientBtn = buttonPool_.CloneSelf();
             // Starts unclickable; Select enables it after opening, and deciding disables it again

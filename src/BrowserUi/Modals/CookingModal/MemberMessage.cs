@@ -10,6 +10,7 @@ using UiAction;
 using UnityEngine;
 using UnityEngine.UI;
 using Views.FigureUi;
+using FigureTextMessageView = Views.FigureUi.FigureTextMessageView;
 
 namespace BrowserUi.Modals.CookingModal
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BrowserUi.Home;
+using Master;
 using Cysharp.Threading.Tasks;
 using Game;
 using NaughtyAttributes;

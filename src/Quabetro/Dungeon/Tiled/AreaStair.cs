@@ -1,5 +1,4 @@
 using Quabetro.Dungeon.Theme.ObjectData;
-using Quabetro.Util;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;

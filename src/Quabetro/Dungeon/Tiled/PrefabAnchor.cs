@@ -71,7 +71,7 @@ namespace Quabetro.Dungeon.Tiled
             {
                 g.GetComponent<SimpleMap>().DestroyImmediate();
                 g.GetComponent<MapObjectGenerator>().DestroyImmediate();
-                g.GetComponent<CameraFogAndVolumeChangeSender>().DestroyImmediate();
+                g.GetComponent<Quabetro.CameraSystem.CameraFogAndVolumeChangeSender>().DestroyImmediate();
 
                 // 内に配置物があるシチュエーションをしようした場合は、それを削除する。
                 foreach (var v in g.GetComponentsInChildren<PlacementFigureMarker>())

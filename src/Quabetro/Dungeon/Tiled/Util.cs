@@ -438,7 +438,7 @@ namespace Quabetro.Dungeon.Tiled
             var dic = new Dictionary<Layer, HeightMap>();
             // The sort key is Height times HierarchyCount plus Hierarchy, so it stays unique while
             // Hierarchy is less than HierarchyCount.
-            foreach (var v in l.OrderBy(l => l.Key.Height * Game.Tmx.HierarchyCount + l.Key.Hierarchy))
+            foreach (var v in l.OrderBy(l => l.Key.Height * Tmx.HierarchyCount + l.Key.Hierarchy))
             {
                 if (v.Key.IsEmpty) continue;
                 // Add throws if two layers are the same key.
@@ -457,7 +457,7 @@ namespace Quabetro.Dungeon.Tiled
             var maxRowCount = self.Max(l => l.Depth);
 
             var list = new List<Layer>();
-            foreach (var l in self.OrderBy(l => l.Height * Game.Tmx.HierarchyCount + l.Hierarchy))
+            foreach (var l in self.OrderBy(l => l.Height * Tmx.HierarchyCount + l.Hierarchy))
             {
                 if (l.IsEmpty) continue;
                 list.Add(l);

@@ -11,7 +11,7 @@ using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WeaponRack : Core.Object, Theme.IThemeMaker, IRoomGroup, IVariant
+  public class WeaponRack : Core.Object, Theme.ObjectData.IThemeMaker, IRoomGroup, IVariant
   {
     int IVariant.Id { get; set; }
 

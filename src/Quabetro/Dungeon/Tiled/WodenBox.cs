@@ -12,7 +12,7 @@ using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WodenBox : Core.Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.IThemeMaker
+  public class WodenBox : Core.Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.ObjectData.IThemeMaker
   {
     public float Height { get; set; } = 0;
     int IVariant.Id { get; set; }

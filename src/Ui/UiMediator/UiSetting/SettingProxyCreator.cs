@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrowserUi.Modals;
+using BrowserUi.Modals.CookingModal;
+using BrowserUi.Modals.DiffInfoModal;
 using Quabetro.Scenario;
 using Ui.UiMediator.UiSetting.Process;
 using Views.CookingStatus;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using BrowserUi.Common.MultiAttributeValue;
+using Common.MultiAttributeValue;
 using Cysharp.Threading.Tasks;
 using NaughtyAttributes;
 using UnityEngine;

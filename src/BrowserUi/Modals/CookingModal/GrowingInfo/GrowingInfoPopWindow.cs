@@ -1,5 +1,5 @@
 using BrowserUi.CommonComponent;
-using BrowserUi.UiAction;
+using UiAction;
 using Cysharp.Threading.Tasks;
 using NaughtyAttributes;
 using UnityEngine;

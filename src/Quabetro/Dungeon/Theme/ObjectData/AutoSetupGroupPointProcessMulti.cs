@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Cinemachine;
-using Quabetro.Dungeon.Effect.Particle;
+using InsideCheck = Quabetro.Dungeon.ObjectGroup.InsideCheck;
 using Quabetro.Dungeon.ObjectGroup;
+using Quabetro.Dungeon.ObjectGroup.ShaderProcess;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Theme.ObjectData.SubGroupPointPartSelector;
 using Quabetro.Dungeon.Theme.TileData;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quabetro.Dungeon.Effect.Particle;
 using Quabetro.Dungeon.ObjectGroup.ShaderProcess;
 using Quabetro.Dungeon.Tiled;
 using UnityEngine;

@@ -103,7 +103,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
         public override string Pattern => "(Floor|Edge|Handrail)";
         /// <summary>
         /// Also matches renderers under a "Mesh" child of a floor, edge or handrail piece, and any
-        /// renderer whose parent's name contains the Decoration type name.
+        /// renderer whose parent's name contains "Decoration".
         /// </summary>
         public override bool IsMatch(Transform target)
         {
@@ -115,7 +115,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                     if (target.parent.name == "Mesh" && base.IsMatch(target.parent.parent))
                         return true;
 
-                    if (target.parent.name.Contains(nameof(Decoration)))
+                    if (target.parent.name.Contains("Decoration"))
                         return true;
                 }
             }

@@ -871,7 +871,7 @@ namespace Quabetro.Dungeon.Theme.TileData
 
                     var groupPoint = groupObject.AddComponentSingle<GroupPoint>();
                     groupPoint.PointType = PointTypes.Normal;
-                    groupPoint.InsideCheckProcess.InsideCheckType = InsideCheck.InsideCheckTypes.LinkAllWithPlayerPosition;
+                    groupPoint.InsideCheckProcess.InsideCheckType = ObjectGroup.InsideCheck.InsideCheckTypes.LinkAllWithPlayerPosition;
                     groupPoint.InsideCheckProcess.CheckPositionOffset = -Vector3Int.forward + Vector3.right ;
                     // The movable range goes one tile before the start to Count tiles beyond it,
                     // which is one tile of margin at each end.

@@ -70,7 +70,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                 {
                     // A straight neighbour is checked on the side facing back toward this area, at
                     // the link's layer.
-                    return to.Tmx.GetConnection(Quabetro.Util.Reverse(v.Dir), v.Hierarchy).IsOpen;
+                    return to.Tmx.GetConnection(Tiled.Util.Reverse(v.Dir), v.Hierarchy).IsOpen;
                 }
                 else if (d.IsDiagonal())
                 {
@@ -207,7 +207,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             // anything else needs the longer corridor with stairs.
             var d = Util.ToDirection((to.Position - Position).ToVector2Int());
             return (Position.y.Equals(to.Position.y) &&
-                    this.Tmx.GetConnection(d, 0).Hierarchy.Equals(to.Tmx.GetConnection(Quabetro.Util.Reverse(d), 0).Hierarchy))
+                    this.Tmx.GetConnection(d, 0).Hierarchy.Equals(to.Tmx.GetConnection(Tiled.Util.Reverse(d), 0).Hierarchy))
                 ? MetaData.CalcCorridorLength()
                 : MetaData.CalcCorridorWithStairLength();
         }
@@ -315,7 +315,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             {
                 Logger.Log($"{Position} の接続先のうち、配置済みの区画\n{nexts.ToText("\n")}", nameof(DungeonGenerator.PlaceArea));
                 var dir = Dir(from);
-                var offset = Next.FirstOrDefault(v => v.To == from).To.Tmx.GetConnectionPosition(Quabetro.Util.Reverse(dir))
+                var offset = Next.FirstOrDefault(v => v.To == from).To.Tmx.GetConnectionPosition(Tiled.Util.Reverse(dir))
                     .ToVector2Int() - Tmx.GetConnection(dir, 0).FixedPoisition.ToVector2Int();
                 if (dir == Direction.North || dir == Direction.South)
                 {
@@ -344,7 +344,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
         private static Vector2Int placedConnectionPosition(Next futureConnection)
         {
             // The position is read on the placed area's side that faces back toward this area.
-            var dir = Quabetro.Util.Reverse(futureConnection.Dir);
+            var dir = Tiled.Util.Reverse(futureConnection.Dir);
             var result = futureConnection.To.Tmx.GetConnectionPosition(dir).ToVector2Int();
             Logger.Log($"{dir} に配置済みの区画あり: {result}", nameof(DungeonGenerator.PlaceArea));
             return result;

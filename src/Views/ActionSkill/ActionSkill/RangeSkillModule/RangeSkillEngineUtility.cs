@@ -67,7 +67,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
             return implement.ImplementType;
         }
 
-        public static Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.INodePathProcess CreateNodeProcess<T>(T processInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ProcessInfoPack infoPack) where T : INodePathProcessInfo
+        public static Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.INodePathProcess CreateNodeProcess<T>(T processInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.ProcessInfoPack infoPack) where T : INodePathProcessInfo
         {
             Type type = tryGetImplementType(processInfo);
             // The implementing type needs a constructor taking (info, infoPack) in that order.
@@ -99,7 +99,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
             return CreateNodePath(condition, processList.ToArray());
         }
 
-        public static NodePath CreateNodePath(EngineBuilder.EngineBuilder.NodePathInfo nodePathInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ConditionUpdateObservable updateObservable, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ProcessInfoPack processInfoPack)
+        public static NodePath CreateNodePath(EngineBuilder.EngineBuilder.NodePathInfo nodePathInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ConditionUpdateObservable updateObservable, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.ProcessInfoPack processInfoPack)
         {
             Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ICondition condition = CreateNodeCondition(nodePathInfo.ConditionInfo, updateObservable);
 
@@ -120,7 +120,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
 
         }
 
-        public static Node CreateNode(EngineBuilder.EngineBuilder.NodeInfo nodeInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ConditionUpdateObservable updateObservable, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ProcessInfoPack processInfoPack)
+        public static Node CreateNode(EngineBuilder.EngineBuilder.NodeInfo nodeInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ConditionUpdateObservable updateObservable, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.ProcessInfoPack processInfoPack)
         {
             List<NodePath> Nodepathlis = nodeInfo.NodePathInfoList.Select(path => CreateNodePath(path, updateObservable, processInfoPack))
                                                                                                            .ToList();

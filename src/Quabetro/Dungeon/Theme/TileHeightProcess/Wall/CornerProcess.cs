@@ -1,6 +1,7 @@
 #nullable enable
 using System.Collections.Generic;
 using Quabetro.Dungeon.Theme.TileData;
+using DataTileWriter = Quabetro.Dungeon.Theme.TileData.DataTileWriter;
 using Quabetro.Dungeon.Theme.TileData.AroundTileData;
 using Quabetro.Dungeon.Theme.TileData.Flag;
 using Quabetro.Dungeon.Tiled;

@@ -4,6 +4,7 @@ using System.Linq;
 using Quabetro.Dungeon.ObjectGroup;
 using Quabetro.Dungeon.ObjectGroup.ObjectCombiner;
 using Quabetro.Dungeon.Theme.TileData;
+using DataTileWriter = Quabetro.Dungeon.Theme.TileData.DataTileWriter;
 using Quabetro.Dungeon.Theme.TileData.AroundTileData;
 using Quabetro.Dungeon.Theme.TileData.Flag;
 using UnityEngine;

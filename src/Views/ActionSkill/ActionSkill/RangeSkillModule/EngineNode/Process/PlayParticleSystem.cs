@@ -11,7 +11,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
     /// </summary>
     public class PlayParticleSystem : NodePathPathProcess<PlayParticleSystemInfo, PlayParticleSystemResult>
     {
-        public PlayParticleSystem(PlayParticleSystemInfo processInfo, Condition.ProcessInfoPack processInfoPack) : base(
+        public PlayParticleSystem(PlayParticleSystemInfo processInfo, ProcessInfoPack processInfoPack) : base(
             processInfo, processInfoPack)
         {
         }

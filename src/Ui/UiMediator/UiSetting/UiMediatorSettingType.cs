@@ -1,0 +1,4 @@
+namespace Ui.UiMediator.UiSetting
+{
+    public enum UiMediatorSettingType { Default, Scenario, ScenarioWithPartyStatus, Cooking, MiniMap }
+}
