@@ -420,10 +420,8 @@ public class BreakableObject: BaseEnvironmentObject, IDispenser, IItemLot
         {
             // ドロップアイテムを追加する
             GameMaster.Instance.DropItem(
-                posQuabetro        : QuabetroUtil.ToQuabetro(transform.position),
-                dropItems     : GameMaster.ReadField.Map.GetDropItems(dropItemSetting_.DropItemLottId, dropItemSetting_.FixedDropItemId, SkillElement.All),
-                monsterId     : 0,
-                enemyFromType : ""
+                position           : QuabetroUtil.ToQuabetro(transform.position),
+                items         : GameMaster.ReadField.Map.GetDropItems(dropItemSetting_.DropItemLottId, dropItemSetting_.FixedDropItemId, SkillElement.All)
             );
         }
     }

@@ -345,10 +345,8 @@ public class BreakableObjectOld : BaseEnvironmentObject
 
             // ドロップアイテムを追加する
             gameMaster.DropItem(
-                posQuabetro        : posQuabetro,
-                dropItems     : map.GetDropItems(lot, fix, SkillElement.All),
-                monsterId     : 0,
-                enemyFromType : ""
+                position           : posQuabetro,
+                items         : map.GetDropItems(lot, fix, SkillElement.All)
             );
         }
     }

@@ -674,11 +674,11 @@ public class FigureAi : FigureCommandResponseHandler
             case TargetType.Friend:                         figureData_.GetFigureWithScope(ScopeType.PartyMember, out model, sortType: ScopeSortType.NearDist); break;
             case TargetType.MainCharacterOfTactics:         figureData_.GetFigureWithScope(ScopeType.MainCharacterFigure, out model); break;
             case TargetType.NearestMapObjectInSearchRange:  figureData_.GetFigureWithScope(ScopeType.AroundMapObject, out model, sortType: ScopeSortType.NearDist); break;
-            case TargetType.NearestDeathParty:              figureData_.GetFigureWithScope(ScopeType.PartyMember, out model, sortType: ScopeSortType.NearDist, conditions: "DeathOnly"); break;
-            case TargetType.NearestEnemy:                   figureData_.GetFigureWithScope(ScopeType.AroundEnemy, out model, sortType: ScopeSortType.NearDist, conditions: "EnemyOnly"); break;
-            case TargetType.NearestDeathFigure:             figureData_.GetFigureWithScope(ScopeType.AroundFigure, out model, sortType: ScopeSortType.NearDist, conditions: "DeathFigureOnly"); break;
-            case TargetType.NearestDeathHumanoid:           figureData_.GetFigureWithScope(ScopeType.AroundHumanoid, out model, sortType: ScopeSortType.NearDist, conditions: "DeathOnly"); break;
-            case TargetType.NearestDeathHumanCorpseStripping:figureData_.GetFigureWithScope(ScopeType.AroundHumanoid, out model, sortType: ScopeSortType.NearDist, conditions: "HumanCorpseStripping"); break;
+            case TargetType.NearestDeathParty:              figureData_.GetFigureWithScope(ScopeType.PartyMember, out model, sortType: ScopeSortType.NearDist, scopePattern: "DeathOnly"); break;
+            case TargetType.NearestEnemy:                   figureData_.GetFigureWithScope(ScopeType.AroundEnemy, out model, sortType: ScopeSortType.NearDist, scopePattern: "EnemyOnly"); break;
+            case TargetType.NearestDeathFigure:             figureData_.GetFigureWithScope(ScopeType.AroundFigure, out model, sortType: ScopeSortType.NearDist, scopePattern: "DeathFigureOnly"); break;
+            case TargetType.NearestDeathHumanoid:           figureData_.GetFigureWithScope(ScopeType.AroundHumanoid, out model, sortType: ScopeSortType.NearDist, scopePattern: "DeathOnly"); break;
+            case TargetType.NearestDeathHumanCorpseStripping:figureData_.GetFigureWithScope(ScopeType.AroundHumanoid, out model, sortType: ScopeSortType.NearDist, scopePattern: "HumanCorpseStripping"); break;
             case TargetType.NearestBoss:                    figureData_.GetFigureWithScope(ScopeType.BossFigure, out model, sortType: ScopeSortType.NearDist); break;
             case TargetType.PartyLeader:
                 // In the player region the leader is the first player in the party, elsewhere the

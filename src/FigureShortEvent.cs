@@ -213,7 +213,7 @@ public class FigureShortEvent : FigureCommandResponseHandler
         // Placement only happens when the partner exists and has a part named after the event key;
         // otherwise figures keep their current position and rotation.
         if (gameBoard_.TryGetFigure(cmd.PartnerFigureId, out IReadOnlyFigure partner) &&
-            partner.Avatar.TryGetParts(info.ShortEventKey, out Transform part, isRecursive: true))
+            partner.Avatar.TryGetParts(info.ShortEventKey, out Transform part))
         {
             var lastGoal = partner.Transform.position;
             // ここからタイムラインのオーナーのタイプごとにバインディングしていく作業。

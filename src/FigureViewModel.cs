@@ -1348,7 +1348,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
         
         var skillAttackInfo = new AttackInfo(skillEvent.Amount, skillEvent.Pow, skillEvent.DmgElem,
-            backstab: skillEvent.ContainsAttr(SkillEventAttribute.Backstab));
+            isBackstab: skillEvent.ContainsAttr(SkillEventAttribute.Backstab));
             
         skillAttackInfo.Params.SetExtraDamage(skillEvent.ExtraDamages);
 
@@ -3475,8 +3475,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
 
         var targetFigureId = figure_.GetHighestHateFigure(
-            onlyAlive: true,
-            notOverlapWithParty
+            notOverlapWithParty: notOverlapWithParty
         );
 
         log($"{figure_.LogHeader} Update target by hate. Highest FId: {targetFigureId}", "UpdateTarget");

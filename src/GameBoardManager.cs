@@ -91,7 +91,7 @@ public class GameBoardManager : BaseViewModel
             if (NotSpawnEnemy) return null;
             var tempId = cmd.FigureTemplateId;
             var figureType = cmd.AdditionalFigureType;
-            figure = Field.Instance.CreateFigure(tempId, cmd.RegionType, cmd.GroupId, additionalType: figureType, inventoryId: cmd.InventoryId);
+            figure = Field.Instance.CreateFigure(tempId, cmd.RegionType, cmd.GroupId, additionalFigureType: figureType, inventoryId: cmd.InventoryId);
         }
 
         // Every branch that reaches here has assigned figure; the null cases returned earlier.
@@ -111,7 +111,7 @@ public class GameBoardManager : BaseViewModel
         // dead.
         if (cmd.IsDeathFromStart)
         {
-            figure.Kill(isLeaveFromWorld: false, isInstant: true);
+            figure.Kill();
         }
 
         if (cmd.DropItemLottId > 0)

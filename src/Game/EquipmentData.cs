@@ -145,12 +145,12 @@ namespace Game {
     /// These defaults stand in for empty slots. They read itemBox_, so Init(itemBox) must run
     /// before any equipment getter or parameter update.
     /// </summary>
-    private IReadOnlyItemData rightBareHand_ => itemBox_.GetItem(RIGHT_BARE_HAND_ITEM_TEMPLATE_ID, hasItem: true);
-    private IReadOnlyItemData leftBareHand_ => itemBox_.GetItem(LEFT_BARE_HAND_ITEM_TEMPLATE_ID, hasItem: true);
-    private IReadOnlyItemData helm_ => itemBox_.GetItem(HELM_ITEM_TEMPLATE_ID, hasItem: true);
-    private IReadOnlyItemData gauntlet_ => itemBox_.GetItem(GAUNTLET_ITEM_TEMPLATE_ID, hasItem: true);
-    private IReadOnlyItemData chestArmor_ => itemBox_.GetItem(CHEST_ARMOR_ITEM_TEMPLATE_ID, hasItem: true);
-    private IReadOnlyItemData legArmor_ => itemBox_.GetItem(LEG_ARMOR_ITEM_TEMPLATE_ID, hasItem: true);
+    private IReadOnlyItemData rightBareHand_ => itemBox_.GetItem(RIGHT_BARE_HAND_ITEM_TEMPLATE_ID, errorIfNotFound: true);
+    private IReadOnlyItemData leftBareHand_ => itemBox_.GetItem(LEFT_BARE_HAND_ITEM_TEMPLATE_ID, errorIfNotFound: true);
+    private IReadOnlyItemData helm_ => itemBox_.GetItem(HELM_ITEM_TEMPLATE_ID, errorIfNotFound: true);
+    private IReadOnlyItemData gauntlet_ => itemBox_.GetItem(GAUNTLET_ITEM_TEMPLATE_ID, errorIfNotFound: true);
+    private IReadOnlyItemData chestArmor_ => itemBox_.GetItem(CHEST_ARMOR_ITEM_TEMPLATE_ID, errorIfNotFound: true);
+    private IReadOnlyItemData legArmor_ => itemBox_.GetItem(LEG_ARMOR_ITEM_TEMPLATE_ID, errorIfNotFound: true);
     public IReadOnlyItemData Weapon => GetEquipment(EquipmentType.RightHand);
     public IReadOnlyItemData LeftHand => GetEquipment(EquipmentType.LeftHand);
     public IReadOnlyItemData Helm => GetEquipment(EquipmentType.Helm);

@@ -17,7 +17,7 @@ namespace Quabetro
         {
             // The frame file and the chosen area file are recorded as used.
             param.UsedFiles.Register(masterData.Frame);
-            var lots = masterData.GetAreaFiles(areaIndex: 0);
+            var lots = masterData.GetAreaFiles(areaNo: 0);
             var path = lots.RandomAt();
             param.UsedFiles.Register(path);
 

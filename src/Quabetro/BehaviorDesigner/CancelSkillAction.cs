@@ -37,8 +37,8 @@ namespace Quabetro.BehaviorDesigner
         /// </summary>
         private void sendCancelCommandToEngine()
         {
-            // Cancel is issued as a skill named "Cancel" facing Center; isBan is passed as true.
-            aiActionInput_.UseActionSkill("Cancel", Game.Directions.Center, isBan: true);
+            // Cancel is issued as a skill named "Cancel" facing Center, forced so that it interrupts the running action.
+            aiActionInput_.UseActionSkill("Cancel", Game.Directions.Center, forceAction: true);
         }
     }
 }

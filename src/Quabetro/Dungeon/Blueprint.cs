@@ -65,7 +65,7 @@ namespace Quabetro.Dungeon
 					for (int i = 0; i < map.Width; i++)
 					{
 						var tileId = map.Get(i, j);
-						if (tileId == 0 || Util.IsDebugTile(tileId)) continue;
+						if (tileId == 0 || Tiled.Util.IsDebugTile(tileId)) continue;
 						layer.Set(i, j, tileId, false);
 					}
 				}
@@ -337,7 +337,7 @@ namespace Quabetro.Dungeon
 						if (upper.Get(i, j) != 0) continue;
 
 						var tile = (TileTypes)layer.Get(i, j);
-						if (Util.IsWall((int)tile)
+						if (Tiled.Util.IsWall((int)tile)
 							|| tile == TileTypes.WallWithTorch
 							|| tile == TileTypes.Structure
 							|| tile == TileTypes.StructureFog)
@@ -412,7 +412,7 @@ namespace Quabetro.Dungeon
 						// Tile ids below 2 and debug tiles never overwrite. Structure and
 						// FixedGround already in the target are kept.
 						if (tileId >= 2
-							&& !Util.IsDebugTile(tileId)
+							&& !Tiled.Util.IsDebugTile(tileId)
 							&& current != TileTypes.Structure
 							&& current != TileTypes.FixedGround)
 						{
@@ -420,7 +420,7 @@ namespace Quabetro.Dungeon
 						}
 						// Fixed-wall ids are stored with 400 taken off and overwrite whatever is
 						// there, even protected tiles.
-						if (Util.IsFixedWall(tileId))
+						if (Tiled.Util.IsFixedWall(tileId))
 						{
 							target.Set((int)pos.x, (int)pos.y, tileId - 400, false);
 						}

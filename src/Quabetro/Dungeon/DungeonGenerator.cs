@@ -453,12 +453,12 @@ namespace Quabetro.Dungeon
             {
 				if (DumpStage)
 				{
-					Util.DumpToFile(blueprint.Tmx.Map, StageId.ToString());
+					Tiled.Util.DumpToFile(blueprint.Tmx.Map, StageId.ToString());
 				}
 			}
 
 			// デバッグ出力が必要な Tmx データ
-			Util.Clean(blueprint.Tmx.Map);
+			Tiled.Util.Clean(blueprint.Tmx.Map);
 
 			// ギミックに区切りタイルごとの更新をさせるためのもの
 			var section = param.Tmxes.Select(t => new MapUiCurtain()
@@ -764,7 +764,7 @@ namespace Quabetro.Dungeon
 				{
 					prefab = palette.Ground;
 				}
-				else if (Util.IsGround(typeId) || Util.IsEdge(typeId))
+				else if (Tiled.Util.IsGround(typeId) || Tiled.Util.IsEdge(typeId))
 				{
 					prefab = palette.Floor;
 				}
@@ -891,9 +891,9 @@ namespace Quabetro.Dungeon
 							var v = map.Get(x, z);
 							var palette = getPalette(x, z);
 							GameObject g = null;
-							if (Util.IsWall(v))
+							if (Tiled.Util.IsWall(v))
 								g = Instantiate(palette.WallBase, position, default, parentWallBase);
-							if (Util.IsBalustrade(v))
+							if (Tiled.Util.IsBalustrade(v))
 								g = Instantiate(palette.Balustrade, position, default, Stage);
 							switch ((TileTypes) v)
 							{

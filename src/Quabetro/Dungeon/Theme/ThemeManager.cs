@@ -150,7 +150,7 @@ namespace Quabetro.Dungeon.Theme
             total.Start();
 
             tileBase_ = new TileBase();
-            layers_ = Util.MergeLayers(tmx.Map);
+            layers_ = Tiled.Util.MergeLayers(tmx.Map);
 
 
             Profiler.BeginSample("HeightMapEx_Init");

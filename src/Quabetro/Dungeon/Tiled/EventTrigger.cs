@@ -101,7 +101,7 @@ namespace Quabetro.Dungeon.Tiled
             var pos = Position;
             // The tile range runs from the position over Scale in x and z. Position.y holds the
             // map's z.
-            var set = layer.Set(x1 : (int)pos.x, x2 :(int)(pos.x + Scale.x), z1 : (int)pos.y, z2 : (int)(pos.y + Scale.y), 1);
+            var set = layer.Set(x1 : (int)pos.x, x2 :(int)(pos.x + Scale.x), y1 : (int)pos.y, y2 : (int)(pos.y + Scale.y), 1);
             MappedTile.AddRange(set.Select(i => new KeyValuePair<Layer, Vector2Int>(layer, i)));
         }
     }

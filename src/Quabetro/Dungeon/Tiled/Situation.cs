@@ -115,7 +115,7 @@ namespace Quabetro.Dungeon.Tiled
                     }
 
                     Tmx = tmx;
-                    result.AddRange(await parent.SetAttachRoom(token, this, masterData, isSpawnDraw: true));
+                    result.AddRange(await parent.SetAttachRoom(token, this, masterData, blackList: null));
                     result.Add(lot.ToLot());
                     // Marks the slot as used, so a later Ovverride returns nothing.
                     IsLoser = true;
@@ -165,7 +165,7 @@ namespace Quabetro.Dungeon.Tiled
             // 上書生成
             $"{parent.FileName} {Position}, {Scale}, {winner}".Log(nameof(SituationGenerator));
             Tmx = winner;
-            return await parent.SetAttachRoom(token, this, masterData, isSpawnDraw: true);
+            return await parent.SetAttachRoom(token, this, masterData, blackList: null);
         }
 
 

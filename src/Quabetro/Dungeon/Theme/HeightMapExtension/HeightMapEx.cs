@@ -53,7 +53,7 @@ namespace Quabetro.Dungeon.Theme.HeightMapExtension
                                     // upper copy remains.
                                     if (i > 0 && maps[i - 1].Hierarchy == item.Hierarchy)
                                     {
-                                        if (maps[i - 1].Get(x, y) == tileIndex && Util.IsFloor(tileIndex))
+                                        if (maps[i - 1].Get(x, y) == tileIndex && Tiled.Util.IsFloor(tileIndex))
                                         {
                                             // This mutates the input layer list, so running Init
                                             // twice on the same layers gives different results.

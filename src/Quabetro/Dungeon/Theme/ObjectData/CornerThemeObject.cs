@@ -22,7 +22,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
             bool useMinimap = ProcessData.MiniMap != null && MiniMap != null;
             // The check data is cloned so that anything GetCorner does to it stays out of the
             // shared CheckData.
-            foreach (var data in ProcessData.Map.GetCorner(ProcessData, Data, marker: MiniMap != null ? MiniMap.Data : default, (CheckData as ThemeWallCheckData).Clone()))
+            foreach (var data in ProcessData.Map.GetCorner(ProcessData, Data, minimapPatternPack: MiniMap != null ? MiniMap.Data : default, (CheckData as ThemeWallCheckData).Clone()))
             {
                 int centerType = ProcessData.WallMap.Get(data.Key.x, data.Key.y);
                 var cornerTypes=new Dictionary<string,int> { { "Center", centerType } };

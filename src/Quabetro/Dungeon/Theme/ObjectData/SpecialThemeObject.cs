@@ -63,7 +63,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
             }
             var thisProcess = ProcessData;
             foreach (var data in ProcessData.Map.GetSpecial(thisProcess, Data, 
-                marker:MiniMap != null ? MiniMap.Data : default, 
+                specialMiniMapPatternPack:MiniMap != null ? MiniMap.Data : default, 
                 (CheckData as ThemeWallCheckData).Clone()))
             {
                 if (removeCheckData_.RemovedPoints.Contains(new Vector2Int(data.Key.x, data.Key.y)))

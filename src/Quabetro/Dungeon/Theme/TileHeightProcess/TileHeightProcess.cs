@@ -297,7 +297,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess
                 // else is logged as suspect map data and guessed from the ground flag.
                 var tilevalue = (int)data.AroundTileData.CenterTileType;
 
-                if (Util.IsEdge(tilevalue) || Util.IsBalustrade(tilevalue))
+                if (Tiled.Util.IsEdge(tilevalue) || Tiled.Util.IsBalustrade(tilevalue))
                     return PartPositions.Ind;
 
                 Debug.LogError($"Tmxデータは怪しいところを見つかりました ! \n(DumpLayer.tmx)レイヤー:[{data.LayerIndex}] 座標:[{data.AroundTileData.CenterPosition}]");

@@ -60,8 +60,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             {
                 // どの方向にも障害物が無く、上方向がより深い場合は上向きの直線に！
                 if (this.InnerDirection.HasAnyDirection() == false &&
-                    (Util.IsFloor(this.InnerDirection.Up) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[0, 1] ||
-                     Util.IsFloor(this.InnerDirection.Down) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[2, 1]))
+                    (Tiled.Util.IsFloor(this.InnerDirection.Up) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[0, 1] ||
+                     Tiled.Util.IsFloor(this.InnerDirection.Down) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[2, 1]))
                 {
                     return true;
                 }
@@ -108,20 +108,20 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             bool[] flags =
             {
                 (this.InnerDirection.UsedLeft
-                 || Util.IsEdge(this.InnerDirection.Left) && !IsHeightSameWithCenter(AroundHeightMapInfo[1, 0])
-                 || Util.IsBalustrade(this.InnerDirection.Left)
+                 || Tiled.Util.IsEdge(this.InnerDirection.Left) && !IsHeightSameWithCenter(AroundHeightMapInfo[1, 0])
+                 || Tiled.Util.IsBalustrade(this.InnerDirection.Left)
                  || this.InnerDirection.HasLeft
                  || this.InnerDirection.Left > 0)
                 && this.InnerDirection.HasRight,
 
                 (this.InnerDirection.UsedRight
-                 || Util.IsEdge(this.InnerDirection.Right) && !IsHeightSameWithCenter(AroundHeightMapInfo[1, 2])
-                 || Util.IsBalustrade(this.InnerDirection.Right)
+                 || Tiled.Util.IsEdge(this.InnerDirection.Right) && !IsHeightSameWithCenter(AroundHeightMapInfo[1, 2])
+                 || Tiled.Util.IsBalustrade(this.InnerDirection.Right)
                  || this.InnerDirection.HasRight
                  || this.InnerDirection.Right > 0)
                 && this.InnerDirection.HasLeft,
 
-                Util.IsBalustrade(this.InnerDirection.Left) && Util.IsBalustrade(this.InnerDirection.Right),
+                Tiled.Util.IsBalustrade(this.InnerDirection.Left) && Tiled.Util.IsBalustrade(this.InnerDirection.Right),
                 this.InnerDirection.Left > 249 && this.InnerDirection.Right > 249,
                 this.InnerDirection.Right > 249 && this.InnerDirection.HasLeft,
                 this.InnerDirection.Left > 249 && this.InnerDirection.HasRight,
@@ -148,8 +148,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             {
                 // どの方向にも障害物が無く、左方向がより深い場合は左向きの直線に！
                 if (this.InnerDirection.HasAnyDirection() == false &&
-                    (Util.IsFloor(this.InnerDirection.Left) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[1, 0] ||
-                     Util.IsFloor(this.InnerDirection.Right) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[1, 2]))
+                    (Tiled.Util.IsFloor(this.InnerDirection.Left) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[1, 0] ||
+                     Tiled.Util.IsFloor(this.InnerDirection.Right) && AroundHeightMapInfo[1, 1] > AroundHeightMapInfo[1, 2]))
                 {
                     return true;
                 }
@@ -196,23 +196,23 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             // In this expression && binds tighter than ||, so the HasDown condition only applies
             // to the final Up > 0 term.
             flags[0] = this.InnerDirection.UsedUp ||
-                       Util.IsEdge(this.InnerDirection.Up) &&
+                       Tiled.Util.IsEdge(this.InnerDirection.Up) &&
                        !IsHeightSameWithCenter(AroundHeightMapInfo[0, 1]) ||
-                       Util.IsBalustrade(this.InnerDirection.Up) ||
+                       Tiled.Util.IsBalustrade(this.InnerDirection.Up) ||
                        this.InnerDirection.HasUp ||
                        this.InnerDirection.Up > 0
                        && this.InnerDirection.HasDown;
 
             // As above, HasUp only applies to the Down > 0 term.
             flags[1] = this.InnerDirection.UsedDown ||
-                       Util.IsEdge(this.InnerDirection.Down) &&
+                       Tiled.Util.IsEdge(this.InnerDirection.Down) &&
                        !IsHeightSameWithCenter(AroundHeightMapInfo[2, 1]) ||
-                       Util.IsBalustrade(this.InnerDirection.Down) ||
+                       Tiled.Util.IsBalustrade(this.InnerDirection.Down) ||
                        this.InnerDirection.HasDown ||
                        this.InnerDirection.Down > 0
                        && this.InnerDirection.HasUp;
 
-            flags[2] = Util.IsBalustrade(this.InnerDirection.Up) && Util.IsBalustrade(this.InnerDirection.Down);
+            flags[2] = Tiled.Util.IsBalustrade(this.InnerDirection.Up) && Tiled.Util.IsBalustrade(this.InnerDirection.Down);
             // Same threshold test as the horizontal check, applied to up and down.
             flags[3] = this.InnerDirection.Up > 249 && this.InnerDirection.Down > 249;
             flags[4] = this.InnerDirection.Up > 249 && this.InnerDirection.HasDown;
@@ -459,15 +459,15 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             
             // Without a height map only tile types are used. Note that AroundTileTypes is indexed
             // here with [0,1] as left, while the height grid uses [1,0] for left.
-            bool isLeftFloor = Util.IsFloor(AroundTileTypes[0, 1]);
-            bool isRightFloor = Util.IsFloor(AroundTileTypes[2, 1]);
-            bool isUpFloor = Util.IsFloor(AroundTileTypes[1, 0]);
-            bool isDownFloor = Util.IsFloor(AroundTileTypes[1, 2]);
+            bool isLeftFloor = Tiled.Util.IsFloor(AroundTileTypes[0, 1]);
+            bool isRightFloor = Tiled.Util.IsFloor(AroundTileTypes[2, 1]);
+            bool isUpFloor = Tiled.Util.IsFloor(AroundTileTypes[1, 0]);
+            bool isDownFloor = Tiled.Util.IsFloor(AroundTileTypes[1, 2]);
 
-            bool leftUpFloor = Util.IsFloor(AroundTileTypes[0, 2]);
-            bool rightUpFloor = Util.IsFloor(AroundTileTypes[2, 2]);
-            bool leftDownFloor = Util.IsFloor(AroundTileTypes[0, 0]);
-            bool rightDownFloor = Util.IsFloor(AroundTileTypes[2, 0]);
+            bool leftUpFloor = Tiled.Util.IsFloor(AroundTileTypes[0, 2]);
+            bool rightUpFloor = Tiled.Util.IsFloor(AroundTileTypes[2, 2]);
+            bool leftDownFloor = Tiled.Util.IsFloor(AroundTileTypes[0, 0]);
+            bool rightDownFloor = Tiled.Util.IsFloor(AroundTileTypes[2, 0]);
 
             // どっち向きの一本道かを判定
             if (isLeftFloor && !isRightFloor && !isUpFloor && !isDownFloor)
@@ -888,9 +888,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                     if (this.InnerDirection.HasUp && this.InnerDirection.HasRight)
                     {
                         if (!this.OuterDirection.HasRightUp &&
-                            (Util.IsFloor(this.OuterDirection.LeftDown) ||
-                             Util.IsFloor(this.InnerDirection.Down) ||
-                             Util.IsFloor(this.InnerDirection.Left)))
+                            (Tiled.Util.IsFloor(this.OuterDirection.LeftDown) ||
+                             Tiled.Util.IsFloor(this.InnerDirection.Down) ||
+                             Tiled.Util.IsFloor(this.InnerDirection.Left)))
                         {
                             FlagData.AddFlag(CommonWallFlags.ObjectType_Corner_A.ToString());
                         }
@@ -902,9 +902,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                     else if (this.InnerDirection.HasUp && this.InnerDirection.HasLeft)
                     {
                         if (!this.OuterDirection.HasLeftUp &&
-                            (Util.IsFloor(this.InnerDirection.Right) ||
-                             Util.IsFloor(this.InnerDirection.Down) ||
-                             Util.IsFloor(this.OuterDirection.RightDown)))
+                            (Tiled.Util.IsFloor(this.InnerDirection.Right) ||
+                             Tiled.Util.IsFloor(this.InnerDirection.Down) ||
+                             Tiled.Util.IsFloor(this.OuterDirection.RightDown)))
                         {
                             FlagData.AddFlag(CommonWallFlags.ObjectType_Corner_A.ToString());
                         }
@@ -916,9 +916,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                     else if (this.InnerDirection.HasLeft && this.InnerDirection.HasDown)
                     {
                         if (!this.OuterDirection.HasLeftDown &&
-                            (Util.IsFloor(this.InnerDirection.Right) ||
-                             Util.IsFloor(this.InnerDirection.Up) ||
-                             Util.IsFloor(this.OuterDirection.RightUp)))
+                            (Tiled.Util.IsFloor(this.InnerDirection.Right) ||
+                             Tiled.Util.IsFloor(this.InnerDirection.Up) ||
+                             Tiled.Util.IsFloor(this.OuterDirection.RightUp)))
                         {
                             FlagData.AddFlag(CommonWallFlags.ObjectType_Corner_A.ToString());
                         }
@@ -931,9 +931,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                     {
                         // Same rule as the other branches with the two conditions in reverse
                         // order. && gives the same result either way.
-                        if ((Util.IsFloor(this.InnerDirection.Left) ||
-                             Util.IsFloor(this.InnerDirection.Up) ||
-                             Util.IsFloor(this.OuterDirection.LeftUp)) &&
+                        if ((Tiled.Util.IsFloor(this.InnerDirection.Left) ||
+                             Tiled.Util.IsFloor(this.InnerDirection.Up) ||
+                             Tiled.Util.IsFloor(this.OuterDirection.LeftUp)) &&
                             !this.OuterDirection.HasRightDown)
                         {
                             FlagData.AddFlag(CommonWallFlags.ObjectType_Corner_A.ToString());

@@ -148,7 +148,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
 
             // A tile with walls on both left and right that are both filled is part of a run, not
             // a single-sided piece.
-            if (Util.IsWallTypes(InnerDirection.Left) && Util.IsWallTypes(InnerDirection.Right))
+            if (Tiled.Util.IsWallTypes(InnerDirection.Left) && Tiled.Util.IsWallTypes(InnerDirection.Right))
             {
                 if (!hasNothingLeft && !hasNothingRight) // 左右両方が接続している
                 {
@@ -156,7 +156,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 }
             }
 
-            if (Util.IsWallTypes(InnerDirection.Up) && Util.IsWallTypes(InnerDirection.Down))
+            if (Tiled.Util.IsWallTypes(InnerDirection.Up) && Tiled.Util.IsWallTypes(InnerDirection.Down))
             {
                 if (!hasNothingTop && !hasNothingDown) // 上下両方が接続している
                 {

@@ -187,7 +187,7 @@ namespace Quabetro.Dungeon.Theme.TileData.DataTileWriter
                     {
                         // [1, 1] is the centre of the 3x3 window, which is the cell directly at
                         // this position on that layer.
-                        if(Util.IsEdge(downNextLayerTile.AroundTileTypes[1, 1]) || Util.IsBalustrade(downNextLayerTile.AroundTileTypes[1, 1]))
+                        if(Tiled.Util.IsEdge(downNextLayerTile.AroundTileTypes[1, 1]) || Tiled.Util.IsBalustrade(downNextLayerTile.AroundTileTypes[1, 1]))
                         {
                             setTileAsIndPart(nextTileData);
                         }

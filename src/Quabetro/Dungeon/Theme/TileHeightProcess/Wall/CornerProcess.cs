@@ -70,14 +70,14 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess.Wall
             {
                 // When the centre is itself a wall or the tile carries the Corner_A flag, the loop
                 // runs one step further so each arm gets one more cell.
-                var extendPar = Util.IsWall((int)data.AroundTileData.CenterTileType) || data.AroundTileData.FlagData.HasFlag(CommonWallFlags.ObjectType_Corner_A.ToString()) ? 1 : 0;
+                var extendPar = Tiled.Util.IsWall((int)data.AroundTileData.CenterTileType) || data.AroundTileData.FlagData.HasFlag(CommonWallFlags.ObjectType_Corner_A.ToString()) ? 1 : 0;
 
                 for (int i = 0; i < data.ParInfo.Length + extendPar; i++)
                 {
                     if (i == 0)
                     {
                         AddUsedTileIntoProcessData(data.LayerIndex, data.Position, processedDatas);
-                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile, disableAutotiling: false);
+                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile);
                     }
                     else
                     {

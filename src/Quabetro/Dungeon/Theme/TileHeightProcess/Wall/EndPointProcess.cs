@@ -53,7 +53,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess.Wall
             {
                 // Only the centre cell is marked and written; the piece has no arms.
                 AddUsedTileIntoProcessData(data.LayerIndex, data.Position, processedDatas);
-                data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile, disableAutotiling: false);
+                data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile);
             }
         }
     }

@@ -170,7 +170,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess.Wall
                     if (i == 0)
                     {
                         AddUsedTileIntoProcessData(data.LayerIndex, data.Position, processedDatas);
-                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile, disableAutotiling: false);
+                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile);
                     }
                     else
                     {
