@@ -123,7 +123,7 @@ public class AvatarInfo : IDisposable
                 return name;
             }
 
-            return nameof(AvatarPartsInfo.AvatarPartsType.Body);
+            return "Body";
         }
 
         return avatarPartsInfo_.GetPartsKey(obj);

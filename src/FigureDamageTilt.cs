@@ -64,8 +64,8 @@ public class FigureDamageTilt : FigureCommandResponseHandler
 
         // 見つかるまで試行錯誤。
         var min = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Spine1;
-        var max = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Spine4;
-        // Spine1 through Spine4 are tried in enum order, and the first part found is used; this
+        var max = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Spine3;
+        // Spine1 through Spine3 are tried in enum order, and the first part found is used; this
         // relies on those values being contiguous in the enum.
         for (var type = min; (int)type <= (int)max; type++)
         {

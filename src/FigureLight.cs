@@ -40,8 +40,8 @@ public class FigureLight : FigureCommandResponseHandler
                 break;
 
             // Both boss outcomes restore the dungeon light.
-            case AmbientEventType.OnFailBossBattle:
-            case AmbientEventType.OnWinBossBattle:
+            case AmbientEventType.OnEndInfightBoss:
+            case AmbientEventType.OnDeathBoss:
                 DungeonCharaLight_.SetActive(true);
                 BossRoomCharaLight_.SetActive(false);
                 break;

@@ -14,9 +14,9 @@ using UnityEngine;
 public class FigureSearchSensor : FigureSensor {
     #region debug
 
-    public static FigureType DebugDrawFigureType1 = FigureType.Non;
-    public static FigureType DebugDrawFigureType2 = FigureType.Non;
-    public static FigureType DebugDrawFigureType3 = FigureType.Non;
+    public static FigureType DebugDrawFigureType1 = FigureType.NoneFigureType;
+    public static FigureType DebugDrawFigureType2 = FigureType.NoneFigureType;
+    public static FigureType DebugDrawFigureType3 = FigureType.NoneFigureType;
 
     #endregion
     
@@ -103,7 +103,7 @@ public class FigureSearchSensor : FigureSensor {
             hit.transform.gameObject.IsFigure() || hit.transform.gameObject.IsEnvironmentObj() || hit.transform.IsTransparentWall()
         );
 
-        if (debugDrawFigureType_ != FigureType.Non) {
+        if (debugDrawFigureType_ != FigureType.NoneFigureType) {
             if (figureData_.ContainsFigureType(debugDrawFigureType_)) {
                 var center = target.bounds.center;
                 var opColor = result ? Color.green : Color.red;

@@ -33,7 +33,7 @@ public class FixedFigureMarker : MonoBehaviour, IReadOnlyFigureMarker
             FigureTemplateId = FigureTemplateId,
             GroupId = PartyId,
             RegionType = RegionType,
-            AdditionalFigureType = IsBoss ? FigureType.Boss : FigureType.None,
+            AdditionalFigureType = IsBoss ? FigureType.Boss : FigureType.NoneFigureType,
             PatrolWayName = PatrolWayName,
         };
         

@@ -876,12 +876,12 @@ public class GameDebugMenuListener
         };
 
         var isDebugDrawFigureTypeByPlayer = FigureSearchSensor.DebugDrawFigureType1 == FigureType.Player;
-        // Toggles between Player and Unknown. The value is read when the menu is built, so the
+        // Toggles between Player and NoneFigureType. The value is read when the menu is built, so the
         // lambda flips the state shown in the label.
-        menuNames.Add("プレイヤーの索敵範囲表示: " + isDebugDrawFigureTypeByPlayer.ToCircleOrCross(),() => FigureSearchSensor.DebugDrawFigureType1 = isDebugDrawFigureTypeByPlayer ? FigureType.Unknown : FigureType.Player);
+        menuNames.Add("プレイヤーの索敵範囲表示: " + isDebugDrawFigureTypeByPlayer.ToCircleOrCross(),() => FigureSearchSensor.DebugDrawFigureType1 = isDebugDrawFigureTypeByPlayer ? FigureType.NoneFigureType : FigureType.Player);
 
         var isDebugDrawFigureTypeByMonster = FigureSearchSensor.DebugDrawFigureType2 == FigureType.Monster;
-        menuNames.Add("モンスターの索敵範囲表示: " + isDebugDrawFigureTypeByMonster.ToCircleOrCross(),() => FigureSearchSensor.DebugDrawFigureType2 = isDebugDrawFigureTypeByMonster ? FigureType.Unknown : FigureType.Monster);
+        menuNames.Add("モンスターの索敵範囲表示: " + isDebugDrawFigureTypeByMonster.ToCircleOrCross(),() => FigureSearchSensor.DebugDrawFigureType2 = isDebugDrawFigureTypeByMonster ? FigureType.NoneFigureType : FigureType.Monster);
 
         DebugMenu.OpenTree(Game.Marker.T("DebugValueSwitchMenu"), menuNames.Keys.ToList(),
             index =>

@@ -205,6 +205,8 @@ namespace Command {
         NoneDamageRep = 0,
         Damaged = 1,
         Blocked = 2,
+        Lastdamage = 3,
+        Stamina = 4,
       }
       
       public enum DamageType {

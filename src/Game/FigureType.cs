@@ -29,5 +29,8 @@ namespace Game
 
         /// <summary>マップオブジェクト</summary>
         MapObject = 1 << 6,
+        Character = Player | Humanoid,
+        KeyMonsterAll = KeyFigure | Monster,
+        ALL = Player | Boss | Elite | KeyFigure | Monster | Humanoid | MapObject,
     }
 }

@@ -238,7 +238,7 @@ namespace Game
     /// <remarks>
     /// Templateから消費数を見て、ItemTypeが存在し、かつ所持数が足りているか
     /// </remarks>
-    public bool CanUse => Template.ItemType != ItemType.None && HaveEnough(Template.UseConsumeCount);
+    public bool CanUse => Template.ItemType != ItemType.NoItemType && HaveEnough(Template.UseConsumeCount);
 
     /// <summary>
     /// 販売可能か

@@ -233,7 +233,7 @@ namespace Game
     {
       // Ids whose item template has ItemType.None are dropped, so positions in items_ can differ
       // from positions in ItemIds.
-      items_ = ItemIds.Select(id => itemBox_.GetItemById(id)).Where(item => item.Template.ItemType != ItemType.None).ToList();
+      items_ = ItemIds.Select(id => itemBox_.GetItemById(id)).Where(item => item.Template.ItemType != ItemType.NoItemType).ToList();
     }
 
     public void SetIndex(int index)

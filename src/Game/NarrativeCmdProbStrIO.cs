@@ -41,6 +41,7 @@ public sealed class NarrativeCmdCode : Message, IReadOnlyNarrativeCmdCode
 			GameProgReset = 10,
 			Combative = 11,
 			PlayScenario = 12,
+			GameProgSubtract = 13,
 			
 			Log = 99,
 			

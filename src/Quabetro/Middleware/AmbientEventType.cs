@@ -22,5 +22,6 @@ namespace Quabetro.Middleware
         OnDeathPlayer,
 
         OnPlayerEnteredRoom,
+        OnReleased, OffReleased,
     }
 }

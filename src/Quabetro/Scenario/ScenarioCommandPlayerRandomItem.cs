@@ -57,7 +57,7 @@ namespace Quabetro.Scenario
                 // With no Arg2, every item type except None is used.
                 foreach (Game.ItemType t in Enum.GetValues(typeof(Game.ItemType)))
                 {
-                    if (t != Game.ItemType.None)
+                    if (t != Game.ItemType.NoItemType)
                     {
                         ItemTypes.Add(t);
                     }

@@ -119,11 +119,11 @@ namespace Quabetro.Scenario
       actorCommandFigures_.Clear();
       actorCommandFigures_[ScenarioCommandManager.ActorTypes.Owner] = new List<IReadOnlyFigure> { owner };
       actorCommandFigures_[ScenarioCommandManager.ActorTypes.Party] = party;
-      // Member1 to Member3 map to party slots 0 to 2; a missing slot gets an empty list so
+      // PartyMember1 to PartyMember3 map to party slots 0 to 2; a missing slot gets an empty list so
       // commands for it send nothing instead of failing the lookup.
-      actorCommandFigures_[ScenarioCommandManager.ActorTypes.Member1] = party.Count > 0 ? new List<IReadOnlyFigure> { party[0] } : new List<IReadOnlyFigure>();
-      actorCommandFigures_[ScenarioCommandManager.ActorTypes.Member2] = party.Count > 1 ? new List<IReadOnlyFigure> { party[1] } : new List<IReadOnlyFigure>();
-      actorCommandFigures_[ScenarioCommandManager.ActorTypes.Member3] = party.Count > 2 ? new List<IReadOnlyFigure> { party[2] } : new List<IReadOnlyFigure>();
+      actorCommandFigures_[ScenarioCommandManager.ActorTypes.PartyMember1] = party.Count > 0 ? new List<IReadOnlyFigure> { party[0] } : new List<IReadOnlyFigure>();
+      actorCommandFigures_[ScenarioCommandManager.ActorTypes.PartyMember2] = party.Count > 1 ? new List<IReadOnlyFigure> { party[1] } : new List<IReadOnlyFigure>();
+      actorCommandFigures_[ScenarioCommandManager.ActorTypes.PartyMember3] = party.Count > 2 ? new List<IReadOnlyFigure> { party[2] } : new List<IReadOnlyFigure>();
       // The party is copied before the owner is appended, so the caller's list is left unchanged.
       var partyAll = party.ToList();
       partyAll.Add(owner);

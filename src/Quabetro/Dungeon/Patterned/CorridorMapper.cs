@@ -117,22 +117,19 @@ namespace Quabetro.Dungeon.Patterned
         /// </summary>
         protected bool setFloor(int x, int y, bool validation = false)
         {
-            // Blueprint tiles from BpVanish to BpFixedAreaWallLm, an enum range, always block a
-            // corridor. The cell is marked DebugRoad so the failed spot shows in a dump.
+            // Area tiles from Area1 to Area10, an enum range, always block a corridor.
             var v = (TileTypes)stage_.Get(x, y);
-            if ((int)TileTypes.BpVanish <= (int)v && v <= TileTypes.BpFixedAreaWallLm)
+            if ((int)TileTypes.Area1 <= (int)v && v <= TileTypes.Area10)
             {
-                stage_.Set(x, y, (int)TileTypes.DebugRoad, false);
                 return false;
             }
             // With validation on, any non-zero tile also blocks, so a corridor cannot cross
             // another road or area.
             if (validation && v != 0)
             {
-                stage_.Set(x, y, (int)TileTypes.DebugRoad, false);
                 return false;
             }
-            stage_.Set(x, y, (int)TileTypes.BpRoad, false);
+            stage_.Set(x, y, (int)TileTypes.FloorA, false);
             return true;
         }
     }

@@ -147,13 +147,13 @@ namespace Quabetro.Dungeon.Tiled
                         break;
 
                     case Master.MapStage.Types.ConnectionType.Gate:
-                        Gid = TileTypes.GateOpenLR.ToInt();
+                        Gid = TileTypes.GateLR.ToInt();
                         break;
 
                     case Master.MapStage.Types.ConnectionType.Both:
                         // For Both, the Gid follows this object's own class: a Gate gets the gate
                         // tile, anything else gets the door tile.
-                        Gid = this is Gate ? TileTypes.GateOpenLR.ToInt() : TileTypes.DoorLR.ToInt();
+                        Gid = this is Gate ? TileTypes.GateLR.ToInt() : TileTypes.DoorLR.ToInt();
                         break;
                 }
             }
@@ -166,11 +166,11 @@ namespace Quabetro.Dungeon.Tiled
                         break;
 
                     case Master.MapStage.Types.ConnectionType.Gate:
-                        Gid = TileTypes.GateOpenUD.ToInt();
+                        Gid = TileTypes.GateUD.ToInt();
                         break;
 
                     case Master.MapStage.Types.ConnectionType.Both:
-                        Gid = this is Gate ? TileTypes.GateOpenUD.ToInt() : TileTypes.DoorUD.ToInt();
+                        Gid = this is Gate ? TileTypes.GateUD.ToInt() : TileTypes.DoorUD.ToInt();
                         break;
                 }
             }

@@ -103,7 +103,7 @@ namespace Quabetro.Dungeon.Tiled
         {
             var m = g.GetComponent<FigureMarker>();
             m.Type = IsPlayer ?
-                FigureMarker.Types.Player : FigureMarker.Types.Enemy;
+                FigureMarker.Types.Player : FigureMarker.Types.Npc;
             // Event-spawned figures must not be created along with the map.
             m.GenerateOnCreatedMap = false == GenerateByEvent;
 

@@ -81,8 +81,8 @@ namespace Quabetro.Dungeon.Tiled
             // found.
             switch ((TileTypes)Gid)
             {
-                case TileTypes.BossDoorUD:
-                case TileTypes.BossDoorLR:
+                case TileTypes.DoorBossUD:
+                case TileTypes.DoorBossLR:
                     if (Length != 6)
                     {
                         result.AppendLine(Game.Marker.D($"{Length} m のドアは存在しません.\n{this}").Text);

@@ -21,7 +21,7 @@ namespace Quabetro.Dungeon.Tiled
         }
 
         /// <summary>
-        /// Only the front LR borders of 6 m and 8 m clear FrontOnly. All other types keep the
+        /// Only LR shutters (6 m and 8 m) clear FrontOnly. All other types keep the
         /// prefab's setting.
         /// </summary>
         public override void Setup(GameObject g)
@@ -29,8 +29,7 @@ namespace Quabetro.Dungeon.Tiled
             base.Setup(g);
             switch ((TileTypes)Gid)
             {
-                case TileTypes.Border6mLRFront:
-                case TileTypes.Border8mLRFront:
+                case TileTypes.DoorVerticalLR:
                     break;
                 default:
                     return;

@@ -172,9 +172,9 @@ namespace Quabetro.Dungeon.Tiled
                     case TileTypes.WaterA:
                         o = new Water();
                         break;
-                    case TileTypes.TorchA:
-                    case TileTypes.TorchB:
-                    case TileTypes.TorchC:
+                    case TileTypes.TorchSingle:
+                    case TileTypes.TorchDouble:
+                    case TileTypes.TorchGround:
                         o = new Torch();
                         break;
                     case TileTypes.EnemyA:

@@ -59,11 +59,11 @@ namespace Quabetro.Dungeon.Tiled
       MappingPosition = vec2;
       var tile = (TileTypes)layer.Get(vec2.x, vec2.y);
 
-      // Only wall tiles in the Wall..WallEnd range or WallA are replaced; other tiles are left as
+      // Only wall tiles in the WallB..WallP range or WallA are replaced; other tiles are left as
       // they are.
-      if (TileTypes.Wall <= tile && tile <= TileTypes.WallEnd || tile == TileTypes.WallA)
+      if (TileTypes.WallB <= tile && tile <= TileTypes.WallP || tile == TileTypes.WallA)
       {
-        layer.Set(vec2.x, vec2.y, (int)TileTypes.BreakBrock3, false);
+        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallWithTorch, false);
         IsInWall = true;
       }
     }
@@ -106,7 +106,7 @@ namespace Quabetro.Dungeon.Tiled
 
       if (Util.IsVoidOrUndefined(layer.Get(vec2.x, vec2.y)))
       {
-        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallTorch, false);
+        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallWithTorch, false);
         MappedTile.Add(new KeyValuePair<Layer, Vector2Int>(layer, vec2));
         IsInWall = true;
       }

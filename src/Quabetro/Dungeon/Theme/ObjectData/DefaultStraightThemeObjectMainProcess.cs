@@ -72,10 +72,6 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 					switch (checkData.TileType)
 					{
 						case TileTypes.HandrailA:
-						case TileTypes.HandrailAFence:
-						case TileTypes.HandrailACorner:
-						case TileTypes.HandrailACorner90True:
-						case TileTypes.HandrailACorner90False:
 							rotate -= new Vector3(0, 90f, 0f);
 							break;
 					}

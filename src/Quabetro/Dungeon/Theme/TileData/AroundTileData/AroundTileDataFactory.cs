@@ -61,13 +61,12 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             }
 
             assetTileType = (TileTypes)tileType;
-            // Empty, abyss, corridor and item types from ADITEMS_GROUND upward have no
+            // Empty, abyss and corridor types have no
             // around-data. Callers must handle null, which is also the result for any type not
             // matched above.
             if(assetTileType == TileTypes.Void ||
                 assetTileType == TileTypes.Abyss ||
-                assetTileType == TileTypes.CorridorGrid ||
-                assetTileType >= TileTypes.ADITEMS_GROUND)
+                assetTileType == TileTypes.CorridorGrid)
             {
                 return null;
             }
