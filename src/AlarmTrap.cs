@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using FirstPass;
 using Game;
 using Zenject;
 using Quabetro.Middleware;

@@ -6,7 +6,6 @@ using Game;
 using UnityEngine;
 using Master;
 using NaughtyAttributes;
-using Scrmizu.UI;
 using UnityEngine.Assertions;
 using UnityEngine.Events;
 

@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using Game;
-using Game.FigureInfo;
 using System;
 using System.Collections.Generic;
 using System.Reflection;

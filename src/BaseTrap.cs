@@ -1,5 +1,4 @@
 using UnityEngine;
-using FirstPass;
 using Quabetro.Protocol;
 using Game;
 using Cysharp.Threading.Tasks;

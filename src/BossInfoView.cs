@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Command;
-using CsShared;
 using Scrmizu;
-using SgLib;
 using TMPro;
 using Ui.UiMediator.UiSetting;
 using UniRx;

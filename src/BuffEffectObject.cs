@@ -1,4 +1,3 @@
-using Master.EntityTemplate;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;

@@ -1,12 +1,9 @@
 using BehaviorDesigner.Runtime;
-using Constants;
 using Cysharp.Threading.Tasks;
 using Quabetro;
 using Quabetro.Middleware;
-using Extensions;
 using NaughtyAttributes;
 using UnityEngine;
-using ViewModels.ChoicesSystem;
 /// <summary>
 /// なんでも登れるギミック
 /// </summary>

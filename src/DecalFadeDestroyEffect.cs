@@ -1,6 +1,5 @@
 using UnityEngine;
 using TELSALIA;
-using UlitiyEngineExtended;
 
 /// <summary>
 /// デカールを指定時間経過後に消去する

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Cysharp.Threading.Tasks;
 using Quabetro.Dungeon;
-using Quabetro.Dungeon.Gimmick;
 using Quabetro.Dungeon.ObjectGroup.ExtraProcess;
 
 /// <summary>

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Quabetro.Dungeon.Gimmick;
-using Quabetro.EntityMonitor;
 using Quabetro.Gimmick;
 using NaughtyAttributes;
 using RSG;

@@ -1,6 +1,5 @@
 using ch.sycoforge.Decal;
 using TELSALIA;
-using UlitiyEngineExtended;
 using UnityEngine;
 
 /// <summary>

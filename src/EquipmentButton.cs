@@ -1,4 +1,3 @@
-using Quabetro.Generic;
 using Game;
 using NaughtyAttributes;
 using UnityEngine;

@@ -4,7 +4,6 @@ using BrowserUi;
 using BrowserUi.CommonComponent;
 using BrowserUi.Pages.PartySettingPage;
 using Cysharp.Threading.Tasks;
-using Quabetro.Generic;
 using Quabetro.Middleware;
 using Game;
 using Master;

@@ -1,7 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
 using Quabetro.CameraSystem;
-using Quabetro.DreamSystem;
 using Quabetro.Dungeon;
 using Quabetro.EventInvoker;
 using UnityEngine;

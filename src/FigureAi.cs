@@ -18,10 +18,7 @@ using UniRx;
 using NaughtyAttributes;
 
 using static AppUtil.PrefsKey.AppPrefs;
-using Game.Front;
-using Game.Front.Util;
 using static Game.ModeType;
-using Game.DataAttribute;
 
 /// <summary>
 /// AIが使われるキャラクター（モンスター、ＮＰＣなど）用コンポネーント。

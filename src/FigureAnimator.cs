@@ -7,7 +7,6 @@ using DG.Tweening;
 using Quabetro;
 using Quabetro.Middleware;
 using Quabetro.Scenario;
-using Quabetro.Utility;
 using Game;
 using KoganeUnityLib;
 using Master;

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Animations;
 using UniRx;
 using MagicOnion;
-using Battle;
 using BehaviorDesigner.Runtime.Tasks.Unity.Timeline;
 
 /// <summary>

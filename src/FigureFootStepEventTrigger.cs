@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Game.Master;
 using Game;
 using NaughtyAttributes;
 using UniRx;

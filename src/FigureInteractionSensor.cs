@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.Master;
 using Game;
 using UnityEngine;
 

@@ -4,12 +4,10 @@ using System.Threading;
 using BehaviorDesigner.Runtime.Tasks;
 using ch.sycoforge.Decal;
 using Cysharp.Threading.Tasks;
-using Quabetro.Grimoire.ExceptionHandle;
 using Quabetro.MiniMap;
 using Quabetro.Middleware;
 using Quabetro.Scenario;
 using Game;
-using Game.Character;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CharacterSystem;
-using Game.Master;
 using Game;
 using UniRx;
 using UnityEngine;

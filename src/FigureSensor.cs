@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Common;
-using Game.Master;
 using UnityEngine;
 
 /// <summary>

@@ -4,7 +4,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro.CameraSystem;
 using Quabetro.Middleware;
 using Game;
-using GameData;
 using Master;
 using UnityEngine;
 using UnityEngine.Playables;

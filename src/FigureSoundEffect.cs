@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using Game;
-using GameData;
 using Master;
 using UnityEngine;
 using UniRx;

@@ -15,8 +15,6 @@ using Quabetro.Scenario;
 using static Quabetro.Middleware.GameMaster;
 using EventCondType = Game.EventCondType;
 using UnityEngine.Profiling;
-using Scrmizu.DataObject;
-using Scrmizu.DynamicHash;
 using Option = Game.DamageOption;
 
 /// <summary>

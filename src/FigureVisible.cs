@@ -8,7 +8,6 @@ using System;
 using UnityEngine;
 using System.Threading;
 using Quabetro.Middleware;
-using Event;
 using Game;
 using UniRx;
 

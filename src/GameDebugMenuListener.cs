@@ -20,7 +20,6 @@ using Master;
 using Scrmizu;
 using UnityEngine.SceneManagement;
 using Cysharp.Threading.Tasks.Linq;
-using Scenario;
 
 public class GameDebugMenuListener
 {

@@ -3,20 +3,15 @@ using Object = UnityEngine.Object;
 using UniRx;
 using System.Collections.Generic;
 using System.Linq;
-using Ui.RogueUi;
 using System;
 using System.Collections;
-using BrowserUi.MessageBox;
 using Cysharp.Threading.Tasks;
 using Quabetro.Dungeon.FloorLayer;
 using Quabetro.Middleware;
-using Quabetro.UI;
 using Game;
 
 using Master;
-using ScenarioPlayerUi;
 using UiAction;
-using UiMediator.Action;
 using UnityEngine.SceneManagement;
 
 public class GameManager : MonoSingleton<GameManager>

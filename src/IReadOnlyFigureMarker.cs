@@ -1,5 +1,3 @@
-using Quabetro.MapSystem;
-using Quabetro.PlayerMaster.Attribute;
 
 /// <summary>
 /// Marker placed on a map that spawns a figure through Generate.

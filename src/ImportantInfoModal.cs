@@ -4,8 +4,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using UnityExtension;
-using UnityUikigae;
 
 /// <summary>重要な情報をお知らせするModal</summary>
 public class ImportantInfoModal : Modal

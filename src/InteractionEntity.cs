@@ -1,11 +1,9 @@
 using DG.Tweening;
 using UnityEngine;
-using FirstPass;
 using UniRx;
 using NaughtyAttributes;
 using RenriRia;
 using Cysharp.Threading.Tasks;
-using Emotion;
 using Game;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BrowserUi;
 using BrowserUi.CommonComponent;
-using Quabetro.Generic;
 using Quabetro.Middleware;
 using Game;
 using Master;

@@ -1,5 +1,4 @@
 using static Quabetro.Middleware.GameMaster;
-using Quabetro.Middleware.GameMaster.Service;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

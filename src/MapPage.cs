@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine.InputSystem;
-using Game.Fig;
 using UnityEngine;
 
 using Ui.UiMediator.UiSetting;

@@ -1,4 +1,3 @@
-using EnhancedAnimator.Character;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

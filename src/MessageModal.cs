@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.UI;
-using UnityExtension;
-using UnityUikigae;
 
 /// <summary>確認文言と「了解」「閉じる」だけのModal</summary>
 public class MessageModal : Modal, UiSettingTarget

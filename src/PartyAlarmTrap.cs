@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using FirstPass;
 using Zenject;
 using Game;
 using Quabetro.Middleware;

@@ -5,7 +5,6 @@ using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
-using UnityUikigae;
 using GameMaster = Quabetro.Middleware.GameMaster;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using NaughtyAttributes;
-using Quabetro.Game;
 using Quabetro.Middleware;
 using Ui.UiMediator.UiSetting;
 using Command;

@@ -1,6 +1,5 @@
 using Command;
 using static Quabetro.Middleware.GameMaster;
-using Quabetro.Middleware.GameMaster.Service;
 using UnityEngine;
 
 /// <summary>

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Enum;
 using Command;
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
-using Quabetro.Middleware.Entity;
 using Game;
 using MagicOnion.Hime;
 using UniRx;

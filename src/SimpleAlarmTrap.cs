@@ -5,7 +5,6 @@ using Quabetro.Dungeon.Tiled;
 using Quabetro.EventInvoker;
 using Quabetro.Middleware;
 using Quabetro.Protocol;
-using FirstPass;
 using Game;
 using UnityEngine;
 

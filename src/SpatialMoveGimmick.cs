@@ -5,7 +5,6 @@ using Quabetro.Scenario;
 
 using CharacterSystem;
 using NaughtyAttributes;
-using PlayableCharacter;
 using Cysharp.Threading.Tasks;
 
 /// <summary>

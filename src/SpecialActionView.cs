@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using UnityEngine;
-using ActionClient;
 using System.Linq;
 using System.Collections.Generic;
 using UniRx;

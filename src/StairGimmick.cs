@@ -9,7 +9,6 @@ using ch.sycoforge.Decal;
 using Cysharp.Threading.Tasks;
 using Quabetro.Scenario;
 
-using PlayableCharacter;
 
 public class StairGimmick : BaseGimmick
 {

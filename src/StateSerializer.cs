@@ -2,7 +2,6 @@ using System;
 using Quabetro.Middleware;
 using Game;
 using Master;
-using SchemaGen.Base;
 
 public static class StateSerializer
 {

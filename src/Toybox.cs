@@ -5,7 +5,6 @@ using Cysharp.Threading.Tasks;
 using Cysharp.Threading.Tasks.Linq;
 using Effects.Slash;
 using JetBrains.Annotations;
-using Network.TinyFPS.Models;
 using Popcron;
 using System.Collections.Generic;
 using RenriRia.AddressableAssets;

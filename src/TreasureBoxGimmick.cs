@@ -4,7 +4,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Gimmick;
 using Quabetro.MiniMap;
 using Quabetro.Protocol;
-using FirstPass;
 using Game;
 using NaughtyAttributes;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using FirstPass;
 using Game;
 using NaughtyAttributes;
 using System.Collections.Generic;

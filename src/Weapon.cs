@@ -2,7 +2,6 @@ using UnityEngine;
 using Quabetro.ShaderBase;
 using Game;
 using TMPro;
-using ExtraFunction;
 using Object = UnityEngine.Object;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using pd.stl;
 using System.Collections.Generic;
 using Google.ProtocolBuffers;
 using System;

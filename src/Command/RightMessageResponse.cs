@@ -1,4 +1,3 @@
-using pd.stl;
 using Google.ProtocolBuffers;
 namespace Command {
   /// <summary>

@@ -1,7 +1,6 @@
 #nullable enable
 
 using Master;
-using Galvorix;
 using System;
 using UnityEngine;
 

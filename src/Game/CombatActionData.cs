@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Master;
-using Galvorix;
 
 namespace Game
 {

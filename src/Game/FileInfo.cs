@@ -1,4 +1,3 @@
-using Cfs;
 
 namespace Game
 {

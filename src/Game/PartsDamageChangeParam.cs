@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galvorix;
 using Master;
 
 namespace Game

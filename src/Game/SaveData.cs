@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using Google.ProtocolBuffers;
 using Master;
-using Way;
 
 
 namespace Game

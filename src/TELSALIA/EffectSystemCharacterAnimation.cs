@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using static TELSALIA.EffectSystem;
 using UnityEngine;
-using GS.RLD;
 
 namespace TELSALIA
 {

@@ -1,5 +1,4 @@
 using System;
-using Quabetro.Enum;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using Quabetro.Master;
 using System;
 using UnityEngine;
 using UtageExtensions;

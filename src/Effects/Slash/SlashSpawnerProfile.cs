@@ -1,5 +1,4 @@
 using NaughtyAttributes;
-using NoFrameResource;
 using UnityEngine;
 
 namespace Effects.Slash

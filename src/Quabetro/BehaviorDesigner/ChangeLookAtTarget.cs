@@ -4,7 +4,6 @@ using BehaviorDesigner.Runtime.Tasks;
 using RSG;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 
 namespace Quabetro.BehaviorDesigner
 {

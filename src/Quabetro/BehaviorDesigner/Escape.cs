@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
 using Pathfinding;
-using Quabetro.Master;
 using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 namespace Quabetro.BehaviorDesigner

@@ -5,7 +5,6 @@ using Pathfinding;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 
 namespace Quabetro.BehaviorDesigner
 {

@@ -1,10 +1,8 @@
-using DataField;
 using BehaviorDesigner;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using CriMana;
 using Game;
-using Quabetro.Definition;
 
 namespace Quabetro.BehaviorDesigner
 {

@@ -1,8 +1,6 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Quabetro.Battle;
 using Game;
-using Quabetro.Middleware.BattleCalculator;
 using NodeGraphProcessor.Examples;
 using UnityEngine;
 using UniRx;

@@ -4,7 +4,6 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using Quabetro.Battle;
 using Tooltip = BehaviorDesigner.Runtime.Tasks.TooltipAttribute;
 
 namespace Quabetro.BehaviorDesigner

@@ -2,7 +2,6 @@ using System;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 
 namespace Quabetro.BehaviorDesigner
 {

@@ -1,12 +1,9 @@
 using System;
-using Umi.GameAction;
 using Game;
-using Game.Extensions;
 using BehaviorDesigner.Runtime.Tasks;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 using Vector3 = UnityEngine.Vector3;
 
 namespace Quabetro.BehaviorDesigner

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Quabetro.Dungeon.DevelopSupport;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.Enums;
-using Quabetro.IO;
 using UnityEngine;
 using Object = Quabetro.Dungeon.Tiled.Object;
 

@@ -22,7 +22,6 @@ using UnityEngine.Profiling;
 using UnityEngine.Rendering;
 using Object = Quabetro.Dungeon.Tiled.Object;
 using Random = UnityEngine.Random;
-using Quabetro.Dungeon.DungeonKit.Enemy;
 
 namespace Quabetro.Dungeon
 {

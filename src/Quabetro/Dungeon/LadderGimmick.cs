@@ -1,7 +1,6 @@
 namespace Quabetro.Dungeon
 {
   using Cysharp.Threading.Tasks;
-  using Quabetro.Data.Object;
   using NaughtyAttributes;
   using System;
   using UnityEngine;

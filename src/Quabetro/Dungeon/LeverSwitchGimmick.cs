@@ -2,7 +2,6 @@ namespace Quabetro.Dungeon
 {
   using Cysharp.Threading.Tasks;
   using DG.Tweening;
-  using Drawer;
   using NaughtyAttributes;
   using System;
   using System.Collections.Generic;

@@ -2,7 +2,6 @@
 namespace Quabetro.Dungeon
 {
   using Cysharp.Threading.Tasks;
-  using Drawer;
   using Middleware;
   using UniRx;
   using UnityEngine;

@@ -3,7 +3,6 @@ namespace Quabetro.Dungeon
   using Cysharp.Threading.Tasks;
   using DG.Tweening;
   using Quabetro.CameraSystem;
-  using Drawer;
   using Middleware;
   using NaughtyAttributes;
   using System.Threading;

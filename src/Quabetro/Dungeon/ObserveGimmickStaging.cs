@@ -1,7 +1,6 @@
 namespace Quabetro.Dungeon
 {
   using Cysharp.Threading.Tasks;
-  using Drawer;
   using Game;
   using Middleware;
   using System.Threading;

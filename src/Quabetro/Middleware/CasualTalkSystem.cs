@@ -2,11 +2,9 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Cysharp.Threading.Tasks;
-using Quabetro.UI;
 using Game;
 using Master;
 using UnityEngine;
-using Config;
 using UnityEngine.Serialization;
 using ViewModels;
 

@@ -1,7 +1,6 @@
 using Cysharp.Threading.Tasks;
 using System.Collections.Generic;
 using System;
-using Config;
 using Game;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using Quabetro.DirectorEditor;
 using Quabetro.Middleware;
 using Command;
 using Game;

@@ -4,9 +4,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro;
 using Quabetro.Middleware;
 using Quabetro.MiniMap;
-using DP;
-using DP.AI;
-using DP.Event;
 using Game;
 using RSG;
 

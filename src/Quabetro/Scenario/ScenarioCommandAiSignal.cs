@@ -1,4 +1,3 @@
-using Quabetro.Scenario.Extensions;
 using Game;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;

@@ -1,4 +1,3 @@
-using Quabetro.Scenario.Extensions;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

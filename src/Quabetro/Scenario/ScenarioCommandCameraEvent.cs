@@ -1,4 +1,3 @@
-using Quabetro.Scenario.Extensions;
 using System;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;

@@ -1,6 +1,4 @@
-using Quabetro.Scenario.Extensions;
 using System;
-using Quabetro.Rx.Extensions;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Utage;

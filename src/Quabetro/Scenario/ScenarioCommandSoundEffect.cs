@@ -1,5 +1,4 @@
 using Cysharp.Threading.Tasks;
-using Game.Assets;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Utage;

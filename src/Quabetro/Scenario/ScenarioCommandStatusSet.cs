@@ -4,7 +4,6 @@ using UnityEngine;
 using Utage;
 using Zenject;
 using static Quabetro.Scenario.ScenarioPlayer;
-using RandomExtensions;
 
 namespace Quabetro.Scenario
 {

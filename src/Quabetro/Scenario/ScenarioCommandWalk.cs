@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Utage;
 using static Quabetro.Scenario.ScenarioPlayer;
-using RandomExtensions;
 using static UnityEngine.GraphicsBuffer;
 
 namespace Quabetro.Scenario

@@ -3,7 +3,6 @@ using Cysharp.Threading.Tasks.Linq;
 using Quabetro.CameraSystem;
 using Quabetro.Middleware;
 using Game;
-using Game.Implement.Actor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

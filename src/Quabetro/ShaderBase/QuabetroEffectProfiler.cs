@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Cysharp.Threading.Tasks;
-using Quabetro.Database;
 using Master;
 using NaughtyAttributes;
 using TMPro;

@@ -6,7 +6,6 @@ using Cysharp.Threading.Tasks;
 using Cysharp.Threading.Tasks.Linq;
 using Quabetro.Scenario;
 using Google.ProtocolBuffers;
-using InputInfoData;
 using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem.LowLevel;

@@ -1,5 +1,4 @@
 using BrowserUi.CommonComponent;
-using BrowserUi.Common;
 using Cysharp.Threading.Tasks;
 using Game;
 using Master;

@@ -1,4 +1,3 @@
-using CharacterUnit;
 using Game;
 using NaughtyAttributes;
 using UiAction;

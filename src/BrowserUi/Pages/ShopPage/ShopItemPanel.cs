@@ -1,9 +1,6 @@
 using System;
-using Quabetro.Middleware.GameMaster.ReadField.Player.Convenience;
 using Game;
 using Master;
-using Quabetro.Middleware.GameMaster.ReadField.Player;
-using Quabetro.Middleware.GameMaster.ReadField.Player.Inventory;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
 using NaughtyAttributes;

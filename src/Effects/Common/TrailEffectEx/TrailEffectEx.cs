@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Effects.Common.TrailEffectEx.AttachToChildStrategy;
 using NaughtyAttributes;
-using NoFrameResource;
 using TrailsFX;
 using UniRx;
 using UnityEngine;

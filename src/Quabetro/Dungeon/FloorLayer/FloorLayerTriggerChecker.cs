@@ -1,5 +1,4 @@
 using Quabetro.EventInvoker;
-using Quabetro.EventInvoker.Collider;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.FloorLayer

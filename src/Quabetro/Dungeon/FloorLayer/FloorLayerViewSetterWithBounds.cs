@@ -1,10 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Quabetro.Dungeon.StickyCharacter;
 using Quabetro.Middleware;
-using Game.Extension;
-using Name.ResourceController.ActionController;
 using NaughtyAttributes;
 using UnityEngine;
 

@@ -1,6 +1,4 @@
-using Quabetro.Dungeon.StickyCharacter;
 using Quabetro.Middleware;
-using Name.ResourceController.ActionController;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.FloorLayer

@@ -4,7 +4,6 @@ using System.Linq;
 using Quabetro.Dungeon.ObjectGroup.InsideCheck;
 using Quabetro.Middleware;
 using Game;
-using Name.ResourceController.ActionController;
 using NaughtyAttributes;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using static Game.Marker;
 using static Constant;
 using Quabetro.Dungeon.Tiled.Enums;
-using Quabetro.Dungeon.Tiled.Extras;
 using Object = System.Object;
 using Logger = Quabetro.Dungeon.Tiled.Logger;
 

@@ -1,5 +1,4 @@
 using ch.sycoforge.Decal;
-using Quabetro.Dungeon.Destructible;
 using Quabetro.Dungeon.Theme.ObjectData;
 using System;
 using System.Collections.Generic;

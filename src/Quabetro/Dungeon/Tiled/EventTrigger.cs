@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Quabetro.Dungeon.Tiled.Linker;
 using Quabetro.Dungeon.Tiled.Enums;
 using Zenject;
 

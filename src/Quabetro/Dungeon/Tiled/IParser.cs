@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using Quabetro.Dungeon.Loader;
 
 namespace Quabetro.Dungeon.Tiled {
     /// <summary>

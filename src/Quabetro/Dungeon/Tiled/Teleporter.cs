@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using NaughtyAttributes;
 using UnityEngine;
 using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
-using Quabetro.Dungeon.Ground.SceneData;
 
 namespace Quabetro.Dungeon.Tiled
 {

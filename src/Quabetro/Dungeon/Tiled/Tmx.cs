@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Cysharp.Threading.Tasks;
-using Quabetro.Dungeon.Field;
 using Quabetro.Dungeon.Tiled.Enums;
 using Master;
 using UnityEngine;
 using UnityEngine.Profiling;
 using static Quabetro.Dungeon.Cubic.AttachRoomPlacer;
 using static Master.Extension;
-using Blueprint = Quabetro.Dungeon.Cubic.Blueprint;
+using Blueprint = Quabetro.Dungeon.Blueprint;
 using ConnectionType = Master.MapStage.Types.ConnectionType;
 
 namespace Quabetro.Dungeon.Tiled

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Text;
-using Quabetro.Dungeon.Ground;
-using Quabetro.Item.Types;
 using Quabetro.Protocol;
 using NaughtyAttributes;
 using UnityEngine;

@@ -1,8 +1,5 @@
 using System;
 using Cysharp.Text;
-using Quabetro.Dungeon.Saver;
-using Quabetro.Dungeon.Tiled.Attributes;
-using Quabetro.Dungeon.Tiled.Options;
 using NaughtyAttributes;
 using UnityEngine;
 using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;

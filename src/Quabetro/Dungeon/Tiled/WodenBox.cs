@@ -1,8 +1,5 @@
 using System;
 using Cysharp.Text;
-using Quabetro.Dungeon.Ground;
-using Quabetro.Dungeon.Ground.SceneData;
-using Quabetro.Protocol.Saver;
 using NaughtyAttributes;
 using UnityEngine;
 using Enums = Quabetro.Dungeon.Tiled.Enums;

@@ -6,7 +6,6 @@ using BrowserUi.Modals.CookingModal;
 using BrowserUi.Modals.DiffInfoModal;
 using Quabetro.Scenario;
 using Ui.UiMediator.UiSetting.Process;
-using Views.CookingStatus;
 using Views.FigureUi.FigureTextMessageView;
 
 namespace Ui.UiMediator.UiSetting

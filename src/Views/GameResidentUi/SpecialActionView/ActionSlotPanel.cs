@@ -1,10 +1,7 @@
 using System;
 using Cysharp.Threading.Tasks;
 using DG.Tweening;
-using LibraryCode.Extensions.CSharp;
-using LibraryCode.Extensions.Unity;
 using NaughtyAttributes;
-using Scrmizu.Localization;
 using TMPro;
 using UIPlayables;
 using UiAction;

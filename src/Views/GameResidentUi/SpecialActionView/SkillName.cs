@@ -1,4 +1,3 @@
-using LibraryCode.Extensions.Unity;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using LibraryCode.Extensions.Unity;
 using UnityEngine;
 
 namespace Views.GameResidentUi.SpecialActionView

@@ -1,5 +1,3 @@
-using LibraryCode.Extensions.CSharp;
-using LibraryCode.Extensions.Unity;
 using NaughtyAttributes;
 using UiAction;
 using UnityEngine;

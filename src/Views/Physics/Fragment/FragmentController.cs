@@ -6,9 +6,7 @@ using Cysharp.Threading.Tasks;
 using NaughtyAttributes;
 using UniRx;
 
-using Common.Singleton;
 
-using Views.Gimmick;
 using Views.Physics.Fragment.RecoveryProperty;
 using Views.Physics.Fragment.SplitProperty;
 using Views.Physics.Fragment.SplitProperty.Setting;

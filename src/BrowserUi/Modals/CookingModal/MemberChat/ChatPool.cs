@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using BrowserUi.CommonComponent;
-using LifeCycleManagement;
 
 namespace BrowserUi.Modals.CookingModal.MemberChat
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BrowserUi.Common;
 using Game;
 using Master;
 using UiAction;

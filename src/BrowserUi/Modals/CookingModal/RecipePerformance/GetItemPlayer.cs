@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BrowserUi.Common;
 using Command;
 using Cysharp.Threading.Tasks;
 using Game;

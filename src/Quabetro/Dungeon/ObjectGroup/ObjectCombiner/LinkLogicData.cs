@@ -4,7 +4,6 @@ using System.Linq;
 using Quabetro.Dungeon.Theme.TileData.AroundTileData;
 using Quabetro.Dungeon.Theme.TileData.Flag;
 using Quabetro.Dungeon.Tiled;
-using Quabetro.Utility.Tiled.Data.Layer;
 using GraphProcessor;
 using NaughtyAttributes;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Quabetro.Utility.Tiled.Data.Layer;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner

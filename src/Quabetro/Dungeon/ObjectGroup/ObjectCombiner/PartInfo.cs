@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quabetro.Utility.Tiled.Data.Layer;
 using NaughtyAttributes;
 using UnityEngine;
 

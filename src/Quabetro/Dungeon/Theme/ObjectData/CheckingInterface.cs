@@ -1,7 +1,5 @@
 using System.Reflection;
 using Quabetro.Dungeon.Theme.Item;
-using Cyvovan.Dis.Map.Internal;
-using StaticVar.Theme;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Theme.ObjectData

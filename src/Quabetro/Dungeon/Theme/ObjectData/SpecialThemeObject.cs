@@ -1,5 +1,4 @@
 using Quabetro.Dungeon.Tiled;
-using RandomExtensions;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Quabetro.Dungeon.Tiled;
-using Cyvovan.Dis.Map.Internal;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Theme.ObjectData

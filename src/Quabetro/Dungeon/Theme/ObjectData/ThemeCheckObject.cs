@@ -3,9 +3,7 @@ using NaughtyAttributes;
 using UnityEngine;
 using Quabetro.Dungeon.Tiled;
 using System.Linq;
-using Quabetro.Dungeon.Common;
 using Quabetro.Dungeon.Theme.Item;
-using Cyvovan.Dis.Map.Internal;
 
 namespace Quabetro.Dungeon.Theme.ObjectData
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Quabetro.Dungeon.Tiled;
-using Cyvovan.Dis.Map.Internal;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Theme.ObjectData

@@ -1,6 +1,5 @@
 using System.Linq;
 using Quabetro.Dungeon.Tiled;
-using Cyvovan.Dis.Map.Internal;
 using UnityEngine;
 
 namespace Quabetro.Dungeon.Theme.ObjectData

@@ -7,7 +7,7 @@ using Game;
 using static Master.Extension;
 using RenriRia;
 using UnityEngine;
-using GridData = RenriRia.GridData<int>;
+using GridData = Quabetro.Dungeon.GridData<int>;
 
 namespace Quabetro.Dungeon.Tiled.MetaMap
 {

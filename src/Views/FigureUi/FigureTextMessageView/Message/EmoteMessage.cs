@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using BrowserUi.CommonComponent;
 using Command;
 using Cysharp.Threading.Tasks;
-using Game.Figure;
 using NaughtyAttributes;
 using UiAction;
 using UniRx;
 using Master;
-using Master.EnumDefine;
-using Systems.Figure;
 using UnityEngine;
 
 

@@ -1,11 +1,9 @@
 using Command;
 using Cysharp.Threading.Tasks;
 using Effects;
-using LibraryCode.MasterPersistence;
 using NaughtyAttributes;
 using UiAction;
 using UnityEngine;
-using Utility;
 using Random = System.Random;
 
 namespace Views.GameResidentUi.ShowMessageView.FullScreenOverlayView

@@ -1,6 +1,4 @@
-using AudioSystems;
 using Cysharp.Threading.Tasks;
-using LibraryCode.Extensions.Unity;
 using NaughtyAttributes;
 using UIPlayables;
 using UnityEngine;

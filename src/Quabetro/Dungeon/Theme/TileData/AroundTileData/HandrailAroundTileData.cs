@@ -424,24 +424,24 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
 
             }
             // 四方向に壁がある場合、連続して端を突き抜けてしまうため、内部方向を確認する
-            else if (InnerDirection.Left == TileTypes.Abyss || InnerDirection.Left == TileTypes.WaterA)
+            else if (InnerDirection.Left == (int)TileTypes.Abyss || InnerDirection.Left == (int)TileTypes.WaterA)
             {
                 // Abyss or WaterA on a side means a drop that the rail must face. Without this the
                 // same piece would repeat and run straight off the edge.
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
                 FlagData.AddFlag(CommonWallFlags.FaceTo_Left.ToString());
             }
-            else if (InnerDirection.Right == TileTypes.Abyss || InnerDirection.Right == TileTypes.WaterA)
+            else if (InnerDirection.Right == (int)TileTypes.Abyss || InnerDirection.Right == (int)TileTypes.WaterA)
             {
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
                 FlagData.AddFlag(CommonWallFlags.FaceTo_Right.ToString());
             }
-            else if (InnerDirection.Up == TileTypes.Abyss || InnerDirection.Up == TileTypes.WaterA)
+            else if (InnerDirection.Up == (int)TileTypes.Abyss || InnerDirection.Up == (int)TileTypes.WaterA)
             {
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
                 FlagData.AddFlag(CommonWallFlags.FaceTo_Up.ToString());
             }
-            else if (InnerDirection.Down == TileTypes.Abyss || InnerDirection.Down == TileTypes.WaterA)
+            else if (InnerDirection.Down == (int)TileTypes.Abyss || InnerDirection.Down == (int)TileTypes.WaterA)
             {
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
                 FlagData.AddFlag(CommonWallFlags.FaceTo_Down.ToString());

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Theme.TileData.Flag;
-using Quabetro.Dungeon.Theme.TileData.TileFindRule;
 using UnityEngine;
 using Util = Quabetro.Dungeon.Tiled.Util;
 
