@@ -6,6 +6,10 @@ namespace Master {
     public NarrativeEvent.Types.Param Param = new NarrativeEvent.Types.Param();
     public global::System.Collections.Generic.List<global::Game.NarrativeCmdCode> Cmds = new global::System.Collections.Generic.List<global::Game.NarrativeCmdCode>();
     public NarrativeEvent() {}
+    /// <summary>Every criterion this event's Param sets must match; a null param always matches.</summary>
+    public bool CanTriggerBy(NarrativeEvent.Types.Param param) => param == null
+      || (Param.Key == "" || Param.Key == param.Key) && (Param.Id == 0 || Param.Id == param.Id)
+      && param.Amount >= Param.Amount && global::System.Linq.Enumerable.All(Param.Tags, param.Tags.Contains);
     
     /// <summary>
     /// CreateInstance runs Finish and CreateEmpty does not. Finish is empty in this class, so both
