@@ -529,7 +529,7 @@ namespace Quabetro.Dungeon
 			
 			// In stroll mode Figures with RoleId 0 are dropped, except Start figures.
 			if (StrollMode)
-				objects = objects.Where(v => v is not Figure figure || figure.RoleId != 0 || (v is not Figure || v is Start));
+				objects = objects.Where(v => v is not Tiled.Figure figure || figure.RoleId != 0 || (v is not Tiled.Figure || v is Start));
 			
 			var allObjects = new Dictionary<Object, GameObject>();
 			switch (Environment)
