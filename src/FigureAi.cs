@@ -13,12 +13,10 @@ using Master;
 using Quabetro.Ai;
 using Quabetro.Middleware;
 
-using static EventExtensions;
 using UniRx;
 using NaughtyAttributes;
 
 using static AppUtil.PrefsKey.AppPrefs;
-using static Game.ModeType;
 
 /// <summary>
 /// AIが使われるキャラクター（モンスター、ＮＰＣなど）用コンポネーント。

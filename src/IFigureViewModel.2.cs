@@ -7,7 +7,6 @@ using Google.ProtocolBuffers;
 using Master;
 using System;
 using static Command.SetLookAtResponse.Types;
-using static Command.ShareLookAtBidRequest.Types;
 
 /// <summary>
 /// View model for one figure. It runs commands, exposes state changes and skill events, and must be

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Common.MultiAttributeValue;
 using Cysharp.Threading.Tasks;
 using Unity.Mathematics;
-using static Common.MemberExtension;
 using NaughtyAttributes;
 using UnityEngine;
 

@@ -8,11 +8,9 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using static Quabetro.Middleware.GameMaster;
 using Game;
-using EquipmentID = Master.EquipmentID;
 using TMPro;
 using UnityEngine.UI;
 using Views.GameResidentUi.SpecialActionView;
-using AssetReferences = Master.AssetReferences;
 using Master;
 
 public class SpecialActionView : MonoBehaviour

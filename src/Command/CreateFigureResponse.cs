@@ -10,7 +10,7 @@ namespace Command {
         /// Not part of the wire format: it is never read or written, and stays null after parsing
         /// until set elsewhere.
         /// </summary>
-        public Command.FigureViewModel FigureViewModel;
+        public FigureViewModel FigureViewModel;
         public int FigureId = 0;
         public Game.QuabetroVector3 Position = new Game.QuabetroVector3();
         public Game.QuabetroVector3 Rotation = new Game.QuabetroVector3();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using CSharpExtensions = Quabetro.CSharpExtensions;
 using PCGSharp;
 
 namespace Quabetro

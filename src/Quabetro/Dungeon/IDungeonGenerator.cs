@@ -1,8 +1,7 @@
 using System.Threading;
-using Blueprint;
 using Cysharp.Threading.Tasks;
 using Master;
-using static DungeonGenerator;
+using static Quabetro.Dungeon.DungeonGenerator;
 
 namespace Quabetro.Dungeon
 {
@@ -15,7 +14,7 @@ namespace Quabetro.Dungeon
         
         public class Param
         {
-            public DungeonGenerator.FileList UsedFiles;
+            public FileList UsedFiles;
             public StoryNodeCollection StoryNodes;
             public bool IsFirstTime;
 

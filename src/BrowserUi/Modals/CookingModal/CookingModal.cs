@@ -10,7 +10,6 @@ using UiAction;
 using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using Debug = Quabetro.Debugger;
 using Mathf = UnityEngine.Mathf;
 using ViewModels.CookingSystem;
 

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.UI;
 using UiAction;
-using QuestUi = BrowserUi.Quest.QuestUi;
 
 namespace BrowserUi.Modals.CookingModal
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using NaughtyAttributes;
 using UnityEngine;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 
 namespace Quabetro.Dungeon.Tiled
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Quabetro.Dungeon.Tiled.Enums;
 using NaughtyAttributes;
 using UnityEngine;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 
 namespace Quabetro.Dungeon.Tiled
 {

@@ -4,10 +4,7 @@ using Cysharp.Text;
 using Quabetro.Protocol;
 using NaughtyAttributes;
 using UnityEngine;
-using Direction = Quabetro.Protocol.Direction;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Cysharp.Threading.Tasks;
-using ItemMaster = Master.Data.Items;
 
 namespace Quabetro.Dungeon.Tiled
 {

@@ -2,7 +2,6 @@ using System;
 using Cysharp.Text;
 using NaughtyAttributes;
 using UnityEngine;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 

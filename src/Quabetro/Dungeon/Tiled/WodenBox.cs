@@ -4,7 +4,6 @@ using NaughtyAttributes;
 using UnityEngine;
 using Enums = Quabetro.Dungeon.Tiled.Enums;
 using Light = UnityEngine.Light;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
