@@ -3664,22 +3664,23 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public static bool InvalidCooldown;
     public static int FixedCooldownFrame;
     protected FigureModel figure_;
+    public FigureViewModel(FigureModel figure) => figure_ = figure;
 
-    private ReactiveProperty<int> currentPartyActionSlot_;
-    private Subject<int> onUseItemSubject_;
+    private ReactiveProperty<int> currentPartyActionSlot_ = new();
+    private Subject<int> onUseItemSubject_ = new();
 
-    CancellationTokenSource nextActionCts_, actionCts_;
-    Subject<EventCondType> eventSubject_;
-    Subject<Unit> aiRethinkSubject_;
-    protected Subject<Unit> chanceEndSubject_;
-    private Subject<UpdateOnGroundResult> onUpdateOnGroundSubject_;
+    CancellationTokenSource nextActionCts_ = new(), actionCts_ = new();
+    Subject<EventCondType> eventSubject_ = new();
+    Subject<Unit> aiRethinkSubject_ = new();
+    protected Subject<Unit> chanceEndSubject_ = new();
+    private Subject<UpdateOnGroundResult> onUpdateOnGroundSubject_ = new();
     bool eventProcessing_, isEnterDeathZone_;
-    Subject<ScenarioActorCommand> onScenarioCommand_;
+    Subject<ScenarioActorCommand> onScenarioCommand_ = new();
 
 
-    SearchTarget.SearchTargetCalculator searchTargetCalculator_;
-    Subject<string> updateInteractionSubject_;
-    Subject<bool> gimmickEventSubject_;
+    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new();
+    Subject<string> updateInteractionSubject_ = new();
+    Subject<bool> gimmickEventSubject_ = new();
 
 
     public override void Dispose()
