@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Constants;
 using Cysharp.Threading.Tasks;
 using Quabetro;
 using Quabetro.CameraSystem;
 using Quabetro.Dungeon;
 using Quabetro.Middleware;
-using Environment;
-using Extensions;
 using Game;
 using Master;
 using NaughtyAttributes;
@@ -71,7 +68,7 @@ public class CampGimmick : BaseGimmick
 
     protected override async UniTask onAct(IReadOnlyFigure figure)
     {
-        GameManager.Ui.SetCurrentSetting(UiMediator.UiSetting.UiMediatorSettingType.Cooking);
+        GameManager.Ui.SetCurrentSetting(Ui.UiMediator.UiSetting.UiMediatorSettingType.Cooking);
         GameMaster.Instance.PerformanceStart();
         GameMaster.Player.ChangeOperationMode(Player.OperationMode.None);
         figure.Transform.LookAt(transform);
@@ -79,7 +76,7 @@ public class CampGimmick : BaseGimmick
         await campAction(figure);
         GameMaster.Instance.PerformanceEnd();
         GameMaster.Player.ChangeOperationModeByBattle();
-        GameManager.Ui.SetCurrentSetting(UiMediator.UiSetting.UiMediatorSettingType.Default);
+        GameManager.Ui.SetCurrentSetting(Ui.UiMediator.UiSetting.UiMediatorSettingType.Default);
     }
 
     private List<FigurePerformanceInfo> getFigurePerformanceInfo(IReadOnlyFigure playerFigure)

@@ -4,7 +4,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro.CameraSystem;
 using Quabetro.Middleware;
 using Game;
-using GameData;
 using Master;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -213,7 +212,7 @@ public class FigureShortEvent : FigureCommandResponseHandler
         // Placement only happens when the partner exists and has a part named after the event key;
         // otherwise figures keep their current position and rotation.
         if (gameBoard_.TryGetFigure(cmd.PartnerFigureId, out IReadOnlyFigure partner) &&
-            partner.Avatar.TryGetParts(info.ShortEventKey, out Transform part, isRecursive: true))
+            partner.Avatar.TryGetParts(info.ShortEventKey, out Transform part))
         {
             var lastGoal = partner.Transform.position;
             // ここからタイムラインのオーナーのタイプごとにバインディングしていく作業。

@@ -15,8 +15,6 @@ using Quabetro.Scenario;
 using static Quabetro.Middleware.GameMaster;
 using EventCondType = Game.EventCondType;
 using UnityEngine.Profiling;
-using Scrmizu.DataObject;
-using Scrmizu.DynamicHash;
 using Option = Game.DamageOption;
 
 /// <summary>
@@ -26,6 +24,7 @@ using Option = Game.DamageOption;
 public class FigureViewModel : BaseViewModel, IFigureViewModel
 {
     public IReadOnlyFigureModel Figure => figure_;    
+    static FigureAll FigureAll => GameMaster.FigureAll;
 
     #region Property
     // 攻撃命令
@@ -1347,7 +1346,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
         
         var skillAttackInfo = new AttackInfo(skillEvent.Amount, skillEvent.Pow, skillEvent.DmgElem,
-            backstab: skillEvent.ContainsAttr(SkillEventAttribute.Backstab));
+            isBackstab: skillEvent.ContainsAttr(SkillEventAttribute.Backstab));
             
         skillAttackInfo.Params.SetExtraDamage(skillEvent.ExtraDamages);
 
@@ -2034,7 +2033,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         };
 
         var pattern = skillEvent.Hbpt;
-        if(pattern != HitbackPattern.None)
+        if(pattern != SkillEventCode.Types.HitbackPattern.NoneHitbackPattern)
         {
             var displacementPerFrame = Hitback.CalcHitbackDisplacementPerFrame(new Hitback.HitbackParam
             {
@@ -3474,8 +3473,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
 
         var targetFigureId = figure_.GetHighestHateFigure(
-            onlyAlive: true,
-            notOverlapWithParty
+            notOverlapWithParty: notOverlapWithParty
         );
 
         log($"{figure_.LogHeader} Update target by hate. Highest FId: {targetFigureId}", "UpdateTarget");
@@ -3666,22 +3664,23 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public static bool InvalidCooldown;
     public static int FixedCooldownFrame;
     protected FigureModel figure_;
+    public FigureViewModel(FigureModel figure) => figure_ = figure;
 
-    private ReactiveProperty<int> currentPartyActionSlot_;
-    private Subject<int> onUseItemSubject_;
+    private ReactiveProperty<int> currentPartyActionSlot_ = new();
+    private Subject<int> onUseItemSubject_ = new();
 
-    CancellationTokenSource nextActionCts_, actionCts_;
-    Subject<EventCondType> eventSubject_;
-    Subject<Unit> aiRethinkSubject_;
-    protected Subject<Unit> chanceEndSubject_;
-    private Subject<UpdateOnGroundResult> onUpdateOnGroundSubject_;
+    CancellationTokenSource nextActionCts_ = new(), actionCts_ = new();
+    Subject<EventCondType> eventSubject_ = new();
+    Subject<Unit> aiRethinkSubject_ = new();
+    protected Subject<Unit> chanceEndSubject_ = new();
+    private Subject<UpdateOnGroundResult> onUpdateOnGroundSubject_ = new();
     bool eventProcessing_, isEnterDeathZone_;
-    Subject<ScenarioActorCommand> onScenarioCommand_;
+    Subject<ScenarioActorCommand> onScenarioCommand_ = new();
 
 
-    SearchTarget.SearchTargetCalculator searchTargetCalculator_;
-    Subject<string> updateInteractionSubject_;
-    Subject<bool> gimmickEventSubject_;
+    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new();
+    Subject<string> updateInteractionSubject_ = new();
+    Subject<bool> gimmickEventSubject_ = new();
 
 
     public override void Dispose()

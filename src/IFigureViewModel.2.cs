@@ -6,9 +6,7 @@ using Command;
 using Google.ProtocolBuffers;
 using Master;
 using System;
-using Quabetro.Util;
 using static Command.SetLookAtResponse.Types;
-using static Command.ShareLookAtBidRequest.Types;
 
 /// <summary>
 /// View model for one figure. It runs commands, exposes state changes and skill events, and must be

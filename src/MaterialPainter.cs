@@ -4,10 +4,9 @@ using Command;
 using System.Linq;
 using System.Threading;
 using System.Collections.Generic;
-using static Common.MultiAttributeValue;
+using Common.MultiAttributeValue;
 using Cysharp.Threading.Tasks;
 using Unity.Mathematics;
-using static Common.MemberExtension;
 using NaughtyAttributes;
 using UnityEngine;
 

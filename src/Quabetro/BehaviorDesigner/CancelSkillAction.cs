@@ -2,7 +2,6 @@ using System;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Quabetro.Master;
 
 namespace Quabetro.BehaviorDesigner
 {
@@ -37,8 +36,8 @@ namespace Quabetro.BehaviorDesigner
         /// </summary>
         private void sendCancelCommandToEngine()
         {
-            // Cancel is issued as a skill named "Cancel" facing Center; isBan is passed as true.
-            aiActionInput_.UseActionSkill("Cancel", Game.Directions.Center, isBan: true);
+            // Cancel is issued as a skill named "Cancel" facing Center, forced so that it interrupts the running action.
+            aiActionInput_.UseActionSkill("Cancel", Game.Directions.Center, forceAction: true);
         }
     }
 }

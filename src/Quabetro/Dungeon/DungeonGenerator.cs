@@ -22,7 +22,6 @@ using UnityEngine.Profiling;
 using UnityEngine.Rendering;
 using Object = Quabetro.Dungeon.Tiled.Object;
 using Random = UnityEngine.Random;
-using Quabetro.Dungeon.DungeonKit.Enemy;
 
 namespace Quabetro.Dungeon
 {
@@ -432,7 +431,7 @@ namespace Quabetro.Dungeon
                 return;
             uiMap_ = Instantiate(UiMap, Map);
             await uiMap_.Create(token, map, labels_, tmxes);
-            uiMap_.AddSections(sections.Select(v => new Rect
+            uiMap_.AddSections(sections.Select(v => new UnityEngine.Rect
             {
                 position = new Vector2Int((int)v.Position.x, (int)v.Position.z),
                 size = v.Scale,
@@ -453,12 +452,12 @@ namespace Quabetro.Dungeon
             {
 				if (DumpStage)
 				{
-					Util.DumpToFile(blueprint.Tmx.Map, StageId.ToString());
+					Tiled.Util.DumpToFile(blueprint.Tmx.Map, StageId.ToString());
 				}
 			}
 
 			// デバッグ出力が必要な Tmx データ
-			Util.Clean(blueprint.Tmx.Map);
+			Tiled.Util.Clean(blueprint.Tmx.Map);
 
 			// ギミックに区切りタイルごとの更新をさせるためのもの
 			var section = param.Tmxes.Select(t => new MapUiCurtain()
@@ -526,11 +525,11 @@ namespace Quabetro.Dungeon
 				;
             
 			if (!FogEnabled)
-				objects = objects.Where(v => v is not FogOfWar);
+				objects = objects.Where(v => v is not Tiled.FogOfWar);
 			
 			// In stroll mode Figures with RoleId 0 are dropped, except Start figures.
 			if (StrollMode)
-				objects = objects.Where(v => v is not Figure figure || figure.RoleId != 0 || (v is not Figure || v is Start));
+				objects = objects.Where(v => v is not Tiled.Figure figure || figure.RoleId != 0 || (v is not Tiled.Figure || v is Start));
 			
 			var allObjects = new Dictionary<Object, GameObject>();
 			switch (Environment)
@@ -764,7 +763,7 @@ namespace Quabetro.Dungeon
 				{
 					prefab = palette.Ground;
 				}
-				else if (Util.IsGround(typeId) || Util.IsEdge(typeId))
+				else if (Tiled.Util.IsGround(typeId) || Tiled.Util.IsEdge(typeId))
 				{
 					prefab = palette.Floor;
 				}
@@ -891,9 +890,9 @@ namespace Quabetro.Dungeon
 							var v = map.Get(x, z);
 							var palette = getPalette(x, z);
 							GameObject g = null;
-							if (Util.IsWall(v))
+							if (Tiled.Util.IsWall(v))
 								g = Instantiate(palette.WallBase, position, default, parentWallBase);
-							if (Util.IsBalustrade(v))
+							if (Tiled.Util.IsBalustrade(v))
 								g = Instantiate(palette.Balustrade, position, default, Stage);
 							switch ((TileTypes) v)
 							{
@@ -941,7 +940,7 @@ namespace Quabetro.Dungeon
 			}
 			
 			// Fogの設定からRoomIDとRoomPositionの設定
-			List<RoomInfo> infos = tmx.GetObjects<FogOfWar>()
+			List<RoomInfo> infos = tmx.GetObjects<Tiled.FogOfWar>()
 				.Select(i=> new RoomInfo()
 				{
 					RoomGroupId = i.Id,

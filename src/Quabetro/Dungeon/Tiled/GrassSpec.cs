@@ -4,7 +4,7 @@ using Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-    public class GrassSpec : Object, IMultipleSpec, IRandomPlace, IThemeMaker
+    public class GrassSpec : Object, IVariant, IMultipleSpec, IRandomPlace, IThemeMaker
     {
         int IVariant.Id { get; set; }
 
@@ -13,7 +13,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // The variant is treated as starting at 1 and is moved to an index from 0, clamped at
             // 0.

@@ -10,7 +10,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// 床設置のトラップ（投石器など）
     /// </summary>
-    public class GroundTrap : Object, IFilterableByConnection, IParser, IThemeMaker, IMappable
+    public class GroundTrap : Object, IVariant, IFilterableByConnection, IParser, IThemeMaker, IMappable
     {
         Direction IFilterableByConnection.Dir { get; set; }
         int IVariant.Id { get; set; }
@@ -44,7 +44,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         /// <param name="palette"></param>
         /// <returns></returns>
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
             // The check is greater-than, so Id equal to Count passes and the indexing below then
             // goes out of range.

@@ -27,7 +27,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Equal x and y scale counts as vertical.
         /// </summary>
         public virtual AxisTypes Axis => Scale.x > Scale.y ? AxisTypes.Horizontal : AxisTypes.Vertical;
-        public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
         {
             return (null, null);
         }
@@ -81,8 +81,8 @@ namespace Quabetro.Dungeon.Tiled
             // found.
             switch ((TileTypes)Gid)
             {
-                case TileTypes.BossDoorUD:
-                case TileTypes.BossDoorLR:
+                case TileTypes.DoorBossUD:
+                case TileTypes.DoorBossLR:
                     if (Length != 6)
                     {
                         result.AppendLine(Game.Marker.D($"{Length} m のドアは存在しません.\n{this}").Text);

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using NaughtyAttributes;
 using UnityEngine;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
-using Quabetro.Dungeon.Ground.SceneData;
 
 namespace Quabetro.Dungeon.Tiled
 {
@@ -26,7 +24,7 @@ namespace Quabetro.Dungeon.Tiled
     /// Picks the teleporter prefab from the palette, using the variant id directly as the list
     /// index.
     /// </summary>
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       // An id equal to the palette count still passes this check and then fails on the index
       // below.
@@ -58,7 +56,7 @@ namespace Quabetro.Dungeon.Tiled
   {
     public string Key { get; set; } = string.Empty;
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       return (palette.Pointer, null);
     }

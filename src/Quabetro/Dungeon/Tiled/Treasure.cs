@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Cysharp.Text;
-using Quabetro.Dungeon.Ground;
-using Quabetro.Item.Types;
 using Quabetro.Protocol;
 using NaughtyAttributes;
 using UnityEngine;
-using Direction = Quabetro.Protocol.Direction;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Cysharp.Threading.Tasks;
-using ItemMaster = Master.Data.Items;
 
 namespace Quabetro.Dungeon.Tiled
 {
@@ -47,7 +42,7 @@ namespace Quabetro.Dungeon.Tiled
     /// <summary>
     /// The palette must be given despite the null default, because it is dereferenced here.
     /// </summary>
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       return (palette.Chest, string.Empty);
     }

@@ -1,18 +1,14 @@
 using System;
 using Cysharp.Text;
-using Quabetro.Dungeon.Ground;
-using Quabetro.Dungeon.Ground.SceneData;
-using Quabetro.Protocol.Saver;
 using NaughtyAttributes;
 using UnityEngine;
 using Enums = Quabetro.Dungeon.Tiled.Enums;
 using Light = UnityEngine.Light;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WodenBox : Core.Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.IThemeMaker
+  public class WodenBox : Core.Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.ObjectData.IThemeMaker
   {
     public float Height { get; set; } = 0;
     int IVariant.Id { get; set; }
@@ -25,7 +21,7 @@ namespace Quabetro.Dungeon.Tiled
 
     public int Prob { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette = null)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
     {
       // Rejects ids above the box palette size before the one-based lookup.
       if (((IVariant)this).Id > palette.WoodenBox.Count)

@@ -7,7 +7,6 @@ using NaughtyAttributes;
 using UniRx;
 
 
-using Views.Gimmick;
 using Views.Physics.Fragment.RecoveryProperty;
 using Views.Physics.Fragment.SplitProperty;
 using Views.Physics.Fragment.SplitProperty.Setting;

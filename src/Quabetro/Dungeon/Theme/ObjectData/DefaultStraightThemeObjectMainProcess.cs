@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Quabetro.Dungeon.Effect.Particle;
 using Quabetro.Dungeon.ObjectGroup.ShaderProcess;
 using Quabetro.Dungeon.Tiled;
 using UnityEngine;
@@ -73,10 +72,6 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 					switch (checkData.TileType)
 					{
 						case TileTypes.HandrailA:
-						case TileTypes.HandrailAFence:
-						case TileTypes.HandrailACorner:
-						case TileTypes.HandrailACorner90True:
-						case TileTypes.HandrailACorner90False:
 							rotate -= new Vector3(0, 90f, 0f);
 							break;
 					}

@@ -1,6 +1,7 @@
 #nullable enable
 using System.Collections.Generic;
 using Quabetro.Dungeon.Theme.TileData;
+using DataTileWriter = Quabetro.Dungeon.Theme.TileData.DataTileWriter;
 using Quabetro.Dungeon.Theme.TileData.AroundTileData;
 using UnityEngine;
 
@@ -62,7 +63,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess.Wall
                     if (i == 0)
                     {
                         AddUsedTileIntoProcessData(data.LayerIndex, data.Position, processedDatas);
-                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile, disableAutotiling: false);
+                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile);
                     }
                     else
                     {
