@@ -7,14 +7,12 @@ using DG.Tweening;
 using Quabetro;
 using Quabetro.Middleware;
 using Quabetro.Scenario;
-using Quabetro.Utility;
 using Game;
 using KoganeUnityLib;
 using Master;
 using UnityEngine;
 using UnityEngine.Profiling;
 using UniRx;
-using Logger = Quabetro.Utility.Logger;
 
 /// <summary>
 /// Turns figure model changes and command responses into animator calls, and publishes its own

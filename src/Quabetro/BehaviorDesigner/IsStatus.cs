@@ -1,12 +1,10 @@
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using Quabetro.Battle;
 using Game;
-using Quabetro.Middleware.BattleCalculator;
 using NodeGraphProcessor.Examples;
 using UnityEngine;
 using UniRx;
-using FigureAi;
+using static FigureAi;
 using System;
 
 namespace Quabetro.BehaviorDesigner

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Quabetro.Dungeon.DevelopSupport;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.Enums;
-using Quabetro.IO;
 using UnityEngine;
 using Object = Quabetro.Dungeon.Tiled.Object;
 
@@ -65,7 +63,7 @@ namespace Quabetro.Dungeon
 					for (int i = 0; i < map.Width; i++)
 					{
 						var tileId = map.Get(i, j);
-						if (tileId == 0 || Util.IsDebugTile(tileId)) continue;
+						if (tileId == 0 || Tiled.Util.IsDebugTile(tileId)) continue;
 						layer.Set(i, j, tileId, false);
 					}
 				}
@@ -151,7 +149,7 @@ namespace Quabetro.Dungeon
 				foreach (var obj in tmx.GetObjects<Object>())
 				{
 					// 必要ないオブジェクトを除外
-					if (obj is Connection || ((obj is FogOfWar || obj is MapUiCurtain) && !param.FogEnabled)) continue;
+					if (obj is Connection || ((obj is Tiled.FogOfWar || obj is MapUiCurtain) && !param.FogEnabled)) continue;
 
 					// 各ステージ固有のオブジェクトにエリア番号を割り当てる
 					if (obj is IAreaId)
@@ -337,7 +335,7 @@ namespace Quabetro.Dungeon
 						if (upper.Get(i, j) != 0) continue;
 
 						var tile = (TileTypes)layer.Get(i, j);
-						if (Util.IsWall((int)tile)
+						if (Tiled.Util.IsWall((int)tile)
 							|| tile == TileTypes.WallWithTorch
 							|| tile == TileTypes.Structure
 							|| tile == TileTypes.StructureFog)
@@ -412,7 +410,7 @@ namespace Quabetro.Dungeon
 						// Tile ids below 2 and debug tiles never overwrite. Structure and
 						// FixedGround already in the target are kept.
 						if (tileId >= 2
-							&& !Util.IsDebugTile(tileId)
+							&& !Tiled.Util.IsDebugTile(tileId)
 							&& current != TileTypes.Structure
 							&& current != TileTypes.FixedGround)
 						{
@@ -420,7 +418,7 @@ namespace Quabetro.Dungeon
 						}
 						// Fixed-wall ids are stored with 400 taken off and overwrite whatever is
 						// there, even protected tiles.
-						if (Util.IsFixedWall(tileId))
+						if (Tiled.Util.IsFixedWall(tileId))
 						{
 							target.Set((int)pos.x, (int)pos.y, tileId - 400, false);
 						}

@@ -1,8 +1,7 @@
 using System.Threading;
-using Blueprint;
 using Cysharp.Threading.Tasks;
 using Master;
-using static DungeonGenerator;
+using static Quabetro.Dungeon.DungeonGenerator;
 
 namespace Quabetro.Dungeon
 {

@@ -3,8 +3,7 @@ using Game;
 using UnityEngine;
 using Utage;
 using Zenject;
-using static ScenarioPlayer;
-using RandomExtensions;
+using static Quabetro.Scenario.ScenarioPlayer;
 
 namespace Quabetro.Scenario
 {

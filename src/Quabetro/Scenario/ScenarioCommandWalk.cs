@@ -3,8 +3,7 @@ using Game;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Utage;
-using static ScenarioPlayer;
-using RandomExtensions;
+using static Quabetro.Scenario.ScenarioPlayer;
 using static UnityEngine.GraphicsBuffer;
 
 namespace Quabetro.Scenario

@@ -6,12 +6,12 @@ using Cysharp.Threading.Tasks;
 using Cysharp.Threading.Tasks.Linq;
 using Quabetro.Scenario;
 using Google.ProtocolBuffers;
-using InputInfoData;
 using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem.LowLevel;
 using BrowserUi.Modals;
-using BrowserUi.Modals.DiffInfoModal.DiffInfoView;
+using BrowserUi.Modals.DiffInfoModal;
+using static BrowserUi.Modals.DiffInfoModal.DiffInfoView;
 using Ui.UiMediator.UiSetting;
 using Object = UnityEngine.Object;
 

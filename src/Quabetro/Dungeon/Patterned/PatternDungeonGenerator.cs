@@ -7,9 +7,8 @@ using UnityEngine;
 using static Game.Marker;
 using static Constant;
 using Quabetro.Dungeon.Tiled.Enums;
-using Quabetro.Dungeon.Tiled.Extras;
 using Object = System.Object;
-using Logger = Quabetro.Dungeon.Tiled.Logger;
+using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Patterned
 {
@@ -25,7 +24,7 @@ namespace Quabetro.Dungeon.Patterned
         /// </summary>
         public static bool DirectConnectAll;
 
-        public async UniTask<(Blueprint.Param Blueprint, string Message)> GenerateAsync(System.Threading.CancellationToken token,
+        public async UniTask<(Blueprint.Param, string)> GenerateAsync(System.Threading.CancellationToken token,
             Master.MapStage masterData, IDungeonGenerator.Param param)
         {
             // Validation runs once, before the retry loop, since the master data does not change

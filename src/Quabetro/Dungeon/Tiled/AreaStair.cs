@@ -1,5 +1,4 @@
 using Quabetro.Dungeon.Theme.ObjectData;
-using Quabetro.Util;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -74,7 +73,7 @@ namespace Quabetro.Dungeon.Tiled
 			}
 		}
 
-		public override (GameObject Prefab, string Path) UnityPrefab(Palette palette)
+		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
 			return (Prefab: this?.TryGetObjectFromList(palette.AreaStair), Path: string.Empty);
 		}

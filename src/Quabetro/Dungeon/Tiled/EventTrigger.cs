@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Quabetro.Dungeon.Tiled.Linker;
 using Quabetro.Dungeon.Tiled.Enums;
 using Zenject;
 
@@ -32,7 +31,7 @@ namespace Quabetro.Dungeon.Tiled
         int IMappable.Height => 0;
         public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile { get; private set; } = new HashSet<KeyValuePair<Layer, Vector2Int>>();
 
-        public override (GameObject Prefab, string BundleName) UnityPrefab(Palette palette = null)
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)
             => (palette.EventTriggers[((IVariant)this).Id], null);
 
         public override void Setup(GameObject g)
@@ -101,7 +100,7 @@ namespace Quabetro.Dungeon.Tiled
             var pos = Position;
             // The tile range runs from the position over Scale in x and z. Position.y holds the
             // map's z.
-            var set = layer.Set(x1 : (int)pos.x, x2 :(int)(pos.x + Scale.x), z1 : (int)pos.y, z2 : (int)(pos.y + Scale.y), 1);
+            var set = layer.Set(x1 : (int)pos.x, x2 :(int)(pos.x + Scale.x), y1 : (int)pos.y, y2 : (int)(pos.y + Scale.y), 1);
             MappedTile.AddRange(set.Select(i => new KeyValuePair<Layer, Vector2Int>(layer, i)));
         }
     }

@@ -96,14 +96,14 @@ namespace Quabetro.Dungeon.Tiled
             return true;
         }
 
-        public override (GameObject unityPrefab, string addressablePath) UnityPrefab(Palette palette = null) =>
+        public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null) =>
             (palette.FigureMarker, null);
 
         public override void Setup(GameObject g)
         {
             var m = g.GetComponent<FigureMarker>();
             m.Type = IsPlayer ?
-                FigureMarker.Types.Player : FigureMarker.Types.Enemy;
+                FigureMarker.Types.Player : FigureMarker.Types.Npc;
             // Event-spawned figures must not be created along with the map.
             m.GenerateOnCreatedMap = false == GenerateByEvent;
 

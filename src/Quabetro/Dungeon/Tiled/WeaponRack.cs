@@ -1,21 +1,17 @@
 using System;
 using Cysharp.Text;
-using Quabetro.Dungeon.Saver;
-using Quabetro.Dungeon.Tiled.Attributes;
-using Quabetro.Dungeon.Tiled.Options;
 using NaughtyAttributes;
 using UnityEngine;
-using SceneId = Quabetro.Dungeon.Tiled.Enums.SceneId;
 using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WeaponRack : Core.Object, Theme.IThemeMaker, IRoomGroup, IVariant
+  public class WeaponRack : Core.Object, Theme.ObjectData.IThemeMaker, IRoomGroup, IVariant
   {
     int IVariant.Id { get; set; }
 
-    public override (GameObject prefab, string path) UnityPrefab(Palette palette)
+    public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
       return (((IVariant)this).GetOrRandom(palette.WeaponRacks), string.Empty);
     }

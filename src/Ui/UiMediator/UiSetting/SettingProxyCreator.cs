@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BrowserUi.Modals;
+using BrowserUi.Modals.CookingModal;
+using BrowserUi.Modals.DiffInfoModal;
 using Quabetro.Scenario;
 using Ui.UiMediator.UiSetting.Process;
-using Views.CookingStatus;
 using Views.FigureUi.FigureTextMessageView;
 
 namespace Ui.UiMediator.UiSetting

@@ -4,6 +4,7 @@ using System.Linq;
 using Quabetro.Dungeon.ObjectGroup;
 using Quabetro.Dungeon.ObjectGroup.ObjectCombiner;
 using Quabetro.Dungeon.Theme.TileData;
+using DataTileWriter = Quabetro.Dungeon.Theme.TileData.DataTileWriter;
 using Quabetro.Dungeon.Theme.TileData.AroundTileData;
 using Quabetro.Dungeon.Theme.TileData.Flag;
 using UnityEngine;
@@ -169,7 +170,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess.Wall
                     if (i == 0)
                     {
                         AddUsedTileIntoProcessData(data.LayerIndex, data.Position, processedDatas);
-                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile, disableAutotiling: false);
+                        data.Layer.Set(data.Position.x, data.Position.y, data.AroundTileData.UsedTile);
                     }
                     else
                     {
