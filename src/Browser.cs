@@ -7,9 +7,10 @@ using UnityEngine;
 
 /// <summary>
 /// A page or modal path is its type's name, full (typeof(T).ToString()) or short (nameof); its prefab is "Ui/" + the
-/// short name, loaded through Toybox, and the instance gets the type's component if the prefab lacks it. GoTo makes the new page current before
-/// its first await, then runs the old page's exit hooks and the new page's entry hooks, with the IPageListener on the
-/// Browser (if any) around them. Pages are rebuilt on every visit; Back goes to the previous page in the history.
+/// short name, loaded through Toybox, and the instance gets the type's component if the prefab lacks it. GoTo makes
+/// the new page current before its first await, then runs the old page's exit hooks and the new page's entry hooks,
+/// with the IPageListener on the Browser (if any) around them. Pages are rebuilt on every visit; Back goes to the
+/// previous page in the history.
 /// </summary>
 public class Browser : MonoSingleton<Browser>
 {
@@ -63,8 +64,9 @@ public class Browser : MonoSingleton<Browser>
     {
         var browser = Instance;
         var before = browser.currentLeft_;
-        await browser.goTo(pagePath, opt, true);
+        var transition = browser.goTo(pagePath, opt, true);
         var left = browser.currentLeft_;
+        await transition;
         if (left != before) await left.Task;
     }
 
@@ -256,11 +258,15 @@ public class Browser : MonoSingleton<Browser>
         if (component == null) component = go.AddComponent(type);
         if (!go.activeSelf) go.SetActive(true);
 
-        var canvasGroup = go.GetComponent<CanvasGroup>();
-        if (canvasGroup == null) canvasGroup = go.AddComponent<CanvasGroup>();
-        if (component is Page page && page.CanvasGroup == null) page.CanvasGroup = canvasGroup;
-        if (component is Modal modal && modal.CanvasGroup == null) modal.CanvasGroup = canvasGroup;
+        if (component is Page page && page.CanvasGroup == null) page.CanvasGroup = canvasGroupOf(go);
+        if (component is Modal modal && modal.CanvasGroup == null) modal.CanvasGroup = canvasGroupOf(go);
         return component;
+    }
+
+    static CanvasGroup canvasGroupOf(GameObject go)
+    {
+        var group = go.GetComponent<CanvasGroup>();
+        return group != null ? group : go.AddComponent<CanvasGroup>();
     }
 
     static Type resolve(string path, Type baseType)
@@ -287,8 +293,7 @@ public class Browser : MonoSingleton<Browser>
 
     async UniTask fade(float to)
     {
-        var group = GetComponent<CanvasGroup>();
-        if (group == null) group = gameObject.AddComponent<CanvasGroup>();
+        var group = canvasGroupOf(gameObject);
         var from = group.alpha;
         for (var t = 0f; t < FadeSeconds; t += Time.unscaledDeltaTime)
         {
