@@ -1,0 +1,38 @@
+// Writes the content pack's master data: one <Prefix>_<Type>.pb per table into content/, each a list of
+// messages written by the game's own classes, every message preceded by its length as a varint (what Game.PbFile reads).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Google.ProtocolBuffers;
+
+public static partial class Program
+{
+    static string outDir_;
+
+    public static void Main(string[] args)
+    {
+        outDir_ = args.Length > 0 ? args[0] : Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
+        BootTables();
+        DungeonTables();
+        Console.WriteLine($"content written to {outDir_}");
+    }
+
+    static partial void BootTables();
+    static partial void DungeonTables();
+
+    /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
+    static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message
+    {
+        using var file = File.Create(Path.Combine(outDir_, $"{prefix}_{type}.pb"));
+        foreach (var row in rows)
+        {
+            var bytes = row.Dump();
+            for (var n = (uint)bytes.Length; ; n >>= 7)
+            {
+                if (n < 0x80) { file.WriteByte((byte)n); break; }
+                file.WriteByte((byte)(n | 0x80));
+            }
+            file.Write(bytes);
+        }
+    }
+}
