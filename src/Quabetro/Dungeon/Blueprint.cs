@@ -359,7 +359,7 @@ namespace Quabetro.Dungeon
 				Object source = torch;
 				var hierarchy = source.Hierarchy + 1;
 				var layer = this.Tmx.GetLayer(source.LayerNo, hierarchy);
-				if (!Util.IsWall(layer.Get((int)torch.TiledPosition().x, (int)torch.TiledPosition().y))) continue;
+				if (!Tiled.Util.IsWall(layer.Get((int)torch.TiledPosition().x, (int)torch.TiledPosition().y))) continue;
 				if (torch.Gid == 24) continue;
 
 				var upperTorch = new Torch

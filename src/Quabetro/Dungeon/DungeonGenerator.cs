@@ -14,6 +14,7 @@ using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Theme;
 using Quabetro.Dungeon.Theme.Item;
 using Quabetro.Dungeon.Theme.ObjectData;
+using NaughtyAttributes;
 using PCGSharp;
 using TNRD;
 using UniRx;
@@ -595,7 +596,7 @@ namespace Quabetro.Dungeon
 							(o as IHeight)?.Apply(g);
 							(o as IAnimatable)?.SetState(g);
 							(o as IIdentificationTag)?.Apply(g);
-							(o as IActor)?.ApplyActor(g);
+							(o as Tiled.IActor)?.ApplyActor(g);
 							(o as ISize)?.Set(g);
 							(o as ISkillExecutable)?.Apply(g);
 							(o as IMessagable)?.Apply(g);

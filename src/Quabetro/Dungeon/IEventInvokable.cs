@@ -11,7 +11,7 @@ namespace Quabetro.Dungeon
         /// <summary>
         /// The optional by argument is the object that caused the event.
         /// </summary>
-        void InvokeEvent(string eventName, IReadOnlyFigure figure, object by = null);
+        void InvokeEvent(string eventName = null, IReadOnlyFigure figure = null, object by = null);
         void Disable();
         void Enable();
 

@@ -406,9 +406,9 @@ namespace Quabetro.Dungeon.Map
                 var newIcon = Instantiate(prefab, GetHeightMap((o.LayerNo * Tmx.HierarchyCount) + o.Hierarchy));
                 newIcon.transform.position = o.UnityPosition();
                 var info = newIcon.GetComponentInChildren<TextMeshPro>();
-                if (o is EventTrigger)
+                if (o is Tiled.EventTrigger)
                 {
-                    info.text = (o as EventTrigger).EventName ?? "";
+                    info.text = (o as Tiled.EventTrigger).EventName ?? "";
                 }
                 else
                 {

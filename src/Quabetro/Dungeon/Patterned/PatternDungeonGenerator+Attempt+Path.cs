@@ -2,7 +2,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Dungeon.Tiled;
 using Quabetro.Dungeon.Tiled.Enums;
 using UnityEngine;
-using static Constant;
 using Logger = Quabetro.Dungeon.Logger;
 
 namespace Quabetro.Dungeon.Patterned

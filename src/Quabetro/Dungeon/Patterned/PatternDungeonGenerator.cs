@@ -5,7 +5,6 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Dungeon.Tiled;
 using UnityEngine;
 using static Game.Marker;
-using static Constant;
 using Quabetro.Dungeon.Tiled.Enums;
 using Object = System.Object;
 using Logger = Quabetro.Dungeon.Logger;

@@ -10,7 +10,7 @@ using Cysharp.Threading.Tasks;
 using System.Threading;
 using UniRx;
 using Quabetro.Dungeon.Tiled;
-using static PatternDungeonGenerator;
+using static Quabetro.Dungeon.Patterned.PatternDungeonGenerator;
 
 using static UnityEngine.Vector3Int;
 

@@ -694,7 +694,7 @@ namespace Quabetro.Dungeon.Theme
         {
             if (Application.isPlaying)
             {
-                global::Logger.Log(log,"ThemeManager");
+                global::Logger.Log(log.ToString(),"ThemeManager");
             }
             else
             {

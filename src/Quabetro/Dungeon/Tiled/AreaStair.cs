@@ -75,7 +75,7 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			return (Prefab: this?.TryGetObjectFromList(palette.AreaStair), Path: string.Empty);
+			return (Prefab: (this as IVariant)?.TryGetObjectFromList(palette.AreaStair), Path: string.Empty);
 		}
 
 		public override bool Validate(IValidatable.Reference reference = null)

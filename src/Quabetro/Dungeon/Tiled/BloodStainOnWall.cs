@@ -12,7 +12,7 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			return (this.GetOrRandom(palette.BloodStainOnWall), string.Empty);
+			return ((this as IVariant).GetOrRandom(palette.BloodStainOnWall), string.Empty);
 		}
 
 		public override Vector3 UnityPosition()

@@ -8,8 +8,8 @@ namespace Quabetro.Dungeon.Tiled
 	public class CharacterGroup : Object, IGroupable, IOwner, ILinkable, IParser, IFilterable, IFilterableByProb, IFilter
 	{
 		public override bool IsSubstance { get; protected set; } = false;
-		public HashSet<IObject>	References { get; }
-		HashSet<int> IOwner.Members { get; }
+		public HashSet<IObject>	References { get; } = new HashSet<IObject>();
+		HashSet<int> IOwner.Members { get; } = new HashSet<int>();
 		public int Prob { get; set; }
 		public int GroupId { get; private set; }
 

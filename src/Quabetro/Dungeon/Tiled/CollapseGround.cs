@@ -16,7 +16,7 @@ namespace Quabetro.Dungeon.Tiled
             // GetOrRandom is given Count - 1 and one is subtracted from the result, clamped at 0
             // so the palette index never goes negative. For example, a result of 1 picks element
             // 0.
-            var repo = Math.Max(0, this.GetOrRandom(palette.CollapseGround.Count - 1) - 1);
+            var repo = Math.Max(0, (this as IVariant).GetOrRandom(palette.CollapseGround.Count - 1) - 1);
             return (palette.CollapseGround[repo], string.Empty);
         }
 

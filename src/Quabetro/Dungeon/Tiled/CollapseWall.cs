@@ -27,7 +27,7 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         public override void Setup(GameObject g)
         {
-            this.SetupOpenDoorCamera(g, References);
+            (this as IMoveCamera).SetupOpenDoorCamera(g, References);
         }
 
         /// <summary>
@@ -40,8 +40,8 @@ namespace Quabetro.Dungeon.Tiled
         {
             // Both the front and back camera point ids are resolved into References. An id of 0 is
             // the default when no point is set.
-            this.Link(objects, MoveCameraToPointFront);
-            this.Link(objects, MoveCameraToPointBack);
+            (this as ILinkable).Link(objects, MoveCameraToPointFront);
+            (this as ILinkable).Link(objects, MoveCameraToPointBack);
         }
     }
 }

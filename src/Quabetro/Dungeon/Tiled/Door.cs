@@ -96,7 +96,7 @@ namespace Quabetro.Dungeon.Tiled
         public override void Setup(GameObject g)
         {
             // The Uid has to be assigned before it is used in the object name on the next line.
-            this.SetupUid();
+            (this as IUid).SetupUid();
             
             g.name = $"[{Uid}] {g.name}（{Name},{Axis}）";
             foreach (var v in g.GetComponentsInChildren<ActiveController>())
@@ -105,8 +105,8 @@ namespace Quabetro.Dungeon.Tiled
                 v.SetActiveGroupB(BackLight);
             }
 
-            this.SetupOpenDoorCamera(g, References);
-            this.SetUp(g, References);
+            (this as IMoveCamera).SetupOpenDoorCamera(g, References);
+            (this as ILockableByFigure).SetUp(g, References);
 
             // 開錠によって解除される霧の消失半径を設定.
             if (!FogVolumeVoidRange.Equals(defaultFogVolumeVoidRange_))
@@ -241,13 +241,13 @@ namespace Quabetro.Dungeon.Tiled
 
         void ILinkable.Link(IEnumerable<IObject> objects)
         {
-            this.Link(objects, MoveCameraToPointFront);
-            this.Link(objects, MoveCameraToPointBack);
+            (this as ILinkable).Link(objects, MoveCameraToPointFront);
+            (this as ILinkable).Link(objects, MoveCameraToPointBack);
             // The front and back camera points and every lock figure id are all added to
             // References.
             foreach (var v in LockFigureIds)
             {
-                this.Link(objects, v);
+                (this as ILinkable).Link(objects, v);
             }
         }
         

@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
         public float Height { get; set; } = 0.15f;
         public float SpeedPerSecond { get; set; }
 
-        void ILinkable.Link(IEnumerable<IObject> objects) => this?.Link(objects, Target);
+        void ILinkable.Link(IEnumerable<IObject> objects) => (this as ILinkable)?.Link(objects, Target);
 
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette) 
             => (palette.Elevator, string.Empty);

@@ -60,10 +60,10 @@ namespace Quabetro.Dungeon.Tiled
 
         public void Link(IEnumerable<IObject> objects)
         {
-            this.Link(objects, Target1);
-            this.Link(objects, Target2);
-            this.Link(objects, Target3);
-            this.Link(objects, Target4);
+            (this as ILinkable).Link(objects, Target1);
+            (this as ILinkable).Link(objects, Target2);
+            (this as ILinkable).Link(objects, Target3);
+            (this as ILinkable).Link(objects, Target4);
         }
 
         public override string ToString() => base.ToString() + $"\nEventName: {EventName}\nOneShot: {OneShot}";

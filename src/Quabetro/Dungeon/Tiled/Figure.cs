@@ -43,7 +43,7 @@ namespace Quabetro.Dungeon.Tiled
 
         string IActor.ActorKey { get; set; }
 
-        List<string> IIdentificationTag.IdentificationTags { get; }
+        List<string> IIdentificationTag.IdentificationTags { get; } = new List<string>();
 
         public bool DisabledFogOfWarSensor { get; private set; }
 
@@ -53,7 +53,7 @@ namespace Quabetro.Dungeon.Tiled
 
         public int PatrolRoute { get; protected set; }
 
-        public HashSet<IObject> References { get; }
+        public HashSet<IObject> References { get; } = new HashSet<IObject>();
 
         public int RoleId { get; private set; }
 

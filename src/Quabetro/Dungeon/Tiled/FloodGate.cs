@@ -7,9 +7,9 @@ namespace Quabetro.Dungeon.Tiled
 {
     public class FloodGate : Object, IOwner, ILinkable, IHeight
     {
-        HashSet<IObject> ILinkable.References { get; }
+        HashSet<IObject> ILinkable.References { get; } = new HashSet<IObject>();
 
-        HashSet<int> IOwner.Members { get; }
+        HashSet<int> IOwner.Members { get; } = new HashSet<int>();
 
         public bool IsOpen { get; private set; }
 

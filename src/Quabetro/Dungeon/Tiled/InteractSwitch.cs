@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using Quabetro.Dungeon.Core;
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
@@ -12,9 +11,9 @@ namespace Quabetro.Dungeon.Tiled
         //=============================================================
         // プロパティ
         //=============================================================
-        HashSet<IObject> ILinkable.References { get; }
+        HashSet<IObject> ILinkable.References { get; } = new HashSet<IObject>();
 
-        HashSet<int> IOwner.Members { get; }
+        HashSet<int> IOwner.Members { get; } = new HashSet<int>();
 
 
         /// <summary>

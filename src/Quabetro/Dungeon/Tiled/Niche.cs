@@ -35,7 +35,7 @@ namespace Quabetro.Dungeon.Tiled
 						for (var j = 0; j < 2; j++)
 						{
 							var point = new Vector2Int(i, (int)Position.z + j * v1);
-							updateLayer(target, point, mappingId_[height]);
+							updateLayer(target, point, (int)mappingId_[height]);
 						}
 					}
 					break;
@@ -49,7 +49,7 @@ namespace Quabetro.Dungeon.Tiled
 						for (var j = 0; j < 2; j++)
 						{
 							var point = new Vector2Int((int)Position.x + j * v2, i);
-							updateLayer(target, point, mappingId_[height]);
+							updateLayer(target, point, (int)mappingId_[height]);
 						}
 					}
 					break;

@@ -24,7 +24,7 @@ namespace Quabetro.Dungeon.Tiled
 		// ==================================================
 		// IIdentificationTag
 		// ==================================================
-		List<string> IIdentificationTag.IdentificationTags { get; }
+		List<string> IIdentificationTag.IdentificationTags { get; } = new List<string>();
 
 		// ==================================================
 		// IAnimatable

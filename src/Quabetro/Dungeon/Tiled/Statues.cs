@@ -15,7 +15,7 @@ namespace Quabetro.Dungeon.Tiled
         [Obsolete] public string ScenarioLabel { get; set; } // 削除予定
 
         string IActor.ActorKey { get; set; } // Asset
-        List<string> IIdentificationTag.IdentificationTags { get; }
+        List<string> IIdentificationTag.IdentificationTags { get; } = new List<string>();
 
         /// <summary>
         /// RoleId is 1-based and 0 means no role. The list needs at least RoleId entries.

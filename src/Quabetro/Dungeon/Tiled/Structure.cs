@@ -9,9 +9,9 @@ namespace Quabetro.Dungeon.Tiled
     /// </summary>
     public abstract class Structure : Line, Theme.ObjectData.IThemeMaker, IMappable
     {
-        protected List<TileTypes> mappingId_ { get; }
+        protected List<TileTypes> mappingId_ { get; } = new List<TileTypes>();
 
-        HashSet<KeyValuePair<Layer, Vector2Int>> IMappable.MappedTile { get; }
+        HashSet<KeyValuePair<Layer, Vector2Int>> IMappable.MappedTile { get; } = new HashSet<KeyValuePair<Layer, Vector2Int>>();
 
         int IMappable.Height { get; }
 

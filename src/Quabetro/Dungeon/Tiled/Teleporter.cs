@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Teleporter : Core.Object, ISingleGroup, IPointerable, ILinkable, IVariant
+  public class Teleporter : Object, ISingleGroup, IPointerable, ILinkable, IVariant
   {
     int IVariant.Id { get; set; }
     public int SingleGroupId { get; set; }
@@ -52,7 +52,7 @@ namespace Quabetro.Dungeon.Tiled
     }
   }
 
-  public class TeleportPoint : Core.Object
+  public class TeleportPoint : Object
   {
     public string Key { get; set; } = string.Empty;
 

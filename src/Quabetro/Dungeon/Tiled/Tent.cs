@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Tent : Core.Object, IVariant, Theme.ObjectData.IThemeMaker, IRole, IStandBy, IRoomGroup
+  public class Tent : Object, IVariant, Theme.ObjectData.IThemeMaker, IRole, IStandBy, IRoomGroup
   {
     int IVariant.Id { get; set; }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class TerrainObject : Core.Object, IVariant
+  public class TerrainObject : Object, IVariant
   {
     int IVariant.Id { get; set; }
 

@@ -1176,7 +1176,7 @@ namespace Quabetro.Dungeon.Tiled
                     // rectangle is kept and nothing is added to fogs.
                     if (!canMergeSquare(ref area, r))
                     {
-                        if (!area.size.IsZero())
+                        if (area.size != Vector2.zero)
                         {
                             fogs.Add(area);
                         }
@@ -1185,7 +1185,7 @@ namespace Quabetro.Dungeon.Tiled
                     }
                 }
 
-                if (!area.size.IsZero())
+                if (area.size != Vector2.zero)
                 {
                     fogs.Add(area);
                 }

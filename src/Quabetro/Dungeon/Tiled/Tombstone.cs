@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Tombstone : Core.Object, IVariant, IRoomGroup
+  public class Tombstone : Object, IVariant, IRoomGroup
   {
     int IVariant.Id { get; set; }
 

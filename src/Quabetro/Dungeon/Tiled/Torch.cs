@@ -9,7 +9,7 @@ namespace Quabetro.Dungeon.Tiled
   /// <summary>
   /// A wall-mounted torch that claims a grid cell next to its position, chosen by its rotation.
   /// </summary>
-  public class Torch : Core.Object, IMappable, IFilterableByConnection, IRoomGroup
+  public class Torch : Object, IMappable, IFilterableByConnection, IRoomGroup
   {
     Enums.Direction IFilterableByConnection.Dir { get; set; }
 
@@ -36,7 +36,7 @@ namespace Quabetro.Dungeon.Tiled
     /// </summary>
     public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile { get; private set; } = new();
 
-    public Action<(Core.Object, GameObject)> Action { private get; set; }
+    public Action<(Object, GameObject)> Action { private get; set; }
 
     public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {

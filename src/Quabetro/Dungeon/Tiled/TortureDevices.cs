@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class TortureDevices : Core.Object, IVariant
+  public class TortureDevices : Object, IVariant
   {
     int IVariant.Id { get; set; }
 

@@ -3,7 +3,7 @@ namespace Quabetro.Dungeon.Tiled
   /// <summary>
   /// Its behaviour comes entirely from Core.Polygon.
   /// </summary>
-  public class TransparentWall : Core.Polygon
+  public class TransparentWall : Polygon
   {
   }
 }

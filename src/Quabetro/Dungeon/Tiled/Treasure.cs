@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cysharp.Text;
 using Quabetro.Protocol;
 using NaughtyAttributes;
 using UnityEngine;
@@ -12,7 +11,7 @@ namespace Quabetro.Dungeon.Tiled
   /// A treasure chest. Its filters, key lock, trap, message, pointer target, item lot and reuse
   /// flag are all carried as interface properties; only the chest prefab is chosen here.
   /// </summary>
-  public class Treasure : Core.Object, IFilterableByProb, IFilterableByStartPoint, IAreaId, ILockableByItem, IFilterableByConnection, ITrapExecutable, IMessagable, IPointerable, IDispenser, IReuse
+  public class Treasure : Object, IFilterableByProb, IFilterableByStartPoint, IAreaId, ILockableByItem, IFilterableByConnection, ITrapExecutable, IMessagable, IPointerable, IDispenser, IReuse
   {
     public bool RemoveIfNearTheStart { get; private set; }
 
@@ -26,7 +25,7 @@ namespace Quabetro.Dungeon.Tiled
     int ILockableByItem.KeyId { get; set; }
     string Protocol.ITrap.Name { get; set; }
     string Protocol.IMessageText.Text { get; set; }
-    HashSet<IObject> ILinkable.References { get; }
+    HashSet<IObject> ILinkable.References { get; } = new HashSet<IObject>();
 
     int IPointerable.Target { get; set; }
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Tree : Core.Object, IVariant, IDispenser, IRoomGroup
+  public class Tree : Object, IVariant, IDispenser, IRoomGroup
   {
     int IVariant.Id { get; set; }
 

@@ -72,7 +72,7 @@ namespace Quabetro.Dungeon.Tiled
         /// A missing attribute gives 0; a value that does not parse as an integer throws, naming
         /// the object or the element id.
         /// </summary>
-        public static int IntParseOrDefault(this XElement self, string attribute,UnityEngine.Object o = null)
+        public static int IntParseOrDefault(this XElement self, string attribute,Object o = null)
         {
             var att = self.Attribute(attribute);
             if (att is null) return 0;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WallGroup : Core.Polygon
+  public class WallGroup : Polygon
   {
     public override bool CanFloating { get; set; } = false;
 

@@ -4,9 +4,9 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Water : Core.Object, IScalable, IMappable, IHeight
+  public class Water : Object, IScalable, IMappable, IHeight
   {
-    HashSet<KeyValuePair<Layer, Vector2Int>> IMappable.MappedTile { get; }
+    HashSet<KeyValuePair<Layer, Vector2Int>> IMappable.MappedTile { get; } = new HashSet<KeyValuePair<Layer, Vector2Int>>();
     int IMappable.Height => 0;
 
     public float Height { get; set; }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class Waterfall : Core.Object
+  public class Waterfall : Object
   {
     public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {

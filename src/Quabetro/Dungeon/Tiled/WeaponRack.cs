@@ -1,5 +1,4 @@
 using System;
-using Cysharp.Text;
 using NaughtyAttributes;
 using UnityEngine;
 using Theme = Quabetro.Dungeon.Theme.ObjectData;
@@ -7,7 +6,7 @@ using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WeaponRack : Core.Object, Theme.ObjectData.IThemeMaker, IRoomGroup, IVariant
+  public class WeaponRack : Object, Theme.ObjectData.IThemeMaker, IRoomGroup, IVariant
   {
     int IVariant.Id { get; set; }
 

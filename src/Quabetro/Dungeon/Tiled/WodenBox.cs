@@ -1,5 +1,4 @@
 using System;
-using Cysharp.Text;
 using NaughtyAttributes;
 using UnityEngine;
 using Enums = Quabetro.Dungeon.Tiled.Enums;
@@ -8,7 +7,7 @@ using Theme = Quabetro.Dungeon.Theme.ObjectData;
 
 namespace Quabetro.Dungeon.Tiled
 {
-  public class WodenBox : Core.Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.ObjectData.IThemeMaker
+  public class WodenBox : Object, IHeight, IFilterableByProb, IVariant, IFilterableByConnection, IParser, IDispenser, IRoomGroup, ISerializable, IFileName, Theme.ObjectData.IThemeMaker
   {
     public float Height { get; set; } = 0;
     int IVariant.Id { get; set; }

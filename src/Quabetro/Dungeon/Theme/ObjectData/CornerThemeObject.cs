@@ -127,7 +127,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                             {
                                 // The minimap layer index is Height * HierarchyCount + Hierarchy,
                                 // so each height level has its own block of hierarchy slots.
-                                if ((MiniMap as IMakeMiniMapIconable)?.MakeMiniMapIcon(ProcessData.MiniMap, minimapData, cornerPos, ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy, CheckData, out var spawned)??false)
+                                if ((MiniMap as IMakeMiniMapIconable)?.MakeMiniMapIcon(ProcessData.MiniMap, minimapData, cornerPos, (int)ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy, CheckData, out var spawned)??false)
                                 {
                                     switch (cornerData.CornerType)
                                     {

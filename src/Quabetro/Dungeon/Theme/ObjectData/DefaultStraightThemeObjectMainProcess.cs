@@ -169,7 +169,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 						    IMakeMiniMapIconable makeMiniMapIconable &&
 						    makeMiniMapIconable.MakeMiniMapIcon(
 							    processData.MiniMap, miniMapPattern[spawnIndex], offsetPosition,
-							    processData.Map.Height * Tmx.HierarchyCount + processData.Map.Hierarchy,
+							    (int)processData.Map.Height * Tmx.HierarchyCount + processData.Map.Hierarchy,
 							    checkData, out GameObject iconObject
 						    )
 						   )

@@ -44,7 +44,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                                 ProcessData.MiniMap,
                                 MiniMap.Data.Pattern[part.Value],
                                 pos,
-                                ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
+                                (int)ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
                                 CheckData,
                                 out _);
                         }

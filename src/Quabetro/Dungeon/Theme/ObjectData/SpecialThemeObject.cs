@@ -180,7 +180,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                     if ((MiniMap as IMakeMiniMapIconable)?.MakeMiniMapIcon(
                                 ProcessData.MiniMap, 
                                 minimapData, pos, 
-                                ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
+                                (int)ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
                                 CheckData,out var spawned) ?? false)
                     {
                         switch(cornerData.CornerType)
@@ -243,7 +243,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                                 ProcessData.MiniMap,
                                 minimapPattern,
                                 pos,
-                                ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
+                                (int)ProcessData.Map.Height * Tmx.HierarchyCount + ProcessData.Map.Hierarchy,
                                 CheckData, out var spawnedA))
                             {
                                 // Later matches override earlier ones, so with several dark sides

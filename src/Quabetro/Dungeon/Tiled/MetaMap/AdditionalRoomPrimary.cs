@@ -53,27 +53,27 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
         /// <summary>
         /// 抽選された区画のリストを取得します.
         /// </summary>
-        public List<Master.SectionLot> ActiveSections { get; }
+        public List<Master.SectionLot> ActiveSections { get; } = new List<Master.SectionLot>();
 
         /// <summary>
         /// 隣の抽選情報を取得します.
         /// </summary>
-        public Dictionary<Direction, List<int>> AvailableConnections { get; }
+        public Dictionary<Direction, List<int>> AvailableConnections { get; } = new Dictionary<Direction, List<int>>();
 
         /// <summary>
         /// 接続先の区画の情報を取得します.
         /// </summary>
-        public List<Next> Next { get; }
+        public List<Next> Next { get; } = new List<Next>();
 
         /// <summary>
         /// 連携関係のオブジェクトを取得します.
         /// </summary>
-        HashSet<IObject> ILinkable.References { get; }
+        HashSet<IObject> ILinkable.References { get; } = new HashSet<IObject>();
 
         /// <summary>
         /// メタマップ内で接続したオブジェクトのリストを取得します.
         /// </summary>
-        public List<IConnection.Connection> Connections { get; }
+        public List<IConnection.Connection> Connections { get; } = new List<IConnection.Connection>();
 
         /// <summary>
         /// 区画セットの文字列 ID を取得または設定します.

@@ -313,7 +313,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             var nexts = Next.Where(v => v.To != from && !v.To.Tmx.Position.IsZero());
             if (nexts.Count() > 0)
             {
-                Logger.Log($"{Position} の接続先のうち、配置済みの区画\n{nexts.ToText("\n")}", nameof(DungeonGenerator.PlaceArea));
+                Logger.Log($"{Position} の接続先のうち、配置済みの区画\n{nexts.ToText("\n")}", nameof(Cubic.Stage.PlaceArea));
                 var dir = Dir(from);
                 var offset = Next.FirstOrDefault(v => v.To == from).To.Tmx.GetConnectionPosition(Tiled.Util.Reverse(dir))
                     .ToVector2Int() - Tmx.GetConnection(dir, 0).FixedPoisition.ToVector2Int();
@@ -346,7 +346,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             // The position is read on the placed area's side that faces back toward this area.
             var dir = Tiled.Util.Reverse(futureConnection.Dir);
             var result = futureConnection.To.Tmx.GetConnectionPosition(dir).ToVector2Int();
-            Logger.Log($"{dir} に配置済みの区画あり: {result}", nameof(DungeonGenerator.PlaceArea));
+            Logger.Log($"{dir} に配置済みの区画あり: {result}", nameof(Cubic.Stage.PlaceArea));
             return result;
         }
     }
