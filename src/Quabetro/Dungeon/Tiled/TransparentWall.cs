@@ -1,7 +1,7 @@
 namespace Quabetro.Dungeon.Tiled
 {
   /// <summary>
-  /// Its behaviour comes entirely from Core.Polygon.
+  /// Its behaviour comes entirely from Polygon.
   /// </summary>
   public class TransparentWall : Polygon
   {
