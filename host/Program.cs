@@ -1,8 +1,161 @@
-// The start: plays Unity's part for the game's scripts (issue: host/ does the engine's part).
+// The start: plays Unity's part for the game's scripts: builds GameScene, runs the game's boot, then runs frames as typed commands say.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
 public static class Program
 {
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> | screen | quit";
+
     public static int Main(string[] args)
     {
+        GameScene.Start();
+        for (string line; (line = Console.ReadLine()) != null && !EngineLoop.QuitRequested;)
+        {
+            var w = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) continue;
+            Console.WriteLine("> " + line.Trim());
+            if (int.TryParse(w[0], out var n)) EngineLoop.RunFrames(n);
+            else if (w[0] == "quit") break;
+            else if (w[0] == "screen") Console.Write(GameScene.Screen());
+            else if (w.Length < 2) Console.WriteLine(Help);
+            else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
+            else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
+            else if (w[0] == "press") { UnityEngine.InputSystem.InputSystem.Press(w[1]); EngineLoop.RunFrames(1); }
+            else Console.WriteLine(Help);
+        }
         return 0;
+    }
+}
+
+/// <summary>What the engine loads as "GameScene": the scene's objects with the game's classes, wired as the scene file would.</summary>
+public static class GameScene
+{
+    /// <summary>Registers the scene and puts the game's boot in the first scene; the boot loads GameScene.</summary>
+    public static void Start()
+    {
+        typeof(VirtualMouseScaler).GetMethod("Initialize", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+        SceneManager.Register("GameScene", Build);
+        // CanvasLog's line prefab: a text.
+        RenriRia.AddressableAssets.Addressables.Register("CanvasLogText", () => new GameObject("CanvasLogText", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(CanvasLogText)));
+        // The home map's prefab (MapTemplate 10999's "Tavern"; no art is shipped): the map and the player's marker.
+        RenriRia.AddressableAssets.Addressables.Register("Dungeon/Tavern", () =>
+        {
+            var map = new GameObject("Tavern", typeof(SimpleMap), typeof(MapObjectGenerator));
+            Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
+            return map;
+        });
+        new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
+    }
+
+    /// <summary>Each object is built inactive, wired, then woken in this order (services before GameManager, whose Awake makes the game master the rest subscribe to).</summary>
+    public static void Build()
+    {
+        var browser = Make("Browser", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem),
+            typeof(UnityEngine.InputSystem.UI.InputSystemUIInputModule), typeof(TdUiInputSystem), typeof(Browser));
+        var services = new[]
+        {
+            browser,
+            Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib)),
+            Make("EffectSystem", typeof(TELSALIA.EffectSystem)),
+            Make("BufferSystem", typeof(TELSALIA.BufferSystem)),
+            Make("GameGizmos", typeof(RenriRia.GameGizmos)),
+            Make("LoggerGui", typeof(RectTransform), typeof(LoggerGui)),
+            Make("FontManager", typeof(Quabetro.Ui.FontManager)),
+            Make("RestrictedAreaManager", typeof(RestrictedAreaManager)),
+            Make("ObjectlDestroyer", typeof(ObjectlDestroyer)),
+            Make("MarkerManager", typeof(NavigationAI.MarkerManager)),
+            Make("GlobalVolumeSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
+            Make("GlobalLightSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalLightSetter)),
+            Make("AstarPath", typeof(AstarPath)),
+            Make("DungeonGenerator", typeof(Quabetro.Dungeon.DungeonGenerator)),
+        };
+        services[^2].GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n }).ToArray();
+        var manager = Make("GameManager", typeof(GameManager), typeof(Ui.UiMediator.UiMediator), typeof(InitializeDownloadPanel));
+        var board = Make("GameBoard", typeof(GameBoard), typeof(GameSceneInstaller), typeof(Zenject.SceneContext));
+        var camera = Make("PlayerCamera", typeof(PlayerCamera));
+        var view = Add<Camera>(camera, "Camera");
+        view.gameObject.AddComponent<AudioListener>();
+        view.tag = "MainCamera";
+        Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
+        Set(camera.GetComponent<PlayerCamera>(), "cameraDriver_", Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver"));
+        Set(camera.GetComponent<PlayerCamera>(), "cameraFogControlAction_", Add<Quabetro.CameraSystem.CameraFogControlAction>(camera, "CameraFogControlAction"));
+        var residentUi = Make("ResidentUiSystem", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ResidentUiSystem));
+        var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
+        var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
+        var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
+        Child(scenario, "Utage", typeof(Utage.AdvEngine));
+
+        var audio = services[1];
+        Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
+        // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.
+        Set(audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>(), "audioMixers", new[] { "AudioMixer", "BGM", "Field", "Object", "GameUI", "UI" }
+            .Select(n => new UnityEngine.Audio.AudioMixer(n, new[] { "BGM", "SE", "VOICE" }, new[] { "Default", "Reverb" })).ToArray());
+        var scroll = Child(services[5], "Scroll", typeof(RectTransform), typeof(Scrmizu.InfiniteScrollRect));
+        Set(scroll.GetComponent<Scrmizu.InfiniteScrollRect>(), "itemBase_", Child(scroll, "Item", typeof(RectTransform), typeof(LoggerContent)));
+        Set(services[5].GetComponent<LoggerGui>(), "infiniteScrollRect_", scroll.GetComponent<Scrmizu.InfiniteScrollRect>());
+        Set(manager.GetComponent<GameManager>(), "gameBoard_", board.GetComponent<GameBoard>());
+        Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
+        manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
+        Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", services.Last().GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
+        Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
+        Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
+        Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
+        Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
+
+        var scene = services.Concat(new[] { manager, board, camera, residentUi, canvasLog, input, scenario }).ToList();
+        // What the scene file doesn't wire here gets blank objects, as the loader fills a placeholder prefab.
+        var fill = typeof(RenriRia.AddressableAssets.Addressables).GetMethod("fill", BindingFlags.Static | BindingFlags.NonPublic);
+        foreach (var c in scene.SelectMany(go => go.GetComponentsInChildren<MonoBehaviour>(true)).ToList()) fill.Invoke(null, new object[] { c, 0 });
+        // Zenject's SceneContext injects the scene before anything in it wakes.
+        board.GetComponent<Zenject.SceneContext>().Run();
+        foreach (var go in scene) go.SetActive(true);
+    }
+
+    static GameObject Make(string name, params Type[] components)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        foreach (var c in components) go.AddComponent(c);
+        return go;
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name, components);
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    static void Set(object target, string field, object value)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+
+    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows.</summary>
+    public static string Screen()
+    {
+        var s = new StringBuilder();
+        var browser = Browser.Instance;
+        if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
+        if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
+        var hud = Object.FindObjectOfType<ResidentUiSystem>();
+        if (hud) s.Append(Texts("hud", hud.gameObject));
+        var log = Object.FindObjectOfType<CanvasLog>();
+        if (log) s.Append(Texts("log", log.gameObject));
+        return s.ToString();
+    }
+
+    static string Texts(string title, GameObject root)
+    {
+        var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text))
+            .Where(t => !string.IsNullOrWhiteSpace(t)).Select(t => "  " + t.Replace("\n", "\n  "));
+        return title + "\n" + string.Concat(texts.Select(t => t + "\n"));
     }
 }

@@ -49,6 +49,22 @@ public class GameManager : MonoSingleton<GameManager>
 
     public InitializeDownloadPanel DownloadPanel;
 
+    protected override void Awake()
+    {
+        base.Awake();
+        GameBoot.StartScene();
+        var master = GameMaster.Instance;
+        master.OnAmbientEventNotice.Subscribe(onAmbientEventNotice).AddTo(this);
+        master.OnOpenMenu.Subscribe(res => doOpenMenu(res).Forget()).AddTo(this);
+        master.OnGoToDungeon.Subscribe(doGoToDungeon).AddTo(this);
+        master.OnDropItem.Subscribe(res => onDropItem(res).Forget()).AddTo(this);
+        master.OnPlaySound.Subscribe(res => doPlaySound(res).Forget()).AddTo(this);
+        master.OnChangeGameTimeSpeed.Subscribe(updateWorldTime).AddTo(this);
+        GameMaster.FigureAll.OnDeath.Subscribe(res => changeAudioSystem(res.FigureId)).AddTo(this);
+        GameMaster.FigureAll.OnAlertSignal.Where(_ => CreateAlertSignalDebugObject)
+            .Subscribe(res => doCreateAlertMarkObject(res).Forget()).AddTo(this);
+    }
+
     // ----------------
     // メソッド：ゲーム進行
     // ----------------

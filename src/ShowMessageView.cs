@@ -66,6 +66,27 @@ public class ShowMessageView : Ui.UiMediator.UiSetting.UiMediatorMember
     public override Ui.UiMediator.UiSetting.UiMediatorControlTarget MediatorControlTarget { get; set; }
 
     /// <summary>
+    /// Builds the message players from the serialized settings and subscribes them to the UI's and the
+    /// player's message responses.
+    /// </summary>
+    void Awake()
+    {
+        commonMessagePlayer_ = new CommonMessagePlayer(dialogueSizeInfoList_, dialogueLocationInfoList_, messageDialogue_);
+        getItemMessagePlayer_ = new GetItemMessagePlayer(getItemMessageInfo_);
+        rightMessagePlayer_ = new RightMessagePlayer(rightMessagePool_, hideRightMsgContainer_);
+        animationMessagePlayer_ = new AnimationMessagePlayer(animationMessage_);
+        talkMessagePlayer_ = new TalkMessagePlayer(talkMessage_);
+        hugeItemDescMessagePlayer_ = new HugeItemDescMessagePlayer(hugeItemDescMessage_);
+        var view = GameManager.Ui.ViewObservable;
+        view.OnShowMessage.Subscribe(showCommonMessage).AddTo(this);
+        view.OnRightMessaage.Subscribe(showRightMessage).AddTo(this);
+        view.OnShowAnimationMessage.Subscribe(showAnimationMessage).AddTo(this);
+        view.OnShowTalkMessage.Subscribe(showTalkMessage).AddTo(this);
+        view.OnHugeItemMessage.Subscribe(showItemHugeMessage).AddTo(this);
+        Quabetro.Middleware.GameMaster.Player.OnAddItem.Subscribe(res => showGetItemMessage(res).Forget()).AddTo(this);
+    }
+
+    /// <summary>
     /// Queued tasks run through UiTaskScheduler, so messages that go through here are shown in
     /// turn, not on top of each other.
     /// </summary>

@@ -80,6 +80,9 @@ namespace Quabetro.Middleware
         public IObservable<Command.MoveMapResponse> OnGoToDungeon
             => getResponseObservable<Command.MoveMapResponse>();
 
+        public IObservable<Command.OpenMenuResponse> OnOpenMenu
+            => getResponseObservable<Command.OpenMenuResponse>();
+
         private ReactiveProperty<float> changeGameTimeSpeed_ = new ReactiveProperty<float>(1);
         public IObservable<float> OnChangeGameTimeSpeed => changeGameTimeSpeed_;
 
