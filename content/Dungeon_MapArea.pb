@@ -1,0 +1,3 @@
+¥…=
+dungeon_b1¦…=
+dungeon_b2

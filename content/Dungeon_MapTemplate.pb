@@ -1,0 +1,1 @@
+,�N始まりの迷宮 ��=23DCastleDungeon
