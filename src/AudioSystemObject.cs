@@ -1,6 +1,7 @@
 using System;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
+using NaughtyAttributes;
 
 public class AudioSystemObject : MonoBehaviour
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using NaughtyAttributes;
 
 public abstract class AudioSystemSourceBase : MonoBehaviour
 {

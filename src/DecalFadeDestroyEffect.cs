@@ -1,5 +1,6 @@
 using UnityEngine;
 using TELSALIA;
+using NaughtyAttributes;
 
 /// <summary>
 /// デカールを指定時間経過後に消去する

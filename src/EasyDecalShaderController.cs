@@ -1,6 +1,7 @@
 using ch.sycoforge.Decal;
 using TELSALIA;
 using UnityEngine;
+using NaughtyAttributes;
 
 /// <summary>
 /// デカールプロジェクタの描画物をシェーダー制御で消す。

@@ -4,6 +4,7 @@ using Quabetro.CameraSystem;
 using Quabetro.Dungeon;
 using Quabetro.EventInvoker;
 using UnityEngine;
+using NaughtyAttributes;
 
 /// <summary>
 /// Trigger area that spawns a camera event point by name while the player is inside.

@@ -69,6 +69,22 @@ public class FigureAll : BaseViewModel
     public IObservable<DamageResponse> OnDamage => getResponseObservable<DamageResponse>();
 
     /// <summary>
+    ///     HPの更新（ダメージ）
+    /// </summary>
+    public IObservable<DamageResponse> OnUpdateHp => OnDamage;
+
+    /// <summary>
+    ///     チャンス開始
+    /// </summary>
+    public IObservable<ChanceStartResponse> OnChanceStart => getResponseObservable<ChanceStartResponse>();
+
+    /// <summary>
+    ///     チャンス終了（開始から ChanceFrame 固定フレーム後）
+    /// </summary>
+    public IObservable<Unit> OnChanceEnd => OnChanceStart
+        .SelectMany(res => Observable.TimerFrame(res.ChanceFrame, FrameCountType.FixedUpdate)).AsUnitObservable();
+
+    /// <summary>
     ///     ライフ減らす指令
     /// </summary>
     public IObservable<LoseLifeCommand> OnLoseLife => getResponseObservable<LoseLifeCommand>();

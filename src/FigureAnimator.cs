@@ -8,7 +8,6 @@ using Quabetro;
 using Quabetro.Middleware;
 using Quabetro.Scenario;
 using Game;
-using KoganeUnityLib;
 using Master;
 using UnityEngine;
 using UnityEngine.Profiling;

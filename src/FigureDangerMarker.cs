@@ -4,7 +4,6 @@ using Game;
 using UnityEngine;
 using UnityEngine.Animations;
 using UniRx;
-using MagicOnion;
 using BehaviorDesigner.Runtime.Tasks.Unity.Timeline;
 
 /// <summary>

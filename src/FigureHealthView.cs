@@ -114,7 +114,7 @@ public class FigureHealthView : FigureCommandResponseHandler, IMediatorSettingMe
         HealthBar.SetCurrent( figureData_.HealthGauge.Value );
     }
 
-    void updateLifeCount(Command.LoseLifeResponse res)
+    void updateLifeCount(Command.LoseLifeCommand res)
     {
         var figure = figureViewModel_.Figure;
 

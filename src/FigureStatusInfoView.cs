@@ -153,11 +153,11 @@ public class FigureStatusInfoView : FigureCommandResponseHandler
         )
         .AddTo(this.gameObject);
 
-        GameMaster.Player.Party.OnUpdatePartyPlanTasks
+        GameMaster.Player.OnUpdateBonusPlanTask
             .Subscribe( list => { this.finishBonus_ = list.Sum(task=>task.BonusForDisplay);})
             .AddTo( this.gameObject );
 
-        GameMaster.Player.Party.OnEndPartyPlan
+        GameMaster.FigureAll.OnEndPartyPlan
             .Subscribe( res =>
             {
                 PartyPlanFinish.gameObject.SetActive( false );

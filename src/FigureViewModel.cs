@@ -3135,7 +3135,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         GameManager.Ui.ScenarioPlayer.OnActorCommand
             .Where(data => figure_.IsSameFigureId(data.Item1))
-            .Subscribe(execActorCommand)
+            .Subscribe(data => execActorCommand(data).Forget())
             .AddTo(viewModelDisposeCts_.Token);
     }
 

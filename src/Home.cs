@@ -215,6 +215,16 @@ public class Home : BaseViewModel
     }
 
     /// <summary>
+    /// ゲーム進捗状態のデクリメント
+    /// </summary>
+    public void DecrementGameProgression(string key, int count = 1)
+    {
+        home_.GameProgression.Dirty = Game.DirtyFlag.ApplyDirty();
+        home_.GameProgression.Increment(key, -count);
+        updateGameProgressionSubject_.OnNext(key);
+    }
+
+    /// <summary>
     /// 指定したゲーム進捗状態をリセットする
     /// </summary>
     /// <param name="key"></param>

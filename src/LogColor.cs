@@ -5,4 +5,6 @@ public enum LogColor
 {
     FigureWarpMove,
     RigActiveSetting,
+    UpdateTarget,
+    InputAction,
 }

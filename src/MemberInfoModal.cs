@@ -161,7 +161,7 @@ public class MemberInfoModal : Modal, UiSettingTarget
 
     // Vertical chain without looping. Up on the first button and down on the last go nowhere.
     UiAction.UiCommonAction.SetSelectableNavigation(skillBtnList_.Select(b => b as Selectable).ToList(),
-      UiAction.UiCommonAction.NavigationDirection.Vertical, loop: false);
+      UiAction.UiCommonAction.NavigationDirection.Vertical, isLoop: false);
   }
 
   /// <summary>スキルリストのボタンを選択する</summary>

@@ -1,5 +1,6 @@
 using UnityEngine;
 using TELSALIA;
+using NaughtyAttributes;
 
 /// <summary>
 /// パーティクルの衝突地点にエフェクトを発行できるようにするためのスクリプト

@@ -83,7 +83,7 @@ public class PartyViewModal : Modal, UiSettingTarget
             // West and the return from the inventory both rely on this reference.
             playerPanel_ = panel;
             onPlayerPanelEquipmentBtnClick_ = panel.Info.OnEquipmentButtonClick
-                .Subscribe(onPlayerEquipmentClick)
+                .Subscribe(res => onPlayerEquipmentClick(res).Forget())
                 .AddTo(gameObject);
         }
 

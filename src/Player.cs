@@ -5,7 +5,6 @@ using Command;
 using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using Game;
-using MagicOnion.Hime;
 using UniRx;
 using UnityEngine;
 

@@ -206,7 +206,7 @@ public class QuabetroUiSettingHolder : MonoBehaviour
 
     public void UpdateDisplayCount() => onUpdateDisplayCount_.OnNext(Unit.Default);
 
-    public IDisposable SetSubscribe() => onUpdateDisplayCount_.Subscribe(displayCountPerformance);
+    public IDisposable SetSubscribe() => onUpdateDisplayCount_.Subscribe(_ => displayCountPerformance().Forget());
 
     /// <summary>
     /// Moves the shown value at most 6 per frame for up to 60 frames, then snaps to the target. For

@@ -21,7 +21,7 @@ public class RightMessagePlayer
 
         GameManager.Ui.ViewObservableEnd.RegisterAnyRightMsgGetter(() => isAnyMessageExist_);
         
-        GameManager.Ui.ViewObservable.OnHideAllRightMessage.Subscribe(hideCurrentMessages).AddTo(messagePool_.gameObject);
+        GameManager.Ui.ViewObservable.OnHideAllRightMessage.Subscribe(_ => hideCurrentMessages()).AddTo(messagePool_.gameObject);
     }
     
     private bool isAnyMessageExist_ => messages_.Any();

@@ -48,7 +48,7 @@ internal class SwitchTargetInputJudger
     /// </summary>
     private bool isValidInputValue(Vector2 vector)
     {
-        Logger.Log($"Right Stick Value : {vector.magnitude} Tolerance: {G.LockTargetConfig.Tolerance}", LogType.UpdateTarget);
+        Logger.Log($"Right Stick Value : {vector.magnitude} Tolerance: {G.LockTargetConfig.Tolerance}", nameof(LogColor.UpdateTarget));
 
         // Strictly greater, so a stick length exactly equal to Tolerance is rejected as too weak.
         return vector.magnitude > G.LockTargetConfig.Tolerance;
@@ -60,7 +60,7 @@ internal class SwitchTargetInputJudger
     private async UniTask startInputCoolDown()
     {
         isInInputCoolDown = true;
-        Logger.Log($"Input cool down frame {G.LockTargetConfig.CoolDownFrame}", LogType.UpdateTarget);
+        Logger.Log($"Input cool down frame {G.LockTargetConfig.CoolDownFrame}", nameof(LogColor.UpdateTarget));
 
         // The wait counts FixedUpdate frames rather than rendered frames, and the fresh token can
         // never be cancelled, so the flag always clears after CoolDownFrame fixed steps.

@@ -248,6 +248,6 @@ public class TdInputActionManager : MonoBehaviour, ITdInputActionManager
 
 	protected void log(string message)
 	{
-		Logger.Log($"[{GameMaster.Frame}] {message}", LogType.InputAction);
+		Logger.Log($"[{GameMaster.Frame}] {message}", nameof(LogColor.InputAction));
 	}
 }

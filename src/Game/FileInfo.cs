@@ -4,7 +4,7 @@ namespace Game
     public class FileInfo
     {
         public string Path;
-        public Hash128 Hash;
+        public UnityEngine.Hash128 Hash;
         public FileType FileType;
         public string PackFilePath; // 相対パス
         public int Position;

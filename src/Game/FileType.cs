@@ -8,5 +8,6 @@ namespace Game
       File,
       Packed,
       Stream,
+      Block,
    }
 }

@@ -11,7 +11,7 @@ namespace Game
 		/// <summary>
 		/// HitbackLevel.None means no knockback; the info lookup is only meaningful when valid.
 		/// </summary>
-		public bool IsValid => HitbackLevel != HitbackLevel.None;
+		public bool IsValid => HitbackLevel != HitbackLevel.NoneHitbackLevel;
 		public Master.FigureHitbackInfo HitbackInfo => G.FindFigureHitbackInfoByIdAndHitbackLevel(FigureParamId, HitbackLevel);
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UniRx's Observable factories and operators (EveryUpdate, IntervalFrame, Interval, Where, Select, ...), handed on to Rx.NET on the frame loop.
+// Stand-in for UniRx's Observable factories and operators (EveryUpdate, IntervalFrame, TimerFrame, Interval, Merge, Where, Select, SelectMany, ...), handed on to Rx.NET on the frame loop.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,6 +28,14 @@ namespace UniRx
                 return () => { if (++frames >= intervalFrameCount) { frames = 0; o.OnNext(n++); } };
             });
 
+        /// <summary>Emits 0 once dueTimeFrameCount frames have run, then completes.</summary>
+        public static IObservable<long> TimerFrame(int dueTimeFrameCount, FrameCountType frameCountType = FrameCountType.Update) =>
+            OnLoop<long>(Phase(frameCountType), o =>
+            {
+                int frames = 0; bool done = false;
+                return () => { if (!done && ++frames >= dueTimeFrameCount) { done = true; o.OnNext(0); o.OnCompleted(); } };
+            });
+
         /// <summary>Periodic on the loop's scaled time (Time.deltaTime summed each Update), not the wall clock.</summary>
         public static IObservable<long> Interval(TimeSpan period) =>
             OnLoop<long>(EnginePhase.Update, o =>
@@ -41,9 +49,11 @@ namespace UniRx
             });
 
         public static IObservable<T> Merge<T>(params IObservable<T>[] sources) => Rx.Merge(sources);
+        public static IObservable<T> Merge<T>(this IObservable<T> first, params IObservable<T>[] seconds) => Rx.Merge(System.Linq.Enumerable.Prepend(seconds, first));
 
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) => Rx.Where(source, predicate);
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector) => Rx.Select(source, selector);
+        public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector) => Rx.SelectMany(source, selector);
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => Rx.Skip(source, count);
         public static IObservable<TResult> OfType<T, TResult>(this IObservable<T> source) => Rx.OfType<TResult>((IObservable<object>)Rx.Select(source, v => (object)v));
         public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source) => Rx.Select(source, _ => Unit.Default);

@@ -3,6 +3,7 @@ using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using Quabetro.Middleware;
 using System.Linq;
+using UnityEngine;
 
 namespace Quabetro.BehaviorDesigner
 {

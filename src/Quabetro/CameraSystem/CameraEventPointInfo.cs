@@ -1,6 +1,7 @@
 using Cinemachine;
 using Quabetro.Dungeon;
 using UnityEngine;
+using NaughtyAttributes;
 
 namespace Quabetro.CameraSystem
 {

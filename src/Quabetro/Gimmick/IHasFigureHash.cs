@@ -28,7 +28,7 @@ namespace Quabetro.Gimmick
             {
                 return;
             }
-            board.OnCreateFigure.Subscribe(OnCreateFigure).AddTo(g);
+            board.OnCreateFigure.Subscribe(res => OnCreateFigure(res).Forget()).AddTo(g);
         }
 
         async UniTask OnCreateFigure(CreateFigureResponse res)

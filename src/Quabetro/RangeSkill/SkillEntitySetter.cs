@@ -27,7 +27,7 @@ namespace Quabetro.RangeSkill
       else
       {
         GameMaster.Instance.OnGameStart
-          .Subscribe(onGameStart)
+          .Subscribe(_ => onGameStart())
           .AddTo(gameObject);
       }
     }

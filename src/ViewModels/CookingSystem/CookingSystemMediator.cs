@@ -12,8 +12,6 @@ using Game;
 using Master;
 using UniRx;
 using UnityEngine;
-using UniduxContainer;
-using UniduxContainer.Modal;
 using UniRx.Toolkit;
 using UnityEngine.UI;
 using Zenject;
@@ -144,6 +142,51 @@ namespace ViewModels.CookingSystem
             => dataMediator_.GetCurrentHavingKeyIngredient.Invoke().Count > 0;
 
         /// <summary>
+        /// 料理を行う: UIで食材と料理を選び, 成功すれば料理を作って記録し, 結果・食事・演出・成長を見せる.
+        /// 失敗やキャンセルでも UI は閉じられる.
+        /// </summary>
+        public async UniTask<CookingSystemResult> StartCooking(CancellationToken token, Action onEat, GameObject camp,
+            List<IReadOnlyFigure> members)
+        {
+            cookingCts_ = CancellationTokenSource.CreateLinkedTokenSource(token, viewModelDisposeCts_.Token);
+            var cts = cookingCts_.Token;
+            performanceController_.SetCampObject(camp);
+            performanceController_.SetFigureList(members);
+            try
+            {
+                displayUi();
+                ui_.SetMembers(members);
+
+                var result = await system_.StartCooking(G.CookingSystemConfig, cts);
+                result.Success = result.Success && tryCreateFood(result.Info.Dish, result.Info.Ingredients);
+                if (!result.Success) return result;
+
+                var oriStats = getOriStats();
+                dataMediator_.AddDishHistory(result.Info);
+                var nutrition = GameMaster.Instance.GetNewestNutrition(G.CookingSystemConfig.DisplayAccumulationNutritionCount);
+                await ui_.ShowDishResult(G.FindItemById(result.Info.Dish, true), nutrition);
+                await ui_.DisplayResultNutrition(nutrition, cts);
+
+                onEat?.Invoke();
+                await performanceController_.PlayFigureListEatingAnimation();
+                await performanceController_.PlayPerformance(result.Info, members, oriStats, cts);
+
+                foreach (var member in members)
+                {
+                    var growthResult = getGrowthResult(member.Data, result.Info);
+                    if (isAnyGrowingUp(growthResult)) await ui_.ShowMemberStatsDiff(member, growthResult);
+                }
+                return result;
+            }
+            finally
+            {
+                performanceController_.SetEatingSe(false);
+                Browser.CloseModal(nameof(CookingModal));
+                reset();
+            }
+        }
+
+        /// <summary>
         /// Copies Strength, Vigour, Dexterity and Intelligence into fresh StatsData objects, so
         /// later growth on the members does not change this snapshot.
         /// </summary>
@@ -229,10 +272,10 @@ namespace ViewModels.CookingSystem
             // Each subscription is kept so reset can dispose it; without that, a later displayUi
             // would add a second handler per event.
             subscribe =
-                system_.Response.OnWaitElement.Subscribe(onWaitElement);
+                system_.Response.OnWaitElement.Subscribe(e => onWaitElement(e).Forget());
             subscribedList_.Add(subscribe);
 
-            subscribe = system_.Response.OnWaitDish.Subscribe(onWaitDish);
+            subscribe = system_.Response.OnWaitDish.Subscribe(d => onWaitDish(d).Forget());
             subscribedList_.Add(subscribe);
         }
 
@@ -279,7 +322,7 @@ namespace ViewModels.CookingSystem
             {
                 // 何も選択していなくても料理を作るために
                 // スキップの代わりになる値
-                system_.SelectElement(null);
+                system_.SelectElement(null, false);
             }
             else
             {

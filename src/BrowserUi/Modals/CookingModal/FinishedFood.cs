@@ -124,7 +124,7 @@ namespace BrowserUi.Modals.CookingModal
             //アイテム情報
             var recipeItem = G.FindItemById( recipe.CreateItemId );
             name_.text = recipeItem.Name;
-            foodIcon_.SetItemIcon( recipeItem.Icon ).ForgetWithErrorHandling();
+            UiCommonAction.SetItemIcon( foodIcon_, recipeItem.Icon ).ForgetWithErrorHandling();
             MonoSingleton<AudioSystem>.Instance.PlaySe( "138_Amulet04Drop" );
             desc_.text = recipeItem.Desc;
             //詳細の材料リス

@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using BrowserUi.CommonComponent;
 using Game;
 using Master;

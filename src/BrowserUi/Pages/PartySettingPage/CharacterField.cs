@@ -77,10 +77,9 @@ namespace BrowserUi.Pages.PartySettingPage
             }
 
             // Links the buttons for controller or keyboard navigation in list order.
-            characterList_
+            UiCommonAction.SetSelectableNavigation(characterList_
                 .Select(v => v as Selectable)
-                .ToList()
-                .SetSelectableNavigation();
+                .ToList(), UiCommonAction.NavigationDirection.Vertical);
         }
 
         /// <summary>

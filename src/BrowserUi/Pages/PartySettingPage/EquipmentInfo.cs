@@ -18,6 +18,6 @@ namespace BrowserUi.Pages.PartySettingPage
         /// Loads the icon from an item icon address.
         /// </summary>
         public void SetIcon(string iconAddress) =>
-            equipmentIcon_.SetItemIcon(iconAddress);
+            UiCommonAction.SetItemIcon(equipmentIcon_, iconAddress);
     }
 }

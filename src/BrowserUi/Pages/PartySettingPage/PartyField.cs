@@ -94,10 +94,9 @@ namespace BrowserUi.Pages.PartySettingPage
                 memberBtnList_.Add(memberBtn);
             }
 
-            memberBtnList_
+            UiCommonAction.SetSelectableNavigation(memberBtnList_
                 .Select(v => v as Selectable)
-                .ToList()
-                .SetSelectableNavigation();
+                .ToList(), UiCommonAction.NavigationDirection.Vertical);
 
             FocusOnPartyMemberList();
         }

@@ -50,7 +50,7 @@ namespace BrowserUi.Pages.PartySettingPage
             else
             {
                 // The icon load is not awaited; the icon shows once loading completes.
-                icon_.TrySetItemIcon(iconAddress).Forget();
+                UiCommonAction.TrySetItemIcon(icon_, iconAddress).Forget();
             }
         }
     }

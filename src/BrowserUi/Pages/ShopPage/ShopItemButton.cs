@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using System;
 using BrowserUi.CommonComponent;
 using Game;

@@ -92,7 +92,7 @@ namespace Views.FigureUi.FigureDebuffStatusView
             // hide before the object is deactivated.
             await UniTask.Delay(2000, cancellationToken: hideCts_.Token).AttachExternalCancellation(gaugeUi_.GetCancellationTokenOnDestroy());
 
-            await gaugeCanvasGroup_.CanvasFadeOut(0.5f, hideCts_.Token).AttachExternalCancellation(gaugeUi_.GetCancellationTokenOnDestroy());
+            await UiCommonAction.CanvasFadeOut(gaugeCanvasGroup_, 0.5f, hideCts_.Token).AttachExternalCancellation(gaugeUi_.GetCancellationTokenOnDestroy());
 
             gameObject.SetActiveEx(false);
         }

@@ -134,11 +134,11 @@ namespace Views.FigureUi.FigureTextMessageView
             // メインアイコンのセット
             var iconSetting = new List<UniTask>
             {
-                mainEmoteIcon_.TrySetIcon(getEmoteIconAddress(imageName), true)
+                UiCommonAction.TrySetIcon(mainEmoteIcon_, getEmoteIconAddress(imageName), true)
             };
             
             // 背景アイコンのセット
-            iconSetting.Add(background_.TrySetIcon(getEmoteIconAddress(background), true));
+            iconSetting.Add(UiCommonAction.TrySetIcon(background_, getEmoteIconAddress(background), true));
             
             await UniTask.WhenAll(iconSetting);
 

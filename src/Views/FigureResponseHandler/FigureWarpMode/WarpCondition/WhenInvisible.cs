@@ -27,9 +27,9 @@ namespace Views.FigureResponseHandler.FigureWarpMode.WarpCondition
         {
             // The visibility subscription lives until the figure is destroyed. The returned handle
             // covers only the warp stream.
-            _ = OnVisible.Subscribe(onVisible)
+            _ = OnVisible.Subscribe(v => onVisible(v).Forget())
                 .AddTo(figure_.CancellationTokenWhenDestroyed);
-            return toWarp_.Subscribe(action);
+            return toWarp_.Subscribe(_ => action());
         }
 
         private async UniTask onVisible(bool currentVisible)

@@ -51,7 +51,7 @@ namespace Views.FigureUi.FigureTextMessageView.Message
         {
             GameManager.Ui.ViewObservable.OnEmoticon
                 .Where(res => figureData_.IsSameFigureId(res.FigureIds))
-                .Subscribe(displayEmote)
+                .Subscribe(res => displayEmote(res).Forget())
                 .AddTo(figure_.CancellationTokenWhenDestroyed);
         }
 

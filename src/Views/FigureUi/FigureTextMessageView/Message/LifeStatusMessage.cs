@@ -80,7 +80,7 @@ namespace Views.FigureUi.FigureTextMessageView.Message
             {
                 // 回復
                 figureViewModel_.OnHealEvent
-                   .Subscribe(onHealEvent)
+                   .Subscribe(res => onHealEvent(res).Forget())
                    .AddTo(figure_.CancellationTokenWhenDestroyed);
             }
         }
