@@ -192,7 +192,7 @@ public static class CSharpExtensions
 
     public static void Log(this string message, string channel = null) => Logger.Log(message, channel);
 
-    public static void LogWarning(this string message, string channel = null) => Logger.LogWarning(message, channel);
+    public static void LogWarning(this string message, string tag = null) => Logger.LogWarning(message, tag);
 
     public static void LogError(this string message, string channel = null) => Logger.LogError(message, channel);
 }

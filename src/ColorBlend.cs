@@ -12,7 +12,7 @@ public class ColorBlend : BaseMaterialProcess
     private float lerpSpeed_ = 0.01f;
     private Color endColor_ = Color.black;
 
-    public ColorBlend(string processName, float lerpSpeed, Color endColor, string[] cancelProcessName)
+    public ColorBlend(string processName, float lerpSpeed, Color endColor, params string[] cancelProcessName)
     {
         ProcessName = processName; CancelProcessName = cancelProcessName;
         lerpSpeed_ = lerpSpeed;

@@ -115,21 +115,7 @@ public class FigureScenarioActor : FigureCommandResponseHandler, IActGimmick, IA
 
     async UniTask IActGimmick.ActGimmick(IReadOnlyFigure figure)
     {
-        List<IReadOnlyFigure> decalTarget = new();
-        CancellationTokenSource cts = null;
-        foreach (var ownerFigure in GameMaster.IterateRenderedFigureModel(figure.Data.TeamId))
-        {
-            if (ownerFigure.CurrentState.HandleProperties.DecalPrefabKey.IsEmpty())
-            {
-                continue;
-            }
-
-            var target = GameMaster.GetFigureByFigureId(ownerFigure.Id);
-            break;
-        }
-
-        await UniTask.WaitWhile(() => Game.G.SearchNarrativeDetectFigureFlag, PlayerLoopTiming.LastUpdate, destroyCancellationToken);
-        cts?.Cancel();
+        await UniTask.WaitWhile(() => GameManager.Ui.ScenarioPlayer.IsPlaying, PlayerLoopTiming.LastUpdate, destroyCancellationToken);
     }
 
 

@@ -3678,7 +3678,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     Subject<ScenarioActorCommand> onScenarioCommand_ = new();
 
 
-    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new();
+    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new(SearchTarget.SearchTargetCalculator.SearchTargetStrategyType.DistanceThenAngle);
     Subject<string> updateInteractionSubject_ = new();
     Subject<bool> gimmickEventSubject_ = new();
 

@@ -409,7 +409,7 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
             onCollaboEnd(new CollaboEndEventResponse()).Forget();
         }
         Avatar.SetSyncPosition(
-            syncTransform: ownerTransform,
+            sourceTransform: ownerTransform,
             partnerParentConstraint.GetTranslationOffset(0),
             partnerParentConstraint.GetRotationOffset(0),
             partnerParentConstraint.translationAxis,

@@ -1060,7 +1060,7 @@ public class GameDebugMenuListener
             
             DebugMenu.OpenTree(Game.Marker.T("シナリオ再生テスト (リザルトコマンド実行せず)"),menus, async (index) =>
             {
-                await GameManager.Ui.ScenarioPlayer.Play(scenarioIds[index]);
+                await GameManager.Ui.ScenarioPlayer.Play(scenarioIds[index], _ => { });
             });
         }));
         nodes.Add(("=====================データー一覧=====================", logDoNothing));

@@ -570,7 +570,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
     /// <summary>
     /// 指定秒数で透明になる
     /// </summary>
-    public async UniTask FadeIn(float second)
+    public async UniTask FadeIn(float second = 1f)
     {
         await fadeProcess(0, 1, second);
     }
@@ -578,7 +578,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
     /// <summary>
     /// 指定秒数で不透明になる
     /// </summary>
-    public async UniTask FadeOut(float second)
+    public async UniTask FadeOut(float second = 1f)
     {
         await fadeProcess(1, 0, second);
     }

@@ -122,7 +122,7 @@ public class Narrative
         var pcg = new Pcg(Seed);
         // One int from count to count + extraCount. For example, count 2 and extraCount 1 give two
         // or three stories.
-        var ah = pcg.NextInts(1, count, extraCount + 1)[0];
+        var ah = pcg.NextInts(1, count, count + extraCount + 1)[0];
         var lott = G.FindStoryLottById(lottoId);
         int retryLimit = 0;
         while (result.Count < ah)

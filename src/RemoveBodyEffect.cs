@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class RemoveBodyEffect : BaseMaterialProcess
 {
-    public RemoveBodyEffect(string processName, string[] cancelProcessName)
+    public RemoveBodyEffect(string processName, params string[] cancelProcessName)
     { ProcessName = processName; CancelProcessName = cancelProcessName; }
     public override async UniTask DoProcess(List<Renderer> rendererList, GameObject model, System.Threading.CancellationToken cancellationToken)
     {

@@ -183,7 +183,7 @@ public class ScrollListBehaviour : MonoBehaviour
         var ContentRowNum = Mathf.CeilToInt(1.0f * items_.Count / ColumnNum);
 
         // set ContentHegiht length
-        var ContentHegiht = MarginTop + MarginBottom + (ContentRowNum * (ItemHeight + Margin)) - Margin;
+        float ContentHegiht = MarginTop + MarginBottom + (ContentRowNum * (ItemHeight + Margin)) - Margin;
         if (ContentHegiht < rect.height)
         {
             ContentHegiht = rect.height;

@@ -159,7 +159,7 @@ public class Toybox : Singleton<Toybox>
     /// <param name="name"></param>
     /// <param name="cancellationToken"></param>
     /// <returns></returns>
-    public UniTask<Material> CreateMaterial(string name, CancellationToken cancellationToken)
+    public UniTask<Material> CreateMaterial(string name, CancellationToken cancellationToken = default)
     {
         // Loads the shared material asset without copying it, despite the "Create" name.
         return addressableAsset_.LoadAsync<Material>("Material/" + name, cancellationToken);
@@ -205,7 +205,7 @@ public class Toybox : Singleton<Toybox>
     /// <param name="name"></param>
     /// <param name="cancellationToken"></param>
     /// <returns></returns>
-    public UniTask<Sprite> LoadItemIcon(string name, CancellationToken cancellationToken)
+    public UniTask<Sprite> LoadItemIcon(string name, CancellationToken cancellationToken = default)
     {
         return addressableAsset_.LoadAsync<Sprite>("ItemIcons/" + name, cancellationToken);
     }
@@ -271,7 +271,7 @@ public class Toybox : Singleton<Toybox>
         return addressableAsset_.Create("FigureOption/" + name, cancellationToken, parent);
     }
 
-    public UniTask<AudioClip> LoadAudioAync(string name, CancellationToken cancellationToken)
+    public UniTask<AudioClip> LoadAudioAync(string name, CancellationToken cancellationToken = default)
     {
         return addressableAsset_.LoadAsync<AudioClip>("Audio/" + name, cancellationToken);
     }
@@ -348,7 +348,7 @@ public class Toybox : Singleton<Toybox>
     /// <summary>
     /// ラベル名を指定してロード
     /// </summary>
-    public UniTask<IList<T>> LoadAssetsByLabel<T>(string label, CancellationToken cancellationToken)
+    public UniTask<IList<T>> LoadAssetsByLabel<T>(string label, CancellationToken cancellationToken = default)
     {
         // Unlike the OneByOne variant, this loads everything under the label in one call.
         return addressableAsset_.LoadAssetsByLabel<T>(label, cancellationToken);

@@ -10,6 +10,12 @@ public static partial class UnityExtensions
     public static bool IsFinished(this AnimatorStateInfo info) => info.normalizedTime >= 1f;
 
     /// <summary>
+    /// The current state of the layer has played through once and no transition is running.
+    /// </summary>
+    public static bool IsCurrentStateFinished(this Animator animator, int layerIndex = 0) =>
+        !animator.IsInTransition(layerIndex) && animator.GetCurrentAnimatorStateInfo(layerIndex).IsFinished();
+
+    /// <summary>
     /// Plays the state from its start (cross-fading over transitionDuration seconds when above 0)
     /// and waits until it has played through once or the animator has left it. An inactive
     /// animator ends the wait.

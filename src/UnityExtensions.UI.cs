@@ -8,6 +8,17 @@ public static partial class UnityExtensions
     public static RectTransform RectTransform(this Component c) => c as RectTransform ?? (c != null ? c.GetComponent<RectTransform>() : null);
 
     /// <summary>
+    /// Stretches the rect over its parent's rect (anchors 0..1, no offsets).
+    /// </summary>
+    public static void FitParent(this RectTransform t)
+    {
+        t.anchorMin = Vector2.zero;
+        t.anchorMax = Vector2.one;
+        t.offsetMin = Vector2.zero;
+        t.offsetMax = Vector2.zero;
+    }
+
+    /// <summary>
     /// Width of the rect, whatever its anchors.
     /// </summary>
     public static void SetSizeX(this RectTransform t, float width) => t.SetSizeWithCurrentAnchors(UnityEngine.RectTransform.Axis.Horizontal, width);

@@ -60,9 +60,11 @@ public static partial class UnityExtensions
 
     public static T GetComponentSafe<T>(this Component c) where T : class => c != null ? c.gameObject.GetComponentSafe<T>() : null;
 
-    public static void SetLayer(this GameObject g, string layerName, bool withChildren = false)
+    public static void SetLayer(this GameObject g, string layerName, bool withChildren = false) =>
+        g.SetLayer(LayerMask.NameToLayer(layerName), withChildren);
+
+    public static void SetLayer(this GameObject g, int layer, bool withChildren = false)
     {
-        var layer = LayerMask.NameToLayer(layerName);
         if (layer < 0) return;
         if (!withChildren) { g.layer = layer; return; }
         foreach (var t in g.GetComponentsInChildren<Transform>(true)) t.gameObject.layer = layer;

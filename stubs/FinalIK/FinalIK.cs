@@ -60,8 +60,11 @@ namespace RootMotion.FinalIK
         public Transform target;
     }
 
-    /// <summary>Reacts to hits on a character (its Hit(Collider, Vector3, Vector3) needs the physics stand-in's Collider).</summary>
-    public class HitReaction : MonoBehaviour { }
+    /// <summary>Reacts to hits on a character; with no skeleton to bend, a hit changes nothing.</summary>
+    public class HitReaction : MonoBehaviour
+    {
+        public void Hit(Collider collider, Vector3 force, Vector3 point) { }
+    }
 
     public abstract class Grounder : MonoBehaviour
     {
@@ -93,6 +96,8 @@ namespace RootMotion.FinalIK
             public Vector3 IKPosition { get; set; }
             public float heightFromGround { get; set; }
             public Transform transform { get; set; }
+            public RaycastHit heelHit { get; set; }
+            public RaycastHit toeHit { get; set; }
         }
     }
 }

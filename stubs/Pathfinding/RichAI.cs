@@ -18,6 +18,7 @@ namespace Pathfinding
         public bool updatePosition = true;
         public bool updateRotation = true;
         public bool enableRotation = true;
+        public float height = 2;
 
         Vector3 m_Destination = Vector3.positiveInfinity;
         Vector3 m_Position;
@@ -30,6 +31,9 @@ namespace Pathfinding
         }
 
         public bool hasPath => m_HasPath;
+        /// <summary>Paths are straight lines worked out at once, so none is ever pending.</summary>
+        public bool pathPending => false;
+        public void SearchPath() => m_HasPath = !float.IsPositiveInfinity(m_Destination.x);
         public Vector3 position => updatePosition ? transform.position : m_Position;
         public Vector3 velocity { get; private set; }
         public float remainingDistance => m_HasPath ? Vector3.Distance(position, m_Destination) : float.PositiveInfinity;

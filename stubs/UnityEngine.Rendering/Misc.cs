@@ -1,4 +1,4 @@
-// Stand-in for small Unity rendering types: Hash128, Font, FontStyle, GraphicsBuffer, RenderSettings, VisualEffect (UnityEngine.VFX) and the Tilemaps/Sprites namespaces.
+// Stand-in for small Unity rendering types: Hash128, Font, FontStyle, GraphicsBuffer, RenderSettings, QualitySettings, VisualEffect (UnityEngine.VFX) and the Tilemaps/Sprites namespaces.
 using System;
 using System.Collections.Generic;
 
@@ -29,6 +29,13 @@ namespace UnityEngine
     public static class RenderSettings
     {
         public static float fogEndDistance { get; set; } = 300f;
+    }
+
+    public static class QualitySettings
+    {
+        static int s_Level;
+        public static int GetQualityLevel() => s_Level;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => s_Level = index;
     }
 
     /// <summary>Only named by a `using static` in src/.</summary>

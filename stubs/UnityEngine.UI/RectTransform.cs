@@ -1,4 +1,4 @@
-// Stand-in for Unity's RectTransform (UnityEngine.CoreModule): anchors, pivot, size and the rect worked out from the parent's rect.
+// Stand-in for Unity's RectTransform (UnityEngine.CoreModule): anchors, pivot, size, offsets and the rect worked out from the parent's rect.
 using System;
 
 namespace UnityEngine
@@ -29,6 +29,18 @@ namespace UnityEngine
         public Vector2 anchorMin { get => m_AnchorMin; set => Keep(() => m_AnchorMin = value); }
         public Vector2 anchorMax { get => m_AnchorMax; set => Keep(() => m_AnchorMax = value); }
         public Vector2 pivot { get => m_Pivot; set => Keep(() => m_Pivot = value); }
+        /// <summary>Lower-left corner relative to the lower-left anchor; setting it keeps the upper-right corner.</summary>
+        public Vector2 offsetMin
+        {
+            get => anchoredPosition - Mul(m_SizeDelta, m_Pivot);
+            set { var d = value - offsetMin; m_SizeDelta -= d; anchoredPosition += Mul(d, Vector2.one - m_Pivot); }
+        }
+        /// <summary>Upper-right corner relative to the upper-right anchor; setting it keeps the lower-left corner.</summary>
+        public Vector2 offsetMax
+        {
+            get => anchoredPosition + Mul(m_SizeDelta, Vector2.one - m_Pivot);
+            set { var d = value - offsetMax; m_SizeDelta += d; anchoredPosition += Mul(d, m_Pivot); }
+        }
         static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
         void Keep(Action change) { var a = anchoredPosition; change(); anchoredPosition = a; }
 

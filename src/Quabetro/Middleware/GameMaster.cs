@@ -186,12 +186,12 @@ namespace Quabetro.Middleware
             ambientEventNoticeSubject_.OnNext(eventType);
         }
 
-        public void DropItem(QuabetroVector3 position, List<DropItemResponse.Types.DropItemInfo> items, int lottId= 0, string prefabAddr = "")
+        public void DropItem(IReadOnlyQuabetroVector3 position, List<DropItemResponse.Types.DropItemInfo> items, int lottId= 0, string prefabAddr = "")
         {
             var res = new Command.DropItemResponse
             {
                 PrefabAddr = prefabAddr,
-                Position   = position
+                Position   = position.Clone
             };
 
             // Any positive lottId turns this drop into a choice; the id value itself is not sent.

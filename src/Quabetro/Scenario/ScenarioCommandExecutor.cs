@@ -456,7 +456,7 @@ namespace Quabetro.Scenario
                     // The fade runs unawaited alongside the move; both use FixedTime so they end
                     // together.
                     figure.Avatar.MaterialPainter.FadeIn(walkFadeinCommand.FixedTime).ForgetWithErrorHandling();
-                    await figure.Transform.ScenarioMove(
+                    await ScenarioCommandManager.ScenarioMove(figure.Transform,
                         walkFadeinCommand.Directions,
                         walkFadeinCommand.Animation,
                         figure.Template.BaseParamId,

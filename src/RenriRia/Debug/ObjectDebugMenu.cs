@@ -18,8 +18,8 @@ namespace RenriRia.Debug
         /// </summary>
         public void Resize(float width, float height)
         {
-            foreach (RectTransform rt in GetComponentsInChildren<Node>
-                (true).Select(v => v.transform as RectTransform))
+            foreach (RectTransform rt in GetComponentsInChildren<IInfiniteScrollItem>
+                (true).Select(v => ((Component)v).transform as RectTransform))
                 rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 
             (transform as RectTransform).SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width + 20);

@@ -3,6 +3,7 @@ using System.Threading;
 using Cysharp.Threading.Tasks;
 using Quabetro.Dungeon;
 using Game;
+using UniRx;
 using UnityEngine;
 
 namespace Views.FigureResponseHandler.FigureWarpMode.WarpCondition

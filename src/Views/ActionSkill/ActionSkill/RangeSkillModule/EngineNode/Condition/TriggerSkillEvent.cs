@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using Command;
 using Cysharp.Threading.Tasks;
+using UniRx;
 using UnityEngine;
 using Views.ActionSkill.ActionSkill.RangeSkillModule.EngineBuilder;
 using Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition;
