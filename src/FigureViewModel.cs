@@ -3135,7 +3135,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         GameManager.Ui.ScenarioPlayer.OnActorCommand
             .Where(data => figure_.IsSameFigureId(data.Item1))
-            .Subscribe(execActorCommand)
+            .Subscribe(data => execActorCommand(data).Forget())
             .AddTo(viewModelDisposeCts_.Token);
     }
 
@@ -3678,7 +3678,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     Subject<ScenarioActorCommand> onScenarioCommand_ = new();
 
 
-    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new();
+    SearchTarget.SearchTargetCalculator searchTargetCalculator_ = new(SearchTarget.SearchTargetCalculator.SearchTargetStrategyType.DistanceThenAngle);
     Subject<string> updateInteractionSubject_ = new();
     Subject<bool> gimmickEventSubject_ = new();
 

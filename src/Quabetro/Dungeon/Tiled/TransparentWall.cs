@@ -1,9 +1,9 @@
 namespace Quabetro.Dungeon.Tiled
 {
   /// <summary>
-  /// Its behaviour comes entirely from Core.Polygon.
+  /// Its behaviour comes entirely from Polygon.
   /// </summary>
-  public class TransparentWall : Core.Polygon
+  public class TransparentWall : Polygon
   {
   }
 }
