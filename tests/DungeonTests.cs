@@ -21,12 +21,8 @@ public class DungeonTests
         // Only the tables the generation path reads; G.LoadAll also needs the boot content's BasicRule configs.
         foreach (var load in new[] { "loadMapTemplate", "loadMapStage", "loadAreaSet", "loadMapArea" })
             typeof(G).GetMethod(load, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        // The placeholder palette's FigureMarker is a bare object; the real prefab carries the component
-        // that Figure.Setup fills for the player's start marker.
-        new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic").FigureMarker.AddComponent<FigureMarker>();
 
         var generator = new GameObject("DungeonGenerator").AddComponent<DungeonGenerator>();
-        generator.UsedFiles = new DungeonGenerator.FileList(); // Unity fills [Serializable] fields of a new component
         generator.Environment = DungeonGenerator.EnvironmentTypes.Develop; // palette walls, not the theme pass
         generator.FogEnabled = false; // the fog needs the palette's real fog prefab
         try

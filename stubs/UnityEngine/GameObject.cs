@@ -86,6 +86,7 @@ namespace UnityEngine
             try
             {
                 var c = (Component)CloneMap.New(type);
+                SerializedDefaults.Fill(c);
                 c.m_GameObject = this;
                 m_Components.Add(c);
                 return c;

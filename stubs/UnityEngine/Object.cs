@@ -276,6 +276,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)CloneMap.New(type);
+            SerializedDefaults.Fill(so);
             Messages.Call(so, Messages.Of(type).Awake);
             Messages.Call(so, Messages.Of(type).OnEnable);
             return so;

@@ -16,7 +16,8 @@ namespace RenriRia.AddressableAssets
     /// - the object the host registers for it (Register), else a blank placeholder prefab: a GameObject named by the
     ///   key's last segment, carrying the game's component class of that name if there is one (and the
     ///   component a caller asks for), whose null serialized references to GameObjects/components are filled
-    ///   with blank child objects of those types and whose null serialized data (strings, lists, arrays,
+    ///   with blank child objects of those types (a GameObject field carries the game's component class that
+    ///   the field's name names, by the same rule as the key) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
     /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes.
@@ -198,13 +199,17 @@ namespace RenriRia.AddressableAssets
                 {
                     if (!serialized(f)) continue;
                     var v = f.GetValue(target);
-                    if (v is Object o ? !o : v == null)
+                    // The engine gives a new component empty lists and arrays; a prefab's lists of objects hold one blank object.
+                    if (v is Object o ? !o : v == null || v is IList { Count: 0 } && refersToObjects(f.FieldType))
                     {
                         var blank = value(f.FieldType, f.Name, parent, depth);
                         if (blank != null) f.SetValue(target, blank);
                     }
                 }
         }
+
+        static bool refersToObjects(Type t) =>
+            typeof(Object).IsAssignableFrom(t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : t);
 
         /// <summary>A blank value of a serialized field's type, or null for none (assets, interfaces, too deep).</summary>
         static object value(Type t, string name, Transform parent, int depth)
@@ -215,6 +220,8 @@ namespace RenriRia.AddressableAssets
                 if (depth >= FillDepth || concrete(t) is not Type c) return null;
                 var child = new GameObject(name);
                 child.transform.SetParent(parent, false);
+                // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it.
+                if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named) fill(child.AddComponent(named), depth + 1);
                 if (t == typeof(GameObject)) return child;
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
                 fill(component, depth + 1);
