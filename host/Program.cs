@@ -77,12 +77,17 @@ public static class GameScene
         services[^2].GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n }).ToArray();
         var manager = Make("GameManager", typeof(GameManager), typeof(Ui.UiMediator.UiMediator), typeof(InitializeDownloadPanel));
         var board = Make("GameBoard", typeof(GameBoard), typeof(GameSceneInstaller), typeof(Zenject.SceneContext));
+        // The player's camera rig: the main camera with Cinemachine's brain, the driver with its "Default" virtual camera and target group, the fog control.
         var camera = Make("PlayerCamera", typeof(PlayerCamera));
         var view = Add<Camera>(camera, "Camera");
-        view.gameObject.AddComponent<AudioListener>();
         view.tag = "MainCamera";
+        view.gameObject.AddComponent<AudioListener>();
+        var driver = Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver");
+        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
+        driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
-        Set(camera.GetComponent<PlayerCamera>(), "cameraDriver_", Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver"));
+        Set(camera.GetComponent<PlayerCamera>(), "cameraDriver_", driver);
         Set(camera.GetComponent<PlayerCamera>(), "cameraFogControlAction_", Add<Quabetro.CameraSystem.CameraFogControlAction>(camera, "CameraFogControlAction"));
         var residentUi = Make("ResidentUiSystem", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ResidentUiSystem));
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
@@ -96,7 +101,9 @@ public static class GameScene
         Set(audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>(), "audioMixers", new[] { "AudioMixer", "BGM", "Field", "Object", "GameUI", "UI" }
             .Select(n => new UnityEngine.Audio.AudioMixer(n, new[] { "BGM", "SE", "VOICE" }, new[] { "Default", "Reverb" })).ToArray());
         var scroll = Child(services[5], "Scroll", typeof(RectTransform), typeof(Scrmizu.InfiniteScrollRect));
-        Set(scroll.GetComponent<Scrmizu.InfiniteScrollRect>(), "itemBase_", Child(scroll, "Item", typeof(RectTransform), typeof(LoggerContent)));
+        var line = Child(scroll, "Item", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(LoggerContent));
+        line.GetComponent<LoggerContent>().Content = line.GetComponent<TMPro.TextMeshProUGUI>();
+        Set(scroll.GetComponent<Scrmizu.InfiniteScrollRect>(), "itemBase_", line);
         Set(services[5].GetComponent<LoggerGui>(), "infiniteScrollRect_", scroll.GetComponent<Scrmizu.InfiniteScrollRect>());
         Set(manager.GetComponent<GameManager>(), "gameBoard_", board.GetComponent<GameBoard>());
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
@@ -109,9 +116,6 @@ public static class GameScene
         Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
 
         var scene = services.Concat(new[] { manager, board, camera, residentUi, canvasLog, input, scenario }).ToList();
-        // What the scene file doesn't wire here gets blank objects, as the loader fills a placeholder prefab.
-        var fill = typeof(RenriRia.AddressableAssets.Addressables).GetMethod("fill", BindingFlags.Static | BindingFlags.NonPublic);
-        foreach (var c in scene.SelectMany(go => go.GetComponentsInChildren<MonoBehaviour>(true)).ToList()) fill.Invoke(null, new object[] { c, 0 });
         // Zenject's SceneContext injects the scene before anything in it wakes.
         board.GetComponent<Zenject.SceneContext>().Run();
         foreach (var go in scene) go.SetActive(true);
@@ -127,8 +131,9 @@ public static class GameScene
 
     static GameObject Child(GameObject parent, string name, params Type[] components)
     {
-        var go = new GameObject(name, components);
+        var go = new GameObject(name);
         go.transform.SetParent(parent.transform, false);
+        foreach (var c in components) go.AddComponent(c);
         return go;
     }
 

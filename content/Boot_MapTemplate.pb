@@ -1,0 +1,1 @@
+÷UTavernTavern ÷U(÷U
