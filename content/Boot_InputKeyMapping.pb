@@ -1,8 +1,15 @@
-+
-BattleMoveField"	LeftStick:	LeftStick)
-BattleMoveKeyField"Wasd:	LeftStick*
-BattleOpenMenuField"Start:OpenMenu.
-BattleOpenMenuKeyField"Escape:OpenMenu(
+,
+BattleMoveBattle"	LeftStick:	LeftStick*
+BattleMoveKeyBattle"Wasd:	LeftStick+
+BattleOpenMenuBattle"Start:OpenMenu/
+BattleOpenMenuKeyBattle"Escape:OpenMenu
+MenuMoveMenu"	LeftStick-
+TalkNextMessageTalk"South:NextMessage0
+TalkNextMessageKeyTalk"Enter:NextMessage-
+TalkSkipMessageTalk"Start:SkipMessage'
+	GamePauseMove	GamePause"	LeftStick%
+DeathReviveDeath"South:Revive(
+Death	ReviveKeyDeath"Enter:Revive(
 UIOnSouth"South:OnSouthButtonClick+
 UI
 OnSouthKey"Enter:OnSouthButtonClick%

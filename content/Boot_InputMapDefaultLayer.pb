@@ -1,2 +1,6 @@
-
-BattleField
+
+BattleBattle
+MenuMenu
+TalkTalk
+	GamePause	GamePause
+DeathDeath

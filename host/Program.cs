@@ -57,24 +57,26 @@ public static class GameScene
     {
         var browser = Make("Browser", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem),
             typeof(UnityEngine.InputSystem.UI.InputSystemUIInputModule), typeof(TdUiInputSystem), typeof(Browser));
+        var audio = Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib));
+        var logger = Make("LoggerGui", typeof(RectTransform), typeof(LoggerGui));
+        var astar = Make("AstarPath", typeof(AstarPath));
+        var dungeon = Make("DungeonGenerator", typeof(Quabetro.Dungeon.DungeonGenerator));
         var services = new[]
         {
-            browser,
-            Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib)),
+            browser, audio,
             Make("EffectSystem", typeof(TELSALIA.EffectSystem)),
             Make("BufferSystem", typeof(TELSALIA.BufferSystem)),
             Make("GameGizmos", typeof(RenriRia.GameGizmos)),
-            Make("LoggerGui", typeof(RectTransform), typeof(LoggerGui)),
+            logger,
             Make("FontManager", typeof(Quabetro.Ui.FontManager)),
             Make("RestrictedAreaManager", typeof(RestrictedAreaManager)),
             Make("ObjectlDestroyer", typeof(ObjectlDestroyer)),
             Make("MarkerManager", typeof(NavigationAI.MarkerManager)),
             Make("GlobalVolumeSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
             Make("GlobalLightSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalLightSetter)),
-            Make("AstarPath", typeof(AstarPath)),
-            Make("DungeonGenerator", typeof(Quabetro.Dungeon.DungeonGenerator)),
+            astar, dungeon,
         };
-        services[^2].GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n }).ToArray();
+        astar.GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n }).ToArray();
         var manager = Make("GameManager", typeof(GameManager), typeof(Ui.UiMediator.UiMediator), typeof(InitializeDownloadPanel));
         var board = Make("GameBoard", typeof(GameBoard), typeof(GameSceneInstaller), typeof(Zenject.SceneContext));
         // The player's camera rig: the main camera with Cinemachine's brain, the driver with its "Default" virtual camera and target group, the fog control.
@@ -95,20 +97,19 @@ public static class GameScene
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
         Child(scenario, "Utage", typeof(Utage.AdvEngine));
 
-        var audio = services[1];
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
         // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.
         Set(audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>(), "audioMixers", new[] { "AudioMixer", "BGM", "Field", "Object", "GameUI", "UI" }
             .Select(n => new UnityEngine.Audio.AudioMixer(n, new[] { "BGM", "SE", "VOICE" }, new[] { "Default", "Reverb" })).ToArray());
-        var scroll = Child(services[5], "Scroll", typeof(RectTransform), typeof(Scrmizu.InfiniteScrollRect));
+        var scroll = Child(logger, "Scroll", typeof(RectTransform), typeof(Scrmizu.InfiniteScrollRect));
         var line = Child(scroll, "Item", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(LoggerContent));
         line.GetComponent<LoggerContent>().Content = line.GetComponent<TMPro.TextMeshProUGUI>();
         Set(scroll.GetComponent<Scrmizu.InfiniteScrollRect>(), "itemBase_", line);
-        Set(services[5].GetComponent<LoggerGui>(), "infiniteScrollRect_", scroll.GetComponent<Scrmizu.InfiniteScrollRect>());
+        Set(logger.GetComponent<LoggerGui>(), "infiniteScrollRect_", scroll.GetComponent<Scrmizu.InfiniteScrollRect>());
         Set(manager.GetComponent<GameManager>(), "gameBoard_", board.GetComponent<GameBoard>());
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
-        Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", services.Last().GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());

@@ -1,7 +1,9 @@
+using System;
 using System.Collections;
 using Cysharp.Threading.Tasks;
 using Game;
 using Quabetro.Middleware;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -26,13 +28,14 @@ public class GameBoot : MonoBehaviour
             LogWarning = (m, f) => global::Logger.LogWarning(m, f),
             LogError = (m, f) => global::Logger.LogError(m, f),
         };
-        if (!DownloadPanel) DownloadPanel = gameObject.AddComponent<InitializeDownloadPanel>();
+        if (!DownloadPanel && !TryGetComponent(out DownloadPanel)) DownloadPanel = gameObject.AddComponent<InitializeDownloadPanel>();
         DownloadPanel.CfsProgressCallback = (type, progress) => Debug.Log($"Downloading {type}: {progress}");
         yield return DependencyResolver.ResolveConfigCoroutine();
         yield return DownloadPanel.DownloadInitialPack();
         yield return DownloadPanel.DownloadCfs();
         G.Init(RogueFileSystem.Instance);
         G.LoadAll();
+        Debug.Log($"[Boot] Master data loaded from {Configure.ContentDir}");
         Home.CreateInstance();
         StateSerializer.LoadHome();
         GameManager.LoadMap(HomeMapId);
@@ -45,6 +48,12 @@ public class GameBoot : MonoBehaviour
     public static void StartScene()
     {
         GameMaster.CreateInstance();
+        IDisposable started = null;
+        started = GameMaster.Instance.OnGameStart.Subscribe(_ =>
+        {
+            started.Dispose();
+            Debug.Log($"[Boot] GameStart on map {GameMaster.ReadField.Map.TemplateId}: {GameMaster.ReadField.Map.FloorName.Replace('\n', ' ')}");
+        });
         if (MonoSingleton<AudioSystem>.Instance) MonoSingleton<AudioSystem>.Instance.Init();
         if (MonoSingleton<TELSALIA.EffectSystem>.Instance) MonoSingleton<TELSALIA.EffectSystem>.Instance.Init();
         startUiInput().Forget();

@@ -16,14 +16,30 @@ public static partial class Program
             (9005, "No chest armor", ItemType.Armor, EquipmentType.ChestArmor), (9006, "No leg armor", ItemType.Armor, EquipmentType.LegArmor),
         };
         Write("BasicRule", "ActionConfig", new[] { new ActionConfig() });
-        Write("BasicRule", "CookingSystemConfig", new[] { new CookingSystemConfig() });
+        Write("BasicRule", "CookingSystemConfig", new[] { new CookingSystemConfig
+        {
+            // Cooking asks for the main ingredient, then the sub-ingredient and the seasoning, then the dish.
+            SelectStep =
+            {
+                new CookingSystemConfig.Types.SelectStep { ElementType = CookingElement.Types.Type.MainIngredient },
+                new CookingSystemConfig.Types.SelectStep { ElementType = CookingElement.Types.Type.SubIngredient, CanBack = true },
+                new CookingSystemConfig.Types.SelectStep { ElementType = CookingElement.Types.Type.Seasoning, CanBack = true },
+                new CookingSystemConfig.Types.SelectStep { StepType = CookingSystemConfig.Types.StepType.Dish, ElementType = CookingElement.Types.Type.Dish, CanBack = true },
+            },
+            StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
+        } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100 } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
         Write("BasicRule", "MapConfig", new[] { new MapConfig() });
-        Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig() });
+        Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
+        {
+            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
+            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
+            ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+        } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
         Write("BasicRule", "World", new[] { new World() });
@@ -48,12 +64,49 @@ public static partial class Program
             new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
+            new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
+            new ItemTemplate { Id = 1011, Name = "Camping set", ItemType = ItemType.KeyItem, DefaultMaxCount = 1, Desc = "Sets up a camp to cook at.", ActionSkillIdOnUse = "UseCampingSet" },
+            new ItemTemplate { Id = 3001, Name = "Meat", ItemType = ItemType.KeyIngredient, DefaultMaxCount = 9, PurchasePrice = 20 },
+            new ItemTemplate { Id = 3101, Name = "Herb", ItemType = ItemType.SubIngredient, DefaultMaxCount = 9, PurchasePrice = 5 },
+            new ItemTemplate { Id = 3201, Name = "Salt", ItemType = ItemType.Seasoning, DefaultMaxCount = 9, PurchasePrice = 5 },
+            new ItemTemplate { Id = 3301, Name = "Stew", ItemType = ItemType.Food, DefaultMaxCount = 9, Desc = "Meat stewed with herbs." },
         }.Concat(bare.Select(b => new ItemTemplate { Id = b.Id, Name = b.Name, ItemType = b.Item, DefaultMaxCount = 1 })));
         Write("Boot", "EquipmentParam", new[]
         {
             new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10 },
             new EquipmentParam { Id = 8006, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 5 },
         }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot })));
+
+        // Shop: lott 1 always picks shop 1, which sells potions and ingredients for gold (6101).
+        Write("Boot", "ShopLott", new[] { new ShopLott { Id = 1, Name = "Tavern trader", ShopIds = { 1 }, ShopProbs = { 1 } } });
+        Write("Boot", "ShopItem", new[]
+        {
+            new ShopItem { Id = 1, Name = "回復瓶", ItemId = 1003, Price = 10, MaxUnit = 5 },
+            new ShopItem { Id = 1, Name = "Meat", ItemId = 3001, MaxUnit = 3 },
+            new ShopItem { Id = 1, Name = "Herb", ItemId = 3101, MaxUnit = 3 },
+        });
+
+        // Cooking: the ingredients' nutrition, meat with herbs makes a stew, and the stew's recipe card.
+        Write("Boot", "CookingElement", new[]
+        {
+            new CookingElement { Id = 3001, ElementType = CookingElement.Types.Type.MainIngredient, Protein = 30, Fat = 20, Category = "Meat" },
+            new CookingElement { Id = 3101, ElementType = CookingElement.Types.Type.SubIngredient, Vitamin = 20, Mineral = 10, Category = "Herb" },
+            new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt" },
+            new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew" },
+        });
+        Write("Boot", "DishRecipe", new[] { new DishRecipe { MainIngredientId = 3001, SubIngredientId = 3101, Dish_1 = 3301 } });
+        Write("Boot", "ItemRecipe", new[] { new ItemRecipe { Id = 1, CreateItemId = 3301, CreateType = ItemRecipe.Types.CreateType.CampCooking,
+            DetailIngredient = { new ItemRecipe.Types.DetailIngredient { Name = "Meat", RequireDesc = "1" }, new ItemRecipe.Types.DetailIngredient { Name = "Herb", RequireDesc = "1" } } } });
+        Write("Boot", "CookingStatusRiseRate", System.Enum.GetValues<CookingStatusRiseRate.Types.Status>()
+            .Select(st => new CookingStatusRiseRate { ApplyScope = "Default", StatusName = st, RankValue = { 1f, 2f, 3f } }));
+
+        // Story: one main story that starts with a new game, with its first node.
+        Write("Boot", "StoryInfo", new[] { new StoryInfo { Id = "s01", Title = "The first descent", Type = StoryInfo.Types.Type.Main, DefaultStart = true } });
+        Write("Boot", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_001", Title = "Into the dungeon" } });
+        // Using the camping set is an action of its own (the camp object it would set up is art, not shipped).
+        Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10 } });
+        // Game-progression counters (KeyAmountRecord) fall back to the "Default" key: never reset.
+        Write("Boot", "KeyAmountDatabaseTemplate", new[] { new KeyAmountDatabaseTemplate { Key = "Default" } });
 
         // The statuses the code sets by name: the system markers and F1's debug invincibility.
         Write("Boot", "StatusTemplate", new[] { "System:Player", "System:PlayerPartyMember", "System:Boss", "System:Elite" }
@@ -73,9 +126,16 @@ public static partial class Program
             ("LeftArrow", "<Keyboard>/leftArrow", "Button"), ("RightArrow", "<Keyboard>/rightArrow", "Button"),
         };
         Write("Boot", "InputKeyBinding", paths.Select(p => new InputKeyBinding { Id = p.Id, Path = p.Path, ActionType = p.Type }));
-        var battle = new (string Action, string Binding, string Custom)[]
+        // One action map per Player.OperationMode the jobs enter; its default layer is named like the map. Menus and
+        // dialogs take their keys from the UI map; the menu map only holds the stick.
+        var modes = new (string Map, string Action, string Binding, string Custom)[]
         {
-            ("Move", "LeftStick", "LeftStick"), ("MoveKey", "Wasd", "LeftStick"), ("OpenMenu", "Start", "OpenMenu"), ("OpenMenuKey", "Escape", "OpenMenu"),
+            ("Battle", "Move", "LeftStick", "LeftStick"), ("Battle", "MoveKey", "Wasd", "LeftStick"),
+            ("Battle", "OpenMenu", "Start", "OpenMenu"), ("Battle", "OpenMenuKey", "Escape", "OpenMenu"),
+            ("Menu", "Move", "LeftStick", ""),
+            ("Talk", "NextMessage", "South", "NextMessage"), ("Talk", "NextMessageKey", "Enter", "NextMessage"), ("Talk", "SkipMessage", "Start", "SkipMessage"),
+            ("GamePause", "Move", "LeftStick", ""),
+            ("Death", "Revive", "South", "Revive"), ("Death", "ReviveKey", "Enter", "Revive"),
         };
         var ui = new (string Action, string Binding, string Custom)[]
         {
@@ -86,9 +146,9 @@ public static partial class Program
             ("OnDpadLeft", "DpadLeft", "OnDpadLeftButton"), ("OnDpadLeftKey", "LeftArrow", "OnDpadLeftButton"),
             ("OnDpadRight", "DpadRight", "OnDpadRightButton"), ("OnDpadRightKey", "RightArrow", "OnDpadRightButton"),
         };
-        Write("Boot", "InputKeyMapping", battle.Select(m => new InputKeyMapping { Id = "Battle", Layer = "Field", ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom })
+        Write("Boot", "InputKeyMapping", modes.Select(m => new InputKeyMapping { Id = m.Map, Layer = m.Map, ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom })
             .Concat(ui.Select(m => new InputKeyMapping { Id = "UI", ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom })));
-        Write("Boot", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "Battle", Layers = { "Field" } } });
+        Write("Boot", "InputMapDefaultLayer", modes.Select(m => m.Map).Distinct().Select(m => new InputMapDefaultLayer { Id = m, Layers = { m } }));
 
         // The home (tavern) is a prefab map ("Dungeon/Tavern"), one stage, no floor after it.
         Write("Boot", "MapTemplate", new[] { new MapTemplate { Id = 10999, Name = "Tavern", Prefab = "Tavern", StartStageId = 10999, CustomPresetId = 10999 } });

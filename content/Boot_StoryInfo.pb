@@ -1,0 +1,2 @@
+
+s01The first descent 

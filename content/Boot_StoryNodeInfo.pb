@@ -1,0 +1,2 @@
+
+s01_001Into the dungeon
