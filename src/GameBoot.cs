@@ -48,11 +48,13 @@ public class GameBoot : MonoBehaviour
     public static void StartScene()
     {
         GameMaster.CreateInstance();
+        var master = GameMaster.Instance;
         IDisposable started = null;
-        started = GameMaster.Instance.OnGameStart.Subscribe(_ =>
+        started = master.OnGameStart.Subscribe(_ =>
         {
             started.Dispose();
-            Debug.Log($"[Boot] GameStart on map {GameMaster.ReadField.Map.TemplateId}: {GameMaster.ReadField.Map.FloorName.Replace('\n', ' ')}");
+            if (master == GameMaster.Instance)
+                Debug.Log($"[Boot] GameStart on map {GameMaster.ReadField.Map.TemplateId}: {GameMaster.ReadField.Map.FloorName.Replace('\n', ' ')}");
         });
         if (MonoSingleton<AudioSystem>.Instance) MonoSingleton<AudioSystem>.Instance.Init();
         if (MonoSingleton<TELSALIA.EffectSystem>.Instance) MonoSingleton<TELSALIA.EffectSystem>.Instance.Init();

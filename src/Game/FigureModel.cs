@@ -1983,13 +1983,14 @@ namespace Game
       startingStatsData_ = this.StatsData;
       this.CooldownSlot = new (IsPlayer, () => changeParams_.CooldownRate.Value, () => Status.HasStatusEffectActive(StatusAttributeType.CooldownNotAvailable));
 
+      // Inventory (first: the weapon below is read through the item box it wires, which a figure loaded from a save lacks)
+      Inventory.Initialize();
+
       // CombatAction
       this.CombatActionData = new();
       this.CombatActionData.SetWeaponContext(Inventory.Equipment.Weapon.TemplateId);
       setExtraCombatAction();
 
-      // Inventory
-      Inventory.Initialize();
       // アクセサリ状態付与の初期化処理
       Inventory.ItemBox.RegisterAddItemEvent(item => {
         if (item.Template.ContainsItemType(ItemType.Amulet)) {
