@@ -103,6 +103,7 @@ public static partial class Program
         // Story: one main story that starts with a new game, with its first node.
         Write("Boot", "StoryInfo", new[] { new StoryInfo { Id = "s01", Title = "The first descent", Type = StoryInfo.Types.Type.Main, DefaultStart = true } });
         Write("Boot", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_001", Title = "Into the dungeon" } });
+
         // Using the camping set is an action of its own (the camp object it would set up is art, not shipped).
         Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10 } });
         // Game-progression counters (KeyAmountRecord) fall back to the "Default" key: never reset.
@@ -113,8 +114,8 @@ public static partial class Program
             .Select(id => new StatusTemplate { Id = id, Name = id })
             .Append(new StatusTemplate { Id = "DebugStatus001", Name = "[デバッグ]無敵", Attribute = { StatusAttributeType.Invincible } }));
 
-        // Input: the bindings (control paths), the battle map (TdInputSystem: move, open the menu) and the UI map
-        // (TdUiInputSystem: decide, cancel, d-pad, start), each on keyboard and gamepad.
+        // Input: the bindings (control paths), TdInputSystem's maps (battle: move, open the menu) and TdUiInputSystem's
+        // UI map (decide, cancel, d-pad, start), on keyboard and gamepad.
         var paths = new (string Id, string Path, string Type)[]
         {
             ("LeftStick", "<Gamepad>/leftStick", "Value"), ("Wasd", "wasdKeyboard", "Value"),
