@@ -153,6 +153,8 @@ namespace RenriRia.AddressableAssets
                 else
                 {
                     go = new GameObject(lastSegment(key));
+                    // Prefabs under Ui/ are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
+                    if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
                     go.transform.SetParent(holder_.transform, false);
                     var named = classNamed(lastSegment(key));
                     if (named != null) fill(go.AddComponent(named), 0);
@@ -219,6 +221,7 @@ namespace RenriRia.AddressableAssets
             {
                 if (depth >= FillDepth || concrete(t) is not Type c) return null;
                 var child = new GameObject(name);
+                if (parent is RectTransform) child.AddComponent<RectTransform>();
                 child.transform.SetParent(parent, false);
                 // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it.
                 if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named) fill(child.AddComponent(named), depth + 1);
