@@ -12,10 +12,7 @@ public class BootTests
     [Fact]
     public void BootCompletesTheHomeMapAndF2AddsItem1003()
     {
-        // A fresh save folder: the boot starts a new home rather than continuing one.
-        Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("boot").FullName);
-        GameScene.Start();
-        for (var i = 0; i < 600 && !(GameMaster.Instance && GameMaster.Instance.GameStarted); i++) EngineLoop.RunFrames(1);
+        Play.Home();
 
         Assert.True(GameMaster.ReadField.Map.Completed.Value);
         Assert.Equal(10999, GameMaster.ReadField.Map.TemplateId);

@@ -14,11 +14,24 @@ public static partial class Program
         outDir_ = args.Length > 0 ? args[0] : Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
         BootTables();
         DungeonTables();
+        FlowTables();
+        WorldTables();
+        ControlTables();
+        CombatTables();
+        ItemTables();
+        StoryTables();
         Console.WriteLine($"content written to {outDir_}");
     }
 
+    // One file per part of the game: each writes its own <Prefix>_<Type>.pb files (G.LoadPbFiles joins files of one type).
     static partial void BootTables();
     static partial void DungeonTables();
+    static partial void FlowTables();
+    static partial void WorldTables();
+    static partial void ControlTables();
+    static partial void CombatTables();
+    static partial void ItemTables();
+    static partial void StoryTables();
 
     /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
     static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message

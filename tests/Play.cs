@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using Quabetro.Middleware;
+using UnityEngine;
+
+/// <summary>
+/// Runs the game as host/ does. Engine state is static, so every test that runs frames sits in the "Engine" collection.
+/// Home starts a new game on the home map: the first time through the host's boot, later by the boot's own steps
+/// (a new home from an empty save folder, then the home map).
+/// </summary>
+static class Play
+{
+    static bool booted_;
+
+    public static void Home()
+    {
+        Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
+        if (!booted_)
+        {
+            booted_ = true;
+            GameScene.Start();
+        }
+        else
+        {
+            global::Home.CreateInstance();
+            StateSerializer.LoadHome();
+            GameManager.LoadMap(GameBoot.HomeMapId);
+            EngineLoop.RunFrames(1);
+        }
+        if (!Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted)) throw new TimeoutException("the home map did not start");
+    }
+
+    /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>
+    public static bool Until(Func<bool> done, int maxFrames = 600)
+    {
+        for (var i = 0; i < maxFrames; i++)
+        {
+            if (done()) return true;
+            EngineLoop.RunFrames(1);
+        }
+        return done();
+    }
+}
