@@ -95,7 +95,8 @@ public static class GameScene
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
-        Child(scenario, "Utage", typeof(Utage.AdvEngine));
+        // The scenario engine with its sheets: the Utage prefab, as ScenarioPlayer.Reload makes it.
+        Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Utage/Utage"), scenario.transform).name = "Utage";
 
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
         // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.

@@ -8,7 +8,7 @@ using UnityEngine;
 
 /// <summary>
 /// The game's boot, the object the first scene holds before GameScene. Start runs once, in GameManager.LoadData's
-/// order: resolve the settings, mount the content, initialise G and load all master data, continue the saved home
+/// order: resolve the settings, mount the content, initialise G and load all master data, build the debug menu, continue the saved home
 /// or start a new one, then load the home map. Each GameScene then starts its own part (StartScene, from
 /// GameManager's Awake): a new game master, since LoadMap disposes the last one, and its audio and effects.
 /// </summary>
@@ -35,6 +35,7 @@ public class GameBoot : MonoBehaviour
         yield return DownloadPanel.DownloadCfs();
         G.Init(RogueFileSystem.Instance);
         G.LoadAll();
+        GameDebugMenuListener.Init();
         Debug.Log($"[Boot] Master data loaded from {Configure.ContentDir}");
         Home.CreateInstance();
         StateSerializer.LoadHome();

@@ -36,8 +36,8 @@ public static partial class Program
         Write("BasicRule", "MapConfig", new[] { new MapConfig() });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
-            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
-            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
+            // The player enters every map with some gold, a potion (the HUD's item slot shows it), a camping set and an ingredient (the shop and camp jobs).
+            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1003, Num = 1 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });

@@ -25,7 +25,7 @@ namespace RenriRia.AddressableAssets
     /// </summary>
     public class Addressables
     {
-        const int FillDepth = 2;
+        const int FillDepth = 3;
         static readonly Dictionary<string, Func<GameObject>> factories_ = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, Object> assets_ = new Dictionary<string, Object>();
         static Dictionary<string, Type> classes_;
@@ -34,8 +34,16 @@ namespace RenriRia.AddressableAssets
 
         static Addressables()
         {
-            // The scenario player (ScenarioPlayer.Reload) needs the engine on the Utage prefab.
-            Register("Utage/Utage", () => new GameObject("Utage", typeof(Utage.AdvEngine)));
+            // The Utage prefab (the scene's scenario engine, ScenarioPlayer.Reload): the engine with the game's custom
+            // commands, playing the scenario sheets of the content pack (scenario/<sheet>.tsv, tab-separated).
+            Register("Utage/Utage", () =>
+            {
+                var engine = new GameObject("Utage", typeof(Utage.AdvEngine), typeof(Quabetro.Scenario.ScenarioCommandManager)).GetComponent<Utage.AdvEngine>();
+                var files = RogueFileSystem.Instance;
+                foreach (var path in files.GetFiles().Where(v => v.StartsWith("scenario/") && v.EndsWith(".tsv")))
+                    engine.LoadScenario(Game.IFileSystemExtension.ReadAllText(files, path), System.IO.Path.GetFileNameWithoutExtension(path));
+                return engine.gameObject;
+            });
         }
 
         /// <summary>
@@ -158,6 +166,8 @@ namespace RenriRia.AddressableAssets
                     go.transform.SetParent(holder_.transform, false);
                     var named = classNamed(lastSegment(key));
                     if (named != null) fill(go.AddComponent(named), 0);
+                    // Pages and modals play their open/close animations through a UIPlayable on their root (DoAnimation).
+                    if (named != null && (typeof(Page).IsAssignableFrom(named) || typeof(Modal).IsAssignableFrom(named))) go.AddComponent<UIPlayable>();
                 }
                 go.transform.SetParent(holder_.transform, false);
                 assets_[key] = go;

@@ -1,0 +1,52 @@
+// The story group's master data: story s01's scenario (its sheet is content/scenario/Story.tsv) and next node,
+// casual talk, the debug menu, party notifications, an emoticon and the map page's input.
+using System.Linq;
+using Game;
+using Master;
+
+public static partial class Program
+{
+    static partial void StoryTables()
+    {
+        // s01 (BootTables) goes on when the barkeeper's talk ends on "A" (asked about the dungeon): node s01_002.
+        // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit).
+        Write("Story", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_002", Title = "Heard of the dungeon" } });
+        Write("Story", "ScenarioInfo", new[]
+        {
+            new ScenarioInfo
+            {
+                Id = "s01_barkeeper",
+                ResultACmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = "s01_002" } },
+                ResultBCmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.GameProgInc, Key = "LeftTheBarkeeper" } },
+            },
+        });
+
+        // Casual talk: two lines, the second a second later.
+        Write("Story", "CasualTalkMessage", new[]
+        {
+            new CasualTalkMessage { Id = "TavernChat", Sort = 1, Message = "Smells of ale in here." },
+            new CasualTalkMessage { Id = "TavernChat", Sort = 2, DelaySeconds = 1f, Message = "Down we go, then." },
+        });
+
+        // The debug menu (GameDebugMenuListener): "*" gives the depth, Action names the listener's method.
+        Write("Story", "DebugMenuInfo", new (string Name, string Action, string Shortcut)[]
+        {
+            ("表示", "", ""), ("*FPS", "ShowFps", ""), ("*ログ", "DebugLog", "F6"), ("*カメラ調整", "AdjustCamera", ""), ("*常駐UI", "ToggleResidentUi", ""),
+            ("マップ選択", "SelectMap", ""), ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""),
+            ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
+        }.Select(m => new DebugMenuInfo { Name = m.Name, Action = m.Action, Shortcut = m.Shortcut }));
+
+        // The party hears of a member's fall and return.
+        Write("Story", "GameNotification", new[]
+        {
+            new Master.GameNotification { Timing = GameNotificationTiming.FigureDeath, Message = "{FigureName} has fallen" },
+            new Master.GameNotification { Timing = GameNotificationTiming.FigureRevive, Message = "{FigureName} is back" },
+        });
+        // The angry balloon a scenario actor shows when the party hits it (FigureScenarioActor).
+        Write("Story", "Emoticon", new[] { new Emoticon { Id = "Common02", Name = "Angry", Image = "Image/Angry" } });
+
+        // The map page opens with the pad's select button in battle.
+        Write("Story", "InputKeyBinding", new[] { new InputKeyBinding { Id = "StorySelect", Path = "<Gamepad>/select", ActionType = "Button" } });
+        Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "StorySelect", CustomAction = "OpenMapPage" } });
+    }
+}

@@ -1,0 +1,2 @@
+
+Common02AngryImage/Angry

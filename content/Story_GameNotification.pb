@@ -1,0 +1,1 @@
+{FigureName} has fallen{FigureName} is back

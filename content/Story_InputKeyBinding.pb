@@ -1,0 +1,2 @@
+'
+StorySelect<Gamepad>/selectButton

@@ -1,0 +1,2 @@
+7
+BattleOpenMapPageBattle"StorySelect:OpenMapPage

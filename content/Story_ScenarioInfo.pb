@@ -1,0 +1,2 @@
+2
+s01_barkeeper2s01_002:	LeftTheBarkeeper

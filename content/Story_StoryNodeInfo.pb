@@ -1,0 +1,2 @@
+
+s01_002Heard of the dungeon
