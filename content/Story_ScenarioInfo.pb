@@ -1,2 +1,4 @@
 2
 s01_barkeeper2s01_002:	LeftTheBarkeeper
+
+s01_cook

@@ -86,6 +86,7 @@ public static class GameScene
         view.gameObject.AddComponent<AudioListener>();
         var driver = Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver");
         Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "DebugFreeLook"); // the debug free camera (key C)
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);

@@ -92,10 +92,10 @@ public class GameDebugMenuListener
     public void ShowFps()
     {
         var afpsCounter = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
-        // Creates the counter if needed, keeping the current mode. The switch then flips it
-        // between Normal and Background.
+        // Creates the counter if needed, keeping the current mode. The switch then flips an
+        // existing counter between Normal and Background; a new one stays shown (Normal).
         CreateFpsCounter(afpsCounter == null ? CodeStage.AdvancedFPSCounter.OperationMode.Normal : afpsCounter.OperationMode);
-        switch (afpsCounter.OperationMode)
+        switch (afpsCounter?.OperationMode)
         {
             case CodeStage.AdvancedFPSCounter.OperationMode.Normal:
                 afpsCounter.OperationMode = CodeStage.AdvancedFPSCounter.OperationMode.Background;

@@ -42,7 +42,8 @@ public static partial class Program
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
-        Write("BasicRule", "World", new[] { new World() });
+        // The pickup sound per item rarity (RarityRank: none, common … legendary); "None" is silent.
+        Write("BasicRule", "World", new[] { new World { ItemPickupSeByRarity = { "None", "040_GetItem", "040_GetItem", "041_GetRareItem", "041_GetRareItem", "041_GetRareItem" } } });
 
         // The player 100001, the party 100002, 100012, 100013, and the tavern folk Home.Initialize creates.
         var figures = new (int Id, string Name)[]

@@ -19,6 +19,7 @@ public static partial class Program
                 ResultACmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = "s01_002" } },
                 ResultBCmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.GameProgInc, Key = "LeftTheBarkeeper" } },
             },
+            new ScenarioInfo { Id = "s01_cook" }, // the cook hands over a potion
         });
 
         // Casual talk: two lines, the second a second later.

@@ -48,10 +48,24 @@ namespace UnityEngine.InputSystem
 
 namespace UnityEngine.InputSystem.UI
 {
-    /// <summary>While enabled on the EventSystem's GameObject: when Enter, keypad Enter or the gamepad's south button is pressed this frame, the selected object gets OnSubmit (a Button runs onClick).</summary>
+    /// <summary>
+    /// While enabled on the EventSystem's GameObject: when the d-pad or an arrow key is pressed this frame, the selection
+    /// moves to the selected Selectable's neighbour that way (Selectable.FindSelectableOn*); when Enter, keypad Enter or
+    /// the gamepad's south button is pressed this frame, the selected object gets OnSubmit (a Button runs onClick).
+    /// </summary>
     public class InputSystemUIInputModule : BaseInputModule
     {
         static readonly string[] s_Submit = { "<Keyboard>/enter", "<Keyboard>/numpadEnter", "<Gamepad>/buttonSouth" };
+        static readonly (string[] Paths, Func<UnityEngine.UI.Selectable, UnityEngine.UI.Selectable> Find)[] s_Move =
+        {
+            (new[] { "<Gamepad>/dpad/up", "<Keyboard>/upArrow" }, s => s.FindSelectableOnUp()),
+            (new[] { "<Gamepad>/dpad/down", "<Keyboard>/downArrow" }, s => s.FindSelectableOnDown()),
+            (new[] { "<Gamepad>/dpad/left", "<Keyboard>/leftArrow" }, s => s.FindSelectableOnLeft()),
+            (new[] { "<Gamepad>/dpad/right", "<Keyboard>/rightArrow" }, s => s.FindSelectableOnRight()),
+        };
+
+        static bool pressed(string[] paths) =>
+            paths.SelectMany(InputSystem.Resolve).OfType<ButtonControl>().Any(c => c.device.enabled && c.wasPressedThisFrame);
 
         public override void Process()
         {
@@ -59,7 +73,14 @@ namespace UnityEngine.InputSystem.UI
             var es = eventSystem;
             var selected = es == null ? null : es.currentSelectedGameObject;
             if (selected == null) return;
-            if (s_Submit.SelectMany(InputSystem.Resolve).OfType<ButtonControl>().Any(c => c.device.enabled && c.wasPressedThisFrame))
+            foreach (var (paths, find) in s_Move)
+            {
+                if (!pressed(paths) || !selected.TryGetComponent(out UnityEngine.UI.Selectable from)) continue;
+                var to = find(from);
+                if (to != null && to.IsActive()) to.Select();
+                return;
+            }
+            if (pressed(s_Submit))
                 EventSystem.Send<ISubmitHandler>(selected, h => h.OnSubmit(new BaseEventData(es)));
         }
     }

@@ -161,8 +161,8 @@ namespace RenriRia.AddressableAssets
                 else
                 {
                     go = new GameObject(lastSegment(key));
-                    // Prefabs under Ui/ are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
-                    if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
+                    // Prefabs under Ui/ and Debug/ (debug panels) are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
+                    if (key.StartsWith("Ui/") || key.StartsWith("Debug/")) go.AddComponent<RectTransform>();
                     go.transform.SetParent(holder_.transform, false);
                     var named = classNamed(lastSegment(key));
                     if (named != null) fill(go.AddComponent(named), 0);
@@ -236,6 +236,10 @@ namespace RenriRia.AddressableAssets
                 // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it.
                 if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named) fill(child.AddComponent(named), depth + 1);
                 if (t == typeof(GameObject)) return child;
+                // A pool is its own item template: a PoolBehaviour field named "<item>Pool" (e.g. rightMessagePool_) carries the item's class.
+                var item = name.TrimEnd('_');
+                if (c == typeof(PoolBehaviour) && item.Length > 4 && item.EndsWith("Pool") && classNamed(char.ToUpperInvariant(item[0]) + item[1..^4]) is Type pooled)
+                    fill(child.AddComponent(pooled), depth + 1);
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
                 fill(component, depth + 1);
                 return component;
