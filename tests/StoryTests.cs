@@ -173,4 +173,174 @@ public class StoryTests
         Assert.Equal("Battle", ActionMap);
         Assert.NotEmpty(Home.Info.InputActionBindings);
     }
+
+    // Q1: the function keys of this development build: F1 makes the party invincible, F3 fills every ingredient,
+    // F4 switches the other figures' fighting off and on, F5 reloads the data, the debug menu and Utage (whose new
+    // engine plays the sheets again), F9 goes to the next floor (none after the home map: back home, saved).
+    [Fact]
+    public void FunctionKeysRunTheirDebugActions()
+    {
+        Play.Home();
+        var player = GameMaster.ReadField.Player;
+        Key(KeyCode.F1);
+        Assert.True(player.Status.HasStatusEffectActive(Game.StatusAttributeType.Invincible));
+
+        Key(KeyCode.F3);
+        foreach (var item in Game.G.Items.Where(i => i.IsIngredient))
+            Assert.Equal(item.MaxCount, player.Inventory.ItemBox.Items.Where(v => v.TemplateId == item.Id).Sum(v => v.Count));
+
+        Key(KeyCode.F4);
+        Assert.Contains("戦闘不可状態に変更", Screen);
+        Key(KeyCode.F4);
+        Assert.Contains("戦闘可能状態に変更", Screen);
+
+        var engine = Utage;
+        Key(KeyCode.F5);
+        Assert.NotSame(engine, Utage);
+        Assert.Contains("ナラティブ", DebugMenu.Instance.Levels[0].Names);
+        PlayScenarioFromDebugMenu("s01_cook");
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+
+        var master = GameMaster.Instance;
+        var home = Path.Combine(Configure.SaveDir, "home_info0.dat");
+        Assert.False(File.Exists(home));
+        Key(KeyCode.F9, 1);
+        Assert.True(Play.Until(() => GameMaster.Instance != master && GameMaster.Instance.GameStarted));
+        Assert.Equal(10999, GameMaster.ReadField.Map.TemplateId);
+        Assert.True(File.Exists(home));
+    }
+
+    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows; its actions show the FPS counter (then send it to
+    // the background), toggle the resident UI, open the camera adjuster on the browser canvas and flip a debug
+    // switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1 hides the
+    // play time.
+    [Fact]
+    public void DebugMenuFromMasterDataRunsItsActions()
+    {
+        Play.Home();
+        var menu = DebugMenu.Instance;
+        menu.CloseAll();
+        Assert.Equal(new[] { "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
+        DebugMenuChoose("表示");
+        Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
+
+        DebugMenuChoose("FPS");
+        var fps = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
+        Assert.Equal(CodeStage.AdvancedFPSCounter.OperationMode.Normal, fps.OperationMode);
+        DebugMenuChoose("FPS");
+        Assert.Equal(CodeStage.AdvancedFPSCounter.OperationMode.Background, fps.OperationMode);
+
+        var hud = Object.FindObjectOfType<PlayerHudView>();
+        DebugMenuChoose("常駐UI");
+        Assert.False(hud.gameObject.activeSelf);
+        DebugMenuChoose("常駐UI");
+        Assert.True(hud.gameObject.activeSelf);
+
+        DebugMenuChoose("カメラ調整");
+        EngineLoop.RunFrames(3);
+        var adjuster = Object.FindObjectOfType<CameraAdjuster>();
+        Assert.Same(Browser.Instance.transform, adjuster.transform.parent);
+        Assert.False(menu.IsShown);
+
+        menu.CloseAll();
+        DebugMenuChoose("デバッグ値");
+        var notConsume = Game.ItemData.NotConsume;
+        DebugMenuChoose("アイテム消費無効");
+        Assert.Equal(!notConsume, Game.ItemData.NotConsume);
+        DebugMenuChoose("アイテム消費無効");
+        Assert.Equal(notConsume, Game.ItemData.NotConsume);
+
+        var logs = LoggerGui.Instance.GetComponentInChildren<Scrmizu.InfiniteScrollRect>(true);
+        Assert.False(LoggerGui.Instance.gameObject.activeSelf);
+        Key(KeyCode.F6);
+        Assert.True(LoggerGui.Instance.gameObject.activeSelf);
+        var count = logs.Count;
+        global::Logger.Log("a line for the log window", "Story");
+        Assert.Equal(count + 1, logs.Count);
+        Key(KeyCode.F6);
+        Assert.False(LoggerGui.Instance.gameObject.activeSelf);
+
+        var playTime = Object.FindObjectOfType<PlayTimeIndicatorView>().GetComponentInChildren<TMPro.TMP_Text>(true);
+        Assert.Matches("^[0-9]{2}:[0-9]{2}$", playTime.text);
+        Key(KeyCode.Alpha1);
+        Assert.False(playTime.enabled);
+        Key(KeyCode.Alpha1);
+        Assert.True(playTime.enabled);
+    }
+
+    // Q6: key C switches the camera rig to its debug free camera, which the keypad moves; C again goes back.
+    [Fact]
+    public void KeyCTogglesTheDebugFreeCamera()
+    {
+        Play.Home();
+        var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
+        Assert.False(driver.Debug.IsDebugMode);
+        Key(KeyCode.C);
+        Assert.True(driver.Debug.IsDebugMode);
+        var camera = driver.CurrentCMCamera.transform;
+        var start = camera.position;
+        for (var i = 0; i < 10; i++) Key(KeyCode.Keypad8, 1);
+        Assert.True(Vector3.Dot(camera.position - start, camera.forward) > 0f);
+        Key(KeyCode.C);
+        Assert.False(driver.Debug.IsDebugMode);
+        Assert.Equal("Default", driver.CurrentCMCamera.Name);
+    }
+
+    // J3: the resident HUD shows the player's item slot (the potion and its count) and the floor's name; an item
+    // given in a talk shows in the right-hand feed and the slot counts it.
+    [Fact]
+    public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
+    {
+        Play.Home();
+        var hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains("回復瓶", hud);
+        Assert.Contains("1", hud);
+        EngineLoop.RunFrames(70); // the floor's name comes a second after the start
+        Assert.Contains("Tavern", Screen);
+
+        var messages = Object.FindObjectOfType<ShowMessageView>();
+        Assert.DoesNotContain(messages.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("回復瓶"));
+        PlayScenarioFromDebugMenu("s01_cook");
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.Contains(messages.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("回復瓶"));
+        Press("<Gamepad>/buttonSouth", 10);
+        hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains("2", hud);
+    }
+
+    // J4: reloading the map (F8) shows the loading page, with its timer, over the screen until the map is built;
+    // then the game goes on in an empty page.
+    [Fact]
+    public void LoadingPageCoversTheMapLoad()
+    {
+        Play.Home();
+        Key(KeyCode.F8, 2);
+        Assert.Equal("LoadingPage", Page);
+        Assert.Contains("00:00:00", Screen);
+        Assert.Equal(RenderMode.ScreenSpaceOverlay, Browser.Instance.Canvas.renderMode);
+        Assert.False(GameMaster.Instance.GameStarted);
+
+        Assert.True(Play.Until(() => GameMaster.Instance.GameStarted));
+        EngineLoop.RunFrames(2);
+        Assert.Equal("EmptyPage", Page);
+        Assert.Equal(RenderMode.ScreenSpaceCamera, Browser.Instance.Canvas.renderMode);
+    }
+
+    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay.
+    [Fact]
+    public void CasualTalkShowsItsLinesInTurn()
+    {
+        Play.Home();
+        DebugMenu.Instance.CloseAll();
+        DebugMenuChoose("雑談テスト");
+        DebugMenuChoose("TavernChat");
+        EngineLoop.RunFrames(3);
+        Assert.Contains("Smells of ale in here.", Screen);
+        Assert.DoesNotContain("Down we go, then.", Screen);
+        EngineLoop.RunFrames(70);
+        Assert.Contains("Down we go, then.", Screen);
+    }
 }
