@@ -181,6 +181,11 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         // have been disposed.
         ctsWhenDestroyed_.Cancel();
     }
+    private void Start()
+    {
+        // A scenario set on a figure parameter (FigureAll.SetScenario) goes to the party's figures it names.
+        GameMaster.FigureAll.OnSetScenario.Where(canSetScenario).Subscribe(res => onSetScenario(res).Forget()).AddTo(this);
+    }
     private bool canSetScenario(SetScenarioResponse res)
     {
         // プレイヤーのパーティで、指定されたパラメータのキャラなら

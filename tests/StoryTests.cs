@@ -343,4 +343,27 @@ public class StoryTests
         EngineLoop.RunFrames(70);
         Assert.Contains("Down we go, then.", Screen);
     }
+
+    // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
+    // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
+    // scenario actor registered under its parameter with that scenario, and can be talked to. No shipped map holds
+    // such a trigger, so the test places one as a map would.
+    [Fact]
+    public void EventTriggerGivesAPartyFigureItsScenario()
+    {
+        Play.Home();
+        var player = GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
+        Assert.False(GameMaster.ReadField.Player.Status.CanTalk);
+        var trigger = new GameObject("Event: SetScenario", typeof(Quabetro.Dungeon.EventTrigger)).GetComponent<Quabetro.Dungeon.EventTrigger>();
+        trigger.EventName = "SetScenario,Adventurer,s01_barkeeper";
+        trigger.InvokeEvent(trigger.EventName, player);
+        EngineLoop.RunFrames(3);
+
+        Assert.NotNull(((Component)player).GetComponent<FigureScenarioActor>());
+        Assert.True(GameMaster.ActorAll.TryGetActor("Adventurer", out var actor));
+        Assert.Equal("s01_barkeeper", actor.Info.OverwriteScenario);
+        Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(actor.Info));
+        Assert.True(GameMaster.ReadField.Player.Status.CanTalk);
+        Object.Destroy(trigger.gameObject);
+    }
 }

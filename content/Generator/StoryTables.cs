@@ -46,6 +46,9 @@ public static partial class Program
         // The angry balloon a scenario actor shows when the party hits it (FigureScenarioActor).
         Write("Story", "Emoticon", new[] { new Emoticon { Id = "Common02", Name = "Angry", Image = "Image/Angry" } });
 
+        // A figure given a scenario (FigureAll.SetScenario) can be talked to while it has this status.
+        Write("Story", "StatusTemplate", new[] { new StatusTemplate { Id = "CanTalk", Name = "Can talk" } });
+
         // The map page opens with the pad's select button in battle.
         Write("Story", "InputKeyBinding", new[] { new InputKeyBinding { Id = "StorySelect", Path = "<Gamepad>/select", ActionType = "Button" } });
         Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "StorySelect", CustomAction = "OpenMapPage" } });

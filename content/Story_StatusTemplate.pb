@@ -1,0 +1,2 @@
+
+CanTalkCan talk
