@@ -49,6 +49,10 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
+        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its
+        // stair prefab carries the stairs' gimmick, which makes its own interaction point (go to the next floor).
+        var stair = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic").Stair[0].AddComponent<StairGimmick>();
+        stair.InteractionType = InteractionEntity.Type.MoveToNextFloor;
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -110,6 +114,9 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        // The floors are built from the palette's walls (no theme art) and without the fog of war (no fog prefab).
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().FogEnabled = false;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());

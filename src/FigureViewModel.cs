@@ -3664,7 +3664,14 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public static bool InvalidCooldown;
     public static int FixedCooldownFrame;
     protected FigureModel figure_;
-    public FigureViewModel(FigureModel figure) => figure_ = figure;
+    public FigureViewModel(FigureModel figure)
+    {
+        figure_ = figure;
+        // The figure's part in a retry at the last camp (rest, then the player's revival) and in leaving the dungeon.
+        FigureAll.OnRest.Where(res => res.FigureIds.Contains(figure_.Id)).Subscribe(onRest);
+        GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnRetryLastCamp).Subscribe(onRetryLastCamp);
+        GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnDungeonEscape).Subscribe(onDungeonEscape);
+    }
 
     private ReactiveProperty<int> currentPartyActionSlot_ = new();
     private Subject<int> onUseItemSubject_ = new();

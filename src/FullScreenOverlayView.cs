@@ -50,6 +50,12 @@ public class FullScreenOverlayView : UiMediatorMember
         // The hazard tint starts hidden until a dangerous party member is reported.
         HazardEffect.alpha = 0.0f;
 		lifeStatus_.Init();
+        // The screen overlays and fades the UI sends, and the player's death and revival.
+        var view = GameManager.Ui.ViewObservable;
+        view.OnOpenScreenOverlay.Subscribe(doOpenScreenOverlay).AddTo(this);
+        view.OnOverlayViewFade.Subscribe(doOverlayViewFade).AddTo(this);
+        GameMaster.FigureAll.OnDeath.Where(res => res.FigureId == GameMaster.ReadField.Player.Id).Subscribe(_ => lifeStatus_.OnDead()).AddTo(this);
+        GameMaster.FigureAll.OnRevive.Where(res => res.FigureId == GameMaster.ReadField.Player.Id).Subscribe(_ => lifeStatus_.OnRevive().Forget()).AddTo(this);
 	}
 
 	void doOpenScreenOverlay(Command.OpenScreenOverlayResponse res)

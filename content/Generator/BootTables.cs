@@ -33,11 +33,14 @@ public static partial class Program
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
-        Write("BasicRule", "MapConfig", new[] { new MapConfig() });
+        // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
+        Write("BasicRule", "MapConfig", new[] { new MapConfig { DefaultLostItemOnRetry = { ItemTemplateId = 6101, Amount = 50 } } });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
-            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
-            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
+            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs), and an
+            // empty debt (KeyItem reads the debt item's entry).
+            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
+                new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });

@@ -1,0 +1,5 @@
+=
+	GameClearReturnToTavern	GameClear"South:ReturnToTavern/
+	GameClearRestart	GameClear"Start:Restart9
+GameOverRetryLastCampGameOver"Start:RetryLastCamp:
+GameOverReturnToTavernGameOver"East:ReturnToTavern

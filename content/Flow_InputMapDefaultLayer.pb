@@ -1,0 +1,3 @@
+
+	GameClear	GameClear
+GameOverGameOver
