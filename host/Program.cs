@@ -49,10 +49,11 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
-        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its
-        // stair prefab carries the stairs' gimmick, which makes its own interaction point (go to the next floor).
-        var stair = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic").Stair[0].AddComponent<StairGimmick>();
-        stair.InteractionType = InteractionEntity.Type.MoveToNextFloor;
+        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
+        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point.
+        var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
+        palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
+        palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -99,7 +100,8 @@ public static class GameScene
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
-        Child(scenario, "Utage", typeof(Utage.AdvEngine));
+        // Utage's engine with the game's custom commands (LoadMap, GetItem, ...), which register when the engine boots.
+        Child(scenario, "Utage", typeof(Utage.AdvEngine), typeof(Quabetro.Scenario.ScenarioCommandManager));
 
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
         // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.

@@ -2914,7 +2914,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (itemTemplateId == 0) return;
 
-        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId,1);
+        // num items are consumed (the retry fee, a debt, a price); the default 0 consumes one.
+        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId, System.Math.Max(num, 1));
         void consumeProgression()
         {
             if (figure_.IsPlayer)

@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>
 /// The game's boot, the object the first scene holds before GameScene. Start runs once, in GameManager.LoadData's
 /// order: resolve the settings, mount the content, initialise G and load all master data, continue the saved home
-/// or start a new one, then load the home map. Each GameScene then starts its own part (StartScene, from
+/// or start a new one (also when the save can't be read), then load the home map. Each GameScene then starts its own part (StartScene, from
 /// GameManager's Awake): a new game master, since LoadMap disposes the last one, and its audio and effects.
 /// </summary>
 public class GameBoot : MonoBehaviour
@@ -37,7 +37,8 @@ public class GameBoot : MonoBehaviour
         G.LoadAll();
         Debug.Log($"[Boot] Master data loaded from {Configure.ContentDir}");
         Home.CreateInstance();
-        StateSerializer.LoadHome();
+        // A save that can't be read (LoadHome logs it) leaves the home empty: start a new one instead.
+        if (!StateSerializer.LoadHome() && StateSerializer.HasHomeInfo()) Home.Instance.Initialize();
         GameManager.LoadMap(HomeMapId);
     }
 

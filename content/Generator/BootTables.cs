@@ -63,7 +63,8 @@ public static partial class Program
 
         Write("Boot", "ItemTemplate", new[]
         {
-            new ItemTemplate { Id = 0, Name = "None" }, // ItemBox's empty entry
+            // ItemBox's empty entry; a key item, so that leaving the dungeon keeps it (InventoryData.DiscardDungeonItems).
+            new ItemTemplate { Id = 0, Name = "None", ItemType = ItemType.KeyItem },
             new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },

@@ -20,7 +20,8 @@ namespace RenriRia.AddressableAssets
     ///   the field's name names, by the same rule as the key) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
     /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
-    /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes.
+    /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes; a
+    /// palette's blank prefabs sit there too, not under the palette.
     /// Scenes are the ones the host registers with SceneManager.Register(key, build).
     /// </summary>
     public class Addressables
@@ -34,8 +35,8 @@ namespace RenriRia.AddressableAssets
 
         static Addressables()
         {
-            // The scenario player (ScenarioPlayer.Reload) needs the engine on the Utage prefab.
-            Register("Utage/Utage", () => new GameObject("Utage", typeof(Utage.AdvEngine)));
+            // The scenario player (ScenarioPlayer.Reload) needs the engine, with the game's custom commands, on the Utage prefab.
+            Register("Utage/Utage", () => new GameObject("Utage", typeof(Utage.AdvEngine), typeof(Quabetro.Scenario.ScenarioCommandManager)));
         }
 
         /// <summary>
@@ -162,7 +163,12 @@ namespace RenriRia.AddressableAssets
                 go.transform.SetParent(holder_.transform, false);
                 assets_[key] = go;
             }
-            return ensure(go, need);
+            ensure(go, need);
+            // A palette (Tiled/Palette/...) lists prefabs: its blank prefabs are assets of their own, not children that
+            // the palette's copies would wake (markers, gimmicks).
+            if (key.StartsWith("Tiled/Palette/"))
+                while (go.transform.childCount > 0) go.transform.GetChild(0).SetParent(holder_.transform, false);
+            return go;
         }
 
         /// <summary>The game's component class with this name (first by full name), or null.</summary>
