@@ -51,7 +51,10 @@ public class FlowTests
         Assert.True(Play.Until(() => ActionMap == "GameClear"));
     }
 
-    /// <summary>The player's last life is lost (game over); LifeStatus asks after its death sound and screen (6.5 s).</summary>
+    /// <summary>
+    /// The player's last life is lost (game over; the lethal hit itself is the combat's part), then LifeStatus asks
+    /// after its death sound and screen (6.5 s).
+    /// </summary>
     static void Die()
     {
         PlayerModel.Kill(loseLife: true, noItemDrop: false);
