@@ -49,6 +49,11 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
+        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
+        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point.
+        var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
+        palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
+        palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -96,7 +101,7 @@ public static class GameScene
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
-        // The scenario engine with its sheets: the Utage prefab, as ScenarioPlayer.Reload makes it.
+        // The scenario engine with its sheets and the game's custom commands: the Utage prefab, as ScenarioPlayer.Reload makes it.
         Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Utage/Utage"), scenario.transform).name = "Utage";
 
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
@@ -112,6 +117,9 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        // The floors are built from the palette's walls (no theme art) and without the fog of war (no fog prefab).
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().FogEnabled = false;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
