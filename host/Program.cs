@@ -97,6 +97,13 @@ public static class GameScene
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
         Set(camera.GetComponent<PlayerCamera>(), "cameraDriver_", driver);
         Set(camera.GetComponent<PlayerCamera>(), "cameraFogControlAction_", Add<Quabetro.CameraSystem.CameraFogControlAction>(camera, "CameraFogControlAction"));
+        // The floor map's orthographic camera, which the map page (MapPage) looks through; it hides itself until then.
+        // While the map page has the game camera off, it is the main camera (the audio listener follows Camera.main).
+        var mapCamera = Make("MapUiCamera", typeof(Quabetro.Dungeon.Map.MapUiCamera));
+        var mapView = Add<Camera>(mapCamera, "Camera");
+        mapView.orthographic = true;
+        mapView.tag = "MainCamera";
+        Set(mapCamera.GetComponent<Quabetro.Dungeon.Map.MapUiCamera>(), "selfMapCamera_", mapView);
         var residentUi = Make("ResidentUiSystem", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ResidentUiSystem));
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
@@ -126,7 +133,7 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
         Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
 
-        var scene = services.Concat(new[] { manager, board, camera, residentUi, canvasLog, input, scenario }).ToList();
+        var scene = services.Concat(new[] { manager, board, camera, mapCamera, residentUi, canvasLog, input, scenario }).ToList();
         // Zenject's SceneContext injects the scene before anything in it wakes.
         board.GetComponent<Zenject.SceneContext>().Run();
         foreach (var go in scene) go.SetActive(true);

@@ -290,7 +290,7 @@ public class StoryTests
     }
 
     // J3: the resident HUD shows the player's item slot (the potion and its count) and the floor's name; an item
-    // given in a talk shows in the right-hand feed and the slot counts it.
+    // given in a talk shows in the right-hand feed and the slot counts it; the party hears of a fall.
     [Fact]
     public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
     {
@@ -309,6 +309,15 @@ public class StoryTests
         Press("<Gamepad>/buttonSouth", 10);
         hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.Contains("2", hud);
+
+        // In the dungeon the party is told of a member's fall (the GameNotification row); the lethal hit is the
+        // combat's part.
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        EngineLoop.RunFrames(5);
+        ((Game.FigureModel)GameMaster.ReadField.Player).Kill(loseLife: true, noItemDrop: false);
+        Assert.True(Play.Until(() => Screen.Contains("Adventurer has fallen")));
     }
 
     // J4: reloading the map (F8) shows the loading page, with its timer, over the screen until the map is built;
@@ -365,5 +374,33 @@ public class StoryTests
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(actor.Info));
         Assert.True(GameMaster.ReadField.Player.Status.CanTalk);
         Object.Destroy(trigger.gameObject);
+    }
+
+    // J2: on a dungeon floor the select button opens the map page, titled with the floor, through the map camera with
+    // the game paused; cancel closes it and the game camera and play come back.
+    [Fact]
+    public void MapPageShowsTheFloorThroughTheMapCamera()
+    {
+        Play.Home();
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        var cameras = GameManager.CameraHandler;
+        Assert.False(cameras.UiMapCamera.gameObject.activeSelf);
+
+        Press("<Gamepad>/select");
+        Assert.Equal("MapPage", Page);
+        Assert.Contains(GameMaster.ReadField.Map.FloorName.Split('\n')[0], Screen);
+        Assert.True(cameras.UiMapCamera.gameObject.activeSelf);
+        Assert.False(cameras.PlayerCamera.GameCamera.enabled);
+        Assert.Equal("Menu", ActionMap);
+        Assert.Equal(0f, Time.timeScale);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.Equal("EmptyPage", Page);
+        Assert.False(cameras.UiMapCamera.gameObject.activeSelf);
+        Assert.True(cameras.PlayerCamera.GameCamera.enabled);
+        Assert.Equal("Battle", ActionMap);
+        Assert.Equal(1f, Time.timeScale);
     }
 }
