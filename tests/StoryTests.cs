@@ -403,4 +403,36 @@ public class StoryTests
         Assert.Equal("Battle", ActionMap);
         Assert.Equal(1f, Time.timeScale);
     }
+
+    // P1: a story hears the game's events only while one of its actors is on stage, and only the events its current
+    // node waits for: the potion the cook gives moves s7601 on once the adventurer holds a scenario, not before;
+    // at the next node another potion changes nothing.
+    [Fact]
+    public void StoryEventsMoveOnlyStoriesOnStage()
+    {
+        Play.Home();
+        var story = Home.Narrative.Story;
+        string node() => story.GetStoryCurrentNode("s7601").Id;
+        void cookGivesAPotion()
+        {
+            PlayScenarioFromDebugMenu("s01_cook");
+            Press("<Gamepad>/buttonSouth", 10);
+            Press("<Gamepad>/buttonSouth", 10);
+            Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        }
+
+        Assert.Equal("s7601_001", node());
+        cookGivesAPotion();
+        Assert.Equal("s7601_001", node());
+
+        var trigger = new GameObject("Event: SetScenario", typeof(Quabetro.Dungeon.EventTrigger)).GetComponent<Quabetro.Dungeon.EventTrigger>();
+        trigger.InvokeEvent("SetScenario,Adventurer,s01_cook", GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
+        EngineLoop.RunFrames(3);
+        Assert.Contains(GameMaster.ActorAll.InProgressStoryInfos, s => s.Id == "s7601");
+        cookGivesAPotion();
+        Assert.Equal("s7601_002", node());
+        cookGivesAPotion();
+        Assert.Equal("s7601_002", node());
+        Object.Destroy(trigger.gameObject);
+    }
 }

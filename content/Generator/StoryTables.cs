@@ -9,8 +9,23 @@ public static partial class Program
     static partial void StoryTables()
     {
         // s01 (BootTables) goes on when the barkeeper's talk ends on "A" (asked about the dungeon): node s01_002.
-        // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit).
-        Write("Story", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_002", Title = "Heard of the dungeon" } });
+        // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit); a node id its story likewise.
+        // Story s7601 (a common story from the new game on) hears of the game while its actor, the adventurer, is on stage
+        // (given a scenario): getting a potion moves it on; at its second node it waits for meat.
+        Write("Story", "StoryInfo", new[]
+        {
+            new StoryInfo { Id = "s7601", Title = "Provisions", Type = StoryInfo.Types.Type.Common, DefaultStart = true,
+                ActorInfos = { new ActorInfo { ActorKey = "Adventurer", Name = "Adventurer", FigureTemplateId = 100001 } } },
+        });
+        NarrativeEvent onGetItem(int item, string next) => new NarrativeEvent { Type = NarrativeEvent.Types.Type.OnGetItem, Param = { Id = item },
+            Cmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = next } } };
+        Write("Story", "StoryNodeInfo", new[]
+        {
+            new StoryNodeInfo { Id = "s01_002", Title = "Heard of the dungeon" },
+            new StoryNodeInfo { Id = "s7601_001", Title = "Find a potion", NarrativeEvents = { onGetItem(1003, "s7601_002") } },
+            new StoryNodeInfo { Id = "s7601_002", Title = "Find meat", NarrativeEvents = { onGetItem(3001, "s7601_003") } },
+            new StoryNodeInfo { Id = "s7601_003", Title = "Provided" },
+        });
         Write("Story", "ScenarioInfo", new[]
         {
             new ScenarioInfo

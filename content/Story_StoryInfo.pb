@@ -1,0 +1,6 @@
+5
+s7601
+Provisions :
+
+Adventurer
+Adventurer°ç
