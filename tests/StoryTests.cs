@@ -216,7 +216,7 @@ public class StoryTests
     // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows; its actions show the FPS counter (then send it to
     // the background), toggle the resident UI, open the camera adjuster on the browser canvas and flip a debug
     // switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1 hides the
-    // play time.
+    // play time; the map entry jumps to another map.
     [Fact]
     public void DebugMenuFromMasterDataRunsItsActions()
     {
@@ -269,6 +269,15 @@ public class StoryTests
         Assert.False(playTime.enabled);
         Key(KeyCode.Alpha1);
         Assert.True(playTime.enabled);
+
+        // The map jump: any map template, from its first floor.
+        menu.CloseAll();
+        DebugMenuChoose("マップ選択");
+        var home = GameMaster.Instance;
+        DebugMenuChoose("10001 始まりの迷宮");
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
+        Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
     }
 
     // Q6: key C switches the camera rig to its debug free camera, which the keypad moves; C again goes back.
