@@ -1,6 +1,7 @@
 using Quabetro.Middleware;
 using System.Linq;
 using TMPro;
+using UniRx;
 using UnityEngine;
 
 public class MapDebugView : StateMachine<MapDebugView.Status>
@@ -20,7 +21,12 @@ public class MapDebugView : StateMachine<MapDebugView.Status>
 
 	protected void Awake()
 	{
+		// The dropdown of maps is set up each time the board creates the map.
+		GameMaster.GameBoard.OnCreateMap.Subscribe(Activate).AddTo(this);
 	}
+
+	// The dropdown lists the map templates in order, so its index picks the template (map ids are not indices).
+	int selectedMapId => Game.G.MapTemplates[dropdown_.value].Id;
 
 	public void Activate(Command.CreateMapResponse res)
 	{
@@ -53,8 +59,7 @@ public class MapDebugView : StateMachine<MapDebugView.Status>
 
 		// If no template matches the current prefab, IndexOf returns -1.
 		dropdown_.value = Game.G.MapTemplates.IndexOf(template);
-		// Map ids are one-based while dropdown indices are zero-based.
-		mapId_ = dropdown_.value + 1;
+		mapId_ = selectedMapId;
 
 		dropdown_.gameObject.SetActiveEx(true);
 	}
@@ -63,9 +68,9 @@ public class MapDebugView : StateMachine<MapDebugView.Status>
 	{
 		// A change of selection in the dropdown triggers one reload, after which the view goes
 		// back to None and hides.
-		if (mapId_ != dropdown_.value + 1)
+		if (mapId_ != selectedMapId)
 		{
-			mapId_ = dropdown_.value + 1;
+			mapId_ = selectedMapId;
 			setMode(Status.Reload);
 		}
 	}

@@ -444,4 +444,21 @@ public class StoryTests
         Assert.Equal("s7601_002", node());
         Object.Destroy(trigger.gameObject);
     }
+
+    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
+    // another loads it.
+    [Fact]
+    public void MapDebugViewLoadsTheChosenMap()
+    {
+        Play.Home();
+        EngineLoop.RunFrames(2);
+        var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
+        Assert.Equal(new[] { "Tavern", "始まりの迷宮" }, maps.options.Select(o => o.text));
+        Assert.Equal(0, maps.value);
+
+        var home = GameMaster.Instance;
+        maps.value = 1;
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
+    }
 }
