@@ -3664,7 +3664,12 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public static bool InvalidCooldown;
     public static int FixedCooldownFrame;
     protected FigureModel figure_;
-    public FigureViewModel(FigureModel figure) => figure_ = figure;
+    public FigureViewModel(FigureModel figure)
+    {
+        figure_ = figure;
+        // Born on the board: the player brings its party with it (onBorn, SummonPartyFigures).
+        OnBorn.Subscribe(onBorn).AddTo(viewModelDisposeCts_.Token);
+    }
 
     private ReactiveProperty<int> currentPartyActionSlot_ = new();
     private Subject<int> onUseItemSubject_ = new();

@@ -77,6 +77,8 @@ public class GameBoard : MonoBehaviour
 
     async UniTaskVoid createFigure(CreateFigureResponse res, CancellationToken token)
     {
+        // The model loads as Addressables load: after the response has reached every view (the party HUD sees the player first).
+        await UniTask.Yield(token);
         var avatar = res.Template.Avatar;
         var model = await Toybox.Instance.CreateModel(string.IsNullOrEmpty(avatar.Model) ? avatar.AvatarKey : avatar.Model, token);
         // Built inactive so that the figure is constructed before its Awake/OnEnable, as Zenject injects.

@@ -5,6 +5,7 @@ using NaughtyAttributes;
 using Quabetro.Middleware;
 using Ui.UiMediator.UiSetting;
 using Command;
+using UniRx;
 
 /// <summary>
 /// Shows one face icon per member of party group 1, in the order of the home party list; the first
@@ -20,6 +21,12 @@ public class PartyStatusView : MonoBehaviourEx, IMediatorSettingMember
 
     [Label("通用UIテンプレート"), SerializeField]
     private QuabetroUiSettingHolder uiSettingHolder_;
+
+    private void Awake()
+    {
+        GameMaster.GameBoard.OnCreateCharacter.Subscribe(onCreateCharacter).AddTo(this);
+        GameMaster.FigureAll.OnLeaveFromWorld.Subscribe(onLeaveFromWorld).AddTo(this);
+    }
 
     private void onCreateCharacter(CreateFigureResponse res)
     {

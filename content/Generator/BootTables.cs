@@ -52,7 +52,7 @@ public static partial class Program
         };
         Write("Boot", "FigureTemplate", figures.Select(f => new FigureTemplate
         {
-            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion,
+            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion, DefaultFigureType = FigureType.Humanoid,
             Life = 3, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
             WalkSpeed = 3f, TurnAroundDegree = 360f,
         }));

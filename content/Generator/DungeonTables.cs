@@ -10,10 +10,11 @@ public static partial class Program
 
     static partial void DungeonTables()
     {
-        // An empty Prefab makes GameBoard build the map with the DungeonGenerator, from StartStageId on.
+        // An empty Prefab makes GameBoard build the map with the DungeonGenerator, from StartStageId on; the party
+        // enters with the home's preset (Field.UseHomeFigure reads one per party slot).
         Write("Dungeon", "MapTemplate", new[]
         {
-            new MapTemplate { Id = DungeonMapId, Name = "始まりの迷宮", StartStageId = DungeonFloor1, DefaultGlobalVolume = "3DCastleDungeon" },
+            new MapTemplate { Id = DungeonMapId, Name = "始まりの迷宮", StartStageId = DungeonFloor1, DefaultGlobalVolume = "3DCastleDungeon", CustomPresetId = 10999 },
         });
 
         // No Frame and one area id: a Single stage (MapStage.Detect). The last floor's NextStageId 0

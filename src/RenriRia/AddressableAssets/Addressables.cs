@@ -17,7 +17,7 @@ namespace RenriRia.AddressableAssets
     ///   key's last segment, carrying the game's component class of that name if there is one (and the
     ///   component a caller asks for), whose null serialized references to GameObjects/components are filled
     ///   with blank child objects of those types (a GameObject field carries the game's component class that
-    ///   the field's name names, by the same rule as the key) and whose null serialized data (strings, lists, arrays,
+    ///   the field's name names, by the same rule as the key; a pool named <class>Pool holds a template carrying that class) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
     /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes.
@@ -143,26 +143,31 @@ namespace RenriRia.AddressableAssets
         {
             if (!(assets_.TryGetValue(key, out var asset) && asset is GameObject go && go))
             {
-                if (!holder_)
-                {
-                    holder_ = new GameObject("Addressables");
-                    holder_.SetActive(false);
-                    Object.DontDestroyOnLoad(holder_);
-                }
                 if (factories_.TryGetValue(key, out var factory)) go = factory();
                 else
                 {
                     go = new GameObject(lastSegment(key));
                     // Prefabs under Ui/ are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
                     if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
-                    go.transform.SetParent(holder_.transform, false);
+                    go.transform.SetParent(holder(), false);
                     var named = classNamed(lastSegment(key));
                     if (named != null) fill(go.AddComponent(named), 0);
                 }
-                go.transform.SetParent(holder_.transform, false);
+                go.transform.SetParent(holder(), false);
                 assets_[key] = go;
             }
             return ensure(go, need);
+        }
+
+        static Transform holder()
+        {
+            if (!holder_)
+            {
+                holder_ = new GameObject("Addressables");
+                holder_.SetActive(false);
+                Object.DontDestroyOnLoad(holder_);
+            }
+            return holder_.transform;
         }
 
         /// <summary>The game's component class with this name (first by full name), or null.</summary>
@@ -172,6 +177,12 @@ namespace RenriRia.AddressableAssets
                 .Where(v => !v.IsAbstract && !v.IsGenericType && typeof(Component).IsAssignableFrom(v))
                 .GroupBy(v => v.Name).ToDictionary(g => g.Key, g => g.OrderBy(v => v.FullName, StringComparer.Ordinal).First());
             return classes_.TryGetValue(name, out var t) ? t : null;
+        }
+
+        static Type pooled(string name)
+        {
+            var n = name.TrimEnd('_');
+            return n.Length > 4 && n.EndsWith("Pool") ? classNamed(char.ToUpperInvariant(n[0]) + n.Substring(1, n.Length - 5)) : null;
         }
 
         /// <summary>The type itself, or for an abstract one a concrete subclass: one that declares nothing of its own if any, else the first by name.</summary>
@@ -223,10 +234,19 @@ namespace RenriRia.AddressableAssets
                 var child = new GameObject(name);
                 if (parent is RectTransform) child.AddComponent<RectTransform>();
                 child.transform.SetParent(parent, false);
-                // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it.
-                if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named) fill(child.AddComponent(named), depth + 1);
+                // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it:
+                // an asset, not a part of the owner, so it sits under the inactive holder.
+                if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named)
+                {
+                    child.transform.SetParent(holder(), false);
+                    fill(child.AddComponent(named), depth + 1);
+                }
+                // A pool named after a game component class (e.g. PartyStatusView.figureFaceIconPool_) clones a template carrying it.
+                if (t == typeof(PoolBehaviour) && pooled(name) is Type item) fill(child.AddComponent(item), depth + 1);
                 if (t == typeof(GameObject)) return child;
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
+                // A uGUI Image is drawn over by a child image (its fill or mask, e.g. FigureFaceIcon.lifeImage_'s mask).
+                if (t == typeof(UnityEngine.UI.Image)) new GameObject(name + "Mask", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(child.transform, false);
                 fill(component, depth + 1);
                 return component;
             }
