@@ -49,8 +49,29 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
+        // The audio system's listener rooms (a Resources asset): the default room, which unknown rooms fall back to.
+        var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
+        rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
+        Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
+        // The dungeon palette's fog prefab carries the fog volume mesh that FogOfWar.Setup copies per box.
+        RenriRia.AddressableAssets.Addressables.Register("Tiled/Palette/Basic", () =>
+        {
+            var palette = RenriRia.AddressableAssets.Addressables.Blank("Tiled/Palette/Basic", typeof(Palette));
+            Child(palette.GetComponent<Palette>().FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
+            return palette;
+        });
+        // The floor map's debug icon (a label) and its cell (a quad).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
+        RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
+        {
+            var cell = new GameObject("Cell", typeof(MeshFilter), typeof(MeshRenderer));
+            cell.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Quabetro/URP/MapObject/Common"));
+            return cell;
+        });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
+
+    static Quabetro.Dungeon.Map.UiMap uiMap_;
 
     /// <summary>Each object is built inactive, wired, then woken in this order (services before GameManager, whose Awake makes the game master the rest subscribe to).</summary>
     public static void Build()
@@ -72,7 +93,7 @@ public static class GameScene
             Make("RestrictedAreaManager", typeof(RestrictedAreaManager)),
             Make("ObjectlDestroyer", typeof(ObjectlDestroyer)),
             Make("MarkerManager", typeof(NavigationAI.MarkerManager)),
-            Make("GlobalVolumeSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
+            Make("GlobalVolumeSetter", typeof(UnityEngine.Rendering.Volume), typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
             Make("GlobalLightSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalLightSetter)),
             astar, dungeon,
         };
@@ -110,6 +131,16 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        // The generator builds floors from the palette: the theme pass (Production) needs theme assets (labels <volume>_*) not shipped.
+        // Its floor map prefab: a UiMap whose map chips hold the fog chip.
+        var generator = dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>();
+        generator.Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
+        if (!uiMap_)
+        {
+            uiMap_ = RenriRia.AddressableAssets.Addressables.Blank("UiMap", typeof(Quabetro.Dungeon.Map.UiMap)).GetComponent<Quabetro.Dungeon.Map.UiMap>();
+            Set(uiMap_, "<mapchip_>k__BackingField", new UnityEngine.U2D.SpriteAtlas(Chip("Fog")));
+        }
+        generator.UiMap = uiMap_;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
@@ -139,6 +170,13 @@ public static class GameScene
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    static Sprite Chip(string name)
+    {
+        var sprite = Sprite.Create(new Texture2D(20, 20), new Rect(0, 0, 20, 20), Vector2.one / 2);
+        sprite.name = name;
+        return sprite;
+    }
 
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

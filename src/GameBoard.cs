@@ -10,7 +10,7 @@ using UnityEngine;
 /// <summary>
 /// The scene's view of the board (GameMaster.GameBoard). On CreateMapResponse it builds the floor: a
 /// dungeon stage through the scene's DungeonGenerator, or the map prefab of MapTemplate.Prefab through
-/// Toybox; then Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
+/// Toybox; then its global volume and light, Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
 /// before the game start exist. On CreateFigureResponse it creates the figure's model ("Figure/&lt;model&gt;")
 /// with a Figure on it.
 /// </summary>
@@ -67,6 +67,12 @@ public class GameBoard : MonoBehaviour
             map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
         }
         Map = map;
+        // The floor's look: the stage's global volume and light, else the map template's.
+        var stage = model.CurrentStage;
+        await Quabetro.ShaderBase.Graphics.GlobalVolumeSetter.Instance.TryLoadGlobal(
+            string.IsNullOrEmpty(stage?.DefaultGlobalVolume) ? model.Template.DefaultGlobalVolume : stage.DefaultGlobalVolume, token);
+        await Quabetro.ShaderBase.Graphics.GlobalLightSetter.Instance.TryLoadGlobal(
+            string.IsNullOrEmpty(stage?.DefaultGlobalLight) ? model.Template.DefaultGlobalLight : stage.DefaultGlobalLight, token);
         await map.Init();
         var generator = map.GetComponentInParent<MapObjectGenerator>();
         if (!generator) generator = map.gameObject.AddComponent<MapObjectGenerator>();

@@ -135,9 +135,14 @@ namespace UnityEngine
         public Component[] GetComponents(Type type) => m_Components.Where(c => !c.m_Destroyed && type.IsInstanceOfType(c)).ToArray();
         public void GetComponents(Type type, List<Component> results) { results.Clear(); results.AddRange(GetComponents(type)); }
 
+        /// <summary>
+        /// Without includeInactive, objects switched off (and what lies below them) are skipped; the search stays in the
+        /// subtree, so a parent above it that is inactive does not hide it (the game finds parts of objects it builds
+        /// under an inactive container, e.g. DungeonGenerator's floor).
+        /// </summary>
         internal static void Collect<T>(GameObject go, bool includeInactive, List<T> res, bool firstOnly)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.activeSelf) return;
             foreach (var c in go.m_Components)
                 if (c is T t && !c.m_Destroyed) { res.Add(t); if (firstOnly) return; }
             foreach (var ch in go.m_Transform.m_Children)

@@ -296,9 +296,12 @@ namespace UnityEngine
 
     public static partial class Resources
     {
-        public static Object Load(string path) => null;
-        public static T Load<T>(string path) where T : Object => null;
-        public static Object Load(string path, Type systemTypeInstance) => null;
+        static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+        /// <summary>Stand-in entry (no Resources folder exists): the host gives the asset found at a path.</summary>
+        public static void Register(string path, Object asset) => s_Assets[path] = asset;
+        public static Object Load(string path) => s_Assets.TryGetValue(path, out var a) && a ? a : null;
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+        public static Object Load(string path, Type systemTypeInstance) => systemTypeInstance.IsInstanceOfType(Load(path)) ? Load(path) : null;
         public static T[] LoadAll<T>(string path) where T : Object => new T[0];
         public static Object[] LoadAll(string path) => new Object[0];
         public static Object[] FindObjectsOfTypeAll(Type type) => Object.Live(type, true).ToArray();

@@ -19,7 +19,7 @@ namespace RenriRia.AddressableAssets
     ///   with blank child objects of those types (a GameObject field carries the game's component class that
     ///   the field's name names, by the same rule as the key; a pool named <class>Pool holds a template carrying that class) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
-    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
+    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, a silent one-second AudioClip, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes.
     /// Scenes are the ones the host registers with SceneManager.Register(key, build).
     /// </summary>
@@ -97,7 +97,8 @@ namespace RenriRia.AddressableAssets
             if (!assets_.TryGetValue(key + "\n" + t.FullName, out var asset))
             {
                 asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
-                    : t == typeof(TextAsset) ? new TextAsset() : null;
+                    : t == typeof(TextAsset) ? new TextAsset()
+                    : t == typeof(AudioClip) ? AudioClip.Create(lastSegment(key), 44100, 1, 44100, false) : null;
                 if (asset) asset.name = lastSegment(key);
                 assets_[key + "\n" + t.FullName] = asset;
             }
@@ -138,21 +139,27 @@ namespace RenriRia.AddressableAssets
             return go;
         }
 
+        /// <summary>
+        /// A new blank placeholder of the key (see the class summary), with a component of type need (if given) on its
+        /// root; a host factory may complete it with what the code needs of the asset.
+        /// </summary>
+        public static GameObject Blank(string key, Type need = null)
+        {
+            var go = new GameObject(lastSegment(key));
+            // Prefabs under Ui/ are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
+            if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
+            go.transform.SetParent(holder(), false);
+            var named = classNamed(lastSegment(key));
+            if (named != null) fill(go.AddComponent(named), 0);
+            return ensure(go, need);
+        }
+
         /// <summary>The prefab asset of the key, with a component of type need (if given) on its root.</summary>
         static GameObject prefab(string key, Type need)
         {
             if (!(assets_.TryGetValue(key, out var asset) && asset is GameObject go && go))
             {
-                if (factories_.TryGetValue(key, out var factory)) go = factory();
-                else
-                {
-                    go = new GameObject(lastSegment(key));
-                    // Prefabs under Ui/ are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
-                    if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
-                    go.transform.SetParent(holder(), false);
-                    var named = classNamed(lastSegment(key));
-                    if (named != null) fill(go.AddComponent(named), 0);
-                }
+                go = factories_.TryGetValue(key, out var factory) ? factory() : Blank(key);
                 go.transform.SetParent(holder(), false);
                 assets_[key] = go;
             }
