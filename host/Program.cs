@@ -106,7 +106,10 @@ public static class GameScene
         view.tag = "MainCamera";
         view.gameObject.AddComponent<AudioListener>();
         var driver = Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver");
-        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        // The default camera orbits the target it follows (the player) and aims at it.
+        var vcam = Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        vcam.AddCinemachineComponent<Cinemachine.CinemachineOrbitalTransposer>();
+        vcam.AddCinemachineComponent<Cinemachine.CinemachineComposer>();
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);

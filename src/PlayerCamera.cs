@@ -1,13 +1,16 @@
 using System.Collections.Generic;
 using Cinemachine;
 using Quabetro.CameraSystem;
+using Quabetro.Middleware;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
 /// The player's game camera rig: the Unity camera, the Cinemachine driver and the fog control. It
 /// registers itself as GameManager.CameraHandler.PlayerCamera in Awake (before any Start, since
 /// GameManager.Start uses it first), initialises the follow/pinch camera state machines found below
-/// it and runs them every LateUpdate. The view distance is the camera's far clip: it is blended and
+/// it and runs them every LateUpdate. The driver follows the player, takes its heading from the
+/// field's camera (CameraManager) and shakes on CameraManager's requests. The view distance is the camera's far clip: it is blended and
 /// each change can be cached so TryBackToLastViewDistance returns to the value before it.
 /// </summary>
 public class PlayerCamera : MonoBehaviour
@@ -43,12 +46,21 @@ public class PlayerCamera : MonoBehaviour
         pinchState_ = GetComponentInChildren<ICameraStateMachine<CameraPinchState>>(true);
         followState_?.Init(this);
         pinchState_?.Init(this);
+        // The driver's camera follows the player and shakes as CameraManager asks (camera inputs and skills go through it).
+        GameManager.GameBoard.OnCreatePlayer.Subscribe(player =>
+        {
+            cameraDriver_.BindFollower(player.Transform);
+            cameraDriver_.BindLookAt(player.Transform);
+        }).AddTo(this);
+        GameMaster.Camera.OnShake.Subscribe(res => cameraDriver_.CameraShake(res.DurationFrame / GameSetting.Frame, res.ShakePower)).AddTo(this);
     }
 
     private void LateUpdate()
     {
         runState(followState_);
         runState(pinchState_);
+        // The camera turns about the player as the field's camera turns.
+        if (GameMaster.Instance && GameMaster.Instance.GameStarted) cameraDriver_.SetCameraHeadingRotation(GameMaster.ReadField.Camera.Rotation);
 
         if (!isBlending_) return;
         blendElapsed_ += Time.deltaTime;

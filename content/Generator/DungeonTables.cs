@@ -35,7 +35,7 @@ public static partial class Program
 
     static MapStage dungeonFloor(int id, int areaId, int next)
     {
-        var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1 };
+        var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1, Bgm = "001_Dungeon" };
         stage.AreaIds.Add(areaId.ToString());
         return stage;
     }

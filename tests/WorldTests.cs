@@ -1,0 +1,130 @@
+using System.Linq;
+using Quabetro.Dungeon.Map;
+using Quabetro.Middleware;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using Xunit;
+
+// The floor jobs of the world group, each reached as the program reaches it: a new game on the home map
+// (Play.Home), then the dungeon map 10001 through GameMaster.MoveMap (what the scenario command LoadMap does).
+[Collection("Engine")]
+public class WorldTests
+{
+    /// <summary>Home, then the first floor of the dungeon until the game starts on it.</summary>
+    static void Dungeon()
+    {
+        Play.Home();
+        EngineLoop.RunFrames(90); // the home's floor entry (BGM, floor name) plays out first
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        EngineLoop.RunFrames(2);
+    }
+
+    static Vector3 PlayerPosition => GameMaster.ReadField.Player.Position.ToUnity();
+
+    // B4: the player's birth summons the party behind it, on the home map too, and the party HUD shows one icon each.
+    [Fact]
+    public void ThePartyIsSummonedWithThePlayer()
+    {
+        Play.Home();
+        var player = GameMaster.ReadField.Player;
+        var members = player.PartyMembers.ToList();
+        Assert.Equal(new[] { 100002, 100012, 100013 }, members.Select(m => m.TemplateId));
+        foreach (var m in members)
+        {
+            Assert.True(GameManager.GameBoard.TryGetFigure(m.Id, out var view));
+            Assert.True(Vector3.Distance(player.StartPosition.ToUnity(), view.Transform.position) <= 3 * 0.8f + 0.01f);
+        }
+        var icons = Object.FindObjectOfType<PartyStatusView>().GetComponentsInChildren<FigureFaceIcon>().Where(i => i.gameObject.activeSelf);
+        Assert.Equal(new[] { player.Id }.Concat(members.Select(m => m.Id)), icons.Select(i => i.FigureId));
+    }
+
+    // B4 (the branch): battling alone, the player enters the floor without the party.
+    [Fact]
+    public void BattlingAloneSummonsNoParty()
+    {
+        Player.IsBattleAlone = true;
+        try
+        {
+            Play.Home();
+            Assert.Empty(GameMaster.ReadField.Player.PartyMembers);
+            Assert.Single(Object.FindObjectsOfType<Figure>());
+        }
+        finally { Player.IsBattleAlone = false; }
+    }
+
+    // B4 on the dungeon: the player spawns from the floor's start marker (TMX cell (2, 2)), the party with it.
+    [Fact]
+    public void TheDungeonFloorSpawnsThePlayerAtItsStartMarker()
+    {
+        Dungeon();
+        Assert.Equal(new Vector3(3.5f, 0f, -3.5f), PlayerPosition);
+        Assert.True(GameManager.GameBoard.TryGetFigure(GameMaster.ReadField.Player.Id, out var view));
+        Assert.Equal(PlayerPosition, view.Transform.position);
+        Assert.Equal(3, GameMaster.ReadField.Player.PartyMembers.Count());
+    }
+
+    // B5: Map.Init scans the scene's A* graphs for the floor (tile size for a plain map, bounds one unit taller).
+    [Fact]
+    public void EnteringAFloorScansItsNavmeshGraphs()
+    {
+        Dungeon();
+        var graphs = AstarPath.active.data.graphs.Cast<Pathfinding.RecastGraph>().ToList();
+        Assert.Equal(new[] { "PlayerNavmesh", "NpcNavmesh" }, graphs.Select(g => g.name));
+        Assert.All(graphs, g => Assert.Equal((96, 41f), (g.editorTileSize, g.forcedBoundsSize.y)));
+    }
+
+    // B6: the floor gets its stage's global volume, and the camera's volume trigger follows the player.
+    [Fact]
+    public void TheFloorTakesItsVolumeAndTheVolumeTriggerFollowsThePlayer()
+    {
+        Dungeon();
+        Assert.Equal("3DCastleDungeon", Object.FindObjectOfType<Volume>().profile.name);
+        var trigger = Object.FindObjectOfType<VolumeTriggerManager>().VolumeTrigger;
+        Assert.Same(trigger, Camera.main.GetUniversalAdditionalCameraData().volumeTrigger);
+        Assert.Equal(PlayerPosition, trigger.position);
+    }
+
+    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes.
+    [Fact]
+    public void TheFloorMapIsFoggedOverTheFloor()
+    {
+        Dungeon();
+        var map = Object.FindObjectOfType<UiMap>();
+        var cells = map.GetHeightMap(0).Cast<Transform>().Where(c => c.name.EndsWith(", 0")).ToList();
+        Assert.Equal(12 * 9, cells.Count);
+        Assert.All(cells, c => Assert.True(c.gameObject.activeSelf));
+        var generator = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
+        Assert.Contains(generator.Stage.Cast<Transform>(), t => t.name.StartsWith("FogOfWar") && t.Find("FogVolume(Clone)"));
+    }
+
+    // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM.
+    [Fact]
+    public void EnteringAFloorPlaysItsStageBgm()
+    {
+        Play.Home();
+        EngineLoop.RunFrames(90);
+        Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.loop);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip && s.clip.name == "261_NewArea");
+
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        EngineLoop.RunFrames(90);
+        var bgm = Object.FindObjectsOfType<AudioSource>().Single(s => s.isPlaying && s.loop);
+        Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
+    }
+
+    // N1: the game camera follows the player and turns about it as the field's camera turns (camera inputs turn it).
+    [Fact]
+    public void TheGameCameraFollowsThePlayerAndTurnsWithTheFieldCamera()
+    {
+        Dungeon();
+        var camera = Camera.main;
+        Assert.True(camera.enabled);
+        Assert.Equal(PlayerPosition + new Vector3(0, 0, -10), camera.transform.position);
+        GameMaster.Camera.UpdateRotation(90);
+        EngineLoop.RunFrames(60);
+        Assert.True(Vector3.Distance(PlayerPosition + new Vector3(-10, 0, 0), camera.transform.position) < 0.01f);
+    }
+}
