@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using Cysharp.Threading.Tasks;
@@ -17,10 +16,9 @@ public class DungeonTests
     [Fact]
     public void FirstFloorIsGeneratedFromTheShippedTmx()
     {
+        // The master data as the boot loads it (GameBoot): every table of content/.
         G.Init(RogueFileSystem.Instance);
-        // Only the tables the generation path reads; G.LoadAll also needs the boot content's BasicRule configs.
-        foreach (var load in new[] { "loadMapTemplate", "loadMapStage", "loadAreaSet", "loadMapArea" })
-            typeof(G).GetMethod(load, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        G.LoadAll();
 
         var generator = new GameObject("DungeonGenerator").AddComponent<DungeonGenerator>();
         generator.Environment = DungeonGenerator.EnvironmentTypes.Develop; // palette walls, not the theme pass
