@@ -65,6 +65,22 @@ public class WorldTests
         Assert.Equal(3, GameMaster.ReadField.Player.PartyMembers.Count());
     }
 
+    // B3: the floor draws the common story in progress (w01, lott 7201) and stages its situation file on the floor's
+    // situation spot (cells (1..4, 6..7) of dungeon_b1): the wanderer stands on it; an ended story is not staged.
+    [Fact]
+    public void TheFloorStagesTheStoryInProgressOnItsSituationSpot()
+    {
+        static Figure[] wanderers() => Object.FindObjectsOfType<Figure>().Where(f => ((IReadOnlyFigure)f).Data.TemplateId == 120001).ToArray();
+        Dungeon();
+        Assert.Equal(new Vector3(3.5f, 0f, -7.5f), Assert.Single(wanderers()).transform.position);
+
+        Play.Home();
+        Home.Narrative.Story.EndStory("w01");
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        Assert.Empty(wanderers());
+    }
+
     // B5: Map.Init scans the scene's A* graphs for the floor (tile size for a plain map, bounds one unit taller).
     [Fact]
     public void EnteringAFloorScansItsNavmeshGraphs()

@@ -1,0 +1,2 @@
+
+w01The wanderer 

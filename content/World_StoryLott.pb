@@ -1,0 +1,1 @@
+"¡8Floor 1 common storiesw01 
