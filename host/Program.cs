@@ -56,13 +56,13 @@ public static class GameScene
         var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
         Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
-        // The dungeon palette's fog prefab carries the fog volume mesh that FogOfWar.Setup copies per box.
-        RenriRia.AddressableAssets.Addressables.Register("Tiled/Palette/Basic", () =>
-        {
-            var palette = RenriRia.AddressableAssets.Addressables.Blank("Tiled/Palette/Basic", typeof(Palette));
-            Child(palette.GetComponent<Palette>().FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
-            return palette;
-        });
+        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
+        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point; its fog prefab
+        // the fog volume mesh that FogOfWar.Setup copies per box.
+        var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
+        palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
+        palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
         RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
@@ -122,7 +122,8 @@ public static class GameScene
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
-        Child(scenario, "Utage", typeof(Utage.AdvEngine));
+        // Utage's engine with the game's custom commands (LoadMap, GetItem, ...), which register when the engine boots.
+        Child(scenario, "Utage", typeof(Utage.AdvEngine), typeof(Quabetro.Scenario.ScenarioCommandManager));
 
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
         // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.
@@ -137,8 +138,8 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
-        // The generator builds floors from the palette: the theme pass (Production) needs theme assets (labels <volume>_*) not shipped.
-        // Its floor map prefab: a UiMap whose map chips hold the fog chip.
+        // The floors are built from the palette's walls: the theme pass (Production) needs theme assets (labels <volume>_*) not shipped.
+        // The floor map prefab: a UiMap whose map chips hold the fog chip.
         var generator = dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>();
         generator.Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
         if (!uiMap_)

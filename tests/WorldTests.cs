@@ -66,13 +66,13 @@ public class WorldTests
     }
 
     // B3: the floor draws the common story in progress (w01, lott 7201) and stages its situation file on the floor's
-    // situation spot (cells (1..4, 6..7) of dungeon_b1): the wanderer stands on it; an ended story is not staged.
+    // situation spot (cells (6..9, 1..2) of dungeon_b1): the wanderer stands on it; an ended story is not staged.
     [Fact]
     public void TheFloorStagesTheStoryInProgressOnItsSituationSpot()
     {
         static Figure[] wanderers() => Object.FindObjectsOfType<Figure>().Where(f => ((IReadOnlyFigure)f).Data.TemplateId == 120001).ToArray();
         Dungeon();
-        Assert.Equal(new Vector3(3.5f, 0f, -7.5f), Assert.Single(wanderers()).transform.position);
+        Assert.Equal(new Vector3(8.5f, 0f, -2.5f), Assert.Single(wanderers()).transform.position);
 
         Play.Home();
         Home.Narrative.Story.EndStory("w01");
