@@ -50,8 +50,10 @@ public static class GameScene
             return map;
         });
         // The Addressables catalog lists the content pack's situation maps (TmxPool.ListupSituationFiles; their text is read from content/tmx).
-        foreach (var file in System.IO.Directory.GetFiles(System.IO.Path.Combine(Configure.ContentDir, "tmx", "Situation"), "*.xml"))
-            UnityEngine.AddressableAssets.Addressables.Register("Tiled/Xml/Situation/" + System.IO.Path.GetFileNameWithoutExtension(file), new TextAsset(System.IO.File.ReadAllText(file)));
+        var situations = System.IO.Path.Combine(Configure.ContentDir, "tmx", "Situation");
+        if (System.IO.Directory.Exists(situations))
+            foreach (var file in System.IO.Directory.GetFiles(situations, "*.xml"))
+                UnityEngine.AddressableAssets.Addressables.Register("Tiled/Xml/Situation/" + System.IO.Path.GetFileNameWithoutExtension(file), new TextAsset(System.IO.File.ReadAllText(file)));
         // The audio system's listener rooms (a Resources asset): the default room, which unknown rooms fall back to.
         var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
