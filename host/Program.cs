@@ -49,6 +49,9 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
+        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): the prefab carries the figure's AI. It is
+        // made inactive, as Zenject instantiates a prefab, so that GameBoard injects it before it wakes.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => { var go = new GameObject("Slime"); go.SetActive(false); go.AddComponent<FigureAi>(); return go; });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 

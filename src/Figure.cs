@@ -54,7 +54,7 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     public Collider PushBox { get; private set; }
     public Rigidbody Rigidbody { get; private set; }
     public RichAI RichAIAgent { get; private set; }
-    public BlackBoard BlackBoard { get; private set; }
+    public BlackBoard BlackBoard { get; private set; } = new BlackBoard();
     public Seeker Seeker { get; private set; }
     public AIDestinationSetter DestinationSetter { get; private set; }
     public AvatarInfo Avatar { get; private set; }

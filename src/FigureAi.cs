@@ -131,6 +131,46 @@ public class FigureAi : FigureCommandResponseHandler
         await BehaviorTreeInit();
     }
 
+    /// <summary>
+    /// Routes the figure's and the board's responses to the handlers below. A figure without a thinking pattern has no
+    /// tree (BehaviorTreeInit returned early), so nothing is subscribed for it.
+    /// </summary>
+    public override void SetupSubscribe()
+    {
+        if (!figure_.Template.ExistAiThinking) { return; }
+
+        var vm = figureViewModel_;
+        var all = GameMaster.FigureAll;
+        if (GameMaster.Instance.GameStarted) { initByGameStart(); }
+        else { GameMaster.Instance.OnGameStart.Subscribe(_ => initByGameStart()).AddTo(gameObject); }
+        vm.OnChangeInfightState.Subscribe(onChangeInfightState).AddTo(gameObject);
+        vm.OnAiRethink.Subscribe(_ => onAiRethink()).AddTo(gameObject);
+        vm.OnCanChangePlan.Subscribe(onChangePlan).AddTo(gameObject);
+        vm.OnChangePlan.Subscribe(onChangePlan).AddTo(gameObject);
+        vm.OnBehaviorSignal.Subscribe(onGetSignal).AddTo(gameObject);
+        all.OnStartPartyPlan.Where(isStartPartyPlanTarget).Subscribe(onStartPartyPlan).AddTo(gameObject);
+        all.OnEndPartyPlan.Where(isEndPartyPlanTarget).Subscribe(onEndPartyPlan).AddTo(gameObject);
+        all.OnFinishPartyPlan.Where(isFinishPartyPlanTarget).Subscribe(onFinishPartyPlan).AddTo(gameObject);
+        vm.OnUpdateTarget.Subscribe(onUpdateTarget).AddTo(gameObject);
+        vm.OnRevive.Subscribe(_ => onRevive()).AddTo(gameObject);
+        vm.OnDeath.Subscribe(onDeath).AddTo(gameObject);
+        vm.OnLeaveFromWorld.Subscribe(onLeaveFromWorld).AddTo(gameObject);
+        vm.OnChanceStart.Subscribe(onChanceStart).AddTo(gameObject);
+        all.OnShortEventEnd.Where(isOthersShortEventEnd).Subscribe(onOthersShortEventEnd).AddTo(gameObject);
+        vm.OnReceiveDamage.Subscribe(onReceiveDamage).AddTo(gameObject);
+        vm.OnActionSkill.Subscribe(onActionSkill).AddTo(gameObject);
+        vm.OnActionSkillCancel.Subscribe(_ => onActionSkillCancel()).AddTo(gameObject);
+        vm.OnCanChangeTarget.Subscribe(onCanChangeTarget).AddTo(gameObject);
+        vm.OnTargetYourselfWithNearFigure.Subscribe(onTargetYourselfWithNearFigure).AddTo(gameObject);
+        vm.OnCollaboEvent.Subscribe(onCollaboStart).AddTo(gameObject);
+        all.OnCollaboEnd.Where(isCollaboPartner).Subscribe(onCollaboEnd).AddTo(gameObject);
+        vm.OnAlertSignal.Subscribe(onAlertSignal).AddTo(gameObject);
+        vm.OnHitbackEvent.Subscribe(onHitbackEvent).AddTo(gameObject);
+        GameMaster.Instance.OnAmbientEventNotice.Where(t => t == AmbientEventType.OnDeathBoss || t == AmbientEventType.OnDeathElite)
+            .Subscribe(OnDeathEliteOrBoss).AddTo(gameObject);
+        figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
+    }
+
     public async UniTask BehaviorTreeInit()
     {
         // With no thinking pattern in the master data, the method returns before any component or

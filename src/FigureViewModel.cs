@@ -3664,7 +3664,11 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public static bool InvalidCooldown;
     public static int FixedCooldownFrame;
     protected FigureModel figure_;
-    public FigureViewModel(FigureModel figure) => figure_ = figure;
+    public FigureViewModel(FigureModel figure)
+    {
+        figure_ = figure;
+        init();
+    }
 
     private ReactiveProperty<int> currentPartyActionSlot_ = new();
     private Subject<int> onUseItemSubject_ = new();
@@ -4188,6 +4192,22 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     }
 
     #region 初期化内容
+    /// <summary>Subscribes the handlers below to the board's responses that concern this figure.</summary>
+    void init()
+    {
+        var token = viewModelDisposeCts_.Token;
+        FigureAll.OnBeHitByDirectAttack.Where(hasBeHit).Subscribe(BeHit).AddTo(token);
+        FigureAll.OnBeSkillHit.Where(res => Field.Instance.GetSkillContext(res.SkillContextId).OwnerFigureId == figure_.Id).Subscribe(doHitSkill).AddTo(token);
+        FigureAll.OnDamage.Where(hasDamage).Subscribe(doInflictDamage).AddTo(token);
+        FigureAll.OnLoseLife.Where(hasLoseLife).Subscribe(onLoseLife).AddTo(token);
+        FigureAll.OnDeath.Subscribe(onDeathOtherFigure).AddTo(token);
+        FigureAll.OnLeaveFromWorld.Subscribe(onLeaveFromWorldOtherFigure).AddTo(token);
+        FigureAll.OnVanishFromSearch.Subscribe(onVanishFromSearch).AddTo(token);
+        FigureAll.OnUpdateTarget.Subscribe(doUpdateTargetByAllFigure).AddTo(token);
+        FigureAll.OnCollaboEnd.Where(hasCollaboEnd).Subscribe(onCollaboEnd).AddTo(token);
+        initByShortEvent();
+    }
+
     void onUseItem(IReadOnlyItemData item)
     {
         if (!string.IsNullOrEmpty(item.Template.ActionSkillIdOnGet))

@@ -29,7 +29,11 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100 } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig
+        {
+            DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
+            DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
+        } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
@@ -39,6 +43,7 @@ public static partial class Program
             // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+            TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });

@@ -1,0 +1,3 @@
+#
+
+GuardSlimeBorn"CombatLastStand

@@ -1,0 +1,13 @@
+
+DeathDeath(((
+DyingDying
+
+NoItemDrop
+NoItemDrop.
+LeaveFromWorldOnDeathLeaveFromWorldOnDeath
+
+Invincible
+Invincible( 
+DamageInvalidDamageInvalid(
+BurningBurning$
+CombatLastStandCombatLastStand(

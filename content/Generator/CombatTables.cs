@@ -1,0 +1,77 @@
+// The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
+// summon, cut-in, collabo and short-event jobs read.
+using Game;
+using Master;
+
+public static partial class Program
+{
+    static partial void CombatTables()
+    {
+        // Enemies: a slime (one life, 30 health) and a guard slime that is born with a last-stand status (it survives a
+        // lethal blow once, at 1 health).
+        Write("Combat", "FigureTemplate", new[]
+        {
+            combatEnemy(140001, "Slime", "Slime"),
+            combatEnemy(140002, "Guard slime", "GuardSlime"),
+        });
+        Write("Combat", "FigureAvatar", new[]
+        {
+            new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f },
+            new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f },
+        });
+        Write("Combat", "FigureReaction", new[] { new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" } });
+        // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
+        // param ids (the boot's player and party, who alert others when they enter a fight).
+        Write("Combat", "FigureSearchInfo", new[]
+        {
+            new FigureSearchInfo { Id = "Default", NormalSearchRange = 8f, NormalSearchAngle = 120f, InfightSearchRange = 12f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
+            new FigureSearchInfo { Id = "Slime", NormalSearchRange = 6f, NormalSearchAngle = 120f, InfightSearchRange = 10f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
+        });
+
+        // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
+        // The guard slime's last stand keeps it from dying once.
+        Write("Combat", "ActionSkillTemplate", new[]
+        {
+            combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f }),
+            combatSlash("CombatFireSlash", new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 }),
+            new ActionSkillTemplate
+            {
+                Id = "CombatLastStand", Name = "Last stand", ActionFrame = 1,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "CombatLastStand" } } },
+            },
+        });
+        // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, and the last stand.
+        Write("Combat", "StatusTemplate", new[]
+        {
+            combatStatus("Death", StatusAttributeType.DenyAction, StatusAttributeType.DenyMove, StatusAttributeType.DenyInfight),
+            combatStatus("Dying"), combatStatus("NoItemDrop"), combatStatus("LeaveFromWorldOnDeath"),
+            combatStatus("Invincible", StatusAttributeType.Invincible), combatStatus("DamageInvalid", StatusAttributeType.DamageInvalid),
+            combatStatus("Burning"), combatStatus("CombatLastStand", StatusAttributeType.AvoidDeath),
+        });
+        // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
+        Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
+        // Skills hit living figures only.
+        Write("Combat", "ScopePattern", new[] { new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } } });
+    }
+
+    static FigureTemplate combatEnemy(int id, string name, string param) => new FigureTemplate
+    {
+        Id = id, Name = name, AvatarId = id, DefaultFigureType = FigureType.Monster, RegionType = FigureRegionType.MonsterRegion,
+        BaseParamId = param, AiTreeId = "Slime", Life = 1, Health = 30, Vigour = 5, Endurance = 5, Strength = 5, Dexterity = 5, Agility = 5,
+        Intelligence = 5, Wisdom = 5, WalkSpeed = 2f, TurnAroundDegree = 360f,
+    };
+
+    static ActionSkillTemplate combatSlash(string id, SkillEventCode onHit) => new ActionSkillTemplate
+    {
+        Id = id, Name = id, ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+        PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack } },
+        OnHitSkillEvents = { onHit },
+    };
+
+    static StatusTemplate combatStatus(string id, params StatusAttributeType[] attributes)
+    {
+        var s = new StatusTemplate { Id = id, Name = id };
+        s.Attribute.AddRange(attributes);
+        return s;
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
+using Command;
+using Game;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+using Xunit;
+
+// The combat jobs (jobs.md D, E), each driven from the home map the way the program reaches it.
+[Collection("Engine")]
+public class CombatTests
+{
+    /// <summary>Creates a figure a step in front of the player through the board, as the game's summons do (SummonAction).</summary>
+    static IReadOnlyFigureModel summon(int templateId, float dx = 1f)
+    {
+        var player = GameMaster.ReadField.Player;
+        var cmd = new CreateFigureCommand { FigureTemplateId = templateId, RegionType = FigureRegionType.MonsterRegion };
+        cmd.Position.Set(new QuabetroVector3(player.Position.X + dx, player.Position.Y, player.Position.Z));
+        var res = GameMaster.GameBoard.CreateFigure(cmd);
+        Play.Until(() => false, 5); // the figure's object is built and its first frame runs (its Born reaction)
+        return GameMaster.ReadField.GetFigure(res.FigureId);
+    }
+
+    static IFigureViewModel viewModel(IReadOnlyFigureModel figure) => GameMaster.GameDebug.FigureViewModels[figure.Id];
+
+    /// <summary>The player targets the figure and performs the action skill (FigureViewModel.Action), then the action plays out.</summary>
+    static void attack(IReadOnlyFigureModel target, string actionSkillId)
+    {
+        var player = viewModel(GameMaster.ReadField.Player);
+        player.UpdateTarget(target.Id);
+        player.Action(actionSkillId);
+        Play.Until(() => false, 40);
+    }
+
+    // E1: the player's slashes take a summoned slime's health and kill it; the board announces the death.
+    [Fact]
+    public void PlayerSlashesKillASlime()
+    {
+        Play.Home();
+        var slime = summon(140001);
+        var deaths = new List<int>();
+        using var _ = GameMaster.FigureAll.OnDeath.Subscribe(res => deaths.Add(res.FigureId));
+
+        attack(slime, "CombatSlash");
+        Assert.Equal(18, slime.HealthGauge.Value);
+        Assert.False(slime.IsDeath);
+        attack(slime, "CombatSlash");
+        attack(slime, "CombatSlash");
+        Assert.True(slime.IsDeath);
+        Assert.Equal(0, slime.Life);
+        Assert.Equal(new[] { slime.Id }, deaths);
+
+        // A dead figure is out of the skill's scope: another slash does nothing.
+        attack(slime, "CombatSlash");
+        Assert.Equal(new[] { slime.Id }, deaths);
+    }
+}
