@@ -56,4 +56,40 @@ public class CombatTests
         attack(slime, "CombatSlash");
         Assert.Equal(new[] { slime.Id }, deaths);
     }
+
+    // Debuff rule: each fire slash adds to the fire stack; the burn comes only when the stack is full.
+    [Fact]
+    public void FireStackBurnsOnlyWhenFull()
+    {
+        Play.Home();
+        var slime = summon(140001);
+        attack(slime, "CombatFireSlash");
+        attack(slime, "CombatFireSlash");
+        Assert.InRange(slime.GetStackGauge(SkillElement.Fire).Value, 41, 80); // two hits of 40, less the stack's slow decay
+        Assert.False(slime.Status.HasStatusActive("Burning"));
+        attack(slime, "CombatFireSlash");
+        Assert.True(slime.Status.HasStatusActive("Burning"));
+        Assert.Equal(30, slime.HealthGauge.Value); // a stack is no damage
+    }
+
+    // Avoid-death rule: the guard slime's last stand (its Born reaction) leaves it at 1 health after a lethal blow, dying
+    // and invincible for 90 frames; once that wears off, the next blow kills it.
+    [Fact]
+    public void LastStandSparesItsBearerOnce()
+    {
+        Play.Home();
+        var guard = summon(140002);
+        Assert.True(guard.Status.HasStatusActive("CombatLastStand"));
+        attack(guard, "CombatSlash");
+        attack(guard, "CombatSlash");
+        attack(guard, "CombatSlash"); // 36 damage against 30 health
+        Assert.Equal(1, guard.HealthGauge.Value);
+        Assert.True(guard.IsDying);
+        Assert.False(guard.IsDeath);
+        attack(guard, "CombatSlash"); // still invincible
+        Assert.False(guard.IsDeath);
+        Play.Until(() => false, 90);
+        attack(guard, "CombatSlash");
+        Assert.True(guard.IsDeath);
+    }
 }
