@@ -23,6 +23,8 @@ public class CombatTests
         return GameMaster.ReadField.GetFigure(res.FigureId);
     }
 
+    static GameObject view(IReadOnlyFigureModel figure) => Object.FindObjectOfType<GameBoard>().GetFigure(figure.Id).Transform.gameObject;
+
     static IFigureViewModel viewModel(IReadOnlyFigureModel figure) => GameMaster.GameDebug.FigureViewModels[figure.Id];
 
     /// <summary>The player targets the figure and performs the action skill (FigureViewModel.Action), then the action plays out.</summary>
@@ -91,5 +93,25 @@ public class CombatTests
         Play.Until(() => false, 90);
         attack(guard, "CombatSlash");
         Assert.True(guard.IsDeath);
+    }
+
+    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree"; no tree asset is shipped, so
+    // the loader's blank one) and hands the figure's events on to it: a blow from the player records where it came from and
+    // sends Damaged and DamagedByPlayer to the tree.
+    [Fact]
+    public void SlimeAiTakesItsTreeAndHearsThePlayersBlow()
+    {
+        Play.Home();
+        var slime = summon(140001);
+        var ai = view(slime).GetComponent<FigureAi>();
+        var tree = ai.GetComponent<BehaviorTree>();
+        Assert.Equal("SlimeTree", tree.ExternalBehavior.name);
+        var heard = new List<string>();
+        foreach (var e in new[] { "Damaged", "DamagedByPlayer" }) tree.RegisterEvent(e, () => heard.Add(e));
+
+        ai.BlackBoard.BeHitDirection = Directions.Center;
+        attack(slime, "CombatSlash");
+        Assert.Equal(new[] { "Damaged", "DamagedByPlayer" }, heard);
+        Assert.NotEqual(Directions.Center, ai.BlackBoard.BeHitDirection);
     }
 }
