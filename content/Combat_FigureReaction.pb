@@ -1,3 +1,4 @@
 #
 
-GuardSlimeBorn"CombatLastStand
+GuardSlimeBorn"CombatLastStand$
+SlimeMotherBorn"CombatCallSlime

@@ -2076,7 +2076,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         var cmd = new CreateFigureCommand
         {
             FigureTemplateId = skillEvent.Id,
-            GroupId = skillEvent.ContainsAttr(SkillEventAttribute.FromParty) ? figure_.PartyId : 0,
+            GroupId = skillEvent.ContainsAttr(SkillEventAttribute.FromParty) ? figure_.Party.GroupId : 0,
             RegionType = figure_.RegionType,
         };
         cmd.Position.Set(opt.SkillPosition);

@@ -13,10 +13,10 @@ using Xunit;
 public class CombatTests
 {
     /// <summary>Creates a figure a step in front of the player through the board, as the game's summons do (SummonAction).</summary>
-    static IReadOnlyFigureModel summon(int templateId, float dx = 1f)
+    static IReadOnlyFigureModel summon(int templateId, float dx = 1f, int groupId = 0)
     {
         var player = GameMaster.ReadField.Player;
-        var cmd = new CreateFigureCommand { FigureTemplateId = templateId, RegionType = FigureRegionType.MonsterRegion };
+        var cmd = new CreateFigureCommand { FigureTemplateId = templateId, RegionType = FigureRegionType.MonsterRegion, GroupId = groupId };
         cmd.Position.Set(new QuabetroVector3(player.Position.X + dx, player.Position.Y, player.Position.Z));
         var res = GameMaster.GameBoard.CreateFigure(cmd);
         Play.Until(() => false, 5); // the figure's object is built and its first frame runs (its Born reaction)
@@ -113,5 +113,28 @@ public class CombatTests
         attack(slime, "CombatSlash");
         Assert.Equal(new[] { "Damaged", "DamagedByPlayer" }, heard);
         Assert.NotEqual(Directions.Center, ai.BlackBoard.BeHitDirection);
+    }
+
+    // D3: a slime mother (of a map group, as figure markers place them) has her Born reaction summon a slime into her
+    // party through the board; when the player strikes, the
+    // player's fight alerts the figures within range (a slime 2 m away hears it, one 20 m away does not).
+    [Fact]
+    public void MotherSummonsASlimeAndAFightAlertsTheFiguresNearby()
+    {
+        Play.Home();
+        var before = GameMaster.ReadField.Figures.Count();
+        var mother = summon(140003, groupId: 14);
+        var child = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 140001);
+        Assert.Equal(before + 2, GameMaster.ReadField.Figures.Count());
+        Assert.Equal(mother.PartyId, child.PartyId);
+        Assert.True(mother.GetFigureWithScope(ScopeType.SummonFigure, out var summoned, sortType: ScopeSortType.NearDist));
+        Assert.Equal(child.Id, summoned.Id);
+
+        var far = summon(140001, 20f);
+        var heard = new List<int>();
+        foreach (var f in new[] { child, far })
+            view(f).GetComponent<BehaviorTree>().RegisterEvent("AlertSignal", () => heard.Add(f.Id));
+        attack(mother, "CombatSlash");
+        Assert.Equal(new[] { child.Id }, heard);
     }
 }

@@ -7,19 +7,25 @@ public static partial class Program
 {
     static partial void CombatTables()
     {
-        // Enemies: a slime (one life, 30 health) and a guard slime that is born with a last-stand status (it survives a
-        // lethal blow once, at 1 health).
+        // Enemies: a slime (one life, 30 health), a guard slime that is born with a last-stand status (it survives a
+        // lethal blow once, at 1 health), and a slime mother that calls a slime into her party when she is born.
         Write("Combat", "FigureTemplate", new[]
         {
             combatEnemy(140001, "Slime", "Slime"),
             combatEnemy(140002, "Guard slime", "GuardSlime"),
+            combatEnemy(140003, "Slime mother", "SlimeMother"),
         });
         Write("Combat", "FigureAvatar", new[]
         {
             new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f },
             new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f },
+            new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f },
         });
-        Write("Combat", "FigureReaction", new[] { new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" } });
+        Write("Combat", "FigureReaction", new[]
+        {
+            new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" },
+            new FigureReaction { Id = "SlimeMother", ReactionKey = "Born", ActionSkillId = "CombatCallSlime" },
+        });
         // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
         // param ids (the boot's player and party, who alert others when they enter a fight).
         Write("Combat", "FigureSearchInfo", new[]
@@ -29,7 +35,7 @@ public static partial class Program
         });
 
         // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
-        // The guard slime's last stand keeps it from dying once.
+        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime.
         Write("Combat", "ActionSkillTemplate", new[]
         {
             combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f }),
@@ -38,6 +44,11 @@ public static partial class Program
             {
                 Id = "CombatLastStand", Name = "Last stand", ActionFrame = 1,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "CombatLastStand" } } },
+            },
+            new ActionSkillTemplate
+            {
+                Id = "CombatCallSlime", Name = "Call slime", ActionFrame = 1,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Summon, Id = 140001, Attr = SkillEventAttribute.FromParty } },
             },
         });
         // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, and the last stand.
