@@ -137,4 +137,37 @@ public class CombatTests
         attack(mother, "CombatSlash");
         Assert.Equal(new[] { child.Id }, heard);
     }
+
+    // D2: Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
+    // press (PartyPlanIgnition) sets it off only once its task (two slashes during the plan) is done, then tells the party.
+    [Fact]
+    public void PartyPlanStartsAgainstABossAndFiresWhenItsTaskIsDone()
+    {
+        Play.Home();
+        var party = GameMaster.ReadField.Player.Party;
+        var fired = new List<FinishPartyPlanResponse>();
+        using var _ = GameMaster.FigureAll.OnFinishPartyPlan.Subscribe(fired.Add);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/select");
+        Play.Until(() => false, 3);
+        Assert.False(party.PartyPlanInProgress); // no boss
+
+        var king = summon(140004);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/select");
+        Play.Until(() => false, 3);
+        Assert.True(party.PartyPlanInProgress);
+        Assert.Equal("CombatSlimeHunt", party.PlanInfo.PlanKey);
+
+        attack(king, "CombatSlash");
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/select"); // refused while a plan runs: the strike still counts
+        Play.Until(() => false, 3);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStickPress");
+        Play.Until(() => false, 3);
+        Assert.False(party.PartyPlanFinished); // one strike of two
+        attack(king, "CombatSlash");
+        Assert.True(party.PartyPlanCompleted);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStickPress");
+        Play.Until(() => false, 3);
+        Assert.True(party.PartyPlanFinished);
+        Assert.Equal("CombatSlimeHuntComplete", Assert.Single(fired).PartyPlanKey);
+    }
 }

@@ -8,18 +8,22 @@ public static partial class Program
     static partial void CombatTables()
     {
         // Enemies: a slime (one life, 30 health), a guard slime that is born with a last-stand status (it survives a
-        // lethal blow once, at 1 health), and a slime mother that calls a slime into her party when she is born.
+        // lethal blow once, at 1 health), a slime mother that calls a slime into her party when she is born, and the slime
+        // king, a boss (100 health) whose plan gauge FigurePlanInfo times.
         Write("Combat", "FigureTemplate", new[]
         {
             combatEnemy(140001, "Slime", "Slime"),
             combatEnemy(140002, "Guard slime", "GuardSlime"),
             combatEnemy(140003, "Slime mother", "SlimeMother"),
+            combatBoss(140004, "Slime king", "SlimeKing"),
         });
+        Write("Combat", "FigurePlanInfo", new[] { new FigurePlanInfo { Id = "SlimeKing", PlanKey = "", ActiveFrame = 600 } });
         Write("Combat", "FigureAvatar", new[]
         {
             new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f },
             new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f },
             new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f },
+            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", Model = "Slime", ModelScale = 2f },
         });
         Write("Combat", "FigureReaction", new[]
         {
@@ -38,7 +42,8 @@ public static partial class Program
         // The guard slime's last stand keeps it from dying once; the mother's call summons a slime.
         Write("Combat", "ActionSkillTemplate", new[]
         {
-            combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f }),
+            combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
+                new SkillEventCode { Type = SkillEventType.AddPlanTask, Id = 7401 }),
             combatSlash("CombatFireSlash", new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 }),
             new ActionSkillTemplate
             {
@@ -59,6 +64,22 @@ public static partial class Program
             combatStatus("Invincible", StatusAttributeType.Invincible), combatStatus("DamageInvalid", StatusAttributeType.DamageInvalid),
             combatStatus("Burning"), combatStatus("CombatLastStand", StatusAttributeType.AvoidDeath),
         });
+        // The party plan against a boss: the code starts plan 1004; its one task is two hits of the player's slash during the
+        // plan (the count starts over with each plan).
+        Write("Combat", "PartyPlanInfo", new[] { new PartyPlanInfo { Id = 1004, PlanKey = "CombatSlimeHunt", Name = "Slime hunt", RequiredPlanTaskIds = { 7401 } } });
+        Write("Combat", "PlanTask", new[] { new PlanTask { Id = 7401, Title = "Strike twice", KeyCountDatabaseId = "CombatPlanStrike", RequiredCount = 2, MaxCompleteCount = 1 } });
+        Write("Combat", "KeyAmountDatabaseTemplate", new[] { new KeyAmountDatabaseTemplate { Key = "CombatPlanStrike", ResetCond = KeyAmountRecord.Types.ResetCond.OnPartyPlanStart } });
+        // Its buttons on the battle map (game actions take pad input only): Select starts the plan, the left stick press sets it off.
+        Write("Combat", "InputKeyBinding", new[]
+        {
+            new InputKeyBinding { Id = "CombatPlanKey", Path = "<Gamepad>/select", ActionType = "Button" },
+            new InputKeyBinding { Id = "CombatIgnitionKey", Path = "<Gamepad>/leftStickPress", ActionType = "Button" },
+        });
+        Write("Combat", "InputKeyMapping", new[]
+        {
+            new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "StartPartyPlan", BindingTypeId = "CombatPlanKey", CustomAction = "StartPartyPlan" },
+            new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "PartyPlanIgnition", BindingTypeId = "CombatIgnitionKey", CustomAction = "PartyPlanIgnition" },
+        });
         // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
         Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
         // Skills hit living figures only.
@@ -72,12 +93,27 @@ public static partial class Program
         Intelligence = 5, Wisdom = 5, WalkSpeed = 2f, TurnAroundDegree = 360f,
     };
 
-    static ActionSkillTemplate combatSlash(string id, SkillEventCode onHit) => new ActionSkillTemplate
+    static FigureTemplate combatBoss(int id, string name, string param)
     {
-        Id = id, Name = id, ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
-        PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack } },
-        OnHitSkillEvents = { onHit },
-    };
+        var boss = combatEnemy(id, name, param);
+        boss.DefaultFigureType |= FigureType.Boss;
+        boss.CustomParamId = param;
+        boss.Health = 100;
+        return boss;
+    }
+
+    /// <summary>An attack on the target: onHit is what the target takes, onHitOwner what follows for the attacker.</summary>
+    static ActionSkillTemplate combatSlash(string id, SkillEventCode onHit, SkillEventCode onHitOwner = null)
+    {
+        var skill = new ActionSkillTemplate
+        {
+            Id = id, Name = id, ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack } },
+            OnHitSkillEvents = { onHit },
+        };
+        if (onHitOwner != null) skill.OnHitPlaySkillEvents.Add(onHitOwner);
+        return skill;
+    }
 
     static StatusTemplate combatStatus(string id, params StatusAttributeType[] attributes)
     {

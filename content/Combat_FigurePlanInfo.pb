@@ -1,0 +1,2 @@
+
+	SlimeKingØ

@@ -1,0 +1,3 @@
+)
+CombatPlanKey<Gamepad>/selectButton5
+CombatIgnitionKey<Gamepad>/leftStickPressButton

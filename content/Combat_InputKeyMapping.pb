@@ -1,0 +1,3 @@
+?
+BattleStartPartyPlanBattle"CombatPlanKey:StartPartyPlanI
+BattlePartyPlanIgnitionBattle"CombatIgnitionKey:PartyPlanIgnition

@@ -1,0 +1,2 @@
+#ìCombatSlimeHunt
+Slime hunt é9

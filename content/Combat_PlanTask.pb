@@ -1,0 +1,1 @@
+'é9Strike twiceCombatPlanStrike (
