@@ -52,6 +52,16 @@ public static class GameScene
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): the prefab carries the figure's AI. It is
         // made inactive, as Zenject instantiates a prefab, so that GameBoard injects it before it wakes.
         RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => { var go = new GameObject("Slime"); go.SetActive(false); go.AddComponent<FigureAi>(); return go; });
+        // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
+        // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
+        RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
+        {
+            var banner = new GameObject("CombatBanner", typeof(RectTransform));
+            banner.SetActive(false);
+            banner.AddComponent<UIPlayable>().states.AddRange(new[] { "Open", "Close" }.Select(n => new UIPlayables.UIPlayableState { name = n, length = 0.25f }));
+            banner.AddComponent<SingleCutinMoment>().MessageText = Child(banner, "Message", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            return banner;
+        });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 

@@ -170,4 +170,17 @@ public class CombatTests
         Assert.True(party.PartyPlanFinished);
         Assert.Equal("CombatSlimeHuntComplete", Assert.Single(fired).PartyPlanKey);
     }
+
+    // E5: the player's rally (a Cutin skill event) has the game master show the cut-in "AdventurerCombatRally"; the resident
+    // CutinEventView builds its banner with the message, and releases it when it has played.
+    [Fact]
+    public void RallyShowsItsCutinBanner()
+    {
+        Play.Home();
+        var cutins = Object.FindObjectOfType<CutinEventView>().transform;
+        viewModel(GameMaster.ReadField.Player).Action("CombatRally");
+        Assert.True(Play.Until(() => cutins.Find("AdventurerCombatRally") is Transform b && b.gameObject.activeSelf, 60));
+        Assert.Equal("Rally!", cutins.Find("AdventurerCombatRally").GetComponent<SingleCutinMoment>().MessageText.text);
+        Assert.True(Play.Until(() => !cutins.Find("AdventurerCombatRally"), 120));
+    }
 }

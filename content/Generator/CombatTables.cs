@@ -39,7 +39,7 @@ public static partial class Program
         });
 
         // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
-        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime.
+        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in.
         Write("Combat", "ActionSkillTemplate", new[]
         {
             combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
@@ -55,7 +55,10 @@ public static partial class Program
                 Id = "CombatCallSlime", Name = "Call slime", ActionFrame = 1,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Summon, Id = 140001, Attr = SkillEventAttribute.FromParty } },
             },
+            new ActionSkillTemplate { Id = "CombatRally", Name = "Rally", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Cutin, Key = "CombatRally" } } },
         });
+        // The player's rally shows a cut-in banner: "<avatar key><key>", here the player's "AdventurerCombatRally".
+        Write("Combat", "CutinEvent", new[] { new CutinEvent { Id = "AdventurerCombatRally", Category = CutinEvent.Types.Category.Info, CutinKey = "CombatBanner", MessageText = "Rally!", WaitFrame = 30 } });
         // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, and the last stand.
         Write("Combat", "StatusTemplate", new[]
         {

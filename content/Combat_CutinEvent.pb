@@ -1,0 +1,2 @@
+1
+AdventurerCombatRallyCombatBanner"Rally!(
