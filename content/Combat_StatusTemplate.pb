@@ -10,4 +10,6 @@ Invincible
 Invincible( 
 DamageInvalidDamageInvalid(
 BurningBurning$
-CombatLastStandCombatLastStand(
+CombatLastStandCombatLastStand(
+CollaboOwnerCollaboOwner0"
+CollaboPartnerCollaboPartner0

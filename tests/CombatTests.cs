@@ -183,4 +183,27 @@ public class CombatTests
         Assert.Equal("Rally!", cutins.Find("AdventurerCombatRally").GetComponent<SingleCutinMoment>().MessageText.text);
         Assert.True(Play.Until(() => !cutins.Find("AdventurerCombatRally"), 120));
     }
+
+    // E4: the player's grab hits a slime and starts a carry (CollaboInfo "CombatCarry"): a session with the player as
+    // owner and the slime as partner, both marked; the throw ends it, clears the marks, and the slime takes the fall.
+    [Fact]
+    public void GrabCarriesASlimeUntilTheThrow()
+    {
+        Play.Home();
+        var player = GameMaster.ReadField.Player;
+        var slime = summon(140001);
+        attack(slime, "CombatGrab");
+        Assert.True(GameMaster.ReadField.TryGetCollaboSession(slime.Id, out var session));
+        Assert.True(session.Active);
+        Assert.Equal((player.Id, slime.Id), (session.FigureInfo.OwnerId, session.FigureInfo.PartnerId));
+        Assert.True(player.Status.HasStatusActive("CollaboOwner"));
+        Assert.True(slime.Status.HasStatusActive("CollaboPartner"));
+
+        viewModel(player).Action("CombatThrow");
+        Play.Until(() => false, 40);
+        Assert.False(session.Active);
+        Assert.False(player.Status.HasStatusActive("CollaboOwner"));
+        Assert.False(slime.Status.HasStatusActive("CollaboPartner"));
+        Assert.Equal(20, slime.HealthGauge.Value);
+    }
 }

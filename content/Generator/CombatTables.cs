@@ -39,7 +39,8 @@ public static partial class Program
         });
 
         // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
-        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in.
+        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in;
+        // the grab starts a carry (CollaboInfo below) that the throw ends.
         Write("Combat", "ActionSkillTemplate", new[]
         {
             combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
@@ -56,16 +57,24 @@ public static partial class Program
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Summon, Id = 140001, Attr = SkillEventAttribute.FromParty } },
             },
             new ActionSkillTemplate { Id = "CombatRally", Name = "Rally", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Cutin, Key = "CombatRally" } } },
+            combatSlash("CombatGrab", new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }, new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }),
+            new ActionSkillTemplate { Id = "CombatCarryHold", Name = "Carry", ActionFrame = 10 },
+            new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } } },
+            new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
         });
+        // The carry: the grabbed figure is the partner of the grabbing one until the throw ends it, and takes 10 from the fall.
+        Write("Combat", "CollaboInfo", new[] { new CollaboInfo { CollaboKey = "CombatCarry", PartName = "CarryFormation", OwnerStartActionSkillId = "CombatCarryHold", PartnerEndActionSkillId = "CombatThrown" } });
         // The player's rally shows a cut-in banner: "<avatar key><key>", here the player's "AdventurerCombatRally".
         Write("Combat", "CutinEvent", new[] { new CutinEvent { Id = "AdventurerCombatRally", Category = CutinEvent.Types.Category.Info, CutinKey = "CombatBanner", MessageText = "Rally!", WaitFrame = 30 } });
-        // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, and the last stand.
+        // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, the last stand, and the
+        // collabo roles (they last until the collabo ends).
         Write("Combat", "StatusTemplate", new[]
         {
             combatStatus("Death", StatusAttributeType.DenyAction, StatusAttributeType.DenyMove, StatusAttributeType.DenyInfight),
             combatStatus("Dying"), combatStatus("NoItemDrop"), combatStatus("LeaveFromWorldOnDeath"),
             combatStatus("Invincible", StatusAttributeType.Invincible), combatStatus("DamageInvalid", StatusAttributeType.DamageInvalid),
             combatStatus("Burning"), combatStatus("CombatLastStand", StatusAttributeType.AvoidDeath),
+            combatStatus("CollaboOwner"), combatStatus("CollaboPartner"),
         });
         // The party plan against a boss: the code starts plan 1004; its one task is two hits of the player's slash during the
         // plan (the count starts over with each plan).
@@ -121,6 +130,7 @@ public static partial class Program
     static StatusTemplate combatStatus(string id, params StatusAttributeType[] attributes)
     {
         var s = new StatusTemplate { Id = id, Name = id };
+        if (id.StartsWith("Collabo")) s.CancelCondition.Add(EventCondType.OnCollaboEnd);
         s.Attribute.AddRange(attributes);
         return s;
     }

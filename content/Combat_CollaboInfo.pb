@@ -1,0 +1,2 @@
+<
+CombatCarryCarryFormation2CombatCarryHoldJCombatThrown
