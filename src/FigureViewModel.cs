@@ -4197,7 +4197,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         var token = viewModelDisposeCts_.Token;
         FigureAll.OnBeHitByDirectAttack.Where(hasBeHit).Subscribe(BeHit).AddTo(token);
-        FigureAll.OnBeSkillHit.Where(res => Field.Instance.GetSkillContext(res.SkillContextId).OwnerFigureId == figure_.Id).Subscribe(doHitSkill).AddTo(token);
+        OnBeSkillHit.Subscribe(doHitSkill).AddTo(token);
         FigureAll.OnDamage.Where(hasDamage).Subscribe(doInflictDamage).AddTo(token);
         FigureAll.OnLoseLife.Where(hasLoseLife).Subscribe(onLoseLife).AddTo(token);
         FigureAll.OnDeath.Subscribe(onDeathOtherFigure).AddTo(token);
