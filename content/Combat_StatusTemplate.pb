@@ -1,5 +1,4 @@
-
-DeathDeath(((
+
 DyingDying
 
 NoItemDrop

@@ -2914,7 +2914,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (itemTemplateId == 0) return;
 
-        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId,1);
+        // num items are consumed (the retry fee, a debt, a price); the default 0 consumes one.
+        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId, System.Math.Max(num, 1));
         void consumeProgression()
         {
             if (figure_.IsPlayer)
@@ -3667,6 +3668,10 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public FigureViewModel(FigureModel figure)
     {
         figure_ = figure;
+        // The figure's part in a retry at the last camp (rest, then the player's revival) and in leaving the dungeon.
+        FigureAll.OnRest.Where(res => res.FigureIds.Contains(figure_.Id)).Subscribe(onRest);
+        GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnRetryLastCamp).Subscribe(onRetryLastCamp);
+        GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnDungeonEscape).Subscribe(onDungeonEscape);
         init();
     }
 

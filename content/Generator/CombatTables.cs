@@ -66,11 +66,10 @@ public static partial class Program
         Write("Combat", "CollaboInfo", new[] { new CollaboInfo { CollaboKey = "CombatCarry", PartName = "CarryFormation", OwnerStartActionSkillId = "CombatCarryHold", PartnerEndActionSkillId = "CombatThrown" } });
         // The player's rally shows a cut-in banner: "<avatar key><key>", here the player's "AdventurerCombatRally".
         Write("Combat", "CutinEvent", new[] { new CutinEvent { Id = "AdventurerCombatRally", Category = CutinEvent.Types.Category.Info, CutinKey = "CombatBanner", MessageText = "Rally!", WaitFrame = 30 } });
-        // The statuses the code sets by name on a hit, a near death and a death, the fire debuff, the last stand, and the
-        // collabo roles (they last until the collabo ends).
+        // The statuses the code sets by name on a hit and a near death (the flow's rows hold "Death"), the fire debuff, the
+        // last stand, and the collabo roles (they last until the collabo ends).
         Write("Combat", "StatusTemplate", new[]
         {
-            combatStatus("Death", StatusAttributeType.DenyAction, StatusAttributeType.DenyMove, StatusAttributeType.DenyInfight),
             combatStatus("Dying"), combatStatus("NoItemDrop"), combatStatus("LeaveFromWorldOnDeath"),
             combatStatus("Invincible", StatusAttributeType.Invincible), combatStatus("DamageInvalid", StatusAttributeType.DamageInvalid),
             combatStatus("Burning"), combatStatus("CombatLastStand", StatusAttributeType.AvoidDeath),
