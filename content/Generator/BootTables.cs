@@ -29,7 +29,11 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100 } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig
+        {
+            DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
+            DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
+        } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
@@ -44,6 +48,7 @@ public static partial class Program
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
                 new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+            TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
