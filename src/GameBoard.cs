@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Command;
 using Cysharp.Threading.Tasks;
@@ -10,9 +11,9 @@ using UnityEngine;
 /// <summary>
 /// The scene's view of the board (GameMaster.GameBoard). On CreateMapResponse it builds the floor: a
 /// dungeon stage through the scene's DungeonGenerator, or the map prefab of MapTemplate.Prefab through
-/// Toybox; then Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
+/// Toybox; then its global volume and light, Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
 /// before the game start exist. On CreateFigureResponse it creates the figure's model ("Figure/&lt;model&gt;")
-/// with a Figure on it.
+/// with a Figure on it and starts the model's command handlers.
 /// </summary>
 public class GameBoard : MonoBehaviour
 {
@@ -67,6 +68,12 @@ public class GameBoard : MonoBehaviour
             map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
         }
         Map = map;
+        // The floor's look: the stage's global volume and light, else the map template's.
+        var stage = model.CurrentStage;
+        await Quabetro.ShaderBase.Graphics.GlobalVolumeSetter.Instance.TryLoadGlobal(
+            string.IsNullOrEmpty(stage?.DefaultGlobalVolume) ? model.Template.DefaultGlobalVolume : stage.DefaultGlobalVolume, token);
+        await Quabetro.ShaderBase.Graphics.GlobalLightSetter.Instance.TryLoadGlobal(
+            string.IsNullOrEmpty(stage?.DefaultGlobalLight) ? model.Template.DefaultGlobalLight : stage.DefaultGlobalLight, token);
         await map.Init();
         var generator = map.GetComponentInParent<MapObjectGenerator>();
         if (!generator) generator = map.gameObject.AddComponent<MapObjectGenerator>();
@@ -77,6 +84,8 @@ public class GameBoard : MonoBehaviour
 
     async UniTaskVoid createFigure(CreateFigureResponse res, CancellationToken token)
     {
+        // The model loads as Addressables load: after the response has reached every view (the party HUD sees the player first).
+        await UniTask.Yield(token);
         var avatar = res.Template.Avatar;
         var model = await Toybox.Instance.CreateModel(string.IsNullOrEmpty(avatar.Model) ? avatar.AvatarKey : avatar.Model, token);
         // Built inactive so that the figure is constructed before its Awake/OnEnable, as Zenject injects.
@@ -84,8 +93,16 @@ public class GameBoard : MonoBehaviour
         model.transform.SetPositionAndRotation(res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()));
         if (!model.TryGetComponent(out Figure figure)) figure = model.AddComponent<Figure>();
         figure.Construct(res.FigureViewModel, this);
+        // The model's command handlers are injected with the figure too; once awake, each is initialised, then each
+        // subscribes (as FigureEquipment does for a weapon's), and the AI takes its spawn data.
+        var handlers = model.GetComponentsInChildren<FigureCommandResponseHandler>(true);
+        foreach (var handler in handlers) handler.Construct(figure, res.FigureViewModel, this);
         figures_[res.FigureId] = figure;
         model.SetActive(true);
+        await UniTask.WhenAll(handlers.Select(h => h.Init()));
+        foreach (var c in model.GetComponentsInChildren<ISubscribeComponent>(true)) c.SetupSubscribe();
+        if (model.TryGetComponent(out FigureAi ai))
+            ai.InitBlackBoard(res.BehaviorType, res.PatrolWayName, res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()), res.PatrolPoints, res.DefaultAnimation);
         GameMaster.GameBoard.CompletedFigureObjectCreation(res.FigureId);
         if (res.FigureData.IsPlayer) onCreatePlayer_.OnNext(figure);
     }

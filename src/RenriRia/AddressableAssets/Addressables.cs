@@ -17,9 +17,9 @@ namespace RenriRia.AddressableAssets
     ///   key's last segment, carrying the game's component class of that name if there is one (and the
     ///   component a caller asks for), whose null serialized references to GameObjects/components are filled
     ///   with blank child objects of those types (a GameObject field carries the game's component class that
-    ///   the field's name names, by the same rule as the key) and whose null serialized data (strings, lists, arrays,
+    ///   the field's name names, by the same rule as the key; a pool named <class>Pool holds a template carrying that class) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
-    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, else null.
+    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, a silent one-second AudioClip, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes; a
     /// palette's blank prefabs sit there too, not under the palette.
     /// Scenes are the ones the host registers with SceneManager.Register(key, build).
@@ -106,7 +106,8 @@ namespace RenriRia.AddressableAssets
             if (!assets_.TryGetValue(key + "\n" + t.FullName, out var asset))
             {
                 asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
-                    : t == typeof(TextAsset) ? new TextAsset() : null;
+                    : t == typeof(TextAsset) ? new TextAsset()
+                    : t == typeof(AudioClip) ? AudioClip.Create(lastSegment(key), 44100, 1, 44100, false) : null;
                 if (asset) asset.name = lastSegment(key);
                 assets_[key + "\n" + t.FullName] = asset;
             }
@@ -147,30 +148,30 @@ namespace RenriRia.AddressableAssets
             return go;
         }
 
+        /// <summary>
+        /// A new blank placeholder of the key (see the class summary), with a component of type need (if given) on its
+        /// root; a host factory may complete it with what the code needs of the asset.
+        /// </summary>
+        public static GameObject Blank(string key, Type need = null)
+        {
+            var go = new GameObject(lastSegment(key));
+            // Prefabs under Ui/ and Debug/ (debug panels) are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
+            if (key.StartsWith("Ui/") || key.StartsWith("Debug/")) go.AddComponent<RectTransform>();
+            go.transform.SetParent(holder(), false);
+            var named = classNamed(lastSegment(key));
+            if (named != null) fill(go.AddComponent(named), 0);
+            // Pages and modals play their open/close animations through a UIPlayable on their root (DoAnimation).
+            if (named != null && (typeof(Page).IsAssignableFrom(named) || typeof(Modal).IsAssignableFrom(named))) go.AddComponent<UIPlayable>();
+            return ensure(go, need);
+        }
+
         /// <summary>The prefab asset of the key, with a component of type need (if given) on its root.</summary>
         static GameObject prefab(string key, Type need)
         {
             if (!(assets_.TryGetValue(key, out var asset) && asset is GameObject go && go))
             {
-                if (!holder_)
-                {
-                    holder_ = new GameObject("Addressables");
-                    holder_.SetActive(false);
-                    Object.DontDestroyOnLoad(holder_);
-                }
-                if (factories_.TryGetValue(key, out var factory)) go = factory();
-                else
-                {
-                    go = new GameObject(lastSegment(key));
-                    // Prefabs under Ui/ and Debug/ (debug panels) are uGUI prefabs, rooted on a RectTransform; their blank children follow (value).
-                    if (key.StartsWith("Ui/") || key.StartsWith("Debug/")) go.AddComponent<RectTransform>();
-                    go.transform.SetParent(holder_.transform, false);
-                    var named = classNamed(lastSegment(key));
-                    if (named != null) fill(go.AddComponent(named), 0);
-                    // Pages and modals play their open/close animations through a UIPlayable on their root (DoAnimation).
-                    if (named != null && (typeof(Page).IsAssignableFrom(named) || typeof(Modal).IsAssignableFrom(named))) go.AddComponent<UIPlayable>();
-                }
-                go.transform.SetParent(holder_.transform, false);
+                go = factories_.TryGetValue(key, out var factory) ? factory() : Blank(key);
+                go.transform.SetParent(holder(), false);
                 assets_[key] = go;
             }
             ensure(go, need);
@@ -181,6 +182,17 @@ namespace RenriRia.AddressableAssets
             return go;
         }
 
+        static Transform holder()
+        {
+            if (!holder_)
+            {
+                holder_ = new GameObject("Addressables");
+                holder_.SetActive(false);
+                Object.DontDestroyOnLoad(holder_);
+            }
+            return holder_.transform;
+        }
+
         /// <summary>The game's component class with this name (first by full name), or null.</summary>
         static Type classNamed(string name)
         {
@@ -188,6 +200,12 @@ namespace RenriRia.AddressableAssets
                 .Where(v => !v.IsAbstract && !v.IsGenericType && typeof(Component).IsAssignableFrom(v))
                 .GroupBy(v => v.Name).ToDictionary(g => g.Key, g => g.OrderBy(v => v.FullName, StringComparer.Ordinal).First());
             return classes_.TryGetValue(name, out var t) ? t : null;
+        }
+
+        static Type pooled(string name)
+        {
+            var n = name.TrimEnd('_');
+            return n.Length > 4 && n.EndsWith("Pool") ? classNamed(char.ToUpperInvariant(n[0]) + n.Substring(1, n.Length - 5)) : null;
         }
 
         /// <summary>The type itself, or for an abstract one a concrete subclass: one that declares nothing of its own if any, else the first by name.</summary>
@@ -239,14 +257,19 @@ namespace RenriRia.AddressableAssets
                 var child = new GameObject(name);
                 if (parent is RectTransform) child.AddComponent<RectTransform>();
                 child.transform.SetParent(parent, false);
-                // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it.
-                if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named) fill(child.AddComponent(named), depth + 1);
+                // A GameObject field named like a game component class (e.g. Palette.FigureMarker) holds a prefab carrying it:
+                // an asset, not a part of the owner, so it sits under the inactive holder.
+                if (t == typeof(GameObject) && classNamed(name.TrimEnd('_')) is Type named)
+                {
+                    child.transform.SetParent(holder(), false);
+                    fill(child.AddComponent(named), depth + 1);
+                }
+                // A pool named after a game component class (e.g. PartyStatusView.figureFaceIconPool_) clones a template carrying it.
+                if (t == typeof(PoolBehaviour) && pooled(name) is Type item) fill(child.AddComponent(item), depth + 1);
                 if (t == typeof(GameObject)) return child;
-                // A pool is its own item template: a PoolBehaviour field named "<item>Pool" (e.g. rightMessagePool_) carries the item's class.
-                var item = name.TrimEnd('_');
-                if (c == typeof(PoolBehaviour) && item.Length > 4 && item.EndsWith("Pool") && classNamed(char.ToUpperInvariant(item[0]) + item[1..^4]) is Type pooled)
-                    fill(child.AddComponent(pooled), depth + 1);
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
+                // A uGUI Image is drawn over by a child image (its fill or mask, e.g. FigureFaceIcon.lifeImage_'s mask).
+                if (t == typeof(UnityEngine.UI.Image)) new GameObject(name + "Mask", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(child.transform, false);
                 fill(component, depth + 1);
                 return component;
             }

@@ -1,0 +1,136 @@
+// The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
+// summon, cut-in, collabo and short-event jobs read.
+using Game;
+using Master;
+
+public static partial class Program
+{
+    static partial void CombatTables()
+    {
+        // Enemies: a slime (one life, 30 health), a guard slime that is born with a last-stand status (it survives a
+        // lethal blow once, at 1 health), a slime mother that calls a slime into her party when she is born, and the slime
+        // king, a boss (100 health) whose plan gauge FigurePlanInfo times.
+        Write("Combat", "FigureTemplate", new[]
+        {
+            combatEnemy(140001, "Slime", "Slime"),
+            combatEnemy(140002, "Guard slime", "GuardSlime"),
+            combatEnemy(140003, "Slime mother", "SlimeMother"),
+            combatBoss(140004, "Slime king", "SlimeKing"),
+        });
+        Write("Combat", "FigurePlanInfo", new[] { new FigurePlanInfo { Id = "SlimeKing", PlanKey = "", ActiveFrame = 600 } });
+        Write("Combat", "FigureAvatar", new[]
+        {
+            new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f },
+            new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f },
+            new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f },
+            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", Model = "Slime", ModelScale = 2f },
+        });
+        Write("Combat", "FigureReaction", new[]
+        {
+            new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" },
+            new FigureReaction { Id = "SlimeMother", ReactionKey = "Born", ActionSkillId = "CombatCallSlime" },
+        });
+        // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
+        // param ids (the boot's player and party, who alert others when they enter a fight).
+        Write("Combat", "FigureSearchInfo", new[]
+        {
+            new FigureSearchInfo { Id = "Default", NormalSearchRange = 8f, NormalSearchAngle = 120f, InfightSearchRange = 12f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
+            new FigureSearchInfo { Id = "Slime", NormalSearchRange = 6f, NormalSearchAngle = 120f, InfightSearchRange = 10f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
+        });
+
+        // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
+        // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in;
+        // the grab starts a carry (CollaboInfo below) that the throw ends.
+        Write("Combat", "ActionSkillTemplate", new[]
+        {
+            combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
+                new SkillEventCode { Type = SkillEventType.AddPlanTask, Id = 7401 }),
+            combatSlash("CombatFireSlash", new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 }),
+            new ActionSkillTemplate
+            {
+                Id = "CombatLastStand", Name = "Last stand", ActionFrame = 1,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "CombatLastStand" } } },
+            },
+            new ActionSkillTemplate
+            {
+                Id = "CombatCallSlime", Name = "Call slime", ActionFrame = 1,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Summon, Id = 140001, Attr = SkillEventAttribute.FromParty } },
+            },
+            new ActionSkillTemplate { Id = "CombatRally", Name = "Rally", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Cutin, Key = "CombatRally" } } },
+            combatSlash("CombatGrab", new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }, new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }),
+            new ActionSkillTemplate { Id = "CombatCarryHold", Name = "Carry", ActionFrame = 10 },
+            new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } } },
+            new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
+        });
+        // The carry: the grabbed figure is the partner of the grabbing one until the throw ends it, and takes 10 from the fall.
+        Write("Combat", "CollaboInfo", new[] { new CollaboInfo { CollaboKey = "CombatCarry", PartName = "CarryFormation", OwnerStartActionSkillId = "CombatCarryHold", PartnerEndActionSkillId = "CombatThrown" } });
+        // The player's rally shows a cut-in banner: "<avatar key><key>", here the player's "AdventurerCombatRally".
+        Write("Combat", "CutinEvent", new[] { new CutinEvent { Id = "AdventurerCombatRally", Category = CutinEvent.Types.Category.Info, CutinKey = "CombatBanner", MessageText = "Rally!", WaitFrame = 30 } });
+        // The statuses the code sets by name on a hit and a near death (the flow's rows hold "Death"), the fire debuff, the
+        // last stand, and the collabo roles (they last until the collabo ends).
+        Write("Combat", "StatusTemplate", new[]
+        {
+            combatStatus("Dying"), combatStatus("NoItemDrop"), combatStatus("LeaveFromWorldOnDeath"),
+            combatStatus("Invincible", StatusAttributeType.Invincible), combatStatus("DamageInvalid", StatusAttributeType.DamageInvalid),
+            combatStatus("Burning"), combatStatus("CombatLastStand", StatusAttributeType.AvoidDeath),
+            combatStatus("CollaboOwner"), combatStatus("CollaboPartner"),
+        });
+        // The party plan against a boss: the code starts plan 1004; its one task is two hits of the player's slash during the
+        // plan (the count starts over with each plan).
+        Write("Combat", "PartyPlanInfo", new[] { new PartyPlanInfo { Id = 1004, PlanKey = "CombatSlimeHunt", Name = "Slime hunt", RequiredPlanTaskIds = { 7401 } } });
+        Write("Combat", "PlanTask", new[] { new PlanTask { Id = 7401, Title = "Strike twice", KeyCountDatabaseId = "CombatPlanStrike", RequiredCount = 2, MaxCompleteCount = 1 } });
+        Write("Combat", "KeyAmountDatabaseTemplate", new[] { new KeyAmountDatabaseTemplate { Key = "CombatPlanStrike", ResetCond = KeyAmountRecord.Types.ResetCond.OnPartyPlanStart } });
+        // Its buttons on the battle map (game actions take pad input only): Select starts the plan, the left stick press sets it off.
+        Write("Combat", "InputKeyBinding", new[]
+        {
+            new InputKeyBinding { Id = "CombatPlanKey", Path = "<Gamepad>/select", ActionType = "Button" },
+            new InputKeyBinding { Id = "CombatIgnitionKey", Path = "<Gamepad>/leftStickPress", ActionType = "Button" },
+        });
+        Write("Combat", "InputKeyMapping", new[]
+        {
+            new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "StartPartyPlan", BindingTypeId = "CombatPlanKey", CustomAction = "StartPartyPlan" },
+            new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "PartyPlanIgnition", BindingTypeId = "CombatIgnitionKey", CustomAction = "PartyPlanIgnition" },
+        });
+        // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
+        Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
+        // Skills hit living figures only.
+        Write("Combat", "ScopePattern", new[] { new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } } });
+    }
+
+    static FigureTemplate combatEnemy(int id, string name, string param) => new FigureTemplate
+    {
+        Id = id, Name = name, AvatarId = id, DefaultFigureType = FigureType.Monster, RegionType = FigureRegionType.MonsterRegion,
+        BaseParamId = param, AiTreeId = "Slime", Life = 1, Health = 30, Vigour = 5, Endurance = 5, Strength = 5, Dexterity = 5, Agility = 5,
+        Intelligence = 5, Wisdom = 5, WalkSpeed = 2f, TurnAroundDegree = 360f,
+    };
+
+    static FigureTemplate combatBoss(int id, string name, string param)
+    {
+        var boss = combatEnemy(id, name, param);
+        boss.DefaultFigureType |= FigureType.Boss;
+        boss.CustomParamId = param;
+        boss.Health = 100;
+        return boss;
+    }
+
+    /// <summary>An attack on the target: onHit is what the target takes, onHitOwner what follows for the attacker.</summary>
+    static ActionSkillTemplate combatSlash(string id, SkillEventCode onHit, SkillEventCode onHitOwner = null)
+    {
+        var skill = new ActionSkillTemplate
+        {
+            Id = id, Name = id, ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack } },
+            OnHitSkillEvents = { onHit },
+        };
+        if (onHitOwner != null) skill.OnHitPlaySkillEvents.Add(onHitOwner);
+        return skill;
+    }
+
+    static StatusTemplate combatStatus(string id, params StatusAttributeType[] attributes)
+    {
+        var s = new StatusTemplate { Id = id, Name = id };
+        if (id.StartsWith("Collabo")) s.CancelCondition.Add(EventCondType.OnCollaboEnd);
+        s.Attribute.AddRange(attributes);
+        return s;
+    }
+}
