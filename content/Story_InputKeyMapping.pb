@@ -1,2 +1,2 @@
-7
-BattleOpenMapPageBattle"StorySelect:OpenMapPage
+0
+BattleOpenMapPageBattle"East:OpenMapPage

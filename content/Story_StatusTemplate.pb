@@ -1,2 +1,4 @@
 
-CanTalkCan talk
+CanTalkCan talk1
+DebugStatus022[デバッグ]攻撃しない(.
+DebugStatus023[デバッグ]戦闘不可(

@@ -1,6 +1,4 @@
-5
+-
 s7601
-Provisions :
-
-Adventurer
-Adventurer°ç
+Provisions :
+KnightKnight¢ç

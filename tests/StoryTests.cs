@@ -175,7 +175,7 @@ public class StoryTests
     }
 
     // Q1: the function keys of this development build: F1 makes the party invincible, F3 fills every ingredient,
-    // F4 switches the other figures' fighting off and on, F5 reloads the data, the debug menu and Utage (whose new
+    // F4 switches fighting off and on (party members stop attacking), F5 reloads the data, the debug menu and Utage (whose new
     // engine plays the sheets again), F9 goes to the next floor (none after the home map: back home, saved).
     [Fact]
     public void FunctionKeysRunTheirDebugActions()
@@ -183,16 +183,19 @@ public class StoryTests
         Play.Home();
         var player = GameMaster.ReadField.Player;
         Key(KeyCode.F1);
-        Assert.True(player.Status.HasStatusEffectActive(Game.StatusAttributeType.Invincible));
+        Assert.All(player.Party.Members, m => Assert.True(m.Status.HasStatusEffectActive(Game.StatusAttributeType.Invincible)));
 
         Key(KeyCode.F3);
         foreach (var item in Game.G.Items.Where(i => i.IsIngredient))
             Assert.Equal(item.MaxCount, player.Inventory.ItemBox.Items.Where(v => v.TemplateId == item.Id).Sum(v => v.Count));
 
+        var member = player.Party.Members.First(m => !m.IsPlayer);
         Key(KeyCode.F4);
         Assert.Contains("戦闘不可状態に変更", Screen);
+        Assert.True(member.Status.HasStatusActive("DebugStatus022"));
         Key(KeyCode.F4);
         Assert.Contains("戦闘可能状態に変更", Screen);
+        Assert.False(member.Status.HasStatusActive("DebugStatus022"));
 
         var engine = Utage;
         Key(KeyCode.F5);
@@ -370,22 +373,23 @@ public class StoryTests
     public void EventTriggerGivesAPartyFigureItsScenario()
     {
         Play.Home();
-        var player = GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
-        Assert.False(GameMaster.ReadField.Player.Status.CanTalk);
+        var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight");
+        Assert.False(knight.Status.CanTalk);
         var trigger = new GameObject("Event: SetScenario", typeof(Quabetro.Dungeon.EventTrigger)).GetComponent<Quabetro.Dungeon.EventTrigger>();
-        trigger.EventName = "SetScenario,Adventurer,s01_barkeeper";
-        trigger.InvokeEvent(trigger.EventName, player);
+        trigger.EventName = "SetScenario,Knight,s01_barkeeper";
+        trigger.InvokeEvent(trigger.EventName, GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
         EngineLoop.RunFrames(3);
 
-        Assert.NotNull(((Component)player).GetComponent<FigureScenarioActor>());
-        Assert.True(GameMaster.ActorAll.TryGetActor("Adventurer", out var actor));
+        Assert.NotNull(((Component)GameManager.GameBoard.GetFigure(knight.Id)).GetComponent<FigureScenarioActor>());
+        Assert.Null(((Component)GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id)).GetComponent<FigureScenarioActor>());
+        Assert.True(GameMaster.ActorAll.TryGetActor("Knight", out var actor));
         Assert.Equal("s01_barkeeper", actor.Info.OverwriteScenario);
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(actor.Info));
-        Assert.True(GameMaster.ReadField.Player.Status.CanTalk);
+        Assert.True(knight.Status.CanTalk);
         Object.Destroy(trigger.gameObject);
     }
 
-    // J2: on a dungeon floor the select button opens the map page, titled with the floor, through the map camera with
+    // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with
     // the game paused; cancel closes it and the game camera and play come back.
     [Fact]
     public void MapPageShowsTheFloorThroughTheMapCamera()
@@ -397,7 +401,7 @@ public class StoryTests
         var cameras = GameManager.CameraHandler;
         Assert.False(cameras.UiMapCamera.gameObject.activeSelf);
 
-        Press("<Gamepad>/select");
+        Press("<Gamepad>/buttonEast");
         Assert.Equal("MapPage", Page);
         Assert.Contains(GameMaster.ReadField.Map.FloorName.Split('\n')[0], Screen);
         Assert.True(cameras.UiMapCamera.gameObject.activeSelf);
@@ -414,7 +418,7 @@ public class StoryTests
     }
 
     // P1: a story hears the game's events only while one of its actors is on stage, and only the events its current
-    // node waits for: the potion the cook gives moves s7601 on once the adventurer holds a scenario, not before;
+    // node waits for: the potion the cook gives moves s7601 on once the knight holds a scenario, not before;
     // at the next node another potion changes nothing.
     [Fact]
     public void StoryEventsMoveOnlyStoriesOnStage()
@@ -435,7 +439,7 @@ public class StoryTests
         Assert.Equal("s7601_001", node());
 
         var trigger = new GameObject("Event: SetScenario", typeof(Quabetro.Dungeon.EventTrigger)).GetComponent<Quabetro.Dungeon.EventTrigger>();
-        trigger.InvokeEvent("SetScenario,Adventurer,s01_cook", GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
+        trigger.InvokeEvent("SetScenario,Knight,s01_cook", GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
         EngineLoop.RunFrames(3);
         Assert.Contains(GameMaster.ActorAll.InProgressStoryInfos, s => s.Id == "s7601");
         cookGivesAPotion();

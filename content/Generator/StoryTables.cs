@@ -1,5 +1,5 @@
 // The story group's master data: story s01's scenario (its sheet is content/scenario/Story.tsv) and next node,
-// casual talk, the debug menu, party notifications, an emoticon and the map page's input.
+// casual talk, the debug menu, party notifications, statuses, an emoticon and the map page's input.
 using System.Linq;
 using Game;
 using Master;
@@ -10,12 +10,12 @@ public static partial class Program
     {
         // s01 (BootTables) goes on when the barkeeper's talk ends on "A" (asked about the dungeon): node s01_002.
         // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit); a node id its story likewise.
-        // Story s7601 (a common story from the new game on) hears of the game while its actor, the adventurer, is on stage
-        // (given a scenario): getting a potion moves it on; at its second node it waits for meat.
+        // Story s7601 (a common story from the new game on) hears of the game while its actor, the knight of the party, is
+        // on stage (given a scenario): getting a potion moves it on; at its second node it waits for meat.
         Write("Story", "StoryInfo", new[]
         {
             new StoryInfo { Id = "s7601", Title = "Provisions", Type = StoryInfo.Types.Type.Common, DefaultStart = true,
-                ActorInfos = { new ActorInfo { ActorKey = "Adventurer", Name = "Adventurer", FigureTemplateId = 100001 } } },
+                ActorInfos = { new ActorInfo { ActorKey = "Knight", Name = "Knight", FigureTemplateId = 100002 } } },
         });
         NarrativeEvent onGetItem(int item, string next) => new NarrativeEvent { Type = NarrativeEvent.Types.Type.OnGetItem, Param = { Id = item },
             Cmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = next } } };
@@ -61,11 +61,16 @@ public static partial class Program
         // The angry balloon a scenario actor shows when the party hits it (FigureScenarioActor).
         Write("Story", "Emoticon", new[] { new Emoticon { Id = "Common02", Name = "Angry", Image = "Image/Angry" } });
 
-        // A figure given a scenario (FigureAll.SetScenario) can be talked to while it has this status.
-        Write("Story", "StatusTemplate", new[] { new StatusTemplate { Id = "CanTalk", Name = "Can talk" } });
+        // A figure given a scenario (FigureAll.SetScenario) can be talked to while it has CanTalk; F4 keeps the party
+        // members from attacking (022) and everyone else out of fights (023).
+        Write("Story", "StatusTemplate", new[]
+        {
+            new StatusTemplate { Id = "CanTalk", Name = "Can talk" },
+            new StatusTemplate { Id = "DebugStatus022", Name = "[デバッグ]攻撃しない", Attribute = { StatusAttributeType.DenyInfight } },
+            new StatusTemplate { Id = "DebugStatus023", Name = "[デバッグ]戦闘不可", Attribute = { StatusAttributeType.DenyInfight } },
+        });
 
-        // The map page opens with the pad's select button in battle.
-        Write("Story", "InputKeyBinding", new[] { new InputKeyBinding { Id = "StorySelect", Path = "<Gamepad>/select", ActionType = "Button" } });
-        Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "StorySelect", CustomAction = "OpenMapPage" } });
+        // The map page opens with the pad's east button in battle (the boot's binding; the page closes on it too).
+        Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "East", CustomAction = "OpenMapPage" } });
     }
 }

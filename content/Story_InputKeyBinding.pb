@@ -1,2 +1,0 @@
-'
-StorySelect<Gamepad>/selectButton
