@@ -1,4 +1,5 @@
--
+I
 s7601
 Provisions :
-KnightKnight¢ç
+KnightKnight¢ç:
+	Barkeeper	Barkeeper’ç

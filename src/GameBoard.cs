@@ -13,7 +13,7 @@ using UnityEngine;
 /// dungeon stage through the scene's DungeonGenerator, or the map prefab of MapTemplate.Prefab through
 /// Toybox; then its global volume and light, Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
 /// before the game start exist. On CreateFigureResponse it creates the figure's model ("Figure/&lt;model&gt;")
-/// with a Figure on it and starts the model's command handlers.
+/// with a Figure on it and starts the model's command handlers (an actor's figure gets its FigureScenarioActor).
 /// </summary>
 public class GameBoard : MonoBehaviour
 {
@@ -103,6 +103,14 @@ public class GameBoard : MonoBehaviour
         foreach (var c in model.GetComponentsInChildren<ISubscribeComponent>(true)) c.SetupSubscribe();
         if (model.TryGetComponent(out FigureAi ai))
             ai.InitBlackBoard(res.BehaviorType, res.PatrolWayName, res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()), res.PatrolPoints, res.DefaultAnimation);
+        // A figure created as an actor (a situation's role, a scenario's CreateActor) plays its part as that actor.
+        if (!string.IsNullOrEmpty(res.ActorKey))
+        {
+            var actor = model.AddComponent<FigureScenarioActor>();
+            actor.Construct(figure, res.FigureViewModel, this);
+            await actor.Init();
+            actor.SetActorInfo(res.ActorKey);
+        }
         GameMaster.GameBoard.CompletedFigureObjectCreation(res.FigureId);
         if (res.FigureData.IsPlayer) onCreatePlayer_.OnNext(figure);
     }

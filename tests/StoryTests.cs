@@ -368,9 +368,9 @@ public class StoryTests
     // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
     // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
     // scenario actor registered under its parameter with that scenario, and can be talked to. No shipped map holds
-    // such a trigger, so the test places one as a map would.
+    // such a trigger, so the test places one as a map would. A figure created as an actor becomes that actor.
     [Fact]
-    public void EventTriggerGivesAPartyFigureItsScenario()
+    public void FiguresBecomeScenarioActors()
     {
         Play.Home();
         var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight");
@@ -387,6 +387,19 @@ public class StoryTests
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(actor.Info));
         Assert.True(knight.Status.CanTalk);
         Object.Destroy(trigger.gameObject);
+
+        // A scenario's CreateActor brings the barkeeper, an actor of story s7601: the figure appears as that actor, and
+        // its talk is the one its story's current node gives it.
+        PlayScenarioFromDebugMenu("s7601_barkeeper");
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.True(Play.Until(() => GameMaster.ActorAll.ActorInfos.Any(a => a.ActorKey == "Barkeeper")));
+        Assert.Contains(GameMaster.ReadField.Figures, f => f.TemplateId == 100053);
+        Assert.True(GameMaster.ActorAll.TryGetActor("Barkeeper", out var barkeeper));
+        Assert.Equal(100053, GameMaster.ReadField.GetFigure(barkeeper.Transform.gameObject.GetFigureId()).TemplateId);
+        Assert.Equal("s7601", barkeeper.Info.StoryInfo.Id);
+        Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(barkeeper.Info));
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
     }
 
     // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with

@@ -10,19 +10,22 @@ public static partial class Program
     {
         // s01 (BootTables) goes on when the barkeeper's talk ends on "A" (asked about the dungeon): node s01_002.
         // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit); a node id its story likewise.
-        // Story s7601 (a common story from the new game on) hears of the game while its actor, the knight of the party, is
-        // on stage (given a scenario): getting a potion moves it on; at its second node it waits for meat.
+        // Story s7601 (a common story from the new game on) hears of the game while one of its actors is on stage: the
+        // knight of the party (given a scenario) or the barkeeper (created by its scenario); getting a potion moves it on,
+        // at its second node it waits for meat. At its first node the barkeeper talks of the dungeon.
         Write("Story", "StoryInfo", new[]
         {
             new StoryInfo { Id = "s7601", Title = "Provisions", Type = StoryInfo.Types.Type.Common, DefaultStart = true,
-                ActorInfos = { new ActorInfo { ActorKey = "Knight", Name = "Knight", FigureTemplateId = 100002 } } },
+                ActorInfos = { new ActorInfo { ActorKey = "Knight", Name = "Knight", FigureTemplateId = 100002 },
+                    new ActorInfo { ActorKey = "Barkeeper", Name = "Barkeeper", FigureTemplateId = 100053 } } },
         });
         NarrativeEvent onGetItem(int item, string next) => new NarrativeEvent { Type = NarrativeEvent.Types.Type.OnGetItem, Param = { Id = item },
             Cmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = next } } };
         Write("Story", "StoryNodeInfo", new[]
         {
             new StoryNodeInfo { Id = "s01_002", Title = "Heard of the dungeon" },
-            new StoryNodeInfo { Id = "s7601_001", Title = "Find a potion", NarrativeEvents = { onGetItem(1003, "s7601_002") } },
+            new StoryNodeInfo { Id = "s7601_001", Title = "Find a potion", NarrativeEvents = { onGetItem(1003, "s7601_002") },
+                SituationActors = { new SituationActors { Actors = { new SituationActors.Types.Actor { ActorKey = "Barkeeper", ScLabel = "s01_barkeeper" } } } } },
             new StoryNodeInfo { Id = "s7601_002", Title = "Find meat", NarrativeEvents = { onGetItem(3001, "s7601_003") } },
             new StoryNodeInfo { Id = "s7601_003", Title = "Provided" },
         });
@@ -35,6 +38,7 @@ public static partial class Program
                 ResultBCmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.GameProgInc, Key = "LeftTheBarkeeper" } },
             },
             new ScenarioInfo { Id = "s01_cook" }, // the cook hands over a potion
+            new ScenarioInfo { Id = "s7601_barkeeper" }, // the barkeeper steps in front of the party (CreateActor)
         });
 
         // Casual talk: two lines, the second a second later.
