@@ -115,6 +115,8 @@ public class FigureScenarioActor : FigureCommandResponseHandler, IActGimmick, IA
 
     async UniTask IActGimmick.ActGimmick(IReadOnlyFigure figure)
     {
+        // Talking plays the actor's scenario, its narrative commands handled here (execNarrativeCommand).
+        await GameManager.Ui.ScenarioPlayer.Play(Home.Narrative.Story.FindScenarioByActorInfo(actorInfo_), execNarrativeCommand, ReceiveScenarioPosition);
         await UniTask.WaitWhile(() => GameManager.Ui.ScenarioPlayer.IsPlaying, PlayerLoopTiming.LastUpdate, destroyCancellationToken);
     }
 

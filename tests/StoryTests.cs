@@ -368,7 +368,8 @@ public class StoryTests
     // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
     // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
     // scenario actor registered under its parameter with that scenario, and can be talked to. No shipped map holds
-    // such a trigger, so the test places one as a map would. A figure created as an actor becomes that actor.
+    // such a trigger, so the test places one as a map would. A figure created as an actor becomes that actor, and
+    // talking to it plays its scenario.
     [Fact]
     public void FiguresBecomeScenarioActors()
     {
@@ -400,6 +401,17 @@ public class StoryTests
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(barkeeper.Info));
         Press("<Gamepad>/buttonSouth", 10);
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+
+        // Talking to him (the act the player's interaction makes) plays that scenario; its result goes through the
+        // actor's narrative handler: asking about the dungeon moves s01 on.
+        var talk = ((IActGimmick)barkeeper).ActGimmick(GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
+        EngineLoop.RunFrames(3);
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.True(Play.Until(() => talk.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending));
+        Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
     }
 
     // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with
