@@ -61,7 +61,7 @@ public static partial class Program
         Write("Boot", "ItemTemplate", new[]
         {
             new ItemTemplate { Id = 0, Name = "None" }, // ItemBox's empty entry
-            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1 },
+            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
@@ -73,7 +73,7 @@ public static partial class Program
         }.Concat(bare.Select(b => new ItemTemplate { Id = b.Id, Name = b.Name, ItemType = b.Item, DefaultMaxCount = 1 })));
         Write("Boot", "EquipmentParam", new[]
         {
-            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10 },
+            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10, CombatActionIds = { "Control_Sword" } },
             new EquipmentParam { Id = 8006, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 5 },
         }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot })));
 

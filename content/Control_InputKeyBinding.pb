@@ -1,0 +1,18 @@
+$
+West<Gamepad>/buttonWestButton&
+North<Gamepad>/buttonNorthButton.
+LeftShoulder<Gamepad>/leftShoulderButton0
+RightShoulder<Gamepad>/rightShoulderButton,
+LeftTrigger<Gamepad>/leftTriggerButton3
+RightTrigger<Gamepad>/rightTriggerButton%š™™>"
+Select<Gamepad>/selectButton)
+
+RightStick<Gamepad>/rightStickValue2
+LeftStickPress<Gamepad>/leftStickPressButton4
+RightStickPress<Gamepad>/rightStickPressButton!
+Space<Keyboard>/spaceButton)
+	LeftShift<Keyboard>/leftShiftButton
+KeyE<Keyboard>/eButton
+KeyQ<Keyboard>/qButton
+KeyF<Keyboard>/fButton
+Tab<Keyboard>/tabButton

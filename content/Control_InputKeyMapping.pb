@@ -1,0 +1,27 @@
+,
+BattleDashBattle"LeftStickPress:Dash*
+BattleDashKeyBattle"	LeftShift:Dash4
+BattleRollBattle"RightTrigger:DashAndRolling0
+BattleRollKeyBattle"Space:DashAndRolling,
+BattleAttackBattle"West2WeaponAction1
+BattleSkillBattle"North2CommonSkillAction3
+BattleSkillKeyBattle"KeyE2CommonSkillAction0
+BattleUseItemBattle"DpadDown2UseItemSlot/
+Battle
+UseItemKeyBattle"KeyQ2UseItemSlot3
+BattleNextItemBattle"	DpadRight:NextItemSlot2
+BattlePrevItemBattle"DpadLeft:PrevItemSlot2
+Battle	NextSkillBattle"DpadUp:NextSkillSlot7
+BattleTargetBattle"RightStickPress:ToggleTarget.
+Battle	TargetKeyBattle"Tab:ToggleTarget6
+BattleSwitchTargetBattle"
+RightStick:
+RightStick)
+BattleInteractBattle"South:Decide+
+BattleInteractKeyBattle"KeyF:Decide/
+BattlePauseBattle"Select:GamePauseStartY
+BattlePartyActionBattle"LeftShoulder*	Party:!SwitchSpecialActionKeybindByPartyC
+BattleSelectMemberParty"
+RightStick:SelectPartySpecialAction=
+BattleUseMemberSkillParty"South:UsePartySpecialAction4
+	GamePauseResume	GamePause"Select:GamePauseEnd

@@ -1,0 +1,1 @@
+,…9	Fire bolt jHurls a bolt of fire.#†9Ward jGuards the party.

@@ -1,0 +1,86 @@
+// The master data of the control jobs: the rest of the pad's bindings and the battle map's actions (run, roll, attack,
+// skill, targeting, item and skill slots, party actions, pause, interact), with the rows those actions read.
+using System.Linq;
+using Game;
+using Master;
+
+public static partial class Program
+{
+    static partial void ControlTables()
+    {
+        // The pad's other controls (the boot holds the stick, face buttons south/east, start, the d-pad and a few keys).
+        // The right trigger is a hold (0.3 s): a tap rolls, a hold runs (DashAndRolling).
+        var paths = new (string Id, string Path, string Type, float Hold)[]
+        {
+            ("West", "<Gamepad>/buttonWest", "Button", 0), ("North", "<Gamepad>/buttonNorth", "Button", 0),
+            ("LeftShoulder", "<Gamepad>/leftShoulder", "Button", 0), ("RightShoulder", "<Gamepad>/rightShoulder", "Button", 0),
+            ("LeftTrigger", "<Gamepad>/leftTrigger", "Button", 0), ("RightTrigger", "<Gamepad>/rightTrigger", "Button", 0.3f),
+            ("Select", "<Gamepad>/select", "Button", 0), ("RightStick", "<Gamepad>/rightStick", "Value", 0),
+            ("LeftStickPress", "<Gamepad>/leftStickPress", "Button", 0), ("RightStickPress", "<Gamepad>/rightStickPress", "Button", 0),
+            ("Space", "<Keyboard>/space", "Button", 0), ("LeftShift", "<Keyboard>/leftShift", "Button", 0), ("KeyE", "<Keyboard>/e", "Button", 0),
+            ("KeyQ", "<Keyboard>/q", "Button", 0), ("KeyF", "<Keyboard>/f", "Button", 0), ("Tab", "<Keyboard>/tab", "Button", 0),
+        };
+        Write("Control", "InputKeyBinding", paths.Select(p => new InputKeyBinding { Id = p.Id, Path = p.Path, ActionType = p.Type, PerformedThreshold = p.Hold }));
+
+        // Battle: pad and keys (keys reach the actions only when TdInputActionManager.IsInputKeyboardAndMouse is on).
+        // Holding the left shoulder turns the "Party" layer on: the right stick then picks a member's skill, south uses it.
+        var battle = new (string Layer, string Action, string Binding, string Custom, string Key)[]
+        {
+            ("Battle", "Dash", "LeftStickPress", "Dash", ""), ("Battle", "DashKey", "LeftShift", "Dash", ""),
+            ("Battle", "Roll", "RightTrigger", "DashAndRolling", ""), ("Battle", "RollKey", "Space", "DashAndRolling", ""),
+            ("Battle", "Attack", "West", "", "WeaponAction"),
+            ("Battle", "Skill", "North", "", "CommonSkillAction"), ("Battle", "SkillKey", "KeyE", "", "CommonSkillAction"),
+            ("Battle", "UseItem", "DpadDown", "", "UseItemSlot"), ("Battle", "UseItemKey", "KeyQ", "", "UseItemSlot"),
+            ("Battle", "NextItem", "DpadRight", "NextItemSlot", ""), ("Battle", "PrevItem", "DpadLeft", "PrevItemSlot", ""),
+            ("Battle", "NextSkill", "DpadUp", "NextSkillSlot", ""),
+            ("Battle", "Target", "RightStickPress", "ToggleTarget", ""), ("Battle", "TargetKey", "Tab", "ToggleTarget", ""),
+            ("Battle", "SwitchTarget", "RightStick", "RightStick", ""),
+            ("Battle", "Interact", "South", "Decide", ""), ("Battle", "InteractKey", "KeyF", "Decide", ""),
+            ("Battle", "Pause", "Select", "GamePauseStart", ""),
+            ("Battle", "PartyAction", "LeftShoulder", "SwitchSpecialActionKeybindByParty", ""),
+            ("Party", "SelectMember", "RightStick", "SelectPartySpecialAction", ""), ("Party", "UseMemberSkill", "South", "UsePartySpecialAction", ""),
+        };
+        Write("Control", "InputKeyMapping", battle.Select(m => new InputKeyMapping
+        {
+            Id = "Battle", Layer = m.Layer, ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom, ActionKey = m.Key,
+            Operation = m.Action == "PartyAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Party" } } } : new(),
+        }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "Select", CustomAction = "GamePauseEnd" }));
+
+        // Weapon actions: the sword (8003) slashes on "WeaponAction" and drinks from the item slot on "UseItemSlot". The skill
+        // slot's item acts on "CommonSkillAction" through the code's default style "UseActionSkillInSkillSlot" (":Auto" takes
+        // the context's key), which plays the slot's skill; its cooldown is the skill tree node's. "None" is CombatActionData's
+        // fallback node.
+        Write("Control", "CombatAction", new[]
+        {
+            new CombatAction { Id = "None", ActionKey = "None" },
+            new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "Control_Slash" } },
+            new CombatAction { Id = "Control_Sword", ActionKey = "UseItemSlot", Input = ActionInputType.Push, Action1 = { "Control_UseItemSlot" } },
+            new CombatAction { Id = "UseActionSkillInSkillSlot", ActionKey = ":Auto", Input = ActionInputType.Push, Action1 = { "Control_UseSkillSlot" } },
+        });
+        Write("Control", "ActionSkillTemplate", new[]
+        {
+            new ActionSkillTemplate { Id = "Control_Slash", Name = "Slash", ActionFrame = 20, RecoveryFrame = 10 },
+            new ActionSkillTemplate { Id = "Control_UseItemSlot", Name = "Use item", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.UseItemSlot } } },
+            new ActionSkillTemplate { Id = "Control_UseSkillSlot", Name = "Use skill", ActionFrame = 1, SkillAttribute = SkillAttributeType.IfCooldownSlotEmpty, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.UseActionSlot } } },
+            new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
+            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
+            new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
+        });
+        // Two skills (attack and support) for the player's four slots and each party member's typed slots; node 0 is the
+        // empty item's (the weapon's skill item when it has none).
+        Write("Control", "ItemTemplate", new[]
+        {
+            new ItemTemplate { Id = 7301, Name = "Fire bolt", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Hurls a bolt of fire.", Rarity = 1 },
+            new ItemTemplate { Id = 7302, Name = "Ward", ItemType = ItemType.SupportTech, DefaultMaxCount = 1, Desc = "Guards the party.", Rarity = 1 },
+        });
+        Write("Control", "SkillTreeNode", new[]
+        {
+            new SkillTreeNode { Id = 0 },
+            new SkillTreeNode { Id = 7301, Name = "Fire bolt", ActionSkillId = "Control_FireBolt", CooldownFrame = 120 },
+            new SkillTreeNode { Id = 7302, Name = "Ward", ActionSkillId = "Control_Ward", CooldownFrame = 60 },
+        });
+        // The player enters a map holding the short sword (and the leather armor) that Home.Initialize gives.
+        Write("Control", "FigureInventory", new[] { new FigureInventory { Id = 100001, EquipmentItemIds = { 8003, 9002, 9003, 9004, 8006, 9006 } } });
+        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { 7301, 7302 } }));
+    }
+}

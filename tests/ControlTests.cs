@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.XInput;
+using Xunit;
+
+// C1-C9: the player's controls, driven from the pad (the Input System stand-in) after the host's boot to the home map.
+[Collection("Engine")]
+public class ControlTests
+{
+    static Game.IReadOnlyFigureModel Player => GameMaster.ReadField.Player;
+
+    static void Press(string path, int frames = 1, int after = 2)
+    {
+        InputSystem.Press(path, frames);
+        EngineLoop.RunFrames(after);
+    }
+
+    /// <summary>The action skills the player starts from now on.</summary>
+    static List<string> ActionsOfPlayer()
+    {
+        var list = new List<string>();
+        ((FigureViewModel)GameMaster.GameDebug.FigureViewModels[Player.Id]).OnActionSkill
+            .Subscribe(r => list.Add(GameMaster.ReadField.GetSkillContext(r.SkillContextId).ActionSkillId));
+        return list;
+    }
+
+    [Fact]
+    public void InputMapsAreBuiltFromMasterDataPerOperationMode()
+    {
+        Play.Home();
+        var input = UnityEngine.Object.FindObjectOfType<PlayerInput>();
+        var battle = input.currentActionMap;
+        Assert.Equal("Battle", battle.name);
+        // One action per InputKeyMapping row, named Layer/Action, bound to its InputKeyBinding's path.
+        Assert.Equal("<Gamepad>/buttonWest", battle.FindAction("Battle/Attack").bindings.Single().path);
+        Assert.Equal(new[] { "Up", "Down", "Left", "Right" }.Length, battle.FindAction("Battle/MoveKey").bindings.Count(b => b.path.StartsWith("<Keyboard>")));
+        // Only the map's default layer is on; the party layer waits for its modifier.
+        Assert.True(battle.FindAction("Battle/Attack").enabled);
+        Assert.False(battle.FindAction("Party/UseMemberSkill").enabled);
+        Press("<Gamepad>/leftShoulder", 5, 2);
+        Assert.True(battle.FindAction("Party/UseMemberSkill").enabled);
+        EngineLoop.RunFrames(5);
+        Assert.False(battle.FindAction("Party/UseMemberSkill").enabled);
+
+        // A mode change builds that mode's map once and disables the old one.
+        GameMaster.Player.ChangeOperationMode(global::Player.OperationMode.Talk);
+        Assert.Equal("Talk", input.currentActionMap.name);
+        Assert.False(battle.FindAction("Battle/Attack").enabled);
+        GameMaster.Player.ChangeOperationModeByBattle();
+        Assert.Same(battle, input.currentActionMap);
+        Assert.Equal(new[] { "Battle", "Talk" }, input.actions.actionMaps.Select(m => m.name));
+
+        // Only the first gamepad stays enabled.
+        var second = InputSystem.AddDevice<XInputController>("SecondPad");
+        try
+        {
+            EngineLoop.RunFrames(1);
+            Assert.False(second.enabled);
+            Assert.True(InputSystem.devices.OfType<Gamepad>().First().enabled);
+        }
+        finally { InputSystem.RemoveDevice(second); }
+    }
+
+    [Fact]
+    public void PausingStopsWorldTimeAndTheBattleButtons()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        Press("<Gamepad>/select");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("GamePause", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
+        var frame = GameMaster.Frame;
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal(frame, GameMaster.Frame);
+        Assert.Empty(actions);
+
+        Press("<Gamepad>/select");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("Battle", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
+        Press("<Gamepad>/buttonWest", 1, 10);
+        Assert.True(GameMaster.Frame > frame);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+    }
+
+    [Fact]
+    public void WeaponAndSkillButtonsActAndTheSkillCoolsDown()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        Press("<Gamepad>/buttonWest", 1, 40);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+
+        // The skill button plays the current skill slot's skill (7301) and starts its node's cooldown (120 frames).
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/buttonNorth", 1, 60);
+        Assert.Equal(new[] { "Control_Slash", "Control_FireBolt" }, actions);
+        Assert.False(Player.CooldownSlot.IsEmptyCommonSkill);
+        // While it cools down the button is refused; afterwards it works again.
+        Press("<Gamepad>/buttonNorth", 1, 40);
+        Assert.Equal(2, actions.Count);
+        Assert.True(Play.Until(() => Player.CooldownSlot.IsEmptyCommonSkill, 120));
+        Press("<Gamepad>/buttonNorth", 1, 40);
+        Assert.Equal(3, actions.Count);
+    }
+
+    [Fact]
+    public void ItemAndSkillSlotsCycleAndTheItemSlotDrinksAPotion()
+    {
+        Play.Home();
+        var vm = (FigureViewModel)GameMaster.GameDebug.FigureViewModels[Player.Id];
+        var heals = new List<int>();
+        vm.OnHealEvent.Subscribe(r => heals.Add(r.Heal));
+        int potions() => Player.Inventory.ItemBox.Items.Where(i => i.TemplateId == 1003).Sum(i => i.Count);
+
+        // With no potion the slot is empty and the button does nothing.
+        Press("<Gamepad>/dpad/down", 1, 40);
+        Assert.Empty(heals);
+
+        Input.Press(KeyCode.F2);
+        EngineLoop.RunFrames(2);
+        Input.Press(KeyCode.F2);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(2, potions());
+        Assert.Equal(1003, Player.Inventory.ItemSlot.Current.TemplateId);
+        Press("<Gamepad>/dpad/down", 1, 40);
+        Assert.Equal(1, potions());
+        Assert.Equal(new[] { 30 }, heals);
+
+        // The d-pad cycles the skill slots: 7301, 7302, then the empty ones, back to 7301.
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/dpad/up");
+        Assert.Equal(7302, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/dpad/up");
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+    }
+}
