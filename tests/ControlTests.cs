@@ -140,4 +140,36 @@ public class ControlTests
         Press("<Gamepad>/dpad/up");
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
     }
+
+    [Fact]
+    public void RebindingAButtonOnTheControllerPageSwapsItAndKeepsItInTheHome()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        string page() => Browser.Instance.CurrentPage.GetType().Name;
+        Input.Press(KeyCode.F11);
+        Assert.True(Play.Until(() => page() == "ControllerSettingPage", 60));
+        EngineLoop.RunFrames(2);
+        Assert.Equal(0f, Time.timeScale);
+
+        // The first row (OpenMenu, on start) is selected: south clears it, then west is captured. Attack, which had west,
+        // takes start. East asks to save; south says yes.
+        Press("<Gamepad>/buttonSouth", 1, 5);
+        Press("<Gamepad>/buttonWest", 1, 20);
+        Press("<Gamepad>/buttonEast", 1, 30);
+        Assert.Contains(Browser.Instance.Modals, m => m is YesNoModal);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        Assert.Equal("EmptyPage", page());
+        Assert.Equal(1f, Time.timeScale);
+        var saved = Home.Info.InputActionBindings.ToDictionary(b => b.ActionName, b => b.BindingPath);
+        Assert.Equal("<Gamepad>/buttonWest", saved["Battle/OpenMenu"]);
+        Assert.Equal("<Gamepad>/start", saved["Battle/Attack"]);
+
+        // The battle map follows at once: start attacks, west opens the main menu.
+        Press("<Gamepad>/start", 1, 40);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Assert.Equal("EmptyPage", page());
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal("MainMenuPage", page());
+    }
 }
