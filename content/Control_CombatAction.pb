@@ -1,5 +1,7 @@
 
 NoneNone.
 Control_SwordWeaponActionBControl_Slash3
-Control_SwordUseItemSlotBControl_UseItemSlot:
+Control_SwordUseItemSlotBControl_UseItemSlot0
+Control_SwordAvoidanceActionBControl_Roll0
+Control_SwordInteractionBControl_Interact:
 UseActionSkillInSkillSlot:AutoBControl_UseSkillSlot

@@ -16,9 +16,9 @@ UseItemKeyBattle"KeyQ2UseItemSlot3
 Battle	TargetKeyBattle"Tab:ToggleTarget6
 BattleSwitchTargetBattle"
 RightStick:
-RightStick)
-BattleInteractBattle"South:Decide+
-BattleInteractKeyBattle"KeyF:Decide/
+RightStick6
+BattleInteractBattle"South2Interaction:Decide8
+BattleInteractKeyBattle"KeyF2Interaction:Decide/
 BattlePauseBattle"Select:GamePauseStartY
 BattlePartyActionBattle"LeftShoulder*	Party:!SwitchSpecialActionKeybindByPartyC
 BattleSelectMemberParty"

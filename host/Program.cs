@@ -47,6 +47,12 @@ public static class GameScene
         {
             var map = new GameObject("Tavern", typeof(SimpleMap), typeof(MapObjectGenerator));
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
+            // The floor the figures stand on: a 40 m square whose top is at y = 0.
+            var floor = Child(map, "Floor", typeof(BoxCollider));
+            floor.layer = LayerMask.NameToLayer("Field");
+            floor.tag = "MapGround";
+            floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+            floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
             return map;
         });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
@@ -55,6 +61,11 @@ public static class GameScene
     /// <summary>Each object is built inactive, wired, then woken in this order (services before GameManager, whose Awake makes the game master the rest subscribe to).</summary>
     public static void Build()
     {
+        foreach (var avatar in Game.G.FigureAvatars)
+        {
+            var key = string.IsNullOrEmpty(avatar.Model) ? avatar.AvatarKey : avatar.Model;
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
+        }
         var browser = Make("Browser", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem),
             typeof(UnityEngine.InputSystem.UI.InputSystemUIInputModule), typeof(TdUiInputSystem), typeof(Browser));
         var audio = Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib));
@@ -120,6 +131,26 @@ public static class GameScene
         // Zenject's SceneContext injects the scene before anything in it wakes.
         board.GetComponent<Zenject.SceneContext>().Run();
         foreach (var go in scene) go.SetActive(true);
+    }
+
+    /// <summary>
+    /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
+    /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
+    /// handlers that move the figure, search around it and act on gimmicks.
+    /// </summary>
+    static GameObject FigureModel(string name)
+    {
+        var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>().useGravity = false;
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureInteractionSensor), typeof(FigureActGimmick) })
+            go.AddComponent(c);
+        var box = Child(go, "[Body]PushBox", typeof(CapsuleCollider));
+        box.tag = LayerTagPack.FIGURE_TAG;
+        box.layer = LayerMask.NameToLayer("PushBox");
+        var capsule = box.GetComponent<CapsuleCollider>();
+        (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
+        return go;
     }
 
     static GameObject Make(string name, params Type[] components)

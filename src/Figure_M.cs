@@ -16,6 +16,7 @@ using static UnityEngine.EventSystems.EventTrigger;
 using RootMotion.FinalIK;
 using TELSALIA;
 using Game;
+using Pathfinding;
 
 
 public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
@@ -33,6 +34,26 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     {
         figureViewModel_ = figureViewModel;
         gameBoard_ = gameBoard;
+        // The parts the model carries, read when it is injected, before any of its components wake (FigureMover's
+        // Awake reads them): the body, the push box "[Body]PushBox", the path agent and the animator.
+        Rigidbody = GetComponent<Rigidbody>();
+        PushBox = Array.Find(GetComponentsInChildren<Collider>(true), c => c.name == "[Body]PushBox");
+        RichAIAgent = GetComponent<RichAI>();
+        Seeker = GetComponent<Seeker>();
+        DestinationSetter = GetComponent<AIDestinationSetter>();
+        if (TryGetComponent(out Animator animator)) CharaAnime = new CharacterAnimator(animator);
+    }
+
+    private void Start()
+    {
+        // Each handler sets itself up, then subscribes to the figure's responses.
+        foreach (var handler in GetComponentsInChildren<FigureCommandResponseHandler>(true)) initHandler(handler).Forget();
+    }
+
+    private async UniTaskVoid initHandler(FigureCommandResponseHandler handler)
+    {
+        await handler.Init();
+        handler.SetupSubscribe();
     }
     private void onGameStart()
     {

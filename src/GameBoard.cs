@@ -84,6 +84,8 @@ public class GameBoard : MonoBehaviour
         model.transform.SetPositionAndRotation(res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()));
         if (!model.TryGetComponent(out Figure figure)) figure = model.AddComponent<Figure>();
         figure.Construct(res.FigureViewModel, this);
+        // The figure's context injects its handlers (mover, sensors...) too.
+        foreach (var handler in model.GetComponentsInChildren<FigureCommandResponseHandler>(true)) handler.Construct(figure, res.FigureViewModel, this);
         figures_[res.FigureId] = figure;
         model.SetActive(true);
         GameMaster.GameBoard.CompletedFigureObjectCreation(res.FigureId);

@@ -33,6 +33,8 @@ public class GameBoot : MonoBehaviour
         yield return DependencyResolver.ResolveConfigCoroutine();
         yield return DownloadPanel.DownloadInitialPack();
         yield return DownloadPanel.DownloadCfs();
+        // The layer masks of the physics queries, from the project's layer names.
+        LayerTagPack.Init();
         G.Init(RogueFileSystem.Instance);
         G.LoadAll();
         Debug.Log($"[Boot] Master data loaded from {Configure.ContentDir}");

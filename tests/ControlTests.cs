@@ -172,4 +172,33 @@ public class ControlTests
         Press("<Gamepad>/buttonWest", 1, 30);
         Assert.Equal("MainMenuPage", page());
     }
+
+    [Fact]
+    public void TheStickWalksThePlayerAndDashRunsAndRollsIt()
+    {
+        Play.Home();
+        var figure = UnityEngine.Object.FindObjectsOfType<Figure>().Single(f => ((IReadOnlyFigure)f).Data.IsPlayer);
+        var start = figure.transform.position;
+
+        // Walking (3 m/s) forward for a second, then the stick is let go and the player stops.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
+        EngineLoop.RunFrames(80);
+        var walked = figure.transform.position - start;
+        Assert.InRange(walked.z, 2.7f, 3.3f);
+        Assert.Equal(walked.z, Player.Position.Z, 3);
+        Assert.True(Player.MoveVelocity.IsZero);
+
+        // Running (the left stick pressed) doubles the speed.
+        InputSystem.Press("<Gamepad>/leftStickPress", 60);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
+        EngineLoop.RunFrames(80);
+        Assert.InRange(figure.transform.position.z - start.z - walked.z, 5.4f, 6.6f);
+        Assert.False(Player.IsRunMove);
+
+        // A tap of the roll trigger with the stick at rest rolls 3 m forward.
+        var before = figure.transform.position;
+        Press("<Gamepad>/rightTrigger", 2, 40);
+        Assert.Equal("Control_Roll", Player.ExecutedActionContext.ActionSkillId);
+        Assert.InRange(figure.transform.position.z - before.z, 2.7f, 3.3f);
+    }
 }

@@ -15,7 +15,7 @@ public static partial class Program
             (9003, "No helm", ItemType.Armor, EquipmentType.Helm), (9004, "No gauntlets", ItemType.Armor, EquipmentType.Gauntlet),
             (9005, "No chest armor", ItemType.Armor, EquipmentType.ChestArmor), (9006, "No leg armor", ItemType.Armor, EquipmentType.LegArmor),
         };
-        Write("BasicRule", "ActionConfig", new[] { new ActionConfig() });
+        Write("BasicRule", "ActionConfig", new[] { new ActionConfig { VelocityMultiplier = 1f } });
         Write("BasicRule", "CookingSystemConfig", new[] { new CookingSystemConfig
         {
             // Cooking asks for the main ingredient, then the sub-ingredient and the seasoning, then the dish.
@@ -29,7 +29,7 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100 } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100, DashAvoidanceThreshold = 0.2f } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });

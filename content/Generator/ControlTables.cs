@@ -35,7 +35,7 @@ public static partial class Program
             ("Battle", "NextSkill", "DpadUp", "NextSkillSlot", ""),
             ("Battle", "Target", "RightStickPress", "ToggleTarget", ""), ("Battle", "TargetKey", "Tab", "ToggleTarget", ""),
             ("Battle", "SwitchTarget", "RightStick", "RightStick", ""),
-            ("Battle", "Interact", "South", "Decide", ""), ("Battle", "InteractKey", "KeyF", "Decide", ""),
+            ("Battle", "Interact", "South", "Decide", "Interaction"), ("Battle", "InteractKey", "KeyF", "Decide", "Interaction"),
             ("Battle", "Pause", "Select", "GamePauseStart", ""),
             ("Battle", "PartyAction", "LeftShoulder", "SwitchSpecialActionKeybindByParty", ""),
             ("Party", "SelectMember", "RightStick", "SelectPartySpecialAction", ""), ("Party", "UseMemberSkill", "South", "UsePartySpecialAction", ""),
@@ -46,7 +46,8 @@ public static partial class Program
             Operation = m.Action == "PartyAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Party" } } } : new(),
         }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "Select", CustomAction = "GamePauseEnd" }));
 
-        // Weapon actions: the sword (8003) slashes on "WeaponAction" and drinks from the item slot on "UseItemSlot". The skill
+        // Weapon actions: the sword (8003) slashes on "WeaponAction", drinks from the item slot on "UseItemSlot", rolls on
+        // "AvoidanceAction" (DashAndRolling) and acts on the gimmick in reach on "Interaction". The skill
         // slot's item acts on "CommonSkillAction" through the code's default style "UseActionSkillInSkillSlot" (":Auto" takes
         // the context's key), which plays the slot's skill; its cooldown is the skill tree node's. "None" is CombatActionData's
         // fallback node.
@@ -55,6 +56,8 @@ public static partial class Program
             new CombatAction { Id = "None", ActionKey = "None" },
             new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "Control_Slash" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "UseItemSlot", Input = ActionInputType.Push, Action1 = { "Control_UseItemSlot" } },
+            new CombatAction { Id = "Control_Sword", ActionKey = "AvoidanceAction", Input = ActionInputType.Push, Action1 = { "Control_Roll" } },
+            new CombatAction { Id = "Control_Sword", ActionKey = "Interaction", Input = ActionInputType.Push, Action1 = { "Control_Interact" } },
             new CombatAction { Id = "UseActionSkillInSkillSlot", ActionKey = ":Auto", Input = ActionInputType.Push, Action1 = { "Control_UseSkillSlot" } },
         });
         Write("Control", "ActionSkillTemplate", new[]
@@ -62,10 +65,18 @@ public static partial class Program
             new ActionSkillTemplate { Id = "Control_Slash", Name = "Slash", ActionFrame = 20, RecoveryFrame = 10 },
             new ActionSkillTemplate { Id = "Control_UseItemSlot", Name = "Use item", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.UseItemSlot } } },
             new ActionSkillTemplate { Id = "Control_UseSkillSlot", Name = "Use skill", ActionFrame = 1, SkillAttribute = SkillAttributeType.IfCooldownSlotEmpty, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.UseActionSlot } } },
+            new ActionSkillTemplate { Id = "Control_Roll", Name = "Roll", ActionFrame = 20, SkillAttribute = SkillAttributeType.AvoidanceAction,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Move, Dir = Directions.InputDir, Dist = 3f, ActiveF = 15 } } },
+            // Only with an interaction found (FigureInteractionSensor): the gimmick of that interaction key acts.
+            new ActionSkillTemplate { Id = "Control_Interact", Name = "Interact", ActionFrame = 10,
+                ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfInteraction } } } },
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
             new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
+        // Running (Dash, DashAndRolling held) doubles the walking speed.
+        Write("Control", "StatusTemplate", new[] { new StatusTemplate { Id = "Run", Name = "Run", Params = { new ChangeParam { Type = ChangeParamType.MoveSpeedRate, Rate = 2f } } } });
         // Two skills (attack and support) for the player's four slots and each party member's typed slots; node 0 is the
         // empty item's (the weapon's skill item when it has none).
         Write("Control", "ItemTemplate", new[]

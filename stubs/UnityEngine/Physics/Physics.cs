@@ -1,5 +1,7 @@
-// Stand-in for Unity's Physics queries, RaycastHit, Collision and PhysicMaterial (UnityEngine.PhysicsModule); queries find nothing.
+// Stand-in for Unity's Physics queries, RaycastHit, Collision and PhysicMaterial (UnityEngine.PhysicsModule); queries test collider boxes.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -27,7 +29,11 @@ namespace UnityEngine
         public GameObject gameObject => collider == null ? null : collider.gameObject;
     }
 
-    /// <summary>No colliders are simulated: every query finds nothing (false, empty arrays, 0 hits).</summary>
+    /// <summary>
+    /// Queries test the enabled colliders of active objects by their world boxes (Collider.bounds): rays and sphere casts
+    /// hit a box (grown by the sphere's radius) from outside, nearest first; overlaps take boxes within the radius. No
+    /// contacts are simulated: a simulation step moves each non-kinematic body by its velocity (Rigidbody).
+    /// </summary>
     public static class Physics
     {
         const int Default = -5, All = -1;
@@ -35,28 +41,92 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool autoSimulation { get; set; } = true;
         public static bool queriesHitBackfaces { get; set; }
+        public static bool queriesHitTriggers { get; set; } = true;
         /// <summary>No layer pair is set to ignore each other.</summary>
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => false;
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) { hitInfo = default; return false; }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Array.Empty<RaycastHit>();
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Array.Empty<RaycastHit>();
-        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => false;
-        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => Array.Empty<Collider>();
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global)
+        {
+            var hits = Cast(origin, 0f, direction, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = hits.Length > 0 ? hits[0] : default;
+            return hits.Length > 0;
+        }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Cast(origin, 0f, direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Cast(ray.origin, 0f, ray.direction, maxDistance, layerMask, queryTriggerInteraction);
+        public static int RaycastNonAlloc(Vector3 origin, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Fill(Cast(origin, 0f, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => RaycastNonAlloc(ray.origin, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(start, end - start, (end - start).magnitude, layerMask, queryTriggerInteraction);
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Fill(Cast(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction), results);
+        public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => SphereCastNonAlloc(ray.origin, radius, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) =>
+            Colliders(layerMask, queryTriggerInteraction).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => Fill(OverlapSphere(position, radius, layerMask, queryTriggerInteraction), results);
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = All, QueryTriggerInteraction queryTriggerInteraction = Global) =>
+            Fill(Colliders(mask, queryTriggerInteraction).Where(c => c.bounds.Intersects(new Bounds(center, halfExtents * 2f))).ToArray(), results);
+        public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global)
+        {
+            var box = new Bounds((point0 + point1) * 0.5f, Vector3.zero);
+            box.Encapsulate(point0); box.Encapsulate(point1); box.size += Vector3.one * (radius * 2f);
+            return Fill(Colliders(layerMask, queryTriggerInteraction).Where(c => c.bounds.Intersects(box)).ToArray(), results);
+        }
         public static bool ComputePenetration(Collider colliderA, Vector3 positionA, Quaternion rotationA, Collider colliderB, Vector3 positionB, Quaternion rotationB, out Vector3 direction, out float distance)
         {
             direction = Vector3.zero; distance = 0f;
             return false;
+        }
+
+        static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q) =>
+            Object.Live(typeof(Collider), false).Cast<Collider>().Where(c => c.enabled && (mask & (1 << c.gameObject.layer)) != 0
+                && (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == Global && queriesHitTriggers));
+
+        /// <summary>Hits of a ray (radius 0) or sphere along direction, nearest first; a box the cast starts in is not hit.</summary>
+        static RaycastHit[] Cast(Vector3 origin, float radius, Vector3 direction, float maxDistance, int mask, QueryTriggerInteraction q)
+        {
+            var dir = direction.normalized;
+            var hits = new List<RaycastHit>();
+            if (dir == Vector3.zero) return hits.ToArray();
+            foreach (var c in Colliders(mask, q))
+            {
+                var b = c.bounds;
+                b.size += Vector3.one * (radius * 2f);
+                if (b.Contains(origin)) continue;
+                float enter = 0f, exit = float.PositiveInfinity;
+                int axis = -1;
+                for (int i = 0; i < 3; i++)
+                {
+                    if (Mathf.Abs(dir[i]) < 1e-8f) { if (origin[i] < b.min[i] || origin[i] > b.max[i]) { exit = -1; break; } continue; }
+                    float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
+                    if (t1 > t2) (t1, t2) = (t2, t1);
+                    if (t1 > enter) { enter = t1; axis = i; }
+                    exit = Mathf.Min(exit, t2);
+                }
+                if (axis < 0 || enter > exit || enter > maxDistance) continue;
+                var normal = Vector3.zero;
+                normal[axis] = dir[axis] > 0 ? -1f : 1f;
+                hits.Add(new RaycastHit { collider = c, distance = enter, normal = normal, point = origin + dir * enter - normal * radius });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
+        static int Fill<T>(T[] found, T[] results)
+        {
+            int n = Mathf.Min(found.Length, results.Length);
+            Array.Copy(found, results, n);
+            return n;
+        }
+
+        static IDisposable s_Step;
+        internal static void EnsureStep() => s_Step ??= EngineLoop.Subscribe(EnginePhase.FixedUpdate, Step);
+
+        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity.</summary>
+        internal static void Step()
+        {
+            if (!autoSimulation) return;
+            foreach (Rigidbody r in Object.Live(typeof(Rigidbody), false))
+                if (!r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
         }
     }
 }

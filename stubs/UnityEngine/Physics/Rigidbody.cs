@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rigidbody and its enums (UnityEngine.PhysicsModule); holds what the game sets, no simulation.
+// Stand-in for Unity's Rigidbody and its enums (UnityEngine.PhysicsModule); holds what the game sets, moves by its velocity.
 using System;
 
 namespace UnityEngine
@@ -13,9 +13,10 @@ namespace UnityEngine
         FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126,
     }
 
-    /// <summary>Forces are accepted and dropped (nothing is simulated); MovePosition/MoveRotation/position set the transform.</summary>
+    /// <summary>Each physics step moves the body by velocity (Physics.Step); forces, gravity and contacts are not simulated; MovePosition/MoveRotation/position set the transform.</summary>
     public class Rigidbody : Component
     {
+        public Rigidbody() => Physics.EnsureStep();
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
