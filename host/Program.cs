@@ -55,17 +55,15 @@ public static class GameScene
             floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
             return map;
         });
+        // The models of the boot's figures (FigureAvatar keys) and the control jobs' goblin.
+        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Goblin" })
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
     /// <summary>Each object is built inactive, wired, then woken in this order (services before GameManager, whose Awake makes the game master the rest subscribe to).</summary>
     public static void Build()
     {
-        foreach (var avatar in Game.G.FigureAvatars)
-        {
-            var key = string.IsNullOrEmpty(avatar.Model) ? avatar.AvatarKey : avatar.Model;
-            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
-        }
         var browser = Make("Browser", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem),
             typeof(UnityEngine.InputSystem.UI.InputSystemUIInputModule), typeof(TdUiInputSystem), typeof(Browser));
         var audio = Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib));
@@ -136,14 +134,14 @@ public static class GameScene
     /// <summary>
     /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
     /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
-    /// handlers that move the figure, search around it and act on gimmicks.
+    /// handlers that move the figure, search around it and act on gimmicks; components: what else the model carries.
     /// </summary>
-    static GameObject FigureModel(string name)
+    public static GameObject FigureModel(string name, params Type[] components)
     {
         var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
         go.SetActive(false);
         go.AddComponent<Rigidbody>().useGravity = false;
-        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureInteractionSensor), typeof(FigureActGimmick) })
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureInteractionSensor), typeof(FigureActGimmick) }.Concat(components))
             go.AddComponent(c);
         var box = Child(go, "[Body]PushBox", typeof(CapsuleCollider));
         box.tag = LayerTagPack.FIGURE_TAG;

@@ -44,17 +44,6 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         if (TryGetComponent(out Animator animator)) CharaAnime = new CharacterAnimator(animator);
     }
 
-    private void Start()
-    {
-        // Each handler sets itself up, then subscribes to the figure's responses.
-        foreach (var handler in GetComponentsInChildren<FigureCommandResponseHandler>(true)) initHandler(handler).Forget();
-    }
-
-    private async UniTaskVoid initHandler(FigureCommandResponseHandler handler)
-    {
-        await handler.Init();
-        handler.SetupSubscribe();
-    }
     private void onGameStart()
     {
         // Auto-activation by distance is only set up when the config distance is positive and the

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using Command;
 using Cysharp.Threading.Tasks;
@@ -12,7 +13,7 @@ using UnityEngine;
 /// dungeon stage through the scene's DungeonGenerator, or the map prefab of MapTemplate.Prefab through
 /// Toybox; then Map.Init, MapObjectGenerator.GenerateObjects, and MapComplete once the figures scheduled
 /// before the game start exist. On CreateFigureResponse it creates the figure's model ("Figure/&lt;model&gt;")
-/// with a Figure on it.
+/// with a Figure on it and starts the model's command handlers.
 /// </summary>
 public class GameBoard : MonoBehaviour
 {
@@ -84,10 +85,14 @@ public class GameBoard : MonoBehaviour
         model.transform.SetPositionAndRotation(res.Position.ToUnity(), Quaternion.Euler(res.Rotation.ToUnity()));
         if (!model.TryGetComponent(out Figure figure)) figure = model.AddComponent<Figure>();
         figure.Construct(res.FigureViewModel, this);
-        // The figure's context injects its handlers (mover, sensors...) too.
-        foreach (var handler in model.GetComponentsInChildren<FigureCommandResponseHandler>(true)) handler.Construct(figure, res.FigureViewModel, this);
+        // The model's command handlers are injected with the figure too; once awake, each is initialised, then each
+        // subscribes (as FigureEquipment does for a weapon's).
+        var handlers = model.GetComponentsInChildren<FigureCommandResponseHandler>(true);
+        foreach (var handler in handlers) handler.Construct(figure, res.FigureViewModel, this);
         figures_[res.FigureId] = figure;
         model.SetActive(true);
+        await UniTask.WhenAll(handlers.Select(h => h.Init()));
+        foreach (var c in model.GetComponentsInChildren<ISubscribeComponent>(true)) c.SetupSubscribe();
         GameMaster.GameBoard.CompletedFigureObjectCreation(res.FigureId);
         if (res.FigureData.IsPlayer) onCreatePlayer_.OnNext(figure);
     }

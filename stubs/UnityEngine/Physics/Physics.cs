@@ -31,7 +31,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Queries test the enabled colliders of active objects by their world boxes (Collider.bounds): rays and sphere casts
-    /// hit a box (grown by the sphere's radius) from outside, nearest first; overlaps take boxes within the radius. No
+    /// hit a box (grown by the sphere's radius) from outside, nearest first; overlaps take shapes (ClosestPoint) within the radius. No
     /// contacts are simulated: a simulation step moves each non-kinematic body by its velocity (Rigidbody).
     /// </summary>
     public static class Physics
@@ -62,7 +62,7 @@ namespace UnityEngine
         public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Fill(Cast(origin, radius, direction, maxDistance, layerMask, queryTriggerInteraction), results);
         public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => SphereCastNonAlloc(ray.origin, radius, ray.direction, results, maxDistance, layerMask, queryTriggerInteraction);
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) =>
-            Colliders(layerMask, queryTriggerInteraction).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+            Colliders(layerMask, queryTriggerInteraction).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => Fill(OverlapSphere(position, radius, layerMask, queryTriggerInteraction), results);
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = All, QueryTriggerInteraction queryTriggerInteraction = Global) =>
             Fill(Colliders(mask, queryTriggerInteraction).Where(c => c.bounds.Intersects(new Bounds(center, halfExtents * 2f))).ToArray(), results);
