@@ -53,6 +53,13 @@ public static class GameScene
             floor.tag = "MapGround";
             floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
             floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+            // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
+            var savepoint = new GameObject("Savepoint");
+            savepoint.SetActive(false);
+            savepoint.transform.SetParent(map.transform, false);
+            savepoint.transform.localPosition = new Vector3(0f, 1f, 4f);
+            savepoint.AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.Checking;
+            savepoint.SetActive(true);
             return map;
         });
         // The models of the boot's figures (FigureAvatar keys) and the control jobs' goblin.

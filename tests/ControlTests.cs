@@ -201,4 +201,30 @@ public class ControlTests
         Assert.Equal("Control_Roll", Player.ExecutedActionContext.ActionSkillId);
         Assert.InRange(figure.transform.position.z - before.z, 2.7f, 3.3f);
     }
+
+    [Fact]
+    public void TheInteractButtonActsOnTheSavepointInReachOnce()
+    {
+        Play.Home();
+        // The tavern's savepoint stands 4 m ahead: out of reach (2 m) the button does nothing.
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        Assert.False(Player.FoundInteraction);
+        Assert.Equal(0f, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 50);
+        EngineLoop.RunFrames(60);
+        Assert.True(Player.FoundInteraction);
+        Assert.Equal("Checking", Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        var here = Player.Position.Z;
+        Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+        Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
+
+        // Used once, it is not found again, and the respawn point stays where it was set.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 10);
+        EngineLoop.RunFrames(30);
+        Assert.False(Player.FoundInteraction);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+    }
 }

@@ -39,6 +39,7 @@ public static partial class Program
             // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+            InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });

@@ -67,16 +67,24 @@ public static partial class Program
             new ActionSkillTemplate { Id = "Control_UseSkillSlot", Name = "Use skill", ActionFrame = 1, SkillAttribute = SkillAttributeType.IfCooldownSlotEmpty, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.UseActionSlot } } },
             new ActionSkillTemplate { Id = "Control_Roll", Name = "Roll", ActionFrame = 20, SkillAttribute = SkillAttributeType.AvoidanceAction,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Move, Dir = Directions.InputDir, Dist = 3f, ActiveF = 15 } } },
-            // Only with an interaction found (FigureInteractionSensor): the gimmick of that interaction key acts.
-            new ActionSkillTemplate { Id = "Control_Interact", Name = "Interact", ActionFrame = 10,
+            // Only with an interaction found (FigureInteractionSensor): the interaction's own action (InteractionInfo) plays;
+            // for "Checking" the gimmick of that interaction key acts.
+            new ActionSkillTemplate { Id = "Control_Interact", Name = "Interact", ActionFrame = 1,
                 ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfInteraction } } } },
-                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Interaction } } },
+            new ActionSkillTemplate { Id = "Control_ActGimmick", Name = "Act on gimmick", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
             new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
+        Write("Control", "InteractionInfo", new[] { new InteractionInfo { Key = "Checking", DisplayName = "調べる", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
         // Running (Dash, DashAndRolling held) doubles the walking speed.
-        Write("Control", "StatusTemplate", new[] { new StatusTemplate { Id = "Run", Name = "Run", Params = { new ChangeParam { Type = ChangeParamType.MoveSpeedRate, Rate = 2f } } } });
+        // A figure acting on a gimmick holds "GimmickEvent" (FigureViewModel.GimmickEventStart).
+        Write("Control", "StatusTemplate", new[]
+        {
+            new StatusTemplate { Id = "Run", Name = "Run", Params = { new ChangeParam { Type = ChangeParamType.MoveSpeedRate, Rate = 2f } } },
+            new StatusTemplate { Id = "GimmickEvent", Name = "GimmickEvent" },
+        });
         // Two skills (attack and support) for the player's four slots and each party member's typed slots; node 0 is the
         // empty item's (the weapon's skill item when it has none).
         Write("Control", "ItemTemplate", new[]
