@@ -148,8 +148,21 @@ public static class GameScene
         var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
         go.SetActive(false);
         go.AddComponent<Rigidbody>().useGravity = false;
-        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureInteractionSensor), typeof(FigureActGimmick) }.Concat(components))
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick) }.Concat(components))
             go.AddComponent(c);
+        go.AddComponent<MaterialPainter>();
+        // The avatar's parts: the body's centre and the head.
+        Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
+        {
+            var t = Child(go, type.ToString()).transform;
+            t.localPosition = new Vector3(0f, height, 0f);
+            return t;
+        }
+        go.AddComponent<CharacterSystem.AvatarPartsInfo>().PartsInfos = new[]
+        {
+            new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, 0.9f) },
+            new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, 1.6f) },
+        };
         var box = Child(go, "[Body]PushBox", typeof(CapsuleCollider));
         box.tag = LayerTagPack.FIGURE_TAG;
         box.layer = LayerMask.NameToLayer("PushBox");

@@ -44,6 +44,12 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         if (TryGetComponent(out Animator animator)) CharaAnime = new CharacterAnimator(animator);
     }
 
+    private void Awake()
+    {
+        // The avatar (painter, parts) once the model's parts info has woken.
+        Avatar = new AvatarInfo(gameObject);
+    }
+
     private void onGameStart()
     {
         // Auto-activation by distance is only set up when the config distance is positive and the

@@ -20,6 +20,14 @@ public class ControlTests
         EngineLoop.RunFrames(after);
     }
 
+    /// <summary>A goblin (130001) created through the board, as the game's summons are, at (x, 0, z).</summary>
+    static int Goblin(float x, float z)
+    {
+        var command = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };
+        command.Position.Set(new Game.QuabetroVector3(x, 0f, z));
+        return GameMaster.GameBoard.CreateFigure(command).FigureId;
+    }
+
     /// <summary>The action skills the player starts from now on.</summary>
     static List<string> ActionsOfPlayer()
     {
@@ -226,5 +234,30 @@ public class ControlTests
         Assert.False(Player.FoundInteraction);
         Press("<Gamepad>/buttonSouth", 1, 30);
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+    }
+
+    [Fact]
+    public void TheRightStickLocksOnTheNearestEnemyAndSwitchesSideways()
+    {
+        Play.Home();
+        // With no enemy around the lock-on button finds nothing.
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.False(Player.IsTargeting);
+
+        var ahead = Goblin(0f, 3f);
+        var left = Goblin(-3f, 3f);
+        EngineLoop.RunFrames(20);
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.Equal(ahead, Player.TargetFigureId.Value);
+        // A flick of the right stick moves the lock to the enemy on that side, and back.
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(-1f, 0f), 5);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(left, Player.TargetFigureId.Value);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(1f, 0f), 5);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(ahead, Player.TargetFigureId.Value);
+        // The button again lets go.
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.False(Player.IsTargeting);
     }
 }

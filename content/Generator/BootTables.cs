@@ -29,16 +29,18 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100, DashAvoidanceThreshold = 0.2f } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100, DashAvoidanceThreshold = 0.2f, ContinuousEnemySearchFrame = 180 } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
-        Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
+        // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
+        Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
         Write("BasicRule", "MapConfig", new[] { new MapConfig() });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
             // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+            TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });

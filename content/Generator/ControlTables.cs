@@ -78,6 +78,18 @@ public static partial class Program
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
         Write("Control", "InteractionInfo", new[] { new InteractionInfo { Key = "Checking", DisplayName = "調べる", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+        // A goblin to target (C4), hostile to the player's side; the search range of figures without their own ("Default":
+        // the combat branch writes the same row, keep one).
+        Write("Control", "FigureTemplate", new[] { new FigureTemplate
+        {
+            Id = 130001, Name = "Goblin", AvatarId = 130001, DefaultFigureType = FigureType.Monster, RegionType = FigureRegionType.MonsterRegion,
+            BaseParamId = "Goblin", Life = 1, Health = 40, Vigour = 5, Endurance = 5, Strength = 5, Dexterity = 5, Agility = 5, Intelligence = 5, Wisdom = 5,
+            WalkSpeed = 2f, TurnAroundDegree = 360f,
+        } });
+        Write("Control", "FigureAvatar", new[] { new FigureAvatar { Id = 130001, AvatarKey = "Goblin", ModelScale = 1f } });
+        // Goblins are hostile to figures without a param id (the boot's player and party).
+        Write("Control", "FigureEnemyRelation", new[] { new FigureEnemyRelation { Id = "Goblin", EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } } });
+        Write("Control", "FigureSearchInfo", new[] { new FigureSearchInfo { Id = "Default", NormalSearchRange = 8f, NormalSearchAngle = 120f, InfightSearchRange = 12f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f } });
         // Running (Dash, DashAndRolling held) doubles the walking speed.
         // A figure acting on a gimmick holds "GimmickEvent" (FigureViewModel.GimmickEventStart).
         Write("Control", "StatusTemplate", new[]
