@@ -62,6 +62,11 @@ public static class GameScene
             savepoint.SetActive(true);
             return map;
         });
+        // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
+        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point.
+        var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
+        palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
+        palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         // The models of the boot's figures (FigureAvatar keys) and the control jobs' goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
@@ -111,7 +116,8 @@ public static class GameScene
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
-        Child(scenario, "Utage", typeof(Utage.AdvEngine));
+        // Utage's engine with the game's custom commands (LoadMap, GetItem, ...), which register when the engine boots.
+        Child(scenario, "Utage", typeof(Utage.AdvEngine), typeof(Quabetro.Scenario.ScenarioCommandManager));
 
         Set(audio.GetComponent<AudioSystem>(), "audioSystemForUnity_", new TNRD.SerializableInterface<IAudioSystem> { Value = audio.GetComponent<TELSALIA.UnityAudioSystem.AudioSystemLib>() });
         // The mixers are assets: one per AudioSystemLib.MixerType ("AudioMixer" is the master), each with its groups and snapshots.
@@ -126,6 +132,9 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
+        // The floors are built from the palette's walls (no theme art) and without the fog of war (no fog prefab).
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
+        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().FogEnabled = false;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());

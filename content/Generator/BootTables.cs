@@ -34,11 +34,14 @@ public static partial class Program
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
         // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
-        Write("BasicRule", "MapConfig", new[] { new MapConfig() });
+        // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
+        Write("BasicRule", "MapConfig", new[] { new MapConfig { DefaultLostItemOnRetry = { ItemTemplateId = 6101, Amount = 50 } } });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
-            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs).
-            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 } },
+            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs), and an
+            // empty debt (KeyItem reads the debt item's entry).
+            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
+                new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
@@ -63,7 +66,8 @@ public static partial class Program
 
         Write("Boot", "ItemTemplate", new[]
         {
-            new ItemTemplate { Id = 0, Name = "None" }, // ItemBox's empty entry
+            // ItemBox's empty entry; a key item, so that leaving the dungeon keeps it (InventoryData.DiscardDungeonItems).
+            new ItemTemplate { Id = 0, Name = "None", ItemType = ItemType.KeyItem },
             new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
