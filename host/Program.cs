@@ -67,6 +67,11 @@ public static class GameScene
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
+        var tile = palette.Floor.AddComponent<BoxCollider>();
+        (tile.center, tile.size) = (new Vector3(0f, -0.5f, 0f), Vector3.one);
+        palette.Floor.layer = LayerMask.NameToLayer("Field");
+        palette.Floor.tag = "MapGround";
         // The models of the boot's figures (FigureAvatar keys) and the control jobs' goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
