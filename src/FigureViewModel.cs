@@ -3672,6 +3672,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         FigureAll.OnRest.Where(res => res.FigureIds.Contains(figure_.Id)).Subscribe(onRest);
         GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnRetryLastCamp).Subscribe(onRetryLastCamp);
         GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnDungeonEscape).Subscribe(onDungeonEscape);
+        // Born on the board: the player brings its party with it (onBorn, SummonPartyFigures).
+        OnBorn.Subscribe(onBorn).AddTo(viewModelDisposeCts_.Token);
     }
 
     private ReactiveProperty<int> currentPartyActionSlot_ = new();

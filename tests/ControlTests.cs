@@ -260,4 +260,32 @@ public class ControlTests
         Press("<Gamepad>/rightStickPress", 1, 5);
         Assert.False(Player.IsTargeting);
     }
+
+    [Fact]
+    public void HoldingTheShoulderLetsTheStickPickAPartyMembersSkill()
+    {
+        Play.Home();
+        var members = Player.PartyMembers.Select(m => m.Id).ToArray();
+        Assert.Equal(3, members.Length);
+        var used = new List<(int, Game.SkillSlotData.Types.SlotType)>();
+        GameMaster.FigureAll.OnUseActiveSkill.Subscribe(r => used.Add((r.TargetFigureId, r.SlotType)));
+
+        // Without the shoulder held, south is the interact button: no member acts.
+        Press("<Gamepad>/buttonSouth", 1, 10);
+        Assert.Empty(used);
+
+        // Held, the party layer takes the stick and south: up-right (30°) is the first member's attack skill, down-left
+        // (210°) the third member's support skill.
+        InputSystem.Press("<Gamepad>/leftShoulder", 60);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(0.5f, 0.866f), 10);
+        EngineLoop.RunFrames(3);
+        Assert.Equal(global::Player.ActionShortcutMode.Party, GameMaster.Player.OnActionShortcutMode.Value);
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(-0.5f, -0.866f), 10);
+        EngineLoop.RunFrames(3);
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        Assert.Equal(new[] { (members[0], Game.SkillSlotData.Types.SlotType.Attack), (members[2], Game.SkillSlotData.Types.SlotType.Support) }, used);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(global::Player.ActionShortcutMode.None, GameMaster.Player.OnActionShortcutMode.Value);
+    }
 }

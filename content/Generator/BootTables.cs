@@ -31,7 +31,9 @@ public static partial class Program
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100, DashAvoidanceThreshold = 0.2f, ContinuousEnemySearchFrame = 180 } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
-        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
+        // Every figure holds the bare equipment and an empty debt (6103: leaving the dungeon empties every figure's debt).
+        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99,
+            DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
         // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
         // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
