@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> | screen | quit";
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | screen | quit";
 
     public static int Main(string[] args)
     {
@@ -25,10 +25,22 @@ public static class Program
             else if (w.Length < 2) Console.WriteLine(Help);
             else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
             else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
-            else if (w[0] == "press") { UnityEngine.InputSystem.InputSystem.Press(w[1]); EngineLoop.RunFrames(1); }
+            else if (w[0] == "press") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries));
             else Console.WriteLine(Help);
         }
         return 0;
+    }
+
+    /// <summary>press &lt;path&gt; [x,y] [frames]: a button, or a stick held at (x, y), for frames frames (1), which run.</summary>
+    static void Press(string[] a)
+    {
+        var frames = a.Length > 1 && int.TryParse(a[^1], out var n) ? n : 1;
+        var xy = a.Length > 1 ? a[1].Split(',') : Array.Empty<string>();
+        if (xy.Length == 2 && float.TryParse(xy[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var x)
+            && float.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var y))
+            UnityEngine.InputSystem.InputSystem.Press(a[0], new Vector2(x, y), frames);
+        else UnityEngine.InputSystem.InputSystem.Press(a[0], frames);
+        EngineLoop.RunFrames(frames);
     }
 }
 
@@ -206,7 +218,7 @@ public static class GameScene
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
-    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows.</summary>
+    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows and where the player stands.</summary>
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -217,6 +229,8 @@ public static class GameScene
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
         if (log) s.Append(Texts("log", log.gameObject));
+        var player = Quabetro.Middleware.GameMaster.Instance ? Quabetro.Middleware.GameMaster.ReadField?.Player : null;
+        if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();
     }
 
