@@ -4,11 +4,9 @@ $
 LeftShoulder<Gamepad>/leftShoulderButton0
 RightShoulder<Gamepad>/rightShoulderButton,
 LeftTrigger<Gamepad>/leftTriggerButton3
-RightTrigger<Gamepad>/rightTriggerButton%š™™>"
-Select<Gamepad>/selectButton)
+RightTrigger<Gamepad>/rightTriggerButton%š™™>)
 
-RightStick<Gamepad>/rightStickValue2
-LeftStickPress<Gamepad>/leftStickPressButton4
+RightStick<Gamepad>/rightStickValue4
 RightStickPress<Gamepad>/rightStickPressButton!
 Space<Keyboard>/spaceButton)
 	LeftShift<Keyboard>/leftShiftButton

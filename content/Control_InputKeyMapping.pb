@@ -1,5 +1,5 @@
-,
-BattleDashBattle"LeftStickPress:Dash*
+)
+BattleDashBattle"LeftTrigger:Dash*
 BattleDashKeyBattle"	LeftShift:Dash4
 BattleRollBattle"RightTrigger:DashAndRolling0
 BattleRollKeyBattle"Space:DashAndRolling,
@@ -18,10 +18,10 @@ UseItemKeyBattle"KeyQ2UseItemSlot3
 RightStick:
 RightStick6
 BattleInteractBattle"South2Interaction:Decide8
-BattleInteractKeyBattle"KeyF2Interaction:Decide/
-BattlePauseBattle"Select:GamePauseStartY
+BattleInteractKeyBattle"KeyF2Interaction:Decide6
+BattlePauseBattle"RightShoulder:GamePauseStartY
 BattlePartyActionBattle"LeftShoulder*	Party:!SwitchSpecialActionKeybindByPartyC
 BattleSelectMemberParty"
 RightStick:SelectPartySpecialAction=
-BattleUseMemberSkillParty"South:UsePartySpecialAction4
-	GamePauseResume	GamePause"Select:GamePauseEnd
+BattleUseMemberSkillParty"South:UsePartySpecialAction;
+	GamePauseResume	GamePause"RightShoulder:GamePauseEnd

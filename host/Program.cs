@@ -74,11 +74,43 @@ public static class GameScene
             savepoint.SetActive(true);
             return map;
         });
+        // The Addressables catalog lists the content pack's situation maps (TmxPool.ListupSituationFiles; their text is read from content/tmx).
+        var situations = System.IO.Path.Combine(Configure.ContentDir, "tmx", "Situation");
+        if (System.IO.Directory.Exists(situations))
+            foreach (var file in System.IO.Directory.GetFiles(situations, "*.xml"))
+                UnityEngine.AddressableAssets.Addressables.Register("Tiled/Xml/Situation/" + System.IO.Path.GetFileNameWithoutExtension(file), new TextAsset(System.IO.File.ReadAllText(file)));
+        // The audio system's listener rooms (a Resources asset): the default room, which unknown rooms fall back to.
+        var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
+        rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
+        Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
         // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
-        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point.
+        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point; its fog prefab
+        // the fog volume mesh that FogOfWar.Setup copies per box.
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
+        // The floor map's debug icon (a label) and its cell (a quad).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
+        RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
+        {
+            var cell = new GameObject("Cell", typeof(MeshFilter), typeof(MeshRenderer));
+            cell.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Quabetro/URP/MapObject/Common"));
+            return cell;
+        });
+        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): the prefab carries the figure's AI. It is
+        // made inactive, as Zenject instantiates a prefab, so that GameBoard injects it before it wakes.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => { var go = new GameObject("Slime"); go.SetActive(false); go.AddComponent<FigureAi>(); return go; });
+        // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
+        // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
+        RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
+        {
+            var banner = new GameObject("CombatBanner", typeof(RectTransform));
+            banner.SetActive(false);
+            banner.AddComponent<UIPlayable>().states.AddRange(new[] { "Open", "Close" }.Select(n => new UIPlayables.UIPlayableState { name = n, length = 0.25f }));
+            banner.AddComponent<SingleCutinMoment>().MessageText = Child(banner, "Message", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
+            return banner;
+        });
         // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
         var tile = palette.Floor.AddComponent<BoxCollider>();
         (tile.center, tile.size) = (new Vector3(0f, -0.5f, 0f), Vector3.one);
@@ -89,6 +121,8 @@ public static class GameScene
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
+
+    static Quabetro.Dungeon.Map.UiMap uiMap_;
 
     /// <summary>Each object is built inactive, wired, then woken in this order (services before GameManager, whose Awake makes the game master the rest subscribe to).</summary>
     public static void Build()
@@ -110,7 +144,7 @@ public static class GameScene
             Make("RestrictedAreaManager", typeof(RestrictedAreaManager)),
             Make("ObjectlDestroyer", typeof(ObjectlDestroyer)),
             Make("MarkerManager", typeof(NavigationAI.MarkerManager)),
-            Make("GlobalVolumeSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
+            Make("GlobalVolumeSetter", typeof(UnityEngine.Rendering.Volume), typeof(Quabetro.ShaderBase.Graphics.GlobalVolumeSetter)),
             Make("GlobalLightSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalLightSetter)),
             astar, dungeon,
         };
@@ -123,7 +157,10 @@ public static class GameScene
         view.tag = "MainCamera";
         view.gameObject.AddComponent<AudioListener>();
         var driver = Add<Quabetro.CameraSystem.CinemachineCameraDriver>(camera, "CinemachineCameraDriver");
-        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        // The default camera orbits the target it follows (the player) and aims at it.
+        var vcam = Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "Default");
+        vcam.AddCinemachineComponent<Cinemachine.CinemachineOrbitalTransposer>();
+        vcam.AddCinemachineComponent<Cinemachine.CinemachineComposer>();
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
@@ -149,9 +186,16 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
-        // The floors are built from the palette's walls (no theme art) and without the fog of war (no fog prefab).
-        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
-        dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>().FogEnabled = false;
+        // The floors are built from the palette's walls: the theme pass (Production) needs theme assets (labels <volume>_*) not shipped.
+        // The floor map prefab: a UiMap whose map chips hold the fog chip.
+        var generator = dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>();
+        generator.Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
+        if (!uiMap_)
+        {
+            uiMap_ = RenriRia.AddressableAssets.Addressables.Blank("UiMap", typeof(Quabetro.Dungeon.Map.UiMap)).GetComponent<Quabetro.Dungeon.Map.UiMap>();
+            Set(uiMap_, "<mapchip_>k__BackingField", new UnityEngine.U2D.SpriteAtlas(Chip("Fog")));
+        }
+        generator.UiMap = uiMap_;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
@@ -214,6 +258,13 @@ public static class GameScene
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    static Sprite Chip(string name)
+    {
+        var sprite = Sprite.Create(new Texture2D(20, 20), new Rect(0, 0, 20, 20), Vector2.one / 2);
+        sprite.name = name;
+        return sprite;
+    }
 
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

@@ -79,7 +79,7 @@ public class ControlTests
     {
         Play.Home();
         var actions = ActionsOfPlayer();
-        Press("<Gamepad>/select");
+        Press("<Gamepad>/rightShoulder");
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("GamePause", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
         var frame = GameMaster.Frame;
@@ -87,7 +87,7 @@ public class ControlTests
         Assert.Equal(frame, GameMaster.Frame);
         Assert.Empty(actions);
 
-        Press("<Gamepad>/select");
+        Press("<Gamepad>/rightShoulder");
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal("Battle", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
         Press("<Gamepad>/buttonWest", 1, 10);
@@ -196,8 +196,8 @@ public class ControlTests
         Assert.Equal(walked.z, Player.Position.Z, 3);
         Assert.True(Player.MoveVelocity.IsZero);
 
-        // Running (the left stick pressed) doubles the speed.
-        InputSystem.Press("<Gamepad>/leftStickPress", 60);
+        // Running (the left trigger held) doubles the speed.
+        InputSystem.Press("<Gamepad>/leftTrigger", 60);
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
         EngineLoop.RunFrames(80);
         Assert.InRange(figure.transform.position.z - start.z - walked.z, 5.4f, 6.6f);

@@ -29,11 +29,17 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100, DashAvoidanceThreshold = 0.2f, ContinuousEnemySearchFrame = 180 } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig
+        {
+            DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
+            DashAvoidanceThreshold = 0.2f, // a release of the roll button within 0.2 s rolls (0: only a release in the same instant)
+            ContinuousEnemySearchFrame = 180, // an enemy once seen stays searched for 3 s (0: never searched)
+            DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
+        } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
-        // Every figure holds the bare equipment and an empty debt (6103: leaving the dungeon empties every figure's debt).
-        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99,
-            DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
+        // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
+        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
+            .Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
         // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
         // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
@@ -60,7 +66,7 @@ public static partial class Program
         };
         Write("Boot", "FigureTemplate", figures.Select(f => new FigureTemplate
         {
-            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion,
+            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion, DefaultFigureType = FigureType.Humanoid,
             Life = 3, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
             WalkSpeed = 3f, TurnAroundDegree = 360f,
         }));

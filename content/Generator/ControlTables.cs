@@ -8,15 +8,15 @@ public static partial class Program
 {
     static partial void ControlTables()
     {
-        // The pad's other controls (the boot holds the stick, face buttons south/east, start, the d-pad and a few keys).
+        // The pad's other controls (the boot holds the stick, face buttons south/east, start, the d-pad and a few keys; the
+        // combat branch select and the left stick press, for the party plan).
         // The right trigger is a hold (0.3 s): a tap rolls, a hold runs (DashAndRolling).
         var paths = new (string Id, string Path, string Type, float Hold)[]
         {
             ("West", "<Gamepad>/buttonWest", "Button", 0), ("North", "<Gamepad>/buttonNorth", "Button", 0),
             ("LeftShoulder", "<Gamepad>/leftShoulder", "Button", 0), ("RightShoulder", "<Gamepad>/rightShoulder", "Button", 0),
             ("LeftTrigger", "<Gamepad>/leftTrigger", "Button", 0), ("RightTrigger", "<Gamepad>/rightTrigger", "Button", 0.3f),
-            ("Select", "<Gamepad>/select", "Button", 0), ("RightStick", "<Gamepad>/rightStick", "Value", 0),
-            ("LeftStickPress", "<Gamepad>/leftStickPress", "Button", 0), ("RightStickPress", "<Gamepad>/rightStickPress", "Button", 0),
+            ("RightStick", "<Gamepad>/rightStick", "Value", 0), ("RightStickPress", "<Gamepad>/rightStickPress", "Button", 0),
             ("Space", "<Keyboard>/space", "Button", 0), ("LeftShift", "<Keyboard>/leftShift", "Button", 0), ("KeyE", "<Keyboard>/e", "Button", 0),
             ("KeyQ", "<Keyboard>/q", "Button", 0), ("KeyF", "<Keyboard>/f", "Button", 0), ("Tab", "<Keyboard>/tab", "Button", 0),
         };
@@ -26,7 +26,7 @@ public static partial class Program
         // Holding the left shoulder turns the "Party" layer on: the right stick then picks a member's skill, south uses it.
         var battle = new (string Layer, string Action, string Binding, string Custom, string Key)[]
         {
-            ("Battle", "Dash", "LeftStickPress", "Dash", ""), ("Battle", "DashKey", "LeftShift", "Dash", ""),
+            ("Battle", "Dash", "LeftTrigger", "Dash", ""), ("Battle", "DashKey", "LeftShift", "Dash", ""),
             ("Battle", "Roll", "RightTrigger", "DashAndRolling", ""), ("Battle", "RollKey", "Space", "DashAndRolling", ""),
             ("Battle", "Attack", "West", "", "WeaponAction"),
             ("Battle", "Skill", "North", "", "CommonSkillAction"), ("Battle", "SkillKey", "KeyE", "", "CommonSkillAction"),
@@ -36,7 +36,7 @@ public static partial class Program
             ("Battle", "Target", "RightStickPress", "ToggleTarget", ""), ("Battle", "TargetKey", "Tab", "ToggleTarget", ""),
             ("Battle", "SwitchTarget", "RightStick", "RightStick", ""),
             ("Battle", "Interact", "South", "Decide", "Interaction"), ("Battle", "InteractKey", "KeyF", "Decide", "Interaction"),
-            ("Battle", "Pause", "Select", "GamePauseStart", ""),
+            ("Battle", "Pause", "RightShoulder", "GamePauseStart", ""),
             ("Battle", "PartyAction", "LeftShoulder", "SwitchSpecialActionKeybindByParty", ""),
             ("Party", "SelectMember", "RightStick", "SelectPartySpecialAction", ""), ("Party", "UseMemberSkill", "South", "UsePartySpecialAction", ""),
         };
@@ -44,7 +44,7 @@ public static partial class Program
         {
             Id = "Battle", Layer = m.Layer, ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom, ActionKey = m.Key,
             Operation = m.Action == "PartyAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Party" } } } : new(),
-        }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "Select", CustomAction = "GamePauseEnd" }));
+        }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "RightShoulder", CustomAction = "GamePauseEnd" }));
 
         // Weapon actions: the sword (8003) slashes on "WeaponAction", drinks from the item slot on "UseItemSlot", rolls on
         // "AvoidanceAction" (DashAndRolling) and acts on the gimmick in reach on "Interaction". The skill
@@ -78,8 +78,7 @@ public static partial class Program
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
         Write("Control", "InteractionInfo", new[] { new InteractionInfo { Key = "Checking", DisplayName = "調べる", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
-        // A goblin to target (C4), hostile to the player's side; the search range of figures without their own ("Default":
-        // the combat branch writes the same row, keep one).
+        // A goblin to target (C4), hostile to the player's side (it searches with the combat branch's "Default" range).
         Write("Control", "FigureTemplate", new[] { new FigureTemplate
         {
             Id = 130001, Name = "Goblin", AvatarId = 130001, DefaultFigureType = FigureType.Monster, RegionType = FigureRegionType.MonsterRegion,
@@ -89,7 +88,6 @@ public static partial class Program
         Write("Control", "FigureAvatar", new[] { new FigureAvatar { Id = 130001, AvatarKey = "Goblin", ModelScale = 1f } });
         // Goblins are hostile to figures without a param id (the boot's player and party).
         Write("Control", "FigureEnemyRelation", new[] { new FigureEnemyRelation { Id = "Goblin", EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } } });
-        Write("Control", "FigureSearchInfo", new[] { new FigureSearchInfo { Id = "Default", NormalSearchRange = 8f, NormalSearchAngle = 120f, InfightSearchRange = 12f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f } });
         // Running (Dash, DashAndRolling held) doubles the walking speed.
         // A figure acting on a gimmick holds "GimmickEvent" (FigureViewModel.GimmickEventStart).
         Write("Control", "StatusTemplate", new[]
