@@ -98,9 +98,9 @@ public static class GameScene
             cell.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Quabetro/URP/MapObject/Common"));
             return cell;
         });
-        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): the prefab carries the figure's AI. It is
-        // made inactive, as Zenject instantiates a prefab, so that GameBoard injects it before it wakes.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => { var go = new GameObject("Slime"); go.SetActive(false); go.AddComponent<FigureAi>(); return go; });
+        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
+        // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi)));
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -116,8 +116,8 @@ public static class GameScene
         (tile.center, tile.size) = (new Vector3(0f, -0.5f, 0f), Vector3.one);
         palette.Floor.layer = LayerMask.NameToLayer("Field");
         palette.Floor.tag = "MapGround";
-        // The models of the boot's figures (FigureAvatar keys) and the control jobs' goblin.
-        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Goblin" })
+        // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
+        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
