@@ -37,6 +37,7 @@ public class ControlTests
         return list;
     }
 
+    // C1
     [Fact]
     public void InputMapsAreBuiltFromMasterDataPerOperationMode()
     {
@@ -46,7 +47,7 @@ public class ControlTests
         Assert.Equal("Battle", battle.name);
         // One action per InputKeyMapping row, named Layer/Action, bound to its InputKeyBinding's path.
         Assert.Equal("<Gamepad>/buttonWest", battle.FindAction("Battle/Attack").bindings.Single().path);
-        Assert.Equal(new[] { "Up", "Down", "Left", "Right" }.Length, battle.FindAction("Battle/MoveKey").bindings.Count(b => b.path.StartsWith("<Keyboard>")));
+        Assert.Equal(4, battle.FindAction("Battle/MoveKey").bindings.Count(b => b.path.StartsWith("<Keyboard>"))); // the WASD composite
         // Only the map's default layer is on; the party layer waits for its modifier.
         Assert.True(battle.FindAction("Battle/Attack").enabled);
         Assert.False(battle.FindAction("Party/UseMemberSkill").enabled);
@@ -74,6 +75,7 @@ public class ControlTests
         finally { InputSystem.RemoveDevice(second); }
     }
 
+    // C7
     [Fact]
     public void PausingStopsWorldTimeAndTheBattleButtons()
     {
@@ -95,6 +97,7 @@ public class ControlTests
         Assert.Equal(new[] { "Control_Slash" }, actions);
     }
 
+    // C3
     [Fact]
     public void WeaponAndSkillButtonsActAndTheSkillCoolsDown()
     {
@@ -116,6 +119,7 @@ public class ControlTests
         Assert.Equal(3, actions.Count);
     }
 
+    // C5
     [Fact]
     public void ItemAndSkillSlotsCycleAndTheItemSlotDrinksAPotion()
     {
@@ -149,6 +153,7 @@ public class ControlTests
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
     }
 
+    // C9
     [Fact]
     public void RebindingAButtonOnTheControllerPageSwapsItAndKeepsItInTheHome()
     {
@@ -181,6 +186,7 @@ public class ControlTests
         Assert.Equal("MainMenuPage", page());
     }
 
+    // C2
     [Fact]
     public void TheStickWalksThePlayerAndDashRunsAndRollsIt()
     {
@@ -210,6 +216,7 @@ public class ControlTests
         Assert.InRange(figure.transform.position.z - before.z, 2.7f, 3.3f);
     }
 
+    // C8
     [Fact]
     public void TheInteractButtonActsOnTheSavepointInReachOnce()
     {
@@ -236,6 +243,7 @@ public class ControlTests
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
     }
 
+    // C4
     [Fact]
     public void TheRightStickLocksOnTheNearestEnemyAndSwitchesSideways()
     {
@@ -261,6 +269,7 @@ public class ControlTests
         Assert.False(Player.IsTargeting);
     }
 
+    // C6
     [Fact]
     public void HoldingTheShoulderLetsTheStickPickAPartyMembersSkill()
     {
