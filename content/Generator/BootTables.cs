@@ -15,7 +15,7 @@ public static partial class Program
             (9003, "No helm", ItemType.Armor, EquipmentType.Helm), (9004, "No gauntlets", ItemType.Armor, EquipmentType.Gauntlet),
             (9005, "No chest armor", ItemType.Armor, EquipmentType.ChestArmor), (9006, "No leg armor", ItemType.Armor, EquipmentType.LegArmor),
         };
-        Write("BasicRule", "ActionConfig", new[] { new ActionConfig() });
+        Write("BasicRule", "ActionConfig", new[] { new ActionConfig { VelocityMultiplier = 1f } });
         Write("BasicRule", "CookingSystemConfig", new[] { new CookingSystemConfig
         {
             // Cooking asks for the main ingredient, then the sub-ingredient and the seasoning, then the dish.
@@ -32,13 +32,16 @@ public static partial class Program
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig
         {
             DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
+            DashAvoidanceThreshold = 0.2f, // a release of the roll button within 0.2 s rolls (0: only a release in the same instant)
+            ContinuousEnemySearchFrame = 180, // an enemy once seen stays searched for 3 s (0: never searched)
             DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
         } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
         Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
             .Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
-        Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
+        // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
+        Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
         // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
         Write("BasicRule", "MapConfig", new[] { new MapConfig { DefaultLostItemOnRetry = { ItemTemplateId = 6101, Amount = 50 } } });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
@@ -49,6 +52,7 @@ public static partial class Program
                 new DefaultItemData { ItemTemplateId = 3001, Num = 1 }, new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
+            InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
@@ -73,7 +77,7 @@ public static partial class Program
         {
             // ItemBox's empty entry; a key item, so that leaving the dungeon keeps it (InventoryData.DiscardDungeonItems).
             new ItemTemplate { Id = 0, Name = "None", ItemType = ItemType.KeyItem },
-            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1 },
+            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
@@ -85,7 +89,7 @@ public static partial class Program
         }.Concat(bare.Select(b => new ItemTemplate { Id = b.Id, Name = b.Name, ItemType = b.Item, DefaultMaxCount = 1 })));
         Write("Boot", "EquipmentParam", new[]
         {
-            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10 },
+            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10, CombatActionIds = { "Control_Sword" } },
             new EquipmentParam { Id = 8006, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 5 },
         }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot })));
 
