@@ -119,6 +119,22 @@ public static class GameScene
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
+        // The per-object debug menus: the panel (contents) holds the menus, the object's name and the page number; the
+        // menu they copy is inactive; its rows (the item) are a node with its label and button.
+        foreach (var key in new[] { "Ui/FigureDebugMenuView", "Ui/SummonDebugMenuView" })
+            RenriRia.AddressableAssets.Addressables.Register(key, () =>
+            {
+                var view = RenriRia.AddressableAssets.Addressables.Blank(key);
+                Component part(string name) => (Component)typeof(RenriRia.Debug.ObjectDebug).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<RenriRia.Debug.ObjectDebug>());
+                foreach (var name in new[] { "menuPool_", "objectName_", "pageCountText_" }) part(name).transform.SetParent(part("contents_").transform, false);
+                var menu = view.GetComponentInChildren<RenriRia.Debug.ObjectDebugMenu>(true);
+                menu.gameObject.SetActive(false);
+                var node = Child(menu.gameObject, "Node", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button), typeof(RenriRia.Debug.ObjectDebugNode));
+                Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "name_", node.GetComponent<TMPro.TextMeshProUGUI>());
+                Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "button_", node.GetComponent<UnityEngine.UI.Button>());
+                typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
+                return view;
+            });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 

@@ -414,6 +414,42 @@ public class StoryTests
         Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
     }
 
+    // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its
+    // type; an entry runs its ObjectDebugListener action on the figure: adding a debug status opens the sub-menu of
+    // debug statuses, and choosing one adds it. A right click on nothing opens no menu; a left click off it closes it.
+    [Fact]
+    public void RightClickedFigureGetsItsDebugMenu()
+    {
+        Play.Home();
+        string[] rows() => Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Select(n => n.GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+        void choose(string row)
+        {
+            var node = Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row);
+            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(node.gameObject);
+            Press("<Keyboard>/enter");
+        }
+        Input.MoveMouse(new Vector2(5f, 5f));
+        Key(KeyCode.Mouse1);
+        Assert.Null(RenriRia.Debug.ObjectDebug.Current);
+        Assert.Empty(rows());
+
+        var view = Object.FindObjectOfType<FigureDebugMenuView>();
+        Input.MoveMouse(Camera.main.WorldToScreenPoint(GameMaster.ReadField.Player.Position.ToUnity() + Vector3.up));
+        Key(KeyCode.Mouse1);
+        Assert.Same(view, RenriRia.Debug.ObjectDebug.Current);
+        var figure = GameMaster.ReadField.GetFigure(view.CurrentSelected.GetId());
+        Assert.Equal(new[] { "デバッグ状態追加" }, rows());
+        choose("デバッグ状態追加");
+        Assert.Contains("[デバッグ]無敵", rows());
+        choose("[デバッグ]無敵");
+        Assert.Contains(figure.Statuses, s => s.Active && s.TemplateId == "DebugStatus001");
+
+        Input.MoveMouse(new Vector2(5f, 5f));
+        Key(KeyCode.Mouse0);
+        Assert.Null(RenriRia.Debug.ObjectDebug.Current);
+        Assert.Empty(rows());
+    }
+
     // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with
     // the game paused; cancel closes it and the game camera and play come back.
     [Fact]

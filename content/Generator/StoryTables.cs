@@ -55,6 +55,8 @@ public static partial class Program
             ("マップ選択", "SelectMap", ""), ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""),
             ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
         }.Select(m => new DebugMenuInfo { Name = m.Name, Action = m.Action, Shortcut = m.Shortcut }));
+        // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status.
+        Write("Story", "FigureDebug", new[] { new FigureDebug { Name = "デバッグ状態追加", FigureType = FigureType.Humanoid, Action = "AddStatusByDebug" } });
 
         // The party hears of a member's fall and return.
         Write("Story", "GameNotification", new[]

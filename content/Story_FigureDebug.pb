@@ -1,0 +1,2 @@
+.
+デバッグ状態追加 AddStatusByDebug
