@@ -1,2 +1,3 @@
 .
-デバッグ状態追加 AddStatusByDebug
+デバッグ状態追加 AddStatusByDebug'
+フィギュア生成 CreateFigure

@@ -416,7 +416,8 @@ public class StoryTests
 
     // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its
     // type; an entry runs its ObjectDebugListener action on the figure: adding a debug status opens the sub-menu of
-    // debug statuses, and choosing one adds it. A right click on nothing opens no menu; a left click off it closes it.
+    // debug statuses, and choosing one adds it; creating a figure (in place of that sub-menu) lists the templates, and
+    // choosing one creates it there. A right click on nothing opens no menu; a left click off it closes it.
     [Fact]
     public void RightClickedFigureGetsItsDebugMenu()
     {
@@ -438,11 +439,16 @@ public class StoryTests
         Key(KeyCode.Mouse1);
         Assert.Same(view, RenriRia.Debug.ObjectDebug.Current);
         var figure = GameMaster.ReadField.GetFigure(view.CurrentSelected.GetId());
-        Assert.Equal(new[] { "デバッグ状態追加" }, rows());
+        Assert.Equal(new[] { "デバッグ状態追加", "フィギュア生成" }, rows());
         choose("デバッグ状態追加");
         Assert.Contains("[デバッグ]無敵", rows());
         choose("[デバッグ]無敵");
         Assert.Contains(figure.Statuses, s => s.Active && s.TemplateId == "DebugStatus001");
+        choose("フィギュア生成");
+        Assert.DoesNotContain("[デバッグ]無敵", rows());
+        var barkeepers = GameMaster.ReadField.Figures.Count(f => f.TemplateId == 100053);
+        choose("100053  Barkeeper");
+        Assert.Equal(barkeepers + 1, GameMaster.ReadField.Figures.Count(f => f.TemplateId == 100053));
 
         Input.MoveMouse(new Vector2(5f, 5f));
         Key(KeyCode.Mouse0);

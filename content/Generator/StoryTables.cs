@@ -55,8 +55,9 @@ public static partial class Program
             ("マップ選択", "SelectMap", ""), ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""),
             ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
         }.Select(m => new DebugMenuInfo { Name = m.Name, Action = m.Action, Shortcut = m.Shortcut }));
-        // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status.
-        Write("Story", "FigureDebug", new[] { new FigureDebug { Name = "デバッグ状態追加", FigureType = FigureType.Humanoid, Action = "AddStatusByDebug" } });
+        // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status, create a figure.
+        Write("Story", "FigureDebug", new[] { ("デバッグ状態追加", "AddStatusByDebug"), ("フィギュア生成", "CreateFigure") }
+            .Select(d => new FigureDebug { Name = d.Item1, FigureType = FigureType.Humanoid, Action = d.Item2 }));
 
         // The party hears of a member's fall and return.
         Write("Story", "GameNotification", new[]

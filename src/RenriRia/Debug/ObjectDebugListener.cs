@@ -1300,8 +1300,7 @@ namespace RenriRia.Debug
                             FigureTemplateId = f.Id
                         };
                         // The spawn point is one unit above the selected object, and the rotation
-                        // is copied from its local Euler angles; the command built here is never
-                        // sent to GameBoard, unlike ChangePartyMember.
+                        // is copied from its local Euler angles.
                         QuabetroUtil.Convert(command.Position, target.transform.position + Vector3.up);
                         QuabetroUtil.Convert(command.Rotation, target.transform.localEulerAngles);
                         // 変身キャラが選択されていたら、変身後のキャラを生成する
@@ -1309,6 +1308,7 @@ namespace RenriRia.Debug
                         {
                             command.FigureTemplateId = GameManager.PlayerFigureTemplateId;
                         }
+                        GameMaster.GameBoard.CreateFigure(command);
                     }
                 }).ToList();
 
@@ -1337,8 +1337,7 @@ namespace RenriRia.Debug
                         FigureTemplateId = f.Id
                     };
                     // The spawn point is one unit above the selected object, and the rotation is
-                    // copied from its local Euler angles; the command built here is never sent to
-                    // GameBoard, unlike ChangePartyMember.
+                    // copied from its local Euler angles.
                     QuabetroUtil.Convert(command.Position, target.transform.position + Vector3.up);
                     QuabetroUtil.Convert(command.Rotation, target.transform.localEulerAngles);
                     // 変身キャラが選択されていたら、変身後のキャラを生成する
@@ -1346,6 +1345,7 @@ namespace RenriRia.Debug
                     {
                         command.FigureTemplateId = GameManager.PlayerFigureTemplateId;
                     }
+                    GameMaster.GameBoard.CreateFigure(command);
                 }
             }));
         }
