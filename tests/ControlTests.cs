@@ -129,9 +129,14 @@ public class ControlTests
         vm.OnHealEvent.Subscribe(r => heals.Add(r.Heal));
         int potions() => Player.Inventory.ItemBox.Items.Where(i => i.TemplateId == 1003).Sum(i => i.Count);
 
-        // With no potion the slot is empty and the button does nothing.
+        // The player starts with a potion (the story's content): the button drinks it; then the slot is empty and the
+        // button does nothing.
+        Assert.Equal(1003, Player.Inventory.ItemSlot.Current.TemplateId);
         Press("<Gamepad>/dpad/down", 1, 40);
-        Assert.Empty(heals);
+        Assert.Equal(0, potions());
+        Assert.Equal(new[] { 30 }, heals);
+        Press("<Gamepad>/dpad/down", 1, 40);
+        Assert.Equal(new[] { 30 }, heals);
 
         Input.Press(KeyCode.F2);
         EngineLoop.RunFrames(2);
@@ -141,7 +146,7 @@ public class ControlTests
         Assert.Equal(1003, Player.Inventory.ItemSlot.Current.TemplateId);
         Press("<Gamepad>/dpad/down", 1, 40);
         Assert.Equal(1, potions());
-        Assert.Equal(new[] { 30 }, heals);
+        Assert.Equal(new[] { 30, 30 }, heals);
 
         // The d-pad cycles the skill slots: 7301, 7302, then the empty ones, back to 7301.
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
