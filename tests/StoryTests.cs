@@ -368,8 +368,8 @@ public class StoryTests
     // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
     // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
     // scenario actor registered under its parameter with that scenario, and can be talked to. No shipped map holds
-    // such a trigger, so the test places one as a map would. A figure created as an actor becomes that actor, and
-    // talking to it plays its scenario.
+    // such a trigger, so the test places one as a map would; the interact button then talks to him. A figure created
+    // as an actor becomes that actor.
     [Fact]
     public void FiguresBecomeScenarioActors()
     {
@@ -389,6 +389,18 @@ public class StoryTests
         Assert.True(knight.Status.CanTalk);
         Object.Destroy(trigger.gameObject);
 
+        // He stands by the player, who finds him to talk to; the interact button plays his scenario, its result going
+        // through the actor's narrative handler: asking about the dungeon moves s01 on.
+        EngineLoop.RunFrames(5);
+        Assert.Equal("TalkToFigure", GameMaster.ReadField.Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth");
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
+
         // A scenario's CreateActor brings the barkeeper, an actor of story s7601: the figure appears as that actor, and
         // its talk is the one its story's current node gives it.
         PlayScenarioFromDebugMenu("s7601_barkeeper");
@@ -401,17 +413,6 @@ public class StoryTests
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(barkeeper.Info));
         Press("<Gamepad>/buttonSouth", 10);
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
-
-        // Talking to him (the act the player's interaction makes) plays that scenario; its result goes through the
-        // actor's narrative handler: asking about the dungeon moves s01 on.
-        var talk = ((IActGimmick)barkeeper).ActGimmick(GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
-        EngineLoop.RunFrames(3);
-        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
-        Press("<Gamepad>/buttonSouth");
-        Press("<Gamepad>/buttonSouth", 10);
-        Press("<Gamepad>/buttonSouth", 10);
-        Assert.True(Play.Until(() => talk.Status != Cysharp.Threading.Tasks.UniTaskStatus.Pending));
-        Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
     }
 
     // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its

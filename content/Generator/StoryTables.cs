@@ -77,6 +77,12 @@ public static partial class Program
             new StatusTemplate { Id = "DebugStatus023", Name = "[デバッグ]戦闘不可", Attribute = { StatusAttributeType.DenyInfight } },
         });
 
+        // Talking: a figure that can talk (CanTalk) offers the player "TalkToFigure" within 2 m; the interact button then
+        // acts on it (control's Control_ActGimmick), and its scenario actor plays its talk.
+        Write("Story", "ScopePattern", new[] { new ScopePattern { Id = "StoryCanTalk", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.Include, Status = { "CanTalk" } } } } });
+        Write("Story", "FigureInteractionInfo", new[] { new FigureInteractionInfo { Id = ":Figure", ScopePatternId = "StoryCanTalk", InteractionKey = "TalkToFigure" } });
+        Write("Story", "InteractionInfo", new[] { new InteractionInfo { Key = "TalkToFigure", DisplayName = "話す", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+
         // The map page opens with the pad's east button in battle (the boot's binding; the page closes on it too).
         Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "East", CustomAction = "OpenMapPage" } });
     }

@@ -1,0 +1,2 @@
+%
+:FigureStoryCanTalkTalkToFigure

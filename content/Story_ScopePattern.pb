@@ -1,0 +1,2 @@
+
+StoryCanTalk*CanTalk
