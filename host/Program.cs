@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | screen | quit";
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | mouse x,y | screen | quit";
 
     public static int Main(string[] args)
     {
@@ -26,6 +26,7 @@ public static class Program
             else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
             else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
             else if (w[0] == "press") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            else if (w[0] == "mouse" && w[1].Split(',') is { Length: 2 } m && int.TryParse(m[0], out var x) && int.TryParse(m[1], out var y)) Input.MoveMouse(new Vector2(x, y));
             else Console.WriteLine(Help);
         }
         return 0;
