@@ -49,6 +49,22 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             return map;
         });
+        // What the UI prefabs' widgets carry beyond blanks: item lists are grids of one column and eight rows on a
+        // ScrollRect; item-type tabs are one tab holding every item type.
+        RenriRia.AddressableAssets.Addressables.Prepare<BrowserUi.CommonComponent.ScrollRectExtension>(s =>
+        {
+            var content = Child(s.gameObject, "Content", typeof(RectTransform), typeof(UnityEngine.UI.GridLayoutGroup));
+            s.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)content.transform;
+            Set(s, "columnCount_", 1);
+            Set(s, "rowCount_", 8);
+        });
+        RenriRia.AddressableAssets.Addressables.Prepare<ItemTypePanel>(p =>
+        {
+            var tab = ((System.Collections.Generic.List<ItemTypeDisplayPack>)Get(p, "itemTypePanelOptionList_"))[0];
+            tab.DisplayPackName = "All";
+            tab.TypeList = ItemTypeDisplayPack.ItemTypePanelOption.ItemTypeStringList.Select(t => new ItemTypeDisplayPack.ItemTypePanelOption { ItemTypeSetting = t }).ToList();
+            p.defaultFocusItemTypeSetting = tab;
+        });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -139,6 +155,9 @@ public static class GameScene
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    static object Get(object target, string field)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);

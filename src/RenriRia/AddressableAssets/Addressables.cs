@@ -26,10 +26,13 @@ namespace RenriRia.AddressableAssets
     public class Addressables
     {
         const int FillDepth = 2;
+        // Pages and modals nest their widgets deeper than other prefabs: theirs are filled this many levels further.
+        const int PageExtraDepth = 3;
         static readonly Dictionary<string, Func<GameObject>> factories_ = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, Object> assets_ = new Dictionary<string, Object>();
         static Dictionary<string, Type> classes_;
         static readonly Dictionary<Type, Type> concretes_ = new Dictionary<Type, Type>();
+        static readonly Dictionary<Type, Action<Component>> setups_ = new Dictionary<Type, Action<Component>>();
         static GameObject holder_;
 
         static Addressables()
@@ -47,6 +50,12 @@ namespace RenriRia.AddressableAssets
             factories_[key] = factory;
             assets_.Remove(key);
         }
+
+        /// <summary>
+        /// Lets the host give what a component of that class carries on a prefab beyond blanks (its settings,
+        /// the components beside it): setup runs on each such component of a placeholder, once its fields are filled.
+        /// </summary>
+        public static void Prepare<T>(Action<T> setup) where T : Component => setups_[typeof(T)] = c => setup((T)c);
 
         public static void Release(GameObject obj)
         {
@@ -157,7 +166,10 @@ namespace RenriRia.AddressableAssets
                     if (key.StartsWith("Ui/")) go.AddComponent<RectTransform>();
                     go.transform.SetParent(holder_.transform, false);
                     var named = classNamed(lastSegment(key));
-                    if (named != null) fill(go.AddComponent(named), 0);
+                    var page = typeof(Page).IsAssignableFrom(named) || typeof(Modal).IsAssignableFrom(named);
+                    if (named != null) fill(go.AddComponent(named), page ? -PageExtraDepth : 0);
+                    // Pages and modals play their Open/Close states on a UIPlayable (Page/Modal.DoAnimation); a blank one ends them at once.
+                    if (page) go.AddComponent<UIPlayable>();
                 }
                 go.transform.SetParent(holder_.transform, false);
                 assets_[key] = go;
@@ -191,7 +203,9 @@ namespace RenriRia.AddressableAssets
         /// <summary>Fills the null serialized fields of a component on a placeholder (see the class summary).</summary>
         static void fill(Component owner, int depth)
         {
-            if (owner) fillFields(owner, owner.GetType(), owner.transform, depth);
+            if (!owner) return;
+            fillFields(owner, owner.GetType(), owner.transform, depth);
+            if (setups_.TryGetValue(owner.GetType(), out var setup)) setup(owner);
         }
 
         static void fillFields(object target, Type type, Transform parent, int depth)
@@ -206,6 +220,12 @@ namespace RenriRia.AddressableAssets
                     {
                         var blank = value(f.FieldType, f.Name, parent, depth);
                         if (blank != null) f.SetValue(target, blank);
+                    }
+                    // A [Serializable] struct is part of its owner: its own fields are filled in place.
+                    else if (f.FieldType.IsValueType && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
+                    {
+                        fillFields(v, f.FieldType, parent, depth);
+                        f.SetValue(target, v);
                     }
                 }
         }

@@ -1,0 +1,11 @@
+// The master data of the item, equipment, shop, cooking and party jobs (F, G, H, I): skill trees, drops, amulets.
+using Master;
+
+public static partial class Program
+{
+    static partial void ItemTables()
+    {
+        // SkillTreeNode.None: the node of an empty skill slot (item 0).
+        Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 0, Name = "None" } });
+    }
+}
