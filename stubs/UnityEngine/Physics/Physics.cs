@@ -1,5 +1,6 @@
-// Stand-in for Unity's Physics queries, RaycastHit, Collision and PhysicMaterial (UnityEngine.PhysicsModule); queries find nothing.
+// Stand-in for Unity's Physics queries, RaycastHit, Collision and PhysicMaterial (UnityEngine.PhysicsModule); sphere overlaps find colliders, other queries find nothing.
 using System;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -27,7 +28,7 @@ namespace UnityEngine
         public GameObject gameObject => collider == null ? null : collider.gameObject;
     }
 
-    /// <summary>No colliders are simulated: every query finds nothing (false, empty arrays, 0 hits).</summary>
+    /// <summary>No colliders are simulated: sphere overlaps test the colliders' shapes; other queries find nothing (false, empty arrays, 0 hits).</summary>
     public static class Physics
     {
         const int Default = -5, All = -1;
@@ -49,8 +50,18 @@ namespace UnityEngine
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => false;
         public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
         public static int SphereCastNonAlloc(Ray ray, float radius, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => Array.Empty<Collider>();
-        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
+        /// <summary>The enabled colliders on active objects in the layer mask whose shape (its box, ClosestPoint) is within radius.</summary>
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global)
+            => Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
+                && !(c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
+                && (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global)
+        {
+            var found = OverlapSphere(position, radius, layerMask, queryTriggerInteraction);
+            var n = Math.Min(found.Length, results.Length);
+            Array.Copy(found, results, n);
+            return n;
+        }
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation = default, int mask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
         public static int OverlapCapsuleNonAlloc(Vector3 point0, Vector3 point1, float radius, Collider[] results, int layerMask = All, QueryTriggerInteraction queryTriggerInteraction = Global) => 0;
         public static bool ComputePenetration(Collider colliderA, Vector3 positionA, Quaternion rotationA, Collider colliderB, Vector3 positionB, Quaternion rotationB, out Vector3 direction, out float distance)
