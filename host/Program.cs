@@ -47,7 +47,37 @@ public static class GameScene
         {
             var map = new GameObject("Tavern", typeof(SimpleMap), typeof(MapObjectGenerator));
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
+            // The camp point the camping set acts on: a campfire two steps ahead of the start.
+            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/CampGimmick"), map.transform).transform.localPosition = new Vector3(0, 0, 2);
+            // The tavern's counters (UiActionGimmick): the trader (shop lott 1), the equipment rack and the party board.
+            foreach (var (type, ui, x) in new[] { (InteractionEntity.Type.OpenShop, "ShopModal", -2), (InteractionEntity.Type.ChangeEquipment, "EquipmentSettingPage", 2), (InteractionEntity.Type.PartySetting, "PartySettingPage", 4) })
+            {
+                var counter = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/UiActionGimmick"), map.transform).GetComponent<UiActionGimmick>();
+                counter.name = ui;
+                counter.transform.localPosition = new Vector3(x, 0, 0);
+                counter.InteractionType = type;
+                Set(counter, "showUiName_", ui);
+                if (ui != "ShopModal") continue;
+                var parameterType = typeof(UiActionGimmick).GetField("parameterType_", BindingFlags.Instance | BindingFlags.NonPublic);
+                parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
+                Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
+            }
             return map;
+        });
+        // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
+        RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
+        {
+            c.InteractionType = InteractionEntity.Type.Campfire;
+            c.gameObject.AddComponent<SphereCollider>();
+            var seats = (System.Collections.IList)Get(c, "seatDataList_");
+            for (var i = 0; i < 4; i++)
+            {
+                var seat = Activator.CreateInstance(seats.GetType().GetGenericArguments()[0]);
+                var at = Child(c.gameObject, "Seat" + i).transform;
+                at.localPosition = Quaternion.Euler(0, 90 * i, 0) * Vector3.forward * 1.5f;
+                Set(seat, "SittingPosition", at);
+                seats.Add(seat);
+            }
         });
         // What the UI prefabs' widgets carry beyond blanks: item lists are grids of one column and eight rows on a
         // ScrollRect; item-type tabs are one tab holding every item type.

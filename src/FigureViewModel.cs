@@ -2908,13 +2908,13 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     }
 
     /// <summary>
-    /// Always consumes one item; num is used only for the progression count.
+    /// Consumes num items (one when num is 0, the default of a single use).
     /// </summary>
     public void ConsumeItem(int itemTemplateId, int num = 0)
     {
         if (itemTemplateId == 0) return;
 
-        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId,1);
+        var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId, System.Math.Max(num, 1));
         void consumeProgression()
         {
             if (figure_.IsPlayer)

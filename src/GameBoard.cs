@@ -6,6 +6,7 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using UniRx;
 using UnityEngine;
+using Zenject;
 
 /// <summary>
 /// The scene's view of the board (GameMaster.GameBoard). On CreateMapResponse it builds the floor: a
@@ -65,6 +66,8 @@ public class GameBoard : MonoBehaviour
         else
         {
             map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
+            // The prefab's gimmicks get the scene's bindings (the board), as the dungeon's get them in BaseGimmick.Setup.
+            ProjectContext.Instance.Container.Resolve<SceneContextRegistry>().GetContainerForScene(gameObject.scene).InjectGameObject(map.gameObject);
         }
         Map = map;
         await map.Init();

@@ -61,7 +61,7 @@ public static partial class Program
         Write("Boot", "ItemTemplate", new[]
         {
             new ItemTemplate { Id = 0, Name = "None" }, // ItemBox's empty entry
-            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1 },
+            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, Desc = "Heals some health.", Rarity = 1, SalePrice = 4 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
@@ -104,8 +104,9 @@ public static partial class Program
         Write("Boot", "StoryInfo", new[] { new StoryInfo { Id = "s01", Title = "The first descent", Type = StoryInfo.Types.Type.Main, DefaultStart = true } });
         Write("Boot", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_001", Title = "Into the dungeon" } });
 
-        // Using the camping set is an action of its own (the camp object it would set up is art, not shipped).
-        Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10 } });
+        // Using the camping set is an action that acts on the campfire (the camp point) within 5 m.
+        Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10,
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick, Key = "Campfire", Range = 5 } } } });
         // Game-progression counters (KeyAmountRecord) fall back to the "Default" key: never reset.
         Write("Boot", "KeyAmountDatabaseTemplate", new[] { new KeyAmountDatabaseTemplate { Key = "Default" } });
 

@@ -7,5 +7,9 @@ public static partial class Program
     {
         // SkillTreeNode.None: the node of an empty skill slot (item 0).
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 0, Name = "None" } });
+
+        // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
+        Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" } });
+        Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
     }
 }

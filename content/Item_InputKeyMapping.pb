@@ -1,0 +1,2 @@
+
+NoneMoveNone"	LeftStick
