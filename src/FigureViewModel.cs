@@ -2908,12 +2908,13 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     }
 
     /// <summary>
-    /// Consumes num items (one when num is 0, the default of a single use).
+    /// Always consumes one item; num is used only for the progression count.
     /// </summary>
     public void ConsumeItem(int itemTemplateId, int num = 0)
     {
         if (itemTemplateId == 0) return;
 
+        // num items are consumed (the retry fee, a debt, a price); the default 0 consumes one.
         var (item, consumeResult) = figure_.Inventory.ItemBox.ConsumeItem(itemTemplateId, System.Math.Max(num, 1));
         void consumeProgression()
         {

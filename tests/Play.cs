@@ -15,6 +15,7 @@ static class Play
     public static void Home()
     {
         Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
+        Configure.Reload();
         if (!booted_)
         {
             booted_ = true;

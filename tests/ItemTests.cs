@@ -1,0 +1,105 @@
+using System.Linq;
+using Cysharp.Threading.Tasks;
+using Game;
+using Quabetro.Middleware;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+// The item, equipment, shop, cooking and party jobs (F, G, H, I), driven from a new game on the home map: the tavern's
+// counters and campfire are acted on as the player's gimmick act does, menus and modals through the UI's buttons.
+[Collection("Engine")]
+public class ItemTests
+{
+    const int Gold = 6101, Potion = 1003;
+
+    static IReadOnlyFigure Player => GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
+
+    static int Count(int templateId) => GameMaster.ReadField.Player.Inventory.ItemBox.Items.Where(v => v.TemplateId == templateId).Sum(v => v.Count);
+
+    static void Press(string path, int frames = 40)
+    {
+        InputSystem.Press(path);
+        EngineLoop.RunFrames(frames);
+    }
+
+    /// <summary>Acts on the tavern's gimmick of that name as FigureActGimmick does, and runs frames.</summary>
+    static void Act(string name)
+    {
+        var gimmick = Object.FindObjectsOfType<BaseGimmick>().First(g => g.name.StartsWith(name));
+        ((IActGimmick)gimmick).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(40);
+    }
+
+    /// <summary>Moves the UI's selection onto the button labelled so (as the pointer does).</summary>
+    static void Select(string label) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance
+        .GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+
+    static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
+
+    [Fact]
+    public void TraderSellsAPotionForItsPriceAndBuysItBack()
+    {
+        Play.Home();
+        Singleton<ShopGenerator>.Instance.RePickAllShop(); // full stock (the shops outlive a test's game)
+        Act("ShopModal");
+        Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
+
+        Press("<Gamepad>/buttonSouth"); // 購入
+        Assert.True(Open<PurchaseModal>());
+        Press("<Gamepad>/buttonSouth"); // the first ware, a potion at 10 gold, 5 in stock
+        Assert.True(Open<BrowserUi.Modals.CountCheckModal>());
+        Press("<Gamepad>/buttonSouth"); // yes, one
+        Assert.Equal((90, 1), (Count(Gold), Count(Potion)));
+
+        Press("<Gamepad>/buttonEast");
+        Assert.False(Open<PurchaseModal>());
+        Select("売却");
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth"); // the potion
+        Assert.True(Open<YesNoModal>());
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.Equal((94, 0), (Count(Gold), Count(Potion)));
+    }
+
+    [Fact]
+    public void ShopSellsWithinGoldAndStockAndChargesPriceTimesCount()
+    {
+        Play.Home();
+        var shop = Singleton<ShopGenerator>.Instance.RePickShop(1);
+        var potion = shop.ShopItems.First(i => i.ItemId == Potion);
+        Assert.True(shop.CanBuy(potion, out var info));
+        Assert.Equal(5, info.MaxPurchaseUnitCount); // 100 gold buys 10 at 10 each; the stock holds 5
+
+        shop.Buy(potion, 3);
+        Assert.Equal((70, 3, 2), (Count(Gold), Count(Potion), shop.GetRemainCount(potion)));
+
+        GameMaster.Player.ConsumeItem(Gold, 65); // 5 gold left: not one potion
+        Assert.False(shop.CanBuy(potion, out info));
+        Assert.Equal(0, info.MaxPurchaseUnitCount);
+
+        GameMaster.Player.AddItem(Gold, 95);
+        Assert.True(shop.CanBuy(potion, out info));
+        Assert.Equal(2, info.MaxPurchaseUnitCount); // the rest of the stock
+        shop.Buy(potion, 2);
+        Assert.True(shop.IsItemSoldOut(potion));
+        Assert.False(shop.CanBuy(potion, out _));
+    }
+
+    [Fact]
+    public void GoingHomeRestocksTheShops()
+    {
+        Play.Home();
+        var shop = Singleton<ShopGenerator>.Instance.GetShop(1);
+        var potion = shop.ShopItems.First(i => i.ItemId == Potion);
+        shop.Buy(potion, shop.GetRemainCount(potion));
+        Assert.Same(shop, Singleton<ShopGenerator>.Instance.GetShop(1)); // the stock stays while the player is out
+
+        var master = GameMaster.Instance;
+        GameManager.GoToHome();
+        Assert.True(Play.Until(() => GameMaster.Instance != master && GameMaster.Instance.GameStarted));
+        var restocked = Singleton<ShopGenerator>.Instance.GetShop(1);
+        Assert.NotSame(shop, restocked);
+        Assert.Equal(5, restocked.GetRemainCount(potion));
+    }
+}
