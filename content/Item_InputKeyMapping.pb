@@ -1,2 +1,3 @@
 
-NoneMoveNone"	LeftStick
+NoneMoveNone"	LeftStick*
+UIOnNorth"UiNorth:OnNorthButtonClick

@@ -70,5 +70,7 @@ public class GameBoot : MonoBehaviour
         if (!ui) return;
         ui.RebindUiKeybindings();
         ui.Enable();
+        // The scene's UI actions stop with it (the next GameScene enables its own); left on, every reload would add a handler.
+        ui.GetCancellationTokenOnDestroy().Register(ui.Disable);
     }
 }

@@ -35,6 +35,16 @@ public class ItemTests
     static void Select(string label) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance
         .GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
 
+    /// <summary>Continues the saved home as the boot does: the home file, then the home map.</summary>
+    static void Continue()
+    {
+        var master = GameMaster.Instance;
+        Home.CreateInstance();
+        StateSerializer.LoadHome();
+        GameManager.LoadMap(GameBoot.HomeMapId);
+        Assert.True(Play.Until(() => GameMaster.Instance != master && GameMaster.Instance.GameStarted));
+    }
+
     static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
 
     [Fact]
@@ -101,5 +111,64 @@ public class ItemTests
         var restocked = Singleton<ShopGenerator>.Instance.GetShop(1);
         Assert.NotSame(shop, restocked);
         Assert.Equal(5, restocked.GetRemainCount(potion));
+    }
+
+    [Fact]
+    public void InventoryListsThePlayersItemsAndEquipsTheOnePicked()
+    {
+        Play.Home();
+        Press("<Gamepad>/start"); // the main menu, on インベントリ
+        Press("<Gamepad>/buttonSouth");
+        Assert.True(Open<InventoryModal>());
+        var listed = Browser.Instance.GetComponentsInChildren<ItemObject>().Where(o => o.Element.ItemData != null).ToList();
+        Assert.Subset(listed.Select(o => o.Element.ItemData.Template.Name).ToHashSet(), new[] { "Short sword", "Leather armor", "Camping set", "Meat", "Gold" }.ToHashSet());
+
+        var sword = listed.First(o => o.Element.ItemData.TemplateId == 8003);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(sword.gameObject);
+        EngineLoop.RunFrames(2);
+        Assert.Contains(Browser.Instance.GetComponentInChildren<ItemInfoUiPanel>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword");
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.False(Open<InventoryModal>());
+    }
+
+    [Fact]
+    public void EquipmentRackChangesTheWeaponAndSavesTheHome()
+    {
+        Play.Home();
+        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId); // bare hands
+        Act("EquipmentSettingPage");
+        Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the short sword
+        Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+
+        Continue();
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+    }
+
+    [Fact]
+    public void PartyBoardSwapsInAFigureRemovesOneAndSavesTheHome()
+    {
+        Play.Home();
+        string party() => string.Join(",", Home.Info.Party.Select(f => f.Template.Name));
+        Assert.Equal("Knight,Mage,Thief", party());
+        Act("PartySettingPage");
+        Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the first slot: choose who goes there
+        Select("Barkeeper");
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal("Barkeeper,Mage,Thief", party());
+        Press("<Gamepad>/buttonNorth"); // the first slot again: take the barkeeper out
+        Assert.Equal("Mage,Thief", party());
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+
+        Continue();
+        Assert.Equal("Mage,Thief", party());
     }
 }

@@ -9,7 +9,10 @@ public static partial class Program
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 0, Name = "None" } });
 
         // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
-        Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" } });
         Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
+        // The UI map's north button (the party page removes a member with it).
+        Write("Item", "InputKeyBinding", new[] { new InputKeyBinding { Id = "UiNorth", Path = "<Gamepad>/buttonNorth", ActionType = "Button" } });
+        Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
+            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "UiNorth", CustomAction = "OnNorthButtonClick" } });
     }
 }

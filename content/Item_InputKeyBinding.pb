@@ -1,0 +1,2 @@
+(
+UiNorth<Gamepad>/buttonNorthButton
