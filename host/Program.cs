@@ -64,6 +64,18 @@ public static class GameScene
             }
             return map;
         });
+        // A drop answers the pick-up interaction.
+        RenriRia.AddressableAssets.Addressables.Prepare<DropItemGimmick>(g => g.InteractionType = InteractionEntity.Type.PickUpItem);
+        // The drop the player chooses from after picking it up (GameMaster.DropItem with a lott: amulets).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/007_ChoiceDropItem", () =>
+        {
+            var drop = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/DropItemGimmick"));
+            Set(drop.GetComponent<DropItemGimmick>(), "useSelectMenu_", true);
+            return drop;
+        });
+        // An amulet modal's choices are ingredient buttons.
+        RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m => Set(m, "ingredientObjPool_",
+            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), m.transform).AddComponent<PoolBehaviour>()));
         // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
         RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
         {

@@ -65,6 +65,8 @@ public class GameBoard : MonoBehaviour
         }
         else
         {
+            // The game's randomizer (RandomAt…) is seeded with the map's seed, as DungeonGenerator seeds it for a floor.
+            Quabetro.Randomizer.Initialize(model.Seed);
             map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
             // The prefab's gimmicks get the scene's bindings (the board), as the dungeon's get them in BaseGimmick.Setup.
             ProjectContext.Instance.Container.Resolve<SceneContextRegistry>().GetContainerForScene(gameObject.scene).InjectGameObject(map.gameObject);

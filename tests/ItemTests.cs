@@ -171,4 +171,43 @@ public class ItemTests
         Continue();
         Assert.Equal("Mage,Thief", party());
     }
+
+    [Fact]
+    public void DropsScatterAndArePickedUp()
+    {
+        Play.Home();
+        var (gold, potions) = (Count(Gold), Count(Potion));
+        // As a broken barrel drops its lott: a potion and 10 gold, each in its own pickup.
+        GameMaster.Instance.DropItem(GameMaster.ReadField.Player.Position, GameMaster.ReadField.Map.GetDropItems(7501));
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2));
+        EngineLoop.RunFrames(60); // they bounce, then can be picked up
+        foreach (var drop in Object.FindObjectsOfType<DropItemGimmick>()) ((IActGimmick)drop).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(10);
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+        Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
+    }
+
+    [Fact]
+    public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
+    {
+        Play.Home();
+        var offer = new[] { 7511, 7512, 7513 }.Select(id => new Command.DropItemResponse.Types.DropItemInfo { TemplateId = id, Count = 1 }).ToList();
+        GameMaster.Instance.DropItem(GameMaster.ReadField.Player.Position, offer, 7511, "007_ChoiceDropItem");
+        Assert.True(Play.Until(() => Object.FindObjectOfType<DropItemGimmick>()));
+        EngineLoop.RunFrames(60);
+        GameMaster.Player.AddItem(7512, 1); // held already (one at most): lott 7511 offers another of its kind instead
+        ((IActGimmick)Object.FindObjectOfType<DropItemGimmick>()).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(40);
+        Assert.True(Open<AmuletModal>());
+        Assert.Equal(0f, GameMaster.ReadField.GameTimeSpeed.Value); // the world waits for the choice
+        var names = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.All(new[] { "Amulet of vigour", "Amulet of haste", "Amulet of wits" }, n => Assert.Contains(n, names));
+        Assert.DoesNotContain("Amulet of guard", names);
+
+        Press("<Gamepad>/buttonSouth", 120); // the first, by id
+        Assert.False(Open<AmuletModal>());
+        Assert.Equal((1, 1, 0, 0), (Count(7511), Count(7512), Count(7513), Count(7514)));
+        Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
+        Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
+    }
 }

@@ -45,7 +45,11 @@ public static partial class Program
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
-        Write("BasicRule", "World", new[] { new World() });
+        // The pickup sound per item rarity (RarityRank: none, common … legendary); "None" is silent. A drop's sound and
+        // effect per rarity (no effect: no art is shipped).
+        var drops = Enumerable.Range(0, 6).Select(_ => new World.Types.DropInfo { Se = "030_DropItem" });
+        Write("BasicRule", "World", new[] { new World { ItemPickupSeByRarity = { "None", "040_GetItem", "040_GetItem", "041_GetRareItem", "041_GetRareItem", "041_GetRareItem" },
+            ItemDropByRarity = drops.ToList(), AmuletDropByRarity = drops.ToList() } });
 
         // The player 100001, the party 100002, 100012, 100013, and the tavern folk Home.Initialize creates.
         var figures = new (int Id, string Name)[]

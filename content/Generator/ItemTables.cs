@@ -1,4 +1,6 @@
 // The master data of the item, equipment, shop, cooking and party jobs (F, G, H, I): skill trees, drops, amulets.
+using System.Linq;
+using Game;
 using Master;
 
 public static partial class Program
@@ -14,5 +16,21 @@ public static partial class Program
         Write("Item", "InputKeyBinding", new[] { new InputKeyBinding { Id = "UiNorth", Path = "<Gamepad>/buttonNorth", ActionType = "Button" } });
         Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
             new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "UiNorth", CustomAction = "OnNorthButtonClick" } });
+    
+        // Drops: lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
+        Write("Item", "ItemTemplate", new[]
+        {
+            new ItemTemplate { Id = 7511, Name = "Amulet of vigour", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Vigour +1." },
+            new ItemTemplate { Id = 7512, Name = "Amulet of guard", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Endurance +1." },
+            new ItemTemplate { Id = 7513, Name = "Amulet of haste", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Agility +1." },
+            new ItemTemplate { Id = 7514, Name = "Amulet of wits", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Wisdom +1." },
+        });
+        Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } } }
+            .Concat(new[] { 7511, 7512, 7513, 7514 }.Select(id => new DropItemSet { Id = id, ItemIds = { id }, MinNums = { 0 }, MaxNums = { 0 } })));
+        Write("Item", "DropItemLott", new[]
+        {
+            new DropItemLott { Id = 7501, Name = "Potion and gold", ItemIds = { 7501 }, ItemProbs = { 1 } },
+            new DropItemLott { Id = 7511, Name = "Amulets", ItemIds = { 7511, 7512, 7513, 7514 }, ItemProbs = { 1, 1, 1, 1 } },
+        });
     }
 }

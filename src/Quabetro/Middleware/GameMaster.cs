@@ -197,10 +197,11 @@ namespace Quabetro.Middleware
                 Position   = position.Clone
             };
 
-            // Any positive lottId turns this drop into a choice; the id value itself is not sent.
+            // Any positive lottId turns this drop into a choice from that lott (GameManager.onDropItem hands it to the gimmick).
             if (lottId > 0)
             {
                 res.Type = Command.DropItemResponse.Types.Type.Choice;
+                res.LottId = lottId;
             }
             
             res.Items.AddRange(items);

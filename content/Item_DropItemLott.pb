@@ -1,0 +1,1 @@
+Í:Potion and gold Í:( ×:Amulets ×: Ø: Ù: Ú:((((
