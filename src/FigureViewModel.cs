@@ -2076,7 +2076,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         var cmd = new CreateFigureCommand
         {
             FigureTemplateId = skillEvent.Id,
-            GroupId = skillEvent.ContainsAttr(SkillEventAttribute.FromParty) ? figure_.PartyId : 0,
+            GroupId = skillEvent.ContainsAttr(SkillEventAttribute.FromParty) ? figure_.Party.GroupId : 0,
             RegionType = figure_.RegionType,
         };
         cmd.Position.Set(opt.SkillPosition);
@@ -3668,10 +3668,13 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public FigureViewModel(FigureModel figure)
     {
         figure_ = figure;
+        // Born on the board: the player brings its party with it (onBorn, SummonPartyFigures).
+        OnBorn.Subscribe(onBorn).AddTo(viewModelDisposeCts_.Token);
         // The figure's part in a retry at the last camp (rest, then the player's revival) and in leaving the dungeon.
         FigureAll.OnRest.Where(res => res.FigureIds.Contains(figure_.Id)).Subscribe(onRest);
         GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnRetryLastCamp).Subscribe(onRetryLastCamp);
         GameMaster.Instance.OnAmbientEventNotice.Where(type => type == AmbientEventType.OnDungeonEscape).Subscribe(onDungeonEscape);
+        init();
     }
 
     private ReactiveProperty<int> currentPartyActionSlot_ = new();
@@ -4196,6 +4199,22 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     }
 
     #region 初期化内容
+    /// <summary>Subscribes the handlers below to the board's responses that concern this figure.</summary>
+    void init()
+    {
+        var token = viewModelDisposeCts_.Token;
+        FigureAll.OnBeHitByDirectAttack.Where(hasBeHit).Subscribe(BeHit).AddTo(token);
+        OnBeSkillHit.Subscribe(doHitSkill).AddTo(token);
+        FigureAll.OnDamage.Where(hasDamage).Subscribe(doInflictDamage).AddTo(token);
+        FigureAll.OnLoseLife.Where(hasLoseLife).Subscribe(onLoseLife).AddTo(token);
+        FigureAll.OnDeath.Subscribe(onDeathOtherFigure).AddTo(token);
+        FigureAll.OnLeaveFromWorld.Subscribe(onLeaveFromWorldOtherFigure).AddTo(token);
+        FigureAll.OnVanishFromSearch.Subscribe(onVanishFromSearch).AddTo(token);
+        FigureAll.OnUpdateTarget.Subscribe(doUpdateTargetByAllFigure).AddTo(token);
+        FigureAll.OnCollaboEnd.Where(hasCollaboEnd).Subscribe(onCollaboEnd).AddTo(token);
+        initByShortEvent();
+    }
+
     void onUseItem(IReadOnlyItemData item)
     {
         if (!string.IsNullOrEmpty(item.Template.ActionSkillIdOnGet))

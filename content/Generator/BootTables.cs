@@ -29,9 +29,15 @@ public static partial class Program
             StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
-        Write("BasicRule", "FigureConfig", new[] { new FigureConfig { DefaultMaxStamina = 100 } });
+        Write("BasicRule", "FigureConfig", new[] { new FigureConfig
+        {
+            DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
+            DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
+        } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
-        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 }).ToList() } });
+        // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
+        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
+            .Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig() });
         // Retrying at the last camp costs gold (paid, or lent as debt item 6103).
         Write("BasicRule", "MapConfig", new[] { new MapConfig { DefaultLostItemOnRetry = { ItemTemplateId = 6101, Amount = 50 } } });
@@ -42,6 +48,7 @@ public static partial class Program
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
                 new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
+            TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
@@ -59,7 +66,7 @@ public static partial class Program
         };
         Write("Boot", "FigureTemplate", figures.Select(f => new FigureTemplate
         {
-            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion,
+            Id = f.Id, Name = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion, DefaultFigureType = FigureType.Humanoid,
             Life = 3, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
             WalkSpeed = 3f, TurnAroundDegree = 360f,
         }));

@@ -7,9 +7,6 @@ public static partial class Program
 {
     static partial void ItemTables()
     {
-        // SkillTreeNode.None: the node of an empty skill slot (item 0).
-        Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 0, Name = "None" } });
-
         // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
         Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
         // The UI map's north button (the party page removes a member with it).

@@ -1,0 +1,4 @@
+#
+
+GuardSlimeBorn"CombatLastStand$
+SlimeMotherBorn"CombatCallSlime
