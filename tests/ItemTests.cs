@@ -210,4 +210,18 @@ public class ItemTests
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
         Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
     }
+
+    [Fact]
+    public void MainMenuShowsTheAmuletsHeld()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(7513, 1);
+        GameMaster.Player.AddItem(7511, 1);
+        Press("<Gamepad>/start");
+        var page = Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
+        var texts = page.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        // In the amulets' order (ItemTemplate.Sort, then as held), each with its count.
+        var shown = texts.Where(t => t.StartsWith("Amulet")).ToList();
+        Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
+    }
 }
