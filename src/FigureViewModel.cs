@@ -2978,10 +2978,11 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         {
             var index = argIndex - 1;
 
-            var slot = figure_.Inventory.SkillSlot.Get(index);
+            // Read before the item leaves every slot: the same slot again only takes it off.
+            var inSlot = figure_.Inventory.SkillSlot.Get(index).ItemId == itemId;
 
             figure_.Inventory.SkillSlot.UnequipByItemId(itemId);
-            if (slot.ItemId == itemId)
+            if (inSlot)
             {
                 // 外すだけ
                 figure_.Inventory.SkillSlot.Unequip(index);
@@ -4213,6 +4214,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         FigureAll.OnUpdateTarget.Subscribe(doUpdateTargetByAllFigure).AddTo(token);
         FigureAll.OnCollaboEnd.Where(hasCollaboEnd).Subscribe(onCollaboEnd).AddTo(token);
         initByShortEvent();
+        initByInventory();
     }
 
     void onUseItem(IReadOnlyItemData item)

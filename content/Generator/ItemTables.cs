@@ -1,4 +1,4 @@
-// The master data of the item, equipment, shop, cooking and party jobs (F, G, H, I): skill trees, drops, amulets.
+// The master data of the item, equipment, shop, cooking and party jobs (F, G, H, I): drops, amulets, a skill to learn.
 using System.Linq;
 using Game;
 using Master;
@@ -13,15 +13,21 @@ public static partial class Program
         Write("Item", "InputKeyBinding", new[] { new InputKeyBinding { Id = "UiNorth", Path = "<Gamepad>/buttonNorth", ActionType = "Button" } });
         Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
             new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "UiNorth", CustomAction = "OnNorthButtonClick" } });
-    
-        // Drops: lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
+
+        // Amulets (drops to choose from), and a skill the knight (100002) alone can learn: a scenario's GetItem teaches it
+        // (GameManager.ReplaceActiveSkill).
         Write("Item", "ItemTemplate", new[]
         {
             new ItemTemplate { Id = 7511, Name = "Amulet of vigour", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Vigour +1." },
             new ItemTemplate { Id = 7512, Name = "Amulet of guard", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Endurance +1." },
             new ItemTemplate { Id = 7513, Name = "Amulet of haste", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Agility +1." },
             new ItemTemplate { Id = 7514, Name = "Amulet of wits", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Wisdom +1." },
+            new ItemTemplate { Id = 7521, Name = "Shield bash", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Rarity = 2, Desc = "Bashes with the shield." },
         });
+        Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
+        Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
+
+        // Drops: lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
         Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } } }
             .Concat(new[] { 7511, 7512, 7513, 7514 }.Select(id => new DropItemSet { Id = id, ItemIds = { id }, MinNums = { 0 }, MaxNums = { 0 } })));
         Write("Item", "DropItemLott", new[]

@@ -1,0 +1,1 @@
+á:Shield bash
