@@ -138,7 +138,8 @@ public class ItemTests
     public void EquipmentRackChangesTheWeaponAndSavesTheHome()
     {
         Play.Home();
-        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId); // bare hands
+        GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
+        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
         Act("EquipmentSettingPage");
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
         Press("<Gamepad>/buttonSouth"); // the short sword

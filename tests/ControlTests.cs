@@ -1,0 +1,300 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.XInput;
+using Xunit;
+
+// C1-C9: the player's controls, driven from the pad (the Input System stand-in) after the host's boot to the home map.
+[Collection("Engine")]
+public class ControlTests
+{
+    static Game.IReadOnlyFigureModel Player => GameMaster.ReadField.Player;
+
+    static void Press(string path, int frames = 1, int after = 2)
+    {
+        InputSystem.Press(path, frames);
+        EngineLoop.RunFrames(after);
+    }
+
+    /// <summary>A goblin (130001) created through the board, as the game's summons are, at (x, 0, z).</summary>
+    static int Goblin(float x, float z)
+    {
+        var command = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };
+        command.Position.Set(new Game.QuabetroVector3(x, 0f, z));
+        return GameMaster.GameBoard.CreateFigure(command).FigureId;
+    }
+
+    /// <summary>The action skills the player starts from now on.</summary>
+    static List<string> ActionsOfPlayer()
+    {
+        var list = new List<string>();
+        ((FigureViewModel)GameMaster.GameDebug.FigureViewModels[Player.Id]).OnActionSkill
+            .Subscribe(r => list.Add(GameMaster.ReadField.GetSkillContext(r.SkillContextId).ActionSkillId));
+        return list;
+    }
+
+    // C1
+    [Fact]
+    public void InputMapsAreBuiltFromMasterDataPerOperationMode()
+    {
+        Play.Home();
+        var input = UnityEngine.Object.FindObjectOfType<PlayerInput>();
+        var battle = input.currentActionMap;
+        Assert.Equal("Battle", battle.name);
+        // One action per InputKeyMapping row, named Layer/Action, bound to its InputKeyBinding's path.
+        Assert.Equal("<Gamepad>/buttonWest", battle.FindAction("Battle/Attack").bindings.Single().path);
+        Assert.Equal(4, battle.FindAction("Battle/MoveKey").bindings.Count(b => b.path.StartsWith("<Keyboard>"))); // the WASD composite
+        // Only the map's default layer is on; the party layer waits for its modifier.
+        Assert.True(battle.FindAction("Battle/Attack").enabled);
+        Assert.False(battle.FindAction("Party/UseMemberSkill").enabled);
+        Press("<Gamepad>/leftShoulder", 5, 2);
+        Assert.True(battle.FindAction("Party/UseMemberSkill").enabled);
+        EngineLoop.RunFrames(5);
+        Assert.False(battle.FindAction("Party/UseMemberSkill").enabled);
+
+        // A mode change builds that mode's map once and disables the old one.
+        GameMaster.Player.ChangeOperationMode(global::Player.OperationMode.Talk);
+        Assert.Equal("Talk", input.currentActionMap.name);
+        Assert.False(battle.FindAction("Battle/Attack").enabled);
+        GameMaster.Player.ChangeOperationModeByBattle();
+        Assert.Same(battle, input.currentActionMap);
+        Assert.Equal(new[] { "Battle", "Talk" }, input.actions.actionMaps.Select(m => m.name));
+
+        // Only the first gamepad stays enabled.
+        var second = InputSystem.AddDevice<XInputController>("SecondPad");
+        try
+        {
+            EngineLoop.RunFrames(1);
+            Assert.False(second.enabled);
+            Assert.True(InputSystem.devices.OfType<Gamepad>().First().enabled);
+        }
+        finally { InputSystem.RemoveDevice(second); }
+    }
+
+    // C7
+    [Fact]
+    public void PausingStopsWorldTimeAndTheBattleButtons()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        Press("<Gamepad>/rightShoulder");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal("GamePause", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
+        var frame = GameMaster.Frame;
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal(frame, GameMaster.Frame);
+        Assert.Empty(actions);
+
+        Press("<Gamepad>/rightShoulder");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal("Battle", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
+        Press("<Gamepad>/buttonWest", 1, 10);
+        Assert.True(GameMaster.Frame > frame);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+    }
+
+    // C3
+    [Fact]
+    public void WeaponAndSkillButtonsActAndTheSkillCoolsDown()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        Press("<Gamepad>/buttonWest", 1, 40);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+
+        // The skill button plays the current skill slot's skill (7301) and starts its node's cooldown (120 frames).
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/buttonNorth", 1, 60);
+        Assert.Equal(new[] { "Control_Slash", "Control_FireBolt" }, actions);
+        Assert.False(Player.CooldownSlot.IsEmptyCommonSkill);
+        // While it cools down the button is refused; afterwards it works again.
+        Press("<Gamepad>/buttonNorth", 1, 40);
+        Assert.Equal(2, actions.Count);
+        Assert.True(Play.Until(() => Player.CooldownSlot.IsEmptyCommonSkill, 120));
+        Press("<Gamepad>/buttonNorth", 1, 40);
+        Assert.Equal(3, actions.Count);
+    }
+
+    // C5
+    [Fact]
+    public void ItemAndSkillSlotsCycleAndTheItemSlotDrinksAPotion()
+    {
+        Play.Home();
+        var vm = (FigureViewModel)GameMaster.GameDebug.FigureViewModels[Player.Id];
+        var heals = new List<int>();
+        vm.OnHealEvent.Subscribe(r => heals.Add(r.Heal));
+        int potions() => Player.Inventory.ItemBox.Items.Where(i => i.TemplateId == 1003).Sum(i => i.Count);
+
+        // With no potion the slot is empty and the button does nothing.
+        Press("<Gamepad>/dpad/down", 1, 40);
+        Assert.Empty(heals);
+
+        Input.Press(KeyCode.F2);
+        EngineLoop.RunFrames(2);
+        Input.Press(KeyCode.F2);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(2, potions());
+        Assert.Equal(1003, Player.Inventory.ItemSlot.Current.TemplateId);
+        Press("<Gamepad>/dpad/down", 1, 40);
+        Assert.Equal(1, potions());
+        Assert.Equal(new[] { 30 }, heals);
+
+        // The d-pad cycles the skill slots: 7301, 7302, then the empty ones, back to 7301.
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/dpad/up");
+        Assert.Equal(7302, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/dpad/up");
+        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+    }
+
+    // C9
+    [Fact]
+    public void RebindingAButtonOnTheControllerPageSwapsItAndKeepsItInTheHome()
+    {
+        Play.Home();
+        var actions = ActionsOfPlayer();
+        string page() => Browser.Instance.CurrentPage.GetType().Name;
+        Input.Press(KeyCode.F11);
+        Assert.True(Play.Until(() => page() == "ControllerSettingPage", 60));
+        EngineLoop.RunFrames(2);
+        Assert.Equal(0f, Time.timeScale);
+
+        // The first row (OpenMenu, on start) is selected: south clears it, then west is captured. Attack, which had west,
+        // takes start. East asks to save; south says yes.
+        Press("<Gamepad>/buttonSouth", 1, 5);
+        Press("<Gamepad>/buttonWest", 1, 20);
+        Press("<Gamepad>/buttonEast", 1, 30);
+        Assert.Contains(Browser.Instance.Modals, m => m is YesNoModal);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        Assert.Equal("EmptyPage", page());
+        Assert.Equal(1f, Time.timeScale);
+        var saved = Home.Info.InputActionBindings.ToDictionary(b => b.ActionName, b => b.BindingPath);
+        Assert.Equal("<Gamepad>/buttonWest", saved["Battle/OpenMenu"]);
+        Assert.Equal("<Gamepad>/start", saved["Battle/Attack"]);
+
+        // The battle map follows at once: start attacks, west opens the main menu.
+        Press("<Gamepad>/start", 1, 40);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Assert.Equal("EmptyPage", page());
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal("MainMenuPage", page());
+    }
+
+    // C2
+    [Fact]
+    public void TheStickWalksThePlayerAndDashRunsAndRollsIt()
+    {
+        Play.Home();
+        var figure = UnityEngine.Object.FindObjectsOfType<Figure>().Single(f => ((IReadOnlyFigure)f).Data.IsPlayer);
+        var start = figure.transform.position;
+
+        // Walking (3 m/s) forward for a second, then the stick is let go and the player stops.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
+        EngineLoop.RunFrames(80);
+        var walked = figure.transform.position - start;
+        Assert.InRange(walked.z, 2.7f, 3.3f);
+        Assert.Equal(walked.z, Player.Position.Z, 3);
+        Assert.True(Player.MoveVelocity.IsZero);
+
+        // Running (the left trigger held) doubles the speed.
+        InputSystem.Press("<Gamepad>/leftTrigger", 60);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
+        EngineLoop.RunFrames(80);
+        Assert.InRange(figure.transform.position.z - start.z - walked.z, 5.4f, 6.6f);
+        Assert.False(Player.IsRunMove);
+
+        // A tap of the roll trigger with the stick at rest rolls 3 m forward.
+        var before = figure.transform.position;
+        Press("<Gamepad>/rightTrigger", 2, 40);
+        Assert.Equal("Control_Roll", Player.ExecutedActionContext.ActionSkillId);
+        Assert.InRange(figure.transform.position.z - before.z, 2.7f, 3.3f);
+    }
+
+    // C8
+    [Fact]
+    public void TheInteractButtonActsOnTheSavepointInReachOnce()
+    {
+        Play.Home();
+        // The tavern's savepoint stands 4 m ahead: out of reach (2 m) the button does nothing.
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        Assert.False(Player.FoundInteraction);
+        Assert.Equal(0f, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 50);
+        EngineLoop.RunFrames(60);
+        Assert.True(Player.FoundInteraction);
+        Assert.Equal("Checking", Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        var here = Player.Position.Z;
+        Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+        Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
+
+        // Used once, it is not found again, and the respawn point stays where it was set.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 10);
+        EngineLoop.RunFrames(30);
+        Assert.False(Player.FoundInteraction);
+        Press("<Gamepad>/buttonSouth", 1, 30);
+        Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
+    }
+
+    // C4
+    [Fact]
+    public void TheRightStickLocksOnTheNearestEnemyAndSwitchesSideways()
+    {
+        Play.Home();
+        // With no enemy around the lock-on button finds nothing.
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.False(Player.IsTargeting);
+
+        var ahead = Goblin(0f, 3f);
+        var left = Goblin(-3f, 3f);
+        EngineLoop.RunFrames(20);
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.Equal(ahead, Player.TargetFigureId.Value);
+        // A flick of the right stick moves the lock to the enemy on that side, and back.
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(-1f, 0f), 5);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(left, Player.TargetFigureId.Value);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(1f, 0f), 5);
+        EngineLoop.RunFrames(40);
+        Assert.Equal(ahead, Player.TargetFigureId.Value);
+        // The button again lets go.
+        Press("<Gamepad>/rightStickPress", 1, 5);
+        Assert.False(Player.IsTargeting);
+    }
+
+    // C6
+    [Fact]
+    public void HoldingTheShoulderLetsTheStickPickAPartyMembersSkill()
+    {
+        Play.Home();
+        var members = Player.PartyMembers.Select(m => m.Id).ToArray();
+        Assert.Equal(3, members.Length);
+        var used = new List<(int, Game.SkillSlotData.Types.SlotType)>();
+        GameMaster.FigureAll.OnUseActiveSkill.Subscribe(r => used.Add((r.TargetFigureId, r.SlotType)));
+
+        // Without the shoulder held, south is the interact button: no member acts.
+        Press("<Gamepad>/buttonSouth", 1, 10);
+        Assert.Empty(used);
+
+        // Held, the party layer takes the stick and south: up-right (30°) is the first member's attack skill, down-left
+        // (210°) the third member's support skill.
+        InputSystem.Press("<Gamepad>/leftShoulder", 60);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(0.5f, 0.866f), 10);
+        EngineLoop.RunFrames(3);
+        Assert.Equal(global::Player.ActionShortcutMode.Party, GameMaster.Player.OnActionShortcutMode.Value);
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(-0.5f, -0.866f), 10);
+        EngineLoop.RunFrames(3);
+        Press("<Gamepad>/buttonSouth", 1, 20);
+        Assert.Equal(new[] { (members[0], Game.SkillSlotData.Types.SlotType.Attack), (members[2], Game.SkillSlotData.Types.SlotType.Support) }, used);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(global::Player.ActionShortcutMode.None, GameMaster.Player.OnActionShortcutMode.Value);
+    }
+}
