@@ -225,4 +225,50 @@ public class ItemTests
         var shown = texts.Where(t => t.StartsWith("Amulet")).ToList();
         Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
     }
+
+    // F6
+    [Fact]
+    public void AScenariosGetItemTeachesTheKnightASkillInPlaceOfTheOneHeld()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002); // the one figure skill 7521 is for
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Assert.True(Open<ItemDescModal>()); // スキルを入手しました
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>()); // the skill held, and the new one
+        var texts = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains(G.FindItemById(held).Name, texts);
+        Assert.Contains("Shield bash", texts);
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(7521, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+    }
+
+    static void Teach(int skill)
+    {
+        Object.FindObjectOfType<Utage.AdvEngine>().LoadScenario($"Command\tArg1\n*Item_Teach{skill}\nGetItem\t{skill}\n", "Item" + skill);
+        GameManager.Ui.ScenarioPlayer.Play("Item_Teach" + skill, null).Forget();
+        EngineLoop.RunFrames(90);
+    }
+
+    [Fact]
+    public void DecliningAReplacementKeepsTheSkillHeldAndASkillInItsSlotIsNotOfferedAgain()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>());
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetTopModal().GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.name == "noBtn_").gameObject);
+        Press("<Gamepad>/buttonSouth"); // no
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(held, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+
+        GameMaster.Player.EquipSkillSlot(knight.Id, knight.Inventory.ItemBox.GetItem(7521).Id);
+        var again = GameManager.ReplaceActiveSkill(7521); // already in its slot: nothing to ask, nothing learned
+        Assert.Equal((UniTaskStatus.Succeeded, false), (again.Status, again.GetAwaiter().GetResult()));
+        Assert.False(Open<ReplaceItemModal>());
+    }
 }
