@@ -1,3 +1,4 @@
 
 NoneMoveNone"	LeftStick(
-UIOnNorth"North:OnNorthButtonClick
+UIOnNorth"North:OnNorthButtonClick8
+UIOnRShoulder"RightShoulder:OnRShoulderButtonClick

@@ -271,4 +271,82 @@ public class ItemTests
         Assert.Equal((UniTaskStatus.Succeeded, false), (again.Status, again.GetAwaiter().GetResult()));
         Assert.False(Open<ReplaceItemModal>());
     }
+
+    /// <summary>Opens the main menu's party view, then the member screen of the panel at that index (0: the player).</summary>
+    static void MemberScreen(int panel)
+    {
+        Press("<Gamepad>/start");
+        Select("パーティ");
+        Press("<Gamepad>/buttonSouth");
+        var panels = Browser.Instance.GetTopModal().GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(panels[panel].gameObject);
+        Press("<Gamepad>/buttonSouth");
+    }
+
+    /// <summary>Moves the selection onto the member screen's button of that kind labelled so.</summary>
+    static void SelectIn<T>(string label) where T : Component => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(
+        Browser.Instance.GetTopModal().GetComponentsInChildren<T>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+
+    static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
+
+    // I2
+    [Fact]
+    public void TheHudAndThePartyViewShowTheMembersInPartyOrderAndTheMemberScreenOpensOnTheOnePicked()
+    {
+        Play.Home();
+        var party = GameMaster.Player.Party.Members.Select(f => f.Id).ToList(); // the player leads
+        var faces = Object.FindObjectOfType<PartyStatusView>().GetComponentsInChildren<FigureFaceIcon>().Where(f => f.gameObject.activeSelf);
+        Assert.Equal(party, faces.Select(f => f.FigureId));
+
+        MemberScreen(1);
+        var view = Assert.IsType<PartyViewModal>(Browser.Instance.Modals[0]);
+        var panels = view.GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        Assert.Equal(new[] { "Adventurer", "Knight", "Mage", "Thief" }, panels.Select(p => p.GetComponentsInChildren<TMPro.TMP_Text>()[0].text));
+        Assert.Contains(panels[0].GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword"); // the player's equipment
+        var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());
+        var shown = member.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains("Knight", shown);
+        Assert.DoesNotContain("Adventurer", shown);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.Same(view, Browser.Instance.GetTopModal());
+        Press("<Gamepad>/buttonEast");
+        Assert.Empty(Browser.Instance.Modals);
+    }
+
+    // F7
+    [Fact]
+    public void TheMemberScreenPutsTheSkillPickedIntoThePlayersSlotPicked()
+    {
+        Play.Home();
+        var player = Home.Info.Player;
+        Assert.Equal(new[] { "Fire bolt", "Ward" }, Slots(player).Take(2));
+        MemberScreen(0);
+        Assert.True(Open<MemberInfoModal>());
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "Ward", "" }, Slots(player).Take(2));
+    }
+
+    [Fact]
+    public void PickingTheSlotThatHoldsTheSkillTakesItOffAndAMemberTogglesItsSkillInItsOwnSlot()
+    {
+        Play.Home();
+        MemberScreen(0);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Fire bolt");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot holding it: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "", "Ward" }, Slots(Home.Info.Player).Take(2));
+
+        Press("<Gamepad>/rightShoulder"); // the next member: the knight, who has a slot of each kind
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        Assert.Contains(Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Knight");
+        var slots = Slots(knight);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // off
+        Assert.DoesNotContain("Ward", Slots(knight));
+        Press("<Gamepad>/buttonSouth"); // on again
+        Assert.Equal(slots, Slots(knight));
+    }
 }

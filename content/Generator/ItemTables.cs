@@ -9,9 +9,11 @@ public static partial class Program
     {
         // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
         Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
-        // The UI map's north button (the party page removes a member with it; binding "North" is Control's).
+        // The UI map's north button (the party page removes a member with it) and right shoulder (the member screen shows
+        // the next member); the bindings are Control's.
         Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
-            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" } });
+            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" },
+            new InputKeyMapping { Id = "UI", ActionName = "OnRShoulder", BindingTypeId = "RightShoulder", CustomAction = "OnRShoulderButtonClick" } });
 
         // Amulets (drops to choose from), and a skill the knight (100002) alone can learn: a scenario's GetItem teaches it
         // (GameManager.ReplaceActiveSkill).

@@ -251,6 +251,10 @@ namespace RenriRia.AddressableAssets
                         fillFields(v, f.FieldType, parent, depth);
                         f.SetValue(target, v);
                     }
+                    // So is a [Serializable] class of the game's that the engine gave the new component (as value makes one).
+                    else if (v != null && f.FieldType.IsClass && f.FieldType.Assembly == typeof(Addressables).Assembly && !(v is Object)
+                             && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && depth < FillDepth)
+                        fillFields(v, f.FieldType, parent, depth + 1);
                 }
         }
 
