@@ -142,11 +142,12 @@ public static class GameScene
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
         Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
         // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
-        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point; its fog prefab
+        // carries the stairs' gimmick, its faucet the savepoint and its chest the treasure box, each making its own interaction point; its fog prefab
         // the fog volume mesh that FogOfWar.Setup copies per box.
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));

@@ -226,6 +226,28 @@ public class ItemTests
         Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
     }
 
+    // F3
+    [Fact]
+    public void TheFirstFloorsChestGivesItsLotOnceToThePlayersInteraction()
+    {
+        Play.Home();
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001); // into the dungeon, as the home's map move does
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        var chest = Object.FindObjectsOfType<TreasureBoxGimmick>().Single(); // the floor's Tiled chest, lot 7501
+        Player.Transform.position = chest.transform.position + chest.transform.forward;
+        var model = GameMaster.ReadField.Player;
+        Assert.True(Play.Until(() => model.FoundInteraction, 60));
+        var (gold, potions) = (Count(Gold), Count(Potion));
+        Press("<Gamepad>/buttonSouth", 120); // interact: the chest opens
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+
+        EngineLoop.RunFrames(30); // opened, it is not found again
+        Assert.False(model.FoundInteraction);
+        Press("<Gamepad>/buttonSouth", 120);
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+    }
+
     // F6
     [Fact]
     public void AScenariosGetItemTeachesTheKnightASkillInPlaceOfTheOneHeld()

@@ -36,7 +36,8 @@ public static partial class Program
     // commonStory: [count, extra count, StoryLott id] of the common stories placed on the floor's situation spots.
     static MapStage dungeonFloor(int id, int areaId, int next, int[] commonStory = null)
     {
-        var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1, Bgm = "001_Dungeon" };
+        var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1, Bgm = "001_Dungeon",
+            TresureMaxCount = { 1 } }; // a floor's treasure chests: one at most (a floor with chests and no count fails)
         stage.CommonStory.AddRange(commonStory ?? new int[0]);
         stage.AreaIds.Add(areaId.ToString());
         return stage;

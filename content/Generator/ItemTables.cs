@@ -28,7 +28,10 @@ public static partial class Program
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
         Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
 
-        // Drops: lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
+        // A treasure chest is opened by the player's interaction (Control's gimmick act), within 2 m.
+        Write("Item", "InteractionInfo", new[] { new InteractionInfo { Key = "OpenTreasureBox", DisplayName = "開ける", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+
+        // Drops (and the first floor's chest): lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
         Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } } }
             .Concat(new[] { 7511, 7512, 7513, 7514 }.Select(id => new DropItemSet { Id = id, ItemIds = { id }, MinNums = { 0 }, MaxNums = { 0 } })));
         Write("Item", "DropItemLott", new[]
