@@ -47,6 +47,7 @@ public class ItemTests
 
     static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
 
+    // H1
     [Fact]
     public void TraderSellsAPotionForItsPriceAndBuysItBack()
     {
@@ -96,6 +97,7 @@ public class ItemTests
         Assert.False(shop.CanBuy(potion, out _));
     }
 
+    // H2
     [Fact]
     public void GoingHomeRestocksTheShops()
     {
@@ -113,6 +115,7 @@ public class ItemTests
         Assert.Equal(5, restocked.GetRemainCount(potion));
     }
 
+    // F4
     [Fact]
     public void InventoryListsThePlayersItemsAndEquipsTheOnePicked()
     {
@@ -134,6 +137,7 @@ public class ItemTests
         Assert.False(Open<InventoryModal>());
     }
 
+    // F5
     [Fact]
     public void EquipmentRackChangesTheWeaponAndSavesTheHome()
     {
@@ -152,6 +156,7 @@ public class ItemTests
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
     }
 
+    // I1
     [Fact]
     public void PartyBoardSwapsInAFigureRemovesOneAndSavesTheHome()
     {
@@ -173,6 +178,7 @@ public class ItemTests
         Assert.Equal("Mage,Thief", party());
     }
 
+    // F1
     [Fact]
     public void DropsScatterAndArePickedUp()
     {
@@ -188,6 +194,7 @@ public class ItemTests
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
     }
 
+    // F2
     [Fact]
     public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
     {
@@ -212,6 +219,7 @@ public class ItemTests
         Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
     }
 
+    // F8
     [Fact]
     public void MainMenuShowsTheAmuletsHeld()
     {
