@@ -73,7 +73,65 @@ public static class GameScene
             savepoint.transform.localPosition = new Vector3(0f, 1f, 4f);
             savepoint.AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.Checking;
             savepoint.SetActive(true);
+            // The camp point the camping set acts on: a campfire two steps ahead of the start.
+            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/CampGimmick"), map.transform).transform.localPosition = new Vector3(0, 0, 2);
+            // The tavern's counters (UiActionGimmick): the trader (shop lott 1), the equipment rack and the party board.
+            foreach (var (type, ui, x) in new[] { (InteractionEntity.Type.OpenShop, "ShopModal", -2), (InteractionEntity.Type.ChangeEquipment, "EquipmentSettingPage", 2), (InteractionEntity.Type.PartySetting, "PartySettingPage", 4) })
+            {
+                var counter = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/UiActionGimmick"), map.transform).GetComponent<UiActionGimmick>();
+                counter.name = ui;
+                counter.transform.localPosition = new Vector3(x, 0, 0);
+                counter.InteractionType = type;
+                Set(counter, "showUiName_", ui);
+                if (ui != "ShopModal") continue;
+                var parameterType = typeof(UiActionGimmick).GetField("parameterType_", BindingFlags.Instance | BindingFlags.NonPublic);
+                parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
+                Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
+            }
             return map;
+        });
+        // A drop answers the pick-up interaction.
+        RenriRia.AddressableAssets.Addressables.Prepare<DropItemGimmick>(g => g.InteractionType = InteractionEntity.Type.PickUpItem);
+        // The drop the player chooses from after picking it up (GameMaster.DropItem with a lott: amulets).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/007_ChoiceDropItem", () =>
+        {
+            var drop = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/DropItemGimmick"));
+            Set(drop.GetComponent<DropItemGimmick>(), "useSelectMenu_", true);
+            return drop;
+        });
+        // An amulet modal's choices are ingredient buttons.
+        RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m => Set(m, "ingredientObjPool_",
+            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), m.transform).AddComponent<PoolBehaviour>()));
+        // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
+        RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
+        {
+            c.InteractionType = InteractionEntity.Type.Campfire;
+            c.gameObject.AddComponent<SphereCollider>();
+            var seats = (System.Collections.IList)Get(c, "seatDataList_");
+            for (var i = 0; i < 4; i++)
+            {
+                var seat = Activator.CreateInstance(seats.GetType().GetGenericArguments()[0]);
+                var at = Child(c.gameObject, "Seat" + i).transform;
+                at.localPosition = Quaternion.Euler(0, 90 * i, 0) * Vector3.forward * 1.5f;
+                Set(seat, "SittingPosition", at);
+                seats.Add(seat);
+            }
+        });
+        // What the UI prefabs' widgets carry beyond blanks: item lists are grids of one column and eight rows on a
+        // ScrollRect; item-type tabs are one tab holding every item type.
+        RenriRia.AddressableAssets.Addressables.Prepare<BrowserUi.CommonComponent.ScrollRectExtension>(s =>
+        {
+            var content = Child(s.gameObject, "Content", typeof(RectTransform), typeof(UnityEngine.UI.GridLayoutGroup));
+            s.gameObject.AddComponent<UnityEngine.UI.ScrollRect>().content = (RectTransform)content.transform;
+            Set(s, "columnCount_", 1);
+            Set(s, "rowCount_", 8);
+        });
+        RenriRia.AddressableAssets.Addressables.Prepare<ItemTypePanel>(p =>
+        {
+            var tab = ((System.Collections.Generic.List<ItemTypeDisplayPack>)Get(p, "itemTypePanelOptionList_"))[0];
+            tab.DisplayPackName = "All";
+            tab.TypeList = ItemTypeDisplayPack.ItemTypePanelOption.ItemTypeStringList.Select(t => new ItemTypeDisplayPack.ItemTypePanelOption { ItemTypeSetting = t }).ToList();
+            p.defaultFocusItemTypeSetting = tab;
         });
         // The Addressables catalog lists the content pack's situation maps (TmxPool.ListupSituationFiles; their text is read from content/tmx).
         var situations = System.IO.Path.Combine(Configure.ContentDir, "tmx", "Situation");
@@ -85,11 +143,12 @@ public static class GameScene
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
         Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
         // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
-        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point; its fog prefab
+        // carries the stairs' gimmick, its faucet the savepoint and its chest the treasure box, each making its own interaction point; its fog prefab
         // the fog volume mesh that FogOfWar.Setup copies per box.
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
@@ -283,6 +342,9 @@ public static class GameScene
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    static object Get(object target, string field)
+        => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
     static Sprite Chip(string name)
     {

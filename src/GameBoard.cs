@@ -7,6 +7,7 @@ using Cysharp.Threading.Tasks;
 using Quabetro.Middleware;
 using UniRx;
 using UnityEngine;
+using Zenject;
 
 /// <summary>
 /// The scene's view of the board (GameMaster.GameBoard). On CreateMapResponse it builds the floor: a
@@ -65,7 +66,11 @@ public class GameBoard : MonoBehaviour
         }
         else
         {
+            // The game's randomizer (RandomAt…) is seeded with the map's seed, as DungeonGenerator seeds it for a floor.
+            Quabetro.Randomizer.Initialize(model.Seed);
             map = await Toybox.Instance.CreateMap(model.Template.Prefab, token);
+            // The prefab's gimmicks get the scene's bindings (the board), as the dungeon's get them in BaseGimmick.Setup.
+            ProjectContext.Instance.Container.Resolve<SceneContextRegistry>().GetContainerForScene(gameObject.scene).InjectGameObject(map.gameObject);
         }
         Map = map;
         // The floor's look: the stage's global volume and light, else the map template's.

@@ -301,15 +301,16 @@ public class StoryTests
         Assert.Equal("Default", driver.CurrentCMCamera.Name);
     }
 
-    // J3: the resident HUD shows the player's item slot (the potion and its count) and the floor's name; an item
-    // given in a talk shows in the right-hand feed and the slot counts it; the party hears of a fall.
+    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's name; an
+    // item given in a talk shows in the right-hand feed and the slot counts it; the party hears of a fall.
     [Fact]
     public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
     {
         Play.Home();
         var hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.Contains("回復瓶", hud);
-        Assert.Contains("1", hud);
+        Assert.Contains("0", hud);
+        Assert.DoesNotContain("1", hud);
         EngineLoop.RunFrames(70); // the floor's name comes a second after the start
         Assert.Contains("Tavern", Screen);
 
@@ -320,7 +321,7 @@ public class StoryTests
         Assert.Contains(messages.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("回復瓶"));
         Press("<Gamepad>/buttonSouth", 10);
         hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
-        Assert.Contains("2", hud);
+        Assert.Contains("1", hud);
 
         // In the dungeon the party is told of a member's fall (the GameNotification row); the lethal hit is the
         // combat's part.

@@ -26,11 +26,13 @@ public static partial class Program
                 new CookingSystemConfig.Types.SelectStep { ElementType = CookingElement.Types.Type.Seasoning, CanBack = true },
                 new CookingSystemConfig.Types.SelectStep { StepType = CookingSystemConfig.Types.StepType.Dish, ElementType = CookingElement.Types.Type.Dish, CanBack = true },
             },
-            StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
+            // Meal ranks by unbalance (max - min nutrition): 100 and over rank 0, 50 and over rank 1, else 2 (the first threshold reached).
+            StatusRiseRateThreshold = { 100f, 50f, 0f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig
         {
+            StatsLimit = 99, // stats are clamped to 0..StatsLimit (0 kept every stat at 0, so meals could not raise them)
             DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
             DashAvoidanceThreshold = 0.2f, // a release of the roll button within 0.2 s rolls (0: only a release in the same instant)
             ContinuousEnemySearchFrame = 180, // an enemy once seen stays searched for 3 s (0: never searched)
@@ -46,18 +48,21 @@ public static partial class Program
         Write("BasicRule", "MapConfig", new[] { new MapConfig { DefaultLostItemOnRetry = { ItemTemplateId = 6101, Amount = 50 } } });
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
-            // The player enters every map with some gold, a potion (the HUD's item slot shows it), a camping set and an
-            // ingredient (the shop and camp jobs), and an empty debt (KeyItem reads the debt item's entry).
-            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1003, Num = 1 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 },
-                new DefaultItemData { ItemTemplateId = 3001, Num = 1 }, new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
+            // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs), and an
+            // empty debt and potion entries (KeyItem reads them; the camp compares the potions before and after cooking).
+            DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
+                new DefaultItemData { ItemTemplateId = 6103, Num = 0 }, new DefaultItemData { ItemTemplateId = 1003, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
         } });
         Write("BasicRule", "Sound", new[] { new Sound() });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
-        // The pickup sound per item rarity (RarityRank: none, common … legendary); "None" is silent.
-        Write("BasicRule", "World", new[] { new World { ItemPickupSeByRarity = { "None", "040_GetItem", "040_GetItem", "041_GetRareItem", "041_GetRareItem", "041_GetRareItem" } } });
+        // The pickup sound per item rarity (RarityRank: none, common … legendary); "None" is silent. A drop's sound and
+        // effect per rarity (no effect: no art is shipped).
+        var drops = Enumerable.Range(0, 6).Select(_ => new World.Types.DropInfo { Se = "030_DropItem" });
+        Write("BasicRule", "World", new[] { new World { ItemPickupSeByRarity = { "None", "040_GetItem", "040_GetItem", "041_GetRareItem", "041_GetRareItem", "041_GetRareItem" },
+            ItemDropByRarity = drops.ToList(), AmuletDropByRarity = drops.ToList() } });
 
         // The player 100001, the party 100002, 100012, 100013, and the tavern folk Home.Initialize creates.
         var figures = new (int Id, string Name)[]
@@ -77,7 +82,7 @@ public static partial class Program
         {
             // ItemBox's empty entry; a key item, so that leaving the dungeon keeps it (InventoryData.DiscardDungeonItems).
             new ItemTemplate { Id = 0, Name = "None", ItemType = ItemType.KeyItem },
-            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1 },
+            new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1, SalePrice = 4 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
@@ -102,13 +107,13 @@ public static partial class Program
             new ShopItem { Id = 1, Name = "Herb", ItemId = 3101, MaxUnit = 3 },
         });
 
-        // Cooking: the ingredients' nutrition, meat with herbs makes a stew, and the stew's recipe card.
+        // Cooking: the ingredients' nutrition and how the player and the party like them, meat with herbs makes a stew, and the stew's recipe card.
         Write("Boot", "CookingElement", new[]
         {
-            new CookingElement { Id = 3001, ElementType = CookingElement.Types.Type.MainIngredient, Protein = 30, Fat = 20, Category = "Meat" },
-            new CookingElement { Id = 3101, ElementType = CookingElement.Types.Type.SubIngredient, Vitamin = 20, Mineral = 10, Category = "Herb" },
-            new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt" },
-            new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew" },
+            new CookingElement { Id = 3001, ElementType = CookingElement.Types.Type.MainIngredient, Protein = 30, Fat = 20, Category = "Meat", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 1, 2, 0, 1 } },
+            new CookingElement { Id = 3101, ElementType = CookingElement.Types.Type.SubIngredient, Vitamin = 20, Mineral = 10, Category = "Herb", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 0, 0, 2, 0 } },
+            new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 0, 0, 0, 0 } },
+            new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 1, 1, 1, 1 } },
         });
         Write("Boot", "DishRecipe", new[] { new DishRecipe { MainIngredientId = 3001, SubIngredientId = 3101, Dish_1 = 3301 } });
         Write("Boot", "ItemRecipe", new[] { new ItemRecipe { Id = 1, CreateItemId = 3301, CreateType = ItemRecipe.Types.CreateType.CampCooking,
@@ -120,8 +125,9 @@ public static partial class Program
         Write("Boot", "StoryInfo", new[] { new StoryInfo { Id = "s01", Title = "The first descent", Type = StoryInfo.Types.Type.Main, DefaultStart = true } });
         Write("Boot", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "s01_001", Title = "Into the dungeon" } });
 
-        // Using the camping set is an action of its own (the camp object it would set up is art, not shipped).
-        Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10 } });
+        // Using the camping set is an action that acts on the campfire (the camp point) within 5 m.
+        Write("Boot", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "UseCampingSet", Name = "Camp", ActionFrame = 30, RecoveryFrame = 10,
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick, Key = "Campfire", Range = 5 } } } });
         // Game-progression counters (KeyAmountRecord) fall back to the "Default" key: never reset.
         Write("Boot", "KeyAmountDatabaseTemplate", new[] { new KeyAmountDatabaseTemplate { Key = "Default" } });
 

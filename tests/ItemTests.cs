@@ -1,0 +1,382 @@
+using System.Linq;
+using Cysharp.Threading.Tasks;
+using Game;
+using Quabetro.Middleware;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+// The item, equipment, shop, cooking and party jobs (F, G, H, I), driven from a new game on the home map: the tavern's
+// counters and campfire are acted on as the player's gimmick act does, menus and modals through the UI's buttons.
+[Collection("Engine")]
+public class ItemTests
+{
+    const int Gold = 6101, Potion = 1003;
+
+    static IReadOnlyFigure Player => GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
+
+    static int Count(int templateId) => GameMaster.ReadField.Player.Inventory.ItemBox.Items.Where(v => v.TemplateId == templateId).Sum(v => v.Count);
+
+    static void Press(string path, int frames = 40)
+    {
+        InputSystem.Press(path);
+        EngineLoop.RunFrames(frames);
+    }
+
+    /// <summary>Acts on the tavern's gimmick of that name as FigureActGimmick does, and runs frames.</summary>
+    static void Act(string name)
+    {
+        var gimmick = Object.FindObjectsOfType<BaseGimmick>().First(g => g.name.StartsWith(name));
+        ((IActGimmick)gimmick).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(40);
+    }
+
+    /// <summary>Moves the UI's selection onto the button labelled so (as the pointer does).</summary>
+    static void Select(string label) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance
+        .GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+
+    /// <summary>Continues the saved home as the boot does: the home file, then the home map.</summary>
+    static void Continue()
+    {
+        var master = GameMaster.Instance;
+        Home.CreateInstance();
+        StateSerializer.LoadHome();
+        GameManager.LoadMap(GameBoot.HomeMapId);
+        Assert.True(Play.Until(() => GameMaster.Instance != master && GameMaster.Instance.GameStarted));
+    }
+
+    static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
+
+    // H1
+    [Fact]
+    public void TraderSellsAPotionForItsPriceAndBuysItBack()
+    {
+        Play.Home();
+        Singleton<ShopGenerator>.Instance.RePickAllShop(); // full stock (the shops outlive a test's game)
+        Act("ShopModal");
+        Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
+
+        Press("<Gamepad>/buttonSouth"); // 購入
+        Assert.True(Open<PurchaseModal>());
+        Press("<Gamepad>/buttonSouth"); // the first ware, a potion at 10 gold, 5 in stock
+        Assert.True(Open<BrowserUi.Modals.CountCheckModal>());
+        Press("<Gamepad>/buttonSouth"); // yes, one
+        Assert.Equal((90, 1), (Count(Gold), Count(Potion)));
+
+        Press("<Gamepad>/buttonEast");
+        Assert.False(Open<PurchaseModal>());
+        Select("売却");
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth"); // the potion
+        Assert.True(Open<YesNoModal>());
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.Equal((94, 0), (Count(Gold), Count(Potion)));
+    }
+
+    [Fact]
+    public void ShopSellsWithinGoldAndStockAndChargesPriceTimesCount()
+    {
+        Play.Home();
+        var shop = Singleton<ShopGenerator>.Instance.RePickShop(1);
+        var potion = shop.ShopItems.First(i => i.ItemId == Potion);
+        Assert.True(shop.CanBuy(potion, out var info));
+        Assert.Equal(5, info.MaxPurchaseUnitCount); // 100 gold buys 10 at 10 each; the stock holds 5
+
+        shop.Buy(potion, 3);
+        Assert.Equal((70, 3, 2), (Count(Gold), Count(Potion), shop.GetRemainCount(potion)));
+
+        GameMaster.Player.ConsumeItem(Gold, 65); // 5 gold left: not one potion
+        Assert.False(shop.CanBuy(potion, out info));
+        Assert.Equal(0, info.MaxPurchaseUnitCount);
+
+        GameMaster.Player.AddItem(Gold, 95);
+        Assert.True(shop.CanBuy(potion, out info));
+        Assert.Equal(2, info.MaxPurchaseUnitCount); // the rest of the stock
+        shop.Buy(potion, 2);
+        Assert.True(shop.IsItemSoldOut(potion));
+        Assert.False(shop.CanBuy(potion, out _));
+    }
+
+    // H2
+    [Fact]
+    public void GoingHomeRestocksTheShops()
+    {
+        Play.Home();
+        var shop = Singleton<ShopGenerator>.Instance.GetShop(1);
+        var potion = shop.ShopItems.First(i => i.ItemId == Potion);
+        shop.Buy(potion, shop.GetRemainCount(potion));
+        Assert.Same(shop, Singleton<ShopGenerator>.Instance.GetShop(1)); // the stock stays while the player is out
+
+        var master = GameMaster.Instance;
+        GameManager.GoToHome();
+        Assert.True(Play.Until(() => GameMaster.Instance != master && GameMaster.Instance.GameStarted));
+        var restocked = Singleton<ShopGenerator>.Instance.GetShop(1);
+        Assert.NotSame(shop, restocked);
+        Assert.Equal(5, restocked.GetRemainCount(potion));
+    }
+
+    // F4
+    [Fact]
+    public void InventoryListsThePlayersItemsAndEquipsTheOnePicked()
+    {
+        Play.Home();
+        Press("<Gamepad>/start"); // the main menu, on インベントリ
+        Press("<Gamepad>/buttonSouth");
+        Assert.True(Open<InventoryModal>());
+        var listed = Browser.Instance.GetComponentsInChildren<ItemObject>().Where(o => o.Element.ItemData != null).ToList();
+        Assert.Subset(listed.Select(o => o.Element.ItemData.Template.Name).ToHashSet(), new[] { "Short sword", "Leather armor", "Camping set", "Meat", "Gold" }.ToHashSet());
+
+        var sword = listed.First(o => o.Element.ItemData.TemplateId == 8003);
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(sword.gameObject);
+        EngineLoop.RunFrames(2);
+        Assert.Contains(Browser.Instance.GetComponentInChildren<ItemInfoUiPanel>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword");
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.False(Open<InventoryModal>());
+    }
+
+    // F5
+    [Fact]
+    public void EquipmentRackChangesTheWeaponAndSavesTheHome()
+    {
+        Play.Home();
+        GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
+        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Act("EquipmentSettingPage");
+        Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the short sword
+        Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+
+        Continue();
+        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+    }
+
+    // I1
+    [Fact]
+    public void PartyBoardSwapsInAFigureRemovesOneAndSavesTheHome()
+    {
+        Play.Home();
+        string party() => string.Join(",", Home.Info.Party.Select(f => f.Template.Name));
+        Assert.Equal("Knight,Mage,Thief", party());
+        Act("PartySettingPage");
+        Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the first slot: choose who goes there
+        Select("Barkeeper");
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal("Barkeeper,Mage,Thief", party());
+        Press("<Gamepad>/buttonNorth"); // the first slot again: take the barkeeper out
+        Assert.Equal("Mage,Thief", party());
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+
+        Continue();
+        Assert.Equal("Mage,Thief", party());
+    }
+
+    // F1
+    [Fact]
+    public void DropsScatterAndArePickedUp()
+    {
+        Play.Home();
+        var (gold, potions) = (Count(Gold), Count(Potion));
+        // As a broken barrel drops its lott: a potion and 10 gold, each in its own pickup.
+        GameMaster.Instance.DropItem(GameMaster.ReadField.Player.Position, GameMaster.ReadField.Map.GetDropItems(7501));
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2));
+        EngineLoop.RunFrames(60); // they bounce, then can be picked up
+        foreach (var drop in Object.FindObjectsOfType<DropItemGimmick>()) ((IActGimmick)drop).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(10);
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+        Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
+    }
+
+    // F2
+    [Fact]
+    public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
+    {
+        Play.Home();
+        var offer = new[] { 7511, 7512, 7513 }.Select(id => new Command.DropItemResponse.Types.DropItemInfo { TemplateId = id, Count = 1 }).ToList();
+        GameMaster.Instance.DropItem(GameMaster.ReadField.Player.Position, offer, 7511, "007_ChoiceDropItem");
+        Assert.True(Play.Until(() => Object.FindObjectOfType<DropItemGimmick>()));
+        EngineLoop.RunFrames(60);
+        GameMaster.Player.AddItem(7512, 1); // held already (one at most): lott 7511 offers another of its kind instead
+        ((IActGimmick)Object.FindObjectOfType<DropItemGimmick>()).ActGimmick(Player).Forget();
+        EngineLoop.RunFrames(40);
+        Assert.True(Open<AmuletModal>());
+        Assert.Equal(0f, GameMaster.ReadField.GameTimeSpeed.Value); // the world waits for the choice
+        var names = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.All(new[] { "Amulet of vigour", "Amulet of haste", "Amulet of wits" }, n => Assert.Contains(n, names));
+        Assert.DoesNotContain("Amulet of guard", names);
+
+        Press("<Gamepad>/buttonSouth", 120); // the first, by id
+        Assert.False(Open<AmuletModal>());
+        Assert.Equal((1, 1, 0, 0), (Count(7511), Count(7512), Count(7513), Count(7514)));
+        Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
+        Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
+    }
+
+    // F8
+    [Fact]
+    public void MainMenuShowsTheAmuletsHeld()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(7513, 1);
+        GameMaster.Player.AddItem(7511, 1);
+        Press("<Gamepad>/start");
+        var page = Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
+        var texts = page.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        // In the amulets' order (ItemTemplate.Sort, then as held), each with its count.
+        var shown = texts.Where(t => t.StartsWith("Amulet")).ToList();
+        Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
+    }
+
+    // F3
+    [Fact]
+    public void TheFirstFloorsChestGivesItsLotOnceToThePlayersInteraction()
+    {
+        Play.Home();
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001); // into the dungeon, as the home's map move does
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        var chest = Object.FindObjectsOfType<TreasureBoxGimmick>().Single(); // the floor's Tiled chest, lot 7501
+        Player.Transform.position = chest.transform.position + chest.transform.forward;
+        var model = GameMaster.ReadField.Player;
+        Assert.True(Play.Until(() => model.FoundInteraction, 60));
+        var (gold, potions) = (Count(Gold), Count(Potion));
+        Press("<Gamepad>/buttonSouth", 120); // interact: the chest opens
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+
+        EngineLoop.RunFrames(30); // opened, it is not found again
+        Assert.False(model.FoundInteraction);
+        Press("<Gamepad>/buttonSouth", 120);
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+    }
+
+    // F6
+    [Fact]
+    public void AScenariosGetItemTeachesTheKnightASkillInPlaceOfTheOneHeld()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002); // the one figure skill 7521 is for
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Assert.True(Open<ItemDescModal>()); // スキルを入手しました
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>()); // the skill held, and the new one
+        var texts = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains(G.FindItemById(held).Name, texts);
+        Assert.Contains("Shield bash", texts);
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(7521, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+    }
+
+    static void Teach(int skill)
+    {
+        Object.FindObjectOfType<Utage.AdvEngine>().LoadScenario($"Command\tArg1\n*Item_Teach{skill}\nGetItem\t{skill}\n", "Item" + skill);
+        GameManager.Ui.ScenarioPlayer.Play("Item_Teach" + skill, null).Forget();
+        EngineLoop.RunFrames(90);
+    }
+
+    [Fact]
+    public void DecliningAReplacementKeepsTheSkillHeldAndASkillInItsSlotIsNotOfferedAgain()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>());
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetTopModal().GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.name == "noBtn_").gameObject);
+        Press("<Gamepad>/buttonSouth"); // no
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(held, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+
+        GameMaster.Player.EquipSkillSlot(knight.Id, knight.Inventory.ItemBox.GetItem(7521).Id);
+        var again = GameManager.ReplaceActiveSkill(7521); // already in its slot: nothing to ask, nothing learned
+        Assert.Equal((UniTaskStatus.Succeeded, false), (again.Status, again.GetAwaiter().GetResult()));
+        Assert.False(Open<ReplaceItemModal>());
+    }
+
+    /// <summary>Opens the main menu's party view, then the member screen of the panel at that index (0: the player).</summary>
+    static void MemberScreen(int panel)
+    {
+        Press("<Gamepad>/start");
+        Select("パーティ");
+        Press("<Gamepad>/buttonSouth");
+        var panels = Browser.Instance.GetTopModal().GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(panels[panel].gameObject);
+        Press("<Gamepad>/buttonSouth");
+    }
+
+    /// <summary>Moves the selection onto the member screen's button of that kind labelled so.</summary>
+    static void SelectIn<T>(string label) where T : Component => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(
+        Browser.Instance.GetTopModal().GetComponentsInChildren<T>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+
+    static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
+
+    // I2
+    [Fact]
+    public void TheHudAndThePartyViewShowTheMembersInPartyOrderAndTheMemberScreenOpensOnTheOnePicked()
+    {
+        Play.Home();
+        var party = GameMaster.Player.Party.Members.Select(f => f.Id).ToList(); // the player leads
+        var faces = Object.FindObjectOfType<PartyStatusView>().GetComponentsInChildren<FigureFaceIcon>().Where(f => f.gameObject.activeSelf);
+        Assert.Equal(party, faces.Select(f => f.FigureId));
+
+        MemberScreen(1);
+        var view = Assert.IsType<PartyViewModal>(Browser.Instance.Modals[0]);
+        var panels = view.GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        Assert.Equal(new[] { "Adventurer", "Knight", "Mage", "Thief" }, panels.Select(p => p.GetComponentsInChildren<TMPro.TMP_Text>()[0].text));
+        Assert.Contains(panels[0].GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword"); // the player's equipment
+        var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());
+        var shown = member.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains("Knight", shown);
+        Assert.DoesNotContain("Adventurer", shown);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.Same(view, Browser.Instance.GetTopModal());
+        Press("<Gamepad>/buttonEast");
+        Assert.Empty(Browser.Instance.Modals);
+    }
+
+    // F7
+    [Fact]
+    public void TheMemberScreenPutsTheSkillPickedIntoThePlayersSlotPicked()
+    {
+        Play.Home();
+        var player = Home.Info.Player;
+        Assert.Equal(new[] { "Fire bolt", "Ward" }, Slots(player).Take(2));
+        MemberScreen(0);
+        Assert.True(Open<MemberInfoModal>());
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "Ward", "" }, Slots(player).Take(2));
+    }
+
+    [Fact]
+    public void PickingTheSlotThatHoldsTheSkillTakesItOffAndAMemberTogglesItsSkillInItsOwnSlot()
+    {
+        Play.Home();
+        MemberScreen(0);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Fire bolt");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot holding it: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "", "Ward" }, Slots(Home.Info.Player).Take(2));
+
+        Press("<Gamepad>/rightShoulder"); // the next member: the knight, who has a slot of each kind
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        Assert.Contains(Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Knight");
+        var slots = Slots(knight);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // off
+        Assert.DoesNotContain("Ward", Slots(knight));
+        Press("<Gamepad>/buttonSouth"); // on again
+        Assert.Equal(slots, Slots(knight));
+    }
+}
