@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> | screen | quit";
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | screen | quit";
 
     public static int Main(string[] args)
     {
@@ -25,10 +25,22 @@ public static class Program
             else if (w.Length < 2) Console.WriteLine(Help);
             else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
             else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
-            else if (w[0] == "press") { UnityEngine.InputSystem.InputSystem.Press(w[1]); EngineLoop.RunFrames(1); }
+            else if (w[0] == "press") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries));
             else Console.WriteLine(Help);
         }
         return 0;
+    }
+
+    /// <summary>press &lt;path&gt; [x,y] [frames]: a button, or a stick held at (x, y), for frames frames (1), which run.</summary>
+    static void Press(string[] a)
+    {
+        var frames = a.Length > 1 && int.TryParse(a[^1], out var n) ? n : 1;
+        var xy = a.Length > 1 ? a[1].Split(',') : Array.Empty<string>();
+        if (xy.Length == 2 && float.TryParse(xy[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var x)
+            && float.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var y))
+            UnityEngine.InputSystem.InputSystem.Press(a[0], new Vector2(x, y), frames);
+        else UnityEngine.InputSystem.InputSystem.Press(a[0], frames);
+        EngineLoop.RunFrames(frames);
     }
 }
 
@@ -62,6 +74,19 @@ public static class GameScene
                 parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
                 Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
             }
+            // The floor the figures stand on: a 40 m square whose top is at y = 0.
+            var floor = Child(map, "Floor", typeof(BoxCollider));
+            floor.layer = LayerMask.NameToLayer("Field");
+            floor.tag = "MapGround";
+            floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+            floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+            // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
+            var savepoint = new GameObject("Savepoint");
+            savepoint.SetActive(false);
+            savepoint.transform.SetParent(map.transform, false);
+            savepoint.transform.localPosition = new Vector3(0f, 1f, 4f);
+            savepoint.AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.Checking;
+            savepoint.SetActive(true);
             return map;
         });
         // A drop answers the pick-up interaction.
@@ -131,9 +156,9 @@ public static class GameScene
             cell.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Quabetro/URP/MapObject/Common"));
             return cell;
         });
-        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): the prefab carries the figure's AI. It is
-        // made inactive, as Zenject instantiates a prefab, so that GameBoard injects it before it wakes.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => { var go = new GameObject("Slime"); go.SetActive(false); go.AddComponent<FigureAi>(); return go; });
+        // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
+        // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi)));
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -144,6 +169,14 @@ public static class GameScene
             banner.AddComponent<SingleCutinMoment>().MessageText = Child(banner, "Message", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
             return banner;
         });
+        // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
+        var tile = palette.Floor.AddComponent<BoxCollider>();
+        (tile.center, tile.size) = (new Vector3(0f, -0.5f, 0f), Vector3.one);
+        palette.Floor.layer = LayerMask.NameToLayer("Field");
+        palette.Floor.tag = "MapGround";
+        // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
+        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -233,6 +266,39 @@ public static class GameScene
         foreach (var go in scene) go.SetActive(true);
     }
 
+    /// <summary>
+    /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
+    /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
+    /// handlers that move the figure, search around it and act on gimmicks; components: what else the model carries.
+    /// </summary>
+    public static GameObject FigureModel(string name, params Type[] components)
+    {
+        var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
+        go.SetActive(false);
+        go.AddComponent<Rigidbody>().useGravity = false;
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick) }.Concat(components))
+            go.AddComponent(c);
+        go.AddComponent<MaterialPainter>();
+        // The avatar's parts: the body's centre and the head.
+        Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
+        {
+            var t = Child(go, type.ToString()).transform;
+            t.localPosition = new Vector3(0f, height, 0f);
+            return t;
+        }
+        go.AddComponent<CharacterSystem.AvatarPartsInfo>().PartsInfos = new[]
+        {
+            new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, 0.9f) },
+            new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, 1.6f) },
+        };
+        var box = Child(go, "[Body]PushBox", typeof(CapsuleCollider));
+        box.tag = LayerTagPack.FIGURE_TAG;
+        box.layer = LayerMask.NameToLayer("PushBox");
+        var capsule = box.GetComponent<CapsuleCollider>();
+        (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
+        return go;
+    }
+
     static GameObject Make(string name, params Type[] components)
     {
         var go = new GameObject(name);
@@ -264,7 +330,7 @@ public static class GameScene
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
-    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows.</summary>
+    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows and where the player stands.</summary>
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -275,6 +341,8 @@ public static class GameScene
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
         if (log) s.Append(Texts("log", log.gameObject));
+        var player = Quabetro.Middleware.GameMaster.Instance ? Quabetro.Middleware.GameMaster.ReadField?.Player : null;
+        if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();
     }
 
