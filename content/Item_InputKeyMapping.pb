@@ -1,3 +1,3 @@
 
-NoneMoveNone"	LeftStick*
-UIOnNorth"UiNorth:OnNorthButtonClick
+NoneMoveNone"	LeftStick(
+UIOnNorth"North:OnNorthButtonClick

@@ -9,10 +9,9 @@ public static partial class Program
     {
         // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
         Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
-        // The UI map's north button (the party page removes a member with it).
-        Write("Item", "InputKeyBinding", new[] { new InputKeyBinding { Id = "UiNorth", Path = "<Gamepad>/buttonNorth", ActionType = "Button" } });
+        // The UI map's north button (the party page removes a member with it; binding "North" is Control's).
         Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
-            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "UiNorth", CustomAction = "OnNorthButtonClick" } });
+            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" } });
 
         // Amulets (drops to choose from), and a skill the knight (100002) alone can learn: a scenario's GetItem teaches it
         // (GameManager.ReplaceActiveSkill).

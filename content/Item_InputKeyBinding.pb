@@ -1,2 +1,0 @@
-(
-UiNorth<Gamepad>/buttonNorthButton
