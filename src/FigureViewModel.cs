@@ -4213,6 +4213,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         FigureAll.OnVanishFromSearch.Subscribe(onVanishFromSearch).AddTo(token);
         FigureAll.OnUpdateTarget.Subscribe(doUpdateTargetByAllFigure).AddTo(token);
         FigureAll.OnCollaboEnd.Where(hasCollaboEnd).Subscribe(onCollaboEnd).AddTo(token);
+        FigureAll.OnCooking.Where(hasCooking).Subscribe(onCooking).AddTo(token);
         initByShortEvent();
         initByInventory();
     }

@@ -48,6 +48,7 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     {
         // The avatar (painter, parts) once the model's parts info has woken.
         Avatar = new AvatarInfo(gameObject);
+        visibleRenderer_ = makeVisibleJudgeRenderer();
     }
 
     private void onGameStart()

@@ -26,11 +26,13 @@ public static partial class Program
                 new CookingSystemConfig.Types.SelectStep { ElementType = CookingElement.Types.Type.Seasoning, CanBack = true },
                 new CookingSystemConfig.Types.SelectStep { StepType = CookingSystemConfig.Types.StepType.Dish, ElementType = CookingElement.Types.Type.Dish, CanBack = true },
             },
-            StatusRiseRateThreshold = { 0f, 50f, 100f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
+            // Meal ranks by unbalance (max - min nutrition): 100 and over rank 0, 50 and over rank 1, else 2 (the first threshold reached).
+            StatusRiseRateThreshold = { 100f, 50f, 0f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig
         {
+            StatsLimit = 99, // stats are clamped to 0..StatsLimit (0 kept every stat at 0, so meals could not raise them)
             DefaultMaxStamina = 100, DefaultInfightFrame = 600, // a fight lasts 10 s after the last blow (0: it ends at once, and the target with it)
             DashAvoidanceThreshold = 0.2f, // a release of the roll button within 0.2 s rolls (0: only a release in the same instant)
             ContinuousEnemySearchFrame = 180, // an enemy once seen stays searched for 3 s (0: never searched)
@@ -47,9 +49,9 @@ public static partial class Program
         Write("BasicRule", "PlayerConfig", new[] { new PlayerConfig
         {
             // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs), and an
-            // empty debt (KeyItem reads the debt item's entry).
+            // empty debt and potion entries (KeyItem reads them; the camp compares the potions before and after cooking).
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
-                new DefaultItemData { ItemTemplateId = 6103, Num = 0 } },
+                new DefaultItemData { ItemTemplateId = 6103, Num = 0 }, new DefaultItemData { ItemTemplateId = 1003, Num = 0 } },
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
@@ -105,13 +107,13 @@ public static partial class Program
             new ShopItem { Id = 1, Name = "Herb", ItemId = 3101, MaxUnit = 3 },
         });
 
-        // Cooking: the ingredients' nutrition, meat with herbs makes a stew, and the stew's recipe card.
+        // Cooking: the ingredients' nutrition and how the player and the party like them, meat with herbs makes a stew, and the stew's recipe card.
         Write("Boot", "CookingElement", new[]
         {
-            new CookingElement { Id = 3001, ElementType = CookingElement.Types.Type.MainIngredient, Protein = 30, Fat = 20, Category = "Meat" },
-            new CookingElement { Id = 3101, ElementType = CookingElement.Types.Type.SubIngredient, Vitamin = 20, Mineral = 10, Category = "Herb" },
-            new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt" },
-            new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew" },
+            new CookingElement { Id = 3001, ElementType = CookingElement.Types.Type.MainIngredient, Protein = 30, Fat = 20, Category = "Meat", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 1, 2, 0, 1 } },
+            new CookingElement { Id = 3101, ElementType = CookingElement.Types.Type.SubIngredient, Vitamin = 20, Mineral = 10, Category = "Herb", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 0, 0, 2, 0 } },
+            new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 0, 0, 0, 0 } },
+            new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 1, 1, 1, 1 } },
         });
         Write("Boot", "DishRecipe", new[] { new DishRecipe { MainIngredientId = 3001, SubIngredientId = 3101, Dish_1 = 3301 } });
         Write("Boot", "ItemRecipe", new[] { new ItemRecipe { Id = 1, CreateItemId = 3301, CreateType = ItemRecipe.Types.CreateType.CampCooking,

@@ -1,0 +1,1 @@
+:ã	Camp hash 	j&Whatever was at hand, cooked together.

@@ -1,0 +1,34 @@
+// The master data of the cooking job (G1): the dish made when no recipe matches, what the party says while cooking and
+// after eating, and how much each member's stats rise per meal rank (the boot holds the ingredients, the stew's recipe
+// and the cooking steps).
+using System.Linq;
+using Game;
+using Master;
+
+public static partial class Program
+{
+    static partial void CookingTables()
+    {
+        // The dish offered when the chosen ingredients match no recipe (SelectDishStep's fixed id 2659).
+        Write("Cooking", "ItemTemplate", new[] { new ItemTemplate { Id = 2659, Name = "Camp hash", ItemType = ItemType.Food, DefaultMaxCount = 9, Desc = "Whatever was at hand, cooked together." } });
+        // The player and the party (FigureTemplate ids; CookingElement.PreferenceValue follows this order).
+        var party = new (int Id, string Avatar)[] { (100001, "Player"), (100002, "Knight"), (100012, "Mage"), (100013, "Thief") };
+        Write("Cooking", "CookingElement", new[] { new CookingElement { Id = 2659, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 5, Cookery = "Hash",
+            FigureIds = party.Select(p => p.Id).ToList(), PreferenceValue = { 0, 0, 0, 0 } } });
+        // After eating a stew each member says how they liked it (the party's order, one second apart).
+        Write("Cooking", "RecipePerformance", new[] { new RecipePerformance { Id = 3301, Performance = party.Select((p, i) =>
+            new RecipePerformance.Types.PerformanceCode { Type = RecipePerformance.Types.PerformanceType.PreferenceValueChat, Frame = 60 * i, MemberIndex = i }).ToList() } });
+        // One line per preference value (0 plain, 1 liked, 2 loved), on choosing ingredients and after eating.
+        Write("Cooking", "CookingSpeech", party.SelectMany(p => new[]
+        {
+            new CookingSpeech { Id = p.Id, DisplayTiming = CookingSpeech.Types.Timing.SelectIngredient, PreferenceValues = { 0, 1, 2 },
+                PreferenceValueSpeech = { "{ItemName}? Fine.", "{ItemName}, please.", "{ItemName}! My favourite!" } },
+            new CookingSpeech { Id = p.Id, DisplayTiming = CookingSpeech.Types.Timing.AfterEating, PreferenceValues = { 0, 1, 2 },
+                PreferenceValueSpeech = { "That filled me up.", "Tasty.", "The best meal in ages!" } },
+        }));
+        // Stat rises per meal rank (CookingSystemConfig thresholds 0-2, one more for a liked dish): a min and a max per rank.
+        // The player's scope is "Player", a member's its avatar key.
+        Write("Cooking", "CookingStatusRiseRate", party.SelectMany(p => System.Enum.GetValues<CookingStatusRiseRate.Types.Status>()
+            .Select(st => new CookingStatusRiseRate { ApplyScope = p.Avatar, StatusName = st, RankValue = { 0.2f, 0.4f, 0.5f, 0.8f, 1f, 1.5f, 1.5f, 2f } })));
+    }
+}

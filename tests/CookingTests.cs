@@ -1,0 +1,100 @@
+using System.Linq;
+using BrowserUi.Modals.CookingModal;
+using Quabetro.Middleware;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+// The cooking job (G1), driven from a new game on the home map: the main menu's キャンプ uses the camping set on the
+// tavern's campfire, and the cooking modal's steps (main ingredient, sub-ingredient, seasoning, dish) are answered with the pad.
+[Collection("Engine")]
+public class CookingTests
+{
+    const int CampingSet = 1011, Meat = 3001, Herb = 3101, Stew = 3301, CampHash = 2659;
+
+    static int Count(int templateId) => GameMaster.ReadField.Player.Inventory.ItemBox.Items.Where(v => v.TemplateId == templateId).Sum(v => v.Count);
+
+    static bool Cooking => Browser.Instance.Modals.Any(m => m is CookingModal);
+
+    static void Press(string path, int frames = 90)
+    {
+        InputSystem.Press(path);
+        EngineLoop.RunFrames(frames);
+    }
+
+    /// <summary>Chooses キャンプ in the main menu, and waits while the camping set is used (its action, the camera, the fade).</summary>
+    static void Camp()
+    {
+        Press("<Gamepad>/start");
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetComponentsInChildren<UnityEngine.UI.Selectable>()
+            .First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "キャンプ")).gameObject);
+        Press("<Gamepad>/buttonSouth", 180);
+    }
+
+    /// <summary>Presses south through the dish, nutrition and growth panels until the modal closes.</summary>
+    static bool FinishMeal() => Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40);
+
+    // G1
+    [Fact]
+    public void CampCooksAStewThatRaisesThePartysStats()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(Herb, 1);
+        var members = GameMaster.Player.Party.Members.ToList();
+        Assert.Equal(4, members.Count);
+        Camp();
+        Assert.True(Cooking);
+        for (var i = 0; i < 4; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning, the stew
+        Assert.Equal((1, 0, 0), (Count(Stew), Count(Meat), Count(Herb)));
+        Assert.Equal(Stew, GameMaster.ReadField.Cooking.DishHistory.Single().Dish);
+        Assert.True(FinishMeal());
+        Assert.Equal(0, Count(CampingSet)); // used up by a meal
+        Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
+    }
+
+    [Fact]
+    public void CampRefusesWithoutAnIngredientOrACampingSet()
+    {
+        Play.Home();
+        GameMaster.Player.ConsumeItem(Meat, 1);
+        Camp();
+        Assert.False(Cooking);
+        Assert.Contains("食材を持っていない", GameScene.Screen());
+
+        GameMaster.Player.AddItem(Meat, 1);
+        GameMaster.Player.ConsumeItem(CampingSet, 1);
+        EngineLoop.RunFrames(240);
+        Camp();
+        Assert.False(Cooking);
+        Assert.Contains("キャンプセットを持っていない", GameScene.Screen());
+        Assert.Equal(1, Count(Meat));
+    }
+
+    [Fact]
+    public void GoingBackRechoosesTheIngredientAndALoneIngredientMakesTheFallbackDish()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(Herb, 1);
+        Camp();
+        Press("<Gamepad>/buttonSouth"); // the meat
+        Press("<Gamepad>/buttonEast"); // back from the sub-ingredient to the main ingredient
+        Press("<Gamepad>/buttonSouth"); // the meat again
+        for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the herb, no seasoning, the stew
+        var dish = GameMaster.ReadField.Cooking.DishHistory.Single();
+        Assert.Equal(new[] { Meat, Herb }, dish.Ingredients); // the meat chosen twice counts once
+        Assert.True(FinishMeal());
+
+        // A meal's ranks: unbalance 20 (rank 2 of thresholds 100/50/0); a liked ingredient lifts a member one rank (rises
+        // 1.5-2), the player takes the members' average rank (2: rises 1-1.5).
+        var player = dish.PartyGrowingParameter.Single(p => p.FigureTemplateId == 100001);
+        Assert.InRange(player.Strength, 1f, 1.5f);
+        Assert.All(dish.PartyGrowingParameter.Where(p => p != player), p => Assert.InRange(p.Strength, 1.5f, 2f));
+
+        // Meat alone matches no recipe: the fallback dish is offered and made (a new game: a campfire serves once).
+        Play.Home();
+        Camp();
+        for (var i = 0; i < 4; i++) Press("<Gamepad>/buttonSouth"); // the meat, no sub-ingredient, no seasoning, the hash
+        Assert.Equal((1, 0), (Count(CampHash), Count(Meat)));
+        Assert.True(FinishMeal());
+    }
+}
