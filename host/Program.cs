@@ -59,6 +59,19 @@ public static class GameScene
         {
             var map = new GameObject("Tavern", typeof(SimpleMap), typeof(MapObjectGenerator));
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
+            // The floor the figures stand on: a 40 m square whose top is at y = 0.
+            var floor = Child(map, "Floor", typeof(BoxCollider));
+            floor.layer = LayerMask.NameToLayer("Field");
+            floor.tag = "MapGround";
+            floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+            floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+            // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
+            var savepoint = new GameObject("Savepoint");
+            savepoint.SetActive(false);
+            savepoint.transform.SetParent(map.transform, false);
+            savepoint.transform.localPosition = new Vector3(0f, 1f, 4f);
+            savepoint.AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.Checking;
+            savepoint.SetActive(true);
             // The camp point the camping set acts on: a campfire two steps ahead of the start.
             Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/CampGimmick"), map.transform).transform.localPosition = new Vector3(0, 0, 2);
             // The tavern's counters (UiActionGimmick): the trader (shop lott 1), the equipment rack and the party board.
@@ -74,19 +87,6 @@ public static class GameScene
                 parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
                 Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
             }
-            // The floor the figures stand on: a 40 m square whose top is at y = 0.
-            var floor = Child(map, "Floor", typeof(BoxCollider));
-            floor.layer = LayerMask.NameToLayer("Field");
-            floor.tag = "MapGround";
-            floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
-            floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
-            // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
-            var savepoint = new GameObject("Savepoint");
-            savepoint.SetActive(false);
-            savepoint.transform.SetParent(map.transform, false);
-            savepoint.transform.localPosition = new Vector3(0f, 1f, 4f);
-            savepoint.AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.Checking;
-            savepoint.SetActive(true);
             return map;
         });
         // A drop answers the pick-up interaction.
@@ -142,11 +142,12 @@ public static class GameScene
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
         Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
         // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
-        // carries the stairs' gimmick and its faucet the savepoint, each making its own interaction point; its fog prefab
+        // carries the stairs' gimmick, its faucet the savepoint and its chest the treasure box, each making its own interaction point; its fog prefab
         // the fog volume mesh that FogOfWar.Setup copies per box.
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));

@@ -138,7 +138,8 @@ public class ItemTests
     public void EquipmentRackChangesTheWeaponAndSavesTheHome()
     {
         Play.Home();
-        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId); // bare hands
+        GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
+        Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
         Act("EquipmentSettingPage");
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
         Press("<Gamepad>/buttonSouth"); // the short sword
@@ -223,5 +224,151 @@ public class ItemTests
         // In the amulets' order (ItemTemplate.Sort, then as held), each with its count.
         var shown = texts.Where(t => t.StartsWith("Amulet")).ToList();
         Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
+    }
+
+    // F3
+    [Fact]
+    public void TheFirstFloorsChestGivesItsLotOnceToThePlayersInteraction()
+    {
+        Play.Home();
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001); // into the dungeon, as the home's map move does
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        var chest = Object.FindObjectsOfType<TreasureBoxGimmick>().Single(); // the floor's Tiled chest, lot 7501
+        Player.Transform.position = chest.transform.position + chest.transform.forward;
+        var model = GameMaster.ReadField.Player;
+        Assert.True(Play.Until(() => model.FoundInteraction, 60));
+        var (gold, potions) = (Count(Gold), Count(Potion));
+        Press("<Gamepad>/buttonSouth", 120); // interact: the chest opens
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+
+        EngineLoop.RunFrames(30); // opened, it is not found again
+        Assert.False(model.FoundInteraction);
+        Press("<Gamepad>/buttonSouth", 120);
+        Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
+    }
+
+    // F6
+    [Fact]
+    public void AScenariosGetItemTeachesTheKnightASkillInPlaceOfTheOneHeld()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002); // the one figure skill 7521 is for
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Assert.True(Open<ItemDescModal>()); // スキルを入手しました
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>()); // the skill held, and the new one
+        var texts = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains(G.FindItemById(held).Name, texts);
+        Assert.Contains("Shield bash", texts);
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(7521, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+    }
+
+    static void Teach(int skill)
+    {
+        Object.FindObjectOfType<Utage.AdvEngine>().LoadScenario($"Command\tArg1\n*Item_Teach{skill}\nGetItem\t{skill}\n", "Item" + skill);
+        GameManager.Ui.ScenarioPlayer.Play("Item_Teach" + skill, null).Forget();
+        EngineLoop.RunFrames(90);
+    }
+
+    [Fact]
+    public void DecliningAReplacementKeepsTheSkillHeldAndASkillInItsSlotIsNotOfferedAgain()
+    {
+        Play.Home();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        var held = knight.Inventory.SkillSlot.AttackSkill.TemplateId;
+        Teach(7521);
+        Press("<Gamepad>/buttonEast");
+        Assert.True(Open<ReplaceItemModal>());
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetTopModal().GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.name == "noBtn_").gameObject);
+        Press("<Gamepad>/buttonSouth"); // no
+        Assert.False(Open<ReplaceItemModal>());
+        Assert.Equal(held, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+
+        GameMaster.Player.EquipSkillSlot(knight.Id, knight.Inventory.ItemBox.GetItem(7521).Id);
+        var again = GameManager.ReplaceActiveSkill(7521); // already in its slot: nothing to ask, nothing learned
+        Assert.Equal((UniTaskStatus.Succeeded, false), (again.Status, again.GetAwaiter().GetResult()));
+        Assert.False(Open<ReplaceItemModal>());
+    }
+
+    /// <summary>Opens the main menu's party view, then the member screen of the panel at that index (0: the player).</summary>
+    static void MemberScreen(int panel)
+    {
+        Press("<Gamepad>/start");
+        Select("パーティ");
+        Press("<Gamepad>/buttonSouth");
+        var panels = Browser.Instance.GetTopModal().GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(panels[panel].gameObject);
+        Press("<Gamepad>/buttonSouth");
+    }
+
+    /// <summary>Moves the selection onto the member screen's button of that kind labelled so.</summary>
+    static void SelectIn<T>(string label) where T : Component => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(
+        Browser.Instance.GetTopModal().GetComponentsInChildren<T>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+
+    static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
+
+    // I2
+    [Fact]
+    public void TheHudAndThePartyViewShowTheMembersInPartyOrderAndTheMemberScreenOpensOnTheOnePicked()
+    {
+        Play.Home();
+        var party = GameMaster.Player.Party.Members.Select(f => f.Id).ToList(); // the player leads
+        var faces = Object.FindObjectOfType<PartyStatusView>().GetComponentsInChildren<FigureFaceIcon>().Where(f => f.gameObject.activeSelf);
+        Assert.Equal(party, faces.Select(f => f.FigureId));
+
+        MemberScreen(1);
+        var view = Assert.IsType<PartyViewModal>(Browser.Instance.Modals[0]);
+        var panels = view.GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
+        Assert.Equal(new[] { "Adventurer", "Knight", "Mage", "Thief" }, panels.Select(p => p.GetComponentsInChildren<TMPro.TMP_Text>()[0].text));
+        Assert.Contains(panels[0].GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword"); // the player's equipment
+        var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());
+        var shown = member.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.Contains("Knight", shown);
+        Assert.DoesNotContain("Adventurer", shown);
+
+        Press("<Gamepad>/buttonEast");
+        Assert.Same(view, Browser.Instance.GetTopModal());
+        Press("<Gamepad>/buttonEast");
+        Assert.Empty(Browser.Instance.Modals);
+    }
+
+    // F7
+    [Fact]
+    public void TheMemberScreenPutsTheSkillPickedIntoThePlayersSlotPicked()
+    {
+        Play.Home();
+        var player = Home.Info.Player;
+        Assert.Equal(new[] { "Fire bolt", "Ward" }, Slots(player).Take(2));
+        MemberScreen(0);
+        Assert.True(Open<MemberInfoModal>());
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "Ward", "" }, Slots(player).Take(2));
+    }
+
+    [Fact]
+    public void PickingTheSlotThatHoldsTheSkillTakesItOffAndAMemberTogglesItsSkillInItsOwnSlot()
+    {
+        Play.Home();
+        MemberScreen(0);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Fire bolt");
+        Press("<Gamepad>/buttonSouth"); // the skill, then the slot holding it: the first
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "", "Ward" }, Slots(Home.Info.Player).Take(2));
+
+        Press("<Gamepad>/rightShoulder"); // the next member: the knight, who has a slot of each kind
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        Assert.Contains(Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Knight");
+        var slots = Slots(knight);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // off
+        Assert.DoesNotContain("Ward", Slots(knight));
+        Press("<Gamepad>/buttonSouth"); // on again
+        Assert.Equal(slots, Slots(knight));
     }
 }

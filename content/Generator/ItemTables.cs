@@ -9,9 +9,11 @@ public static partial class Program
     {
         // Player.OperationMode.None (the camp and the drop choice take the player's control away): a map that only holds the stick.
         Write("Item", "InputMapDefaultLayer", new[] { new InputMapDefaultLayer { Id = "None", Layers = { "None" } } });
-        // The UI map's north button (the party page removes a member with it; binding "North" is Control's).
+        // The UI map's north button (the party page removes a member with it) and right shoulder (the member screen shows
+        // the next member); the bindings are Control's.
         Write("Item", "InputKeyMapping", new[] { new InputKeyMapping { Id = "None", Layer = "None", ActionName = "Move", BindingTypeId = "LeftStick" },
-            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" } });
+            new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" },
+            new InputKeyMapping { Id = "UI", ActionName = "OnRShoulder", BindingTypeId = "RightShoulder", CustomAction = "OnRShoulderButtonClick" } });
 
         // Amulets (drops to choose from), and a skill the knight (100002) alone can learn: a scenario's GetItem teaches it
         // (GameManager.ReplaceActiveSkill).
@@ -26,7 +28,10 @@ public static partial class Program
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
         Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
 
-        // Drops: lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
+        // A treasure chest is opened by the player's interaction (Control's gimmick act), within 2 m.
+        Write("Item", "InteractionInfo", new[] { new InteractionInfo { Key = "OpenTreasureBox", DisplayName = "開ける", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+
+        // Drops (and the first floor's chest): lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
         Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } } }
             .Concat(new[] { 7511, 7512, 7513, 7514 }.Select(id => new DropItemSet { Id = id, ItemIds = { id }, MinNums = { 0 }, MaxNums = { 0 } })));
         Write("Item", "DropItemLott", new[]
