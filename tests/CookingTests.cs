@@ -31,6 +31,9 @@ public class CookingTests
         Press("<Gamepad>/buttonSouth", 180);
     }
 
+    /// <summary>The ingredients the modal offers.</summary>
+    static int[] Offered() => Browser.Instance.GetComponentsInChildren<IngredientButton>().Select(b => b.ItemTemplateId).Where(id => id > 0).ToArray();
+
     /// <summary>Presses south through the dish, nutrition and growth panels until the modal closes.</summary>
     static bool FinishMeal() => Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40);
 
@@ -77,7 +80,9 @@ public class CookingTests
         GameMaster.Player.AddItem(Herb, 1);
         Camp();
         Press("<Gamepad>/buttonSouth"); // the meat
+        Assert.Equal(new[] { Herb }, Offered());
         Press("<Gamepad>/buttonEast"); // back from the sub-ingredient to the main ingredient
+        Assert.Equal(new[] { Meat }, Offered());
         Press("<Gamepad>/buttonSouth"); // the meat again
         for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the herb, no seasoning, the stew
         var dish = GameMaster.ReadField.Cooking.DishHistory.Single();
