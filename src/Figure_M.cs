@@ -16,6 +16,7 @@ using static UnityEngine.EventSystems.EventTrigger;
 using RootMotion.FinalIK;
 using TELSALIA;
 using Game;
+using Pathfinding;
 
 
 public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
@@ -33,7 +34,22 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     {
         figureViewModel_ = figureViewModel;
         gameBoard_ = gameBoard;
+        // The parts the model carries, read when it is injected, before any of its components wake (FigureMover's
+        // Awake reads them): the body, the push box "[Body]PushBox", the path agent and the animator.
+        Rigidbody = GetComponent<Rigidbody>();
+        PushBox = Array.Find(GetComponentsInChildren<Collider>(true), c => c.name == "[Body]PushBox");
+        RichAIAgent = GetComponent<RichAI>();
+        Seeker = GetComponent<Seeker>();
+        DestinationSetter = GetComponent<AIDestinationSetter>();
+        if (TryGetComponent(out Animator animator)) CharaAnime = new CharacterAnimator(animator);
     }
+
+    private void Awake()
+    {
+        // The avatar (painter, parts) once the model's parts info has woken.
+        Avatar = new AvatarInfo(gameObject);
+    }
+
     private void onGameStart()
     {
         // Auto-activation by distance is only set up when the config distance is positive and the
