@@ -466,9 +466,21 @@ namespace Quabetro.Dungeon.Tiled
             return list;
         }
 
+        /// <summary>
+        /// Writes the layers as a Tiled map that StageDataParser reads back: the main group holds one group per
+        /// hierarchy, each layer's chips as CSV.
+        /// </summary>
         public static void DumpToFile(this IEnumerable<Layer> self, string fileName)
         {
-
+            XAttribute a(string name, object value) => new XAttribute(name, value);
+            XElement layer(Layer l) => new XElement("layer", a("name", $"Height{l.Height}"), a("width", l.Width), a("height", l.Depth),
+                new XElement("data", a("encoding", "csv"), "\n" + string.Join(",\n", Enumerable.Range(0, l.Depth)
+                    .Select(z => string.Join(",", Enumerable.Range(0, l.Width).Select(x => l.Get(x, z))))) + "\n"));
+            var layers = self.ToList();
+            new XDocument(new XElement("map", a("orientation", "orthogonal"), a("width", layers.Max(l => l.Width)), a("height", layers.Max(l => l.Depth)),
+                new XElement("tileset", a("firstgid", 1), a("source", "mapchip.tsx")),
+                new XElement("group", a("name", Tmx.DefaultGroup), layers.GroupBy(l => l.Hierarchy).Select(g => new XElement("group", a("name", g.Key), g.Select(layer))))))
+                .Save(fileName);
         }
 
     }

@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Linq;
+using Quabetro.Dungeon;
+using Quabetro.Middleware;
+using Quabetro.Dungeon.Tiled;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The dumps group's debug tools (Q9 dumps, R2 area test), each driven from a new game on the home map.
+[Collection("Engine")]
+public class DebugToolTests
+{
+    static void DebugMenuChoose(string name)
+    {
+        var names = DebugMenu.Instance.Levels.Last().Names.ToList();
+        var index = names.FindIndex(n => n.Contains(name));
+        Assert.True(index >= 0, $"no debug menu entry {name} in {string.Join(", ", names)}");
+        DebugMenu.Instance.Select(index);
+    }
+
+    /// <summary>Jumps to the dungeon's first floor by the debug menu's map selection.</summary>
+    static void EnterDungeon()
+    {
+        var home = GameMaster.Instance;
+        DebugMenu.Instance.CloseAll();
+        DebugMenuChoose("マップ選択");
+        DebugMenuChoose("10001 ");
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+    }
+
+    /// <summary>The ground cells of a Tiled map's first layer, by the game's parser.</summary>
+    static int[,] Ground(string file)
+    {
+        var layer = TmxParser.Parse<Tmx>(File.ReadAllText(file), file).Map.First();
+        var cells = new int[layer.Width, layer.Depth];
+        for (var z = 0; z < layer.Depth; z++) for (var x = 0; x < layer.Width; x++) cells[x, z] = layer.Get(x, z);
+        return cells;
+    }
+
+    // Q9: the dungeon generator's dump switches (set on the scene's generator, as its inspector does) write the floor
+    // as it is built into the working directory: DumpStage the merged stage as "<stage id>", DumpWallId each blueprint
+    // layer as "Stage_Hieght:<hierarchy>.txt"; both are Tiled maps the game's parser reads back: the floor's TMX walls
+    // within a blank border.
+    [Fact]
+    public void DungeonFloorDumpsItsLayers()
+    {
+        Play.Home();
+        var cwd = Directory.GetCurrentDirectory();
+        var dir = Directory.CreateTempSubdirectory("dumps").FullName;
+        UnityAction<Scene, LoadSceneMode> inspector = (_, _) =>
+        {
+            var generator = Object.FindObjectOfType<DungeonGenerator>();
+            generator.DumpWallId = generator.DumpStage = true;
+        };
+        SceneManager.sceneLoaded += inspector;
+        Directory.SetCurrentDirectory(dir);
+        try
+        {
+            EnterDungeon();
+            var tmx = Ground(Path.Combine(Configure.ContentDir, "tmx", "dungeon_b1.xml"));
+            var stage = Ground("1000101");
+            Assert.Equal(stage, Ground("Stage_Hieght:0.txt"));
+            Assert.Equal((14, 11), (stage.GetLength(0), stage.GetLength(1)));
+            for (var z = 0; z < 11; z++)
+                for (var x = 0; x < 14; x++)
+                    Assert.Equal(x > 0 && z > 0 && x < 13 && z < 10 && tmx[x - 1, z - 1] == 2, stage[x, z] == 2);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= inspector;
+            Directory.SetCurrentDirectory(cwd);
+            Directory.Delete(dir, true);
+        }
+    }
+}
