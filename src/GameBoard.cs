@@ -58,7 +58,9 @@ public class GameBoard : MonoBehaviour
         {
             var dungeon = dungeonGenerator_ ? dungeonGenerator_ : FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
             if (!dungeon) throw new InvalidOperationException($"Map {model.TemplateId} is a dungeon, and the scene has no DungeonGenerator.");
-            await dungeon.Generate(token, model.TemplateId, model.CurrentStageId, Home.Narrative.GetStoryNodesByMap(model.CurrentStage));
+            // The debug menu's area test (LoadDungenArea) names one area to build alone.
+            if (!string.IsNullOrEmpty(Quabetro.Dungeon.DungeonGenerator.DebugAreaName)) await dungeon.Generate(token, Quabetro.Dungeon.DungeonGenerator.DebugAreaName);
+            else await dungeon.Generate(token, model.TemplateId, model.CurrentStageId, Home.Narrative.GetStoryNodesByMap(model.CurrentStage));
             // The generated floor lies under the generator, so the map and the marker generator sit on it or above.
             map = dungeon.GetComponentInParent<global::Map>();
             if (!map) map = dungeon.gameObject.AddComponent<SimpleMap>();

@@ -611,15 +611,16 @@ public class GameDebugMenuListener
             Id = id;
             var mapStage = G.FindMapStageById(id, true);
             Areas.AddRange(mapStage.FixedAreas.SelectMany(v => G.FindAreaSetById(v.Name)));
-            Areas.AddRange(G.FindAreaSetById(mapStage.NormalAreas));
-            Areas.AddRange(G.FindAreaSetById(mapStage.HubAreas));
-            Areas.AddRange(G.FindAreaSetById(mapStage.LadderAreas));
+            // A floor without area sets (the tavern, a single-area floor) lists none.
+            Areas.AddRange(G.FindAreaSetById(mapStage.NormalAreas, false));
+            Areas.AddRange(G.FindAreaSetById(mapStage.HubAreas, false));
+            Areas.AddRange(G.FindAreaSetById(mapStage.LadderAreas, false));
         }
 
         public async UniTask AddAreaFromMeta()
         {
             var s = G.FindMapStageById(Id, true);
-            var metaMaps = G.FindMetaMapById(s.MetaMapId);
+            var metaMaps = G.FindMetaMapById(s.MetaMapId, false);
             foreach (var meta in metaMaps)
             {
                 // Adds the area sets that each meta map referenced by this stage places as

@@ -76,4 +76,31 @@ public class DebugToolTests
             Directory.Delete(dir, true);
         }
     }
+
+    // R2: the debug menu's area test lists the area sets of every map's floors ("map/stage/area"; the tavern and the
+    // dungeon's second floor have none) and rebuilds the current floor from the chosen area's TMX alone: the first
+    // floor then has the second floor's 10x7 layout.
+    [Fact]
+    public void DebugMenuBuildsOneAreaAlone()
+    {
+        Play.Home();
+        EnterDungeon();
+        try
+        {
+            var game = GameMaster.Instance;
+            DebugMenu.Instance.CloseAll();
+            DebugMenuChoose("エリア読み込み");
+            Assert.True(Play.Until(() => DebugMenu.Instance.Levels.Count == 2, 60));
+            Assert.Equal(new[] { "始まりの迷宮/1000101/dungeon_b2" }, DebugMenu.Instance.Levels[1].Names);
+            DebugMenuChoose("dungeon_b2");
+            Assert.True(Play.Until(() => GameMaster.Instance != game && GameMaster.Instance.GameStarted, 1200));
+            Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
+            var bases = Object.FindObjectOfType<DungeonGenerator>().Stage.Find("WallBases").Cast<Transform>().Where(t => t.position.y == 0f).ToList();
+            Assert.Equal((10f, 7f), (bases.Max(t => t.position.x) - 0.5f, -bases.Min(t => t.position.z) - 0.5f));
+        }
+        finally
+        {
+            DungeonGenerator.DebugAreaName = null;
+        }
+    }
 }

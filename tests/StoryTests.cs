@@ -226,7 +226,7 @@ public class StoryTests
         Play.Home();
         var menu = DebugMenu.Instance;
         menu.CloseAll();
-        Assert.Equal(new[] { "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
+        Assert.Equal(new[] { "エリア読み込み", "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
         DebugMenuChoose("表示");
         Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
 

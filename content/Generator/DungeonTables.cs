@@ -21,7 +21,7 @@ public static partial class Program
         // ends the run: GameManager.GoToNextFloor then sends the player home (map 10999).
         Write("Dungeon", "MapStage", new[]
         {
-            dungeonFloor(DungeonFloor1, DungeonArea1, next: DungeonFloor2, commonStory: new[] { 1, 0, 7201 }),
+            dungeonFloor(DungeonFloor1, DungeonArea1, next: DungeonFloor2, commonStory: new[] { 1, 0, 7201 }, normalAreas: "7801"),
             dungeonFloor(DungeonFloor2, DungeonArea2, next: 0),
         });
 
@@ -34,11 +34,12 @@ public static partial class Program
     }
 
     // commonStory: [count, extra count, StoryLott id] of the common stories placed on the floor's situation spots.
-    static MapStage dungeonFloor(int id, int areaId, int next, int[] commonStory = null)
+    static MapStage dungeonFloor(int id, int areaId, int next, int[] commonStory = null, string normalAreas = "")
     {
         var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1, Bgm = "001_Dungeon" };
         stage.CommonStory.AddRange(commonStory ?? new int[0]);
         stage.AreaIds.Add(areaId.ToString());
+        stage.NormalAreas = normalAreas; // the debug menu's area test lists these area sets (DumpTables)
         return stage;
     }
 }

@@ -20,6 +20,7 @@ public static partial class Program
         CombatTables();
         ItemTables();
         StoryTables();
+        DumpTables();
         Console.WriteLine($"content written to {outDir_}");
     }
 
@@ -32,6 +33,7 @@ public static partial class Program
     static partial void CombatTables();
     static partial void ItemTables();
     static partial void StoryTables();
+    static partial void DumpTables();
 
     /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
     static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message

@@ -1,0 +1,4 @@
+ 
+7801
+dungeon_b2
+dungeon_b2 

@@ -1,0 +1,2 @@
+'
+エリア読み込みLoadDungenArea
