@@ -288,7 +288,7 @@ public static class GameScene
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
         if (log) s.Append(Texts("log", log.gameObject));
-        var player = Quabetro.Middleware.GameMaster.Instance ? Quabetro.Middleware.GameMaster.ReadField?.Player : null;
+        var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();
     }
