@@ -77,6 +77,31 @@ public class DebugToolTests
         }
     }
 
+    // Q9: a pattern floor whose rooms can't all be placed gives up after its last try and dumps the placed rooms to
+    // failed.tmx in the working directory (each room's cells hold 321 + its area number - 1).
+    [Fact]
+    public void FailedPatternFloorDumpsItsLastTry()
+    {
+        Play.Home();
+        var cwd = Directory.GetCurrentDirectory();
+        var dir = Directory.CreateTempSubdirectory("dumps").FullName;
+        Directory.SetCurrentDirectory(dir);
+        try
+        {
+            DebugMenu.Instance.CloseAll();
+            DebugMenuChoose("マップ選択");
+            DebugMenuChoose("180001 ");
+            Assert.True(Play.Until(() => File.Exists("failed.tmx"), 1200));
+            var cells = Ground("failed.tmx").Cast<int>().ToList();
+            Assert.Equal((48, 48), (cells.Count(c => c == 321), cells.Count(c => c == 322)));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+            Directory.Delete(dir, true);
+        }
+    }
+
     // R2: the debug menu's area test lists the area sets of every map's floors ("map/stage/area"; the tavern and the
     // dungeon's second floor have none) and rebuilds the current floor from the chosen area's TMX alone: the first
     // floor then has the second floor's 10x7 layout.

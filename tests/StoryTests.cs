@@ -482,11 +482,11 @@ public class StoryTests
         Play.Home();
         EngineLoop.RunFrames(2);
         var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
-        Assert.Equal(new[] { "Tavern", "始まりの迷宮" }, maps.options.Select(o => o.text));
+        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮" }, maps.options.Select(o => o.text));
         Assert.Equal(0, maps.value);
 
         var home = GameMaster.Instance;
-        maps.value = 1;
+        maps.value = 2;
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
     }

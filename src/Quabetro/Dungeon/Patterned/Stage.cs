@@ -114,7 +114,7 @@ namespace Quabetro.Dungeon.Patterned
             var connectableConnections = masterData.Connectables.SelectMany(c => {
                 var area = fixedAreas.FirstOrDefault(v => v.AreaId.Equals(c.From));
                 if(area == null) throw new Exception(string.Format("接続元となる区画番号 {0} に区画がありません.\nMap.xls::MapStage.connectables のデータ\n{1}", c.From, c).D().Text);
-                var connections = area.GetConnections(c.Dirs.Select(v => (DirectionFlag)v));
+                var connections = area.GetConnections(c.Dirs.Select(v => (DirectionFlag)(1 << (int)v))); // Dir North..West are 0..3, the flags 1..8
                 
                 // どちらの区画で Areaタグ が設定されているか 調べるために AreaId を移植しておく.
                 foreach(var con in connections) con.AreaId = area.AreaId;

@@ -1,0 +1,2 @@
+¡ş
+dump_pattern_room
