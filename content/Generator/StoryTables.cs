@@ -55,6 +55,9 @@ public static partial class Program
             ("マップ選択", "SelectMap", ""), ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""),
             ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
         }.Select(m => new DebugMenuInfo { Name = m.Name, Action = m.Action, Shortcut = m.Shortcut }));
+        // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status, create a figure.
+        Write("Story", "FigureDebug", new[] { ("デバッグ状態追加", "AddStatusByDebug"), ("フィギュア生成", "CreateFigure") }
+            .Select(d => new FigureDebug { Name = d.Item1, FigureType = FigureType.Humanoid, Action = d.Item2 }));
 
         // The party hears of a member's fall and return.
         Write("Story", "GameNotification", new[]
@@ -73,6 +76,12 @@ public static partial class Program
             new StatusTemplate { Id = "DebugStatus022", Name = "[デバッグ]攻撃しない", Attribute = { StatusAttributeType.DenyInfight } },
             new StatusTemplate { Id = "DebugStatus023", Name = "[デバッグ]戦闘不可", Attribute = { StatusAttributeType.DenyInfight } },
         });
+
+        // Talking: a figure that can talk (CanTalk) offers the player "TalkToFigure" within 2 m; the interact button then
+        // acts on it (control's Control_ActGimmick), and its scenario actor plays its talk.
+        Write("Story", "ScopePattern", new[] { new ScopePattern { Id = "StoryCanTalk", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.Include, Status = { "CanTalk" } } } } });
+        Write("Story", "FigureInteractionInfo", new[] { new FigureInteractionInfo { Id = ":Figure", ScopePatternId = "StoryCanTalk", InteractionKey = "TalkToFigure" } });
+        Write("Story", "InteractionInfo", new[] { new InteractionInfo { Key = "TalkToFigure", DisplayName = "話す", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
 
         // The map page opens with the pad's east button in battle (the boot's binding; the page closes on it too).
         Write("Story", "InputKeyMapping", new[] { new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "OpenMapPage", BindingTypeId = "East", CustomAction = "OpenMapPage" } });

@@ -1,0 +1,3 @@
+.
+デバッグ状態追加 AddStatusByDebug'
+フィギュア生成 CreateFigure
