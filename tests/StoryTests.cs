@@ -226,7 +226,7 @@ public class StoryTests
         Play.Home();
         var menu = DebugMenu.Instance;
         menu.CloseAll();
-        Assert.Equal(new[] { "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
+        Assert.Equal(new[] { "エリア読み込み", "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
         DebugMenuChoose("表示");
         Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
 
@@ -526,11 +526,11 @@ public class StoryTests
         Play.Home();
         EngineLoop.RunFrames(2);
         var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
-        Assert.Equal(new[] { "Tavern", "始まりの迷宮" }, maps.options.Select(o => o.text));
+        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮" }, maps.options.Select(o => o.text));
         Assert.Equal(0, maps.value);
 
         var home = GameMaster.Instance;
-        maps.value = 1;
+        maps.value = 2;
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
     }

@@ -21,6 +21,7 @@ public static partial class Program
         ItemTables();
         StoryTables();
         CookingTables();
+        DumpTables();
         Console.WriteLine($"content written to {outDir_}");
     }
 
@@ -34,6 +35,7 @@ public static partial class Program
     static partial void ItemTables();
     static partial void StoryTables();
     static partial void CookingTables();
+    static partial void DumpTables();
 
     /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
     static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message

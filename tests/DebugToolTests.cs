@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using Quabetro.Dungeon;
+using Quabetro.Middleware;
+using Quabetro.Dungeon.Tiled;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Object = UnityEngine.Object;
+
+// The dumps group's debug tools (Q9 dumps, R2 area test), each driven from a new game on the home map.
+[Collection("Engine")]
+public class DebugToolTests
+{
+    static void DebugMenuChoose(string name)
+    {
+        var names = DebugMenu.Instance.Levels.Last().Names.ToList();
+        var index = names.FindIndex(n => n.Contains(name));
+        Assert.True(index >= 0, $"no debug menu entry {name} in {string.Join(", ", names)}");
+        DebugMenu.Instance.Select(index);
+    }
+
+    /// <summary>Jumps to the dungeon's first floor by the debug menu's map selection.</summary>
+    static void EnterDungeon()
+    {
+        var home = GameMaster.Instance;
+        DebugMenu.Instance.CloseAll();
+        DebugMenuChoose("マップ選択");
+        DebugMenuChoose("10001 ");
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+    }
+
+    /// <summary>The ground cells of a Tiled map's first layer, by the game's parser.</summary>
+    static int[,] Ground(string file)
+    {
+        var layer = TmxParser.Parse<Tmx>(File.ReadAllText(file), file).Map.First();
+        var cells = new int[layer.Width, layer.Depth];
+        for (var z = 0; z < layer.Depth; z++) for (var x = 0; x < layer.Width; x++) cells[x, z] = layer.Get(x, z);
+        return cells;
+    }
+
+    // Q9: the dungeon generator's dump switches (set on the scene's generator, as its inspector does) write the floor
+    // as it is built into the working directory: DumpStage the merged stage as "<stage id>", DumpWallId each blueprint
+    // layer as "Stage_Hieght:<hierarchy>.txt"; both are Tiled maps the game's parser reads back: the floor's TMX walls
+    // within a blank border.
+    [Fact]
+    public void DungeonFloorDumpsItsLayers()
+    {
+        Play.Home();
+        var cwd = Directory.GetCurrentDirectory();
+        var dir = Directory.CreateTempSubdirectory("dumps").FullName;
+        UnityAction<Scene, LoadSceneMode> inspector = (_, _) =>
+        {
+            var generator = Object.FindObjectOfType<DungeonGenerator>();
+            generator.DumpWallId = generator.DumpStage = true;
+        };
+        SceneManager.sceneLoaded += inspector;
+        Directory.SetCurrentDirectory(dir);
+        try
+        {
+            EnterDungeon();
+            var tmx = Ground(Path.Combine(Configure.ContentDir, "tmx", "dungeon_b1.xml"));
+            var stage = Ground("1000101");
+            Assert.Equal(stage, Ground("Stage_Hieght:0.txt"));
+            Assert.Equal((14, 11), (stage.GetLength(0), stage.GetLength(1)));
+            for (var z = 0; z < 11; z++)
+                for (var x = 0; x < 14; x++)
+                    Assert.Equal(x > 0 && z > 0 && x < 13 && z < 10 && tmx[x - 1, z - 1] == 2, stage[x, z] == 2);
+        }
+        finally
+        {
+            SceneManager.sceneLoaded -= inspector;
+            Directory.SetCurrentDirectory(cwd);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    // Q9: a pattern floor whose rooms can't all be placed gives up after its last try and dumps the placed rooms to
+    // failed.tmx in the working directory (each room's cells hold 321 + its area number - 1).
+    [Fact]
+    public void FailedPatternFloorDumpsItsLastTry()
+    {
+        Play.Home();
+        var cwd = Directory.GetCurrentDirectory();
+        var dir = Directory.CreateTempSubdirectory("dumps").FullName;
+        Directory.SetCurrentDirectory(dir);
+        try
+        {
+            DebugMenu.Instance.CloseAll();
+            DebugMenuChoose("マップ選択");
+            DebugMenuChoose("180001 ");
+            Assert.True(Play.Until(() => File.Exists("failed.tmx"), 1200));
+            var cells = Ground("failed.tmx").Cast<int>().ToList();
+            Assert.Equal((48, 48), (cells.Count(c => c == 321), cells.Count(c => c == 322)));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+            Directory.Delete(dir, true);
+        }
+    }
+
+    // R2: the debug menu's area test lists the area sets of every map's floors ("map/stage/area"; the tavern and the
+    // dungeon's second floor have none) and rebuilds the current floor from the chosen area's TMX alone: the first
+    // floor then has the second floor's 10x7 layout.
+    [Fact]
+    public void DebugMenuBuildsOneAreaAlone()
+    {
+        Play.Home();
+        EnterDungeon();
+        try
+        {
+            var game = GameMaster.Instance;
+            DebugMenu.Instance.CloseAll();
+            DebugMenuChoose("エリア読み込み");
+            Assert.True(Play.Until(() => DebugMenu.Instance.Levels.Count == 2, 60));
+            Assert.Equal(new[] { "始まりの迷宮/1000101/dungeon_b2" }, DebugMenu.Instance.Levels[1].Names);
+            DebugMenuChoose("dungeon_b2");
+            Assert.True(Play.Until(() => GameMaster.Instance != game && GameMaster.Instance.GameStarted, 1200));
+            Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
+            var bases = Object.FindObjectOfType<DungeonGenerator>().Stage.Find("WallBases").Cast<Transform>().Where(t => t.position.y == 0f).ToList();
+            Assert.Equal((10f, 7f), (bases.Max(t => t.position.x) - 0.5f, -bases.Min(t => t.position.z) - 0.5f));
+        }
+        finally
+        {
+            DungeonGenerator.DebugAreaName = null;
+        }
+    }
+}
