@@ -125,6 +125,9 @@ namespace Cinemachine
     {
         [Serializable] public struct Target { public Transform target; public float weight, radius; }
         public Target[] m_Targets = new Target[0];
+        internal static readonly List<CinemachineTargetGroup> s_Enabled = new List<CinemachineTargetGroup>();
+        void OnEnable() => s_Enabled.Add(this);
+        void OnDisable() => s_Enabled.Remove(this);
 
         public int FindMember(Transform t) => Array.FindIndex(m_Targets, x => x.target == t);
         public void AddMember(Transform t, float weight, float radius)
@@ -187,7 +190,7 @@ namespace Cinemachine
             s_Brains.Add(this);
             s_Hook ??= EngineLoop.Subscribe(EnginePhase.PostLateUpdate, () =>
             {
-                foreach (var g in FindObjectsOfType<CinemachineTargetGroup>()) g.DoUpdate();
+                foreach (var g in CinemachineTargetGroup.s_Enabled.ToArray()) g.DoUpdate();
                 foreach (var b in s_Brains.ToArray()) if (b) b.ManualUpdate();
             });
         }

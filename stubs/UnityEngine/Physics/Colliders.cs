@@ -1,10 +1,15 @@
 // Stand-in for Unity's Collider, its kinds and CharacterController (UnityEngine.PhysicsModule); shapes only, no simulation.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
     public class Collider : Component
     {
+        /// <summary>Every collider made (Physics' queries scan these, not every object); destroyed ones are dropped now and then.</summary>
+        internal static readonly List<Collider> s_All = new List<Collider>();
+        public Collider() { s_All.Add(this); if (s_All.Count % 64 == 0) s_All.RemoveAll(c => c.m_Destroyed); }
         bool m_Enabled = true;
         public bool enabled
         {

@@ -79,7 +79,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q) =>
-            Object.Live(typeof(Collider), false).Cast<Collider>().Where(c => c.enabled && (mask & (1 << c.gameObject.layer)) != 0
+            Collider.s_All.ToArray().Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy && (mask & (1 << c.gameObject.layer)) != 0
                 && (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == Global && queriesHitTriggers));
 
         /// <summary>Hits of a ray (radius 0) or sphere along direction, nearest first; a box the cast starts in is not hit.</summary>
@@ -125,8 +125,8 @@ namespace UnityEngine
         internal static void Step()
         {
             if (!autoSimulation) return;
-            foreach (Rigidbody r in Object.Live(typeof(Rigidbody), false))
-                if (!r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
+            foreach (var r in Rigidbody.s_All.ToArray())
+                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
         }
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Rigidbody and its enums (UnityEngine.PhysicsModule); holds what the game sets, moves by its velocity.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -16,7 +17,8 @@ namespace UnityEngine
     /// <summary>Each physics step moves the body by velocity (Physics.Step); forces, gravity and contacts are not simulated; MovePosition/MoveRotation/position set the transform.</summary>
     public class Rigidbody : Component
     {
-        public Rigidbody() => Physics.EnsureStep();
+        internal static readonly List<Rigidbody> s_All = new List<Rigidbody>();
+        public Rigidbody() { Physics.EnsureStep(); s_All.Add(this); if (s_All.Count % 64 == 0) s_All.RemoveAll(r => r.m_Destroyed); }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float mass { get; set; } = 1f;
