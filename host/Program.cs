@@ -76,18 +76,25 @@ public static class GameScene
             // The camp point the camping set acts on: a campfire two steps ahead of the start.
             Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/CampGimmick"), map.transform).transform.localPosition = new Vector3(0, 0, 2);
             // The tavern's counters (UiActionGimmick): the trader (shop lott 1), the equipment rack and the party board.
+            // Each wakes once set up, as a placed prefab's settings are there before its Awake.
+            var counterPrefab = new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/UiActionGimmick");
+            counterPrefab.SetActive(false);
             foreach (var (type, ui, x) in new[] { (InteractionEntity.Type.OpenShop, "ShopModal", -2), (InteractionEntity.Type.ChangeEquipment, "EquipmentSettingPage", 2), (InteractionEntity.Type.PartySetting, "PartySettingPage", 4) })
             {
-                var counter = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/UiActionGimmick"), map.transform).GetComponent<UiActionGimmick>();
+                var counter = Object.Instantiate(counterPrefab, map.transform).GetComponent<UiActionGimmick>();
                 counter.name = ui;
                 counter.transform.localPosition = new Vector3(x, 0, 0);
                 counter.InteractionType = type;
                 Set(counter, "showUiName_", ui);
-                if (ui != "ShopModal") continue;
-                var parameterType = typeof(UiActionGimmick).GetField("parameterType_", BindingFlags.Instance | BindingFlags.NonPublic);
-                parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
-                Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
+                if (ui == "ShopModal")
+                {
+                    var parameterType = typeof(UiActionGimmick).GetField("parameterType_", BindingFlags.Instance | BindingFlags.NonPublic);
+                    parameterType.SetValue(counter, Enum.Parse(parameterType.FieldType, "ShopModal"));
+                    Set(counter, "shopPageParameter_", new ShopModal.ShopPageParameter { LottId = 1 });
+                }
+                counter.gameObject.SetActive(true);
             }
+            counterPrefab.SetActive(true);
             return map;
         });
         // A drop answers the pick-up interaction.
