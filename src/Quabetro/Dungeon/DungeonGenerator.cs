@@ -991,7 +991,8 @@ namespace Quabetro.Dungeon
 					PotMaxCount = Enumerable.Range(0, int.MaxValue),
 					FogEnabled = export || FogEnabled,
 					DumpTmx = DumpWallId,
-					StageId = masterData?.Id ?? StageId
+					StageId = masterData?.Id ?? StageId,
+					AllTorch = new Dictionary<Torch, GameObject>()
 				};
 				UsedFiles.List.Add(TmxFile);
 
