@@ -157,6 +157,7 @@ public static class GameScene
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
+        Theme("3DCastleDungeon");
         // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
         RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
@@ -215,7 +216,8 @@ public static class GameScene
         var audio = Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib));
         var logger = Make("LoggerGui", typeof(RectTransform), typeof(LoggerGui));
         var astar = Make("AstarPath", typeof(AstarPath));
-        var dungeon = Make("DungeonGenerator", typeof(Quabetro.Dungeon.DungeonGenerator));
+        // The floors are dressed by the theme pass (Production, the generator's default; its theme and room-group managers beside it) from the theme the host registers (Theme).
+        var dungeon = Make("DungeonGenerator", typeof(Quabetro.Dungeon.DungeonGenerator), typeof(Quabetro.Dungeon.Theme.ThemeManager), typeof(Quabetro.Dungeon.RoomGroup.RoomGroupManager));
         var services = new[]
         {
             browser, audio,
@@ -277,10 +279,8 @@ public static class GameScene
         Set(manager.GetComponent<GameManager>(), "uiMediator_", manager.GetComponent<Ui.UiMediator.UiMediator>());
         manager.GetComponent<GameManager>().DownloadPanel = manager.GetComponent<InitializeDownloadPanel>();
         Set(board.GetComponent<GameBoard>(), "dungeonGenerator_", dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>());
-        // The floors are built from the palette's walls: the theme pass (Production) needs theme assets (labels <volume>_*) not shipped.
         // The floor map prefab: a UiMap whose map chips hold the fog chip.
         var generator = dungeon.GetComponent<Quabetro.Dungeon.DungeonGenerator>();
-        generator.Environment = Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.Develop;
         if (!uiMap_)
         {
             uiMap_ = RenriRia.AddressableAssets.Addressables.Blank("UiMap", typeof(Quabetro.Dungeon.Map.UiMap)).GetComponent<Quabetro.Dungeon.Map.UiMap>();
@@ -330,6 +330,39 @@ public static class GameScene
         var capsule = box.GetComponent<CapsuleCollider>();
         (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
         return go;
+    }
+
+    /// <summary>
+    /// The dungeon theme of that name (a MapStage's DefaultGlobalVolume; no art is shipped), which the theme pass
+    /// (ThemeManager.PrepareMapThemeData) loads by label: floor A laid with blank floor tiles that figures stand on
+    /// (patterns: 0 the 1x1, 1 the 2x2 filler, the last the largest), and the link logic "Main" giving wall A a blank piece
+    /// at every height for every wall shape and side count (a part's container "<shape letter><sides>_", e.g. "C1_").
+    /// </summary>
+    static void Theme(string name)
+    {
+        var floor = ScriptableObject.CreateInstance<Quabetro.Dungeon.Theme.ObjectData.WalkableFloorThemeObject>();
+        var check = ScriptableObject.CreateInstance<Quabetro.Dungeon.Theme.ObjectData.ThemeFloorCheckData>();
+        (check.TileType, check.TypesForProcess, floor.CheckData) = (Quabetro.Dungeon.Tiled.TileTypes.FloorA, new(), check);
+        floor.Data.Pattern = new[] { 1, 2, 2 }.Select(n =>
+        {
+            var tile = RenriRia.AddressableAssets.Addressables.Blank($"Theme/Floor{n}x{n}");
+            (tile.layer, tile.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
+            var box = tile.AddComponent<BoxCollider>();
+            (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(n, 1f, n));
+            return new Quabetro.Dungeon.Theme.Pattern { width = n, height = n, Props = new() { new() { Prop = tile } } };
+        }).ToList();
+        RenriRia.AddressableAssets.Addressables.RegisterLabel(name + "_WalkableFloor", floor);
+        var logic = ScriptableObject.CreateInstance<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.LinkLogicData>();
+        logic.Name = "Main";
+        var wall = RenriRia.AddressableAssets.Addressables.Blank("Theme/Wall");
+        var group = new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.GroupDataInfo { Name = "Wall", GroupName = "Wall", GUID = "Wall" };
+        foreach (var shape in "ABCDEF")
+            foreach (var sides in new[] { 1, 2 })
+                group.UsableParts.Add(new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.PartInfo { Name = $"{shape}{sides}", Length = 1, ContainerName = $"{shape}{sides}_",
+                    ObjectParts = Enum.GetValues<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.PartPositions>().Select(p => new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.Part { PartPosition = p, Object = wall }).ToList() });
+        logic.GroupDatas.Add(group);
+        logic.LinkLogics.Add(new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.TileTypePackData { Name = "Wall", TileType = Quabetro.Dungeon.Tiled.TileTypes.WallA, RootGroupName = "Wall", GroupDataGuid = new() { "Wall" } });
+        RenriRia.AddressableAssets.Addressables.RegisterLabel(name + "_LinkLogicData", logic);
     }
 
     static GameObject Make(string name, params Type[] components)

@@ -120,7 +120,7 @@ public class DebugToolTests
             DebugMenuChoose("dungeon_b2");
             Assert.True(Play.Until(() => GameMaster.Instance != game && GameMaster.Instance.GameStarted, 1200));
             Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
-            var bases = Object.FindObjectOfType<DungeonGenerator>().Stage.Find("WallBases").Cast<Transform>().Where(t => t.position.y == 0f).ToList();
+            var bases = Object.FindObjectOfType<DungeonGenerator>().Stage.Find("Walls").Cast<Transform>().Where(t => t.position.y == 0f).ToList();
             Assert.Equal((10f, 7f), (bases.Max(t => t.position.x) - 0.5f, -bases.Min(t => t.position.z) - 0.5f));
         }
         finally

@@ -22,7 +22,7 @@ namespace RenriRia.AddressableAssets
     /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset or Material, a silent one-second AudioClip, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes; a
     /// palette's blank prefabs sit there too, not under the palette.
-    /// Scenes are the ones the host registers with SceneManager.Register(key, build).
+    /// Scenes are the ones the host registers with SceneManager.Register(key, build); labels carry the assets it registers (RegisterLabel).
     /// </summary>
     public class Addressables
     {
@@ -34,6 +34,7 @@ namespace RenriRia.AddressableAssets
         static Dictionary<string, Type> classes_;
         static readonly Dictionary<Type, Type> concretes_ = new Dictionary<Type, Type>();
         static readonly Dictionary<Type, Action<Component>> setups_ = new Dictionary<Type, Action<Component>>();
+        static readonly Dictionary<string, Object[]> labels_ = new Dictionary<string, Object[]>();
         static GameObject holder_;
 
         static Addressables()
@@ -59,6 +60,9 @@ namespace RenriRia.AddressableAssets
             factories_[key] = factory;
             assets_.Remove(key);
         }
+
+        /// <summary>Lets the host give the assets that carry a label.</summary>
+        public static void RegisterLabel(string label, params Object[] assets) => labels_[label] = assets;
 
         /// <summary>
         /// Lets the host give what a component of that class carries on a prefab beyond blanks (its settings,
@@ -96,11 +100,11 @@ namespace RenriRia.AddressableAssets
             return keys.Select(Load<T>).ToList();
         }
 
-        /// <summary>No asset carries a label.</summary>
+        /// <summary>The assets of that type the host registered under the label (RegisterLabel); none for other labels.</summary>
         public async UniTask<IList<T>> LoadAssetsByLabel<T>(string label, CancellationToken token)
         {
             token.ThrowIfCancellationRequested();
-            return new List<T>();
+            return labels_.TryGetValue(label, out var assets) ? assets.OfType<T>().ToList() : new List<T>();
         }
 #pragma warning restore 1998
 

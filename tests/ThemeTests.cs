@@ -1,0 +1,41 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Quabetro.Middleware;
+using UnityEngine;
+using Xunit;
+
+// The theme dressing of the dungeon floors: the generator's theme pass (Production) with the theme the host registers.
+[Collection("Engine")]
+public class ThemeTests
+{
+    // B2: entering the first floor (MapTemplate 10001, theme "3DCastleDungeon"), ThemeManager loads the theme by its labels
+    // and lays its floor tiles over every floor cell of dungeon_b1 (once each) but the stair's 2x2 footprint, and its wall
+    // pieces on wall cells only.
+    [Fact]
+    public void TheFloorsTilesAndWallsGetTheirThemeObjects()
+    {
+        Play.Home();
+        EngineLoop.RunFrames(90);
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+
+        // The TMX's cells, shifted by the blueprint's one blank cell of padding.
+        var rows = XDocument.Load(Path.Combine(Configure.ContentDir, "tmx", "dungeon_b1.xml")).Root.Element("layer").Element("data").Value
+            .Trim().Split('\n').Select(r => r.Trim().TrimEnd(',').Split(',').Select(int.Parse).ToArray()).ToArray();
+        (int, int)[] cells(int tile) => (from y in Enumerable.Range(0, rows.Length) from x in Enumerable.Range(0, rows[y].Length)
+                                          where rows[y][x] == tile orderby (x, y) select (x + 1, y + 1)).ToArray();
+
+        var stage = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>().Stage;
+        Assert.Empty(stage.Find("WallBases").Cast<Transform>()); // not the palette's floor
+        var covered = from Transform t in stage.Find("Floors")
+                      let n = (int)t.GetComponent<BoxCollider>().size.x
+                      from dx in Enumerable.Range(0, n) from dz in Enumerable.Range(0, n)
+                      select (Mathf.FloorToInt(t.position.x - n / 2f) + dx, Mathf.FloorToInt(-t.position.z - n / 2f) + dz);
+        var stair = new[] { (9, 4), (9, 5), (10, 4), (10, 5) };
+        Assert.Equal(cells(3).Except(stair), covered.OrderBy(c => c));
+        var walls = stage.Find("Walls").Cast<Transform>().Select(t => (Mathf.FloorToInt(t.position.x), Mathf.FloorToInt(-t.position.z))).ToList();
+        Assert.NotEmpty(walls);
+        Assert.Subset(cells(2).ToHashSet(), walls.ToHashSet());
+    }
+}
