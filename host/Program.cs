@@ -302,16 +302,17 @@ public static class GameScene
     /// <summary>
     /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
     /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
-    /// handlers that move the figure, search around it and act on gimmicks; components: what else the model carries.
+    /// handlers that move the figure, search around it, act on gimmicks and create and paint its effects; components: what else the model carries.
     /// </summary>
     public static GameObject FigureModel(string name, params Type[] components)
     {
         var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
         go.SetActive(false);
         go.AddComponent<Rigidbody>().useGravity = false;
-        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick) }.Concat(components))
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
+        Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
         // The avatar's parts: the body's centre and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
         {

@@ -9,6 +9,7 @@ using System.Threading;
 using UnityEngine.Animations;
 using Quabetro.Middleware;
 using Profiler = UnityEngine.Profiling.Profiler;
+using UniRx;
 
 public class FigureEffectCreator : FigureCommandResponseHandler
 {
@@ -25,6 +26,13 @@ public class FigureEffectCreator : FigureCommandResponseHandler
      SerializeField] private string presetName_;
 
     private bool showTestUi_ = false;
+
+    /// <summary>The skill events' effect responses and the animation's effect keys create and remove effects.</summary>
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnEffectEvent.Subscribe(res => onEffectEvent(res).ForgetWithErrorHandling()).AddTo(gameObject);
+        figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
+    }
 
     private async UniTask effectDebug(Command.EffectDebugCommand cmd)
     {

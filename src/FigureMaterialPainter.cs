@@ -4,6 +4,7 @@ using Command;
 using System;
 using System.Threading;
 using UnityEngine;
+using UniRx;
 
 /// <summary>
 /// 表示されているキャラ (プレイヤーや敵)のマテリアルを書き換える。
@@ -19,6 +20,12 @@ public class FigureMaterialPainter : FigureCommandResponseHandler
     protected override void afterInit()
     {
         figure_.Avatar.MaterialPainter.SettingRendererCache(figure_.GameObject, figure_).Forget();
+    }
+
+    /// <summary>The skill events' material responses (AddMat, RemoveMat, ChangeMat) paint the figure.</summary>
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnMaterialSettingEvent.Subscribe(res => onMaterialSettingEvent(res).ForgetWithErrorHandling()).AddTo(gameObject);
     }
 
     /// <summary>

@@ -22,6 +22,7 @@ public static partial class Program
         StoryTables();
         CookingTables();
         DumpTables();
+        EffectTables();
         Console.WriteLine($"content written to {outDir_}");
     }
 
@@ -36,6 +37,7 @@ public static partial class Program
     static partial void StoryTables();
     static partial void CookingTables();
     static partial void DumpTables();
+    static partial void EffectTables();
 
     /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
     static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message
