@@ -32,7 +32,7 @@ namespace UnityEngine
     /// <summary>
     /// Queries test the enabled colliders of active objects by their world boxes (Collider.bounds): rays and sphere casts
     /// hit a box (grown by the sphere's radius) from outside, nearest first; overlaps take shapes (ClosestPoint) within the radius. No
-    /// contacts are simulated: a simulation step moves each non-kinematic body by its velocity (Rigidbody).
+    /// contacts are simulated: a simulation step moves each non-kinematic body by its velocity (Rigidbody) and sends trigger messages.
     /// </summary>
     public static class Physics
     {
@@ -121,12 +121,54 @@ namespace UnityEngine
         static IDisposable s_Step;
         internal static void EnsureStep() => s_Step ??= EngineLoop.Subscribe(EnginePhase.FixedUpdate, Step);
 
-        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity.</summary>
+        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity, then trigger messages are sent.</summary>
         internal static void Step()
         {
             if (!autoSimulation) return;
             foreach (var r in Rigidbody.s_All.ToArray())
                 if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
+            Triggers();
+        }
+
+        static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>
+        /// Pairs of live colliders, one a trigger, one side with a Rigidbody, whose world boxes intersect and whose layers collide:
+        /// OnTriggerEnter on the first step, OnTriggerStay while it lasts, OnTriggerExit when it ends or a side is gone.
+        /// </summary>
+        static void Triggers()
+        {
+            var live = Collider.s_All.Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray();
+            var boxes = live.Select(c => c.bounds).ToArray();
+            var bodies = new Rigidbody[live.Length]; var looked = new bool[live.Length];
+            Rigidbody Body(int i) { if (!looked[i]) { looked[i] = true; bodies[i] = live[i].attachedRigidbody; } return bodies[i]; }
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < live.Length; i++)
+            {
+                if (!live[i].isTrigger) continue;
+                for (int j = 0; j < live.Length; j++)
+                    if (j != i && !(live[j].isTrigger && j < i) && boxes[i].Intersects(boxes[j]) && (Body(i) || Body(j))
+                        && !GetIgnoreLayerCollision(live[i].gameObject.layer, live[j].gameObject.layer)) now.Add((live[i], live[j]));
+            }
+            foreach (var p in now) Notify(p, s_Touching.Contains(p) ? "OnTriggerStay" : "OnTriggerEnter");
+            var ended = s_Touching.Where(p => !now.Contains(p)).ToArray();
+            s_Touching = now;
+            foreach (var p in ended) Notify(p, "OnTriggerExit");
+        }
+
+        static void Notify((Collider a, Collider b) p, string message)
+        {
+            Send(p.a, p.b, message); Send(p.b, p.a, message);
+        }
+
+        /// <summary>To the MonoBehaviours of the collider's object and of its rigidbody's object (disabled ones too, as Unity does).</summary>
+        static void Send(Collider c, Collider other, string message)
+        {
+            if (!c) return;
+            var r = c.attachedRigidbody;
+            foreach (var go in r && r.gameObject != c.gameObject ? new[] { c.gameObject, r.gameObject } : new[] { c.gameObject })
+                foreach (var mb in go.GetComponents<MonoBehaviour>())
+                    if (mb) Messages.Send(mb, message, other);
         }
     }
 }
