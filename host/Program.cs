@@ -159,6 +159,8 @@ public static class GameScene
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         Theme("3DCastleDungeon");
         // The floor map's debug icon (a label) and its cell (a quad).
+        // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
         RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
         {
@@ -302,14 +304,14 @@ public static class GameScene
     /// <summary>
     /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
     /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
-    /// handlers that move the figure, search around it, act on gimmicks and create and paint its effects; components: what else the model carries.
+    /// handlers that move the figure, search around it, act on gimmicks, enter trigger areas and create and paint its effects; components: what else the model carries.
     /// </summary>
     public static GameObject FigureModel(string name, params Type[] components)
     {
         var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
         go.SetActive(false);
         go.AddComponent<Rigidbody>().useGravity = false;
-        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints

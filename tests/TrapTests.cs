@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using System.Linq;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+// Traps that rest on the trigger messages of the physics stand-in, reached from the program's start.
+[Collection("Engine")]
+public class TrapTests
+{
+    // D3: floor 1 of the dungeon carries a range alarm (Tiled AlarmToRange, 3 m east of the start); the player walks into
+    // it with the stick: it shuts itself and signals the non-player figures within its alarm range (a goblin beside it).
+    [Fact]
+    public void WalkingIntoTheFloorsAlarmSignalsTheFiguresInItsRange()
+    {
+        Play.Home();
+        var last = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200));
+        var trap = Object.FindObjectsOfType<AlarmTrap>().Single();
+        var command = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };
+        command.Position.Set(new Game.QuabetroVector3(trap.transform.position.x, 0f, trap.transform.position.z - 2.5f));
+        var goblin = GameMaster.GameBoard.CreateFigure(command).FigureId;
+        var signals = new List<Command.BehaviorSignalResponse>();
+        GameMaster.FigureAll.OnBehaviorSignal.Subscribe(signals.Add);
+        EngineLoop.RunFrames(10);
+        Assert.Empty(signals);
+
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 80);
+        EngineLoop.RunFrames(90);
+        Assert.False(trap.gameObject.activeSelf);
+        Assert.Contains(goblin, signals.Single().FigureIds);
+        Assert.DoesNotContain(GameMaster.ReadField.Player.Id, signals.Single().FigureIds);
+    }
+}
