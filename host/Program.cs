@@ -161,6 +161,18 @@ public static class GameScene
         // The floor map's debug icon (a label) and its cell (a quad).
         // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
+        // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
+        // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
+        // child is a 1 m floor cell, as the floor tile below.
+        RenriRia.AddressableAssets.Addressables.Prepare<FallTrapGimmick>(trap =>
+        {
+            trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
+            trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
+            trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            var cell = Child(trap.BreakableObject.gameObject, "Ground", typeof(BoxCollider));
+            (cell.GetComponent<BoxCollider>().center, cell.layer, cell.tag) = (new Vector3(0f, -0.5f, 0f), LayerMask.NameToLayer("Field"), "MapGround");
+        });
+        palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
         RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
         {

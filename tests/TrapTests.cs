@@ -34,4 +34,26 @@ public class TrapTests
         Assert.Contains(goblin, signals.Single().FigureIds);
         Assert.DoesNotContain(GameMaster.ReadField.Player.Id, signals.Single().FigureIds);
     }
+
+    // E3: floor 1 carries collapsing ground (Tiled CollapseGround, 2 m north of the start), a fall trap; the player walks
+    // into its area with the stick: the trap goes off by itself,
+    // breaks the ground it links and is used up, and the player falls.
+    [Fact]
+    public void WalkingOntoTheCollapsingGroundBreaksIt()
+    {
+        Play.Home();
+        var last = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200));
+        var trap = Object.FindObjectsOfType<FallTrapGimmick>().Single();
+        var ground = trap.BreakableObject;
+        EngineLoop.RunFrames(10);
+        Assert.True(ground && trap.Unused && GameMaster.ReadField.Player.Position.ToUnity().y == 0f);
+
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 80);
+        EngineLoop.RunFrames(90);
+        Assert.False(ground);
+        Assert.False(trap.Unused);
+        Assert.True(GameMaster.ReadField.Player.Position.ToUnity().y < -1f);
+    }
 }
