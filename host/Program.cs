@@ -158,7 +158,6 @@ public static class GameScene
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         Theme("3DCastleDungeon");
-        // The floor map's debug icon (a label) and its cell (a quad).
         // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
@@ -173,6 +172,7 @@ public static class GameScene
             (cell.GetComponent<BoxCollider>().center, cell.layer, cell.tag) = (new Vector3(0f, -0.5f, 0f), LayerMask.NameToLayer("Field"), "MapGround");
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
+        // The floor map's debug icon (a label) and its cell (a quad).
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/DebugIcon", () => new GameObject("DebugIcon", typeof(TMPro.TextMeshPro)));
         RenriRia.AddressableAssets.Addressables.Register("Dungeon/UiMap/Cell", () =>
         {

@@ -36,8 +36,7 @@ public class TrapTests
     }
 
     // E3: floor 1 carries collapsing ground (Tiled CollapseGround, 2 m north of the start), a fall trap; the player walks
-    // into its area with the stick: the trap goes off by itself,
-    // breaks the ground it links and is used up, and the player falls.
+    // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls.
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
     {
