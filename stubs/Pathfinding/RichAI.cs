@@ -5,7 +5,9 @@ using UnityEngine;
 namespace Pathfinding
 {
     /// <summary>An agent that, once given a destination, moves straight toward it at maxSpeed on the loop's Update frames until
-    /// within endReachedDistance. With updatePosition off it only moves its own simulated position (FinalizeMovement sets it).</summary>
+    /// within endReachedDistance. With updatePosition off it only moves its own simulated position (FinalizeMovement sets it).
+    /// It needs a Seeker beside it, as the package's agents do.</summary>
+    [RequireComponent(typeof(Seeker))]
     public class RichAI : MonoBehaviour
     {
         public float radius = 0.5f;
