@@ -61,11 +61,7 @@ public static class GameScene
             var map = new GameObject("Tavern", typeof(SimpleMap), typeof(MapObjectGenerator));
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             // The floor the figures stand on: a 40 m square whose top is at y = 0.
-            var floor = Child(map, "Floor", typeof(BoxCollider));
-            floor.layer = LayerMask.NameToLayer("Field");
-            floor.tag = "MapGround";
-            floor.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
-            floor.GetComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+            Ground(Child(map, "Floor"), 40f);
             // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
             var savepoint = new GameObject("Savepoint");
             savepoint.SetActive(false);
@@ -168,8 +164,7 @@ public static class GameScene
             trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            var cell = Child(trap.BreakableObject.gameObject, "Ground", typeof(BoxCollider));
-            (cell.GetComponent<BoxCollider>().center, cell.layer, cell.tag) = (new Vector3(0f, -0.5f, 0f), LayerMask.NameToLayer("Field"), "MapGround");
+            Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1f);
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         // The floor map's debug icon (a label) and its cell (a quad).
@@ -194,10 +189,7 @@ public static class GameScene
             return banner;
         });
         // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
-        var tile = palette.Floor.AddComponent<BoxCollider>();
-        (tile.center, tile.size) = (new Vector3(0f, -0.5f, 0f), Vector3.one);
-        palette.Floor.layer = LayerMask.NameToLayer("Field");
-        palette.Floor.tag = "MapGround";
+        Ground(palette.Floor, 1f);
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
@@ -361,9 +353,7 @@ public static class GameScene
         floor.Data.Pattern = new[] { 1, 2, 2 }.Select(n =>
         {
             var tile = RenriRia.AddressableAssets.Addressables.Blank($"Theme/Floor{n}x{n}");
-            (tile.layer, tile.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
-            var box = tile.AddComponent<BoxCollider>();
-            (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(n, 1f, n));
+            Ground(tile, n);
             return new Quabetro.Dungeon.Theme.Pattern { width = n, height = n, Props = new() { new() { Prop = tile } } };
         }).ToList();
         RenriRia.AddressableAssets.Addressables.RegisterLabel(name + "_WalkableFloor", floor);
@@ -386,6 +376,14 @@ public static class GameScene
         go.SetActive(false);
         foreach (var c in components) go.AddComponent(c);
         return go;
+    }
+
+    /// <summary>Makes the object ground that figures stand on: a square box (width metres, 1 m deep) whose top is at its height, on the Field layer.</summary>
+    static void Ground(GameObject go, float width)
+    {
+        var box = go.AddComponent<BoxCollider>();
+        (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(width, 1f, width));
+        (go.layer, go.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] components)

@@ -78,8 +78,11 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>The enabled colliders of active objects.</summary>
+        static IEnumerable<Collider> Live() => Collider.s_All.ToArray().Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy);
+
         static IEnumerable<Collider> Colliders(int mask, QueryTriggerInteraction q) =>
-            Collider.s_All.ToArray().Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy && (mask & (1 << c.gameObject.layer)) != 0
+            Live().Where(c => (mask & (1 << c.gameObject.layer)) != 0
                 && (!c.isTrigger || q == QueryTriggerInteraction.Collide || q == Global && queriesHitTriggers));
 
         /// <summary>Hits of a ray (radius 0) or sphere along direction, nearest first; a box the cast starts in is not hit.</summary>
@@ -138,7 +141,7 @@ namespace UnityEngine
         /// </summary>
         static void Triggers()
         {
-            var live = Collider.s_All.Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray();
+            var live = Live().ToArray();
             var boxes = live.Select(c => c.bounds).ToArray();
             var bodies = new Rigidbody[live.Length]; var looked = new bool[live.Length];
             Rigidbody Body(int i) { if (!looked[i]) { looked[i] = true; bodies[i] = live[i].attachedRigidbody; } return bodies[i]; }
