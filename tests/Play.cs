@@ -31,6 +31,15 @@ static class Play
         if (!Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted)) throw new TimeoutException("the home map did not start");
     }
 
+    /// <summary>A new game on the home map, then into the dungeon map 10001's first floor.</summary>
+    public static void Dungeon()
+    {
+        Home();
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
+    }
+
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>
     public static bool Until(Func<bool> done, int maxFrames = 600)
     {
