@@ -1,2 +1,2 @@
 Ã>
-ºControl_SwordÆ>@©FªF«F¬F­F®F
+ºControl_SwordÆ>@©FºControl_HandªF«F¬F­F®F

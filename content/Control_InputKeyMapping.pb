@@ -23,5 +23,19 @@ RightStick6
 BattlePartyActionBattle"LeftShoulder*	Party:!SwitchSpecialActionKeybindByPartyC
 BattleSelectMemberParty"
 RightStick:SelectPartySpecialAction=
-BattleUseMemberSkillParty"South:UsePartySpecialAction;
-	GamePauseResume	GamePause"RightShoulder:GamePauseEnd
+BattleUseMemberSkillParty"South:UsePartySpecialAction7
+BattleCameraActionBattle"LeftTrigger*
+Camera8
+BattleRotateCameraCamera"
+RightStick:RotateCameraG
+BattleRotateCameraResetCamera"RightStickPress:RotateCameraResetK
+BattleFixedRightRotateCameraCamera"	DpadRight:FixedRightRotateCameraD
+BattleCameraRotateReversalCamera"DpadUp:CameraRotateReversal;
+	GamePauseResume	GamePause"RightShoulder:GamePauseEnd4
+UI
+OnLTrigger"LeftTrigger:OnLTriggerButtonClick5
+UI
+OnRTrigger"RightTrigger:OnRTriggerButtonClick-
+UIOnLeftStick"	LeftStick:OnLeftStickMove;
+UIOnLeftStickPress"CombatIgnitionKey:OnLeftStickPress%
+UIOnWest"West:OnWestButtonClick

@@ -40,7 +40,8 @@ public static partial class Program
         } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
-        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
+        // Item 0 (an empty entry) is not listed in the inventory.
+        Write("BasicRule", "Inventory", new[] { new BasicRule.Inventory { DefaultItemMaxCount = 99, NotDisplayOnUiItems = { 0 }, DefaultItems = bare.Select(b => new DefaultItemData { ItemTemplateId = b.Id, Num = 1 })
             .Append(new DefaultItemData { ItemTemplateId = 6103, Num = 0 }).ToList() } });
         // Lock-on: the nearest enemy ahead scores highest; a right-stick push past half switches target, once per 10 frames.
         Write("BasicRule", "LockTargetConfig", new[] { new LockTargetConfig { DistanceWeight = 1f, AngleWeight = 1f, Tolerance = 0.5f, CoolDownFrame = 10, AutoLockOnMaxRange = 8f, LockOnMaxRange = 12f } });
@@ -96,7 +97,7 @@ public static partial class Program
         {
             new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10, CombatActionIds = { "Control_Sword" } },
             new EquipmentParam { Id = 8006, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 5 },
-        }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot })));
+        }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot, CombatActionIds = b.Id == 9001 ? new() { "Control_Hand" } : new() })));
 
         // Shop: lott 1 always picks shop 1, which sells potions and ingredients for gold (6101).
         Write("Boot", "ShopLott", new[] { new ShopLott { Id = 1, Name = "Tavern trader", ShopIds = { 1 }, ShopProbs = { 1 } } });

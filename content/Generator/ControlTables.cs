@@ -39,12 +39,25 @@ public static partial class Program
             ("Battle", "Pause", "RightShoulder", "GamePauseStart", ""),
             ("Battle", "PartyAction", "LeftShoulder", "SwitchSpecialActionKeybindByParty", ""),
             ("Party", "SelectMember", "RightStick", "SelectPartySpecialAction", ""), ("Party", "UseMemberSkill", "South", "UsePartySpecialAction", ""),
+            // Holding the left trigger also turns the "Camera" layer on: the right stick turns the camera, its press turns it
+            // back, d-pad right turns it a step, d-pad up reverses the turning.
+            ("Battle", "CameraAction", "LeftTrigger", "", ""),
+            ("Camera", "RotateCamera", "RightStick", "RotateCamera", ""), ("Camera", "RotateCameraReset", "RightStickPress", "RotateCameraReset", ""),
+            ("Camera", "FixedRightRotateCamera", "DpadRight", "FixedRightRotateCamera", ""), ("Camera", "CameraRotateReversal", "DpadUp", "CameraRotateReversal", ""),
         };
         Write("Control", "InputKeyMapping", battle.Select(m => new InputKeyMapping
         {
             Id = "Battle", Layer = m.Layer, ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom, ActionKey = m.Key,
-            Operation = m.Action == "PartyAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Party" } } } : new(),
-        }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "RightShoulder", CustomAction = "GamePauseEnd" }));
+            Operation = m.Action == "PartyAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Party" } } }
+                : m.Action == "CameraAction" ? new() { new InputOperationCode { Type = InputOperationType.EnableLayerByHold, Layers = { "Camera" } } } : new(),
+        }).Append(new InputKeyMapping { Id = "GamePause", Layer = "GamePause", ActionName = "Resume", BindingTypeId = "RightShoulder", CustomAction = "GamePauseEnd" })
+            // The UI map's triggers, left stick and its press (Combat's binding) and west button: the map page zooms, pans, recentres
+            // and shows its debug icons with them.
+            .Concat(new (string Action, string Binding, string Custom)[]
+            {
+                ("OnLTrigger", "LeftTrigger", "OnLTriggerButtonClick"), ("OnRTrigger", "RightTrigger", "OnRTriggerButtonClick"),
+                ("OnLeftStick", "LeftStick", "OnLeftStickMove"), ("OnLeftStickPress", "CombatIgnitionKey", "OnLeftStickPress"), ("OnWest", "West", "OnWestButtonClick"),
+            }.Select(m => new InputKeyMapping { Id = "UI", ActionName = m.Action, BindingTypeId = m.Binding, CustomAction = m.Custom })));
 
         // Weapon actions: the sword (8003) slashes on "WeaponAction", drinks from the item slot on "UseItemSlot", rolls on
         // "AvoidanceAction" (DashAndRolling) and acts on the gimmick in reach on "Interaction". The skill
@@ -59,6 +72,10 @@ public static partial class Program
             new CombatAction { Id = "Control_Sword", ActionKey = "AvoidanceAction", Input = ActionInputType.Push, Action1 = { "Control_Roll" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "Interaction", Input = ActionInputType.Push, Action1 = { "Control_Interact" } },
             new CombatAction { Id = "UseActionSkillInSkillSlot", ActionKey = ":Auto", Input = ActionInputType.Push, Action1 = { "Control_UseSkillSlot" } },
+            // Bare hands (9001, the weapon slot with the sword off) drink, roll and interact as the sword does.
+            new CombatAction { Id = "Control_Hand", ActionKey = "UseItemSlot", Input = ActionInputType.Push, Action1 = { "Control_UseItemSlot" } },
+            new CombatAction { Id = "Control_Hand", ActionKey = "AvoidanceAction", Input = ActionInputType.Push, Action1 = { "Control_Roll" } },
+            new CombatAction { Id = "Control_Hand", ActionKey = "Interaction", Input = ActionInputType.Push, Action1 = { "Control_Interact" } },
         });
         Write("Control", "ActionSkillTemplate", new[]
         {
@@ -73,11 +90,18 @@ public static partial class Program
                 ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfInteraction } } } },
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Interaction } } },
             new ActionSkillTemplate { Id = "Control_ActGimmick", Name = "Act on gimmick", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
+            // The way to another map (InteractionInfo "MoveMap"): Id 0 goes to the map of the interaction found (its EntityInfo.MapId).
+            new ActionSkillTemplate { Id = "Control_MoveMap", Name = "Move map", ActionFrame = 1, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.MoveMap } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
             new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
-        Write("Control", "InteractionInfo", new[] { new InteractionInfo { Key = "Checking", DisplayName = "調べる", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+        // The interactions the map objects carry (InteractionEntity.Type): each acts on its gimmick, but MoveMap, which leaves the map.
+        Write("Control", "InteractionInfo", new (string Key, string Name)[]
+        {
+            ("Checking", "調べる"), ("OpenShop", "買い物"), ("ChangeEquipment", "装備変更"), ("PartySetting", "パーティ編成"), ("Campfire", "キャンプ"),
+            ("MoveToNextFloor", "降りる"), ("DrinkWater", "水を飲む"), ("PickUpItem", "拾う"), ("MoveMap", "移動"),
+        }.Select(i => new InteractionInfo { Key = i.Key, DisplayName = i.Name, LimitDistance = 2f, ActionSkillId = i.Key == "MoveMap" ? "Control_MoveMap" : "Control_ActGimmick" }));
         // A goblin to target (C4), hostile to the player's side (it searches with the combat branch's "Default" range).
         Write("Control", "FigureTemplate", new[] { new FigureTemplate
         {
