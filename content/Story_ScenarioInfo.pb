@@ -1,5 +1,6 @@
-2
-s01_barkeeper2s01_002:	LeftTheBarkeeper
+Q
+s01_barkeeperNone"s01_001*
+s01_godown2s01_002:	LeftTheBarkeeper
 
 s01_cook
 s7601_barkeeper
