@@ -71,16 +71,18 @@ public static class GameScene
             savepoint.SetActive(true);
             // The camp point the camping set acts on: a campfire two steps ahead of the start.
             Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/CampGimmick"), map.transform).transform.localPosition = new Vector3(0, 0, 2);
-            // The tavern's counters (UiActionGimmick): the trader (shop lott 1), the equipment rack and the party board.
+            // The tavern's counters (UiActionGimmick), at chest height and answering every time: the trader (shop lott 1) 4 m
+            // left of the start, the equipment rack 4 m right and the party board 4 m right and 4 m back.
             // Each wakes once set up, as a placed prefab's settings are there before its Awake.
             var counterPrefab = new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/UiActionGimmick");
             counterPrefab.SetActive(false);
-            foreach (var (type, ui, x) in new[] { (InteractionEntity.Type.OpenShop, "ShopModal", -2), (InteractionEntity.Type.ChangeEquipment, "EquipmentSettingPage", 2), (InteractionEntity.Type.PartySetting, "PartySettingPage", 4) })
+            foreach (var (type, ui, x, z) in new[] { (InteractionEntity.Type.OpenShop, "ShopModal", -4, 0), (InteractionEntity.Type.ChangeEquipment, "EquipmentSettingPage", 4, 0), (InteractionEntity.Type.PartySetting, "PartySettingPage", 4, -4) })
             {
                 var counter = Object.Instantiate(counterPrefab, map.transform).GetComponent<UiActionGimmick>();
                 counter.name = ui;
-                counter.transform.localPosition = new Vector3(x, 0, 0);
+                counter.transform.localPosition = new Vector3(x, 1, z);
                 counter.InteractionType = type;
+                counter.OneShot = false;
                 Set(counter, "showUiName_", ui);
                 if (ui == "ShopModal")
                 {
@@ -91,6 +93,27 @@ public static class GameScene
                 counter.gameObject.SetActive(true);
             }
             counterPrefab.SetActive(true);
+            // The way down: the exit 8 m ahead of the start (past the savepoint), an interaction point at chest height that
+            // takes the player to the dungeon map 10001 (MoveMap).
+            var exit = InteractionEntity.CreateInteractionPoint(InteractionEntity.Type.MoveMap, map.transform);
+            exit.name = "Exit";
+            exit.EntityInfo.MapId = 10001;
+            exit.transform.localPosition = new Vector3(0f, 1f, 8f);
+            // The bar, 4 m left and 4 m ahead: walking up to it starts the tavern chat and hands the knight of the party the
+            // barkeeper's talk (s01_barkeeper), after which he can be talked to. Map event triggers: 2 m areas the player enters.
+            foreach (var eventName in new[] { "Talk,TavernChat", "SetScenario,Knight,s01_barkeeper" })
+            {
+                var area = Child(map, "Event: " + eventName);
+                area.SetActive(false);
+                area.transform.localPosition = new Vector3(-4f, 0f, 4f);
+                area.layer = LayerMask.NameToLayer("PushBoxOnly");
+                var box = area.AddComponent<BoxCollider>();
+                (box.isTrigger, box.center, box.size) = (true, new Vector3(0f, 1f, 0f), new Vector3(2f, 2f, 2f));
+                var trigger = area.AddComponent<Quabetro.Dungeon.EventTrigger>();
+                (trigger.EventName, trigger.OneShot) = (eventName, true);
+                Set(trigger, "collider_", box);
+                area.SetActive(true);
+            }
             return map;
         });
         // A drop answers the pick-up interaction.
@@ -151,11 +174,16 @@ public static class GameScene
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
+        var spout = Child(palette.Faucet[0], "Spout").transform; // the faucet's interaction point, 1 m up, where the player's sensor sees it
+        spout.localPosition = Vector3.up;
+        typeof(BaseGimmick).GetField("interactionPoint_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(palette.Faucet[0].GetComponent<SavepointGimmick>(), spout);
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         Theme("3DCastleDungeon");
         // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
+        // Its signal: the tactics key "Alarm" it sends the figures in range (FigureAi.onGetSignal).
+        RenriRia.AddressableAssets.Addressables.Prepare<AlarmTrap>(a => a.SignalKey = "Alarm");
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
         // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
         // child is a 1 m floor cell, as the floor tile below.
