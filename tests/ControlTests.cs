@@ -243,6 +243,27 @@ public class ControlTests
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
     }
 
+    // N1: holding the left trigger turns the "Camera" layer on: d-pad right turns the camera a step (to the next
+    // diagonal), the right stick turns it, its press turns it back; let go, d-pad right is the item slot's again.
+    [Fact]
+    public void HoldingTheLeftTriggerTurnsTheCamera()
+    {
+        Play.Home();
+        float rotation() => GameMaster.Camera.Info.Rotation;
+        Assert.Equal(0f, rotation());
+        InputSystem.Press("<Gamepad>/leftTrigger", 40);
+        Press("<Gamepad>/dpad/right");
+        Assert.Equal(-45f, rotation());
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(1f, 0f), 10);
+        EngineLoop.RunFrames(12);
+        Assert.InRange(rotation(), -70f, -50f); // about 1.44° a frame
+        Press("<Gamepad>/rightStickPress");
+        Assert.Equal(-45f, rotation());
+        EngineLoop.RunFrames(30);
+        Press("<Gamepad>/dpad/right");
+        Assert.Equal(-45f, rotation());
+    }
+
     // C4
     [Fact]
     public void TheRightStickLocksOnTheNearestEnemyAndSwitchesSideways()

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using Cysharp.Threading.Tasks;
 using Game;
 using Quabetro.Middleware;
 using UniRx;
@@ -26,13 +25,6 @@ public class FlowTests
         return Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200);
     }
 
-    /// <summary>A new game on the home map, then into the dungeon as the home's map move does (GameMaster.MoveMap).</summary>
-    static void EnterDungeon()
-    {
-        Play.Home();
-        Assert.True(NextMapStarts(() => GameMaster.Instance.MoveMap(DungeonMap)));
-    }
-
     static T Gimmick<T>() where T : BaseGimmick => Object.FindObjectsOfType<T>().Single();
     static IReadOnlyFigure PlayerFigure => GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
     static FigureModel PlayerModel => (FigureModel)GameMaster.ReadField.Player;
@@ -40,8 +32,16 @@ public class FlowTests
     static string SavePath(string file) => Path.Combine(Configure.SaveDir, file);
     static int Gold => PlayerModel.Inventory.KeyItem.Gold.Count;
 
-    /// <summary>The player acts on the stairs (the gimmick's act, as the figure's interaction calls it).</summary>
-    static void TakeStairs() => Gimmick<StairGimmick>().ActGimmick(PlayerFigure).Forget();
+    /// <summary>
+    /// From the floor's start the player walks to its stairs (floor 1's along the open row south of the start, floor 2's
+    /// round the pillar by the north row) and presses the interact button.
+    /// </summary>
+    static void TakeStairs()
+    {
+        if (GameMaster.ReadField.Map.CurrentStageId == Floor1) Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(8.5f, -4.5f));
+        else Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(8f, -2.5f));
+        InputSystem.Press("<Gamepad>/buttonSouth");
+    }
 
     /// <summary>Floor 1's stairs down to floor 2, then floor 2's stairs, the last: the "ToBeContinue" screen.</summary>
     static void ReachTheEnd()
@@ -81,7 +81,7 @@ public class FlowTests
     [Fact]
     public void A1_TheHomeMovesToTheDungeonWhoseFirstFloorBoots()
     {
-        EnterDungeon();
+        Play.Dungeon();
 
         var map = GameMaster.ReadField.Map;
         Assert.Equal((DungeonMap, Floor1, "始まりの迷宮\n地下1階"), (map.TemplateId, map.CurrentStageId, map.FloorName));
@@ -103,7 +103,7 @@ public class FlowTests
         Assert.NotSame(templates, G.MapTemplates);
         Assert.NotNull(G.FindMapTemplateById(DungeonMap, false));
         // The reloaded data serves the next map.
-        Assert.True(NextMapStarts(() => GameMaster.Instance.MoveMap(DungeonMap)));
+        Assert.True(Play.GoDown());
         Assert.Equal(Floor1, GameMaster.ReadField.Map.CurrentStageId);
     }
 
@@ -111,7 +111,7 @@ public class FlowTests
     public void A3_TheNextBootContinuesTheSavedHomeOrStartsANewOne()
     {
         // A new game: the player enters each map with 100 gold; going home keeps the gold and saves the home (200).
-        EnterDungeon();
+        Play.Dungeon();
         GameManager.GoToHome();
         Assert.True(Play.Until(() => GameMaster.ReadField.Map.TemplateId == HomeMap && GameMaster.Instance.GameStarted));
         Assert.Equal(300, Gold);
@@ -129,7 +129,7 @@ public class FlowTests
     [Fact]
     public void A4_TheStairsGoDownAndTheLastFloorsEndTheRun()
     {
-        EnterDungeon();
+        Play.Dungeon();
         Assert.True(NextMapStarts(TakeStairs));
         Assert.Equal((DungeonMap, Floor2, "始まりの迷宮\n地下2階"), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId, GameMaster.ReadField.Map.FloorName));
         Assert.Equal(new Vector3(3.5f, 0, -3.5f), PlayerFigure.Transform.position);
@@ -149,7 +149,7 @@ public class FlowTests
     [Fact]
     public void A5_ReturnToTavernLeavesTheDungeon()
     {
-        EnterDungeon();
+        Play.Dungeon();
         ReachTheEnd();
         PlayerModel.Inventory.ItemBox.AddItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, 5);
 
@@ -164,20 +164,35 @@ public class FlowTests
         Assert.Equal(0, items.Single(i => i.TemplateId == KeyItem.DEBT_ITEM_TEMPLATE_ID).Count);
     }
 
+    /// <summary>
+    /// The knight's talk once he has told of the dungeon (s01 at s01_002) is s01_godown, whose LoadMap command takes the
+    /// party down: the player walks up to the bar (which hands the knight his talk), back to the knight, talks and asks
+    /// about the dungeon, then talks to him again.
+    /// </summary>
     [Fact]
     public void A6_TheScenarioLoadMapCommandJumpsToTheMap()
     {
         Play.Home();
-        Object.FindObjectOfType<Utage.AdvEngine>().LoadScenario("Command\tArg1\n*GoDown\nLoadMap\t10001\n", "Flow");
+        Play.Walk(new Vector2(-3.5f, 3.5f), new Vector2(-1.5f, 0f));
+        foreach (var _ in new[] { "talk", "text", "ask about the dungeon", "text" })
+        {
+            InputSystem.Press("<Gamepad>/buttonSouth");
+            EngineLoop.RunFrames(10);
+        }
+        Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
 
-        Assert.True(NextMapStarts(() => GameManager.Ui.ScenarioPlayer.Play("GoDown", null).Forget()));
+        EngineLoop.RunFrames(20);
+        InputSystem.Press("<Gamepad>/buttonSouth");
+        EngineLoop.RunFrames(10);
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying); // "Then let us go down."
+        Assert.True(NextMapStarts(() => InputSystem.Press("<Gamepad>/buttonSouth")));
         Assert.Equal((DungeonMap, Floor1), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId));
     }
 
     [Fact]
     public void A7_DeathOffersARetryAtTheLastCamp()
     {
-        EnterDungeon();
+        Play.Dungeon();
         Die();
         Assert.Equal("GameOver", ActionMap);
         Assert.Contains("直前の拠点に戻ってやり直しますか", GameScene.Screen());
@@ -193,7 +208,7 @@ public class FlowTests
     [Fact]
     public void A7_DecliningTheRetryAndConfirmingGoesToTheTavern()
     {
-        EnterDungeon();
+        Play.Dungeon();
         Die();
         Choose("noButton_");
         Assert.True(Play.Until(() => GameScene.Screen().Contains("酒場に戻りますがよろしいですか")));
@@ -205,7 +220,7 @@ public class FlowTests
     [Fact]
     public void A7_TheRetryFeeIsLentWhenTheGoldIsShortAndRepaidLater()
     {
-        EnterDungeon();
+        Play.Dungeon();
         var player = GameMaster.Player;
         player.ConsumeItem(KeyItem.GOLD_ITEM_TEMPLATE_ID, Gold - 20);
 
@@ -229,7 +244,7 @@ public class FlowTests
     [Fact]
     public void A7_WithoutMoneyForTheRetryOnlyTheTavernIsOffered()
     {
-        EnterDungeon();
+        Play.Dungeon();
         GameMaster.Player.ConsumeItem(KeyItem.GOLD_ITEM_TEMPLATE_ID, Gold);
         PlayerModel.Inventory.ItemBox.AddItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, 50);
         Die();
@@ -241,12 +256,13 @@ public class FlowTests
     [Fact]
     public void A8_RetryLastCampReturnsToTheSavepoint()
     {
-        EnterDungeon();
-        // The player walks to the faucet and drinks: its spot becomes the respawn point.
-        var savepoint = Gimmick<SavepointGimmick>();
-        PlayerFigure.Transform.position = savepoint.transform.position;
-        savepoint.ActGimmick(PlayerFigure).Forget();
-        EngineLoop.RunFrames(1);
+        Play.Dungeon();
+        // The player walks to the faucet on the wall south of the start (through the gap in the wall row between) and
+        // drinks: where the player stands becomes the respawn point.
+        Play.Walk(new Vector2(4.5f, -4.5f), new Vector2(4.5f, -7.5f), new Vector2(3.5f, -7.5f));
+        Assert.Equal("DrinkWater", PlayerModel.InteractionContext.InteractionKey);
+        InputSystem.Press("<Gamepad>/buttonSouth");
+        EngineLoop.RunFrames(20);
         Assert.Equal(RespawnPointInfo.Types.PointType.Faucet, GameMaster.ReadField.RespawnPointInfo.PointType);
         Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
 
@@ -258,15 +274,16 @@ public class FlowTests
         EngineLoop.RunFrames(2);
 
         Assert.True(PlayerModel.IsAlive);
-        var at = savepoint.transform.position;
-        Assert.Equal((at.x, at.z), warps[PlayerModel.Id]);
+        var at = GameMaster.ReadField.RespawnPointInfo.Position;
+        Assert.Equal((3.5f, -7.5f), (MathF.Round(at.X * 2) / 2, MathF.Round(at.Z * 2) / 2));
+        Assert.Equal((at.X, at.Z), warps[PlayerModel.Id]);
         Assert.Equal(1, Home.Info.GameProgression.PlayerProgression.GetAmount("RespawnAtFaucet"));
     }
 
     [Fact]
     public void A9_RestartReloadsTheFloorFromItsAutosave()
     {
-        EnterDungeon();
+        Play.Dungeon();
         ReachTheEnd();
 
         Assert.True(NextMapStarts(() => InputSystem.Press("<Gamepad>/start")));
@@ -295,7 +312,7 @@ public class FlowTests
     [Fact]
     public void K2_EachFloorChangeAutosavesTheFloorThatTheNextLoadRestores()
     {
-        EnterDungeon();
+        Play.Dungeon();
         Assert.False(StateSerializer.HasState());
         Assert.True(NextMapStarts(TakeStairs));
 

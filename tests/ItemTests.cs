@@ -6,8 +6,9 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The item, equipment, shop, cooking and party jobs (F, G, H, I), driven from a new game on the home map: the tavern's
-// counters and campfire are acted on as the player's gimmick act does, menus and modals through the UI's buttons.
+// The item, equipment, shop, cooking and party jobs (F, G, H, I), driven from a new game on the home map: the player
+// walks up to the tavern's counters and presses the interact button, drops are acted on as the player's gimmick act
+// does, menus and modals go through the UI's buttons.
 [Collection("Engine")]
 public class ItemTests
 {
@@ -23,12 +24,16 @@ public class ItemTests
         EngineLoop.RunFrames(frames);
     }
 
-    /// <summary>Acts on the tavern's gimmick of that name as FigureActGimmick does, and runs frames.</summary>
+    /// <summary>
+    /// The player walks from the start toward the tavern's counter of that name, stops 1.5 m short of it and presses the
+    /// interact button. The counter's page opens within the press, so the press's UI action (south) reaches the page too.
+    /// </summary>
     static void Act(string name)
     {
-        var gimmick = Object.FindObjectsOfType<BaseGimmick>().First(g => g.name.StartsWith(name));
-        ((IActGimmick)gimmick).ActGimmick(Player).Forget();
-        EngineLoop.RunFrames(40);
+        var at = Object.FindObjectsOfType<BaseGimmick>().First(g => g.name.StartsWith(name)).transform.position;
+        var counter = new Vector2(at.x, at.z);
+        Play.Walk(counter - counter.normalized * 1.5f);
+        Press("<Gamepad>/buttonSouth");
     }
 
     /// <summary>Moves the UI's selection onto the button labelled so (as the pointer does).</summary>
@@ -53,10 +58,8 @@ public class ItemTests
     {
         Play.Home();
         Singleton<ShopGenerator>.Instance.RePickAllShop(); // full stock (the shops outlive a test's game)
-        Act("ShopModal");
+        Act("ShopModal"); // the trader's menu, and its first entry 購入
         Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
-
-        Press("<Gamepad>/buttonSouth"); // 購入
         Assert.True(Open<PurchaseModal>());
         Press("<Gamepad>/buttonSouth"); // the first ware, a potion at 10 gold, 5 in stock
         Assert.True(Open<BrowserUi.Modals.CountCheckModal>());
@@ -144,11 +147,16 @@ public class ItemTests
         Play.Home();
         GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
         Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
-        Act("EquipmentSettingPage");
+        Act("EquipmentSettingPage"); // bare hands act too; the page, and its first row: the short sword
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
-        Press("<Gamepad>/buttonSouth"); // the short sword
+        Assert.True(Open<YesNoModal>());
         Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the rack answers again
+        Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // the sword again: yes
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
@@ -238,12 +246,9 @@ public class ItemTests
     [Fact]
     public void TheFirstFloorsChestGivesItsLotOnceToThePlayersInteraction()
     {
-        Play.Home();
-        var home = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001); // into the dungeon, as the home's map move does
-        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
-        var chest = Object.FindObjectsOfType<TreasureBoxGimmick>().Single(); // the floor's Tiled chest, lot 7501
-        Player.Transform.position = chest.transform.position + chest.transform.forward;
+        Play.Dungeon();
+        Assert.Equal(new Vector3(5.5f, 0f, -3.5f), Object.FindObjectsOfType<TreasureBoxGimmick>().Single().transform.position); // the floor's Tiled chest, lot 7501
+        Play.Walk(new Vector2(4.5f, -3.5f)); // 1 m short of it
         var model = GameMaster.ReadField.Player;
         Assert.True(Play.Until(() => model.FoundInteraction, 60));
         var (gold, potions) = (Count(Gold), Count(Potion));

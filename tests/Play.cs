@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Quabetro.Middleware;
 using UnityEngine;
+using UnityEngine.InputSystem;
 
 /// <summary>
 /// Runs the game as host/ does. Engine state is static, so every test that runs frames sits in the "Engine" collection.
@@ -31,13 +32,41 @@ static class Play
         if (!Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted)) throw new TimeoutException("the home map did not start");
     }
 
-    /// <summary>A new game on the home map, then into the dungeon map 10001's first floor.</summary>
+    /// <summary>A new game on the home map, then into the dungeon map 10001's first floor (GoDown).</summary>
     public static void Dungeon()
     {
         Home();
+        if (!GoDown()) throw new TimeoutException("the dungeon did not start");
+    }
+
+    /// <summary>
+    /// The player walks to the tavern's exit (8 m ahead of the start) and presses the interact button; true once the map it
+    /// leads to (the dungeon map 10001) has started.
+    /// </summary>
+    public static bool GoDown()
+    {
         var home = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
+        Walk(new Vector2(0f, 6.5f));
+        InputSystem.Press("<Gamepad>/buttonSouth");
+        return Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200);
+    }
+
+    /// <summary>
+    /// Walks the player with the left stick through the points (x, z), as a player steers: the stick points at the next
+    /// point, a few frames at a time, until the player stands within 0.2 m of it; then the player stops and looks around.
+    /// </summary>
+    public static void Walk(params Vector2[] points)
+    {
+        foreach (var point in points)
+            for (var i = 0; i < 300; i++)
+            {
+                var at = GameMaster.ReadField.Player.Position;
+                var way = point - new Vector2(at.X, at.Z);
+                if (way.magnitude < 0.2f) break;
+                InputSystem.Press("<Gamepad>/leftStick", way.normalized, 3);
+                EngineLoop.RunFrames(3);
+            }
+        EngineLoop.RunFrames(12);
     }
 
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>

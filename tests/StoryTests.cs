@@ -325,9 +325,7 @@ public class StoryTests
 
         // In the dungeon the party is told of a member's fall (the GameNotification row); the lethal hit is the
         // combat's part.
-        var home = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        Assert.True(Play.GoDown());
         EngineLoop.RunFrames(5);
         ((Game.FigureModel)GameMaster.ReadField.Player).Kill(loseLife: true, noItemDrop: false);
         Assert.True(Play.Until(() => Screen.Contains("Adventurer has fallen")));
@@ -351,16 +349,14 @@ public class StoryTests
         Assert.Equal(RenderMode.ScreenSpaceCamera, Browser.Instance.Canvas.renderMode);
     }
 
-    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay.
+    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay: the tavern chat, which
+    // the player starts by walking up to the bar (its map trigger "Talk,TavernChat").
     [Fact]
     public void CasualTalkShowsItsLinesInTurn()
     {
         Play.Home();
-        DebugMenu.Instance.CloseAll();
-        DebugMenuChoose("雑談テスト");
-        DebugMenuChoose("TavernChat");
-        EngineLoop.RunFrames(3);
-        Assert.Contains("Smells of ale in here.", Screen);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(-0.7f, 0.7f), 90);
+        Assert.True(Play.Until(() => Screen.Contains("Smells of ale in here."), 90));
         Assert.DoesNotContain("Down we go, then.", Screen);
         EngineLoop.RunFrames(70);
         Assert.Contains("Down we go, then.", Screen);
@@ -368,19 +364,16 @@ public class StoryTests
 
     // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
     // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
-    // scenario actor registered under its parameter with that scenario, and can be talked to. No shipped map holds
-    // such a trigger, so the test places one as a map would; the interact button then talks to him. A figure created
-    // as an actor becomes that actor.
+    // scenario actor registered under its parameter with that scenario, and can be talked to. The tavern's bar holds
+    // "SetScenario,Knight,s01_barkeeper": the player walks up to it, then back to the knight, and the interact button
+    // talks to him. A figure created as an actor becomes that actor.
     [Fact]
     public void FiguresBecomeScenarioActors()
     {
         Play.Home();
         var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight");
         Assert.False(knight.Status.CanTalk);
-        var trigger = new GameObject("Event: SetScenario", typeof(Quabetro.Dungeon.EventTrigger)).GetComponent<Quabetro.Dungeon.EventTrigger>();
-        trigger.EventName = "SetScenario,Knight,s01_barkeeper";
-        trigger.InvokeEvent(trigger.EventName, GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id));
-        EngineLoop.RunFrames(3);
+        Play.Walk(new Vector2(-3.5f, 3.5f));
 
         Assert.NotNull(((Component)GameManager.GameBoard.GetFigure(knight.Id)).GetComponent<FigureScenarioActor>());
         Assert.Null(((Component)GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id)).GetComponent<FigureScenarioActor>());
@@ -388,11 +381,10 @@ public class StoryTests
         Assert.Equal("s01_barkeeper", actor.Info.OverwriteScenario);
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(actor.Info));
         Assert.True(knight.Status.CanTalk);
-        Object.Destroy(trigger.gameObject);
 
-        // He stands by the player, who finds him to talk to; the interact button plays his scenario, its result going
-        // through the actor's narrative handler: asking about the dungeon moves s01 on.
-        EngineLoop.RunFrames(5);
+        // He waits where the party started; the player walks up to him and finds him to talk to; the interact button plays
+        // his scenario, its result going through the actor's narrative handler: asking about the dungeon moves s01 on.
+        Play.Walk(new Vector2(-1.5f, 0f));
         Assert.Equal("TalkToFigure", GameMaster.ReadField.Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth");
         Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
@@ -463,10 +455,7 @@ public class StoryTests
     [Fact]
     public void MapPageShowsTheFloorThroughTheMapCamera()
     {
-        Play.Home();
-        var home = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        Play.Dungeon();
         var cameras = GameManager.CameraHandler;
         Assert.False(cameras.UiMapCamera.gameObject.activeSelf);
 

@@ -17,8 +17,7 @@ public class ThemeTests
     {
         Play.Home();
         EngineLoop.RunFrames(90);
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        Assert.True(Play.GoDown());
 
         // The TMX's cells, shifted by the blueprint's one blank cell of padding.
         var rows = XDocument.Load(Path.Combine(Configure.ContentDir, "tmx", "dungeon_b1.xml")).Root.Element("layer").Element("data").Value

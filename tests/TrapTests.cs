@@ -15,10 +15,7 @@ public class TrapTests
     [Fact]
     public void WalkingIntoTheFloorsAlarmSignalsTheFiguresInItsRange()
     {
-        Play.Home();
-        var last = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200));
+        Play.Dungeon();
         var trap = Object.FindObjectsOfType<AlarmTrap>().Single();
         var command = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };
         command.Position.Set(new Game.QuabetroVector3(trap.transform.position.x, 0f, trap.transform.position.z - 2.5f));
@@ -32,6 +29,7 @@ public class TrapTests
         EngineLoop.RunFrames(90);
         Assert.False(trap.gameObject.activeSelf);
         Assert.Contains(goblin, signals.Single().FigureIds);
+        Assert.Equal("Alarm", signals.Single().SignalKey);
         Assert.DoesNotContain(GameMaster.ReadField.Player.Id, signals.Single().FigureIds);
     }
 
@@ -40,10 +38,7 @@ public class TrapTests
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
     {
-        Play.Home();
-        var last = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200));
+        Play.Dungeon();
         var trap = Object.FindObjectsOfType<FallTrapGimmick>().Single();
         var ground = trap.BreakableObject;
         EngineLoop.RunFrames(10);

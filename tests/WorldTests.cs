@@ -7,7 +7,7 @@ using UnityEngine.Rendering.Universal;
 using Xunit;
 
 // The floor jobs of the world group, each reached as the program reaches it: a new game on the home map
-// (Play.Home), then the dungeon map 10001 through GameMaster.MoveMap (what the scenario command LoadMap does).
+// (Play.Home), then the dungeon map 10001 through the tavern's exit (Play.GoDown).
 [Collection("Engine")]
 public class WorldTests
 {
@@ -16,8 +16,7 @@ public class WorldTests
     {
         Play.Home();
         EngineLoop.RunFrames(90); // the home's floor entry (BGM, floor name) plays out first
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        Assert.True(Play.GoDown());
         EngineLoop.RunFrames(2);
     }
 
@@ -76,8 +75,7 @@ public class WorldTests
 
         Play.Home();
         Home.Narrative.Story.EndStory("w01");
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        Assert.True(Play.GoDown());
         Assert.Empty(wanderers());
     }
 
@@ -124,8 +122,7 @@ public class WorldTests
         Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.loop);
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip && s.clip.name == "261_NewArea");
 
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted && GameMaster.ReadField.Map.TemplateId == 10001, 900));
+        Assert.True(Play.GoDown());
         EngineLoop.RunFrames(90);
         var bgm = Object.FindObjectsOfType<AudioSource>().Single(s => s.isPlaying && s.loop);
         Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
