@@ -1,2 +1,3 @@
-
-CombatAlive
+
+CombatAlive
+ActivateFloorTrap

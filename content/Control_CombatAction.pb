@@ -1,6 +1,6 @@
 
-NoneNone.
-Control_SwordWeaponActionBControl_Slash3
+NoneNone,
+Control_SwordWeaponActionBCombatSlash3
 Control_SwordUseItemSlotBControl_UseItemSlot0
 Control_SwordAvoidanceActionBControl_Roll0
 Control_SwordInteractionBControl_Interact:

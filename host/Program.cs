@@ -209,6 +209,7 @@ public static class GameScene
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
                 return view;
             });
+        CombatPrefabs(palette);
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -336,7 +337,139 @@ public static class GameScene
         box.layer = LayerMask.NameToLayer("PushBox");
         var capsule = box.GetComponent<CapsuleCollider>();
         (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
+        CombatParts(go, point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.RightWeaponRoot, 1f));
         return go;
+    }
+
+    /// <summary>
+    /// A figure model's combat parts: the body's hurt box "[Body]HurtBox" under the model root (AvatarPartsInfo.ModelRoot)
+    /// that hit boxes and range skills hit (FigureHurtBox), the hit boxes (FigureHitBox), the hit effects
+    /// (FigureSkillHitEffect) and the weapon, which FigureEquipment loads ("Equipment/&lt;model&gt;") onto the RightWeaponRoot part.
+    /// </summary>
+    static void CombatParts(GameObject go, Transform weaponRoot)
+    {
+        foreach (var c in new[] { typeof(FigureHurtBox), typeof(FigureHitBox), typeof(FigureSkillHitEffect), typeof(FigureEquipment) })
+            go.AddComponent(c);
+        // The animator's handler, which ends an emote once played (a gimmick's act, e.g. a chest's trap, waits for that).
+        go.AddComponent<FigureAnimator>();
+        var avatar = go.GetComponent<CharacterSystem.AvatarPartsInfo>();
+        avatar.ModelRoot = go.transform.Find("Body");
+        avatar.PartsInfos = avatar.PartsInfos.Append(new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.RightWeaponRoot, Transform = weaponRoot }).ToArray();
+        var hurt = Child(avatar.ModelRoot.gameObject, "[Body]HurtBox", typeof(CapsuleCollider));
+        (hurt.tag, hurt.layer) = (LayerTagPack.HURT_BOX_TAG, LayerMask.NameToLayer("HurtBox"));
+        var capsule = hurt.GetComponent<CapsuleCollider>();
+        (capsule.radius, capsule.height, capsule.center) = (0.4f, 1.8f, new Vector3(0f, 0.9f, 0f));
+    }
+
+    /// <summary>
+    /// What the fights load (no art is shipped): the sword, the fire bolt, the traps a chest holds, the palette's barrel and
+    /// the hit effects.
+    /// </summary>
+    static void CombatPrefabs(Palette palette)
+    {
+        // The short sword (EquipmentParam 8003's model "Sword"): the weapon with its trail's spawner (the blade's tip and
+        // base, the slash material) and its hit box "[Weapon]HitBox", a box reaching 1.6 m ahead of the hand, off until a slash.
+        RenriRia.AddressableAssets.Addressables.Register("Equipment/Sword", () =>
+        {
+            var sword = new GameObject("Sword", typeof(Weapon));
+            var trail = sword.AddComponent<SlashSpawner>();
+            (trail.TopPointer, trail.BottomPointer) = (Child(sword, "Top").transform, Child(sword, "Bottom").transform);
+            trail.TopPointer.localPosition = new Vector3(0f, 0f, 1f);
+            trail.SlashMaterial = new Material(Shader.Find("Quabetro/Effects/Weapon/Slash"));
+            var hit = Child(sword, "[Weapon]HitBox", typeof(BoxCollider));
+            hit.tag = LayerTagPack.HIT_BOX_TAG;
+            var box = hit.GetComponent<BoxCollider>();
+            (box.isTrigger, box.center, box.size) = (true, new Vector3(0f, 0f, 0.8f), new Vector3(0.8f, 1.4f, 1.6f));
+            return sword;
+        });
+        // The fire bolt ("RangeSkillPrefab/FireBolt", fired by a figure's RangeSkill event or a RangeSkillCreator): a trigger
+        // sphere tagged HitBox whose node graph (RangeSkillEx.EngineBuildInfo, as ProjectileRangeSkill.GetBuildInfo builds
+        // one) flies it forward at 10 m/s, then stops and releases it at its first hit or at a wall. Each bolt is built anew,
+        // its graph pointing at itself.
+        RenriRia.AddressableAssets.Addressables.Register("RangeSkillPrefab/FireBolt", () =>
+        {
+            var bolt = new GameObject("FireBolt") { tag = LayerTagPack.HIT_BOX_TAG };
+            bolt.SetActive(false);
+            var sphere = bolt.AddComponent<SphereCollider>();
+            (sphere.isTrigger, sphere.radius) = (true, 0.3f);
+            var release = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.ReleaseGameObjectInfo { Target = new System.Collections.Generic.List<GameObject> { bolt } };
+            var stop = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.MoveInfo { Speed = 0f };
+            var off = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.SetColliderEnableInfo { AllHitBox = true, Enable = false };
+            var flying = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineBuilder.EngineBuilder.NodeInfo("Flying", new()
+            {
+                new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.SkillCountInfo { Count = 1 }, stop, off, release) { PathName = "Hit" },
+                new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ColliderHitInfo { HitTargetTag = "MapWall" }, stop, off, release) { PathName = "Wall" },
+            });
+            var start = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineBuilder.EngineBuilder.NodeInfo("Start", new()
+            {
+                new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.NoneConditionInfo(),
+                    new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.MoveInfo { Speed = 10f }) { PathName = "Fly" },
+            }, new() { ElementInfo = flying });
+            bolt.AddComponent<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>().EngineBuildInfo = new(new() { ElementInfo = start });
+            return bolt;
+        });
+        // A chest's trap "BoltTrap" (Tiled Treasure's Trap): opening the chest fires a fire bolt of "CombatBoltTrap" from 1 m
+        // above it, along its front, at the one who opened it (RangeSkillCreator, the trap's creator).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/BoltTrap", () =>
+        {
+            var trap = new GameObject("BoltTrap");
+            trap.SetActive(false);
+            var creator = trap.AddComponent<RangeSkillCreator>();
+            (creator.ActionSkillId, creator.SkillPrefabName, creator.FireWhenCreated, creator.ActiveFrame) = ("CombatBoltTrap", "FireBolt", false, 120);
+            creator.SkillRoot = Child(trap, "SkillRoot").transform;
+            creator.SkillRoot.localPosition = Vector3.up;
+            trap.AddComponent<Trap>();
+            trap.SetActive(true);
+            return trap;
+        });
+        // A chest's trap "TeleportTrap": opening the chest shows its sign and opens its area (a 3 m trigger sphere on the
+        // PushBoxOnly layer, where figures' areas are found) for a moment; the player inside is sent to the chest's MovePoint.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Object/TeleportTrap", () =>
+        {
+            var trap = new GameObject("TeleportTrap") { layer = LayerMask.NameToLayer("PushBoxOnly") };
+            trap.SetActive(false);
+            var area = trap.AddComponent<SphereCollider>();
+            (area.isTrigger, area.radius, area.enabled) = (true, 3f, false);
+            var teleport = trap.AddComponent<TeleportTrap>();
+            Set(teleport, "collider_", area);
+            Set(teleport, "effect_", "CombatTeleportSign");
+            trap.AddComponent<Trap>();
+            trap.SetActive(true);
+            return trap;
+        });
+        RenriRia.AddressableAssets.Addressables.Register("EffectPrefab/CombatTeleportSign", () => RenriRia.AddressableAssets.Addressables.Blank("EffectPrefab/CombatTeleportSign", typeof(SimpleAutoDestroyEffect)));
+        // The palette's barrel (Tiled Barrel): a breakable (BreakableObject, weighed on its Rigidbody) whose hurt box, a 1 m
+        // cube, breaks at the first blow of a hit box, dropping what its Tiled item lot says.
+        var barrel = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/BreakableObject");
+        barrel.AddComponent<Rigidbody>().isKinematic = true;
+        var hurt = Child(barrel, "HurtBox", typeof(BoxCollider));
+        hurt.tag = LayerTagPack.HURT_BOX_TAG;
+        hurt.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
+        palette.Barrels[0] = barrel;
+        // The palette's event trigger (Tiled EventTrigger): a 1 m cell on the PushBoxOnly layer, where figures' areas are found,
+        // that runs its event (EventListerner) when the player steps in; it has no targets of its own.
+        var eventTrigger = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/EventTrigger");
+        var trigger = eventTrigger.GetComponent<Quabetro.Dungeon.EventTrigger>();
+        Object.DestroyImmediate(((Collider)Get(trigger, "collider_")).gameObject);
+        trigger.Targets.ForEach(Object.DestroyImmediate);
+        trigger.Targets.Clear();
+        var cell = eventTrigger.AddComponent<BoxCollider>();
+        (cell.isTrigger, cell.center, eventTrigger.layer) = (true, new Vector3(0f, 0.5f, 0f), LayerMask.NameToLayer("PushBoxOnly"));
+        Set(trigger, "collider_", cell);
+        palette.EventTriggers[0] = eventTrigger;
+        // A blow's ground decal (EffectAdditionalGround "CombatHitSpark" on a floor): a decal (EasyDecal) that
+        // EasyDecalShaderController fades out over a second.
+        RenriRia.AddressableAssets.Addressables.Register("EffectPrefab/CombatSlashDecal", () =>
+        {
+            var decal = new GameObject("CombatSlashDecal");
+            decal.SetActive(false);
+            Child(decal, "Decal", typeof(ch.sycoforge.Decal.EasyDecal), typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("EasyDecal/Unlit"));
+            var fade = decal.AddComponent<EasyDecalShaderController>();
+            Set(fade, "controlFloatShaderValue", "_Fade");
+            Set(fade, "fadeCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)));
+            Set(fade, "disappearCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)));
+            return decal;
+        });
     }
 
     /// <summary>

@@ -17,7 +17,10 @@ public static partial class AppUtil
         return figure != null;
     }
 
-    public static bool IsFigure(this GameObject g) => g.TryGetFigureByFigureTag(out _);
+    /// <summary>
+    /// Whether the object belongs to a figure (the component on it or on a parent), as its body's hurt boxes do.
+    /// </summary>
+    public static bool IsFigure(this GameObject g) => g != null && g.GetComponentInParent<IReadOnlyFigure>() != null;
 
     /// <summary>
     /// Id of the figure the object belongs to, UniqueId.DEFAULT_VALUE when it belongs to none.

@@ -42,6 +42,13 @@ public class BossInfoView : UiMediatorMember
 
 	private void hide() { gameObject.SetActive(false); }
 
+	/// <summary>Hidden until a boss is created on the board: then it shows that boss.</summary>
+	private void Awake()
+	{
+		Quabetro.Middleware.GameMaster.GameBoard.OnCreateBoss.Subscribe(res => { Init(res); show(); }).AddTo(this);
+		hide();
+	}
+
 	void Update()
 	{
 		if (figureViewModel_ == null) return;

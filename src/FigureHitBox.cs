@@ -31,6 +31,14 @@ public class FigureHitBox : FigureCommandResponseHandler
         figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
     }
 
+    /// <summary>The skill events' action, range-skill and hit-box responses arm, spawn and switch the hit boxes.</summary>
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnActionSkill.Subscribe(onActionSkill).AddTo(gameObject);
+        figureViewModel_.OnRangeSkillEvent.Subscribe(res => doRangeSkillEvent(res).Forget()).AddTo(gameObject);
+        figureViewModel_.OnSetActiveHitBoxEvent.Subscribe(onSetActiveHitBox).AddTo(gameObject);
+    }
+
     private void onAnimationFrameEvent(AnimationFrameEvent ev)
     {
         switch (ev.Event)

@@ -46,8 +46,9 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
 
     private void Awake()
     {
-        // The avatar (painter, parts) once the model's parts info has woken.
+        // The avatar (painter, parts) once the model's parts info has woken, and the centre that skills take their facing from.
         Avatar = new AvatarInfo(gameObject);
+        CorrectDirCenter = makeCorrectDirCenterObject().transform;
         visibleRenderer_ = makeVisibleJudgeRenderer();
     }
 

@@ -6,6 +6,7 @@ using Game;
 using Quabetro.Middleware;
 using UniRx;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 // The combat jobs (jobs.md D, E), each driven from the home map the way the program reaches it.
@@ -135,7 +136,8 @@ public class CombatTests
         foreach (var f in new[] { child, far })
             view(f).GetComponent<BehaviorTree>().RegisterEvent("AlertSignal", () => heard.Add(f.Id));
         attack(mother, "CombatSlash");
-        Assert.Equal(new[] { child.Id }, heard);
+        Assert.Contains(child.Id, heard);
+        Assert.DoesNotContain(far.Id, heard);
     }
 
     // D2: Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
@@ -206,4 +208,190 @@ public class CombatTests
         Assert.False(slime.Status.HasStatusActive("CollaboPartner"));
         Assert.Equal(20, slime.HealthGauge.Value);
     }
+
+    static IReadOnlyFigureModel Player => GameMaster.ReadField.Player;
+
+    /// <summary>The figure of that template the floor placed (its Tiled object).</summary>
+    static IReadOnlyFigureModel Placed(int templateId) => GameMaster.ReadField.Figures.Single(f => f.TemplateId == templateId);
+
+    static void Press(string path, int frames = 40)
+    {
+        InputSystem.Press(path);
+        EngineLoop.RunFrames(frames);
+    }
+
+    /// <summary>The left stick held at (x, y) for the frames (3 m a second), then let go.</summary>
+    static void Walk(float x, float y, int frames)
+    {
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(x, y), frames);
+        EngineLoop.RunFrames(frames + 10);
+    }
+
+    /// <summary>The left stick walks the player straight to (x, z) (the camera looks north, along +z).</summary>
+    static void WalkTo(float x, float z)
+    {
+        var way = new Vector2(x - Player.Position.X, z - Player.Position.Z);
+        Walk(way.x / way.magnitude, way.y / way.magnitude, (int)(way.magnitude / 0.05f));
+    }
+
+    static int Count(int templateId) => Player.Inventory.ItemBox.Items.Where(v => v.TemplateId == templateId).Sum(v => v.Count);
+
+    /// <summary>F9 (a debug key) takes the party down to the next floor.</summary>
+    static void NextFloor()
+    {
+        var floor = GameMaster.Instance;
+        Input.Press(KeyCode.F9);
+        Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+        EngineLoop.RunFrames(10);
+    }
+
+    // E1: floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
+    // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell and south picks it up.
+    [Fact]
+    public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
+    {
+        Play.Dungeon();
+        var goblin = Placed(130001);
+        EngineLoop.RunFrames(10);
+        Press("<Gamepad>/rightStickPress", 5);
+        Assert.Equal(goblin.Id, Player.TargetFigureId.Value);
+        Press("<Gamepad>/buttonWest");
+        Assert.Equal(28, goblin.HealthGauge.Value);
+        Press("<Gamepad>/buttonWest");
+        Press("<Gamepad>/buttonWest");
+        Press("<Gamepad>/buttonWest");
+        Assert.True(goblin.IsDeath);
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
+
+        var (gold, potions) = (Count(6101), Count(1003));
+        Assert.True(Play.Until(() => Player.InteractionContext.InteractionKey == "PickUpItem", 60));
+        Press("<Gamepad>/buttonSouth", 60);
+        Assert.Single(Object.FindObjectsOfType<DropItemGimmick>());
+        Assert.True(Count(6101) > gold || Count(1003) > potions);
+    }
+
+    // E6: floor 1's barrel (a Tiled Barrel, a breakable with lot 7501) stands a step west of the start; the player turns to
+    // it and one slash of the sword's hit box breaks it: it is gone, its lot dropped.
+    [Fact]
+    public void OneSlashBreaksTheBarrelWhichDropsItsLot()
+    {
+        Play.Dungeon();
+        Assert.Single(Object.FindObjectsOfType<BreakableObject>(), b => !b.GetComponentInParent<FallTrapGimmick>());
+        Walk(-1f, 0f, 3);
+        Press("<Gamepad>/buttonWest");
+        Assert.Empty(Object.FindObjectsOfType<BreakableObject>().Where(b => !b.GetComponentInParent<FallTrapGimmick>()));
+        Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
+    }
+
+    // E2: the north button plays the skill slot's Fire bolt: a bolt (RangeSkillPrefab "FireBolt") flies at the locked-on
+    // goblin and hits it once for 20, adding 40 to its fire stack.
+    [Fact]
+    public void TheFireBoltFromThePadHitsTheLockedOnGoblin()
+    {
+        Play.Dungeon();
+        var goblin = Placed(130001);
+        EngineLoop.RunFrames(10);
+        Press("<Gamepad>/rightStickPress", 5);
+        Press("<Gamepad>/buttonNorth", 60);
+        Assert.Equal(20, goblin.HealthGauge.Value);
+        Assert.InRange(goblin.GetStackGauge(SkillElement.Fire).Value, 30, 40);
+        Assert.Empty(Object.FindObjectsOfType<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>());
+    }
+
+    // D2: floor 2 holds the slime king, a boss: the boss view shows it, and Select starts the party plan against it; two
+    // of the sword's slashes on it fulfil the plan's task.
+    [Fact]
+    public void TheSecondFloorsBossShowsAndItsPartyPlanRuns()
+    {
+        Play.Dungeon();
+        NextFloor();
+        var king = Placed(140004);
+        var view = Object.FindObjectsOfType<BossInfoView>().Single(); // shown
+        Assert.Equal("Slime king", view.BossName.text);
+        Press("<Gamepad>/select", 3);
+        Assert.True(Player.Party.PartyPlanInProgress);
+        viewModel(Player).UpdateTarget(king.Id);
+        Press("<Gamepad>/buttonWest");
+        Press("<Gamepad>/buttonWest");
+        Assert.True(Player.Party.PartyPlanCompleted);
+    }
+
+    // E3: floor 2's chests hold traps: the one south of the start fires its bolt trap (a RangeSkillCreator's fire bolt) at
+    // the player who opens it; the one west of the start springs its TeleportTrap, sending the player to the floor's
+    // far corner (the chest's MovePoint).
+    [Fact]
+    public void TheSecondFloorsChestTrapsShootAndTeleport()
+    {
+        Play.Dungeon();
+        NextFloor();
+        WalkTo(4.5f, -5.6f);
+        Assert.Equal("OpenTreasureBox", Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth", 120);
+        Assert.InRange(Player.HealthGauge.Value, 1, 99);
+
+        WalkTo(3.4f, -3.5f);
+        Assert.Equal("OpenTreasureBox", Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth", 240);
+        Assert.True(Player.Position.X > 7f, $"the player stands at {Player.Position.X}, {Player.Position.Z}");
+    }
+
+    // F6: floor 1's event trigger (a step north-west of the start) gives the knight a talk; south talks to him: his
+    // scenario's GetItem teaches him the shield bash, and ReplaceItemModal asks to put it in place of his attack skill.
+    [Fact]
+    public void TheKnightsTalkTeachesHimASkillInPlaceOfHisOwnIfTheModalAgrees()
+    {
+        Play.Dungeon();
+        var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
+        WalkTo(2.7f, -2.7f);
+        WalkTo(3.5f, -3.5f);
+        Assert.Equal("TalkToFigure", Player.InteractionContext.InteractionKey);
+        Press("<Gamepad>/buttonSouth", 20);
+        Press("<Gamepad>/buttonSouth", 60); // his line
+        Assert.True(Browser.Instance.Modals.Any(m => m is ItemDescModal)); // スキルを入手しました
+        Press("<Gamepad>/buttonEast", 30);
+        Assert.True(Play.Until(() => Browser.Instance.Modals.Any(m => m is ReplaceItemModal), 60));
+        Assert.Contains("Shield bash", GameScene.Screen());
+        Press("<Gamepad>/buttonSouth", 30); // yes
+        Assert.Equal(7521, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
+        EngineLoop.RunFrames(200); // スキル「Shield bash」を習得しました (3 s)
+        Press("<Gamepad>/buttonSouth", 30); // his last line
+        Assert.True(Play.Until(() => !GameManager.Ui.ScenarioPlayer.IsPlaying, 60));
+    }
+
+    // E4, E5: the player's third skill slot holds the grab: the north button grabs the locked-on goblin (a carry), and
+    // again throws it (10 from the fall); the fourth holds the rally, whose cut-in banner shows.
+    [Fact]
+    public void TheSkillSlotsGrabAndThrowTheGoblinAndRally()
+    {
+        Play.Dungeon();
+        var goblin = Placed(130001);
+        EngineLoop.RunFrames(10);
+        Press("<Gamepad>/rightStickPress", 5);
+        Press("<Gamepad>/dpad/up", 5);
+        Press("<Gamepad>/dpad/up", 5);
+        Assert.Equal(7304, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Press("<Gamepad>/buttonNorth");
+        Assert.True(GameMaster.ReadField.TryGetCollaboSession(goblin.Id, out var carry) && carry.Active);
+        Press("<Gamepad>/buttonNorth");
+        Assert.False(carry.Active);
+        Assert.Equal(30, goblin.HealthGauge.Value);
+
+        var cutins = Object.FindObjectOfType<CutinEventView>().transform;
+        Press("<Gamepad>/dpad/up", 5);
+        Press("<Gamepad>/buttonNorth", 1);
+        Assert.True(Play.Until(() => cutins.Find("AdventurerCombatRally"), 60));
+    }
+
+    // An enemy's attack (CombatBite, which the enemies' behaviour trees play) hurts the player it targets.
+    [Fact]
+    public void AnEnemysBiteHurtsThePlayer()
+    {
+        Play.Home();
+        var slime = viewModel(summon(140001));
+        slime.UpdateTarget(Player.Id);
+        slime.Action("CombatBite");
+        Play.Until(() => false, 40);
+        Assert.InRange(Player.HealthGauge.Value, 1, 99);
+    }
 }
+

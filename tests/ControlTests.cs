@@ -94,7 +94,7 @@ public class ControlTests
         Assert.Equal("Battle", UnityEngine.Object.FindObjectOfType<PlayerInput>().currentActionMap.name);
         Press("<Gamepad>/buttonWest", 1, 10);
         Assert.True(GameMaster.Frame > frame);
-        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Assert.Equal(new[] { "CombatSlash" }, actions);
     }
 
     // C3
@@ -104,12 +104,12 @@ public class ControlTests
         Play.Home();
         var actions = ActionsOfPlayer();
         Press("<Gamepad>/buttonWest", 1, 40);
-        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Assert.Equal(new[] { "CombatSlash" }, actions);
 
         // The skill button plays the current skill slot's skill (7301) and starts its node's cooldown (120 frames).
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
         Press("<Gamepad>/buttonNorth", 1, 60);
-        Assert.Equal(new[] { "Control_Slash", "Control_FireBolt" }, actions);
+        Assert.Equal(new[] { "CombatSlash", "Control_FireBolt" }, actions);
         Assert.False(Player.CooldownSlot.IsEmptyCommonSkill);
         // While it cools down the button is refused; afterwards it works again.
         Press("<Gamepad>/buttonNorth", 1, 40);
@@ -180,7 +180,7 @@ public class ControlTests
 
         // The battle map follows at once: start attacks, west opens the main menu.
         Press("<Gamepad>/start", 1, 40);
-        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Assert.Equal(new[] { "CombatSlash" }, actions);
         Assert.Equal("EmptyPage", page());
         Press("<Gamepad>/buttonWest", 1, 30);
         Assert.Equal("MainMenuPage", page());

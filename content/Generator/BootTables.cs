@@ -29,7 +29,8 @@ public static partial class Program
             // Meal ranks by unbalance (max - min nutrition): 100 and over rank 0, 50 and over rank 1, else 2 (the first threshold reached).
             StatusRiseRateThreshold = { 100f, 50f, 0f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
         } });
-        Write("BasicRule", "EffectConfig", new[] { new EffectConfig() });
+        // A hit effect's scale by the blow's damage rate: under 0.5 small, under 1.5 as is, else large.
+        Write("BasicRule", "EffectConfig", new[] { new EffectConfig { DamageEffectScaleDamageRateThreshold = { 0.5f, 1.5f }, DamageEffectScaleDamageRateMultiplier = { 0.8f, 1f, 1.5f } } });
         Write("BasicRule", "FigureConfig", new[] { new FigureConfig
         {
             StatsLimit = 99, // stats are clamped to 0..StatsLimit (0 kept every stat at 0, so meals could not raise them)
@@ -94,7 +95,7 @@ public static partial class Program
         }.Concat(bare.Select(b => new ItemTemplate { Id = b.Id, Name = b.Name, ItemType = b.Item, DefaultMaxCount = 1 })));
         Write("Boot", "EquipmentParam", new[]
         {
-            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10, CombatActionIds = { "Control_Sword" } },
+            new EquipmentParam { Id = 8003, EquipmentType = EquipmentType.RightHand, StandardAttack = 10, CombatActionIds = { "Control_Sword" }, Model = "Sword" },
             new EquipmentParam { Id = 8006, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 5 },
         }.Concat(bare.Select(b => new EquipmentParam { Id = b.Id, EquipmentType = b.Slot })));
 

@@ -1,5 +1,6 @@
 // The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
 // summon, cut-in, collabo and short-event jobs read.
+using System.Linq;
 using Game;
 using Master;
 
@@ -18,13 +19,17 @@ public static partial class Program
             combatBoss(140004, "Slime king", "SlimeKing"),
         });
         Write("Combat", "FigurePlanInfo", new[] { new FigurePlanInfo { Id = "SlimeKing", PlanKey = "", ActiveFrame = 600 } });
+        // A blow on a slime shows the hit effect "EffectPrefab/CombatHitSpark" (FigureSkillHitEffect), sized by the blow.
         Write("Combat", "FigureAvatar", new[]
         {
-            new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f },
-            new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f },
-            new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f },
-            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", Model = "Slime", ModelScale = 2f },
+            new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1f },
+            new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1f },
+            new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1.5f },
+            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", Model = "Slime", ModelScale = 2f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 2f },
         });
+        // Slimes are hostile to figures without a param id (the boot's player and party), as goblins are.
+        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing" }
+            .Select(id => new FigureEnemyRelation { Id = id, EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } }));
         Write("Combat", "FigureReaction", new[]
         {
             new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" },
@@ -38,13 +43,15 @@ public static partial class Program
             new FigureSearchInfo { Id = "Slime", NormalSearchRange = 6f, NormalSearchAngle = 120f, InfightSearchRange = 10f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
         });
 
-        // The player's slash hits the target directly for 12 damage; the fire slash adds 40 to its fire stack (100 burns).
+        // The player's slash (the sword's weapon action) hits the target directly for 12 damage and, with the sword's hit box
+        // (on from frame 4 to 14), whatever else it touches, the target once (HitInvincibleFrame); the fire slash adds 40 to
+        // its fire stack (100 burns).
         // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in;
         // the grab starts a carry (CollaboInfo below) that the throw ends.
         Write("Combat", "ActionSkillTemplate", new[]
         {
-            combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
-                new SkillEventCode { Type = SkillEventType.AddPlanTask, Id = 7401 }),
+            combatSwordSlash(combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
+                new SkillEventCode { Type = SkillEventType.AddPlanTask, Id = 7401 })),
             combatSlash("CombatFireSlash", new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 }),
             new ActionSkillTemplate
             {
@@ -59,9 +66,17 @@ public static partial class Program
             new ActionSkillTemplate { Id = "CombatRally", Name = "Rally", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Cutin, Key = "CombatRally" } } },
             combatSlash("CombatGrab", new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }, new SkillEventCode { Type = SkillEventType.Collabo, Key = "CombatCarry" }),
             new ActionSkillTemplate { Id = "CombatCarryHold", Name = "Carry", ActionFrame = 10 },
-            new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } } },
+            new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } },
+                ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfStatus, Key = "CollaboOwner" } } } } },
             new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
+            // The enemies' attack (their behaviour trees play it): a bite on their target for 15.
+            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 15, Pow = 1f }),
+            // The bolt of a chest's trap (its RangeSkillCreator fires "RangeSkillPrefab/FireBolt"): 20 to whoever it hits, once.
+            new ActionSkillTemplate { Id = "CombatBoltTrap", Name = "Bolt trap", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
         });
+        // The grab skill's action (its skill tree node's): the skill button grabs, and while carrying (CollaboOwner) throws.
+        Write("Combat", "CombatAction", new[] { new CombatAction { Id = "Combat_GrabThrow", ActionKey = ":Auto", Input = ActionInputType.Push, CommonAction = { "CombatThrow", "CombatGrab" } } });
         // The carry: the grabbed figure is the partner of the grabbing one until the throw ends it, and takes 10 from the fall.
         Write("Combat", "CollaboInfo", new[] { new CollaboInfo { CollaboKey = "CombatCarry", PartName = "CarryFormation", OwnerStartActionSkillId = "CombatCarryHold", PartnerEndActionSkillId = "CombatThrown" } });
         // The player's rally shows a cut-in banner: "<avatar key><key>", here the player's "AdventurerCombatRally".
@@ -93,8 +108,32 @@ public static partial class Program
         });
         // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
         Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
-        // Skills hit living figures only.
-        Write("Combat", "ScopePattern", new[] { new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } } });
+        // A drop (DropItemGimmick, e.g. a kill's) is picked up by the player's interaction, as a gimmick is acted on, within 2 m.
+        Write("Combat", "InteractionInfo", new[] { new InteractionInfo { Key = "PickUpItem", DisplayName = "拾う", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+        // The rally and the grab, skills in the player's slots (FigureSkillInfo); the rally cools down for 5 s.
+        Write("Combat", "ItemTemplate", new[]
+        {
+            new ItemTemplate { Id = 7303, Name = "Rally", ItemType = ItemType.SupportTech, DefaultMaxCount = 1, Desc = "Rallies the party.", Rarity = 1 },
+            new ItemTemplate { Id = 7304, Name = "Grab", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Grabs a foe, then throws it.", Rarity = 1 },
+        });
+        Write("Combat", "SkillTreeNode", new[]
+        {
+            new SkillTreeNode { Id = 7303, Name = "Rally", ActionSkillId = "CombatRally", CooldownFrame = 300 },
+            new SkillTreeNode { Id = 7304, Name = "Grab", ActionSkillId = "CombatGrab", CombatActionId = "Combat_GrabThrow" },
+        });
+        // The knight's talk (Combat.tsv's c01_tricks, story c01; floor 1's event trigger gives it to him) teaches him the
+        // shield bash (its GetItem), in place of the attack skill he holds if he agrees.
+        Write("Combat", "StoryInfo", new[] { new StoryInfo { Id = "c01", Title = "Tricks of the trade", Type = StoryInfo.Types.Type.Common } });
+        Write("Combat", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "c01_001", Title = "Taught" } });
+        // The knight talks where he stands: no zoom camera.
+        Write("Combat", "ScenarioInfo", new[] { new ScenarioInfo { Id = "c01_tricks", ZoomCameraOverwrite = "None" } });
+        // Skills hit living enemies of their owner only (a hit box also touches its owner and the owner's party).
+        // A floor trap (RangeSkillCreator's default scope) goes off for a living figure.
+        Write("Combat", "ScopePattern", new[]
+        {
+            new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive }, new ScopeCode { Type = ScopeCodeType.IsEnemy } } },
+            new ScopePattern { Id = "ActivateFloorTrap", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } },
+        });
     }
 
     static FigureTemplate combatEnemy(int id, string name, string param) => new FigureTemplate
@@ -123,6 +162,15 @@ public static partial class Program
             OnHitSkillEvents = { onHit },
         };
         if (onHitOwner != null) skill.OnHitPlaySkillEvents.Add(onHitOwner);
+        return skill;
+    }
+
+    /// <summary>The sword's slash: its hit box "Weapon" (Equipment/Sword) is on from frame 4 to 14; a figure it hits once.</summary>
+    static ActionSkillTemplate combatSwordSlash(ActionSkillTemplate skill)
+    {
+        skill.HitInvincibleFrame = 30;
+        skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 4 });
+        skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 14, Active = BoolParam.False });
         return skill;
     }
 

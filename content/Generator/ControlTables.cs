@@ -54,7 +54,7 @@ public static partial class Program
         Write("Control", "CombatAction", new[]
         {
             new CombatAction { Id = "None", ActionKey = "None" },
-            new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "Control_Slash" } },
+            new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "CombatSlash" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "UseItemSlot", Input = ActionInputType.Push, Action1 = { "Control_UseItemSlot" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "AvoidanceAction", Input = ActionInputType.Push, Action1 = { "Control_Roll" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "Interaction", Input = ActionInputType.Push, Action1 = { "Control_Interact" } },
@@ -74,7 +74,9 @@ public static partial class Program
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Interaction } } },
             new ActionSkillTemplate { Id = "Control_ActGimmick", Name = "Act on gimmick", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
-            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
+            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
         Write("Control", "InteractionInfo", new[] { new InteractionInfo { Key = "Checking", DisplayName = "調べる", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
@@ -110,6 +112,7 @@ public static partial class Program
         });
         // The player enters a map holding the short sword (and the leather armor) that Home.Initialize gives.
         Write("Control", "FigureInventory", new[] { new FigureInventory { Id = 100001, EquipmentItemIds = { 8003, 9002, 9003, 9004, 8006, 9006 } } });
-        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { 7301, 7302 } }));
+        // The player's third and fourth slots hold the grab and the rally (CombatTables).
+        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = id == 100001 ? new() { 7301, 7302, 7304, 7303 } : new() { 7301, 7302 } }));
     }
 }

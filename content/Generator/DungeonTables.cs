@@ -37,7 +37,7 @@ public static partial class Program
     static MapStage dungeonFloor(int id, int areaId, int next, int[] commonStory = null, string normalAreas = "")
     {
         var stage = new MapStage { Id = id, NextStageId = next, Palette = "Basic", DefaultGlobalVolume = "3DCastleDungeon", MonsterLevel = 1, Bgm = "001_Dungeon",
-            TresureMaxCount = { 1 } }; // a floor's treasure chests: one at most (a floor with chests and no count fails)
+            TresureMaxCount = { 2 } }; // a floor's treasure chests: two at most (a floor with chests and no count fails)
         stage.CommonStory.AddRange(commonStory ?? new int[0]);
         stage.AreaIds.Add(areaId.ToString());
         stage.NormalAreas = normalAreas; // the debug menu's area test lists these area sets (DumpTables)

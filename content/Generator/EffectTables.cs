@@ -1,4 +1,5 @@
-// The effects job's master rows: a slash that shows its trail effect and paints the player while it plays.
+// The effects job's master rows: a slash that shows its trail effect and paints the player while it plays, and a blow's
+// ground decal.
 using Game;
 using Master;
 
@@ -22,6 +23,8 @@ public static partial class Program
                 },
             },
         });
+        // A blow's hit effect (a figure's FigureAvatar.DamagedEffect "CombatHitSpark") leaves a decal on the floor below it.
+        Write("Effect", "EffectAdditionalGround", new[] { new EffectAdditionalGround { SourceNames = "CombatHitSpark", HitNames = "(floor)", EffectNames = "CombatSlashDecal" } });
         Write("Effect", "EffectPreset", new[]
         {
             new EffectPreset { Id = "EffectSlashTrail", EffectAssetsName = "SlashTrail", Scale = 1f, ActiveEntryKey = "EffectSlashTrail", UsableFigureType = FigureType.ALL },

@@ -37,6 +37,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
 
         private void Awake()
         {
+            autoDestroyer_ = new RangeSkillDestroyer(gameObject);
             initBySkillColliders();
 
             initEngine();

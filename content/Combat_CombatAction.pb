@@ -1,0 +1,3 @@
+4
+Combat_GrabThrow:Auto:CombatThrow:
+CombatGrab

@@ -1,0 +1,1 @@
+%á9Rally jRallies the party.ê.à9Grab jGrabs a foe, then throws it.ê

@@ -1,0 +1,3 @@
+
+
+c01_tricksNone

@@ -1,0 +1,2 @@
+‡9Rally(¬2CombatRally'ˆ9Grab2
+CombatGrab:Combat_GrabThrow

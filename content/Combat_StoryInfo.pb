@@ -1,0 +1,2 @@
+
+c01Tricks of the trade

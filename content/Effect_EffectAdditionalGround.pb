@@ -1,0 +1,2 @@
++
+CombatHitSpark(floor)"CombatSlashDecal
