@@ -390,6 +390,7 @@ public static class GameScene
         {
             var bolt = new GameObject("FireBolt") { tag = LayerTagPack.HIT_BOX_TAG };
             bolt.SetActive(false);
+            bolt.transform.position = Vector3.up; // a figure's bolt flies 1 m above its feet (FigureHitBox adds the prefab's offset)
             var sphere = bolt.AddComponent<SphereCollider>();
             (sphere.isTrigger, sphere.radius) = (true, 0.3f);
             var release = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process.ReleaseGameObjectInfo { Target = new System.Collections.Generic.List<GameObject> { bolt } };

@@ -1,6 +1,7 @@
 using System.Linq;
 using Quabetro.Middleware;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 // The effects job (jobs.md M1), driven from the home map the way the program reaches it.
@@ -27,5 +28,25 @@ public class EffectTests
         Assert.Equal(figure.position, effect.transform.position);
         Assert.True(Play.Until(() => !effect, 30));
         Assert.True(Play.Until(() => !glows(), 5));
+    }
+
+    // M1: the north button's fire bolt hits a slime 3 m ahead: the slime's hit effect (FigureAvatar.DamagedEffect
+    // "CombatHitSpark", scaled by EffectConfig) shows where it was hurt, and its ground effect (EffectAdditionalGround) lays a
+    // decal ("CombatSlashDecal") on the floor below, which fades out (EasyDecalShaderController) and is gone after a second.
+    [Fact]
+    public void ABlowShowsTheTargetsHitEffectAndADecalOnTheFloor()
+    {
+        Play.Home();
+        var player = GameMaster.ReadField.Player;
+        var slime = new Command.CreateFigureCommand { FigureTemplateId = 140001, RegionType = Game.FigureRegionType.MonsterRegion };
+        slime.Position.Set(new Game.QuabetroVector3(player.Position.X, player.Position.Y, player.Position.Z + 3f));
+        GameMaster.GameBoard.CreateFigure(slime);
+        EngineLoop.RunFrames(10);
+        GameObject named(string name) => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name.StartsWith(name));
+        InputSystem.Press("<Gamepad>/buttonNorth");
+        Assert.True(Play.Until(() => named("CombatHitSpark") && named("CombatSlashDecal"), 60));
+        var decal = named("CombatSlashDecal");
+        Assert.Equal(0f, decal.transform.position.y);
+        Assert.True(Play.Until(() => !decal, 90));
     }
 }

@@ -1,5 +1,6 @@
 // The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
-// summon, cut-in, collabo and short-event jobs read.
+// summon, cut-in, collabo and short-event jobs read; the enemies' bite, the chest trap's bolt, the grab and rally
+// skills, a drop's pick-up and the knight's talk (the floors' objects are in content/tmx/dungeon_b1.xml and b2.xml).
 using System.Linq;
 using Game;
 using Master;

@@ -74,6 +74,7 @@ public static partial class Program
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Interaction } } },
             new ActionSkillTemplate { Id = "Control_ActGimmick", Name = "Act on gimmick", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ActGimmick } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
+            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any): 20 to whom it hits and 40 to the fire stack.
             new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
