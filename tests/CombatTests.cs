@@ -298,8 +298,8 @@ public class CombatTests
         Assert.Empty(Object.FindObjectsOfType<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>());
     }
 
-    // D2: floor 2 holds the slime king, a boss: the boss view shows it, and Select starts the party plan against it; two
-    // of the sword's slashes on it fulfil the plan's task.
+    // D2: floor 2 holds the slime king, a boss: the boss view shows it, and Select starts the party plan against it; the
+    // player walks towards it, locks on, and two of the sword's slashes on it fulfil the plan's task.
     [Fact]
     public void TheSecondFloorsBossShowsAndItsPartyPlanRuns()
     {
@@ -310,7 +310,10 @@ public class CombatTests
         Assert.Equal("Slime king", view.BossName.text);
         Press("<Gamepad>/select", 3);
         Assert.True(Player.Party.PartyPlanInProgress);
-        viewModel(Player).UpdateTarget(king.Id);
+        WalkTo(3.5f, -2.5f);
+        WalkTo(6f, -2.5f); // along the open north row, towards the king
+        Press("<Gamepad>/rightStickPress", 5);
+        Assert.Equal(king.Id, Player.TargetFigureId.Value);
         Press("<Gamepad>/buttonWest");
         Press("<Gamepad>/buttonWest");
         Assert.True(Player.Party.PartyPlanCompleted);
