@@ -143,7 +143,7 @@ public class ControlTests
         Assert.Equal(1, potions());
         Assert.Equal(new[] { 30 }, heals);
 
-        // The d-pad cycles the skill slots: 7301, 7302, then the empty ones, back to 7301.
+        // The d-pad cycles the skill slots: 7301, 7302, then the grab and the rally, back to 7301.
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
         Press("<Gamepad>/dpad/up");
         Assert.Equal(7302, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
