@@ -1,2 +1,2 @@
-Ã>
-ºControl_SwordÆ>@©FºControl_HandªF«F¬F­F®F
+Ã>
+ºControl_SwordÊSwordÆ>@©FºControl_HandªF«F¬F­F®F

@@ -67,7 +67,7 @@ public static partial class Program
         Write("Control", "CombatAction", new[]
         {
             new CombatAction { Id = "None", ActionKey = "None" },
-            new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "Control_Slash" } },
+            new CombatAction { Id = "Control_Sword", ActionKey = "WeaponAction", Input = ActionInputType.Push, Action1 = { "CombatSlash" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "UseItemSlot", Input = ActionInputType.Push, Action1 = { "Control_UseItemSlot" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "AvoidanceAction", Input = ActionInputType.Push, Action1 = { "Control_Roll" } },
             new CombatAction { Id = "Control_Sword", ActionKey = "Interaction", Input = ActionInputType.Push, Action1 = { "Control_Interact" } },
@@ -93,7 +93,10 @@ public static partial class Program
             // The way to another map (InteractionInfo "MoveMap"): Id 0 goes to the map of the interaction found (its EntityInfo.MapId).
             new ActionSkillTemplate { Id = "Control_MoveMap", Name = "Move map", ActionFrame = 1, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.MoveMap } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
-            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10 },
+            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any): 20 to whom it hits and 40 to the fire stack.
+            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
         });
         // The interactions the map objects carry (InteractionEntity.Type): each acts on its gimmick, but MoveMap, which leaves the map.
@@ -134,6 +137,7 @@ public static partial class Program
         });
         // The player enters a map holding the short sword (and the leather armor) that Home.Initialize gives.
         Write("Control", "FigureInventory", new[] { new FigureInventory { Id = 100001, EquipmentItemIds = { 8003, 9002, 9003, 9004, 8006, 9006 } } });
-        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { 7301, 7302 } }));
+        // The player's third and fourth slots hold the grab and the rally (CombatTables).
+        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = id == 100001 ? new() { 7301, 7302, 7304, 7303 } : new() { 7301, 7302 } }));
     }
 }
