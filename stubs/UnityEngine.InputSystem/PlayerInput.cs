@@ -1,5 +1,6 @@
 // Stand-in for the Input System's PlayerInput and InputSystemUIInputModule (UnityEngine.InputSystem, UnityEngine.InputSystem.UI).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem.Controls;
@@ -49,20 +50,27 @@ namespace UnityEngine.InputSystem
 namespace UnityEngine.InputSystem.UI
 {
     /// <summary>
-    /// While enabled on the EventSystem's GameObject: when the d-pad or an arrow key is pressed this frame, the selection
-    /// moves to the selected Selectable's neighbour that way (Selectable.FindSelectableOn*); when Enter, keypad Enter or
-    /// the gamepad's south button is pressed this frame, the selected object gets OnSubmit (a Button runs onClick).
+    /// While enabled on the EventSystem's GameObject, each frame: when the d-pad or an arrow key is pressed this frame, the
+    /// selected object gets OnMove that way (a Selectable selects its neighbour, FindSelectableOn*); else when Enter,
+    /// keypad Enter or the gamepad's south button is pressed this frame, it gets OnSubmit (a Button runs onClick). A press
+    /// acts once: an object selected in this frame (by what that press opened) takes no move or submit from it.
+    /// A left click of the pointer (the host's mouse: legacy Input's position and Mouse0) raycasts: on the press the
+    /// selection is cleared unless the hit's selectable holds it, and the hit's pointer-down handler (up its hierarchy;
+    /// a Selectable selects itself) gets OnPointerDown; on the release that object gets OnPointerUp, and the click
+    /// handler pressed gets OnPointerClick if the release is over it too (a Button runs onClick).
     /// </summary>
     public class InputSystemUIInputModule : BaseInputModule
     {
         static readonly string[] s_Submit = { "<Keyboard>/enter", "<Keyboard>/numpadEnter", "<Gamepad>/buttonSouth" };
-        static readonly (string[] Paths, Func<UnityEngine.UI.Selectable, UnityEngine.UI.Selectable> Find)[] s_Move =
+        static readonly (string[] Paths, MoveDirection Dir)[] s_Move =
         {
-            (new[] { "<Gamepad>/dpad/up", "<Keyboard>/upArrow" }, s => s.FindSelectableOnUp()),
-            (new[] { "<Gamepad>/dpad/down", "<Keyboard>/downArrow" }, s => s.FindSelectableOnDown()),
-            (new[] { "<Gamepad>/dpad/left", "<Keyboard>/leftArrow" }, s => s.FindSelectableOnLeft()),
-            (new[] { "<Gamepad>/dpad/right", "<Keyboard>/rightArrow" }, s => s.FindSelectableOnRight()),
+            (new[] { "<Gamepad>/dpad/up", "<Keyboard>/upArrow" }, MoveDirection.Up),
+            (new[] { "<Gamepad>/dpad/down", "<Keyboard>/downArrow" }, MoveDirection.Down),
+            (new[] { "<Gamepad>/dpad/left", "<Keyboard>/leftArrow" }, MoveDirection.Left),
+            (new[] { "<Gamepad>/dpad/right", "<Keyboard>/rightArrow" }, MoveDirection.Right),
         };
+        [NonSerialized] bool m_Down;
+        [NonSerialized] GameObject m_Pressed, m_Click;
 
         static bool pressed(string[] paths) =>
             paths.SelectMany(InputSystem.Resolve).OfType<ButtonControl>().Any(c => c.device.enabled && c.wasPressedThisFrame);
@@ -71,17 +79,34 @@ namespace UnityEngine.InputSystem.UI
         {
             InputSystem.Init();
             var es = eventSystem;
-            var selected = es == null ? null : es.currentSelectedGameObject;
-            if (selected == null) return;
-            foreach (var (paths, find) in s_Move)
+            if (es == null) return;
+            var selected = es.currentSelectedGameObject;
+            if (selected != null && es.m_SelectedFrame != Time.frameCount)
             {
-                if (!pressed(paths) || !selected.TryGetComponent(out UnityEngine.UI.Selectable from)) continue;
-                var to = find(from);
-                if (to != null && to.IsActive()) to.Select();
+                var move = s_Move.FirstOrDefault(m => pressed(m.Paths));
+                if (move.Paths != null) EventSystem.Send<IMoveHandler>(selected, h => h.OnMove(new AxisEventData(es) { moveDir = move.Dir }));
+                else if (pressed(s_Submit)) EventSystem.Send<ISubmitHandler>(selected, h => h.OnSubmit(new BaseEventData(es)));
+            }
+            if (Input.GetMouseButtonDown(0) || m_Down && Input.GetMouseButtonUp(0)) ProcessClick(es);
+        }
+
+        void ProcessClick(EventSystem es)
+        {
+            var data = new PointerEventData(es) { position = Input.mousePosition };
+            var hits = new List<RaycastResult>();
+            es.RaycastAll(data, hits);
+            var over = hits.FirstOrDefault().gameObject;
+            if (m_Down = Input.GetMouseButtonDown(0))
+            {
+                if (EventSystem.GetEventHandler<ISelectHandler>(over) != es.currentSelectedGameObject) es.SetSelectedGameObject(null);
+                m_Click = EventSystem.GetEventHandler<IPointerClickHandler>(over);
+                m_Pressed = EventSystem.GetEventHandler<IPointerDownHandler>(over) ?? m_Click;
+                EventSystem.Send<IPointerDownHandler>(m_Pressed, h => h.OnPointerDown(data));
                 return;
             }
-            if (pressed(s_Submit))
-                EventSystem.Send<ISubmitHandler>(selected, h => h.OnSubmit(new BaseEventData(es)));
+            EventSystem.Send<IPointerUpHandler>(m_Pressed, h => h.OnPointerUp(data));
+            if (m_Click != null && EventSystem.GetEventHandler<IPointerClickHandler>(over) == m_Click) EventSystem.Send<IPointerClickHandler>(m_Click, h => h.OnPointerClick(data));
+            m_Pressed = m_Click = null;
         }
     }
 }

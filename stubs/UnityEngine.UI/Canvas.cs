@@ -78,14 +78,14 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Hits the raycast-target graphics of its screen-space overlay canvas under the pointer position.</summary>
+    /// <summary>Hits the raycast-target graphics of its screen-space canvas (overlay or camera: both laid out in screen pixels) under the pointer position.</summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var canvas = GetComponent<Canvas>();
-            if (canvas == null || canvas.renderMode != RenderMode.ScreenSpaceOverlay) return;
+            if (canvas == null || canvas.renderMode == RenderMode.WorldSpace) return;
             var c = new Vector3[4];
             int depth = 0;
             var p = eventData.position;

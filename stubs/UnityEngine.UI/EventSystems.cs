@@ -23,17 +23,29 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
+
+    public enum MoveDirection { Left = 0, Up = 1, Right = 2, Down = 3, None = 4 }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
     }
 
+    public class AxisEventData : BaseEventData
+    {
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public MoveDirection moveDir { get; set; }
+    }
+
     public class PointerEventData : BaseEventData
     {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
+        public InputButton button { get; set; }
     }
 
     public struct RaycastResult
@@ -49,6 +61,7 @@ namespace UnityEngine.EventSystems
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
         [NonSerialized] GameObject m_Selected;
         [NonSerialized] bool m_Selecting;
+        [NonSerialized] internal int m_SelectedFrame = -1;
 
         /// <summary>The first enabled EventSystem.</summary>
         public static EventSystem current => s_Systems.Count > 0 ? s_Systems[0] : null;
@@ -73,6 +86,7 @@ namespace UnityEngine.EventSystems
                 var data = new BaseEventData(this);
                 Send<IDeselectHandler>(m_Selected, h => h.OnDeselect(data));
                 m_Selected = selected;
+                m_SelectedFrame = Time.frameCount;
                 Send<ISelectHandler>(m_Selected, h => h.OnSelect(data));
             }
             finally { m_Selecting = false; }
@@ -86,6 +100,14 @@ namespace UnityEngine.EventSystems
             {
                 try { call(h); } catch (Exception e) { Debug.LogException(e); }
             }
+        }
+
+        /// <summary>The object at or above <paramref name="target"/> that has an enabled <typeparamref name="T"/> handler, or null.</summary>
+        internal static GameObject GetEventHandler<T>(GameObject target) where T : IEventSystemHandler
+        {
+            for (var t = target == null ? null : target.transform; t != null; t = t.parent)
+                if (t.GetComponents<Component>().Any(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled))) return t.gameObject;
+            return null;
         }
 
         /// <summary>Raycasts with every enabled raycaster (GraphicRaycaster) and sorts the hits front to back.</summary>

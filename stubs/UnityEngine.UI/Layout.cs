@@ -1,4 +1,4 @@
-// Stand-in for uGUI's layout (UnityEngine.UI: LayoutGroup, VerticalLayoutGroup, GridLayoutGroup, LayoutRebuilder).
+// Stand-in for uGUI's layout (UnityEngine.UI: LayoutGroup, VerticalLayoutGroup, HorizontalLayoutGroup, GridLayoutGroup, LayoutRebuilder).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +49,22 @@ namespace UnityEngine.UI
                 var size = c.rect.size;
                 Place(c, m_Padding.left, y, size);
                 y += size.y + m_Spacing;
+            }
+        }
+    }
+
+    public class HorizontalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] float m_Spacing;
+        public float spacing { get => m_Spacing; set => m_Spacing = value; }
+        internal override void SetLayout()
+        {
+            float x = m_Padding.left;
+            foreach (var c in Children())
+            {
+                var size = c.rect.size;
+                Place(c, x, m_Padding.top, size);
+                x += size.x + m_Spacing;
             }
         }
     }
