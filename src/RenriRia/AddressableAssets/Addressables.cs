@@ -257,8 +257,10 @@ namespace RenriRia.AddressableAssets
                         var blank = value(f.FieldType, f.Name, parent, depth);
                         if (blank != null) f.SetValue(target, blank);
                     }
-                    // A [Serializable] struct is part of its owner: its own fields are filled in place.
-                    else if (f.FieldType.IsValueType && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType.IsDefined(typeof(SerializableAttribute), false))
+                    // A [Serializable] struct of the game's is part of its owner: its own fields are filled in place (an engine struct's
+                    // references, e.g. a Selectable's explicit navigation, stay empty as in a new component).
+                    else if (f.FieldType.IsValueType && !f.FieldType.IsPrimitive && !f.FieldType.IsEnum && f.FieldType.IsDefined(typeof(SerializableAttribute), false)
+                             && f.FieldType.Assembly == typeof(Addressables).Assembly)
                     {
                         fillFields(v, f.FieldType, parent, depth);
                         f.SetValue(target, v);
@@ -269,6 +271,23 @@ namespace RenriRia.AddressableAssets
                         fillFields(v, f.FieldType, parent, depth + 1);
                 }
         }
+
+        /// <summary>
+        /// The parent's "Column" child, whose vertical layout group stacks what it holds: over all of the parent, in a modal
+        /// over its right half (a dialog stands out from the page below it).
+        /// </summary>
+        public static Transform Column(Transform parent)
+        {
+            var column = parent.Find("Column");
+            if (column) return column;
+            var rect = (RectTransform)new GameObject("Column", typeof(RectTransform), typeof(UnityEngine.UI.VerticalLayoutGroup)).transform;
+            rect.SetParent(parent, false);
+            var left = parent.GetComponentInParent<Modal>(true) ? 0.5f : 0f;
+            (rect.anchorMin, rect.anchorMax, rect.sizeDelta) = (new Vector2(left, 0f), Vector2.one, Vector2.zero);
+            return rect;
+        }
+
+        static bool holdsColumn(Transform t) => t.name != "Column" && t.GetComponentsInChildren<Transform>(true).Any(c => c.name == "Column");
 
         static bool refersToObjects(Type t) =>
             typeof(Object).IsAssignableFrom(t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : t);
@@ -296,7 +315,14 @@ namespace RenriRia.AddressableAssets
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
                 // A uGUI Image is drawn over by a child image (its fill or mask, e.g. FigureFaceIcon.lifeImage_'s mask).
                 if (t == typeof(UnityEngine.UI.Image)) new GameObject(name + "Mask", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(child.transform, false);
+                // A button (a selectable) or a pool's template stands in its owner's column, as a prefab's layout group holds
+                // them: the buttons and the copies there stack top to bottom, each in its own place on screen.
+                if (parent is RectTransform && (component is UnityEngine.UI.Selectable || child.GetComponent<PoolBehaviour>()))
+                    child.transform.SetParent(Column(parent), false);
                 fill(component, depth + 1);
+                // A panel holding such a column stands right of the ones before it.
+                if (child.transform.parent == parent && child.transform is RectTransform panel && holdsColumn(panel))
+                    panel.anchoredPosition += new Vector2(panel.rect.width * parent.Cast<Transform>().TakeWhile(t => t != panel).Count(holdsColumn), 0f);
                 return component;
             }
             if (t.IsArray && t.GetArrayRank() == 1)
