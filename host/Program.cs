@@ -102,9 +102,9 @@ public static class GameScene
             Set(drop.GetComponent<DropItemGimmick>(), "useSelectMenu_", true);
             return drop;
         });
-        // An amulet modal's choices are ingredient buttons.
+        // An amulet modal's choices are ingredient buttons, in its column.
         RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m => Set(m, "ingredientObjPool_",
-            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), m.transform).AddComponent<PoolBehaviour>()));
+            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), RenriRia.AddressableAssets.Addressables.Column(m.transform)).AddComponent<PoolBehaviour>()));
         // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
         RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
         {
@@ -201,8 +201,10 @@ public static class GameScene
                 var view = RenriRia.AddressableAssets.Addressables.Blank(key);
                 Component part(string name) => (Component)typeof(RenriRia.Debug.ObjectDebug).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<RenriRia.Debug.ObjectDebug>());
                 foreach (var name in new[] { "menuPool_", "objectName_", "pageCountText_" }) part(name).transform.SetParent(part("contents_").transform, false);
+                part("menuPool_").gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>(); // the menus stand side by side
                 var menu = view.GetComponentInChildren<RenriRia.Debug.ObjectDebugMenu>(true);
                 menu.gameObject.SetActive(false);
+                menu.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>(); // its rows stack top to bottom
                 var node = Child(menu.gameObject, "Node", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button), typeof(RenriRia.Debug.ObjectDebugNode));
                 Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "name_", node.GetComponent<TMPro.TextMeshProUGUI>());
                 Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "button_", node.GetComponent<UnityEngine.UI.Button>());
@@ -266,6 +268,8 @@ public static class GameScene
         mapView.tag = "MainCamera";
         Set(mapCamera.GetComponent<Quabetro.Dungeon.Map.MapUiCamera>(), "selfMapCamera_", mapView);
         var residentUi = Make("ResidentUiSystem", typeof(RectTransform), typeof(Canvas), typeof(CanvasGroup), typeof(ResidentUiSystem));
+        // Its canvas answers the pointer (the input module's clicks, the figure debug menu's RaycastAll), as a scene's canvas does with its raycaster.
+        residentUi.AddComponent<UnityEngine.UI.GraphicRaycaster>();
         var canvasLog = Make("CanvasLog", typeof(RectTransform), typeof(CanvasLog));
         var input = Make("TdInputSystem", typeof(GameManager).Assembly.GetType("TdInputSystem"));
         var scenario = Make("ScenarioPlayer", typeof(Quabetro.Scenario.ScenarioPlayer));
@@ -409,7 +413,7 @@ public static class GameScene
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
-    /// <summary>The current page and the open modals with the texts they show, then the texts the resident UI shows and where the player stands.</summary>
+    /// <summary>The current page and the open modals with the texts they show (those of active objects' enabled text components), then the texts the resident UI shows and where the player stands.</summary>
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -425,11 +429,19 @@ public static class GameScene
         return s.ToString();
     }
 
+    /// <summary>
+    /// The texts under root, one a line; those of the UI's selected object (the pad's cursor) are marked "&gt;", and those of
+    /// a button on a canvas that takes clicks (one with a raycaster) end with "@x,y", the screen pixels of its centre.
+    /// </summary>
     static string Texts(string title, GameObject root)
     {
-        var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text)
-            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text))
-            .Where(t => !string.IsNullOrWhiteSpace(t)).Select(t => "  " + t.Replace("\n", "\n  "));
+        static string at(Transform t) => t.GetComponentInParent<UnityEngine.UI.Selectable>() is { } b && b.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>()
+            && b.transform is RectTransform r && r.TransformPoint(r.rect.center) is var c ? $" @{c.x:0},{c.y:0}" : "";
+        var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
+        var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform))
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform)))
+            .Where(t => !string.IsNullOrWhiteSpace(t.text))
+            .Select(t => (selected && t.transform.IsChildOf(selected.transform) ? "> " : "  ") + t.text.Replace("\n", "\n  ") + at(t.transform));
         return title + "\n" + string.Concat(texts.Select(t => t + "\n"));
     }
 }
