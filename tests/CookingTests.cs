@@ -26,8 +26,7 @@ public class CookingTests
     static void Camp()
     {
         Press("<Gamepad>/start");
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetComponentsInChildren<UnityEngine.UI.Selectable>()
-            .First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == "キャンプ")).gameObject);
+        Assert.True(Play.Navigate("キャンプ"));
         Press("<Gamepad>/buttonSouth", 180);
     }
 

@@ -6,7 +6,6 @@ using Game;
 using Quabetro.Middleware;
 using UniRx;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -69,11 +68,10 @@ public class FlowTests
         return warps;
     }
 
-    /// <summary>Answers the open modal: moves the selection to the button (the pad's cursor) and presses decide.</summary>
+    /// <summary>Answers the open modal: moves the selection (the pad's cursor) to the button with the d-pad and presses decide.</summary>
     static void Choose(string button)
     {
-        var modal = Browser.Instance.Modals.Last();
-        EventSystem.current.SetSelectedGameObject(modal.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name == button).gameObject);
+        Assert.True(Play.Navigate(go => go && go.name == button));
         InputSystem.Press("<Gamepad>/buttonSouth");
         EngineLoop.RunFrames(30);
     }

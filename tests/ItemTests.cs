@@ -31,9 +31,8 @@ public class ItemTests
         EngineLoop.RunFrames(40);
     }
 
-    /// <summary>Moves the UI's selection onto the button labelled so (as the pointer does).</summary>
-    static void Select(string label) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance
-        .GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+    /// <summary>Moves the UI's selection onto the button labelled so with the pad's d-pad.</summary>
+    static void Select(string label) => Assert.True(Play.Navigate(label));
 
     /// <summary>Continues the saved home as the boot does: the home file, then the home map.</summary>
     static void Continue()
@@ -126,9 +125,7 @@ public class ItemTests
         var listed = Browser.Instance.GetComponentsInChildren<ItemObject>().Where(o => o.Element.ItemData != null).ToList();
         Assert.Subset(listed.Select(o => o.Element.ItemData.Template.Name).ToHashSet(), new[] { "Short sword", "Leather armor", "Camping set", "Meat", "Gold" }.ToHashSet());
 
-        var sword = listed.First(o => o.Element.ItemData.TemplateId == 8003);
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(sword.gameObject);
-        EngineLoop.RunFrames(2);
+        Assert.True(Play.Navigate(go => go.GetComponent<ItemObject>() is { } o && o.Element.ItemData?.TemplateId == 8003)); // the short sword
         Assert.Contains(Browser.Instance.GetComponentInChildren<ItemInfoUiPanel>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword");
         Press("<Gamepad>/buttonSouth");
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
@@ -291,7 +288,7 @@ public class ItemTests
         Teach(7521);
         Press("<Gamepad>/buttonEast");
         Assert.True(Open<ReplaceItemModal>());
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetTopModal().GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.name == "noBtn_").gameObject);
+        Assert.True(Play.Navigate(go => go.name == "noBtn_"));
         Press("<Gamepad>/buttonSouth"); // no
         Assert.False(Open<ReplaceItemModal>());
         Assert.Equal(held, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
@@ -309,13 +306,13 @@ public class ItemTests
         Select("パーティ");
         Press("<Gamepad>/buttonSouth");
         var panels = Browser.Instance.GetTopModal().GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(panels[panel].gameObject);
+        Assert.True(Play.Navigate(go => go == panels[panel].gameObject));
         Press("<Gamepad>/buttonSouth");
     }
 
-    /// <summary>Moves the selection onto the member screen's button of that kind labelled so.</summary>
-    static void SelectIn<T>(string label) where T : Component => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(
-        Browser.Instance.GetTopModal().GetComponentsInChildren<T>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+    /// <summary>Moves the selection onto the member screen's button of that kind labelled so, with the d-pad.</summary>
+    static void SelectIn<T>(string label) where T : Component =>
+        Assert.True(Play.Navigate(go => go.GetComponent<T>() && go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)));
 
     static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
 

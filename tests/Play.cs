@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Quabetro.Middleware;
 using UnityEngine;
 
@@ -50,4 +51,24 @@ static class Play
         }
         return done();
     }
+
+    /// <summary>
+    /// Moves the UI's selection as the player does with the pad's d-pad: down, then up, right and left, each until the
+    /// selection stops moving, until the selected object is the one sought (false if it never gets there).
+    /// </summary>
+    public static bool Navigate(Func<GameObject, bool> sought)
+    {
+        static GameObject selected() => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+        foreach (var way in new[] { "down", "up", "right", "left" })
+            for (GameObject last = null; selected() != last && !sought(selected());)
+            {
+                last = selected();
+                UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/dpad/" + way);
+                EngineLoop.RunFrames(2);
+            }
+        return sought(selected());
+    }
+
+    /// <summary>Navigate to the selectable that shows the text.</summary>
+    public static bool Navigate(string text) => Navigate(go => go && go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == text));
 }

@@ -425,11 +425,11 @@ public class StoryTests
     {
         Play.Home();
         string[] rows() => Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Select(n => n.GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
-        void choose(string row)
+        void choose(string row) // a left click on the row where it shows
         {
-            var node = Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row);
-            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(node.gameObject);
-            Press("<Keyboard>/enter");
+            var node = (RectTransform)Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row).transform;
+            Input.MoveMouse(node.TransformPoint(node.rect.center));
+            Key(KeyCode.Mouse0);
         }
         Input.MoveMouse(new Vector2(5f, 5f));
         Key(KeyCode.Mouse1);
