@@ -206,6 +206,7 @@ public static class GameScene
                 menu.gameObject.SetActive(false);
                 menu.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>(); // its rows stack top to bottom
                 var node = Child(menu.gameObject, "Node", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button), typeof(RenriRia.Debug.ObjectDebugNode));
+                ((RectTransform)node.transform).sizeDelta = new Vector2(100f, 44f); // ObjectDebug's NodeSize
                 Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "name_", node.GetComponent<TMPro.TextMeshProUGUI>());
                 Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "button_", node.GetComponent<UnityEngine.UI.Button>());
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
