@@ -72,6 +72,35 @@ public class ItemTests
         Assert.Equal((94, 0), (Count(Gold), Count(Potion)));
     }
 
+    /// <summary>Walks with the left stick held sideways (x: -1 left, 1 right) for that many frames.</summary>
+    static void Walk(float x, int frames)
+    {
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(x, 0f), frames);
+        EngineLoop.RunFrames(frames + 30);
+    }
+
+    // One press, one action: the interact press that opens a counter's page is not taken by the button the page selects
+    // as well (the trader's 購入, the rack's first piece, the board's first slot).
+    [Fact(Skip = "the tavern counters answer the interact button once the route branch's interaction rows are in")]
+    public void OpeningACounterPressesNothingInIt()
+    {
+        Play.Home();
+        Walk(-1f, 25); // to the trader
+        Press("<Gamepad>/buttonSouth");
+        Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
+        Assert.Empty(Browser.Instance.Modals);
+        Press("<Gamepad>/buttonEast");
+        Walk(1f, 75); // to the rack
+        Press("<Gamepad>/buttonSouth");
+        Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Assert.Empty(Browser.Instance.Modals);
+        Press("<Gamepad>/buttonEast");
+        Walk(1f, 50); // to the party board
+        Press("<Gamepad>/buttonSouth");
+        Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
+        Assert.NotNull(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<BrowserUi.Pages.PartySettingPage.PartyMemberNameButton>());
+    }
+
     [Fact]
     public void ShopSellsWithinGoldAndStockAndChargesPriceTimesCount()
     {

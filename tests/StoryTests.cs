@@ -268,8 +268,10 @@ public class StoryTests
 
         var playTime = Object.FindObjectOfType<PlayTimeIndicatorView>().GetComponentInChildren<TMPro.TMP_Text>(true);
         Assert.Matches("^[0-9]{2}:[0-9]{2}$", playTime.text);
+        Assert.Contains(playTime.text, Screen);
         Key(KeyCode.Alpha1);
         Assert.False(playTime.enabled);
+        Assert.DoesNotContain(playTime.text, Screen); // hidden, it is not listed
         Key(KeyCode.Alpha1);
         Assert.True(playTime.enabled);
 
