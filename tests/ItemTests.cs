@@ -26,7 +26,7 @@ public class ItemTests
 
     /// <summary>
     /// The player walks from the start toward the tavern's counter of that name, stops 1.5 m short of it and presses the
-    /// interact button. The counter's page opens within the press, so the press's UI action (south) reaches the page too.
+    /// interact button, which opens the counter's page.
     /// </summary>
     static void Act(string name)
     {
@@ -36,9 +36,8 @@ public class ItemTests
         Press("<Gamepad>/buttonSouth");
     }
 
-    /// <summary>Moves the UI's selection onto the button labelled so (as the pointer does).</summary>
-    static void Select(string label) => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance
-        .GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+    /// <summary>Moves the UI's selection onto the button labelled so with the pad's d-pad.</summary>
+    static void Select(string label) => Assert.True(Play.Navigate(label));
 
     /// <summary>Continues the saved home as the boot does: the home file, then the home map.</summary>
     static void Continue()
@@ -58,8 +57,9 @@ public class ItemTests
     {
         Play.Home();
         Singleton<ShopGenerator>.Instance.RePickAllShop(); // full stock (the shops outlive a test's game)
-        Act("ShopModal"); // the trader's menu, and its first entry 購入
+        Act("ShopModal"); // the trader's menu
         Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // its first entry 購入
         Assert.True(Open<PurchaseModal>());
         Press("<Gamepad>/buttonSouth"); // the first ware, a potion at 10 gold, 5 in stock
         Assert.True(Open<BrowserUi.Modals.CountCheckModal>());
@@ -74,6 +74,25 @@ public class ItemTests
         Assert.True(Open<YesNoModal>());
         Press("<Gamepad>/buttonSouth"); // yes
         Assert.Equal((94, 0), (Count(Gold), Count(Potion)));
+    }
+
+    // One press, one action: the interact press that opens a counter's page is not taken by the button the page selects
+    // as well (the trader's 購入, the rack's first piece, the board's first slot).
+    [Fact]
+    public void OpeningACounterPressesNothingInIt()
+    {
+        Play.Home();
+        Act("ShopModal");
+        Assert.IsType<MenuPage>(Browser.Instance.CurrentPage);
+        Assert.Empty(Browser.Instance.Modals);
+        Press("<Gamepad>/buttonEast");
+        Act("EquipmentSettingPage");
+        Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Assert.Empty(Browser.Instance.Modals);
+        Press("<Gamepad>/buttonEast");
+        Act("PartySettingPage");
+        Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
+        Assert.NotNull(UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.GetComponent<BrowserUi.Pages.PartySettingPage.PartyMemberNameButton>());
     }
 
     [Fact]
@@ -129,9 +148,7 @@ public class ItemTests
         var listed = Browser.Instance.GetComponentsInChildren<ItemObject>().Where(o => o.Element.ItemData != null).ToList();
         Assert.Subset(listed.Select(o => o.Element.ItemData.Template.Name).ToHashSet(), new[] { "Short sword", "Leather armor", "Camping set", "Meat", "Gold" }.ToHashSet());
 
-        var sword = listed.First(o => o.Element.ItemData.TemplateId == 8003);
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(sword.gameObject);
-        EngineLoop.RunFrames(2);
+        Assert.True(Play.Navigate(go => go.GetComponent<ItemObject>() is { } o && o.Element.ItemData?.TemplateId == 8003)); // the short sword
         Assert.Contains(Browser.Instance.GetComponentInChildren<ItemInfoUiPanel>().GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Short sword");
         Press("<Gamepad>/buttonSouth");
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
@@ -147,8 +164,9 @@ public class ItemTests
         Play.Home();
         GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
         Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
-        Act("EquipmentSettingPage"); // bare hands act too; the page, and its first row: the short sword
+        Act("EquipmentSettingPage"); // bare hands act too
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
+        Press("<Gamepad>/buttonSouth"); // its first row: the short sword
         Assert.True(Open<YesNoModal>());
         Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
@@ -156,7 +174,8 @@ public class ItemTests
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
         Press("<Gamepad>/buttonSouth"); // the rack answers again
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
-        Press("<Gamepad>/buttonSouth"); // the sword again: yes
+        Press("<Gamepad>/buttonSouth"); // the sword again
+        Press("<Gamepad>/buttonSouth"); // yes
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
@@ -296,7 +315,7 @@ public class ItemTests
         Teach(7521);
         Press("<Gamepad>/buttonEast");
         Assert.True(Open<ReplaceItemModal>());
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(Browser.Instance.GetTopModal().GetComponentsInChildren<UnityEngine.UI.Selectable>().First(b => b.name == "noBtn_").gameObject);
+        Assert.True(Play.Navigate(go => go.name == "noBtn_"));
         Press("<Gamepad>/buttonSouth"); // no
         Assert.False(Open<ReplaceItemModal>());
         Assert.Equal(held, knight.Inventory.SkillSlot.AttackSkill.TemplateId);
@@ -314,13 +333,13 @@ public class ItemTests
         Select("パーティ");
         Press("<Gamepad>/buttonSouth");
         var panels = Browser.Instance.GetTopModal().GetComponentsInChildren<BrowserUi.Modals.PartyViewModal.PartyMemberPanel>();
-        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(panels[panel].gameObject);
+        Assert.True(Play.Navigate(go => go == panels[panel].gameObject));
         Press("<Gamepad>/buttonSouth");
     }
 
-    /// <summary>Moves the selection onto the member screen's button of that kind labelled so.</summary>
-    static void SelectIn<T>(string label) where T : Component => UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(
-        Browser.Instance.GetTopModal().GetComponentsInChildren<T>().First(b => b.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)).gameObject);
+    /// <summary>Moves the selection onto the member screen's button of that kind labelled so, with the d-pad.</summary>
+    static void SelectIn<T>(string label) where T : Component =>
+        Assert.True(Play.Navigate(go => go.GetComponent<T>() && go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == label)));
 
     static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
 

@@ -268,8 +268,10 @@ public class StoryTests
 
         var playTime = Object.FindObjectOfType<PlayTimeIndicatorView>().GetComponentInChildren<TMPro.TMP_Text>(true);
         Assert.Matches("^[0-9]{2}:[0-9]{2}$", playTime.text);
+        Assert.Contains(playTime.text, Screen);
         Key(KeyCode.Alpha1);
         Assert.False(playTime.enabled);
+        Assert.DoesNotContain(playTime.text, Screen); // hidden, it is not listed
         Key(KeyCode.Alpha1);
         Assert.True(playTime.enabled);
 
@@ -417,11 +419,11 @@ public class StoryTests
     {
         Play.Home();
         string[] rows() => Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Select(n => n.GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
-        void choose(string row)
+        void choose(string row) // a left click on the row where it shows
         {
-            var node = Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row);
-            UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(node.gameObject);
-            Press("<Keyboard>/enter");
+            var node = (RectTransform)Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row).transform;
+            Input.MoveMouse(node.TransformPoint(node.rect.center));
+            Key(KeyCode.Mouse0);
         }
         Input.MoveMouse(new Vector2(5f, 5f));
         Key(KeyCode.Mouse1);
