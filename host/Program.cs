@@ -416,6 +416,7 @@ public static class GameScene
         var browser = Browser.Instance;
         if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
         if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
+        if (Object.FindObjectOfType<DebugMenu>() is { IsShown: true } debugMenu) s.Append(Texts("debug menu", debugMenu.gameObject));
         var hud = Object.FindObjectOfType<ResidentUiSystem>();
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();

@@ -4,12 +4,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// The menu is a stack of levels; the top level takes the choice (Select). Choosing an item with children opens
 /// them as a new level; choosing a leaf calls the listener's public method named by its Action (optional
 /// parameters get their defaults). An item's Shortcut, a KeyCode name such as "F6", calls its action directly. The
 /// object is created on first use if the scene has none.
+/// While shown it draws the top level on its own canvas: the title, a button a name (a click or submit on it chooses
+/// it) and, while a sub-level is open, a back row that closes it; the first row is selected. F12 shows the menu from
+/// its root and hides it.
 /// </summary>
 public class DebugMenu : MonoBehaviour
 {
@@ -47,6 +52,13 @@ public class DebugMenu : MonoBehaviour
     private readonly List<(KeyCode Key, string Action)> shortcuts_ = new List<(KeyCode, string)>();
     private object listener_;
     private RenriRia.Debug.InputArgumentField argumentField_;
+    private bool usable_;
+    private GameObject view_;
+    private TMPro.TextMeshProUGUI title_;
+    private readonly List<Button> rows_ = new List<Button>();
+
+    const KeyCode ToggleKey = KeyCode.F12;
+    const string BackName = "戻る";
 
     public bool IsShown { get; private set; }
 
@@ -58,7 +70,10 @@ public class DebugMenu : MonoBehaviour
     public RenriRia.Debug.InputArgumentField ArgumentField =>
         argumentField_ != null ? argumentField_ : argumentField_ = GetComponentInChildren<RenriRia.Debug.InputArgumentField>(true);
 
-    public static void Open(Item root, object listener, bool show)
+    /// <summary>
+    /// Sets the tree, hidden; usable: the toggle key may show it.
+    /// </summary>
+    public static void Open(Item root, object listener, bool usable)
     {
         var menu = Instance;
         menu.listener_ = listener;
@@ -66,7 +81,9 @@ public class DebugMenu : MonoBehaviour
         menu.push(root);
         menu.shortcuts_.Clear();
         menu.addShortcuts(root);
-        menu.IsShown = show;
+        menu.usable_ = usable;
+        menu.IsShown = false;
+        menu.draw();
     }
 
     /// <summary>
@@ -77,6 +94,7 @@ public class DebugMenu : MonoBehaviour
         var menu = Instance;
         menu.levels_.Add(new Level { Title = title, Names = names, OnSelect = onSelect });
         menu.IsShown = true;
+        menu.draw();
     }
 
     /// <summary>
@@ -87,9 +105,14 @@ public class DebugMenu : MonoBehaviour
         if (levels_.Count == 0) return;
         var level = levels_[levels_.Count - 1];
         if (index >= 0 && index < level.Names.Count) level.OnSelect(index);
+        draw();
     }
 
-    public void Hide() => IsShown = false;
+    public void Hide()
+    {
+        IsShown = false;
+        draw();
+    }
 
     /// <summary>
     /// Closes the top depth levels; the root stays.
@@ -98,6 +121,7 @@ public class DebugMenu : MonoBehaviour
     {
         var count = Math.Min(depth, levels_.Count - 1);
         if (count > 0) levels_.RemoveRange(levels_.Count - count, count);
+        draw();
     }
 
     /// <summary>
@@ -109,12 +133,85 @@ public class DebugMenu : MonoBehaviour
         Hide();
     }
 
+    void Awake()
+    {
+        view_ = new GameObject("View", typeof(RectTransform), typeof(Canvas), typeof(GraphicRaycaster));
+        view_.transform.SetParent(transform, false);
+        view_.SetActive(false);
+        var canvas = view_.GetComponent<Canvas>();
+        canvas.renderMode = RenderMode.ScreenSpaceOverlay;
+        canvas.sortingOrder = 100;
+        title_ = place(new GameObject("Title", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)), 0).GetComponent<TMPro.TextMeshProUGUI>();
+    }
+
     void Update()
     {
+        if (usable_ && Input.GetKeyDown(ToggleKey))
+        {
+            Close(levels_.Count);
+            IsShown = !IsShown;
+            draw();
+        }
+
         foreach (var (key, action) in shortcuts_)
         {
             if (Input.GetKeyDown(key)) invoke(action);
         }
+    }
+
+    /// <summary>
+    /// Shows the top level while shown, selecting its first row; hidden, lets go of the selection.
+    /// </summary>
+    private void draw()
+    {
+        var shown = IsShown && levels_.Count > 0;
+        view_.SetActive(shown);
+        var events = EventSystem.current;
+        if (!shown)
+        {
+            if (events != null && events.currentSelectedGameObject != null && events.currentSelectedGameObject.transform.IsChildOf(view_.transform))
+                events.SetSelectedGameObject(null);
+            return;
+        }
+
+        var level = levels_[levels_.Count - 1];
+        var names = levels_.Count > 1 ? level.Names.Append(BackName).ToList() : level.Names;
+        title_.text = level.Title ?? nameof(DebugMenu);
+        while (rows_.Count < names.Count) rows_.Add(row(rows_.Count));
+        for (var i = 0; i < rows_.Count; i++)
+        {
+            rows_[i].gameObject.SetActive(i < names.Count);
+            if (i >= names.Count) continue;
+            rows_[i].GetComponent<TMPro.TextMeshProUGUI>().text = names[i];
+            rows_[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = i > 0 ? rows_[i - 1] : null, selectOnDown = i + 1 < names.Count ? rows_[i + 1] : null };
+        }
+
+        if (names.Count > 0) rows_[0].Select();
+    }
+
+    private Button row(int index)
+    {
+        var button = place(new GameObject("Row" + index, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(Button)), index + 1).GetComponent<Button>();
+        // The back row follows the level's names.
+        button.onClick.AddListener(() =>
+        {
+            if (index < levels_[levels_.Count - 1].Names.Count) Select(index);
+            else Close(1);
+        });
+        return button;
+    }
+
+    /// <summary>
+    /// Puts a line of the view at that line from the top left.
+    /// </summary>
+    private GameObject place(GameObject go, int line)
+    {
+        var rect = (RectTransform)go.transform;
+        rect.SetParent(view_.transform, false);
+        rect.anchorMin = rect.anchorMax = rect.pivot = new Vector2(0f, 1f);
+        rect.sizeDelta = new Vector2(640f, 32f);
+        rect.anchoredPosition = new Vector2(16f, -16f - 32f * line);
+        return go;
     }
 
     private void push(Item item) =>

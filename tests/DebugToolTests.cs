@@ -14,21 +14,12 @@ using Object = UnityEngine.Object;
 [Collection("Engine")]
 public class DebugToolTests
 {
-    static void DebugMenuChoose(string name)
-    {
-        var names = DebugMenu.Instance.Levels.Last().Names.ToList();
-        var index = names.FindIndex(n => n.Contains(name));
-        Assert.True(index >= 0, $"no debug menu entry {name} in {string.Join(", ", names)}");
-        DebugMenu.Instance.Select(index);
-    }
-
     /// <summary>Jumps to the dungeon's first floor by the debug menu's map selection.</summary>
     static void EnterDungeon()
     {
         var home = GameMaster.Instance;
-        DebugMenu.Instance.CloseAll();
-        DebugMenuChoose("マップ選択");
-        DebugMenuChoose("10001 ");
+        Play.OpenDebugMenu("マップ選択", "10001 ");
+        Play.CloseDebugMenu();
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
     }
 
@@ -88,9 +79,8 @@ public class DebugToolTests
         Directory.SetCurrentDirectory(dir);
         try
         {
-            DebugMenu.Instance.CloseAll();
-            DebugMenuChoose("マップ選択");
-            DebugMenuChoose("180001 ");
+            Play.OpenDebugMenu("マップ選択", "180001 ");
+            Play.CloseDebugMenu();
             Assert.True(Play.Until(() => File.Exists("failed.tmx"), 1200));
             var cells = Ground("failed.tmx").Cast<int>().ToList();
             Assert.Equal((48, 48), (cells.Count(c => c == 321), cells.Count(c => c == 322)));
@@ -113,11 +103,11 @@ public class DebugToolTests
         try
         {
             var game = GameMaster.Instance;
-            DebugMenu.Instance.CloseAll();
-            DebugMenuChoose("エリア読み込み");
+            Play.OpenDebugMenu("エリア読み込み");
             Assert.True(Play.Until(() => DebugMenu.Instance.Levels.Count == 2, 60));
             Assert.Equal(new[] { "始まりの迷宮/1000101/dungeon_b2" }, DebugMenu.Instance.Levels[1].Names);
-            DebugMenuChoose("dungeon_b2");
+            Play.ChooseInDebugMenu("dungeon_b2");
+            Play.CloseDebugMenu();
             Assert.True(Play.Until(() => GameMaster.Instance != game && GameMaster.Instance.GameStarted, 1200));
             Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
             var bases = Object.FindObjectOfType<DungeonGenerator>().Stage.Find("Walls").Cast<Transform>().Where(t => t.position.y == 0f).ToList();

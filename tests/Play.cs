@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Quabetro.Middleware;
 using UnityEngine;
 
@@ -38,6 +39,41 @@ static class Play
         var home = GameMaster.Instance;
         GameMaster.Instance.MoveMap(10001);
         if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
+    }
+
+    /// <summary>Shows the debug menu from its root by its key (F12), then chooses the rows whose names contain names in turn.</summary>
+    public static void OpenDebugMenu(params string[] names)
+    {
+        if (DebugMenu.Instance.IsShown) CloseDebugMenu();
+        Input.Press(KeyCode.F12);
+        EngineLoop.RunFrames(2);
+        foreach (var name in names) ChooseInDebugMenu(name);
+    }
+
+    /// <summary>
+    /// Chooses the shown debug menu's row whose name contains name as the player does: the pad's d-pad down from the first
+    /// row (selected when a level shows) to it, then the pad's submit.
+    /// </summary>
+    public static void ChooseInDebugMenu(string name)
+    {
+        var rows = DebugMenu.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.GetComponent<TMPro.TMP_Text>().text).ToList();
+        var index = rows.FindIndex(n => n.Contains(name));
+        if (index < 0) throw new InvalidOperationException($"no debug menu row {name} in {string.Join(", ", rows)}");
+        for (var i = 0; i < index; i++)
+        {
+            UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/dpad/down");
+            EngineLoop.RunFrames(2);
+        }
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/buttonSouth");
+        EngineLoop.RunFrames(2);
+    }
+
+    /// <summary>Hides the debug menu by its key.</summary>
+    public static void CloseDebugMenu()
+    {
+        if (!DebugMenu.Instance.IsShown) return;
+        Input.Press(KeyCode.F12);
+        EngineLoop.RunFrames(2);
     }
 
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>

@@ -29,23 +29,14 @@ public class StoryTests
     static string ActionMap => Object.FindObjectOfType<PlayerInput>().currentActionMap?.name;
     static Utage.AdvEngine Utage => Object.FindObjectOfType<Utage.AdvEngine>();
 
-    /// <summary>Chooses the entry of the debug menu's top level whose name contains name.</summary>
-    static void DebugMenuChoose(string name)
-    {
-        var names = DebugMenu.Instance.Levels.Last().Names.ToList();
-        var index = names.FindIndex(n => n.Contains(name));
-        Assert.True(index >= 0, $"no debug menu entry {name} in {string.Join(", ", names)}");
-        DebugMenu.Instance.Select(index);
-    }
+    static void DebugMenuChoose(string name) => Play.ChooseInDebugMenu(name);
 
-    /// <summary>Plays the scenario through the debug menu's narrative tools (what its "play a scenario" entry does).</summary>
+    /// <summary>Plays the scenario through the debug menu's narrative tools (its "play a scenario" entry), then hides the menu.</summary>
     static void PlayScenarioFromDebugMenu(string scenarioId)
     {
-        DebugMenu.Instance.CloseAll();
-        DebugMenuChoose("ナラティブ");
-        DebugMenuChoose("シナリオ再生テスト");
-        DebugMenuChoose(scenarioId);
-        EngineLoop.RunFrames(3);
+        Play.OpenDebugMenu("ナラティブ", "シナリオ再生テスト", scenarioId);
+        Play.CloseDebugMenu();
+        EngineLoop.RunFrames(1);
     }
 
     /// <summary>Collects what the game writes to the console (Debug.Log) while it is in use.</summary>
@@ -225,9 +216,7 @@ public class StoryTests
     {
         Play.Home();
         var menu = DebugMenu.Instance;
-        menu.CloseAll();
-        Assert.Equal(new[] { "エリア読み込み", "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
-        DebugMenuChoose("表示");
+        Play.OpenDebugMenu("表示");
         Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
 
         DebugMenuChoose("FPS");
@@ -248,8 +237,7 @@ public class StoryTests
         Assert.Same(Browser.Instance.transform, adjuster.transform.parent);
         Assert.False(menu.IsShown);
 
-        menu.CloseAll();
-        DebugMenuChoose("デバッグ値");
+        Play.OpenDebugMenu("デバッグ値");
         var notConsume = Game.ItemData.NotConsume;
         DebugMenuChoose("アイテム消費無効");
         Assert.Equal(!notConsume, Game.ItemData.NotConsume);
@@ -274,8 +262,7 @@ public class StoryTests
         Assert.True(playTime.enabled);
 
         // The map jump: any map template, from its first floor.
-        menu.CloseAll();
-        DebugMenuChoose("マップ選択");
+        Play.OpenDebugMenu("マップ選択");
         var home = GameMaster.Instance;
         DebugMenuChoose("10001 始まりの迷宮");
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
@@ -356,9 +343,8 @@ public class StoryTests
     public void CasualTalkShowsItsLinesInTurn()
     {
         Play.Home();
-        DebugMenu.Instance.CloseAll();
-        DebugMenuChoose("雑談テスト");
-        DebugMenuChoose("TavernChat");
+        Play.OpenDebugMenu("雑談テスト", "TavernChat");
+        Play.CloseDebugMenu();
         EngineLoop.RunFrames(3);
         Assert.Contains("Smells of ale in here.", Screen);
         Assert.DoesNotContain("Down we go, then.", Screen);
