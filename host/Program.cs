@@ -209,6 +209,39 @@ public static class GameScene
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
                 return view;
             });
+        // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel
+        // holds a row a value: the slider with the behaviour that moves it, within its range, the value's label and the
+        // buttons that step it (a button finds the slider beside it).
+        RenriRia.AddressableAssets.Addressables.Register("Debug/CameraAdjuster", () =>
+        {
+            var adjuster = new GameObject("CameraAdjuster", typeof(RectTransform));
+            adjuster.SetActive(false);
+            var panel = Child(adjuster, "Ui", typeof(RectTransform));
+            panel.SetActive(false);
+            Set(adjuster.AddComponent<CameraAdjuster>(), "ui_", panel);
+            foreach (var (name, slider, min, max, value, buttons) in new (string, Type, float, float, Type, Type[])[]
+            {
+                ("Fov", typeof(FovSlider), 1f, 179f, typeof(FovValue), new[] { typeof(FovAddButton), typeof(FovSubButton) }),
+                ("Distance", typeof(DistanceSlider), -60f, 60f, typeof(DistanceValue), new Type[0]),
+                ("CameraPositionX", null, -10f, 10f, typeof(CameraPositionXValue), new[] { typeof(CameraPositionXSliderSubButton) }),
+                ("CameraPositionY", typeof(CameraPositionYSlider), -10f, 10f, typeof(CameraPositionYValue), new[] { typeof(CameraPositionYSliderAddButton), typeof(CameraPositionYSliderSubButton) }),
+                ("CameraPositionZ", typeof(CameraPositionZSlider), -10f, 10f, typeof(CameraPositionZValue), new[] { typeof(CameraPositionZSliderAddButton), typeof(CameraPositionZSliderSubButton) }),
+                ("CameraRotateX", typeof(CameraRotateXSlider), -180f, 180f, typeof(CameraRotateXValue), new[] { typeof(CameraRotateXSliderAddButton), typeof(CameraRotateXSliderSubButton) }),
+                ("CameraRotateY", typeof(CameraRotateYSlider), -180f, 180f, typeof(CameraRotateYValue), new[] { typeof(CameraRotateYSliderAddButton), typeof(CameraRotateYSliderSubButton) }),
+                ("CameraRotateZ", typeof(CameraRotateZSlider), -180f, 180f, typeof(CameraRotateZValue), new[] { typeof(CameraRotateZSliderAddButton), typeof(CameraRotateZSliderSubButton) }),
+            })
+            {
+                var row = Child(panel, name, typeof(RectTransform));
+                var bar = Child(row, name + "Slider", typeof(RectTransform), typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+                Set(bar, "m_MinValue", min);
+                bar.maxValue = max;
+                if (slider != null) Set(bar.gameObject.AddComponent(slider), "Slider", bar);
+                var label = Child(row, name + "Value", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+                Set(label.AddComponent(value), "Value", label.GetComponent<TMPro.TextMeshProUGUI>());
+                foreach (var button in buttons) Child(row, button.Name, typeof(RectTransform), typeof(UnityEngine.UI.Button), button);
+            }
+            return adjuster;
+        });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 

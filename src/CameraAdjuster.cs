@@ -1,8 +1,10 @@
 // Debug panel for the main camera: its sliders and value labels edit the FOV, position and rotation, and presets can be stepped through.
 using System;
 using System.Collections.Generic;
+using Quabetro.CameraSystem;
 using UniRx;
 using UnityEngine;
+using UnityEngine.UI;
 
 public class CameraAdjuster : MonoBehaviour
 {
@@ -25,6 +27,17 @@ public class CameraAdjuster : MonoBehaviour
     [SerializeField] private GameObject ui_;
 
     private int presetIndex_ = -1;
+
+    void Awake()
+    {
+        // The panel's sliders and buttons tell the behaviours beside them of a change or a click.
+        foreach (var slider in GetComponentsInChildren<Slider>(true))
+            foreach (var behaviour in slider.GetComponents<ISliderBehaviour>())
+                slider.onValueChanged.AddListener(_ => behaviour.OnValueChanged(slider.gameObject));
+        foreach (var button in GetComponentsInChildren<Button>(true))
+            foreach (var behaviour in button.GetComponents<IButtonBehaviour>())
+                button.onClick.AddListener(() => behaviour.OnClick(button.gameObject));
+    }
 
     void Start()
     {
@@ -68,11 +81,15 @@ public class CameraAdjuster : MonoBehaviour
     }
 
     /// <summary>
-    /// Points every slider and value label at the camera, showing its current values.
+    /// Points every slider and value label at what it shows, the camera or the camera rig's driver, showing its current
+    /// values.
     /// </summary>
     private void bind(Camera camera)
     {
         if (camera == null) return;
         foreach (var notifier in GetComponentsInChildren<IValueNotifier<Camera>>(true)) notifier.SetSource(camera);
+        var driver = FindObjectOfType<CinemachineCameraDriver>();
+        if (driver == null) return;
+        foreach (var notifier in GetComponentsInChildren<IValueNotifier<CinemachineCameraDriver>>(true)) notifier.SetSource(driver);
     }
 }

@@ -207,17 +207,21 @@ public class StoryTests
         Assert.True(File.Exists(home));
     }
 
-    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows; its actions show the FPS counter (then send it to
-    // the background), toggle the resident UI, open the camera adjuster on the browser canvas and flip a debug
-    // switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1 hides the
-    // play time; the map entry jumps to another map.
+    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
+    // actions show the FPS counter (then send it to the background), toggle the resident UI, open the camera adjuster on
+    // the browser canvas (its distance slider sets the live camera's FOV, its rotation sliders turn the camera rig) and
+    // flip a debug switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1
+    // hides the play time; the map entry jumps to another map, and its next-floor entry goes down a floor.
     [Fact]
     public void DebugMenuFromMasterDataRunsItsActions()
     {
         Play.Home();
         var menu = DebugMenu.Instance;
-        Play.OpenDebugMenu("表示");
-        Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
+        Assert.DoesNotContain("debug menu", Screen);
+        Key(KeyCode.F12);
+        Assert.Contains("debug menu\n  DebugMenu\n  エリア読み込み\n  表示\n  マップ選択\n  マップ\n  フィギュア\n", Screen);
+        Play.ChooseInDebugMenu("表示");
+        Assert.Contains("  FPS\n  FPSリセット\n  ログ\n  カメラ調整\n  常駐UI\n", Screen);
 
         DebugMenuChoose("FPS");
         var fps = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
@@ -236,6 +240,14 @@ public class StoryTests
         var adjuster = Object.FindObjectOfType<CameraAdjuster>();
         Assert.Same(Browser.Instance.transform, adjuster.transform.parent);
         Assert.False(menu.IsShown);
+        Assert.DoesNotContain("debug menu", Screen);
+        var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
+        adjuster.GetComponentInChildren<DistanceSlider>().Slider.value = 10f;
+        adjuster.GetComponentInChildren<CameraRotateYSlider>().Slider.value = 30f;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(driver.DefaultCameraFov + 10f, Camera.main.fieldOfView);
+        Assert.Equal("10", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
+        Assert.Equal(30f, driver.transform.localEulerAngles.y, 3);
 
         Play.OpenDebugMenu("デバッグ値");
         var notConsume = Game.ItemData.NotConsume;
@@ -268,6 +280,11 @@ public class StoryTests
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
         Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
+        var first = GameMaster.Instance;
+        Play.OpenDebugMenu("マップ選択", "次のフロアへ進む");
+        Play.CloseDebugMenu();
+        Assert.True(Play.Until(() => GameMaster.Instance != first && GameMaster.Instance.GameStarted, 1200));
+        Assert.Equal(1000102, GameMaster.ReadField.Map.CurrentStageId);
     }
 
     // Q6: key C switches the camera rig to its debug free camera, which the keypad moves; C again goes back.
@@ -512,7 +529,7 @@ public class StoryTests
         Play.Home();
         EngineLoop.RunFrames(2);
         var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
-        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮" }, maps.options.Select(o => o.text));
+        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮", "ストーリーテスト" }, maps.options.Select(o => o.text));
         Assert.Equal(0, maps.value);
 
         var home = GameMaster.Instance;

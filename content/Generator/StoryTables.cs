@@ -48,13 +48,27 @@ public static partial class Program
             new CasualTalkMessage { Id = "TavernChat", Sort = 2, DelaySeconds = 1f, Message = "Down we go, then." },
         });
 
-        // The debug menu (GameDebugMenuListener): "*" gives the depth, Action names the listener's method.
+        // The debug menu (GameDebugMenuListener): "*" gives the depth, Action names the listener's method; each of its
+        // public actions has a row (not the ones that take arguments or that another row's action calls).
         Write("Story", "DebugMenuInfo", new (string Name, string Action, string Shortcut)[]
         {
-            ("表示", "", ""), ("*FPS", "ShowFps", ""), ("*ログ", "DebugLog", "F6"), ("*カメラ調整", "AdjustCamera", ""), ("*常駐UI", "ToggleResidentUi", ""),
-            ("マップ選択", "SelectMap", ""), ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""),
-            ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
+            ("表示", "", ""), ("*FPS", "ShowFps", ""), ("*FPSリセット", "ResetFps", ""), ("*ログ", "DebugLog", "F6"), ("*カメラ調整", "AdjustCamera", ""),
+            ("*常駐UI", "ToggleResidentUi", ""), ("*パーティアクションUI", "TogglePartyActionUi", ""), ("*画質", "ShowGraphicQuality", ""), ("*ライト", "ShowLightSetting", ""),
+            ("マップ選択", "SelectMap", ""),
+            ("マップ", "", ""), ("*マップ全開放", "MapOpenAll", ""), ("*フォグオブウォー有効", "EnableFogOfWar", ""), ("*フォグオブウォー無効", "DisableFogOfWar", ""),
+            ("*A*", "AStarOption", ""), ("*シード表示", "ShowDungeonSeed", ""), ("*シード指定して再読み込み", "SetDungeonSeedToReload", ""),
+            ("*ステージ非表示", "HideStage", ""), ("*オブジェクト非表示", "HideObject", ""),
+            ("フィギュア", "", ""), ("*フィギュア生成", "OpenFigures", ""), ("*プレイヤーフィギュア生成", "OpenPlayerFigures", ""),
+            ("*操作フィギュア選択", "SelectDebugControlFigure", ""), ("*スキル使用(プレイヤー)", "UseActionSkill", ""), ("*デバッグスキル使用(プレイヤー)", "UseDebugActionSkill", ""),
+            ("*スキル使用(フィギュア選択)", "UseActionSkillBySelectFigure", ""), ("*AIデバッグ", "AiDebugMunu", ""),
+            ("ナラティブ", "NarrativeDebug", ""), ("雑談テスト", "CasualTalkTest", ""), ("カットイン", "ShowCutIn", ""), ("タスク達成", "AchievePlanTask", ""),
+            ("ABテスト", "OpenSwitchAbTestMenu", ""), ("デバッグ値", "DebugValueSwitchMenu", ""), ("デバッグ表示", "ChangeDebugInfoDisplay", ""),
+            ("音量", "", ""), ("*マスター", "SwitchMasterVolume", ""), ("*BGM", "SwitchBgmVolume", ""), ("*SE", "SwitchSeVolume", ""),
         }.Select(m => new DebugMenuInfo { Name = m.Name, Action = m.Action, Shortcut = m.Shortcut }));
+        // The map the story tests load (ストーリーノードテスト, シナリオコマンドテスト: GameManager.LoadMap(10117)): the tavern's prefab
+        // on a stage of its own, whose id names the test map (StoryProgressManager.DEBUG_MAP_ID).
+        Write("Story", "MapTemplate", new[] { new MapTemplate { Id = 10117, Name = "ストーリーテスト", Prefab = "Tavern", StartStageId = 10117, CustomPresetId = 10999 } });
+        Write("Story", "MapStage", new[] { new MapStage { Id = 10117 } });
         // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status, create a figure.
         Write("Story", "FigureDebug", new[] { ("デバッグ状態追加", "AddStatusByDebug"), ("フィギュア生成", "CreateFigure") }
             .Select(d => new FigureDebug { Name = d.Item1, FigureType = FigureType.Humanoid, Action = d.Item2 }));
