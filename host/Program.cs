@@ -330,6 +330,9 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
+        // The build's commit id, on the resident UI.
+        var commitId = Child(residentUi, "CommitId", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+        Set(commitId.AddComponent<CommitId>(), "commitId_", commitId.GetComponent<TMPro.TextMeshProUGUI>());
         Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
 
         var scene = services.Concat(new[] { manager, board, camera, mapCamera, residentUi, canvasLog, input, scenario }).ToList();

@@ -16,9 +16,17 @@ public static class GameSetting
     public static bool Validate => IsEditor;
 
     /// <summary>
-    /// Empty when the build has no commit id; the label then stays blank.
+    /// The repository's commit the game was built from, which the build puts after the '+' of the assembly's
+    /// informational version. Empty when the build has none; the label then stays blank.
     /// </summary>
-    public static string CommitId { get; set; } = "";
+    public static string CommitId { get; set; } = commitOfBuild();
+
+    static string commitOfBuild()
+    {
+        var version = System.Reflection.CustomAttributeExtensions.GetCustomAttribute<System.Reflection.AssemblyInformationalVersionAttribute>(typeof(GameSetting).Assembly)?.InformationalVersion ?? "";
+        var plus = version.IndexOf('+');
+        return plus < 0 ? "" : version.Substring(plus + 1);
+    }
 
     public static Game.LangType Lang { get; set; } = Game.LangType.Ja;
 

@@ -210,8 +210,8 @@ public class StoryTests
     // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
     // actions show the FPS counter (then send it to the background), toggle the resident UI, open the camera adjuster on
     // the browser canvas (its distance slider sets the live camera's FOV, its rotation sliders turn the camera rig) and
-    // flip a debug switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1
-    // hides the play time; the map entry jumps to another map, and its next-floor entry goes down a floor.
+    // flip a debug switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; the
+    // resident UI shows the build's commit id; key 1 hides the play time; the map entry jumps to another map, and its next-floor entry goes down a floor.
     [Fact]
     public void DebugMenuFromMasterDataRunsItsActions()
     {
@@ -265,6 +265,10 @@ public class StoryTests
         Assert.Equal(count + 1, logs.Count);
         Key(KeyCode.F6);
         Assert.False(LoggerGui.Instance.gameObject.activeSelf);
+
+        // The resident UI shows the commit the build was made from.
+        Assert.Matches("^[0-9a-f]{40}$", GameSetting.CommitId);
+        Assert.Contains("  Commit Id: " + GameSetting.CommitId + "\n", Screen);
 
         var playTime = Object.FindObjectOfType<PlayTimeIndicatorView>().GetComponentInChildren<TMPro.TMP_Text>(true);
         Assert.Matches("^[0-9]{2}:[0-9]{2}$", playTime.text);
