@@ -209,6 +209,8 @@ public static class GameScene
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
                 return view;
             });
+        // The search debug draws' material (SearchTargetDebug, SearchRangePainter).
+        UnityEngine.AddressableAssets.Addressables.Register("Assets/Scripts/Debug/ObjectDebugger/SearchTargetDebugger/SearchDebugMaterial.mat", new Material(Shader.Find("Blank")));
         // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel
         // holds a row a value: the slider with the behaviour that moves it, within its range, the value's label and the
         // buttons that step it (a button finds the slider beside it).

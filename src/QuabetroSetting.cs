@@ -26,10 +26,11 @@ public static class QuabetroSetting
     public static bool HackDisableArrowHitDirection;
 
     /// <summary>
-    /// Called after a switch changes. Every switch is read where it is used, so nothing needs
-    /// pushing here.
+    /// Called after a switch changes. The other switches are read where they are used; the player's search range
+    /// switch (FigureSearchSensor.DebugDrawFigureType1) also shows the player's search target scores.
     /// </summary>
     public static void Apply()
     {
+        ShowSearchRange = FigureSearchSensor.DebugDrawFigureType1 == Game.FigureType.Player;
     }
 }

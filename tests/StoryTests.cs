@@ -525,6 +525,33 @@ public class StoryTests
         Object.Destroy(trigger.gameObject);
     }
 
+    // Q4: the debug value switch for the player's search range draws it from the next map on: the player's search
+    // sensor adds its range painters, tinted from the search debug material, and the search target scores.
+    [Fact]
+    public void PlayerSearchRangeSwitchDrawsItsDebugOnTheNextMap()
+    {
+        Play.Home();
+        try
+        {
+            Play.OpenDebugMenu("デバッグ値", "プレイヤーの索敵範囲表示");
+            Assert.Contains("プレイヤーの索敵範囲表示: ○", Screen);
+            var home = GameMaster.Instance;
+            Play.OpenDebugMenu("マップ選択", "10001 ");
+            Play.CloseDebugMenu();
+            Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+            EngineLoop.RunFrames(2);
+            var player = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.Player.Figure.Id).Transform;
+            Assert.NotNull(player.GetComponent<SearchTargetDebug>());
+            var painter = player.GetComponentInChildren<SearchRangePainter>().GetComponent<MeshRenderer>();
+            Assert.Equal(new Color(1f, 0f, 0f, 0.5f), painter.sharedMaterial.color);
+        }
+        finally
+        {
+            FigureSearchSensor.DebugDrawFigureType1 = Game.FigureType.NoneFigureType;
+            QuabetroSetting.Apply();
+        }
+    }
+
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
     // another loads it.
     [Fact]
