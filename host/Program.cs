@@ -177,7 +177,7 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi)));
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi))));
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -375,6 +375,16 @@ public static class GameScene
         var capsule = box.GetComponent<CapsuleCollider>();
         (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
         return go;
+    }
+
+    /// <summary>The AI's debug name label over a model's head (Behavior Designer's NameLabel): a label on a world-space canvas.</summary>
+    static GameObject NameLabel(GameObject model)
+    {
+        var label = Child(model, "NameLabel", typeof(RectTransform), typeof(Canvas), typeof(TMPro.TextMeshProUGUI));
+        label.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        label.transform.localPosition = new Vector3(0f, 2f, 0f);
+        Set(label.AddComponent<Quabetro.BehaviorDesigner.Debug.NameLabel>(), "label_", label.GetComponent<TMPro.TextMeshProUGUI>());
+        return model;
     }
 
     /// <summary>

@@ -219,6 +219,9 @@ public class FigureAi : FigureCommandResponseHandler
         {
             DebugBehaviorTree.Disabled = !UseDebugBehaviorTree;
         }
+
+        // The tree's debug label (if the model carries one) names its figure.
+        GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>(true)?.SetName(figure_.FigureId);
     }
 
     /// <summary>

@@ -552,6 +552,28 @@ public class StoryTests
         }
     }
 
+    // Q4: a figure created from the debug menu can be chosen as the debug control figure: the number keys then send
+    // "key1".."key0" to its behaviour tree; its AI's debug label names it.
+    [Fact]
+    public void DebugControlFigureGetsTheNumberKeys()
+    {
+        Play.Home();
+        Play.OpenDebugMenu("フィギュア", "フィギュア生成", "140001: Slime");
+        Play.OpenDebugMenu("フィギュア", "操作フィギュア選択", ": Slime");
+        Play.CloseDebugMenu();
+        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
+        var model = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform;
+        var keys = new System.Collections.Generic.List<string>();
+        var tree = model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        tree.RegisterEvent("key1", () => keys.Add("key1"));
+        tree.RegisterEvent("key0", () => keys.Add("key0"));
+        Key(KeyCode.Alpha1);
+        Key(KeyCode.Alpha0);
+        Key(KeyCode.Alpha1);
+        Assert.Equal(new[] { "key1", "key0", "key1" }, keys);
+        Assert.Equal("Slime", model.GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>().GetComponent<TMPro.TMP_Text>().text);
+    }
+
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
     // another loads it.
     [Fact]
