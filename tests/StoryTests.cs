@@ -574,8 +574,8 @@ public class StoryTests
         Assert.Equal("Slime", model.GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>().GetComponent<TMPro.TMP_Text>().text);
     }
 
-    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
-    // another loads it.
+    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
+    // choosing another from its list (opened by submit, the pad moving in it) loads it.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
     {
@@ -584,9 +584,16 @@ public class StoryTests
         var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
         Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮", "ストーリーテスト" }, maps.options.Select(o => o.text));
         Assert.Equal(0, maps.value);
+        Assert.Equal("Tavern", maps.captionText.text);
 
         var home = GameMaster.Instance;
-        maps.value = 2;
+        maps.Select(); // what a click on it does
+        Press("<Gamepad>/buttonSouth", 2);
+        Assert.Contains("  Tavern\n  パターン試験\n  始まりの迷宮\n  ストーリーテスト\n", Screen);
+        Press("<Gamepad>/dpad/down", 2);
+        Press("<Gamepad>/dpad/down", 2);
+        Press("<Gamepad>/buttonSouth", 2);
+        Assert.Equal("始まりの迷宮", maps.captionText.text);
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
     }
