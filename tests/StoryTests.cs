@@ -291,17 +291,20 @@ public class StoryTests
         Assert.Equal(1000102, GameMaster.ReadField.Map.CurrentStageId);
     }
 
-    // Q6: key C switches the camera rig to its debug free camera, which the keypad moves; C again goes back.
+    // Q6: key C switches the camera rig to its debug free camera, which starts at the live view and the keypad moves;
+    // C again goes back.
     [Fact]
     public void KeyCTogglesTheDebugFreeCamera()
     {
         Play.Home();
         var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
         Assert.False(driver.Debug.IsDebugMode);
-        Key(KeyCode.C);
+        var view = Camera.main.transform.position;
+        Key(KeyCode.C, 1);
         Assert.True(driver.Debug.IsDebugMode);
         var camera = driver.CurrentCMCamera.transform;
         var start = camera.position;
+        Assert.True(Vector3.Distance(view, start) < 0.01f, $"the free camera starts at {start}, the view was at {view}");
         for (var i = 0; i < 10; i++) Key(KeyCode.Keypad8, 1);
         Assert.True(Vector3.Dot(camera.position - start, camera.forward) > 0f);
         Key(KeyCode.C);

@@ -1,4 +1,4 @@
-// Stand-in for Cinemachine 2.x (namespace Cinemachine): virtual cameras hold their settings; the brain puts its Camera where the live camera is.
+// Stand-in for Cinemachine 2.x (namespace Cinemachine): virtual cameras hold their settings and move their transforms where they follow and aim; the brain puts its Camera where the live camera is.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -77,20 +77,35 @@ namespace Cinemachine
         {
             get
             {
-                var t = transform;
-                Vector3 pos = t.position;
-                Quaternion rot = t.rotation;
-                var body = GetCinemachineComponent<CinemachineTransposer>();
-                if (body != null && m_Follow != null)
-                {
-                    var offset = body.m_FollowOffset;
-                    if (body is CinemachineOrbitalTransposer orbital) offset = Quaternion.AngleAxis(orbital.m_Heading.m_Bias, Vector3.up) * offset;
-                    pos = m_Follow.position + offset;
-                }
-                if (m_LookAt != null && m_LookAt.position != pos) rot = Quaternion.LookRotation(m_LookAt.position - pos);
+                var (pos, rot) = Raw();
                 if (TryGetComponent<CinemachineCameraOffset>(out var extra)) pos += rot * extra.m_Offset;
                 return new CameraState { Lens = m_Lens, RawPosition = pos, RawOrientation = rot };
             }
+        }
+
+        /// <summary>Where the body and aim put the camera, before extensions.</summary>
+        (Vector3, Quaternion) Raw()
+        {
+            var t = transform;
+            Vector3 pos = t.position;
+            Quaternion rot = t.rotation;
+            var body = GetCinemachineComponent<CinemachineTransposer>();
+            if (body != null && m_Follow != null)
+            {
+                var offset = body.m_FollowOffset;
+                if (body is CinemachineOrbitalTransposer orbital) offset = Quaternion.AngleAxis(orbital.m_Heading.m_Bias, Vector3.up) * offset;
+                pos = m_Follow.position + offset;
+            }
+            if (m_LookAt != null && m_LookAt.position != pos) rot = Quaternion.LookRotation(m_LookAt.position - pos);
+            return (pos, rot);
+        }
+
+        /// <summary>Each frame (before the brains): the camera's transform takes the position it follows to and the orientation it aims at.</summary>
+        internal void PushToTransform()
+        {
+            var (pos, rot) = Raw();
+            if (m_Follow != null) transform.position = pos;
+            if (m_LookAt != null) transform.rotation = rot;
         }
     }
 
@@ -191,6 +206,7 @@ namespace Cinemachine
             s_Hook ??= EngineLoop.Subscribe(EnginePhase.PostLateUpdate, () =>
             {
                 foreach (var g in CinemachineTargetGroup.s_Enabled.ToArray()) g.DoUpdate();
+                foreach (var v in CinemachineCore.s_Active.ToArray()) if (v is CinemachineVirtualCamera c && c.isActiveAndEnabled) c.PushToTransform();
                 foreach (var b in s_Brains.ToArray()) if (b) b.ManualUpdate();
             });
         }
