@@ -209,6 +209,8 @@ public static class GameScene
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
                 return view;
             });
+        // The debug menu's argument field (a debug panel) has the button that hands the typed text on.
+        RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f => Child(f.gameObject, "OK", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button)).GetComponent<TMPro.TextMeshProUGUI>().text = "OK");
         // The search debug draws' material (SearchTargetDebug, SearchRangePainter).
         UnityEngine.AddressableAssets.Addressables.Register("Assets/Scripts/Debug/ObjectDebugger/SearchTargetDebugger/SearchDebugMaterial.mat", new Material(Shader.Find("Blank")));
         // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel

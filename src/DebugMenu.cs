@@ -67,8 +67,23 @@ public class DebugMenu : MonoBehaviour
     /// </summary>
     public IReadOnlyList<Level> Levels => levels_;
 
-    public RenriRia.Debug.InputArgumentField ArgumentField =>
-        argumentField_ != null ? argumentField_ : argumentField_ = GetComponentInChildren<RenriRia.Debug.InputArgumentField>(true);
+    /// <summary>
+    /// The panel that asks an action for a value, on the menu's canvas (the debug panel "InputArgumentField" the first
+    /// time); its button hands the typed text on.
+    /// </summary>
+    public RenriRia.Debug.InputArgumentField ArgumentField
+    {
+        get
+        {
+            if (argumentField_ != null) return argumentField_;
+            argumentField_ = ResourceCache.Create<RenriRia.Debug.InputArgumentField>("InputArgumentField").GetAwaiter().GetResult();
+            argumentField_.transform.SetParent(view_.transform, false);
+            argumentField_.gameObject.SetActive(true);
+            argumentField_.GetComponentInChildren<Button>(true)?.onClick.AddListener(argumentField_.Invoke);
+            argumentField_.Close();
+            return argumentField_;
+        }
+    }
 
     /// <summary>
     /// Sets the tree, hidden; usable: the toggle key may show it.
