@@ -168,6 +168,10 @@ public class DebugMenu : MonoBehaviour
             draw();
         }
 
+        // A new scene's event system starts with nothing selected: the shown menu takes the selection again.
+        var events = EventSystem.current;
+        if (view_.activeSelf && events != null && events.currentSelectedGameObject == null && rows_.Count > 0 && rows_[0].IsActive()) rows_[0].Select();
+
         foreach (var (key, action) in shortcuts_)
         {
             if (Input.GetKeyDown(key)) invoke(action);
