@@ -205,7 +205,7 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi)));
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi))));
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -241,6 +241,43 @@ public static class GameScene
                 return view;
             });
         CombatPrefabs(palette);
+        // The debug menu's argument field (a debug panel) has the button that hands the typed text on.
+        RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f => Child(f.gameObject, "OK", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button)).GetComponent<TMPro.TextMeshProUGUI>().text = "OK");
+        // The search debug draws' material (SearchTargetDebug, SearchRangePainter).
+        UnityEngine.AddressableAssets.Addressables.Register("Assets/Scripts/Debug/ObjectDebugger/SearchTargetDebugger/SearchDebugMaterial.mat", new Material(Shader.Find("Blank")));
+        // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel
+        // holds a row a value: the slider with the behaviour that moves it, within its range, the value's label and the
+        // buttons that step it (a button finds the slider beside it).
+        RenriRia.AddressableAssets.Addressables.Register("Debug/CameraAdjuster", () =>
+        {
+            var adjuster = new GameObject("CameraAdjuster", typeof(RectTransform));
+            adjuster.SetActive(false);
+            var panel = Child(adjuster, "Ui", typeof(RectTransform));
+            panel.SetActive(false);
+            Set(adjuster.AddComponent<CameraAdjuster>(), "ui_", panel);
+            foreach (var (name, slider, min, max, value, buttons) in new (string, Type, float, float, Type, Type[])[]
+            {
+                ("Fov", typeof(FovSlider), 1f, 179f, typeof(FovValue), new[] { typeof(FovAddButton), typeof(FovSubButton) }),
+                ("Distance", typeof(DistanceSlider), -60f, 60f, typeof(DistanceValue), new Type[0]),
+                ("CameraPositionX", null, -10f, 10f, typeof(CameraPositionXValue), new[] { typeof(CameraPositionXSliderSubButton) }),
+                ("CameraPositionY", typeof(CameraPositionYSlider), -10f, 10f, typeof(CameraPositionYValue), new[] { typeof(CameraPositionYSliderAddButton), typeof(CameraPositionYSliderSubButton) }),
+                ("CameraPositionZ", typeof(CameraPositionZSlider), -10f, 10f, typeof(CameraPositionZValue), new[] { typeof(CameraPositionZSliderAddButton), typeof(CameraPositionZSliderSubButton) }),
+                ("CameraRotateX", typeof(CameraRotateXSlider), -180f, 180f, typeof(CameraRotateXValue), new[] { typeof(CameraRotateXSliderAddButton), typeof(CameraRotateXSliderSubButton) }),
+                ("CameraRotateY", typeof(CameraRotateYSlider), -180f, 180f, typeof(CameraRotateYValue), new[] { typeof(CameraRotateYSliderAddButton), typeof(CameraRotateYSliderSubButton) }),
+                ("CameraRotateZ", typeof(CameraRotateZSlider), -180f, 180f, typeof(CameraRotateZValue), new[] { typeof(CameraRotateZSliderAddButton), typeof(CameraRotateZSliderSubButton) }),
+            })
+            {
+                var row = Child(panel, name, typeof(RectTransform));
+                var bar = Child(row, name + "Slider", typeof(RectTransform), typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+                Set(bar, "m_MinValue", min);
+                bar.maxValue = max;
+                if (slider != null) Set(bar.gameObject.AddComponent(slider), "Slider", bar);
+                var label = Child(row, name + "Value", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+                Set(label.AddComponent(value), "Value", label.GetComponent<TMPro.TextMeshProUGUI>());
+                foreach (var button in buttons) Child(row, button.Name, typeof(RectTransform), typeof(UnityEngine.UI.Button), button);
+            }
+            return adjuster;
+        });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -331,6 +368,9 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
+        // The build's commit id, on the resident UI.
+        var commitId = Child(residentUi, "CommitId", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+        Set(commitId.AddComponent<CommitId>(), "commitId_", commitId.GetComponent<TMPro.TextMeshProUGUI>());
         Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
 
         var scene = services.Concat(new[] { manager, board, camera, mapCamera, residentUi, canvasLog, input, scenario }).ToList();
@@ -372,6 +412,16 @@ public static class GameScene
         (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
         CombatParts(go, point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.RightWeaponRoot, 1f));
         return go;
+    }
+
+    /// <summary>The AI's debug name label over a model's head (Behavior Designer's NameLabel): a label on a world-space canvas.</summary>
+    static GameObject NameLabel(GameObject model)
+    {
+        var label = Child(model, "NameLabel", typeof(RectTransform), typeof(Canvas), typeof(TMPro.TextMeshProUGUI));
+        label.GetComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+        label.transform.localPosition = new Vector3(0f, 2f, 0f);
+        Set(label.AddComponent<Quabetro.BehaviorDesigner.Debug.NameLabel>(), "label_", label.GetComponent<TMPro.TextMeshProUGUI>());
+        return model;
     }
 
     /// <summary>
@@ -583,6 +633,7 @@ public static class GameScene
         var browser = Browser.Instance;
         if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
         if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
+        if (Object.FindObjectOfType<DebugMenu>() is { IsShown: true } debugMenu) s.Append(Texts("debug menu", debugMenu.gameObject));
         var hud = Object.FindObjectOfType<ResidentUiSystem>();
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();

@@ -23,29 +23,21 @@ public class StoryTests
         EngineLoop.RunFrames(frames);
     }
 
-    static string Screen => GameScene.Screen();
+    /// <summary>The screen's texts without the selection mark and the buttons' places.</summary>
+    static string Screen => System.Text.RegularExpressions.Regex.Replace(GameScene.Screen(), @"^>(?= )| @-?\d+,-?\d+$", m => m.Value == ">" ? " " : "", System.Text.RegularExpressions.RegexOptions.Multiline);
     static string Page => Browser.Instance.CurrentPage ? Browser.Instance.CurrentPage.GetType().Name : "";
     static string Modal => Browser.Instance.GetTopModal() ? Browser.Instance.GetTopModal().GetType().Name : "";
     static string ActionMap => Object.FindObjectOfType<PlayerInput>().currentActionMap?.name;
     static Utage.AdvEngine Utage => Object.FindObjectOfType<Utage.AdvEngine>();
 
-    /// <summary>Chooses the entry of the debug menu's top level whose name contains name.</summary>
-    static void DebugMenuChoose(string name)
-    {
-        var names = DebugMenu.Instance.Levels.Last().Names.ToList();
-        var index = names.FindIndex(n => n.Contains(name));
-        Assert.True(index >= 0, $"no debug menu entry {name} in {string.Join(", ", names)}");
-        DebugMenu.Instance.Select(index);
-    }
+    static void DebugMenuChoose(string name) => Play.ChooseInDebugMenu(name);
 
-    /// <summary>Plays the scenario through the debug menu's narrative tools (what its "play a scenario" entry does).</summary>
+    /// <summary>Plays the scenario through the debug menu's narrative tools (its "play a scenario" entry), then hides the menu.</summary>
     static void PlayScenarioFromDebugMenu(string scenarioId)
     {
-        DebugMenu.Instance.CloseAll();
-        DebugMenuChoose("ナラティブ");
-        DebugMenuChoose("シナリオ再生テスト");
-        DebugMenuChoose(scenarioId);
-        EngineLoop.RunFrames(3);
+        Play.OpenDebugMenu("ナラティブ", "シナリオ再生テスト", scenarioId);
+        Play.CloseDebugMenu();
+        EngineLoop.RunFrames(1);
     }
 
     /// <summary>Collects what the game writes to the console (Debug.Log) while it is in use.</summary>
@@ -216,19 +208,21 @@ public class StoryTests
         Assert.True(File.Exists(home));
     }
 
-    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows; its actions show the FPS counter (then send it to
-    // the background), toggle the resident UI, open the camera adjuster on the browser canvas and flip a debug
-    // switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; key 1 hides the
-    // play time; the map entry jumps to another map.
+    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
+    // actions show the FPS counter (then send it to the background), toggle the resident UI, open the camera adjuster on
+    // the browser canvas (its distance slider sets the live camera's FOV, its rotation sliders turn the camera rig) and
+    // flip a debug switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; the
+    // resident UI shows the build's commit id; key 1 hides the play time; the map entry jumps to another map, and its next-floor entry goes down a floor.
     [Fact]
     public void DebugMenuFromMasterDataRunsItsActions()
     {
         Play.Home();
         var menu = DebugMenu.Instance;
-        menu.CloseAll();
-        Assert.Equal(new[] { "エリア読み込み", "表示", "マップ選択", "ナラティブ", "雑談テスト", "デバッグ値", "デバッグ表示" }, menu.Levels[0].Names);
-        DebugMenuChoose("表示");
-        Assert.Equal(new[] { "FPS", "ログ", "カメラ調整", "常駐UI" }, menu.Levels.Last().Names);
+        Assert.DoesNotContain("debug menu", Screen);
+        Key(KeyCode.F12);
+        Assert.Contains("debug menu\n  DebugMenu\n  エリア読み込み\n  表示\n  マップ選択\n  マップ\n  フィギュア\n", Screen);
+        Play.ChooseInDebugMenu("表示");
+        Assert.Contains("  FPS\n  FPSリセット\n  ログ\n  カメラ調整\n  常駐UI\n", Screen);
 
         DebugMenuChoose("FPS");
         var fps = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
@@ -247,9 +241,16 @@ public class StoryTests
         var adjuster = Object.FindObjectOfType<CameraAdjuster>();
         Assert.Same(Browser.Instance.transform, adjuster.transform.parent);
         Assert.False(menu.IsShown);
+        Assert.DoesNotContain("debug menu", Screen);
+        var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
+        adjuster.GetComponentInChildren<DistanceSlider>().Slider.value = 10f;
+        adjuster.GetComponentInChildren<CameraRotateYSlider>().Slider.value = 30f;
+        EngineLoop.RunFrames(2);
+        Assert.Equal(driver.DefaultCameraFov + 10f, Camera.main.fieldOfView);
+        Assert.Equal("10", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
+        Assert.Equal(30f, driver.transform.localEulerAngles.y, 3);
 
-        menu.CloseAll();
-        DebugMenuChoose("デバッグ値");
+        Play.OpenDebugMenu("デバッグ値");
         var notConsume = Game.ItemData.NotConsume;
         DebugMenuChoose("アイテム消費無効");
         Assert.Equal(!notConsume, Game.ItemData.NotConsume);
@@ -266,6 +267,10 @@ public class StoryTests
         Key(KeyCode.F6);
         Assert.False(LoggerGui.Instance.gameObject.activeSelf);
 
+        // The resident UI shows the commit the build was made from.
+        Assert.Matches("^[0-9a-f]{40}$", GameSetting.CommitId);
+        Assert.Contains("  Commit Id: " + GameSetting.CommitId + "\n", Screen);
+
         var playTime = Object.FindObjectOfType<PlayTimeIndicatorView>().GetComponentInChildren<TMPro.TMP_Text>(true);
         Assert.Matches("^[0-9]{2}:[0-9]{2}$", playTime.text);
         Assert.Contains(playTime.text, Screen);
@@ -276,26 +281,33 @@ public class StoryTests
         Assert.True(playTime.enabled);
 
         // The map jump: any map template, from its first floor.
-        menu.CloseAll();
-        DebugMenuChoose("マップ選択");
+        Play.OpenDebugMenu("マップ選択");
         var home = GameMaster.Instance;
         DebugMenuChoose("10001 始まりの迷宮");
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
         Assert.Equal(1000101, GameMaster.ReadField.Map.CurrentStageId);
+        var first = GameMaster.Instance;
+        Play.OpenDebugMenu("マップ選択", "次のフロアへ進む");
+        Play.CloseDebugMenu();
+        Assert.True(Play.Until(() => GameMaster.Instance != first && GameMaster.Instance.GameStarted, 1200));
+        Assert.Equal(1000102, GameMaster.ReadField.Map.CurrentStageId);
     }
 
-    // Q6: key C switches the camera rig to its debug free camera, which the keypad moves; C again goes back.
+    // Q6: key C switches the camera rig to its debug free camera, which starts at the live view and the keypad moves;
+    // C again goes back.
     [Fact]
     public void KeyCTogglesTheDebugFreeCamera()
     {
         Play.Home();
         var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
         Assert.False(driver.Debug.IsDebugMode);
-        Key(KeyCode.C);
+        var view = Camera.main.transform.position;
+        Key(KeyCode.C, 1);
         Assert.True(driver.Debug.IsDebugMode);
         var camera = driver.CurrentCMCamera.transform;
         var start = camera.position;
+        Assert.True(Vector3.Distance(view, start) < 0.01f, $"the free camera starts at {start}, the view was at {view}");
         for (var i = 0; i < 10; i++) Key(KeyCode.Keypad8, 1);
         Assert.True(Vector3.Dot(camera.position - start, camera.forward) > 0f);
         Key(KeyCode.C);
@@ -509,19 +521,75 @@ public class StoryTests
         Object.Destroy(trigger.gameObject);
     }
 
-    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
-    // another loads it.
+    // Q4: the debug value switch for the player's search range draws it from the next map on: the player's search
+    // sensor adds its range painters, tinted from the search debug material, and the search target scores.
+    [Fact]
+    public void PlayerSearchRangeSwitchDrawsItsDebugOnTheNextMap()
+    {
+        Play.Home();
+        try
+        {
+            Play.OpenDebugMenu("デバッグ値", "プレイヤーの索敵範囲表示");
+            Assert.Contains("プレイヤーの索敵範囲表示: ○", Screen);
+            var home = GameMaster.Instance;
+            Play.OpenDebugMenu("マップ選択", "10001 ");
+            Play.CloseDebugMenu();
+            Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+            EngineLoop.RunFrames(2);
+            var player = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.Player.Figure.Id).Transform;
+            Assert.NotNull(player.GetComponent<SearchTargetDebug>());
+            var painter = player.GetComponentInChildren<SearchRangePainter>().GetComponent<MeshRenderer>();
+            Assert.Equal(new Color(1f, 0f, 0f, 0.5f), painter.sharedMaterial.color);
+        }
+        finally
+        {
+            FigureSearchSensor.DebugDrawFigureType1 = Game.FigureType.NoneFigureType;
+            QuabetroSetting.Apply();
+        }
+    }
+
+    // Q4: a figure created from the debug menu can be chosen as the debug control figure: the number keys then send
+    // "key1".."key0" to its behaviour tree; its AI's debug label names it.
+    [Fact]
+    public void DebugControlFigureGetsTheNumberKeys()
+    {
+        Play.Home();
+        Play.OpenDebugMenu("フィギュア", "フィギュア生成", "140001: Slime");
+        Play.OpenDebugMenu("フィギュア", "操作フィギュア選択", ": Slime");
+        Play.CloseDebugMenu();
+        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
+        var model = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform;
+        var keys = new System.Collections.Generic.List<string>();
+        var tree = model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        tree.RegisterEvent("key1", () => keys.Add("key1"));
+        tree.RegisterEvent("key0", () => keys.Add("key0"));
+        Key(KeyCode.Alpha1);
+        Key(KeyCode.Alpha0);
+        Key(KeyCode.Alpha1);
+        Assert.Equal(new[] { "key1", "key0", "key1" }, keys);
+        Assert.Equal("Slime", model.GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>().GetComponent<TMPro.TMP_Text>().text);
+    }
+
+    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
+    // choosing another from its list (opened by submit, the pad moving in it) loads it.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
     {
         Play.Home();
         EngineLoop.RunFrames(2);
         var maps = Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>();
-        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮" }, maps.options.Select(o => o.text));
+        Assert.Equal(new[] { "Tavern", "パターン試験", "始まりの迷宮", "ストーリーテスト" }, maps.options.Select(o => o.text));
         Assert.Equal(0, maps.value);
+        Assert.Equal("Tavern", maps.captionText.text);
 
         var home = GameMaster.Instance;
-        maps.value = 2;
+        maps.Select(); // what a click on it does
+        Press("<Gamepad>/buttonSouth", 2);
+        Assert.Contains("  Tavern\n  パターン試験\n  始まりの迷宮\n  ストーリーテスト\n", Screen);
+        Press("<Gamepad>/dpad/down", 2);
+        Press("<Gamepad>/dpad/down", 2);
+        Press("<Gamepad>/buttonSouth", 2);
+        Assert.Equal("始まりの迷宮", maps.captionText.text);
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
     }
