@@ -4216,6 +4216,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         FigureAll.OnCooking.Where(hasCooking).Subscribe(onCooking).AddTo(token);
         initByShortEvent();
         initByInventory();
+        initByScenario();
     }
 
     void onUseItem(IReadOnlyItemData item)

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quabetro.Middleware;
+using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -85,12 +87,14 @@ public class StoryTests
     }
 
     // P2: a scenario of the content's sheet plays in Utage: its text waits for NextMessage (the talk map's button),
-    // its SoundEffect and SelectionModal commands run, the chosen branch plays, and the player is back in battle.
+    // its SoundEffect, party Emoticon and SelectionModal commands run, the chosen branch plays, and the player is back in battle.
     [Fact]
     public void ScenarioPlaysItsSheetAdvancingOnNextMessage()
     {
         Play.Home();
         using var log = new ConsoleLog();
+        var emoticons = new List<int>();
+        GameManager.Ui.ViewObservable.OnEmoticon.Subscribe(r => emoticons.AddRange(r.FigureIds));
         PlayScenarioFromDebugMenu("s01_barkeeper");
 
         Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
@@ -102,6 +106,8 @@ public class StoryTests
 
         Press("<Gamepad>/buttonSouth");
         Assert.Contains("`262_StoryBell`", log.ToString());
+        // The party (PartyAll: the members and the player) shows the emoticon.
+        Assert.Equal(GameMaster.ReadField.Player.PartyMembers.Select(m => m.Id).Append(GameMaster.ReadField.Player.Id).OrderBy(i => i), emoticons.OrderBy(i => i));
         Assert.Equal("TextSelectionModal", Modal);
         Assert.Contains("What brings you here?", Screen);
 

@@ -286,6 +286,10 @@ namespace Quabetro.Scenario
       log($"ScenarioStart: {newLabel}");
 
       scenarioCommandExecutorLookAt_.SetOwnerAndParty();
+      // Actor commands reach the player and the party members on the board that can act, as the look-at takes them (no
+      // partner figure: a talk partner is set for the look-at only).
+      var owner = GameManager.GameBoard.GetFigure(Home.Info.Player.Id);
+      SetActorCommandFigures(owner, null, owner.Data.PartyMembers.Select(m => GameManager.GameBoard.TryGetFigure(m.Id, out var f) && f.Data.CanAction ? f : null).Where(f => f != null).ToList());
 
       // The info is looked up by the requested label, not by a fallback label, so UI setting, zoom
       // and results follow the requested scenario.
