@@ -291,6 +291,13 @@ public static class GameScene
         {
             uiMap_ = RenriRia.AddressableAssets.Addressables.Blank("UiMap", typeof(Quabetro.Dungeon.Map.UiMap)).GetComponent<Quabetro.Dungeon.Map.UiMap>();
             Set(uiMap_, "<mapchip_>k__BackingField", new UnityEngine.U2D.SpriteAtlas(Chip("Fog")));
+            // Its cells (sprite quads) lie on the ground, and it holds the player's icon (an explorer of the fog), which it takes
+            // for the player once he is made (no player before: the fog around him clears within 3 m).
+            uiMap_.Container.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            var icon = Child(uiMap_.gameObject, "PlayerIcon", typeof(Quabetro.MiniMap.UiMapIcon), typeof(FogOfWarExplorer));
+            Set(icon.GetComponent<Quabetro.MiniMap.UiMapIcon>(), "markType_", Quabetro.MiniMap.UiMapMarkType.Player);
+            (icon.GetComponent<FogOfWarExplorer>().radius, uiMap_.Range) = (3f, 3);
+            Set(uiMap_, "<player_>k__BackingField", null);
         }
         generator.UiMap = uiMap_;
         board.GetComponent<GameSceneInstaller>().GameBoard = board.GetComponent<GameBoard>();

@@ -113,6 +113,17 @@ public class WorldTests
         Assert.All(cells, c => Assert.True(c.gameObject.activeSelf));
         var generator = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
         Assert.Contains(generator.Stage.Cast<Transform>(), t => t.name.StartsWith("FogOfWar") && t.Find("FogVolume(Clone)"));
+
+        // The map's fog clears around the player (within 3 m) as he walks 2.5 m south; the far side stays fogged.
+        bool fogged(int x, int row) => cells.Single(c => c.name == $"{x}, {row}, 0").gameObject.activeSelf;
+        EngineLoop.RunFrames(30);
+        Assert.False(fogged(3, 3));
+        Assert.True(fogged(3, 7));
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, -1f), 50);
+        EngineLoop.RunFrames(80);
+        Assert.True(PlayerPosition.z < -5.5f, PlayerPosition.ToString());
+        Assert.False(fogged(3, 7));
+        Assert.True(fogged(10, 3));
     }
 
     // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM.

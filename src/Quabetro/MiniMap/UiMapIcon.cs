@@ -65,6 +65,12 @@ namespace Quabetro.MiniMap
             apply(locked_);
         }
 
+        // The icon stands where the map object it stands for is (a figure's icon follows it).
+        void LateUpdate()
+        {
+            if (Source) transform.position = Source.position;
+        }
+
         // UiMap disables the icons of other floors; the icon is hidden with them.
         void OnEnable() => setVisible(true);
 

@@ -300,6 +300,8 @@ namespace Quabetro.Dungeon.Map
             // items and shows the fog.
             debugIconVisible_ = true;
             Quabetro.Middleware.GameMaster.Instance.OnGameStart.Subscribe(_ => DebugIconChangeActive()).AddTo(gameObject);
+            // The map's player icon stands for the floor's player: fog clears around it.
+            GameManager.GameBoard.OnCreatePlayer.Subscribe(player => { SetPlayer(); player_.GetComponent<UiMapIcon>().Source = player.Transform; }).AddTo(gameObject);
         }
 
         public Sprite GetMapchip(int id) => mapchip_.GetSpriteByCache($"{chipNameBase_}{id}");
