@@ -172,6 +172,12 @@ internal class TdInputSystem : MonoBehaviour
 				inputAction.AddCompositeBinding("ButtonWithTwoModifiers").With("Button", array[0]).With("Modifier1", array[1])
 					.With("Modifier2", array[2]);
 			}
+			// A binding saved from the controller page (ReflectChanges) overrides master data's path.
+			IReadOnlyInputActionBinding saved = Home.Info.InputActionBindings.FirstOrDefault((IReadOnlyInputActionBinding binding) => binding.ActionName == item.Id + "/" + item.ActionName);
+			if (saved != null && saved.BindingPath != item.Path)
+			{
+				inputAction.ApplyBindingOverride(saved.BindingPath);
+			}
 			// The same handlers are attached to started, performed and canceled, so each runs once
 			// per phase. The handlers filter by phase themselves where it matters.
 			if (item.Operation.Valid())

@@ -184,6 +184,23 @@ public class ControlTests
         Assert.Equal("EmptyPage", page());
         Press("<Gamepad>/buttonWest", 1, 30);
         Assert.Equal("MainMenuPage", page());
+
+        // They survive a restart: F9 saves the home (and goes on, here to the home again); the next boot reads it and
+        // builds the battle map with them.
+        Press("<Gamepad>/buttonEast", 1, 30);
+        bool restarts(Action act)
+        {
+            var last = GameMaster.Instance;
+            act();
+            return Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200);
+        }
+        Assert.True(restarts(() => Input.Press(KeyCode.F9)));
+        Assert.True(restarts(() => new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot))));
+        actions = ActionsOfPlayer();
+        Press("<Gamepad>/start", 1, 40);
+        Assert.Equal(new[] { "Control_Slash" }, actions);
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal("MainMenuPage", page());
     }
 
     // C2
