@@ -282,6 +282,8 @@ public class GameManager : MonoSingleton<GameManager>
         
         var uiInputSystem = MonoSingleton<TdUiInputSystem>.Instance;
         uiInputSystem.RebindUiKeybindings();
+        // The rebuilt map replaces the one the scene's start switched on: it is switched on in turn.
+        uiInputSystem.Enable();
 
         GameMaster.GameDebug.Refresh();
     }

@@ -97,8 +97,16 @@ public class FlowTests
     {
         Play.Home();
         var templates = G.MapTemplates;
+        // F5 in the main menu (the game paused): the rebuilt UI keys are on, so east closes the menu and the game goes on.
+        InputSystem.Press("<Gamepad>/start");
+        EngineLoop.RunFrames(5);
+        Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
         Input.Press(KeyCode.F5);
         EngineLoop.RunFrames(5);
+        InputSystem.Press("<Gamepad>/buttonEast");
+        EngineLoop.RunFrames(5);
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+        Assert.Equal(1f, Time.timeScale);
 
         Assert.NotSame(templates, G.MapTemplates);
         Assert.NotNull(G.FindMapTemplateById(DungeonMap, false));
