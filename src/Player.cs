@@ -452,6 +452,8 @@ public class Player : BaseViewModel
 
         // 最後のキャンプに戻ったときのイベントを通知
         GameMaster.Instance.AmbientEventNotice(AmbientEventType.OnRetryLastCamp);
+        // The notice revived the player: the pad leaves the GameOver map.
+        ChangeOperationModeByBattle();
     }
     
     public bool DebtRepaymentIfNeeded(out string text)

@@ -269,6 +269,12 @@ public class FlowTests
         var at = savepoint.transform.position;
         Assert.Equal((at.x, at.z), warps[PlayerModel.Id]);
         Assert.Equal(1, Home.Info.GameProgression.PlayerProgression.GetAmount("RespawnAtFaucet"));
+        // The pad is back on the battle map: the d-pad turns the skill slot.
+        Assert.Equal("Battle", ActionMap);
+        var skill = PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId;
+        InputSystem.Press("<Gamepad>/dpad/up");
+        EngineLoop.RunFrames(2);
+        Assert.NotEqual(skill, PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId);
     }
 
     [Fact]
