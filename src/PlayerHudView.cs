@@ -61,6 +61,8 @@ public class PlayerHudView : MonoBehaviourEx, Ui.UiMediator.UiSetting.IMediatorS
             dPadItemSlotContainer_.Init();
 
             res.FigureViewModel.OnUseItem.Subscribe(onUseItem).AddTo(gameObject);
+            // The item slot's cursor (next/previous item slot) moves the current, last and next slots.
+            res.FigureData.Inventory.ObserveEveryValueChanged(v => v.ItemSlot.Index).Subscribe(updateItemSlots).AddTo(gameObject);
 
             // Only a change in the number of amulet ids rebuilds the charm slots; a change in a
             // count alone does not.

@@ -143,6 +143,15 @@ public class ControlTests
         Assert.Equal(1, potions());
         Assert.Equal(new[] { 30 }, heals);
 
+        // The HUD's item slot follows the d-pad: right brings the next entry (the large potion, none held) to the current
+        // slot and the potion to the next one; left brings the potion back.
+        string[] hud() => UnityEngine.Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => t != "").Take(3).ToArray();
+        Assert.Equal(new[] { "1", "回復瓶", "Large potion" }, hud());
+        Press("<Gamepad>/dpad/right");
+        Assert.Equal(new[] { "0", "Large potion", "回復瓶" }, hud());
+        Press("<Gamepad>/dpad/left");
+        Assert.Equal(new[] { "1", "回復瓶", "Large potion" }, hud());
+
         // The d-pad cycles the skill slots: 7301, 7302, then the empty ones, back to 7301.
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
         Press("<Gamepad>/dpad/up");

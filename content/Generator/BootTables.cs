@@ -51,7 +51,8 @@ public static partial class Program
             // The player enters every map with some gold, a camping set and an ingredient (the shop and camp jobs), and an
             // empty debt and potion entries (KeyItem reads them; the camp compares the potions before and after cooking).
             DungeonStartingItems = { new DefaultItemData { ItemTemplateId = 6101, Num = 100 }, new DefaultItemData { ItemTemplateId = 1011, Num = 1 }, new DefaultItemData { ItemTemplateId = 3001, Num = 1 },
-                new DefaultItemData { ItemTemplateId = 6103, Num = 0 }, new DefaultItemData { ItemTemplateId = 1003, Num = 0 } },
+                new DefaultItemData { ItemTemplateId = 6103, Num = 0 }, new DefaultItemData { ItemTemplateId = 1003, Num = 0 },
+                new DefaultItemData { ItemTemplateId = 1004, Num = 0 } }, // a second potion entry: the item slot's d-pad has a next and a previous
             ShowGetItemType = { ItemType.Potion, ItemType.Weapon, ItemType.Armor, ItemType.KeyIngredient, ItemType.Food },
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
@@ -83,6 +84,7 @@ public static partial class Program
             // ItemBox's empty entry; a key item, so that leaving the dungeon keeps it (InventoryData.DiscardDungeonItems).
             new ItemTemplate { Id = 0, Name = "None", ItemType = ItemType.KeyItem },
             new ItemTemplate { Id = 1003, Name = "回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1, SalePrice = 4 },
+            new ItemTemplate { Id = 1004, Name = "Large potion", ItemType = ItemType.Potion, DefaultMaxCount = 5, UseConsumeCount = 1, ActionSkillIdOnUse = "Control_Drink", Desc = "Heals some health.", Rarity = 1, SalePrice = 8 },
             new ItemTemplate { Id = 8003, Name = "Short sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A plain sword.", Rarity = 1 },
             new ItemTemplate { Id = 8006, Name = "Leather armor", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Plain armor.", Rarity = 1 },
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
