@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Cinemachine;
+using Cysharp.Threading.Tasks;
 using Quabetro.CameraSystem;
 using Quabetro.Middleware;
 using UniRx;
@@ -10,8 +11,10 @@ using UnityEngine;
 /// registers itself as GameManager.CameraHandler.PlayerCamera in Awake (before any Start, since
 /// GameManager.Start uses it first), initialises the follow/pinch camera state machines found below
 /// it and runs them every LateUpdate. The driver follows the player, takes its heading from the
-/// field's camera (CameraManager) and shakes on CameraManager's requests. The view distance is the camera's far clip: it is blended and
-/// each change can be cached so TryBackToLastViewDistance returns to the value before it.
+/// field's camera (CameraManager, which the right stick turns), and shakes, looks at a focused
+/// figure and is set to a position on CameraManager's requests. The view distance is the camera's
+/// far clip: it is blended and each change can be cached so TryBackToLastViewDistance returns to
+/// the value before it.
 /// </summary>
 public class PlayerCamera : MonoBehaviour
 {
@@ -53,14 +56,36 @@ public class PlayerCamera : MonoBehaviour
             cameraDriver_.BindLookAt(player.Transform);
         }).AddTo(this);
         GameMaster.Camera.OnShake.Subscribe(res => cameraDriver_.CameraShake(res.DurationFrame / GameSetting.Frame, res.ShakePower)).AddTo(this);
+        // A focus (a skill's camera event) looks at a figure for a while; a position (after a warp) is set on the camera.
+        GameMaster.Camera.OnFocus.Subscribe(res => focus(res).Forget()).AddTo(this);
+        GameMaster.Camera.OnSetPosition.Subscribe(pos => cameraDriver_.SetCameraPosition(pos.ToUnity())).AddTo(this);
+    }
+
+    /// <summary>After the focus's delay the camera looks at its figure for its duration, then at what it looked at before.</summary>
+    private async UniTaskVoid focus(Command.CameraFocusResponse res)
+    {
+        var token = this.GetCancellationTokenOnDestroy();
+        await UniTask.DelayFrame(res.DelayFrame, cancellationToken: token);
+        if (!GameManager.GameBoard.TryGetFigure(res.FocusFigureId, out var figure)) return;
+        var last = cameraDriver_.CurrentCMCameraInfo.LookAtTarget;
+        cameraDriver_.BindLookAt(figure.Transform);
+        await UniTask.DelayFrame(res.DurationFrame, cancellationToken: token);
+        cameraDriver_.BindLookAt(last);
     }
 
     private void LateUpdate()
     {
         runState(followState_);
         runState(pinchState_);
-        // The camera turns about the player as the field's camera turns.
-        if (GameMaster.Instance && GameMaster.Instance.GameStarted) cameraDriver_.SetCameraHeadingRotation(GameMaster.ReadField.Camera.Rotation);
+        // The camera turns about the player as the field's camera turns; the right stick's velocity (CameraManager.UpdateVelocity)
+        // turns the field's camera as RotateCamera does.
+        if (GameMaster.Instance && GameMaster.Instance.GameStarted)
+        {
+            float x = GameMaster.ReadField.Camera.Velocity.X;
+            if (x > 0) GameMaster.Camera.RightRotation(x);
+            else if (x < 0) GameMaster.Camera.LeftRotation(-x);
+            cameraDriver_.SetCameraHeadingRotation(GameMaster.ReadField.Camera.Rotation);
+        }
 
         if (!isBlending_) return;
         blendElapsed_ += Time.deltaTime;

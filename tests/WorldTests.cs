@@ -142,7 +142,7 @@ public class WorldTests
         Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
     }
 
-    // N1: the game camera follows the player and turns about it as the field's camera turns (camera inputs turn it).
+    // N1: the game camera follows the player and turns about it as the field's camera turns (the right stick turns it).
     [Fact]
     public void TheGameCameraFollowsThePlayerAndTurnsWithTheFieldCamera()
     {
@@ -150,8 +150,12 @@ public class WorldTests
         var camera = Camera.main;
         Assert.True(camera.enabled);
         Assert.Equal(PlayerPosition + new Vector3(0, 0, -10), camera.transform.position);
-        GameMaster.Camera.UpdateRotation(90);
-        EngineLoop.RunFrames(60);
-        Assert.True(Vector3.Distance(PlayerPosition + new Vector3(-10, 0, 0), camera.transform.position) < 0.01f);
+        // The right stick held left turns the field's camera left (1.44° a frame, about a quarter turn here), and the camera
+        // orbits with it to the player's left.
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/rightStick", new Vector2(-1f, 0f), 62);
+        EngineLoop.RunFrames(70);
+        var turned = GameMaster.ReadField.Camera.Rotation;
+        Assert.InRange(turned, 85f, 95f);
+        Assert.True(Vector3.Distance(PlayerPosition + Quaternion.Euler(0, turned, 0) * new Vector3(0, 0, -10), camera.transform.position) < 0.01f);
     }
 }
