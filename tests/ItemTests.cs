@@ -171,11 +171,17 @@ public class ItemTests
         Assert.Equal("Barkeeper,Mage,Thief", party());
         Press("<Gamepad>/buttonNorth"); // the first slot again: take the barkeeper out
         Assert.Equal("Mage,Thief", party());
+        Press("<Gamepad>/dpad/down");
+        Press("<Gamepad>/dpad/down"); // the empty third slot takes the knight
+        Press("<Gamepad>/buttonSouth");
+        Select("Knight");
+        Press("<Gamepad>/buttonSouth");
+        Assert.Equal("Mage,Thief,Knight", party());
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
         Continue();
-        Assert.Equal("Mage,Thief", party());
+        Assert.Equal("Mage,Thief,Knight", party());
     }
 
     // F1

@@ -141,44 +141,42 @@ namespace BrowserUi.Pages.PartySettingPage {
                     Value = def,
                 },
             });
-            // Unlike the values above, this reads data.StatsData directly, so setStatus requires
-            // non-null data even though SetCharacterInfo lets null through.
+            // An empty slot (null data) shows the default stats too.
+            var stats = data?.StatsData ?? new Game.StatsData();
             statusGroup2_.SetInfo(new List<CommonComponent.DescValuePairContainer.IValueGetter> {
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "体力",
-                    Value = data.StatsData.Vigour,
+                    Value = stats.Vigour,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "持久力",
-                    Value = data.StatsData.Endurance,
+                    Value = stats.Endurance,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "筋力",
-                    Value = data.StatsData.Strength,
+                    Value = stats.Strength,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "機転",
-                    Value = data.StatsData.Wisdom,
+                    Value = stats.Wisdom,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "魔力",
-                    Value = data.StatsData.Intelligence,
+                    Value = stats.Intelligence,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "器用さ",
-                    Value = data.StatsData.Dexterity,
+                    Value = stats.Dexterity,
                 },
                 new CommonComponent.DescValuePairContainer.Info<int> {
                     Desc = "敏捷性",
-                    Value = data.StatsData.Agility,
+                    Value = stats.Agility,
                 },
             });
 
             // キャラクター画像があれば適応する（空オブジェクトなら処理しない）
             if (showCharacterIcon_) {
-                // Also reads data.Template, so null data fails here too whenever the character
-                // icon is enabled.
-                setCharacterIcon(data.Template.Avatar.AvatarKey);
+                setCharacterIcon(data?.Template.Avatar.AvatarKey);
             }
 
             UnityExtensions.SetActiveEx(statusDisplayGroup_, true);
