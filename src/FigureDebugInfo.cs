@@ -121,11 +121,20 @@ public class FigureDebugInfo : FigureCommandResponseHandler
 
     /// <summary>
     /// The view is chosen again every frame, so changes to the static defaults take effect without
-    /// calling ChangeDisplayState.
+    /// calling ChangeDisplayState from outside.
     /// </summary>
     private void Update() 
     {
-        currentState_ = getState();
+        var state = getState();
+        // A view the static defaults choose is set up as ChangeDisplayState sets one up (the old view ends, the new one's
+        // Init runs), without becoming this instance's own choice.
+        if (state != currentState_ && state != DisplayDataType.DISPLAY_DATA_NOCE && !isNotDataType(state))
+        {
+            var chosen = defaultDisplayDataType_;
+            ChangeDisplayState((int)state);
+            defaultDisplayDataType_ = chosen;
+        }
+        currentState_ = state;
 
         // With no view chosen, the text is left as it is.
         if(currentState_ == DisplayDataType.DISPLAY_DATA_NOCE)return;

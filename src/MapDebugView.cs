@@ -54,8 +54,7 @@ public class MapDebugView : StateMachine<MapDebugView.Status>
 	{
 		dropdown_.ClearOptions();
 		dropdown_.AddOptions(Game.G.MapTemplates.Select(v => new TMP_Dropdown.OptionData() { text = v.Name }).ToList());
-		var prefab = GameMaster.ReadField.Map.Template.Prefab;
-		var template = Game.G.MapTemplates.FirstOrDefault(v => v.Prefab == prefab);
+		var template = Game.G.MapTemplates.FirstOrDefault(v => v.Id == GameMaster.ReadField.Map.TemplateId);
 
 		// If no template matches the current prefab, IndexOf returns -1.
 		dropdown_.value = Game.G.MapTemplates.IndexOf(template);

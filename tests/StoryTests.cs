@@ -525,7 +525,7 @@ public class StoryTests
     }
 
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen; choosing
-    // another loads it.
+    // another loads it, and there it is the one chosen.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
     {
@@ -539,5 +539,7 @@ public class StoryTests
         maps.value = 2;
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(2, Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>().value); // the dungeon is the one chosen
     }
 }
