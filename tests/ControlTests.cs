@@ -143,6 +143,15 @@ public class ControlTests
         Assert.Equal(1, potions());
         Assert.Equal(new[] { 30 }, heals);
 
+        // The HUD's item slot follows the d-pad: right brings the next entry (the large potion, none held) to the current
+        // slot and the potion to the next one; left brings the potion back.
+        string[] hud() => UnityEngine.Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).Where(t => t != "").Take(3).ToArray();
+        Assert.Equal(new[] { "1", "回復瓶", "Large potion" }, hud());
+        Press("<Gamepad>/dpad/right");
+        Assert.Equal(new[] { "0", "Large potion", "回復瓶" }, hud());
+        Press("<Gamepad>/dpad/left");
+        Assert.Equal(new[] { "1", "回復瓶", "Large potion" }, hud());
+
         // The d-pad cycles the skill slots: 7301, 7302, then the grab and the rally, back to 7301.
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
         Press("<Gamepad>/dpad/up");
@@ -182,6 +191,23 @@ public class ControlTests
         Press("<Gamepad>/start", 1, 40);
         Assert.Equal(new[] { "CombatSlash" }, actions);
         Assert.Equal("EmptyPage", page());
+        Press("<Gamepad>/buttonWest", 1, 30);
+        Assert.Equal("MainMenuPage", page());
+
+        // They survive a restart: F9 saves the home (and goes on, here to the home again); the next boot reads it and
+        // builds the battle map with them.
+        Press("<Gamepad>/buttonEast", 1, 30);
+        bool restarts(Action act)
+        {
+            var last = GameMaster.Instance;
+            act();
+            return Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200);
+        }
+        Assert.True(restarts(() => Input.Press(KeyCode.F9)));
+        Assert.True(restarts(() => new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot))));
+        actions = ActionsOfPlayer();
+        Press("<Gamepad>/start", 1, 40);
+        Assert.Equal(new[] { "CombatSlash" }, actions);
         Press("<Gamepad>/buttonWest", 1, 30);
         Assert.Equal("MainMenuPage", page());
     }

@@ -95,8 +95,16 @@ public class FlowTests
     {
         Play.Home();
         var templates = G.MapTemplates;
+        // F5 in the main menu (the game paused): the rebuilt UI keys are on, so east closes the menu and the game goes on.
+        InputSystem.Press("<Gamepad>/start");
+        EngineLoop.RunFrames(5);
+        Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
         Input.Press(KeyCode.F5);
         EngineLoop.RunFrames(5);
+        InputSystem.Press("<Gamepad>/buttonEast");
+        EngineLoop.RunFrames(5);
+        Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
+        Assert.Equal(1f, Time.timeScale);
 
         Assert.NotSame(templates, G.MapTemplates);
         Assert.NotNull(G.FindMapTemplateById(DungeonMap, false));
@@ -276,6 +284,12 @@ public class FlowTests
         Assert.Equal((3.5f, -7.5f), (MathF.Round(at.X * 2) / 2, MathF.Round(at.Z * 2) / 2));
         Assert.Equal((at.X, at.Z), warps[PlayerModel.Id]);
         Assert.Equal(1, Home.Info.GameProgression.PlayerProgression.GetAmount("RespawnAtFaucet"));
+        // The pad is back on the battle map: the d-pad turns the skill slot.
+        Assert.Equal("Battle", ActionMap);
+        var skill = PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId;
+        InputSystem.Press("<Gamepad>/dpad/up");
+        EngineLoop.RunFrames(2);
+        Assert.NotEqual(skill, PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId);
     }
 
     [Fact]

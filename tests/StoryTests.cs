@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Quabetro.Middleware;
+using UniRx;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
@@ -77,12 +79,14 @@ public class StoryTests
     }
 
     // P2: a scenario of the content's sheet plays in Utage: its text waits for NextMessage (the talk map's button),
-    // its SoundEffect and SelectionModal commands run, the chosen branch plays, and the player is back in battle.
+    // its SoundEffect, party Emoticon and SelectionModal commands run, the chosen branch plays, and the player is back in battle.
     [Fact]
     public void ScenarioPlaysItsSheetAdvancingOnNextMessage()
     {
         Play.Home();
         using var log = new ConsoleLog();
+        var emoticons = new List<int>();
+        GameManager.Ui.ViewObservable.OnEmoticon.Subscribe(r => emoticons.AddRange(r.FigureIds));
         PlayScenarioFromDebugMenu("s01_barkeeper");
 
         Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
@@ -94,6 +98,8 @@ public class StoryTests
 
         Press("<Gamepad>/buttonSouth");
         Assert.Contains("`262_StoryBell`", log.ToString());
+        // The party (PartyAll: the members and the player) shows the emoticon.
+        Assert.Equal(GameMaster.ReadField.Player.PartyMembers.Select(m => m.Id).Append(GameMaster.ReadField.Player.Id).OrderBy(i => i), emoticons.OrderBy(i => i));
         Assert.Equal("TextSelectionModal", Modal);
         Assert.Contains("What brings you here?", Screen);
 
@@ -571,7 +577,7 @@ public class StoryTests
     }
 
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
-    // choosing another from its list (opened by submit, the pad moving in it) loads it.
+    // choosing another from its list (opened by submit, the pad moving in it) loads it, and there it is the one chosen.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
     {
@@ -592,5 +598,7 @@ public class StoryTests
         Assert.Equal("始まりの迷宮", maps.captionText.text);
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(2, Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>().value); // the dungeon is the one chosen
     }
 }

@@ -111,6 +111,17 @@ public class WorldTests
         Assert.All(cells, c => Assert.True(c.gameObject.activeSelf));
         var generator = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
         Assert.Contains(generator.Stage.Cast<Transform>(), t => t.name.StartsWith("FogOfWar") && t.Find("FogVolume(Clone)"));
+
+        // The map's fog clears around the player (within 3 m) as he walks 2.5 m south; the far side stays fogged.
+        bool fogged(int x, int row) => cells.Single(c => c.name == $"{x}, {row}, 0").gameObject.activeSelf;
+        EngineLoop.RunFrames(30);
+        Assert.False(fogged(3, 3));
+        Assert.True(fogged(3, 7));
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, -1f), 50);
+        EngineLoop.RunFrames(80);
+        Assert.True(PlayerPosition.z < -5.5f, PlayerPosition.ToString());
+        Assert.False(fogged(3, 7));
+        Assert.True(fogged(10, 3));
     }
 
     // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM.
@@ -128,7 +139,7 @@ public class WorldTests
         Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
     }
 
-    // N1: the game camera follows the player and turns about it as the field's camera turns (camera inputs turn it).
+    // N1: the game camera follows the player and turns about it as the field's camera turns (the right stick turns it).
     [Fact]
     public void TheGameCameraFollowsThePlayerAndTurnsWithTheFieldCamera()
     {
@@ -136,8 +147,12 @@ public class WorldTests
         var camera = Camera.main;
         Assert.True(camera.enabled);
         Assert.Equal(PlayerPosition + new Vector3(0, 0, -10), camera.transform.position);
-        GameMaster.Camera.UpdateRotation(90);
-        EngineLoop.RunFrames(60);
-        Assert.True(Vector3.Distance(PlayerPosition + new Vector3(-10, 0, 0), camera.transform.position) < 0.01f);
+        // The right stick held left turns the field's camera left (1.44° a frame, about a quarter turn here), and the camera
+        // orbits with it to the player's left.
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/rightStick", new Vector2(-1f, 0f), 62);
+        EngineLoop.RunFrames(70);
+        var turned = GameMaster.ReadField.Camera.Rotation;
+        Assert.InRange(turned, 85f, 95f);
+        Assert.True(Vector3.Distance(PlayerPosition + Quaternion.Euler(0, turned, 0) * new Vector3(0, 0, -10), camera.transform.position) < 0.01f);
     }
 }
