@@ -9,11 +9,11 @@ namespace UnityEngine
     /// <summary>
     /// States come from Play/CrossFadeInFixedTime; a state's clip is the controller clip of the same name (length 1 s and
     /// no loop without one). Time advances by deltaTime * speed each frame after Update (in FixedUpdate for AnimatePhysics).
-    /// The controller's StateMachineBehaviours get OnStateEnter/Update/Exit for every state of their layer.
+    /// The controller's StateMachineBehaviours get OnStateEnter/Update/Exit for the states they sit on (AddBehaviour).
     /// </summary>
     public class Animator : Behaviour
     {
-        sealed class State { public int full, shortHash; public AnimationClip clip; public float length = 1f, time; public bool loop, entered; }
+        sealed class State { public int full, shortHash; public string path; public AnimationClip clip; public float length = 1f, time; public bool loop, entered; }
         sealed class Layer { public State cur, next; public float dur, elapsed; public readonly List<State> exits = new List<State>(); }
 
         static readonly List<Animator> s_Enabled = new List<Animator>();
@@ -23,7 +23,7 @@ namespace UnityEngine
         RuntimeAnimatorController m_Controller;
         [NonSerialized] Layer[] m_Layers;
         [NonSerialized] Dictionary<int, object> m_Params;
-        [NonSerialized] List<(StateMachineBehaviour b, int layer)> m_Behaviours;
+        [NonSerialized] List<(StateMachineBehaviour b, int layer, string state)> m_Behaviours;
 
         public float speed { get; set; } = 1f;
         public AnimatorUpdateMode updateMode { get; set; }
@@ -97,6 +97,7 @@ namespace UnityEngine
             var shortName = name.Substring(name.LastIndexOf('.') + 1);
             s.shortHash = StringToHash(shortName);
             s.full = name.Contains('.') ? hash : StringToHash(LayerNames[layer] + "." + name);
+            s.path = name.StartsWith(LayerNames[layer] + ".") ? name.Substring(LayerNames[layer].Length + 1) : name;
             s.clip = Source?.animationClips.FirstOrDefault(c => c != null && c.name == shortName);
             if (s.clip != null) { s.length = s.clip.length > 0 ? s.clip.length : 1f; s.loop = s.clip.isLooping; }
             return s;
@@ -173,8 +174,8 @@ namespace UnityEngine
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime) { }
 
         // ---- behaviours ----
-        List<(StateMachineBehaviour b, int layer)> Behaviours => m_Behaviours ??= Source == null ? new List<(StateMachineBehaviour, int)>()
-            : Source.m_Behaviours.Where(x => x.b != null).Select(x => (Instantiate(x.b), x.layer)).ToList();
+        List<(StateMachineBehaviour b, int layer, string state)> Behaviours => m_Behaviours ??= Source == null ? new List<(StateMachineBehaviour, int, string)>()
+            : Source.m_Behaviours.Where(x => x.b != null).Select(x => (Instantiate(x.b), x.layer, x.state)).ToList();
         public T[] GetBehaviours<T>() where T : StateMachineBehaviour => Behaviours.Select(x => x.b).OfType<T>().ToArray();
 
         // ---- evaluation ----
@@ -205,9 +206,9 @@ namespace UnityEngine
         void Send(State s, int layer, int kind)
         {
             if (s == null) return;
-            foreach (var (b, l) in Behaviours.ToArray())
+            foreach (var (b, l, on) in Behaviours.ToArray())
             {
-                if (l != layer || !b) continue;
+                if (l != layer || !b || on != null && s.path != on && s.path?.StartsWith(on + ".") != true) continue;
                 var info = Info(s);
                 try
                 {

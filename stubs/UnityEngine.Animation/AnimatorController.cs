@@ -38,12 +38,16 @@ namespace UnityEngine
     {
         public string[] layers = { "Base Layer" };
         public AnimatorControllerParameter[] parameters = new AnimatorControllerParameter[0];
-        internal List<(StateMachineBehaviour b, int layer)> m_Behaviours = new List<(StateMachineBehaviour, int)>();
+        internal List<(StateMachineBehaviour b, int layer, string state)> m_Behaviours = new List<(StateMachineBehaviour, int, string)>();
         AnimationClip[] m_Clips = new AnimationClip[0];
 
         public virtual AnimationClip[] animationClips { get => Source.m_Clips; set => m_Clips = value ?? new AnimationClip[0]; }
-        /// <summary>Each Animator using this controller gets its own copy of the behaviour, as in Unity.</summary>
-        public void AddBehaviour(StateMachineBehaviour behaviour, int layer = 0) => m_Behaviours.Add((behaviour, layer));
+        /// <summary>
+        /// Each Animator using this controller gets its own copy of the behaviour, as in Unity. It sits on the layer's state
+        /// machine (state null: it runs for every state of the layer), on a sub-state machine (e.g. "Action": every state in
+        /// it) or on one state (its path in the layer, e.g. "Action.Slash").
+        /// </summary>
+        public void AddBehaviour(StateMachineBehaviour behaviour, int layer = 0, string state = null) => m_Behaviours.Add((behaviour, layer, state));
         internal virtual RuntimeAnimatorController Source => this;
     }
 
