@@ -380,6 +380,13 @@ public static class GameScene
             go.AddComponent(c);
         // The animator's handler, which ends an emote once played (a gimmick's act, e.g. a chest's trap, waits for that).
         go.AddComponent<FigureAnimator>();
+        // The animator's controller: the layers CharacterAnimator plays on, and on the state "Action.Slash" (CombatSlash's
+        // animation) the frame events that start the sword's trail at frame 4 and end it at frame 14, as its hit box.
+        var slash = ScriptableObject.CreateInstance<ActionEventStateMachineBehaviour>();
+        slash.FrameEvents = new() { new() { Frame = 4, Event = AnimationFrameEvent.EventType.StartByWeaponTrail }, new() { Frame = 14, Event = AnimationFrameEvent.EventType.EndByWeaponTrail } };
+        var controller = new RuntimeAnimatorController { layers = new[] { CharacterSystem.CharacterAnimator.BASE_LAYER, CharacterSystem.CharacterAnimator.UPPER_BODY_LAYER } };
+        controller.AddBehaviour(slash, 0, "Action.Slash");
+        go.GetComponent<Animator>().runtimeAnimatorController = controller;
         var avatar = go.GetComponent<CharacterSystem.AvatarPartsInfo>();
         avatar.ModelRoot = go.transform.Find("Body");
         avatar.PartsInfos = avatar.PartsInfos.Append(new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.RightWeaponRoot, Transform = weaponRoot }).ToArray();

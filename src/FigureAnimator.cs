@@ -233,6 +233,12 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
         controller_.Ex.Update();
     }
 
+    /// <summary>An action skill plays its animation, whose frame events (e.g. the weapon's trail) the figure hands on.</summary>
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnActionSkill.Subscribe(onActionSkill).AddTo(gameObject);
+    }
+
     // MESSAGE RECEIVE
 
     private void updateInfightTime()

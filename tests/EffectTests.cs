@@ -30,6 +30,20 @@ public class EffectTests
         Assert.True(Play.Until(() => !glows(), 5));
     }
 
+    // M1: the sword's trail: the west button's slash (CombatSlash) plays the player's "Action.Slash", whose frame events have
+    // FigureEquipment start the sword's trail (its SlashSpawner records the blade's path) and end it with the slash; the idle
+    // before it draws none.
+    [Fact]
+    public void TheSlashDrawsTheSwordsTrailAndTheIdleNone()
+    {
+        Play.Home();
+        var sword = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.ReadField.Player.Id).Transform.GetComponentInChildren<SlashSpawner>();
+        Assert.False(Play.Until(() => sword.AutoRecoder, 120));
+        InputSystem.Press("<Gamepad>/buttonWest");
+        Assert.True(Play.Until(() => sword.AutoRecoder, 10));
+        Assert.True(Play.Until(() => !sword.AutoRecoder, 20));
+    }
+
     // M1: the north button's fire bolt hits a slime 3 m ahead: the slime's hit effect (FigureAvatar.DamagedEffect
     // "CombatHitSpark", scaled by EffectConfig) shows where it was hurt, and its ground effect (EffectAdditionalGround) lays a
     // decal ("CombatSlashDecal") on the floor below, which fades out (EasyDecalShaderController) and is gone after a second.

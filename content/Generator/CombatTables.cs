@@ -164,10 +164,13 @@ public static partial class Program
         return skill;
     }
 
-    /// <summary>The sword's slash: its hit box "Weapon" (Equipment/Sword) is on from frame 4 to 14; a figure it hits once.</summary>
+    /// <summary>The sword's slash: its hit box "Weapon" (Equipment/Sword) is on from frame 4 to 14; a figure it hits once; its trail.</summary>
     static ActionSkillTemplate combatSwordSlash(ActionSkillTemplate skill)
     {
         skill.HitInvincibleFrame = 30;
+        // Its animation "Action.Slash" (the host's figure models) starts and ends the sword's trail by frame events, with
+        // the trail's settings "SlashSpawnerProfile/SwordTrail".
+        (skill.Animation, skill.WeaponEffectId) = ("Slash", "SwordTrail");
         skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 4 });
         skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 14, Active = BoolParam.False });
         return skill;
