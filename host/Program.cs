@@ -190,6 +190,11 @@ public static class GameScene
         });
         // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
         Ground(palette.Floor, 1f);
+        // Its 8 m door (the join of a Solid floor's two areas, content/tmx/dungeon_b3*) is a blank door that figures walk
+        // through, on ground of its length (the door's own floor; the door cells hold no floor tile).
+        var door = palette.Door8m.AddComponent<BoxCollider>();
+        (door.center, door.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 8f));
+        (palette.Door8m.layer, palette.Door8m.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));

@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 [Collection("Engine")]
 public class FlowTests
 {
-    const int HomeMap = 10999, DungeonMap = 10001, Floor1 = 1000101, Floor2 = 1000102;
+    const int HomeMap = 10999, DungeonMap = 10001, Floor1 = 1000101, Floor2 = 1000102, LastFloor = 1000105;
 
     /// <summary>Does act, then runs frames until the next map (a new game master) has started.</summary>
     static bool NextMapStarts(Action act)
@@ -43,10 +43,10 @@ public class FlowTests
     /// <summary>The player acts on the stairs (the gimmick's act, as the figure's interaction calls it).</summary>
     static void TakeStairs() => Gimmick<StairGimmick>().ActGimmick(PlayerFigure).Forget();
 
-    /// <summary>Floor 1's stairs down to floor 2, then floor 2's stairs, the last: the "ToBeContinue" screen.</summary>
+    /// <summary>The stairs down floor by floor to the last floor (5), then its stairs: the "ToBeContinue" screen.</summary>
     static void ReachTheEnd()
     {
-        Assert.True(NextMapStarts(TakeStairs));
+        while (GameMaster.ReadField.Map.CurrentStage.NextStageId != 0) Assert.True(NextMapStarts(TakeStairs));
         TakeStairs();
         Assert.True(Play.Until(() => ActionMap == "GameClear"));
     }
@@ -134,7 +134,9 @@ public class FlowTests
         Assert.Equal((DungeonMap, Floor2, "始まりの迷宮\n地下2階"), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId, GameMaster.ReadField.Map.FloorName));
         Assert.Equal(new Vector3(3.5f, 0, -3.5f), PlayerFigure.Transform.position);
 
-        // Floor 2's NextStageId is 0: its stairs open "ToBeContinue" (the GameClear mode, the world stopped).
+        // Floors 3 to 5 follow; the last one's NextStageId is 0: its stairs open "ToBeContinue" (the GameClear mode, the world stopped).
+        while (GameMaster.ReadField.Map.CurrentStage.NextStageId != 0) Assert.True(NextMapStarts(TakeStairs));
+        Assert.Equal(LastFloor, GameMaster.ReadField.Map.CurrentStageId);
         var master = GameMaster.Instance;
         TakeStairs();
         Assert.True(Play.Until(() => ActionMap == "GameClear"));
@@ -270,7 +272,7 @@ public class FlowTests
         ReachTheEnd();
 
         Assert.True(NextMapStarts(() => InputSystem.Press("<Gamepad>/start")));
-        Assert.Equal((DungeonMap, Floor2), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId));
+        Assert.Equal((DungeonMap, LastFloor), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId));
         Assert.Equal("Battle", ActionMap);
         Assert.Equal(1f, Time.timeScale);
     }

@@ -226,8 +226,8 @@ namespace Quabetro.Dungeon
 			// 通路レイヤーの結合
 			if (param.Corridor != null)
 			{
-				// After trimming, this writes at the corridor's untrimmed coordinates into the
-				// layer with its hierarchy; First throws if no such layer remains.
+				// After trimming, the corridor's cells move by the trimmed offset into the layer with
+				// its hierarchy; First throws if no such layer remains.
 				var corridor = param.Corridor;
 				for (int j = 0; j < corridor.Depth; j++)
 				{
@@ -236,7 +236,7 @@ namespace Quabetro.Dungeon
 						var tileId = corridor.Get(i, j);
 						// TID_MAX未満ならシンプルに追加
 						if (tileId >= 321) continue;
-						this.Tmx.Map.First(m => m.Hierarchy == corridor.Hierarchy).Set(i, j, tileId, false);
+						this.Tmx.Map.First(m => m.Hierarchy == corridor.Hierarchy).Set(i - minVec.x, j - minVec.y, tileId, false);
 					}
 				}
 			}

@@ -461,7 +461,8 @@ namespace Quabetro.Dungeon
 			Tiled.Util.Clean(blueprint.Tmx.Map);
 
 			// ギミックに区切りタイルごとの更新をさせるためのもの
-			var section = param.Tmxes.Select(t => new MapUiCurtain()
+			// Areas only: the generators' object containers (Solid's doors, Pattern's curtains) have no layers, so no size.
+			var section = param.Tmxes.Where(t => t.Map.Count > 0).Select(t => new MapUiCurtain()
 			{
 				Position = t.Position,
 				Scale = t.Size

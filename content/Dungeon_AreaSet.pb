@@ -1,0 +1,3 @@
+
+B5Startdungeon_b5a 
+B5Stairsdungeon_b5b 

@@ -1,0 +1,1 @@
+©…=dungeon_b5_meta
