@@ -1,1 +1,1 @@
-Í:Potion and gold Í:( ×:Amulets ×: Ø: Ù: Ú:((((
+Í:Potion and gold Í:( ×:Amulets ×: Ø: Ù: Ú:((((Î:Large potion Î:(

@@ -1,3 +1,7 @@
 (◊:Amulet of vigour	 j
 Vigour +1.ê*ÿ:Amulet of guard	 jEndurance +1.ê(Ÿ:Amulet of haste	 jAgility +1.ê&⁄:Amulet of wits	 j
-Wisdom +1.ê0·:Shield bash jBashes with the shield.ê
+Wisdom +1.ê0·:Shield bash jBashes with the shield.êBÏÂ§ßÂõûÂæ©Áì∂ (:Item_DrinkLargejHeals much health.Ä
+ê3…>
+Long sword
+ jA longer, heavier sword.Äê0 >
+Chain mail jLinked rings of iron.Äê

@@ -95,11 +95,13 @@ public static class GameScene
         });
         // A drop answers the pick-up interaction.
         RenriRia.AddressableAssets.Addressables.Prepare<DropItemGimmick>(g => g.InteractionType = InteractionEntity.Type.PickUpItem);
-        // The drop the player chooses from after picking it up (GameMaster.DropItem with a lott: amulets).
+        // The drop the player chooses from after picking it up (GameMaster.DropItem with a lott: amulets); the player stoops for
+        // it first (its pick-up animation), then chooses.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/007_ChoiceDropItem", () =>
         {
             var drop = Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/DropItemGimmick"));
             Set(drop.GetComponent<DropItemGimmick>(), "useSelectMenu_", true);
+            drop.GetComponent<DropItemGimmick>().CharacterAnimationName = "PickUp";
             return drop;
         });
         // An amulet modal's choices are ingredient buttons.
@@ -152,6 +154,8 @@ public static class GameScene
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
+        // Its drop (Tiled DropItem, filled from its lott: content/tmx/dungeon_b3a's amulets) is the drop the player chooses from.
+        palette.DropItem = new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/007_ChoiceDropItem");
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
         Theme("3DCastleDungeon");
         // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.

@@ -11,7 +11,7 @@ using Xunit;
 [Collection("Engine")]
 public class ItemTests
 {
-    const int Gold = 6101, Potion = 1003;
+    const int Gold = 6101, Potion = 1003, LargePotion = 1004;
 
     static IReadOnlyFigure Player => GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
 
@@ -46,6 +46,29 @@ public class ItemTests
     }
 
     static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
+
+    /// <summary>
+    /// A new game, then down the dungeon to its third floor (F9 goes on to the next floor), whose start area holds a chest
+    /// (lott 7502) south of the start and a choice drop (set 7510, lott 7511) east of it.
+    /// </summary>
+    static void ThirdFloor()
+    {
+        Play.Dungeon();
+        for (var floor = 2; floor <= 3; floor++)
+        {
+            var last = GameMaster.Instance;
+            Input.Press(KeyCode.F9);
+            Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800));
+        }
+    }
+
+    /// <summary>Walks with the stick held at (x, y) for 40 frames (2 m), until the player finds an interaction.</summary>
+    static void WalkToInteraction(float x, float y)
+    {
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(x, y), 40);
+        EngineLoop.RunFrames(40);
+        Assert.True(Play.Until(() => GameMaster.ReadField.Player.FoundInteraction, 30));
+    }
 
     // H1
     [Fact]
@@ -156,6 +179,68 @@ public class ItemTests
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
     }
 
+    // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the pointer on each), they
+    // stay on in the dungeon, whose preset keeps what the party carries from the home.
+    [Fact]
+    public void TheRacksSecondWeaponAndArmourStayOnInTheDungeon()
+    {
+        static void pick<T>(System.Func<T, bool> which) where T : Component => UnityEngine.EventSystems.EventSystem.current
+            .SetSelectedGameObject(Browser.Instance.GetComponentsInChildren<T>().First(which).gameObject);
+        Play.Home();
+        Singleton<ShopGenerator>.Instance.RePickAllShop();
+        Act("ShopModal");
+        Press("<Gamepad>/buttonSouth"); // 購入
+        foreach (var id in new[] { 8009, 8010 })
+        {
+            pick<BrowserUi.Pages.ShopPage.ShopItemButton>(b => b.ItemData?.ItemId == id);
+            Press("<Gamepad>/buttonSouth");
+            Press("<Gamepad>/buttonSouth"); // yes, one
+        }
+        Assert.Equal((20, 1, 1), (Count(Gold), Count(8009), Count(8010)));
+        Press("<Gamepad>/buttonEast");
+        Press("<Gamepad>/buttonEast");
+
+        Act("EquipmentSettingPage");
+        pick<EquipmentButton>(b => b.Element.ItemData?.TemplateId == 8009);
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
+        Press("<Gamepad>/rightShoulder"); // the armour
+        pick<EquipmentButton>(b => b.Element.ItemData?.TemplateId == 8010);
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonEast");
+
+        var home = GameMaster.Instance;
+        GameMaster.Instance.MoveMap(10001);
+        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        var equipment = GameMaster.ReadField.Player.Inventory.Equipment;
+        Assert.Equal((8009, 8010), (equipment.Weapon.TemplateId, equipment.ChestArmor.TemplateId));
+    }
+
+    // C5, F3: the third floor's chest gives the large potion (lott 7502), which the item slot takes beside the potion; the
+    // d-pad's right and left pick the next and the previous, down drinks the one picked.
+    [Fact]
+    public void TheThirdFloorsChestGivesALargePotionThatTheItemSlotPicksBesideThePotion()
+    {
+        ThirdFloor();
+        var heals = new System.Collections.Generic.List<int>();
+        UniRx.ObservableExtensions.Subscribe(((FigureViewModel)GameMaster.GameDebug.FigureViewModels[GameMaster.ReadField.Player.Id]).OnHealEvent, r => heals.Add(r.Heal));
+        WalkToInteraction(0, -1);
+        Press("<Gamepad>/buttonSouth", 120); // the chest opens
+        Assert.Equal(1, Count(LargePotion));
+        var slot = GameMaster.ReadField.Player.Inventory.ItemSlot;
+        Assert.Equal(new[] { Potion, LargePotion }, slot.Items.Select(i => i.TemplateId));
+        Assert.Equal(Potion, slot.Current.TemplateId);
+
+        Press("<Gamepad>/dpad/right", 5);
+        Assert.Equal(LargePotion, slot.Current.TemplateId);
+        Press("<Gamepad>/dpad/down");
+        Assert.Equal(0, Count(LargePotion));
+        Assert.Equal(new[] { 60 }, heals);
+        Press("<Gamepad>/dpad/left", 5);
+        Assert.Equal(Potion, slot.Current.TemplateId);
+    }
+
     // I1
     [Fact]
     public void PartyBoardSwapsInAFigureRemovesOneAndSavesTheHome()
@@ -194,19 +279,18 @@ public class ItemTests
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
     }
 
-    // F2
+    // F2: the third floor's choice drop (a Tiled drop of set 7510, picked up by the player's interaction) stops the world
+    // while the amulet modal offers its amulets, each held one (one at most) swapped for another of lott 7511, and gives
+    // the one chosen; F8: the main menu then shows the amulets held.
     [Fact]
     public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
     {
-        Play.Home();
-        var offer = new[] { 7511, 7512, 7513 }.Select(id => new Command.DropItemResponse.Types.DropItemInfo { TemplateId = id, Count = 1 }).ToList();
-        GameMaster.Instance.DropItem(GameMaster.ReadField.Player.Position, offer, 7511, "007_ChoiceDropItem");
-        Assert.True(Play.Until(() => Object.FindObjectOfType<DropItemGimmick>()));
-        EngineLoop.RunFrames(60);
-        GameMaster.Player.AddItem(7512, 1); // held already (one at most): lott 7511 offers another of its kind instead
-        ((IActGimmick)Object.FindObjectOfType<DropItemGimmick>()).ActGimmick(Player).Forget();
+        ThirdFloor();
+        GameMaster.Player.AddItem(7512, 1); // held already: the drop offers another of its lott instead
+        WalkToInteraction(1, 0);
+        InputSystem.Press("<Gamepad>/buttonSouth");
+        Assert.True(Play.Until(Open<AmuletModal>, 120)); // after the player stoops for it
         EngineLoop.RunFrames(40);
-        Assert.True(Open<AmuletModal>());
         Assert.Equal(0f, GameMaster.ReadField.GameTimeSpeed.Value); // the world waits for the choice
         var names = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.All(new[] { "Amulet of vigour", "Amulet of haste", "Amulet of wits" }, n => Assert.Contains(n, names));
@@ -217,6 +301,10 @@ public class ItemTests
         Assert.Equal((1, 1, 0, 0), (Count(7511), Count(7512), Count(7513), Count(7514)));
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
         Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
+
+        Press("<Gamepad>/start");
+        var texts = Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage).GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text);
+        Assert.Equal(new[] { "Amulet of guard", "Amulet of vigour" }, texts.Where(t => t.StartsWith("Amulet"))); // as held
     }
 
     // F8

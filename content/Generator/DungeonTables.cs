@@ -15,11 +15,16 @@ public static partial class Program
     static partial void DungeonTables()
     {
         // An empty Prefab makes GameBoard build the map with the DungeonGenerator, from StartStageId on; the party
-        // enters with the home's preset (Field.UseHomeFigure reads one per party slot).
+        // enters with the map's preset (Field.UseHomeFigure reads one per party slot).
         Write("Dungeon", "MapTemplate", new[]
         {
-            new MapTemplate { Id = DungeonMapId, Name = "始まりの迷宮", StartStageId = DungeonFloor1, DefaultGlobalVolume = "3DCastleDungeon", CustomPresetId = 10999 },
+            new MapTemplate { Id = DungeonMapId, Name = "始まりの迷宮", StartStageId = DungeonFloor1, DefaultGlobalVolume = "3DCastleDungeon", CustomPresetId = DungeonMapId },
         });
+        // The dungeon's preset names, for each party slot, an inventory id that no FigureInventory row has: the party enters
+        // with what it carries from the home, so the rack's choice stays (the home's preset 10999 names none, 0, and
+        // InventoryData.AddStartingItem then gives each figure its template's inventory, equipment included, anew).
+        Write("Dungeon", "MapCustomPreset", new[] { new MapCustomPreset { Id = DungeonMapId, InventoryIds = { DungeonMapId, DungeonMapId, DungeonMapId, DungeonMapId },
+            DefaultStatsIds = { "", "", "", "" } } });
 
         // No Frame and one area id: a Single stage (MapStage.Detect). The last floor's NextStageId 0
         // ends the run: GameManager.GoToNextFloor then sends the player home (map 10999).

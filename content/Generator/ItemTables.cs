@@ -24,20 +24,46 @@ public static partial class Program
             new ItemTemplate { Id = 7513, Name = "Amulet of haste", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Agility +1." },
             new ItemTemplate { Id = 7514, Name = "Amulet of wits", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Wisdom +1." },
             new ItemTemplate { Id = 7521, Name = "Shield bash", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Rarity = 2, Desc = "Bashes with the shield." },
+            new ItemTemplate { Id = 1004, Name = "大回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 3, UseConsumeCount = 1, ActionSkillIdOnUse = "Item_DrinkLarge", Desc = "Heals much health.", Rarity = 2, SalePrice = 10 },
+            new ItemTemplate { Id = 8009, Name = "Long sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A longer, heavier sword.", Rarity = 2, SalePrice = 20 },
+            new ItemTemplate { Id = 8010, Name = "Chain mail", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Linked rings of iron.", Rarity = 2, SalePrice = 20 },
         });
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
         Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
 
         // A treasure chest is opened by the player's interaction (Control's gimmick act), within 2 m.
-        Write("Item", "InteractionInfo", new[] { new InteractionInfo { Key = "OpenTreasureBox", DisplayName = "開ける", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
+        // A drop on the floor is picked up the same way.
+        Write("Item", "InteractionInfo", new[] { new InteractionInfo { Key = "OpenTreasureBox", DisplayName = "開ける", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" },
+            new InteractionInfo { Key = "PickUpItem", DisplayName = "拾う", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });
 
-        // Drops (and the first floor's chest): lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each).
-        Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } } }
+        // Drops (and the first floor's chest): lott 7501 drops a potion and 10 gold; lott 7511 offers amulets (a set each). The
+        // third floor's choice drop offers set 7510's three amulets, each held one swapped for another of lott 7511.
+        Write("Item", "DropItemSet", new[] { new DropItemSet { Id = 7501, ItemIds = { 1003, 6101 }, MinNums = { 0, 10 }, MaxNums = { 0, 10 } },
+                new DropItemSet { Id = 7502, ItemIds = { 1004 }, MinNums = { 0 }, MaxNums = { 0 } },
+                new DropItemSet { Id = 7510, ItemIds = { 7511, 7512, 7513 }, MinNums = { 0, 0, 0 }, MaxNums = { 0, 0, 0 } } }
             .Concat(new[] { 7511, 7512, 7513, 7514 }.Select(id => new DropItemSet { Id = id, ItemIds = { id }, MinNums = { 0 }, MaxNums = { 0 } })));
         Write("Item", "DropItemLott", new[]
         {
             new DropItemLott { Id = 7501, Name = "Potion and gold", ItemIds = { 7501 }, ItemProbs = { 1 } },
             new DropItemLott { Id = 7511, Name = "Amulets", ItemIds = { 7511, 7512, 7513, 7514 }, ItemProbs = { 1, 1, 1, 1 } },
+            new DropItemLott { Id = 7502, Name = "Large potion", ItemIds = { 7502 }, ItemProbs = { 1 } },
+        });
+
+        // A second potion for the item slot (it takes every potion; the d-pad's left and right pick one): the large potion,
+        // found in the third floor's chest (lott 7502), drunk for twice the potion's health.
+        Write("Item", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "Item_DrinkLarge", Name = "Drink deep", ActionFrame = 20,
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 60, Attr = SkillEventAttribute.IsPotion } } } });
+        // A second weapon and armour for the rack (EquipmentSettingPage lists these ids), which the trader sells; the long
+        // sword takes the short sword's actions.
+        Write("Item", "EquipmentParam", new[]
+        {
+            new EquipmentParam { Id = 8009, EquipmentType = EquipmentType.RightHand, StandardAttack = 14, CombatActionIds = { "Control_Sword" } },
+            new EquipmentParam { Id = 8010, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 8 },
+        });
+        Write("Item", "ShopItem", new[]
+        {
+            new ShopItem { Id = 1, Name = "Long sword", ItemId = 8009, Price = 40, MaxUnit = 1 },
+            new ShopItem { Id = 1, Name = "Chain mail", ItemId = 8010, Price = 40, MaxUnit = 1 },
         });
     }
 }

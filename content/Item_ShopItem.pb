@@ -1,0 +1,3 @@
+
+Long swordÉ>0(8
+Chain mailÊ>0(8
