@@ -145,7 +145,10 @@ public static class GameScene
                 UnityEngine.AddressableAssets.Addressables.Register("Tiled/Xml/Situation/" + System.IO.Path.GetFileNameWithoutExtension(file), new TextAsset(System.IO.File.ReadAllText(file)));
         // The audio system's listener rooms (a Resources asset): the default room, which unknown rooms fall back to.
         var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
-        rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f } };
+        // The rooms the game names: the dungeon, and the boss's room (GameManager switches to it while a boss can revive, back when not).
+        rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f },
+            new AudioSystemEnvironmentVolume { roomTypeName = "Dungeon", minDistance = 1f, maxDistance = 20f, listenerType = AudioSystem.ListenerType.Player },
+            new AudioSystemEnvironmentVolume { roomTypeName = "Boss", minDistance = 2f, maxDistance = 40f, listenerType = AudioSystem.ListenerType.Camera } };
         Resources.Register("AudioSystemEnvironmentVolumeData", rooms);
         // The dungeon palette "Basic" (MapStage.Palette; no art is shipped) is the loader's blank placeholder; its stair
         // carries the stairs' gimmick, its faucet the savepoint and its chest the treasure box, each making its own interaction point; its fog prefab
@@ -199,6 +202,48 @@ public static class GameScene
         var door = palette.Door8m.AddComponent<BoxCollider>();
         (door.center, door.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 8f));
         (palette.Door8m.layer, palette.Door8m.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
+        // The third floor's dressing (content/tmx/dungeon_b3*). Its global light (MapStage.DefaultGlobalLight, Light/Global/<name>)
+        // and the one its local light turns to: directional lights.
+        foreach (var (name, color) in new[] { ("Torchlight", new Color(1f, 0.7f, 0.4f)), ("Moonlight", new Color(0.5f, 0.6f, 1f)) })
+            RenriRia.AddressableAssets.Addressables.Register("Light/Global/" + name, () =>
+            {
+                var light = new GameObject(name).AddComponent<Light>();
+                (light.type, light.color) = (LightType.Directional, color);
+                return light.gameObject;
+            });
+        // The palette's local directional light (Tiled LocalDirectionLight, placed at its rectangle's centre): a trigger area,
+        // the unit box its object scales, that turns the global light to its own while the player is in it.
+        var localLight = palette.LocalDirectionLight;
+        var localArea = localLight.AddComponent<BoxCollider>();
+        (localArea.isTrigger, localArea.center) = (true, new Vector3(0f, 0.5f, 0f));
+        localLight.AddComponent<LocalDirectionLightEventTrigger>();
+        localLight.layer = LayerMask.NameToLayer("PushBoxOnly");
+        // A restricted area (Tiled PrefabAnchor "Map/Prefab/RestrictedArea"): the graph update that closes a 4 m square to
+        // the navmesh once it is scanned, on its anchor.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/RestrictedArea", () =>
+        {
+            var area = new GameObject("RestrictedArea", typeof(Pathfinding.GraphUpdateScene), typeof(BoxCollider));
+            area.AddComponent<RestrictedArea>().GraphUpdateScene = area.GetComponent<Pathfinding.GraphUpdateScene>();
+            (area.GetComponent<BoxCollider>().isTrigger, area.GetComponent<BoxCollider>().size) = (true, new Vector3(4f, 1f, 4f));
+            Child(area, "Anchor", typeof(Anchor));
+            return area;
+        });
+        // The floor's layers (Tiled PrefabAnchor "Map/Prefab/FloorLayer"): a FloorLayerSetterWithBoxCollider whose floor chunk is a
+        // 40 m square, 3 m high (a cube mesh gives its bounds), a trigger that tells the floor layers which floor the player is on.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/FloorLayer", () =>
+        {
+            var setter = new GameObject("FloorLayer");
+            setter.SetActive(false);
+            var chunk = Child(setter, "BaseFloor", typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Quabetro.Dungeon.FloorLayer.FloorLayerTriggerChecker));
+            chunk.SetActive(false);
+            chunk.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { -Vector3.one / 2, Vector3.one / 2 } };
+            chunk.GetComponent<BoxCollider>().isTrigger = true;
+            (chunk.transform.localScale, chunk.layer) = (new Vector3(40f, 3f, 40f), LayerMask.NameToLayer("PushBoxOnly"));
+            setter.AddComponent<Quabetro.Dungeon.FloorLayer.FloorLayerSetterWithBoxCollider>().BaseFloor = chunk;
+            Child(setter, "Anchor", typeof(Anchor));
+            setter.SetActive(true);
+            return setter;
+        });
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
@@ -327,6 +372,7 @@ public static class GameScene
         foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
+        go.AddComponent<FigureSoundEffect>(); // the sounds and voices its actions play (a skill's PlayVoice)
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
         // The avatar's parts: the body's centre and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)

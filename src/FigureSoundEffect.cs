@@ -23,6 +23,14 @@ public class FigureSoundEffect : FigureCommandResponseHandler
         footStepKeyHandler_ = gameObject.AddComponentSingle<Views.FigureResponseHandler.FootStepKeyHandler>();
     }
 
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnPlaySound.Subscribe(cmd => onPlaySound(cmd).Forget()).AddTo(gameObject);
+        figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
+        figureViewModel_.OnReceiveDamage.Subscribe(onReceiveDamage).AddTo(gameObject);
+        figureViewModel_.OnChanceStart.Subscribe(_ => onChanceStart()).AddTo(gameObject);
+    }
+
     private async UniTask onPlaySound(Command.PlaySoundResponse cmd)
     {
         switch (cmd.PlayType)

@@ -237,6 +237,9 @@ public class ItemTests
         Press("<Gamepad>/dpad/down");
         Assert.Equal(0, Count(LargePotion));
         Assert.Equal(new[] { 60 }, heals);
+        // L1: drinking it the player says so (the skill's PlayVoice: the avatar's voice "Adventurer_Drink", at the player).
+        var voice = Object.FindObjectsOfType<AudioSource>().Single(a => a.clip && a.clip.name == "Adventurer_Drink");
+        Assert.Equal("VOICE", voice.outputAudioMixerGroup.name);
         Press("<Gamepad>/dpad/left", 5);
         Assert.Equal(Potion, slot.Current.TemplateId);
     }

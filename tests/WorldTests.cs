@@ -102,6 +102,32 @@ public class WorldTests
         Assert.Equal(PlayerPosition, trigger.position);
     }
 
+    // B6, the third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
+    // whose floor chunk's trigger puts the player on floor 0 again), a restricted area in the stair area, whose local light
+    // turns the global light to Moonlight's colour once the player walks east through the door into it.
+    [Fact]
+    public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
+    {
+        Play.Dungeon();
+        for (var floor = 2; floor <= 3; floor++)
+        {
+            var last = GameMaster.Instance;
+            Input.Press(KeyCode.F9);
+            Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800));
+        }
+        EngineLoop.RunFrames(30);
+        var lights = Object.FindObjectOfType<Quabetro.ShaderBase.Graphics.GlobalLightSetter>();
+        var light = lights.GetComponentInChildren<Light>();
+        Assert.Equal(("Torchlight", new Color(1f, 0.7f, 0.4f)), (lights.CurrentLoadedGlobalLightName, light.color));
+        var layers = GameManager.FloorLayerManager.FloorLayer;
+        Assert.Equal((50, 0, 0, 0), (layers.TotalFloorCount, layers.PlayerFloor, layers.EnterFloorId, layers.ExitFloorId));
+        Assert.Equal(new Vector3(17f, 0f, -4f), Object.FindObjectOfType<RestrictedArea>().transform.position);
+
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
+        EngineLoop.RunFrames(420); // 4 s east, then the light's two 1 s blends (colour, intensity)
+        Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
+    }
+
     // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes.
     [Fact]
     public void TheFloorMapIsFoggedOverTheFloor()
@@ -129,6 +155,21 @@ public class WorldTests
         EngineLoop.RunFrames(90);
         var bgm = Object.FindObjectsOfType<AudioSource>().Single(s => s.isPlaying && s.loop);
         Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
+    }
+
+    // L1, the listener rooms the game names: a boss's death (one that cannot revive) puts the listener in the "Dungeon" room,
+    // whose listener is the player, no longer the default room.
+    [Fact]
+    public void ABossDeathPutsTheListenerInTheDungeonRoom()
+    {
+        Dungeon();
+        var summon = new Command.CreateFigureCommand { FigureTemplateId = 140004, RegionType = Game.FigureRegionType.MonsterRegion }; // the slime king
+        summon.Position.Set(new Game.QuabetroVector3(6f, 0f, -3.5f));
+        var boss = (Game.FigureModel)GameMaster.ReadField.GetFigure(GameMaster.GameBoard.CreateFigure(summon).FigureId);
+        EngineLoop.RunFrames(5);
+        boss.Kill(loseLife: true, noItemDrop: true);
+        Assert.True(Play.Until(() => AudioSystem.Instance.EnvironmentName == "Dungeon", 60));
+        Assert.Equal(AudioSystem.ListenerType.Player, AudioSystem.Instance.NowListenerType);
     }
 
     // N1: the game camera follows the player and turns about it as the field's camera turns (camera inputs turn it).

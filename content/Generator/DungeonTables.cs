@@ -74,6 +74,7 @@ public static partial class Program
     {
         var stage = dungeonFloor(DungeonFloor3, DungeonArea3A, next: DungeonFloor4);
         stage.Frame = "dungeon_b3_frame";
+        stage.DefaultGlobalLight = "Torchlight"; // the floor's light (Light/Global/Torchlight); its stair area's local light turns it to Moonlight
         stage.AreaIds.Add(DungeonArea3B.ToString());
         return stage;
     }

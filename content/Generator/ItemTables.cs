@@ -52,7 +52,8 @@ public static partial class Program
         // A second potion for the item slot (it takes every potion; the d-pad's left and right pick one): the large potion,
         // found in the third floor's chest (lott 7502), drunk for twice the potion's health.
         Write("Item", "ActionSkillTemplate", new[] { new ActionSkillTemplate { Id = "Item_DrinkLarge", Name = "Drink deep", ActionFrame = 20,
-            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 60, Attr = SkillEventAttribute.IsPotion } } } });
+            PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 60, Attr = SkillEventAttribute.IsPotion },
+                new SkillEventCode { Type = SkillEventType.PlayVoice, Key = "Drink" } } } }); // the drinker's voice "<avatar>_Drink"
         // A second weapon and armour for the rack (EquipmentSettingPage lists these ids), which the trader sells; the long
         // sword takes the short sword's actions.
         Write("Item", "EquipmentParam", new[]

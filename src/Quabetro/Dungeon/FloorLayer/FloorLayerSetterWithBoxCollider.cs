@@ -42,6 +42,9 @@ namespace Quabetro.Dungeon.FloorLayer
             {
                 return;
             }
+            // The map's floor layers: the data first (SetupFloorSetting reads its floor count), then the floor chunks.
+            GameManager.FloorLayerManager.FloorLayer.Initialize();
+            SetupFloorSetting();
         }
 
         public void LateUpdate()
