@@ -67,17 +67,12 @@ public class DungeonTests
     [Fact]
     public void EachGeneratorKindBuildsAFloorDownTheDungeon()
     {
-        static void nextFloor()
-        {
-            var last = GameMaster.Instance;
-            Input.Press(KeyCode.F9);
-            Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800));
-        }
-        Play.Dungeon();
-        nextFloor();
+        Play.Floor(3);
         foreach (var (stage, kind) in new[] { (1000103, StageTypes.Solid), (1000104, StageTypes.Pattern), (1000105, StageTypes.Cubic) })
         {
-            nextFloor();
+            var last = GameMaster.Instance;
+            if (kind != StageTypes.Solid) Input.Press(KeyCode.F9);
+            Assert.True(Play.Until(() => GameMaster.Instance.GameStarted && (kind == StageTypes.Solid || GameMaster.Instance != last), 1800));
             Assert.Equal((stage, kind), (GameMaster.ReadField.Map.CurrentStageId, GameMaster.ReadField.Map.CurrentStage.StageType));
             // The player stands on the floor (half a second on, still at height 0), the stairs in another area or room.
             EngineLoop.RunFrames(30);

@@ -47,21 +47,6 @@ public class ItemTests
 
     static bool Open<T>() where T : Modal => Browser.Instance.Modals.Any(m => m is T);
 
-    /// <summary>
-    /// A new game, then down the dungeon to its third floor (F9 goes on to the next floor), whose start area holds a chest
-    /// (lott 7502) south of the start and a choice drop (set 7510, lott 7511) east of it.
-    /// </summary>
-    static void ThirdFloor()
-    {
-        Play.Dungeon();
-        for (var floor = 2; floor <= 3; floor++)
-        {
-            var last = GameMaster.Instance;
-            Input.Press(KeyCode.F9);
-            Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800));
-        }
-    }
-
     /// <summary>Walks with the stick held at (x, y) for 40 frames (2 m), until the player finds an interaction.</summary>
     static void WalkToInteraction(float x, float y)
     {
@@ -222,7 +207,7 @@ public class ItemTests
     [Fact]
     public void TheThirdFloorsChestGivesALargePotionThatTheItemSlotPicksBesideThePotion()
     {
-        ThirdFloor();
+        Play.Floor(3); // its start area: a chest (lott 7502) south of the start, a choice drop (set 7510, lott 7511) east
         var heals = new System.Collections.Generic.List<int>();
         UniRx.ObservableExtensions.Subscribe(((FigureViewModel)GameMaster.GameDebug.FigureViewModels[GameMaster.ReadField.Player.Id]).OnHealEvent, r => heals.Add(r.Heal));
         WalkToInteraction(0, -1);
@@ -288,7 +273,7 @@ public class ItemTests
     [Fact]
     public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
     {
-        ThirdFloor();
+        Play.Floor(3);
         GameMaster.Player.AddItem(7512, 1); // held already: the drop offers another of its lott instead
         WalkToInteraction(1, 0);
         InputSystem.Press("<Gamepad>/buttonSouth");

@@ -40,6 +40,18 @@ static class Play
         if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
     }
 
+    /// <summary>A new game, then down the dungeon to its floor n (F9 goes on to the next floor).</summary>
+    public static void Floor(int n)
+    {
+        Dungeon();
+        for (var floor = 2; floor <= n; floor++)
+        {
+            var last = GameMaster.Instance;
+            Input.Press(KeyCode.F9);
+            if (!Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800)) throw new TimeoutException($"floor {floor} did not start");
+        }
+    }
+
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>
     public static bool Until(Func<bool> done, int maxFrames = 600)
     {

@@ -108,13 +108,7 @@ public class WorldTests
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
     {
-        Play.Dungeon();
-        for (var floor = 2; floor <= 3; floor++)
-        {
-            var last = GameMaster.Instance;
-            Input.Press(KeyCode.F9);
-            Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800));
-        }
+        Play.Floor(3);
         EngineLoop.RunFrames(30);
         var lights = Object.FindObjectOfType<Quabetro.ShaderBase.Graphics.GlobalLightSetter>();
         var light = lights.GetComponentInChildren<Light>();
