@@ -145,7 +145,7 @@ public static class GameScene
                 UnityEngine.AddressableAssets.Addressables.Register("Tiled/Xml/Situation/" + System.IO.Path.GetFileNameWithoutExtension(file), new TextAsset(System.IO.File.ReadAllText(file)));
         // The audio system's listener rooms (a Resources asset): the default room, which unknown rooms fall back to.
         var rooms = ScriptableObject.CreateInstance<AudioSystemEnvironmentVolumeSet>();
-        // The rooms the game names: the dungeon, and the boss's room (GameManager switches to it while a boss can revive, back when not).
+        // The rooms the game names (a boss's death: GameManager picks "Boss" while the boss can revive, else "Dungeon").
         rooms.data = new System.Collections.Generic.List<AudioSystemEnvironmentVolume> { new AudioSystemEnvironmentVolume { roomTypeName = "Default", minDistance = 1f, maxDistance = 30f },
             new AudioSystemEnvironmentVolume { roomTypeName = "Dungeon", minDistance = 1f, maxDistance = 20f, listenerType = AudioSystem.ListenerType.Player },
             new AudioSystemEnvironmentVolume { roomTypeName = "Boss", minDistance = 2f, maxDistance = 40f, listenerType = AudioSystem.ListenerType.Camera } };
