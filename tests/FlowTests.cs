@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 [Collection("Engine")]
 public class FlowTests
 {
-    const int HomeMap = 10999, DungeonMap = 10001, Floor1 = 1000101, Floor2 = 1000102, LastFloor = 1000105;
+    const int HomeMap = 10999, DungeonMap = 10001, Floor1 = 1000101, Floor2 = 1000102, Floor3 = 1000103, LastFloor = 1000105;
 
     /// <summary>Does act, then runs frames until the next map (a new game master) has started.</summary>
     static bool NextMapStarts(Action act)
@@ -33,13 +33,51 @@ public class FlowTests
 
     /// <summary>
     /// From the floor's start the player walks to its stairs (floor 1's along the open row south of the start, floor 2's
-    /// round the pillar by the north row) and presses the interact button.
+    /// round the pillar by the north row, floor 3's east along the start's row through the door on its areas' shared edge
+    /// (x 11); floors 4 and 5 lay their rooms and corridors anew each time: the way the player sees) and presses the
+    /// interact button.
     /// </summary>
     static void TakeStairs()
     {
         if (GameMaster.ReadField.Map.CurrentStageId == Floor1) Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(8.5f, -4.5f));
-        else Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(8f, -2.5f));
+        else if (GameMaster.ReadField.Map.CurrentStageId == Floor2) Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(8f, -2.5f));
+        else if (GameMaster.ReadField.Map.CurrentStageId == Floor3) Play.Walk(new Vector2(11.5f, -3.5f), new Vector2(16.5f, -4.5f));
+        else Play.Walk(WayToTheStairs());
         InputSystem.Press("<Gamepad>/buttonSouth");
+    }
+
+    /// <summary>
+    /// The way over the ground from where the player stands to the stairs' west side (1.5 m off, as on floor 1): 1 m
+    /// cells that a ray down finds a floor in, a cell clear of the walls, the fewest cells, straight on while it can; its
+    /// turns are the waypoints.
+    /// </summary>
+    static Vector2[] WayToTheStairs()
+    {
+        var stairs = Gimmick<StairGimmick>().transform.position;
+        var (to, at) = (new Vector2(stairs.x - 1.5f, stairs.z + 0.5f), GameMaster.ReadField.Player.Position);
+        var (start, goal) = ((Mathf.FloorToInt(at.X), Mathf.FloorToInt(at.Z)), (Mathf.FloorToInt(to.x), Mathf.FloorToInt(to.y)));
+        static bool ground(int x, int z) => Physics.Raycast(new Vector3(x + 0.5f, 0.3f, z + 0.5f), Vector3.down, 1f, LayerTagPack.FieldLayerMask, QueryTriggerInteraction.Ignore);
+        bool open((int x, int z) c) => c == start || c == goal || Enumerable.Range(0, 9).All(i => ground(c.x + i % 3 - 1, c.z + i / 3 - 1));
+        var ways = new[] { (1, 0), (0, 1), (-1, 0), (0, -1) };
+        var steps = new System.Collections.Generic.Dictionary<(int x, int z), int> { [goal] = 0 };
+        for (var cells = new System.Collections.Generic.Queue<(int x, int z)>(new[] { goal }); cells.Count > 0 && !steps.ContainsKey(start);)
+        {
+            var cell = cells.Dequeue();
+            foreach (var next in ways.Select(w => (cell.x + w.Item1, cell.z + w.Item2)).Where(n => !steps.ContainsKey(n) && open(n)))
+            {
+                steps[next] = steps[cell] + 1;
+                cells.Enqueue(next);
+            }
+        }
+        var points = new System.Collections.Generic.List<Vector2>();
+        for (var (c, way) = (start, ways[0]); c != goal;)
+        {
+            var turn = ways.Prepend(way).First(w => steps.TryGetValue((c.Item1 + w.Item1, c.Item2 + w.Item2), out var n) && n == steps[c] - 1);
+            if (turn != way && c != start) points.Add(new Vector2(c.Item1 + 0.5f, c.Item2 + 0.5f));
+            (c, way) = ((c.Item1 + turn.Item1, c.Item2 + turn.Item2), turn);
+        }
+        points.Add(to);
+        return points.ToArray();
     }
 
     /// <summary>The stairs down floor by floor to the last floor (5), then its stairs: the "ToBeContinue" screen.</summary>
