@@ -19,7 +19,7 @@ namespace RenriRia.AddressableAssets
     ///   with blank child objects of those types (a GameObject field carries the game's component class that
     ///   the field's name names, by the same rule as the key; a pool named <class>Pool holds a template carrying that class) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
-    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, a Material with a blank shader (as a material asset always has one), a silent one-second AudioClip, else null.
+    /// - for other assets: the one the host registers for the key (Register), else a blank instance of a ScriptableObject type, an empty TextAsset, a Material with a blank shader (as a material asset always has one), a silent one-second AudioClip, else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes; a
     /// palette's blank prefabs sit there too, not under the palette.
     /// Scenes are the ones the host registers with SceneManager.Register(key, build); labels carry the assets it registers (RegisterLabel).
@@ -35,6 +35,7 @@ namespace RenriRia.AddressableAssets
         static readonly Dictionary<Type, Type> concretes_ = new Dictionary<Type, Type>();
         static readonly Dictionary<Type, Action<Component>> setups_ = new Dictionary<Type, Action<Component>>();
         static readonly Dictionary<string, Object[]> labels_ = new Dictionary<string, Object[]>();
+        static readonly Dictionary<string, Object> objects_ = new Dictionary<string, Object>();
         static GameObject holder_;
 
         static Addressables()
@@ -60,6 +61,12 @@ namespace RenriRia.AddressableAssets
             factories_[key] = factory;
             assets_.Remove(key);
         }
+
+        /// <summary>
+        /// Lets the host give an asset that is not a GameObject (a behaviour tree, a timeline, a signal) under its key:
+        /// Load and LoadAsync of its type give it, the same object each time, as an asset is.
+        /// </summary>
+        public static void Register(string key, Object asset) => objects_[key] = asset;
 
         /// <summary>Lets the host give the assets that carry a label.</summary>
         public static void RegisterLabel(string label, params Object[] assets) => labels_[label] = assets;
@@ -115,6 +122,7 @@ namespace RenriRia.AddressableAssets
             var t = typeof(T);
             if (t == typeof(GameObject)) return (T)(object)prefab(key, null);
             if (typeof(Component).IsAssignableFrom(t)) return (T)(object)prefab(key, t).GetComponent(t);
+            if (objects_.TryGetValue(key, out var registered) && registered is T found) return found;
             if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract) return default;
             if (!assets_.TryGetValue(key + "\n" + t.FullName, out var asset))
             {
