@@ -163,7 +163,8 @@ namespace UnityEngine
     /// <summary>
     /// Copies state for Instantiate. Game fields are copied when Unity would serialize them (public or [SerializeField]/[SerializeReference],
     /// not [NonSerialized]/readonly); fields declared in stand-in types are all copied unless [NonSerialized]. Objects inside the copied
-    /// hierarchy are remapped to their copies; arrays, List&lt;T&gt;, dictionaries and [Serializable] classes are copied deeply; delegates are not copied.
+    /// hierarchy are remapped to their copies; arrays, List&lt;T&gt;, dictionaries and [Serializable] classes are copied deeply, and so is what a
+    /// [SerializeReference] field holds (any class: Unity serializes the graph by reference, so each copy gets its own); delegates are not copied.
     /// </summary>
     internal sealed class CloneMap
     {
@@ -201,12 +202,12 @@ namespace UnityEngine
         {
             foreach (var f in Fields(from.GetType(), stop))
             {
-                var v = map.Value(f.GetValue(from), f.DeclaringType.Assembly == s_Stubs);
+                var v = map.Value(f.GetValue(from), f.DeclaringType.Assembly == s_Stubs, f.IsDefined(typeof(SerializeReference)));
                 if (v != Skip) f.SetValue(to, v);
             }
         }
 
-        object Value(object v, bool stub)
+        object Value(object v, bool stub, bool byReference = false)
         {
             if (v == null) return null;
             if (v is Object o) return Get(o);
@@ -227,7 +228,7 @@ namespace UnityEngine
                 if (a.Rank != 1) return a.Clone();
                 var n = Array.CreateInstance(t.GetElementType(), a.Length);
                 m_Refs[v] = n;
-                for (int i = 0; i < a.Length; i++) { var e = Value(a.GetValue(i), stub); if (e != Skip) n.SetValue(e, i); }
+                for (int i = 0; i < a.Length; i++) { var e = Value(a.GetValue(i), stub, byReference); if (e != Skip) n.SetValue(e, i); }
                 return n;
             }
             if (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(List<>) || t.GetGenericTypeDefinition() == typeof(Dictionary<,>) || stub && v is IEnumerable && t.Namespace == "System.Collections.Generic"))
@@ -244,12 +245,12 @@ namespace UnityEngine
                 {
                     var nl = (IList)Activator.CreateInstance(t);
                     m_Refs[v] = nl;
-                    foreach (var e in l) { var x = Value(e, stub); nl.Add(x == Skip ? null : x); }
+                    foreach (var e in l) { var x = Value(e, stub, byReference); nl.Add(x == Skip ? null : x); }
                     return nl;
                 }
                 return stub ? v : Skip;
             }
-            bool serializable = t.IsDefined(typeof(SerializableAttribute), false) && t.Namespace?.StartsWith("System") != true;
+            bool serializable = (byReference || t.IsDefined(typeof(SerializableAttribute), false)) && t.Namespace?.StartsWith("System") != true;
             if (!serializable) return stub ? v : Skip;
             var copy = New(t);
             m_Refs[v] = copy;
