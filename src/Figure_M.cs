@@ -35,12 +35,13 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         figureViewModel_ = figureViewModel;
         gameBoard_ = gameBoard;
         // The parts the model carries, read when it is injected, before any of its components wake (FigureMover's
-        // Awake reads them): the body, the push box "[Body]PushBox", the path agent and the animator.
+        // Awake reads them): the body, the push box "[Body]PushBox", the path agent, the aiming parts and the animator.
         Rigidbody = GetComponent<Rigidbody>();
         PushBox = Array.Find(GetComponentsInChildren<Collider>(true), c => c.name == "[Body]PushBox");
         RichAIAgent = GetComponent<RichAI>();
         Seeker = GetComponent<Seeker>();
         DestinationSetter = GetComponent<AIDestinationSetter>();
+        AimingInfo = GetComponent<AimingPartsInfo>();
         if (TryGetComponent(out Animator animator)) CharaAnime = new CharacterAnimator(animator);
     }
 
