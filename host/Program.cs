@@ -5,6 +5,9 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using Quabetro.BehaviorDesigner;
 using Object = UnityEngine.Object;
 
 public static class Program
@@ -156,6 +159,8 @@ public static class GameScene
         Theme("3DCastleDungeon");
         // The range alarm (Tiled AlarmToRange's "Map/Object/002_AlarmTrap"): the trap, which makes its own trigger.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
+        // Its signal key: the tactics command "Alarm" that the slimes' tree answers.
+        RenriRia.AddressableAssets.Addressables.Prepare<AlarmTrap>(trap => trap.SignalKey = "Alarm");
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
         // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
         // child is a 1 m floor cell, as the floor tile below.
@@ -177,7 +182,18 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi)));
+        // Its point "CombatFinisher" (a PartsPoint a step in front of it) is where the short event of that key sets the one who
+        // plays it on the slime.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () =>
+        {
+            var slime = FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter));
+            var finisher = Child(slime, "CombatFinisher");
+            (finisher.tag, finisher.transform.localPosition) = ("PartsPoint", new Vector3(0f, 0f, 1f));
+            return slime;
+        });
+        // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
+        Trees();
+        ShortEvents();
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -193,6 +209,11 @@ public static class GameScene
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
+        // The party's: the player's model plays short events; the others' carry the figure's AI as well (its tree, the skills
+        // it uses, where it walks).
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Adventurer", () => FigureModel("Adventurer", typeof(FigureShortEvent)));
+        foreach (var key in new[] { "Knight", "Mage", "Thief" })
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key, typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter), typeof(FigureShortEvent)));
         // The per-object debug menus: the panel (contents) holds the menus, the object's name and the page number; the
         // menu they copy is inactive; its rows (the item) are a node with its label and button.
         foreach (var key in new[] { "Ui/FigureDebugMenuView", "Ui/SummonDebugMenuView" })
@@ -318,6 +339,7 @@ public static class GameScene
         foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
+        go.AddComponent<AimingPartsInfo>(); // where others aim at it (its root: no aiming spots)
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
         // The avatar's parts: the body's centre and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
@@ -337,6 +359,75 @@ public static class GameScene
         var capsule = box.GetComponent<CapsuleCollider>();
         (capsule.radius, capsule.height, capsule.center) = (0.3f, 1.8f, new Vector3(0f, 0.9f, 0f));
         return go;
+    }
+
+    /// <summary>
+    /// The behaviour trees of the thinking patterns (AiThinkingPatternTable), built from the game's tasks with the variables
+    /// FigureAi sets (InitFigureAi, the Init* distances, MovePosition). A slime answers the alarm's signal key ("Alarm", the
+    /// tactics command that sends it to where the alarm rang) and an alert (the player becomes its target), and walks up to
+    /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player.
+    /// </summary>
+    static void Trees()
+    {
+        Task strike(string skill) => Node(new Sequence(),
+            Node(new Selector(), new IsTargetInRange { Range = Shared<SharedFloat>("InitAttackableDistance") }, new ApproachAction { Target = ApproachAction.Targets.Target, IsHoming = true }),
+            new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = skill } } },
+            new WaitFrame { Frame = 30 });
+        var alarm = Node(new ActionInstructionSelector { Commands = new() { new Quabetro.Ai.Command { Name = "Alarm", Level = 1 } } },
+            new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true });
+        Tree("SlimeTree", Node(new Selector(),
+            Node(new Sequence(), new HasReceivedTacticsInstructionEvent { eventName = "TacticsInstruction", ActionInstructionSelector = alarm }, alarm),
+            Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
+            Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
+            new WaitFrame { Frame = 10 }));
+        Tree("AllyTree", Node(new Selector(),
+            Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.PlayerTarget, IsReturnFailureWhenTargetNull = true }, strike("CombatStrike")),
+            Node(new Sequence(), new FollowTarget { Target = FollowTarget.Targets.Player, NeedFollowDistance = 2f, WalkRange = 1f }, new WaitFrame { Frame = 10 })));
+    }
+
+    /// <summary>Registers "AiBehaviorTree/&lt;name&gt;": a tree repeating its body forever, with the variables FigureAi sets.</summary>
+    static void Tree(string name, Task body)
+    {
+        var tree = ScriptableObject.CreateInstance<ExternalBehavior>();
+        tree.name = name;
+        tree.BehaviorSource.RootTask = Node(new Repeater { repeatForever = true }, body);
+        tree.BehaviorSource.SetVariable(FigureAi.Name, new SharedFigureAi());
+        foreach (var distance in new[] { "InitCloseDistance", "InitAttackableDistance", "InitLostTargetDistance", "InitWalkToTargetDistance" })
+            tree.BehaviorSource.SetVariable(distance, new SharedFloat());
+        tree.BehaviorSource.SetVariable("MovePosition", new SharedVector3());
+        RenriRia.AddressableAssets.Addressables.Register("AiBehaviorTree/" + name, tree);
+    }
+
+    static T Node<T>(T parent, params Task[] children) where T : ParentTask
+    {
+        foreach (var child in children) parent.AddChild(child);
+        return parent;
+    }
+
+    /// <summary>A task's field bound to the tree's variable of that name.</summary>
+    static T Shared<T>(string name) where T : SharedVariable, new() => new T { Name = name, IsShared = true };
+
+    /// <summary>
+    /// The short event's timeline "ShortEvent/001_CombatFinisher" (ShortEventInfo "CombatFinisher"): an Owner and a Partner
+    /// track; on the owner's, at 0.5 s the signal that hits the partner with the event's skill, at 1 s the one that ends the
+    /// event for every figure in it. The signals are the assets FigureShortEvent's receiver loads ("ShortEvent/&lt;signal&gt;").
+    /// </summary>
+    static void ShortEvents()
+    {
+        UnityEngine.Timeline.SignalAsset signal(string name)
+        {
+            var asset = ScriptableObject.CreateInstance<UnityEngine.Timeline.SignalAsset>();
+            asset.name = name;
+            RenriRia.AddressableAssets.Addressables.Register("ShortEvent/" + name, asset);
+            return asset;
+        }
+        var timeline = ScriptableObject.CreateInstance<UnityEngine.Timeline.TimelineAsset>();
+        timeline.name = "001_CombatFinisher";
+        var owner = timeline.CreateTrack<UnityEngine.Timeline.AnimationTrack>("Owner");
+        owner.CreateMarker<UnityEngine.Timeline.SignalEmitter>(0.5).asset = signal("TakeSkillHitByPartner");
+        owner.CreateMarker<UnityEngine.Timeline.SignalEmitter>(1.0).asset = signal("AllEventEnd");
+        timeline.CreateTrack<UnityEngine.Timeline.AnimationTrack>("Partner");
+        RenriRia.AddressableAssets.Addressables.Register("ShortEvent/" + timeline.name, timeline);
     }
 
     /// <summary>

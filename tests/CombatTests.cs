@@ -10,7 +10,7 @@ using Xunit;
 
 // The combat jobs (jobs.md D, E), each driven from the home map the way the program reaches it.
 [Collection("Engine")]
-public class CombatTests
+public class CombatTests : System.IDisposable
 {
     /// <summary>Creates a figure a step in front of the player through the board, as the game's summons do (SummonAction).</summary>
     static IReadOnlyFigureModel summon(int templateId, float dx = 1f, int groupId = 0)
@@ -22,6 +22,16 @@ public class CombatTests
         Play.Until(() => false, 5); // the figure's object is built and its first frame runs (its Born reaction)
         return GameMaster.ReadField.GetFigure(res.FigureId);
     }
+
+    /// <summary>A new game on the home map with the AI off at the start (the debug menu's "AI at game start" switch, on again
+    /// after the test): the party and the slimes stand by, so only the player's blows land.</summary>
+    static void homeWithPartyStandingBy()
+    {
+        FigureAi.EnabledAll = false;
+        Play.Home();
+    }
+
+    public void Dispose() => FigureAi.EnabledAll = true;
 
     static GameObject view(IReadOnlyFigureModel figure) => Object.FindObjectOfType<GameBoard>().GetFigure(figure.Id).Transform.gameObject;
 
@@ -40,7 +50,7 @@ public class CombatTests
     [Fact]
     public void PlayerSlashesKillASlime()
     {
-        Play.Home();
+        homeWithPartyStandingBy();
         var slime = summon(140001);
         var deaths = new List<int>();
         using var _ = GameMaster.FigureAll.OnDeath.Subscribe(res => deaths.Add(res.FigureId));
@@ -63,7 +73,7 @@ public class CombatTests
     [Fact]
     public void FireStackBurnsOnlyWhenFull()
     {
-        Play.Home();
+        homeWithPartyStandingBy();
         var slime = summon(140001);
         attack(slime, "CombatFireSlash");
         attack(slime, "CombatFireSlash");
@@ -95,13 +105,13 @@ public class CombatTests
         Assert.True(guard.IsDeath);
     }
 
-    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree"; no tree asset is shipped, so
-    // the loader's blank one) and hands the figure's events on to it: a blow from the player records where it came from and
-    // sends Damaged and DamagedByPlayer to the tree.
+    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree", which the host builds) and
+    // hands the figure's events on to it: a blow from the player records where it came from and sends Damaged and
+    // DamagedByPlayer to the tree.
     [Fact]
     public void SlimeAiTakesItsTreeAndHearsThePlayersBlow()
     {
-        Play.Home();
+        homeWithPartyStandingBy();
         var slime = summon(140001);
         var ai = view(slime).GetComponent<FigureAi>();
         var tree = ai.GetComponent<BehaviorTree>();
@@ -135,7 +145,8 @@ public class CombatTests
         foreach (var f in new[] { child, far })
             view(f).GetComponent<BehaviorTree>().RegisterEvent("AlertSignal", () => heard.Add(f.Id));
         attack(mother, "CombatSlash");
-        Assert.Equal(new[] { child.Id }, heard);
+        Assert.Contains(child.Id, heard);
+        Assert.DoesNotContain(far.Id, heard);
     }
 
     // D2: Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
@@ -189,7 +200,7 @@ public class CombatTests
     [Fact]
     public void GrabCarriesASlimeUntilTheThrow()
     {
-        Play.Home();
+        homeWithPartyStandingBy();
         var player = GameMaster.ReadField.Player;
         var slime = summon(140001);
         attack(slime, "CombatGrab");

@@ -1,5 +1,6 @@
 // The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
 // summon, cut-in, collabo and short-event jobs read.
+using System.Linq;
 using Game;
 using Master;
 
@@ -30,6 +31,9 @@ public static partial class Program
             new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" },
             new FigureReaction { Id = "SlimeMother", ReactionKey = "Born", ActionSkillId = "CombatCallSlime" },
         });
+        // Slimes are hostile to figures without a param id (the boot's player and party): a slime that sees one makes it its enemy.
+        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing" }
+            .Select(id => new FigureEnemyRelation { Id = id, EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } }));
         // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
         // param ids (the boot's player and party, who alert others when they enter a fight).
         Write("Combat", "FigureSearchInfo", new[]
@@ -61,6 +65,13 @@ public static partial class Program
             new ActionSkillTemplate { Id = "CombatCarryHold", Name = "Carry", ActionFrame = 10 },
             new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } } },
             new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
+            // The enemies' attack (their behaviour trees play it): a bite on their target for 15.
+            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 15, Pow = 1f }),
+            // The party's (their trees play it on the player's target): a blow for 5.
+            combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }),
+            // The finisher (short event below): a blow for 5 whose hit starts the short event; the event's finishing blow (20).
+            combatSlash("CombatFinisher", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }, new SkillEventCode { Type = SkillEventType.ShortEvent, Key = "CombatFinisher" }),
+            new ActionSkillTemplate { Id = "CombatFinisherBlow", Name = "Finishing blow", HitScopePatternIds = { "CombatAlive" }, OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
         });
         // The carry: the grabbed figure is the partner of the grabbing one until the throw ends it, and takes 10 from the fall.
         Write("Combat", "CollaboInfo", new[] { new CollaboInfo { CollaboKey = "CombatCarry", PartName = "CarryFormation", OwnerStartActionSkillId = "CombatCarryHold", PartnerEndActionSkillId = "CombatThrown" } });
@@ -91,8 +102,20 @@ public static partial class Program
             new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "StartPartyPlan", BindingTypeId = "CombatPlanKey", CustomAction = "StartPartyPlan" },
             new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "PartyPlanIgnition", BindingTypeId = "CombatIgnitionKey", CustomAction = "PartyPlanIgnition" },
         });
-        // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
-        Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
+        // The thinking patterns: the slimes' tree is "AiBehaviorTree/SlimeTree", the party's "AiBehaviorTree/AllyTree" (the
+        // host builds both); the trees read the distances (InitAttackableDistance: how near it strikes from).
+        Write("Combat", "AiThinkingPatternTable", new[]
+        {
+            new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f },
+            new AiThinkingPatternTable { Id = "Ally", Name = "Ally", CloseDistance = 2f, AttackableDistance = 2f, LostTargetDistance = 15f, WalkToTargetDistance = 6f },
+        });
+        // The short event: the finisher (7305, the mage's attack skill, which the party's pad action plays for the player)
+        // strikes the player's target, whose hit starts the short event "CombatFinisher" with it as the partner; its timeline
+        // "ShortEvent/001_CombatFinisher" (built by the host) turns the player to the partner, hits it with the finishing blow
+        // and ends the event.
+        Write("Combat", "ShortEventInfo", new[] { new ShortEventInfo { ShortEventKey = "CombatFinisher", AssetName = "001_CombatFinisher", IsLookAtPartner = true, ActionSkillId = "CombatFinisherBlow" } });
+        Write("Combat", "ItemTemplate", new[] { new ItemTemplate { Id = 7305, Name = "Finisher", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Strikes, then finishes the foe.", Rarity = 1 } });
+        Write("Combat", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7305, Name = "Finisher", ActionSkillId = "CombatFinisher", CooldownFrame = 120 } });
         // Skills hit living figures only.
         Write("Combat", "ScopePattern", new[] { new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } } });
     }

@@ -110,6 +110,7 @@ public static partial class Program
         });
         // The player enters a map holding the short sword (and the leather armor) that Home.Initialize gives.
         Write("Control", "FigureInventory", new[] { new FigureInventory { Id = 100001, EquipmentItemIds = { 8003, 9002, 9003, 9004, 8006, 9006 } } });
-        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { 7301, 7302 } }));
+        // The mage's attack skill is the finisher (7305, CombatTables.cs), whose hit plays a short event.
+        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { id == 100012 ? 7305 : 7301, 7302 } }));
     }
 }

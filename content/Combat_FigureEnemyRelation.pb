@@ -1,0 +1,6 @@
+
+Slime
+
+GuardSlime
+SlimeMother
+	SlimeKing

@@ -1,0 +1,1 @@
+5‰9Finisher jStrikes, then finishes the foe.

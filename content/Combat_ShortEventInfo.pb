@@ -1,0 +1,2 @@
+:
+CombatFinisher001_CombatFinisher JCombatFinisherBlow

@@ -1,0 +1,1 @@
+‰9Finisher(x2CombatFinisher

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Linq;
+using Game;
+using Quabetro.Middleware;
+using UniRx;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Xunit;
+
+// The engines that run from the data the host builds: the figures' behaviour trees and a short event's timeline, on floor 1
+// of the dungeon, driven with the pad.
+[Collection("Engine")]
+public class AiTests
+{
+    static IReadOnlyFigureModel Player => GameMaster.ReadField.Player;
+
+    /// <summary>A slime made on the floor through the board, as a summon makes it (SummonAction).</summary>
+    static IReadOnlyFigureModel Slime(float x, float z)
+    {
+        var cmd = new Command.CreateFigureCommand { FigureTemplateId = 140001, RegionType = FigureRegionType.MonsterRegion };
+        cmd.Position.Set(new QuabetroVector3(x, 0f, z));
+        return GameMaster.ReadField.GetFigure(GameMaster.GameBoard.CreateFigure(cmd).FigureId);
+    }
+
+    static float Distance(IReadOnlyFigureModel a, IReadOnlyFigureModel b) => Vector3.Distance(a.Position.ToUnity(), b.Position.ToUnity());
+
+    static void Walk(float x, float y, int frames)
+    {
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(x, y), frames);
+        EngineLoop.RunFrames(frames);
+    }
+
+    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree); the right stick locks on to it and the
+    // party strike the player's target until it dies (AllyTree); the player walks off with the stick and the party follow.
+    [Fact]
+    public void ASlimeBitesThePlayerAndThePartyKillItAndFollowHim()
+    {
+        Play.Dungeon();
+        var slime = Slime(Player.Position.X + 2f, Player.Position.Z - 2f);
+        Assert.True(Play.Until(() => Player.HealthGauge.Value < 100, 300));
+        Assert.True(Distance(slime, Player) < 1.5f);
+
+        InputSystem.Press("<Gamepad>/rightStickPress", 5);
+        EngineLoop.RunFrames(5);
+        Assert.Equal(slime.Id, Player.TargetFigureId.Value);
+        Assert.True(Play.Until(() => slime.IsDeath, 300));
+
+        Walk(0.7f, -0.7f, 30);
+        Walk(1f, 0f, 40);
+        var party = Player.PartyMembers.ToArray();
+        Assert.All(party, m => Assert.True(Distance(m, Player) > 2f));
+        Assert.True(Play.Until(() => party.All(m => Distance(m, Player) < 1.5f), 300));
+    }
+
+    // D3: floor 1's range alarm signals the figures within 5 m when the player walks into it: the signal's key ("Alarm")
+    // reaches a slime's tree as its tactics command, which sends it to where the alarm rang.
+    [Fact]
+    public void TheFloorsAlarmSendsASlimeInRangeToIt()
+    {
+        Play.Dungeon();
+        var alarm = Object.FindObjectsOfType<AlarmTrap>().Single().transform.position;
+        var slime = Slime(alarm.x + 2f, alarm.z - 2.5f);
+        EngineLoop.RunFrames(30);
+        var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+        Assert.Equal("", ai.BlackBoard.Tactics.Current);
+
+        Walk(0.7f, -0.7f, 30);
+        Walk(1f, 0f, 60);
+        Assert.Equal("alarm", ai.BlackBoard.Tactics.Current);
+        Assert.True(Play.Until(() => Vector3.Distance(slime.Position.ToUnity(), alarm) < 0.5f, 400));
+    }
+
+    // E7: the mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
+    // and south play it for the player on the locked-on slime; its hit starts the short event "CombatFinisher" with the slime
+    // as partner, whose timeline's signals hit the slime with the finishing blow (20) and end the event for all in it.
+    [Fact]
+    public void TheMagesFinisherFromThePadPlaysItsShortEventToTheEnd()
+    {
+        Play.Dungeon();
+        var slime = Slime(Player.Position.X + 1.5f, Player.Position.Z);
+        EngineLoop.RunFrames(10);
+        InputSystem.Press("<Gamepad>/rightStickPress", 5);
+        EngineLoop.RunFrames(5);
+        var ends = new List<int>();
+        using var _ = GameMaster.FigureAll.OnShortEventEnd.Subscribe(c => ends.Add(c.FigureId));
+
+        InputSystem.Press("<Gamepad>/leftShoulder", 40);
+        InputSystem.Press("<Gamepad>/rightStick", new Vector2(1f, 0f), 10);
+        EngineLoop.RunFrames(3);
+        InputSystem.Press("<Gamepad>/buttonSouth");
+        Assert.True(Play.Until(() => Player.IsInPerformance && slime.IsInPerformance, 60));
+        Assert.True(Play.Until(() => !Player.IsInPerformance && !slime.IsInPerformance, 120));
+        Assert.Contains(Player.Id, ends);
+        Assert.Contains(slime.Id, ends);
+        Assert.True(slime.HealthGauge.Value <= 5); // the finisher's 5 and the blow's 20 of its 30
+    }
+}
