@@ -182,15 +182,7 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        // Its point "CombatFinisher" (a PartsPoint a step in front of it) is where the short event of that key sets the one who
-        // plays it on the slime.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () =>
-        {
-            var slime = FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter));
-            var finisher = Child(slime, "CombatFinisher");
-            (finisher.tag, finisher.transform.localPosition) = ("PartsPoint", new Vector3(0f, 0f, 1f));
-            return slime;
-        });
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter)));
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
@@ -340,6 +332,9 @@ public static class GameScene
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
         go.AddComponent<AimingPartsInfo>(); // where others aim at it (its root: no aiming spots)
+        // Where the short event "CombatFinisher" sets the one who plays it on this figure: a point a step in front of it.
+        var finisher = Child(go, "CombatFinisher");
+        (finisher.tag, finisher.transform.localPosition) = ("PartsPoint", Vector3.forward);
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
         // The avatar's parts: the body's centre and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)

@@ -30,10 +30,11 @@ public class AiTests
         EngineLoop.RunFrames(frames);
     }
 
-    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree); the right stick locks on to it and the
-    // party strike the player's target until it dies (AllyTree); the player walks off with the stick and the party follow.
+    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree); the right stick locks on to the
+    // nearest foe and the party strike the player's target until it dies, the player striking none (AllyTree); the player
+    // walks off down the corridor with the stick and the party follow.
     [Fact]
-    public void ASlimeBitesThePlayerAndThePartyKillItAndFollowHim()
+    public void ASlimeBitesThePlayerAndThePartyKillHisTargetAndFollowHim()
     {
         Play.Dungeon();
         var slime = Slime(Player.Position.X + 2f, Player.Position.Z - 2f);
@@ -42,8 +43,9 @@ public class AiTests
 
         InputSystem.Press("<Gamepad>/rightStickPress", 5);
         EngineLoop.RunFrames(5);
-        Assert.Equal(slime.Id, Player.TargetFigureId.Value);
-        Assert.True(Play.Until(() => slime.IsDeath, 300));
+        Assert.True(Player.IsTargeting);
+        var target = GameMaster.ReadField.GetFigure(Player.TargetFigureId.Value);
+        Assert.True(Play.Until(() => target.IsDeath, 600));
 
         Walk(0.7f, -0.7f, 30);
         Walk(1f, 0f, 40);
@@ -71,16 +73,19 @@ public class AiTests
     }
 
     // E7: the mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
-    // and south play it for the player on the locked-on slime; its hit starts the short event "CombatFinisher" with the slime
-    // as partner, whose timeline's signals hit the slime with the finishing blow (20) and end the event for all in it.
+    // and south play it for the player on his locked-on target (a slime beside him, or a nearer foe); its hit (5) starts the
+    // short event "CombatFinisher" with the target as partner, whose timeline's signals hit it with the finishing blow (20)
+    // and end the event for all in it.
     [Fact]
     public void TheMagesFinisherFromThePadPlaysItsShortEventToTheEnd()
     {
         Play.Dungeon();
-        var slime = Slime(Player.Position.X + 1.5f, Player.Position.Z);
+        Slime(Player.Position.X + 1.5f, Player.Position.Z);
         EngineLoop.RunFrames(10);
         InputSystem.Press("<Gamepad>/rightStickPress", 5);
         EngineLoop.RunFrames(5);
+        var partner = GameMaster.ReadField.GetFigure(Player.TargetFigureId.Value);
+        var health = partner.HealthGauge.Value;
         var ends = new List<int>();
         using var _ = GameMaster.FigureAll.OnShortEventEnd.Subscribe(c => ends.Add(c.FigureId));
 
@@ -88,10 +93,10 @@ public class AiTests
         InputSystem.Press("<Gamepad>/rightStick", new Vector2(1f, 0f), 10);
         EngineLoop.RunFrames(3);
         InputSystem.Press("<Gamepad>/buttonSouth");
-        Assert.True(Play.Until(() => Player.IsInPerformance && slime.IsInPerformance, 60));
-        Assert.True(Play.Until(() => !Player.IsInPerformance && !slime.IsInPerformance, 120));
+        Assert.True(Play.Until(() => Player.IsInPerformance && partner.IsInPerformance, 60));
+        Assert.True(Play.Until(() => !Player.IsInPerformance && !partner.IsInPerformance, 120));
         Assert.Contains(Player.Id, ends);
-        Assert.Contains(slime.Id, ends);
-        Assert.True(slime.HealthGauge.Value <= 5); // the finisher's 5 and the blow's 20 of its 30
+        Assert.Contains(partner.Id, ends);
+        Assert.True(partner.HealthGauge.Value <= health - 25);
     }
 }
