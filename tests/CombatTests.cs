@@ -10,7 +10,7 @@ using Xunit;
 
 // The combat jobs (jobs.md D, E), each driven from the home map the way the program reaches it.
 [Collection("Engine")]
-public class CombatTests : System.IDisposable
+public class CombatTests
 {
     /// <summary>Creates a figure a step in front of the player through the board, as the game's summons do (SummonAction).</summary>
     static IReadOnlyFigureModel summon(int templateId, float dx = 1f, int groupId = 0)
@@ -22,16 +22,6 @@ public class CombatTests : System.IDisposable
         Play.Until(() => false, 5); // the figure's object is built and its first frame runs (its Born reaction)
         return GameMaster.ReadField.GetFigure(res.FigureId);
     }
-
-    /// <summary>A new game on the home map with the AI off at the start (the debug menu's "AI at game start" switch, on again
-    /// after the test): the party and the slimes stand by, so only the player's blows land.</summary>
-    static void homeWithPartyStandingBy()
-    {
-        FigureAi.EnabledAll = false;
-        Play.Home();
-    }
-
-    public void Dispose() => FigureAi.EnabledAll = true;
 
     static GameObject view(IReadOnlyFigureModel figure) => Object.FindObjectOfType<GameBoard>().GetFigure(figure.Id).Transform.gameObject;
 
@@ -50,7 +40,7 @@ public class CombatTests : System.IDisposable
     [Fact]
     public void PlayerSlashesKillASlime()
     {
-        homeWithPartyStandingBy();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         var deaths = new List<int>();
         using var _ = GameMaster.FigureAll.OnDeath.Subscribe(res => deaths.Add(res.FigureId));
@@ -73,7 +63,7 @@ public class CombatTests : System.IDisposable
     [Fact]
     public void FireStackBurnsOnlyWhenFull()
     {
-        homeWithPartyStandingBy();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         attack(slime, "CombatFireSlash");
         attack(slime, "CombatFireSlash");
@@ -111,7 +101,7 @@ public class CombatTests : System.IDisposable
     [Fact]
     public void SlimeAiTakesItsTreeAndHearsThePlayersBlow()
     {
-        homeWithPartyStandingBy();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         var ai = view(slime).GetComponent<FigureAi>();
         var tree = ai.GetComponent<BehaviorTree>();
@@ -200,7 +190,7 @@ public class CombatTests : System.IDisposable
     [Fact]
     public void GrabCarriesASlimeUntilTheThrow()
     {
-        homeWithPartyStandingBy();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var player = GameMaster.ReadField.Player;
         var slime = summon(140001);
         attack(slime, "CombatGrab");

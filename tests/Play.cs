@@ -6,14 +6,16 @@ using UnityEngine;
 /// <summary>
 /// Runs the game as host/ does. Engine state is static, so every test that runs frames sits in the "Engine" collection.
 /// Home starts a new game on the home map: the first time through the host's boot, later by the boot's own steps
-/// (a new home from an empty save folder, then the home map).
+/// (a new home from an empty save folder, then the home map). ai false starts it with the figures' AI off (the debug
+/// menu's "AI at game start" switch, FigureAi.EnabledAll): the party and the enemies stand by.
 /// </summary>
 static class Play
 {
     static bool booted_;
 
-    public static void Home()
+    public static void Home(bool ai = true)
     {
+        FigureAi.EnabledAll = ai;
         Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
         Configure.Reload();
         if (!booted_)
@@ -32,9 +34,9 @@ static class Play
     }
 
     /// <summary>A new game on the home map, then into the dungeon map 10001's first floor.</summary>
-    public static void Dungeon()
+    public static void Dungeon(bool ai = true)
     {
-        Home();
+        Home(ai);
         var home = GameMaster.Instance;
         GameMaster.Instance.MoveMap(10001);
         if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
