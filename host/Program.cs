@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | mouse x,y | screen | quit";
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | hold <binding path> [x,y] frames | mouse x,y | screen | quit";
 
     public static int Main(string[] args)
     {
@@ -28,15 +28,16 @@ public static class Program
             else if (w.Length < 2) Console.WriteLine(Help);
             else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
             else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
-            else if (w[0] == "press") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries));
+            else if (w[0] == "press" || w[0] == "hold") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries), w[0] == "press");
             else if (w[0] == "mouse" && w[1].Split(',') is { Length: 2 } m && int.TryParse(m[0], out var x) && int.TryParse(m[1], out var y)) Input.MoveMouse(new Vector2(x, y));
             else Console.WriteLine(Help);
         }
         return 0;
     }
 
-    /// <summary>press &lt;path&gt; [x,y] [frames]: a button, or a stick held at (x, y), for frames frames (1), which run.</summary>
-    static void Press(string[] a)
+    /// <summary>press &lt;path&gt; [x,y] [frames]: a button, or a stick held at (x, y), for frames frames (1), which run; hold: the
+    /// same, but the frames run with the commands that follow (a shoulder held while the stick and a button are pressed).</summary>
+    static void Press(string[] a, bool run)
     {
         var frames = a.Length > 1 && int.TryParse(a[^1], out var n) ? n : 1;
         var xy = a.Length > 1 ? a[1].Split(',') : Array.Empty<string>();
@@ -44,7 +45,7 @@ public static class Program
             && float.TryParse(xy[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var y))
             UnityEngine.InputSystem.InputSystem.Press(a[0], new Vector2(x, y), frames);
         else UnityEngine.InputSystem.InputSystem.Press(a[0], frames);
-        EngineLoop.RunFrames(frames);
+        if (run) EngineLoop.RunFrames(frames);
     }
 }
 
