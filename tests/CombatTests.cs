@@ -41,7 +41,7 @@ public class CombatTests
     [Fact]
     public void PlayerSlashesKillASlime()
     {
-        Play.Home();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         var deaths = new List<int>();
         using var _ = GameMaster.FigureAll.OnDeath.Subscribe(res => deaths.Add(res.FigureId));
@@ -64,7 +64,7 @@ public class CombatTests
     [Fact]
     public void FireStackBurnsOnlyWhenFull()
     {
-        Play.Home();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         attack(slime, "CombatFireSlash");
         attack(slime, "CombatFireSlash");
@@ -96,13 +96,13 @@ public class CombatTests
         Assert.True(guard.IsDeath);
     }
 
-    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree"; no tree asset is shipped, so
-    // the loader's blank one) and hands the figure's events on to it: a blow from the player records where it came from and
-    // sends Damaged and DamagedByPlayer to the tree.
+    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree", which the host builds) and
+    // hands the figure's events on to it: a blow from the player records where it came from and sends Damaged and
+    // DamagedByPlayer to the tree.
     [Fact]
     public void SlimeAiTakesItsTreeAndHearsThePlayersBlow()
     {
-        Play.Home();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var slime = summon(140001);
         var ai = view(slime).GetComponent<FigureAi>();
         var tree = ai.GetComponent<BehaviorTree>();
@@ -191,7 +191,7 @@ public class CombatTests
     [Fact]
     public void GrabCarriesASlimeUntilTheThrow()
     {
-        Play.Home();
+        Play.Home(ai: false); // the party stands by: only the player's blows land
         var player = GameMaster.ReadField.Player;
         var slime = summon(140001);
         attack(slime, "CombatGrab");
@@ -250,7 +250,7 @@ public class CombatTests
     [Fact]
     public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
     {
-        Play.Dungeon();
+        Play.Dungeon(ai: false);
         var goblin = Placed(130001);
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);
@@ -288,7 +288,7 @@ public class CombatTests
     [Fact]
     public void TheFireBoltFromThePadHitsTheLockedOnGoblin()
     {
-        Play.Dungeon();
+        Play.Dungeon(ai: false);
         var goblin = Placed(130001);
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);
@@ -303,7 +303,7 @@ public class CombatTests
     [Fact]
     public void TheSecondFloorsBossShowsAndItsPartyPlanRuns()
     {
-        Play.Dungeon();
+        Play.Dungeon(ai: false);
         NextFloor();
         var king = Placed(140004);
         var view = Object.FindObjectsOfType<BossInfoView>().Single(); // shown
@@ -366,7 +366,7 @@ public class CombatTests
     [Fact]
     public void TheSkillSlotsGrabAndThrowTheGoblinAndRally()
     {
-        Play.Dungeon();
+        Play.Dungeon(ai: false);
         var goblin = Placed(130001);
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);

@@ -218,7 +218,7 @@ public class FlowTests
     [Fact]
     public void A6_TheScenarioLoadMapCommandJumpsToTheMap()
     {
-        Play.Home();
+        Play.Home(ai: false);
         Play.Walk(new Vector2(-3.5f, 3.5f), new Vector2(-1.5f, 0f));
         foreach (var _ in new[] { "talk", "text", "ask about the dungeon", "text" })
         {

@@ -390,7 +390,7 @@ public class StoryTests
     [Fact]
     public void FiguresBecomeScenarioActors()
     {
-        Play.Home();
+        Play.Home(ai: false);
         var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight");
         Assert.False(knight.Status.CanTalk);
         Play.Walk(new Vector2(-3.5f, 3.5f));

@@ -1,6 +1,6 @@
 // The combat jobs' master rows: an enemy (140001), the player's attack skill, and the rows the AI, party plan,
 // summon, cut-in, collabo and short-event jobs read; the enemies' bite, the chest trap's bolt, the grab and rally
-// skills, a drop's pick-up and the knight's talk (the floors' objects are in content/tmx/dungeon_b1.xml and b2.xml).
+// skills, the finisher, the party's strike and the knight's talk (the floors' objects are in content/tmx/dungeon_b1.xml and b2.xml).
 using System.Linq;
 using Game;
 using Master;
@@ -36,6 +36,9 @@ public static partial class Program
             new FigureReaction { Id = "GuardSlime", ReactionKey = "Born", ActionSkillId = "CombatLastStand" },
             new FigureReaction { Id = "SlimeMother", ReactionKey = "Born", ActionSkillId = "CombatCallSlime" },
         });
+        // Slimes are hostile to figures without a param id (the boot's player and party): a slime that sees one makes it its enemy.
+        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing" }
+            .Select(id => new FigureEnemyRelation { Id = id, EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } }));
         // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
         // param ids (the boot's player and party, who alert others when they enter a fight).
         Write("Combat", "FigureSearchInfo", new[]
@@ -75,6 +78,11 @@ public static partial class Program
             // The bolt of a chest's trap (its RangeSkillCreator fires "RangeSkillPrefab/FireBolt"): 20 to whoever it hits, once.
             new ActionSkillTemplate { Id = "CombatBoltTrap", Name = "Bolt trap", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
+            // The party's (their trees play it on the player's target): a blow for 5.
+            combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }),
+            // The finisher (short event below): a blow for 5 whose hit starts the short event; the event's finishing blow (20).
+            combatSlash("CombatFinisher", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }, new SkillEventCode { Type = SkillEventType.ShortEvent, Key = "CombatFinisher" }),
+            new ActionSkillTemplate { Id = "CombatFinisherBlow", Name = "Finishing blow", HitScopePatternIds = { "CombatAlive" }, OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
         });
         // The grab skill's action (its skill tree node's): the skill button grabs, and while carrying (CollaboOwner) throws.
         Write("Combat", "CombatAction", new[] { new CombatAction { Id = "Combat_GrabThrow", ActionKey = ":Auto", Input = ActionInputType.Push, CommonAction = { "CombatThrow", "CombatGrab" } } });
@@ -107,18 +115,30 @@ public static partial class Program
             new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "StartPartyPlan", BindingTypeId = "CombatPlanKey", CustomAction = "StartPartyPlan" },
             new InputKeyMapping { Id = "Battle", Layer = "Battle", ActionName = "PartyPlanIgnition", BindingTypeId = "CombatIgnitionKey", CustomAction = "PartyPlanIgnition" },
         });
-        // The slime's thinking pattern: its tree is "AiBehaviorTree/SlimeTree".
-        Write("Combat", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
-        // The rally and the grab, skills in the player's slots (FigureSkillInfo); the rally cools down for 5 s.
+        // The thinking patterns: the slimes' tree is "AiBehaviorTree/SlimeTree", the party's "AiBehaviorTree/AllyTree" (the
+        // host builds both); the trees read the distances (InitAttackableDistance: how near it strikes from).
+        Write("Combat", "AiThinkingPatternTable", new[]
+        {
+            new AiThinkingPatternTable { Id = "Slime", Name = "Slime", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f },
+            new AiThinkingPatternTable { Id = "Ally", Name = "Ally", CloseDistance = 2f, AttackableDistance = 2f, LostTargetDistance = 15f, WalkToTargetDistance = 6f },
+        });
+        // The short event: the finisher (7305, the mage's attack skill, which the party's pad action plays for the player)
+        // strikes the player's target, whose hit starts the short event "CombatFinisher" with it as the partner; its timeline
+        // "ShortEvent/001_CombatFinisher" (built by the host) turns the player to the partner, hits it with the finishing blow
+        // and ends the event.
+        Write("Combat", "ShortEventInfo", new[] { new ShortEventInfo { ShortEventKey = "CombatFinisher", AssetName = "001_CombatFinisher", IsLookAtPartner = true, ActionSkillId = "CombatFinisherBlow" } });
+        // The rally, the grab and the finisher, skills in the figures' slots (FigureSkillInfo); the rally cools down for 5 s.
         Write("Combat", "ItemTemplate", new[]
         {
             new ItemTemplate { Id = 7303, Name = "Rally", ItemType = ItemType.SupportTech, DefaultMaxCount = 1, Desc = "Rallies the party.", Rarity = 1 },
             new ItemTemplate { Id = 7304, Name = "Grab", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Grabs a foe, then throws it.", Rarity = 1 },
+            new ItemTemplate { Id = 7305, Name = "Finisher", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Strikes, then finishes the foe.", Rarity = 1 },
         });
         Write("Combat", "SkillTreeNode", new[]
         {
             new SkillTreeNode { Id = 7303, Name = "Rally", ActionSkillId = "CombatRally", CooldownFrame = 300 },
             new SkillTreeNode { Id = 7304, Name = "Grab", ActionSkillId = "CombatGrab", CombatActionId = "Combat_GrabThrow" },
+            new SkillTreeNode { Id = 7305, Name = "Finisher", ActionSkillId = "CombatFinisher", CooldownFrame = 120 },
         });
         // The knight's talk (Combat.tsv's c01_tricks, story c01; floor 1's event trigger gives it to him) teaches him the
         // shield bash (its GetItem), in place of the attack skill he holds if he agrees.
