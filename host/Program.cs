@@ -158,13 +158,14 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/002_AlarmTrap", () => RenriRia.AddressableAssets.Addressables.Blank("Map/Object/AlarmTrap"));
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
         // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
-        // child is a 1 m floor cell, as the floor tile below.
+        // child is floor ground 1.5 m wide, as the floor tile below (CollapseGround stands a quarter metre off its cell's
+        // centre, so the ground covers the cell).
         RenriRia.AddressableAssets.Addressables.Prepare<FallTrapGimmick>(trap =>
         {
             trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1f);
+            Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         // The floor map's debug icon (a label) and its cell (a quad).
@@ -360,6 +361,10 @@ public static class GameScene
         var logic = ScriptableObject.CreateInstance<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.LinkLogicData>();
         logic.Name = "Main";
         var wall = RenriRia.AddressableAssets.Addressables.Blank("Theme/Wall");
+        // A wall piece is a solid 1 m cell one storey (Layer.CeilingHeight) high, on the Field layer as the game's walls are.
+        var wallBox = wall.AddComponent<BoxCollider>();
+        (wallBox.center, wallBox.size) = (new Vector3(0f, 2f, 0f), new Vector3(1f, 4f, 1f));
+        (wall.layer, wall.tag) = (LayerMask.NameToLayer("Field"), LayerTagPack.WALL_TAG);
         var group = new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.GroupDataInfo { Name = "Wall", GroupName = "Wall", GUID = "Wall" };
         foreach (var shape in "ABCDEF")
             foreach (var sides in new[] { 1, 2 })

@@ -10,8 +10,9 @@ using Xunit;
 [Collection("Engine")]
 public class TrapTests
 {
-    // D3: floor 1 of the dungeon carries a range alarm (Tiled AlarmToRange, 3 m east of the start); the player walks into
-    // it with the stick: it shuts itself and signals the non-player figures within its alarm range (a goblin beside it).
+    // D3: floor 1 of the dungeon carries a range alarm (Tiled AlarmToRange, 5 m east and 1 m south of the start); the player
+    // walks into it with the stick (past the wall east of the start): it shuts itself and signals the non-player figures
+    // within its alarm range (a goblin beside it).
     [Fact]
     public void WalkingIntoTheFloorsAlarmSignalsTheFiguresInItsRange()
     {
@@ -28,14 +29,14 @@ public class TrapTests
         EngineLoop.RunFrames(10);
         Assert.Empty(signals);
 
-        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 80);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, -0.3f), 80);
         EngineLoop.RunFrames(90);
         Assert.False(trap.gameObject.activeSelf);
         Assert.Contains(goblin, signals.Single().FigureIds);
         Assert.DoesNotContain(GameMaster.ReadField.Player.Id, signals.Single().FigureIds);
     }
 
-    // E3: floor 1 carries collapsing ground (Tiled CollapseGround, 2 m north of the start), a fall trap; the player walks
+    // E3: floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
     // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls.
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
