@@ -210,6 +210,77 @@ public static class GameScene
                 typeof(Scrmizu.InfiniteScrollRect).GetField("itemBase_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(menu, node);
                 return view;
             });
+        // The party members think for themselves (FigureAi), as the slime does.
+        foreach (var key in new[] { "Knight", "Mage", "Thief" })
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key, typeof(FigureAi)));
+        // The player's model clears the fog it walks into (FogVoid).
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Adventurer", () => FigureModel("Adventurer", typeof(Quabetro.Dungeon.Tiled.FogVoid)));
+        // The palette's fog boxes clear once explored (AnimationFogVoid): each is a trigger on the fog's layer, as large as
+        // the box (FogOfWar.Setup scales the 1 m volume to it), drawn with a blank material that the fog's colour tints.
+        var fogVolume = palette.FogOfWar.transform.Find("FogVolume").gameObject;
+        fogVolume.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Blank"));
+        fogVolume.AddComponent<BoxCollider>().isTrigger = true;
+        fogVolume.AddComponent<AnimationFogVoid>();
+        fogVolume.layer = LayerMask.NameToLayer(LayerTagPack.RENDER_LAYER_4);
+        // The party face icons (FigureFaceIcon) wait hidden until their figure comes (Show); an icon's health is split into
+        // units of 25 (ValueUnitInfo), each a pooled unit (ValueUnitObject) with its fill images.
+        RenriRia.AddressableAssets.Addressables.Prepare<PartyStatusView>(v => ((Component)Get(v, "laiosFigureFaceIcon_")).gameObject.SetActive(false));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitInfo>(v => Set(v, "unitValue_", 25));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitObject>(u =>
+        {
+            foreach (var image in new[] { "mainIcon_", "tracingMainIconFillAmountIcon_", "tracingFlashIconFillAmountIcon_" })
+                Set(u, image, Add<UnityEngine.UI.Image>(u.gameObject, image));
+        });
+        // The party plan's view holds its banner (InProgressTactics: the plan's title, In and Out) and the party's plan card
+        // (PlanCard: Stop, Completed and End; its atlas has no art).
+        RenriRia.AddressableAssets.Addressables.Prepare<PartyPlanView>(v =>
+        {
+            foreach (var part in new[] { "Ui/InProgressTactics", "Ui/PlanCard" })
+                RenriRia.AddressableAssets.Addressables.Blank(part).transform.SetParent(v.transform, false);
+        });
+        RenriRia.AddressableAssets.Addressables.Prepare<InProgressTactics>(t => States(t.GetComponent<UIPlayable>(), "In", "Out"));
+        RenriRia.AddressableAssets.Addressables.Prepare<PlanCard>(c =>
+        {
+            Set(c, "spriteAtlas_", new UnityEngine.U2D.SpriteAtlas());
+            States(((Component)Get(c, "uiPlayable_")).GetComponent<UIPlayable>(), "Stop", "Completed", "End");
+        });
+        // The HUD's amulet slots are item slots (SlotItemInfo) that its pool clones.
+        RenriRia.AddressableAssets.Addressables.Prepare<PlayerHudView>(v =>
+        {
+            var slot = RenriRia.AddressableAssets.Addressables.Blank("Ui/SlotItemInfo", typeof(PoolBehaviour));
+            slot.transform.SetParent(v.transform, false);
+            Object.DestroyImmediate(((Component)Get(v, "amuletSlotItemInfoPool_")).gameObject);
+            Set(v, "amuletSlotItemInfoPool_", slot.GetComponent<PoolBehaviour>());
+        });
+        // The floor title (ShowMessageView's AnimationMessage): two lines (the map's name, the floor) on a panel, held 0.5 s, that
+        // its Close state hides (in 0.25 s) and its Open state shows again (at once). Each view is built afresh, as its
+        // states' ends act on its own panel.
+        RenriRia.AddressableAssets.Addressables.Register("Ui/ShowMessageView", () =>
+        {
+            var view = RenriRia.AddressableAssets.Addressables.Blank("Ui/ShowMessageView");
+            var message = (AnimationMessage)Get(view.GetComponent<ShowMessageView>(), "animationMessage_");
+            var panel = Child(message.gameObject, "Panel", typeof(RectTransform));
+            var lines = (System.Collections.Generic.List<TMPro.TextMeshProUGUI>)Get(message, "messageTextList_");
+            lines[0].transform.SetParent(panel.transform, false);
+            lines.Add(Add<TMPro.TextMeshProUGUI>(panel, "Floor"));
+            Set(message, "showingSecond_", 0.5f);
+            var states = States((UIPlayable)Get(message, "uiPlayable_"), "Open", "Close");
+            states[0].length = 0f;
+            states[0].onAnimationEnd.AddListener(() => panel.SetActive(true));
+            states[1].onAnimationEnd.AddListener(() => panel.SetActive(false));
+            return view;
+        });
+        // The camera events that a campfire and scenarios play ("Camera/<setting>"): a point the event camera looks at from
+        // where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
+        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand" })
+            RenriRia.AddressableAssets.Addressables.Register(key, () =>
+            {
+                var point = RenriRia.AddressableAssets.Addressables.Blank(key);
+                var info = point.AddComponent<Quabetro.CameraSystem.CameraEventPointInfo>();
+                (info.CancelByCalling, info.UseFov) = (true, false);
+                point.AddComponent<Quabetro.CameraSystem.CameraEventPointAction>();
+                return point;
+            });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -254,6 +325,7 @@ public static class GameScene
         vcam.AddCinemachineComponent<Cinemachine.CinemachineOrbitalTransposer>();
         vcam.AddCinemachineComponent<Cinemachine.CinemachineComposer>();
         Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "DebugFreeLook"); // the debug free camera (key C)
+        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "OnEvent"); // the camera events' camera (CameraEventPointAction)
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
@@ -319,6 +391,14 @@ public static class GameScene
         foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
+        go.AddComponent<Pathfinding.AIDestinationSetter>(); // gives the path agent the mover's destination (FigureMover.SetDestination)
+        go.AddComponent<FigureWarpMove>(); // moves the figure when it is warped (a retry at camp, a scenario)
+        go.AddComponent<FigureSoundEffect>(); // plays its voices and sound effects
+        go.AddComponent<FigureShortEvent>(); // plays its short events (timelines)
+        // The loader's UI placeholders it carries: its debug overlay's text (FigureDebugInfo), damage numbers from a text
+        // pool (FigureMessageView) and emoticons from an emote pool (FigureEmoteView).
+        foreach (var view in new[] { "Ui/FigureDebugInfo", "Ui/FigureMessageView", "Ui/FigureEmoteView" })
+            RenriRia.AddressableAssets.Addressables.Blank(view).transform.SetParent(go.transform, false);
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
         // The avatar's parts: the body's centre and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
@@ -400,6 +480,14 @@ public static class GameScene
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
+
+    /// <summary>Gives the playable states of these names, a quarter second each, and answers them.</summary>
+    static UIPlayables.UIPlayableState[] States(UIPlayable playable, params string[] names)
+    {
+        var states = names.Select(n => new UIPlayables.UIPlayableState { name = n, length = 0.25f }).ToArray();
+        playable.states.AddRange(states);
+        return states;
+    }
 
     static object Get(object target, string field)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);

@@ -23,6 +23,15 @@ public class FigureSoundEffect : FigureCommandResponseHandler
         footStepKeyHandler_ = gameObject.AddComponentSingle<Views.FigureResponseHandler.FootStepKeyHandler>();
     }
 
+    /// <summary>The skill events' sounds, the animation's sound keys, a death blow and a chance play the figure's sounds.</summary>
+    public override void SetupSubscribe()
+    {
+        figureViewModel_.OnPlaySound.Subscribe(res => onPlaySound(res).Forget()).AddTo(gameObject);
+        figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
+        figureViewModel_.OnReceiveDamage.Subscribe(onReceiveDamage).AddTo(gameObject);
+        figureViewModel_.OnChanceStart.Subscribe(onChanceStartResponse).AddTo(gameObject);
+    }
+
     private async UniTask onPlaySound(Command.PlaySoundResponse cmd)
     {
         switch (cmd.PlayType)

@@ -8,8 +8,8 @@ using UnityEngine.Events;
 using UnityEngine.Playables;
 
 /// <summary>
-/// One state plays at a time; a new Play cuts the running one short (its callback still fires, its onAnimationEnd
-/// does not). An unknown state logs a warning and completes at once. Time runs in Update, following
+/// One state plays at a time; a new Play, or the playable's end, cuts the running one short (its callback still fires, its
+/// onAnimationEnd does not). An unknown state logs a warning and completes at once. Time runs in Update, following
 /// directorUpdateMode (game or unscaled time).
 /// </summary>
 public class UIPlayable : MonoBehaviour
@@ -27,6 +27,12 @@ public class UIPlayable : MonoBehaviour
 
     public void Play(string state, UnityAction onEnd = null)
     {
+        // A destroyed playable plays nothing: the caller goes on at once.
+        if (this == null)
+        {
+            onEnd?.Invoke();
+            return;
+        }
         var next = states.Find(s => s.name == state);
         if (next == null)
         {
@@ -62,6 +68,15 @@ public class UIPlayable : MonoBehaviour
         }
 
         while (!token.IsCancellationRequested) await PlayAsync(state);
+    }
+
+    /// <summary>Destroyed, it cuts the running state short: its callback still fires, so a caller awaiting it goes on.</summary>
+    void OnDestroy()
+    {
+        var onEnd = onEnd_;
+        onEnd_ = null;
+        playing_ = false;
+        onEnd?.Invoke();
     }
 
     void Update()

@@ -14,6 +14,9 @@ static class Play
 
     public static void Home()
     {
+        // The UI's messages, queued one after another (UiTaskScheduler, which outlives a game), play out in the last game
+        // first: one left for a view that the new game's map load destroys would fail there and stop the queue.
+        Until(() => UiTaskScheduler.Instance.Scheduler.IsAllTaskFinished());
         Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
         Configure.Reload();
         if (!booted_)
@@ -38,6 +41,16 @@ static class Play
         var home = GameMaster.Instance;
         GameMaster.Instance.MoveMap(10001);
         if (!Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200)) throw new TimeoutException("the dungeon did not start");
+    }
+
+    /// <summary>
+    /// Runs frames until the floor's title, which a map's start queues a second in, and the UI messages queued with it
+    /// (one after another, UiTaskScheduler) have played.
+    /// </summary>
+    public static void TitlePlayed()
+    {
+        EngineLoop.RunFrames(61);
+        Until(() => UiTaskScheduler.Instance.Scheduler.IsAllTaskFinished());
     }
 
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>

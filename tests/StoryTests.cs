@@ -301,8 +301,9 @@ public class StoryTests
         Assert.Equal("Default", driver.CurrentCMCamera.Name);
     }
 
-    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's name; an
-    // item given in a talk shows in the right-hand feed and the slot counts it; the party hears of a fall.
+    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's title (its
+    // name and floor), which closes again; an item given in a talk shows in the right-hand feed and the slot counts it;
+    // the party hears of a fall.
     [Fact]
     public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
     {
@@ -311,8 +312,9 @@ public class StoryTests
         Assert.Contains("回復瓶", hud);
         Assert.Contains("0", hud);
         Assert.DoesNotContain("1", hud);
-        EngineLoop.RunFrames(70); // the floor's name comes a second after the start
-        Assert.Contains("Tavern", Screen);
+        Assert.True(Play.Until(() => Screen.Contains("Tavern\n  地下1階"))); // the floor's title comes a second after the start
+        Assert.True(Play.Until(() => !Screen.Contains("Tavern")));
+        Play.TitlePlayed();
 
         var messages = Object.FindObjectOfType<ShowMessageView>();
         Assert.DoesNotContain(messages.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("回復瓶"));
@@ -356,6 +358,7 @@ public class StoryTests
     public void CasualTalkShowsItsLinesInTurn()
     {
         Play.Home();
+        Play.TitlePlayed(); // the talk's lines queue behind the floor's title
         DebugMenu.Instance.CloseAll();
         DebugMenuChoose("雑談テスト");
         DebugMenuChoose("TavernChat");

@@ -75,8 +75,11 @@ public static partial class Program
             Id = f.Id, Name = f.Name, CustomParamId = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion, DefaultFigureType = FigureType.Humanoid,
             Life = 3, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
             WalkSpeed = 3f, TurnAroundDegree = 360f,
+            AiTreeId = f.Id is 100002 or 100012 or 100013 ? "Ally" : "",
         }));
         Write("Boot", "FigureAvatar", figures.Select(f => new FigureAvatar { Id = f.Id, AvatarKey = f.Name, ModelScale = 1f }));
+        // The party members' thinking pattern: their tree is "AiBehaviorTree/AllyTree".
+        Write("Boot", "AiThinkingPatternTable", new[] { new AiThinkingPatternTable { Id = "Ally", Name = "Ally", CloseDistance = 1.5f, AttackableDistance = 2f, LostTargetDistance = 12f, WalkToTargetDistance = 6f } });
 
         Write("Boot", "ItemTemplate", new[]
         {
