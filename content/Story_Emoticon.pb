@@ -1,2 +1,2 @@
-
-Common02AngryImage/Angry
+#
+Common02AngryImage/Angry*Pop

@@ -62,6 +62,10 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             // The floor the figures stand on: a 40 m square whose top is at y = 0.
             Ground(Child(map, "Floor"), 40f);
+            // The floor map that the map page shows (a UiMap, as the generator gives each floor one): the floors' map, built
+            // with no cells (the tavern is no Tiled floor).
+            Cysharp.Threading.Tasks.UniTaskExtensions.Forget(Object.Instantiate(uiMap_, map.transform).Create(System.Threading.CancellationToken.None,
+                Array.Empty<Quabetro.Dungeon.Tiled.Layer>(), Array.Empty<System.Collections.Generic.KeyValuePair<Vector3, string>>(), Array.Empty<Quabetro.Dungeon.Tiled.Tmx>()));
             // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
             var savepoint = new GameObject("Savepoint");
             savepoint.SetActive(false);
@@ -269,6 +273,16 @@ public static class GameScene
             states[0].onAnimationEnd.AddListener(() => panel.SetActive(true));
             states[1].onAnimationEnd.AddListener(() => panel.SetActive(false));
             return view;
+        });
+        // An emoticon image pops in and out (the Emoticon rows' ShowAnimation "Pop": its emote pool's states PopIn, PopOut)
+        // and is held 1.5 s.
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.FigureUi.FigureTextMessageView.FigureEmoteView>(v =>
+            ((Views.FigureUi.FigureTextMessageView.EmoteMessagePool.Info)Get(v, "msgCommonInfo")).EmoteAnimationInfo.Add(
+                new Views.FigureUi.FigureTextMessageView.Message.EmoteMessage.AnimationInfo { AnimationKey = "Pop", UiPlayableStateName = "PopIn", ReverseStateName = "PopOut" }));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.FigureUi.FigureTextMessageView.EmoteMessagePool>(p =>
+        {
+            Set(p, "displaySecond_", 1.5f);
+            States((UIPlayable)Get(p, "imageUiPlayable_"), "PopIn", "PopOut");
         });
         // The camera events that a campfire and scenarios play ("Camera/<setting>"): a point the event camera looks at from
         // where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
@@ -513,6 +527,14 @@ public static class GameScene
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
         if (log) s.Append(Texts("log", log.gameObject));
+        // Over the figures: their floating texts (damage numbers) and the emoticons they show (the image's name).
+        foreach (var figure in Object.FindObjectsOfType<Figure>())
+        {
+            var emotes = figure.GetComponentsInChildren<Views.FigureUi.FigureTextMessageView.EmoteMessagePool>().SelectMany(e => e.GetComponentsInChildren<UnityEngine.UI.Image>())
+                .Where(i => i.enabled && i.sprite && i.sprite.name != "").Select(i => "  emote " + i.sprite.name + "\n");
+            var shown = Texts("figure " + figure.name, figure.gameObject) + string.Concat(emotes);
+            if (shown.Contains("\n  ")) s.Append(shown);
+        }
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();

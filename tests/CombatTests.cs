@@ -36,7 +36,8 @@ public class CombatTests
         Play.Until(() => false, 40);
     }
 
-    // E1: the player's slashes take a summoned slime's health and kill it; the board announces the death.
+    // E1: the player's slashes take a summoned slime's health (its damage numbers show over it) and kill it; the board
+    // announces the death.
     [Fact]
     public void PlayerSlashesKillASlime()
     {
@@ -48,6 +49,7 @@ public class CombatTests
         attack(slime, "CombatSlash");
         Assert.Equal(18, slime.HealthGauge.Value);
         Assert.False(slime.IsDeath);
+        Assert.True(Play.Until(() => GameScene.Screen().Contains("figure Slime\n  12"), 120)); // its damage number floats over it
         attack(slime, "CombatSlash");
         attack(slime, "CombatSlash");
         Assert.True(slime.IsDeath);

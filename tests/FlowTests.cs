@@ -250,7 +250,9 @@ public class FlowTests
         Assert.Equal(RespawnPointInfo.Types.PointType.Faucet, GameMaster.ReadField.RespawnPointInfo.PointType);
         Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
 
-        // On game over the pad's start retries there: the player is sent to it and revived.
+        // On game over the pad's start retries there: the player, who walked away, is sent back to it and revived.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 20);
+        EngineLoop.RunFrames(20);
         PlayerModel.Kill(loseLife: true, noItemDrop: false);
         Assert.True(Play.Until(() => ActionMap == "GameOver", 10));
         var warps = Warps();
@@ -260,6 +262,8 @@ public class FlowTests
         Assert.True(PlayerModel.IsAlive);
         var at = savepoint.transform.position;
         Assert.Equal((at.x, at.z), warps[PlayerModel.Id]);
+        var position = PlayerFigure.Transform.position;
+        Assert.Equal((at.x, at.z), (position.x, position.z));
         Assert.Equal(1, Home.Info.GameProgression.PlayerProgression.GetAmount("RespawnAtFaucet"));
     }
 

@@ -353,7 +353,8 @@ public class StoryTests
         Assert.Equal(RenderMode.ScreenSpaceCamera, Browser.Instance.Canvas.renderMode);
     }
 
-    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay.
+    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay; the knight says the first
+    // with his emoticon over him.
     [Fact]
     public void CasualTalkShowsItsLinesInTurn()
     {
@@ -364,6 +365,7 @@ public class StoryTests
         DebugMenuChoose("TavernChat");
         EngineLoop.RunFrames(3);
         Assert.Contains("Smells of ale in here.", Screen);
+        Assert.Contains("figure Knight\n  emote Angry", Screen);
         Assert.DoesNotContain("Down we go, then.", Screen);
         EngineLoop.RunFrames(70);
         Assert.Contains("Down we go, then.", Screen);
@@ -461,12 +463,21 @@ public class StoryTests
         Assert.Empty(rows());
     }
 
-    // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with
-    // the game paused; cancel closes it and the game camera and play come back.
+    // J2: the east button opens the map page in the tavern too, on its floor map (the d-pad steps through its heights);
+    // on a dungeon floor the page, titled with the floor, shows it through the map camera with the game paused; cancel
+    // closes it and the game camera and play come back.
     [Fact]
     public void MapPageShowsTheFloorThroughTheMapCamera()
     {
         Play.Home();
+        Press("<Gamepad>/buttonEast");
+        Assert.Equal("MapPage", Page);
+        Assert.NotNull(Object.FindObjectOfType<Quabetro.Dungeon.Map.UiMap>());
+        Press("<Gamepad>/dpad/down");
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/buttonEast");
+        Assert.Equal("EmptyPage", Page);
+
         var home = GameMaster.Instance;
         GameMaster.Instance.MoveMap(10001);
         Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Quabetro.Middleware;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 
 // The theme dressing of the dungeon floors: the generator's theme pass (Production) with the theme the host registers.
@@ -37,5 +38,16 @@ public class ThemeTests
         var walls = stage.Find("Walls").Cast<Transform>().Select(t => (Mathf.FloorToInt(t.position.x), Mathf.FloorToInt(-t.position.z))).ToList();
         Assert.NotEmpty(walls);
         Assert.Subset(cells(2).ToHashSet(), walls.ToHashSet());
+    }
+
+    // B2: the wall west of the start stops the player who walks into it with the stick: he stays on the floor, at its edge.
+    [Fact]
+    public void ThePlayerWalkingIntoAWallStopsAtIt()
+    {
+        Play.Dungeon();
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(-1f, 0f), 120);
+        EngineLoop.RunFrames(120);
+        var at = GameMaster.ReadField.Player.Position.ToUnity();
+        Assert.Equal((2f, 0f), (Mathf.Round(at.x * 100f) / 100f, at.y));
     }
 }

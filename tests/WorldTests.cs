@@ -102,7 +102,8 @@ public class WorldTests
         Assert.Equal(PlayerPosition, trigger.position);
     }
 
-    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes.
+    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:
+    // those the player stands in have cleared, those away from him stand.
     [Fact]
     public void TheFloorMapIsFoggedOverTheFloor()
     {
@@ -112,7 +113,11 @@ public class WorldTests
         Assert.Equal(12 * 9, cells.Count);
         Assert.All(cells, c => Assert.True(c.gameObject.activeSelf));
         var generator = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
-        Assert.Contains(generator.Stage.Cast<Transform>(), t => t.name.StartsWith("FogOfWar") && t.Find("FogVolume(Clone)"));
+        var fog = generator.Stage.Cast<Transform>().Single(t => t.name.StartsWith("FogOfWar")).Cast<Transform>().Where(t => t.name == "FogVolume(Clone)").ToList();
+        bool holdsPlayer(Transform box) => Mathf.Abs(PlayerPosition.x - box.position.x) < Mathf.Abs(box.lossyScale.x) / 2 && Mathf.Abs(PlayerPosition.z - box.position.z) < Mathf.Abs(box.lossyScale.z) / 2;
+        Assert.Contains(fog, holdsPlayer);
+        Assert.All(fog.Where(holdsPlayer), box => Assert.False(box.gameObject.activeSelf));
+        Assert.Contains(fog, box => box.gameObject.activeSelf);
     }
 
     // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM.

@@ -41,10 +41,10 @@ public static partial class Program
             new ScenarioInfo { Id = "s7601_barkeeper" }, // the barkeeper steps in front of the party (CreateActor)
         });
 
-        // Casual talk: two lines, the second a second later.
+        // Casual talk: two lines, the first the knight's with his emoticon, the second a second later.
         Write("Story", "CasualTalkMessage", new[]
         {
-            new CasualTalkMessage { Id = "TavernChat", Sort = 1, Message = "Smells of ale in here." },
+            new CasualTalkMessage { Id = "TavernChat", Sort = 1, Message = "Smells of ale in here.", FigureParamId = "Knight", EmoticonId = "Common02" },
             new CasualTalkMessage { Id = "TavernChat", Sort = 2, DelaySeconds = 1f, Message = "Down we go, then." },
         });
 
@@ -65,8 +65,8 @@ public static partial class Program
             new Master.GameNotification { Timing = GameNotificationTiming.FigureDeath, Message = "{FigureName} has fallen" },
             new Master.GameNotification { Timing = GameNotificationTiming.FigureRevive, Message = "{FigureName} is back" },
         });
-        // The angry balloon a scenario actor shows when the party hits it (FigureScenarioActor).
-        Write("Story", "Emoticon", new[] { new Emoticon { Id = "Common02", Name = "Angry", Image = "Image/Angry" } });
+        // The angry balloon a scenario actor shows when the party hits it (FigureScenarioActor); it pops up (ShowAnimation).
+        Write("Story", "Emoticon", new[] { new Emoticon { Id = "Common02", Name = "Angry", Image = "Image/Angry", ShowAnimation = "Pop" } });
 
         // A figure given a scenario (FigureAll.SetScenario) can be talked to while it has CanTalk; F4 keeps the party
         // members from attacking (022) and everyone else out of fights (023).

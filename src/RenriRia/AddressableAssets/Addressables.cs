@@ -19,7 +19,7 @@ namespace RenriRia.AddressableAssets
     ///   with blank child objects of those types (a GameObject field carries the game's component class that
     ///   the field's name names, by the same rule as the key; a pool named <class>Pool holds a template carrying that class) and whose null serialized data (strings, lists, arrays,
     ///   [Serializable] classes) gets empty values, as Unity deserializes a prefab;
-    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, a Material with a blank shader (as a material asset always has one), a silent one-second AudioClip, else null.
+    /// - for other assets: a blank instance of a ScriptableObject type, an empty TextAsset, a Material with a blank shader (as a material asset always has one), a silent one-second AudioClip, a blank sprite (an image), else null.
     /// Prefab assets sit under an inactive holder, so their components only wake in the copies Create makes; a
     /// palette's blank prefabs sit there too, not under the palette.
     /// Scenes are the ones the host registers with SceneManager.Register(key, build); labels carry the assets it registers (RegisterLabel).
@@ -120,7 +120,8 @@ namespace RenriRia.AddressableAssets
             {
                 asset = typeof(ScriptableObject).IsAssignableFrom(t) ? ScriptableObject.CreateInstance(t)
                     : t == typeof(TextAsset) ? new TextAsset() : t == typeof(Material) ? new Material(Shader.Find("Blank"))
-                    : t == typeof(AudioClip) ? AudioClip.Create(lastSegment(key), 44100, 1, 44100, false) : null;
+                    : t == typeof(AudioClip) ? AudioClip.Create(lastSegment(key), 44100, 1, 44100, false)
+                    : t == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.one / 2) : null;
                 if (asset) asset.name = lastSegment(key);
                 assets_[key + "\n" + t.FullName] = asset;
             }
