@@ -256,9 +256,9 @@ public static class GameScene
             Object.DestroyImmediate(((Component)Get(v, "amuletSlotItemInfoPool_")).gameObject);
             Set(v, "amuletSlotItemInfoPool_", slot.GetComponent<PoolBehaviour>());
         });
-        // The floor title (ShowMessageView's AnimationMessage): two lines (the map's name, the floor) on a panel, held 0.5 s, that
-        // its Close state hides (in 0.25 s) and its Open state shows again (at once). Each view is built afresh, as its
-        // states' ends act on its own panel.
+        // The floor title (ShowMessageView's AnimationMessage): two lines (the map's name, the floor) on a panel, held 0.5 s,
+        // that its Close state hides (in 0.25 s) and its Open state shows again (at once). Each view is built afresh, as
+        // its states' ends act on its own panel.
         RenriRia.AddressableAssets.Addressables.Register("Ui/ShowMessageView", () =>
         {
             var view = RenriRia.AddressableAssets.Addressables.Blank("Ui/ShowMessageView");
