@@ -66,6 +66,10 @@ public static class GameScene
             Child(map, "PlayerMarker", typeof(PlacementFigureMarker)).GetComponent<PlacementFigureMarker>().IsPlayer = true;
             // The floor the figures stand on: a 40 m square whose top is at y = 0.
             Ground(Child(map, "Floor"), 40f);
+            // The floor map that the map page shows (a UiMap, as the generator gives each floor one): the floors' map, built
+            // with no cells (the tavern is no Tiled floor).
+            Cysharp.Threading.Tasks.UniTaskExtensions.Forget(Object.Instantiate(uiMap_, map.transform).Create(System.Threading.CancellationToken.None,
+                Array.Empty<Quabetro.Dungeon.Tiled.Layer>(), Array.Empty<System.Collections.Generic.KeyValuePair<Vector3, string>>(), Array.Empty<Quabetro.Dungeon.Tiled.Tmx>()));
             // A savepoint (a checkable crystal at chest height) 4 m ahead of the start.
             var savepoint = new GameObject("Savepoint");
             savepoint.SetActive(false);
@@ -183,8 +187,10 @@ public static class GameScene
         var palette = new RenriRia.AddressableAssets.Addressables().Load<Palette>("Tiled/Palette/Basic");
         palette.Stair[0].AddComponent<StairGimmick>().InteractionType = InteractionEntity.Type.MoveToNextFloor;
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
-        var spout = Child(palette.Faucet[0], "Spout").transform; // the faucet's interaction point, 1 m up, where the player's sensor sees it
-        spout.localPosition = Vector3.up;
+        // The faucet's interaction point: 1 m up and half a metre in front of it, clear of the wall it is set in, where the
+        // player's sensor sees it.
+        var spout = Child(palette.Faucet[0], "Spout").transform;
+        spout.localPosition = new Vector3(0f, 1f, 0.5f);
         typeof(BaseGimmick).GetField("interactionPoint_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(palette.Faucet[0].GetComponent<SavepointGimmick>(), spout);
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         // Its drop (Tiled DropItem, filled from its lott: content/tmx/dungeon_b3a's amulets) is the drop the player chooses from.
@@ -197,13 +203,14 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Prepare<AlarmTrap>(a => a.SignalKey = "Alarm");
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
         // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
-        // child is a 1 m floor cell, as the floor tile below.
+        // child is floor ground 1.5 m wide, as the floor tile below (CollapseGround stands a quarter metre off its cell's
+        // centre, so the ground covers the cell).
         RenriRia.AddressableAssets.Addressables.Prepare<FallTrapGimmick>(trap =>
         {
             trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-            Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1f);
+            Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         // The floor map's debug icon (a label) and its cell (a quad).
@@ -216,7 +223,7 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter))));
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput))));
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
@@ -282,11 +289,11 @@ public static class GameScene
         // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
         foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
-        // The party's: the player's model plays short events; the others' carry the figure's AI as well (its tree, the skills
-        // it uses, where it walks).
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Adventurer", () => FigureModel("Adventurer", typeof(FigureShortEvent)));
+        // The party's: the player's model clears the fog it walks into (FogVoid); the others think for themselves, as the
+        // slime does (the figure's AI: its tree and the skills it uses).
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Adventurer", () => FigureModel("Adventurer", typeof(Quabetro.Dungeon.Tiled.FogVoid)));
         foreach (var key in new[] { "Knight", "Mage", "Thief" })
-            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key, typeof(FigureAi), typeof(AiActionInput), typeof(Pathfinding.AIDestinationSetter), typeof(FigureShortEvent)));
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key, typeof(FigureAi), typeof(AiActionInput)));
         // The per-object debug menus: the panel (contents) holds the menus, the object's name and the page number; the
         // menu they copy is inactive; its rows (the item) are a node with its label and button.
         foreach (var key in new[] { "Ui/FigureDebugMenuView", "Ui/SummonDebugMenuView" })
@@ -344,6 +351,82 @@ public static class GameScene
             }
             return adjuster;
         });
+        // The palette's fog boxes clear once explored (AnimationFogVoid): each is a trigger on the fog's layer, as large as
+        // the box (FogOfWar.Setup scales the 1 m volume to it), drawn with a blank material that the fog's colour tints.
+        var fogVolume = palette.FogOfWar.transform.Find("FogVolume").gameObject;
+        fogVolume.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Blank"));
+        fogVolume.AddComponent<BoxCollider>().isTrigger = true;
+        fogVolume.AddComponent<AnimationFogVoid>();
+        fogVolume.layer = LayerMask.NameToLayer(LayerTagPack.RENDER_LAYER_4);
+        // The party face icons (FigureFaceIcon) wait hidden until their figure comes (Show); an icon's health is split into
+        // units of 25 (ValueUnitInfo), each a pooled unit (ValueUnitObject) with its fill images.
+        RenriRia.AddressableAssets.Addressables.Prepare<PartyStatusView>(v => ((Component)Get(v, "laiosFigureFaceIcon_")).gameObject.SetActive(false));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitInfo>(v => Set(v, "unitValue_", 25));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitObject>(u =>
+        {
+            foreach (var image in new[] { "mainIcon_", "tracingMainIconFillAmountIcon_", "tracingFlashIconFillAmountIcon_" })
+                Set(u, image, Add<UnityEngine.UI.Image>(u.gameObject, image));
+        });
+        // The party plan's view holds its banner (InProgressTactics: the plan's title, In and Out) and the party's plan card
+        // (PlanCard: Stop, Completed and End; its atlas has no art).
+        RenriRia.AddressableAssets.Addressables.Prepare<PartyPlanView>(v =>
+        {
+            foreach (var part in new[] { "Ui/InProgressTactics", "Ui/PlanCard" })
+                RenriRia.AddressableAssets.Addressables.Blank(part).transform.SetParent(v.transform, false);
+        });
+        RenriRia.AddressableAssets.Addressables.Prepare<InProgressTactics>(t => States(t.GetComponent<UIPlayable>(), "In", "Out"));
+        RenriRia.AddressableAssets.Addressables.Prepare<PlanCard>(c =>
+        {
+            Set(c, "spriteAtlas_", new UnityEngine.U2D.SpriteAtlas());
+            States(((Component)Get(c, "uiPlayable_")).GetComponent<UIPlayable>(), "Stop", "Completed", "End");
+        });
+        // The HUD's amulet slots are item slots (SlotItemInfo) that its pool clones.
+        RenriRia.AddressableAssets.Addressables.Prepare<PlayerHudView>(v =>
+        {
+            var slot = RenriRia.AddressableAssets.Addressables.Blank("Ui/SlotItemInfo", typeof(PoolBehaviour));
+            slot.transform.SetParent(v.transform, false);
+            Object.DestroyImmediate(((Component)Get(v, "amuletSlotItemInfoPool_")).gameObject);
+            Set(v, "amuletSlotItemInfoPool_", slot.GetComponent<PoolBehaviour>());
+        });
+        // The floor title (ShowMessageView's AnimationMessage): two lines (the map's name, the floor) on a panel, held 0.5 s,
+        // that its Close state hides (in 0.25 s) and its Open state shows again (at once). Each view is built afresh, as
+        // its states' ends act on its own panel.
+        RenriRia.AddressableAssets.Addressables.Register("Ui/ShowMessageView", () =>
+        {
+            var view = RenriRia.AddressableAssets.Addressables.Blank("Ui/ShowMessageView");
+            var message = (AnimationMessage)Get(view.GetComponent<ShowMessageView>(), "animationMessage_");
+            var panel = Child(message.gameObject, "Panel", typeof(RectTransform));
+            var lines = (System.Collections.Generic.List<TMPro.TextMeshProUGUI>)Get(message, "messageTextList_");
+            lines[0].transform.SetParent(panel.transform, false);
+            lines.Add(Add<TMPro.TextMeshProUGUI>(panel, "Floor"));
+            Set(message, "showingSecond_", 0.5f);
+            var states = States((UIPlayable)Get(message, "uiPlayable_"), "Open", "Close");
+            states[0].length = 0f;
+            states[0].onAnimationEnd.AddListener(() => panel.SetActive(true));
+            states[1].onAnimationEnd.AddListener(() => panel.SetActive(false));
+            return view;
+        });
+        // An emoticon image pops in and out (the Emoticon rows' ShowAnimation "Pop": its emote pool's states PopIn, PopOut)
+        // and is held 1.5 s.
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.FigureUi.FigureTextMessageView.FigureEmoteView>(v =>
+            ((Views.FigureUi.FigureTextMessageView.EmoteMessagePool.Info)Get(v, "msgCommonInfo")).EmoteAnimationInfo.Add(
+                new Views.FigureUi.FigureTextMessageView.Message.EmoteMessage.AnimationInfo { AnimationKey = "Pop", UiPlayableStateName = "PopIn", ReverseStateName = "PopOut" }));
+        RenriRia.AddressableAssets.Addressables.Prepare<Views.FigureUi.FigureTextMessageView.EmoteMessagePool>(p =>
+        {
+            Set(p, "displaySecond_", 1.5f);
+            States((UIPlayable)Get(p, "imageUiPlayable_"), "PopIn", "PopOut");
+        });
+        // The camera events that a campfire and scenarios play ("Camera/<setting>"): a point the event camera looks at from
+        // where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
+        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand" })
+            RenriRia.AddressableAssets.Addressables.Register(key, () =>
+            {
+                var point = RenriRia.AddressableAssets.Addressables.Blank(key);
+                var info = point.AddComponent<Quabetro.CameraSystem.CameraEventPointInfo>();
+                (info.CancelByCalling, info.UseFov) = (true, false);
+                point.AddComponent<Quabetro.CameraSystem.CameraEventPointAction>();
+                return point;
+            });
         new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
     }
 
@@ -388,6 +471,7 @@ public static class GameScene
         vcam.AddCinemachineComponent<Cinemachine.CinemachineOrbitalTransposer>();
         vcam.AddCinemachineComponent<Cinemachine.CinemachineComposer>();
         Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "DebugFreeLook"); // the debug free camera (key C)
+        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "OnEvent"); // the camera events' camera (CameraEventPointAction)
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
@@ -465,7 +549,14 @@ public static class GameScene
         foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
             go.AddComponent(c);
         go.AddComponent<MaterialPainter>();
-        go.AddComponent<FigureSoundEffect>(); // the sounds and voices its actions play (a skill's PlayVoice)
+        go.AddComponent<Pathfinding.AIDestinationSetter>(); // gives the path agent the mover's destination (FigureMover.SetDestination)
+        go.AddComponent<FigureWarpMove>(); // moves the figure when it is warped (a retry at camp, a scenario)
+        go.AddComponent<FigureSoundEffect>(); // plays its voices and sound effects
+        go.AddComponent<FigureShortEvent>(); // plays its short events (timelines)
+        // The loader's UI placeholders it carries: its debug overlay's text (FigureDebugInfo), damage numbers from a text
+        // pool (FigureMessageView) and emoticons from an emote pool (FigureEmoteView).
+        foreach (var view in new[] { "Ui/FigureDebugInfo", "Ui/FigureMessageView", "Ui/FigureEmoteView" })
+            RenriRia.AddressableAssets.Addressables.Blank(view).transform.SetParent(go.transform, false);
         go.AddComponent<AimingPartsInfo>(); // where others aim at it (its root: no aiming spots)
         // Where the short event "CombatFinisher" sets the one who plays it on this figure: a point a step in front of it.
         var finisher = Child(go, "CombatFinisher");
@@ -731,6 +822,10 @@ public static class GameScene
         var logic = ScriptableObject.CreateInstance<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.LinkLogicData>();
         logic.Name = "Main";
         var wall = RenriRia.AddressableAssets.Addressables.Blank("Theme/Wall");
+        // A wall piece is a solid 1 m cell one storey (Layer.CeilingHeight) high, on the Field layer as the game's walls are.
+        var wallBox = wall.AddComponent<BoxCollider>();
+        (wallBox.center, wallBox.size) = (new Vector3(0f, 2f, 0f), new Vector3(1f, 4f, 1f));
+        (wall.layer, wall.tag) = (LayerMask.NameToLayer("Field"), LayerTagPack.WALL_TAG);
         var group = new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.GroupDataInfo { Name = "Wall", GroupName = "Wall", GUID = "Wall" };
         foreach (var shape in "ABCDEF")
             foreach (var sides in new[] { 1, 2 })
@@ -767,6 +862,14 @@ public static class GameScene
 
     static T Add<T>(GameObject parent, string name) where T : Component => Child(parent, name, typeof(T)).GetComponent<T>();
 
+    /// <summary>Gives the playable states of these names, a quarter second each, and answers them.</summary>
+    static UIPlayables.UIPlayableState[] States(UIPlayable playable, params string[] names)
+    {
+        var states = names.Select(n => new UIPlayables.UIPlayableState { name = n, length = 0.25f }).ToArray();
+        playable.states.AddRange(states);
+        return states;
+    }
+
     static object Get(object target, string field)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 
@@ -792,6 +895,14 @@ public static class GameScene
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
         if (log) s.Append(Texts("log", log.gameObject));
+        // Over the figures: their floating texts (damage numbers) and the emoticons they show (the image's name).
+        foreach (var figure in Object.FindObjectsOfType<Figure>())
+        {
+            var emotes = figure.GetComponentsInChildren<Views.FigureUi.FigureTextMessageView.EmoteMessagePool>().SelectMany(e => e.GetComponentsInChildren<UnityEngine.UI.Image>())
+                .Where(i => i.enabled && i.sprite && i.sprite.name != "").Select(i => "  emote " + i.sprite.name + "\n");
+            var shown = Texts("figure " + figure.name, figure.gameObject) + string.Concat(emotes);
+            if (shown.Contains("\n  ")) s.Append(shown);
+        }
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();

@@ -209,7 +209,7 @@ public class ControlTests
         Press("<Gamepad>/start", 1, 40);
         Assert.Equal(new[] { "CombatSlash" }, actions);
         Press("<Gamepad>/buttonWest", 1, 30);
-        Assert.Equal("MainMenuPage", page());
+        Assert.Equal("MainMenuPage", page());        Press("<Gamepad>/buttonEast", 1, 30);
     }
 
     // C2

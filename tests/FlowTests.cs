@@ -219,7 +219,9 @@ public class FlowTests
     public void A6_TheScenarioLoadMapCommandJumpsToTheMap()
     {
         Play.Home(ai: false);
-        Play.Walk(new Vector2(-3.5f, 3.5f), new Vector2(-1.5f, 0f));
+        Play.TitlePlayed(); // the talk's lines queue behind the floor's title
+        Play.Walk(new Vector2(-3.5f, 3.5f)); // the bar, which hands the knight his talk
+        Play.WalkUpTo(GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight"));
         foreach (var _ in new[] { "talk", "text", "ask about the dungeon", "text" })
         {
             InputSystem.Press("<Gamepad>/buttonSouth");
@@ -312,7 +314,9 @@ public class FlowTests
         Assert.Equal(RespawnPointInfo.Types.PointType.Faucet, GameMaster.ReadField.RespawnPointInfo.PointType);
         Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
 
-        // On game over the pad's start retries there: the player is sent to it and revived.
+        // On game over the pad's start retries there: the player, who walked away, is sent back to it and revived.
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 20);
+        EngineLoop.RunFrames(20);
         PlayerModel.Kill(loseLife: true, noItemDrop: false);
         Assert.True(Play.Until(() => ActionMap == "GameOver", 10));
         var warps = Warps();
@@ -323,6 +327,8 @@ public class FlowTests
         var at = GameMaster.ReadField.RespawnPointInfo.Position;
         Assert.Equal((3.5f, -7.5f), (MathF.Round(at.X * 2) / 2, MathF.Round(at.Z * 2) / 2));
         Assert.Equal((at.X, at.Z), warps[PlayerModel.Id]);
+        var position = PlayerFigure.Transform.position;
+        Assert.Equal((at.X, at.Z), (position.x, position.z));
         Assert.Equal(1, Home.Info.GameProgression.PlayerProgression.GetAmount("RespawnAtFaucet"));
         // The pad is back on the battle map: the d-pad turns the skill slot.
         Assert.Equal("Battle", ActionMap);

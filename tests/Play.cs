@@ -18,6 +18,10 @@ static class Play
     public static void Home(bool ai = true)
     {
         FigureAi.EnabledAll = ai;
+        // The UI's messages, queued one after another (UiTaskScheduler, which outlives a game), play out in the last game
+        // first: one left for a view that the new game's map load destroys would fail there and stop the queue.
+        Until(() => UiTaskScheduler.Instance.Scheduler.IsAllTaskFinished());
+        var last = GameMaster.Instance;
         Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
         Configure.Reload();
         if (!booted_)
@@ -32,7 +36,7 @@ static class Play
             GameManager.LoadMap(GameBoot.HomeMapId);
             EngineLoop.RunFrames(1);
         }
-        if (!Until(() => GameMaster.Instance && GameMaster.Instance.GameStarted)) throw new TimeoutException("the home map did not start");
+        if (!Until(() => GameMaster.Instance && GameMaster.Instance != last && GameMaster.Instance.GameStarted)) throw new TimeoutException("the home map did not start");
     }
 
     /// <summary>A new game on the home map, then into the dungeon map 10001's first floor (GoDown).</summary>
@@ -70,6 +74,14 @@ static class Play
                 EngineLoop.RunFrames(3);
             }
         EngineLoop.RunFrames(12);
+    }
+
+    /// <summary>Walks the player straight toward the figure until it stands distance metres from it, facing it.</summary>
+    public static void WalkUpTo(Game.IReadOnlyFigureModel figure, float distance = 1.5f)
+    {
+        var at = GameMaster.ReadField.Player.Position;
+        var to = new Vector2(figure.Position.X, figure.Position.Z);
+        Walk(to + (new Vector2(at.X, at.Z) - to).normalized * distance);
     }
 
     /// <summary>Shows the debug menu from its root by its key (F12), then chooses the rows whose names contain names in turn.</summary>
@@ -117,6 +129,16 @@ static class Play
             Input.Press(KeyCode.F9);
             if (!Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1800)) throw new TimeoutException($"floor {floor} did not start");
         }
+    }
+
+    /// <summary>
+    /// Runs frames until the floor's title, which a map's start queues a second in, and the UI messages queued with it
+    /// (one after another, UiTaskScheduler) have played.
+    /// </summary>
+    public static void TitlePlayed()
+    {
+        EngineLoop.RunFrames(61);
+        Until(() => UiTaskScheduler.Instance.Scheduler.IsAllTaskFinished());
     }
 
     /// <summary>Runs frames until done holds (true) or maxFrames have run (false).</summary>

@@ -321,8 +321,9 @@ public class StoryTests
         Assert.Equal("Default", driver.CurrentCMCamera.Name);
     }
 
-    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's name; an
-    // item given in a talk shows in the right-hand feed and the slot counts it; the party hears of a fall.
+    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's title (its
+    // name and floor), which closes again; an item given in a talk shows in the right-hand feed and the slot counts it;
+    // the party hears of a fall.
     [Fact]
     public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
     {
@@ -331,8 +332,9 @@ public class StoryTests
         Assert.Contains("回復瓶", hud);
         Assert.Contains("0", hud);
         Assert.DoesNotContain("1", hud);
-        EngineLoop.RunFrames(70); // the floor's name comes a second after the start
-        Assert.Contains("Tavern", Screen);
+        Assert.True(Play.Until(() => Screen.Contains("Tavern\n  地下1階"))); // the floor's title comes a second after the start
+        Assert.True(Play.Until(() => !Screen.Contains("地下1階")));
+        Play.TitlePlayed();
 
         var messages = Object.FindObjectOfType<ShowMessageView>();
         Assert.DoesNotContain(messages.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text.Contains("回復瓶"));
@@ -370,13 +372,16 @@ public class StoryTests
     }
 
     // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay: the tavern chat, which
-    // the player starts by walking up to the bar (its map trigger "Talk,TavernChat").
+    // the player starts by walking up to the bar (its map trigger "Talk,TavernChat"); the knight says the first with his
+    // emoticon over him.
     [Fact]
     public void CasualTalkShowsItsLinesInTurn()
     {
         Play.Home();
+        Play.TitlePlayed(); // the talk's lines queue behind the floor's title
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(-0.7f, 0.7f), 90);
         Assert.True(Play.Until(() => Screen.Contains("Smells of ale in here."), 90));
+        Assert.Contains("figure Knight\n  emote Angry", Screen);
         Assert.DoesNotContain("Down we go, then.", Screen);
         EngineLoop.RunFrames(70);
         Assert.Contains("Down we go, then.", Screen);
@@ -404,7 +409,7 @@ public class StoryTests
 
         // He waits where the party started; the player walks up to him and finds him to talk to; the interact button plays
         // his scenario, its result going through the actor's narrative handler: asking about the dungeon moves s01 on.
-        Play.Walk(new Vector2(-1.5f, 0f));
+        Play.WalkUpTo(knight);
         Assert.Equal("TalkToFigure", GameMaster.ReadField.Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth");
         Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
@@ -470,12 +475,22 @@ public class StoryTests
         Assert.Empty(rows());
     }
 
-    // J2: on a dungeon floor the east button opens the map page, titled with the floor, through the map camera with
-    // the game paused; cancel closes it and the game camera and play come back.
+    // J2: the east button opens the map page in the tavern too, on its floor map (the d-pad steps through its heights);
+    // on a dungeon floor the page, titled with the floor, shows it through the map camera with the game paused; cancel
+    // closes it and the game camera and play come back.
     [Fact]
     public void MapPageShowsTheFloorThroughTheMapCamera()
     {
-        Play.Dungeon();
+        Play.Home();
+        Press("<Gamepad>/buttonEast");
+        Assert.Equal("MapPage", Page);
+        Assert.NotNull(Object.FindObjectOfType<Quabetro.Dungeon.Map.UiMap>());
+        Press("<Gamepad>/dpad/down");
+        Press("<Gamepad>/dpad/up");
+        Press("<Gamepad>/buttonEast");
+        Assert.Equal("EmptyPage", Page);
+
+        Assert.True(Play.GoDown());
         var cameras = GameManager.CameraHandler;
         Assert.False(cameras.UiMapCamera.gameObject.activeSelf);
 

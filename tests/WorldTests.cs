@@ -120,7 +120,8 @@ public class WorldTests
         Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
     }
 
-    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes.
+    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:
+    // those the player stands in have cleared, those away from him stand.
     [Fact]
     public void TheFloorMapIsFoggedOverTheFloor()
     {
@@ -130,7 +131,11 @@ public class WorldTests
         Assert.Equal(12 * 9, cells.Count);
         Assert.All(cells, c => Assert.True(c.gameObject.activeSelf));
         var generator = Object.FindObjectOfType<Quabetro.Dungeon.DungeonGenerator>();
-        Assert.Contains(generator.Stage.Cast<Transform>(), t => t.name.StartsWith("FogOfWar") && t.Find("FogVolume(Clone)"));
+        var fog = generator.Stage.Cast<Transform>().Single(t => t.name.StartsWith("FogOfWar")).Cast<Transform>().Where(t => t.name == "FogVolume(Clone)").ToList();
+        bool holdsPlayer(Transform box) => Mathf.Abs(PlayerPosition.x - box.position.x) < Mathf.Abs(box.lossyScale.x) / 2 && Mathf.Abs(PlayerPosition.z - box.position.z) < Mathf.Abs(box.lossyScale.z) / 2;
+        Assert.Contains(fog, holdsPlayer);
+        Assert.All(fog.Where(holdsPlayer), box => Assert.False(box.gameObject.activeSelf));
+        Assert.Contains(fog, box => box.gameObject.activeSelf);
 
         // The map's fog clears around the player (within 3 m) as he walks 2.5 m south; the far side stays fogged.
         bool fogged(int x, int row) => cells.Single(c => c.name == $"{x}, {row}, 0").gameObject.activeSelf;
