@@ -80,10 +80,13 @@ public class FlowTests
         return points.ToArray();
     }
 
-    /// <summary>The stairs down floor by floor to the last floor (5), then its stairs: the "ToBeContinue" screen.</summary>
+    /// <summary>
+    /// Down to the last floor (5) by the debug key F9 (A4 walks the stairs of each floor), then its stairs: the
+    /// "ToBeContinue" screen.
+    /// </summary>
     static void ReachTheEnd()
     {
-        while (GameMaster.ReadField.Map.CurrentStage.NextStageId != 0) Assert.True(NextMapStarts(TakeStairs));
+        while (GameMaster.ReadField.Map.CurrentStage.NextStageId != 0) Assert.True(NextMapStarts(() => Input.Press(KeyCode.F9)));
         TakeStairs();
         Assert.True(Play.Until(() => ActionMap == "GameClear"));
     }
