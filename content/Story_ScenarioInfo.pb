@@ -1,5 +1,5 @@
-Q
-s01_barkeeperNone"s01_001*
+K
+s01_barkeeper"s01_001*
 s01_godown2s01_002:	LeftTheBarkeeper
 
 s01_cook

@@ -144,8 +144,6 @@ public static partial class Program
         // shield bash (its GetItem), in place of the attack skill he holds if he agrees.
         Write("Combat", "StoryInfo", new[] { new StoryInfo { Id = "c01", Title = "Tricks of the trade", Type = StoryInfo.Types.Type.Common } });
         Write("Combat", "StoryNodeInfo", new[] { new StoryNodeInfo { Id = "c01_001", Title = "Taught" } });
-        // The knight talks where he stands: no zoom camera.
-        Write("Combat", "ScenarioInfo", new[] { new ScenarioInfo { Id = "c01_tricks", ZoomCameraOverwrite = "None" } });
         // Skills hit living enemies of their owner only (a hit box also touches its owner and the owner's party).
         // A floor trap (RangeSkillCreator's default scope) goes off for a living figure.
         Write("Combat", "ScopePattern", new[]

@@ -32,10 +32,9 @@ public static partial class Program
         Write("Story", "ScenarioInfo", new[]
         {
             // Once s01 has moved on (s01_002), the talk is the knight's call to go down (s01_godown, which loads the dungeon map).
-            // It plays without a zoom camera (no camera event point is shipped for "011_PlayScenario").
             new ScenarioInfo
             {
-                Id = "s01_barkeeper", ZoomCameraOverwrite = "None",
+                Id = "s01_barkeeper",
                 PlayConds = { new NarrativeCondCode { Type = NarrativeCondCode.Types.Type.StoryIsSetNode, Key = "s01_001" } }, IdIfCondFail = "s01_godown",
                 ResultACmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = "s01_002" } },
                 ResultBCmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.GameProgInc, Key = "LeftTheBarkeeper" } },

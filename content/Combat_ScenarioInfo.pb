@@ -1,3 +1,0 @@
-
-
-c01_tricksNone
