@@ -1,15 +1,16 @@
 // Stand-in for the Behavior Designer stock composites and decorator the host's trees use (Sequence, Selector, Repeater).
 namespace BehaviorDesigner.Runtime.Tasks
 {
-    /// <summary>Runs its children in order while they succeed: fails with the first that fails, succeeds when all have.</summary>
-    [TaskDescription("The sequence task is similar to an \"and\" operation.")]
-    public class Sequence : Composite
+    /// <summary>Runs its children in order until one ends with the status that ends it (EndsOn), or all have run.</summary>
+    public abstract class InOrderComposite : Composite
     {
         int currentChildIndex;
         TaskStatus executionStatus = TaskStatus.Inactive;
 
+        protected abstract TaskStatus EndsOn { get; }
+
         public override int CurrentChildIndex() => currentChildIndex;
-        public override bool CanExecute() => currentChildIndex < children.Count && executionStatus != TaskStatus.Failure;
+        public override bool CanExecute() => currentChildIndex < children.Count && executionStatus != EndsOn;
 
         public override void OnChildExecuted(TaskStatus childStatus)
         {
@@ -30,33 +31,18 @@ namespace BehaviorDesigner.Runtime.Tasks
         }
     }
 
+    /// <summary>Runs its children in order while they succeed: fails with the first that fails, succeeds when all have.</summary>
+    [TaskDescription("The sequence task is similar to an \"and\" operation.")]
+    public class Sequence : InOrderComposite
+    {
+        protected override TaskStatus EndsOn => TaskStatus.Failure;
+    }
+
     /// <summary>Runs its children in order until one succeeds: succeeds with it, fails when all have failed.</summary>
     [TaskDescription("The selector task is similar to an \"or\" operation.")]
-    public class Selector : Composite
+    public class Selector : InOrderComposite
     {
-        int currentChildIndex;
-        TaskStatus executionStatus = TaskStatus.Inactive;
-
-        public override int CurrentChildIndex() => currentChildIndex;
-        public override bool CanExecute() => currentChildIndex < children.Count && executionStatus != TaskStatus.Success;
-
-        public override void OnChildExecuted(TaskStatus childStatus)
-        {
-            currentChildIndex++;
-            executionStatus = childStatus;
-        }
-
-        public override void OnConditionalAbort(int childIndex)
-        {
-            currentChildIndex = childIndex;
-            executionStatus = TaskStatus.Inactive;
-        }
-
-        public override void OnEnd()
-        {
-            executionStatus = TaskStatus.Inactive;
-            currentChildIndex = 0;
-        }
+        protected override TaskStatus EndsOn => TaskStatus.Success;
     }
 
     /// <summary>Runs its child count times (or forever), stopping early on a failure if endOnFailure; returns the child's last status.</summary>
