@@ -294,6 +294,20 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Register("Figure/Adventurer", () => FigureModel("Adventurer", typeof(Quabetro.Dungeon.Tiled.FogVoid)));
         foreach (var key in new[] { "Knight", "Mage", "Thief" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key, typeof(FigureAi), typeof(AiActionInput)));
+        // A figure's debug overlay (FigureDebugInfo, on the figure models) is a canvas in the world that takes clicks, half a
+        // metre square (5 mm a unit) 1.5 m over the figure's feet: its page buttons stand in its column, labelled.
+        RenriRia.AddressableAssets.Addressables.Prepare<FigureDebugInfo>(d =>
+        {
+            d.gameObject.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
+            d.gameObject.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+            (d.transform.localPosition, d.transform.localScale) = (new Vector3(0f, 1.5f, 0f), Vector3.one * 0.005f);
+            foreach (var (button, label) in new[] { ("changeParamNextButton_", "次ページ"), ("changeParamBackButton_", "前ページ") })
+            {
+                var b = (Component)Get(d, button);
+                b.gameObject.AddComponent<TMPro.TextMeshProUGUI>().text = label;
+                ((RectTransform)b.transform).sizeDelta = new Vector2(100f, 30f);
+            }
+        });
         // The per-object debug menus: the panel (contents) holds the menus, the object's name and the page number; the
         // menu they copy is inactive; its rows (the item) are a node with its label and button.
         foreach (var key in new[] { "Ui/FigureDebugMenuView", "Ui/SummonDebugMenuView" })
@@ -318,14 +332,18 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f => Child(f.gameObject, "OK", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button)).GetComponent<TMPro.TextMeshProUGUI>().text = "OK");
         // The search debug draws' material (SearchTargetDebug, SearchRangePainter).
         UnityEngine.AddressableAssets.Addressables.Register("Assets/Scripts/Debug/ObjectDebugger/SearchTargetDebugger/SearchDebugMaterial.mat", new Material(Shader.Find("Blank")));
-        // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel
-        // holds a row a value: the slider with the behaviour that moves it, within its range, the value's label and the
-        // buttons that step it (a button finds the slider beside it).
+        // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel,
+        // over all of it, holds a row a value, stacked from the top left: the slider with the behaviour that moves it, within
+        // its range, and its name, the value's label and the buttons that step it, "+" and "-" (a button finds the slider
+        // beside it).
         RenriRia.AddressableAssets.Addressables.Register("Debug/CameraAdjuster", () =>
         {
+            static GameObject sized(GameObject g, float width) { ((RectTransform)g.transform).sizeDelta = new Vector2(width, 40f); return g; }
             var adjuster = new GameObject("CameraAdjuster", typeof(RectTransform));
             adjuster.SetActive(false);
-            var panel = Child(adjuster, "Ui", typeof(RectTransform));
+            var panel = Child(adjuster, "Ui", typeof(RectTransform), typeof(UnityEngine.UI.VerticalLayoutGroup));
+            var panelRect = (RectTransform)panel.transform;
+            (panelRect.anchorMin, panelRect.anchorMax, panelRect.sizeDelta) = (Vector2.zero, Vector2.one, Vector2.zero);
             panel.SetActive(false);
             Set(adjuster.AddComponent<CameraAdjuster>(), "ui_", panel);
             foreach (var (name, slider, min, max, value, buttons) in new (string, Type, float, float, Type, Type[])[]
@@ -340,14 +358,17 @@ public static class GameScene
                 ("CameraRotateZ", typeof(CameraRotateZSlider), -180f, 180f, typeof(CameraRotateZValue), new[] { typeof(CameraRotateZSliderAddButton), typeof(CameraRotateZSliderSubButton) }),
             })
             {
-                var row = Child(panel, name, typeof(RectTransform));
-                var bar = Child(row, name + "Slider", typeof(RectTransform), typeof(UnityEngine.UI.Slider)).GetComponent<UnityEngine.UI.Slider>();
+                var row = sized(Child(panel, name, typeof(RectTransform), typeof(UnityEngine.UI.HorizontalLayoutGroup)), 700f);
+                var bar = sized(Child(row, name + "Slider", typeof(RectTransform), typeof(UnityEngine.UI.Slider)), 200f).GetComponent<UnityEngine.UI.Slider>();
+                sized(Child(bar.gameObject, "Name", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)), 200f).GetComponent<TMPro.TextMeshProUGUI>().text = name;
                 Set(bar, "m_MinValue", min);
                 bar.maxValue = max;
                 if (slider != null) Set(bar.gameObject.AddComponent(slider), "Slider", bar);
-                var label = Child(row, name + "Value", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+                var label = sized(Child(row, name + "Value", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI)), 100f);
                 Set(label.AddComponent(value), "Value", label.GetComponent<TMPro.TextMeshProUGUI>());
-                foreach (var button in buttons) Child(row, button.Name, typeof(RectTransform), typeof(UnityEngine.UI.Button), button);
+                foreach (var button in buttons)
+                    sized(Child(row, button.Name, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button), button), 200f)
+                        .GetComponent<TMPro.TextMeshProUGUI>().text = name + (button.Name.Contains("Add") ? " +" : " -");
             }
             return adjuster;
         });
@@ -359,13 +380,16 @@ public static class GameScene
         fogVolume.AddComponent<AnimationFogVoid>();
         fogVolume.layer = LayerMask.NameToLayer(LayerTagPack.RENDER_LAYER_4);
         // The party face icons (FigureFaceIcon) wait hidden until their figure comes (Show); an icon's health is split into
-        // units of 25 (ValueUnitInfo), each a pooled unit (ValueUnitObject) with its fill images.
+        // units of 25 (ValueUnitInfo), each a pooled unit (ValueUnitObject) with its fill images (blank art: no click targets).
         RenriRia.AddressableAssets.Addressables.Prepare<PartyStatusView>(v => ((Component)Get(v, "laiosFigureFaceIcon_")).gameObject.SetActive(false));
         RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitInfo>(v => Set(v, "unitValue_", 25));
         RenriRia.AddressableAssets.Addressables.Prepare<Views.GameResidentUi.PartyPlanView.ValueUnitObject>(u =>
         {
             foreach (var image in new[] { "mainIcon_", "tracingMainIconFillAmountIcon_", "tracingFlashIconFillAmountIcon_" })
+            {
                 Set(u, image, Add<UnityEngine.UI.Image>(u.gameObject, image));
+                ((UnityEngine.UI.Image)Get(u, image)).raycastTarget = false;
+            }
         });
         // The party plan's view holds its banner (InProgressTactics: the plan's title, In and Out) and the party's plan card
         // (PlanCard: Stop, Completed and End; its atlas has no art).
@@ -399,6 +423,7 @@ public static class GameScene
             var lines = (System.Collections.Generic.List<TMPro.TextMeshProUGUI>)Get(message, "messageTextList_");
             lines[0].transform.SetParent(panel.transform, false);
             lines.Add(Add<TMPro.TextMeshProUGUI>(panel, "Floor"));
+            lines[1].raycastTarget = false; // blank art, as the first line
             Set(message, "showingSecond_", 0.5f);
             var states = States((UIPlayable)Get(message, "uiPlayable_"), "Open", "Close");
             states[0].length = 0f;
@@ -437,6 +462,8 @@ public static class GameScene
     {
         var browser = Make("Browser", typeof(RectTransform), typeof(Canvas), typeof(UnityEngine.EventSystems.EventSystem),
             typeof(UnityEngine.InputSystem.UI.InputSystemUIInputModule), typeof(TdUiInputSystem), typeof(Browser));
+        // Its canvas answers the pointer too (the camera adjuster, a debug panel the game puts on it, takes clicks).
+        browser.AddComponent<UnityEngine.UI.GraphicRaycaster>();
         var audio = Make("AudioSystem", typeof(AudioSystem), typeof(TELSALIA.UnityAudioSystem.AudioSystemLib));
         var logger = Make("LoggerGui", typeof(RectTransform), typeof(LoggerGui));
         var astar = Make("AstarPath", typeof(AstarPath));
@@ -525,8 +552,10 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
-        // The build's commit id, on the resident UI.
+        // The build's commit id, on the resident UI, in its lower right corner.
         var commitId = Child(residentUi, "CommitId", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
+        var commitRect = (RectTransform)commitId.transform;
+        (commitRect.anchorMin, commitRect.anchorMax, commitRect.pivot, commitRect.sizeDelta, commitRect.anchoredPosition) = (Vector2.right, Vector2.right, Vector2.right, new Vector2(600f, 30f), Vector2.zero);
         Set(commitId.AddComponent<CommitId>(), "commitId_", commitId.GetComponent<TMPro.TextMeshProUGUI>());
         Set(canvasLog.GetComponent<CanvasLog>(), "original_", new RenriRia.AddressableAssets.Addressables().Load<GameObject>("CanvasLogText"));
 
@@ -883,7 +912,7 @@ public static class GameScene
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
-    /// <summary>The current page and the open modals with the texts they show (those of active objects' enabled text components), then the texts the resident UI shows and where the player stands.</summary>
+    /// <summary>The current page and the open modals with the texts they show (those of active objects' enabled text components), the debug menu and the camera adjuster while shown, then the texts the resident UI shows and where the player stands.</summary>
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -891,6 +920,7 @@ public static class GameScene
         if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
         if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
         if (Object.FindObjectOfType<DebugMenu>() is { IsShown: true } debugMenu) s.Append(Texts("debug menu", debugMenu.gameObject));
+        if (Object.FindObjectOfType<CameraAdjuster>() is { } adjuster && Texts("camera adjuster", adjuster.gameObject) is var panel && panel.Contains("\n  ")) s.Append(panel);
         var hud = Object.FindObjectOfType<ResidentUiSystem>();
         if (hud) s.Append(Texts("hud", hud.gameObject));
         var log = Object.FindObjectOfType<CanvasLog>();
@@ -910,12 +940,14 @@ public static class GameScene
 
     /// <summary>
     /// The texts under root, one a line; those of the UI's selected object (the pad's cursor) are marked "&gt;", and those of
-    /// a button on a canvas that takes clicks (one with a raycaster) end with "@x,y", the screen pixels of its centre.
+    /// a button on a canvas that takes clicks (one with a raycaster) end with "@x,y", the screen pixels of its centre (through the
+    /// main camera on a canvas in the world).
     /// </summary>
     static string Texts(string title, GameObject root)
     {
-        static string at(Transform t) => t.GetComponentInParent<UnityEngine.UI.Selectable>() is { } b && b.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>()
-            && b.transform is RectTransform r && r.TransformPoint(r.rect.center) is var c ? $" @{c.x:0},{c.y:0}" : "";
+        static string at(Transform t) => t.GetComponentInParent<UnityEngine.UI.Selectable>() is { } b && b.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>() is { } caster
+            && b.transform is RectTransform r && r.TransformPoint(r.rect.center) is var w
+            && (caster.GetComponent<Canvas>().renderMode == RenderMode.WorldSpace ? Camera.main.WorldToScreenPoint(w) : w) is var c ? $" @{c.x:0},{c.y:0}" : "";
         var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
         var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform))
             .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform)))

@@ -34,6 +34,17 @@ public class StoryTests
 
     static void DebugMenuChoose(string name) => Play.ChooseInDebugMenu(name);
 
+    /// <summary>A left click where the screen shows the button text (its first "text @x,y" after the line after).</summary>
+    static void Click(string text, string after = "")
+    {
+        var screen = GameScene.Screen();
+        var at = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(after, StringComparison.Ordinal)),
+            $@"^[ >] {System.Text.RegularExpressions.Regex.Escape(text)} @(-?\d+),(-?\d+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
+        Assert.True(at.Success, $"no {text} to click on the screen");
+        Input.MoveMouse(new Vector2(int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value)));
+        Key(KeyCode.Mouse0);
+    }
+
     /// <summary>Plays the scenario through the debug menu's narrative tools (its "play a scenario" entry), then hides the menu.</summary>
     static void PlayScenarioFromDebugMenu(string scenarioId)
     {
@@ -216,7 +227,8 @@ public class StoryTests
 
     // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
     // actions show the FPS counter (then send it to the background), toggle the resident UI, open the camera adjuster on
-    // the browser canvas (its distance slider sets the live camera's FOV, its rotation sliders turn the camera rig) and
+    // the browser canvas (a click picks its distance slider, whose steps by the pad set the live camera's FOV; a click on a
+    // rotation's "+" turns the camera rig) and
     // flip a debug switch; the log entry's shortcut (F6) opens the log window, which holds the game's log lines; the
     // resident UI shows the build's commit id; key 1 hides the play time; the map entry jumps to another map, and its next-floor entry goes down a floor.
     [Fact]
@@ -249,12 +261,15 @@ public class StoryTests
         Assert.False(menu.IsShown);
         Assert.DoesNotContain("debug menu", Screen);
         var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
-        adjuster.GetComponentInChildren<DistanceSlider>().Slider.value = 10f;
-        adjuster.GetComponentInChildren<CameraRotateYSlider>().Slider.value = 30f;
-        EngineLoop.RunFrames(2);
-        Assert.Equal(driver.DefaultCameraFov + 10f, Camera.main.fieldOfView);
-        Assert.Equal("10", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
-        Assert.Equal(30f, driver.transform.localEulerAngles.y, 3);
+        var offset = Quabetro.CameraSystem.CinemachineCameraDriver.DebugCameraFov;
+        Click("Distance"); // at its middle: 0 of -60..60
+        Assert.Equal(driver.DefaultCameraFov, Camera.main.fieldOfView);
+        Press("<Gamepad>/dpad/right"); // a tenth of its range
+        Assert.Equal(driver.DefaultCameraFov + 12f, Camera.main.fieldOfView);
+        Assert.Equal("12", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
+        Click("CameraRotateY +");
+        Assert.Equal(1f, driver.transform.localEulerAngles.y, 3);
+        Quabetro.CameraSystem.CinemachineCameraDriver.DebugCameraFov = offset; // the next games' camera as before (the offset outlives a game)
 
         Play.OpenDebugMenu("デバッグ値");
         var notConsume = Game.ItemData.NotConsume;
@@ -592,7 +607,7 @@ public class StoryTests
     }
 
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
-    // choosing another from its list (opened by submit, the pad moving in it) loads it, and there it is the one chosen.
+    // choosing another from its list (opened by a click, the pad moving in it) loads it, and there it is the one chosen.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
     {
@@ -604,8 +619,7 @@ public class StoryTests
         Assert.Equal("Tavern", maps.captionText.text);
 
         var home = GameMaster.Instance;
-        maps.Select(); // what a click on it does
-        Press("<Gamepad>/buttonSouth", 2);
+        Click("Tavern");
         Assert.Contains("  Tavern\n  パターン試験\n  始まりの迷宮\n  ストーリーテスト\n", Screen);
         Press("<Gamepad>/dpad/down", 2);
         Press("<Gamepad>/dpad/down", 2);
@@ -615,5 +629,30 @@ public class StoryTests
         Assert.Equal(10001, GameMaster.ReadField.Map.TemplateId);
         EngineLoop.RunFrames(2);
         Assert.Equal(2, Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>().value); // the dungeon is the one chosen
+    }
+
+    // Q4: the debug menu's display choice (デバッグ表示) shows that page on each figure's debug overlay: the move, animation
+    // and basic pages; a click on a figure's next page button turns its page.
+    [Fact]
+    public void FigureDebugPagesShowOnTheFigures()
+    {
+        Play.Home(ai: false);
+        try
+        {
+            Play.OpenDebugMenu("デバッグ表示", "移動情報");
+            Assert.Contains("figure Adventurer\n  [移動情報]\n", Screen);
+            Assert.Contains("  Gravity：", Screen);
+            Play.OpenDebugMenu("デバッグ表示", "アニメ情報");
+            Assert.Contains("遷移(Base)：", Screen);
+            Play.OpenDebugMenu("デバッグ表示", "基本情報");
+            Play.CloseDebugMenu();
+            Assert.Contains("figure Adventurer\n  [基本情報0]\n  100001,Adventurer,1\n  パーティーID：", Screen);
+            Click("次ページ", "figure Adventurer");
+            Assert.Contains("figure Adventurer\n  [基本情報1]\n  LP：", Screen);
+        }
+        finally
+        {
+            FigureDebugInfoManager.Instance.Reset();
+        }
     }
 }

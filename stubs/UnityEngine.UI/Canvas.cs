@@ -78,25 +78,34 @@ namespace UnityEngine.UI
         }
     }
 
-    /// <summary>Hits the raycast-target graphics of its screen-space canvas (overlay or camera: both laid out in screen pixels) under the pointer position.</summary>
+    /// <summary>
+    /// Hits the raycast-target graphics of its canvas under the pointer that face it: a screen-space canvas (overlay or
+    /// camera) is laid out in screen pixels; a world-space one is seen through the main camera (the pointer's ray meets each
+    /// graphic's plane), its hits behind those of screen overlays and ranked by their distance.
+    /// </summary>
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
+        public override int sortOrderPriority => GetComponent<Canvas>() is { renderMode: RenderMode.ScreenSpaceOverlay } c ? c.sortingOrder : int.MinValue;
+
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             var canvas = GetComponent<Canvas>();
-            if (canvas == null || canvas.renderMode == RenderMode.WorldSpace) return;
-            var c = new Vector3[4];
+            var camera = canvas != null && canvas.renderMode == RenderMode.WorldSpace ? Camera.main : null;
+            if (canvas == null || canvas.renderMode == RenderMode.WorldSpace && camera == null) return;
+            var ray = camera != null ? camera.ScreenPointToRay(eventData.position) : new Ray((Vector3)eventData.position + Vector3.back, Vector3.forward);
             int depth = 0;
-            var p = eventData.position;
             foreach (var g in GetComponentsInChildren<Graphic>())
             {
                 depth++;
                 if (!g.raycastTarget || !g.IsActive() || g.GetComponentInParent<Canvas>() != canvas) continue;
                 if (!CanvasGroup.Allows(g.transform, x => x.blocksRaycasts)) continue;
-                g.rectTransform.GetWorldCorners(c);
-                if (p.x < c[0].x || p.x > c[2].x || p.y < c[0].y || p.y > c[2].y) continue;
-                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder });
+                var normal = g.transform.rotation * Vector3.forward;
+                var facing = Vector3.Dot(ray.direction, normal);
+                if (facing <= 0f) continue;
+                var distance = Vector3.Dot(g.transform.position - ray.origin, normal) / facing;
+                if (!g.rectTransform.rect.Contains(g.rectTransform.InverseTransformPoint(ray.GetPoint(distance)))) continue;
+                resultAppendList.Add(new RaycastResult { gameObject = g.gameObject, module = this, depth = depth, sortingOrder = canvas.sortingOrder, distance = camera != null ? distance : 0f });
             }
         }
     }

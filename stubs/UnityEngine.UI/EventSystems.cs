@@ -54,6 +54,7 @@ namespace UnityEngine.EventSystems
         public BaseRaycaster module;
         public int depth;
         public int sortingOrder;
+        public float distance;
     }
 
     public class EventSystem : UIBehaviour
@@ -110,13 +111,17 @@ namespace UnityEngine.EventSystems
             return null;
         }
 
-        /// <summary>Raycasts with every enabled raycaster (GraphicRaycaster) and sorts the hits front to back.</summary>
+        /// <summary>
+        /// Raycasts with every enabled raycaster (GraphicRaycaster) and sorts the hits front to back: by their raycasters' sort
+        /// order priority, their sorting order, the nearer, then the one drawn later.
+        /// </summary>
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
             foreach (var r in BaseRaycaster.s_All.ToArray())
                 if (r.IsActive()) r.Raycast(eventData, raycastResults);
-            raycastResults.Sort((a, b) => b.sortingOrder != a.sortingOrder ? b.sortingOrder.CompareTo(a.sortingOrder) : b.depth.CompareTo(a.depth));
+            raycastResults.Sort((a, b) => a.module.sortOrderPriority != b.module.sortOrderPriority ? b.module.sortOrderPriority.CompareTo(a.module.sortOrderPriority)
+                : b.sortingOrder != a.sortingOrder ? b.sortingOrder.CompareTo(a.sortingOrder) : a.distance != b.distance ? a.distance.CompareTo(b.distance) : b.depth.CompareTo(a.depth));
         }
 
         /// <summary>Each frame the first enabled input module on this GameObject processes input.</summary>
@@ -136,6 +141,8 @@ namespace UnityEngine.EventSystems
     public abstract class BaseRaycaster : UIBehaviour
     {
         internal static readonly List<BaseRaycaster> s_All = new List<BaseRaycaster>();
+        /// <summary>Ranks its hits among other raycasters' (higher first).</summary>
+        public virtual int sortOrderPriority => int.MinValue;
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
         protected override void OnEnable() { base.OnEnable(); s_All.Add(this); }
         protected override void OnDisable() { s_All.Remove(this); base.OnDisable(); }

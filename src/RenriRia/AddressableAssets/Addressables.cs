@@ -324,6 +324,10 @@ namespace RenriRia.AddressableAssets
                 var component = child.GetComponent(c) ?? child.AddComponent(c);
                 // A uGUI Image is drawn over by a child image (its fill or mask, e.g. FigureFaceIcon.lifeImage_'s mask).
                 if (t == typeof(UnityEngine.UI.Image)) new GameObject(name + "Mask", typeof(RectTransform), typeof(UnityEngine.UI.Image)).transform.SetParent(child.transform, false);
+                // Blank art takes no clicks: no scene stacks its art over the widgets at its parent's centre, as the blanks stand; a
+                // selectable's own blanks (its label) take the clicks that its graphic would.
+                if (!parent.GetComponentInParent<UnityEngine.UI.Selectable>(true))
+                    foreach (var graphic in child.GetComponentsInChildren<UnityEngine.UI.Graphic>(true)) graphic.raycastTarget = false;
                 // A button (a selectable) or a pool's template stands in its owner's column, as a prefab's layout group holds
                 // them: the buttons and the copies there stack top to bottom, each in its own place on screen.
                 if (parent is RectTransform && (component is UnityEngine.UI.Selectable || child.GetComponent<PoolBehaviour>()))
