@@ -125,7 +125,12 @@ public static class GameScene
             return map;
         });
         // A drop answers the pick-up interaction.
-        RenriRia.AddressableAssets.Addressables.Prepare<DropItemGimmick>(g => g.InteractionType = InteractionEntity.Type.PickUpItem);
+        // Its interaction point is half a metre up, where the player's sensor sees it over the floor.
+        RenriRia.AddressableAssets.Addressables.Prepare<DropItemGimmick>(g =>
+        {
+            g.InteractionType = InteractionEntity.Type.PickUpItem;
+            InteractionPoint(g, Vector3.up * 0.5f);
+        });
         // The drop the player chooses from after picking it up (GameMaster.DropItem with a lott: amulets); the player stoops for
         // it first (its pick-up animation), then chooses.
         RenriRia.AddressableAssets.Addressables.Register("Map/Object/007_ChoiceDropItem", () =>
@@ -189,9 +194,7 @@ public static class GameScene
         palette.Faucet[0].AddComponent<SavepointGimmick>().InteractionType = InteractionEntity.Type.DrinkWater;
         // The faucet's interaction point: 1 m up and half a metre in front of it, clear of the wall it is set in, where the
         // player's sensor sees it.
-        var spout = Child(palette.Faucet[0], "Spout").transform;
-        spout.localPosition = new Vector3(0f, 1f, 0.5f);
-        typeof(BaseGimmick).GetField("interactionPoint_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(palette.Faucet[0].GetComponent<SavepointGimmick>(), spout);
+        InteractionPoint(palette.Faucet[0].GetComponent<SavepointGimmick>(), new Vector3(0f, 1f, 0.5f));
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
         // Its drop (Tiled DropItem, filled from its lott: content/tmx/dungeon_b3a's amulets) is the drop the player chooses from.
         palette.DropItem = new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/007_ChoiceDropItem");
@@ -208,6 +211,7 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Prepare<FallTrapGimmick>(trap =>
         {
             trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
+            InteractionPoint(trap, Vector3.up * 0.5f); // over the floor, so that the sensor's sight of it does not scrape the floor
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
@@ -863,6 +867,14 @@ public static class GameScene
         logic.GroupDatas.Add(group);
         logic.LinkLogics.Add(new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.TileTypePackData { Name = "Wall", TileType = Quabetro.Dungeon.Tiled.TileTypes.WallA, RootGroupName = "Wall", GroupDataGuid = new() { "Wall" } });
         RenriRia.AddressableAssets.Addressables.RegisterLabel(name + "_LinkLogicData", logic);
+    }
+
+    /// <summary>Gives the gimmick its interaction point (BaseGimmick.interactionPoint_) at that place, from its own.</summary>
+    static void InteractionPoint(BaseGimmick gimmick, Vector3 at)
+    {
+        var point = Child(gimmick.gameObject, "InteractionPoint").transform;
+        point.localPosition = at;
+        typeof(BaseGimmick).GetField("interactionPoint_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gimmick, point);
     }
 
     static GameObject Make(string name, params Type[] components)

@@ -266,7 +266,14 @@ public class CombatTests
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
 
         var (gold, potions) = (Count(6101), Count(1003));
-        Assert.True(Play.Until(() => Player.InteractionContext.InteractionKey == "PickUpItem", 60));
+        // The player walks up to a drop he can reach (where a drop lands is drawn at random: one may lie against the wall).
+        foreach (var drop in Object.FindObjectsOfType<DropItemGimmick>().Select(d => d.transform.position).ToList())
+        {
+            var me = Player.Position.ToUnity();
+            Play.Walk(new Vector2(drop.x, drop.z) + new Vector2(me.x - drop.x, me.z - drop.z).normalized);
+            if (Play.Until(() => Player.InteractionContext.InteractionKey == "PickUpItem", 30)) break;
+        }
+        Assert.Equal("PickUpItem", Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth", 60);
         Assert.Single(Object.FindObjectsOfType<DropItemGimmick>());
         Assert.True(Count(6101) > gold || Count(1003) > potions);
