@@ -224,6 +224,8 @@ public static class GameScene
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
         RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput))));
+        // The goblin's (FigureAvatar 130001, "Goblin") thinks as the slime's does.
+        RenriRia.AddressableAssets.Addressables.Register("Figure/Goblin", () => NameLabel(FigureModel("Goblin", typeof(FigureAi), typeof(AiActionInput))));
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
@@ -286,8 +288,8 @@ public static class GameScene
             setter.SetActive(true);
             return setter;
         });
-        // The models of the content's other figures (FigureAvatar keys): the boot's, the wanderer and the goblin.
-        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer", "Goblin" })
+        // The models of the content's other figures (FigureAvatar keys): the boot's and the wanderer.
+        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         // The party's: the player's model clears the fog it walks into (FogVoid); the others think for themselves, as the
         // slime does (the figure's AI: its tree and the skills it uses).

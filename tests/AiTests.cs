@@ -30,15 +30,18 @@ public class AiTests
         EngineLoop.RunFrames(frames);
     }
 
-    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree); the right stick locks on to the
-    // nearest foe and the party strike the player's target until it dies, the player striking none (AllyTree); the player
-    // walks off down the corridor with the stick and the party follow.
+    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree; the fight alerts the goblin by the
+    // start, which comes too); the right stick locks on to the nearest foe and the party strike the player's target until it
+    // dies, the player striking none (AllyTree); the lock passes to the other foe and the button lets go; the player walks
+    // off south through the gap with the stick and the party follow.
     [Fact]
     public void ASlimeBitesThePlayerAndThePartyKillHisTargetAndFollowHim()
     {
         Play.Dungeon();
         var slime = Slime(Player.Position.X + 2f, Player.Position.Z - 2f);
-        Assert.True(Play.Until(() => Player.HealthGauge.Value < 100, 300));
+        var bites = new List<int>();
+        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == Player.Id).Subscribe(d => bites.Add(d.OwnerFigureId));
+        Assert.True(Play.Until(() => bites.Contains(slime.Id), 300));
         Assert.True(Distance(slime, Player) < 1.5f);
 
         InputSystem.Press("<Gamepad>/rightStickPress", 5);
@@ -47,8 +50,12 @@ public class AiTests
         var target = GameMaster.ReadField.GetFigure(Player.TargetFigureId.Value);
         Assert.True(Play.Until(() => target.IsDeath, 600));
 
+        Assert.True(Player.IsTargeting);
+        InputSystem.Press("<Gamepad>/rightStickPress", 5);
+        EngineLoop.RunFrames(5);
+        Assert.False(Player.IsTargeting);
         Walk(0.7f, -0.7f, 30);
-        Walk(1f, 0f, 40);
+        Walk(0f, -1f, 40);
         var party = Player.PartyMembers.ToArray();
         Assert.All(party, m => Assert.True(Distance(m, Player) > 2f));
         Assert.True(Play.Until(() => party.All(m => Distance(m, Player) < 1.5f), 300));

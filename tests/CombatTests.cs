@@ -248,7 +248,8 @@ public class CombatTests
     }
 
     // E1: floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
-    // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell and south picks it up.
+    // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell (scattered round it):
+    // the player walks to the nearer and south picks it up.
     [Fact]
     public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
     {
@@ -266,6 +267,8 @@ public class CombatTests
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
 
         var (gold, potions) = (Count(6101), Count(1003));
+        var drop = Object.FindObjectsOfType<DropItemGimmick>().Select(d => d.transform.position).OrderBy(p => Vector3.Distance(p, Player.Position.ToUnity())).First();
+        Play.Walk(new Vector2(drop.x, drop.z));
         Assert.True(Play.Until(() => Player.InteractionContext.InteractionKey == "PickUpItem", 60));
         Press("<Gamepad>/buttonSouth", 60);
         Assert.Single(Object.FindObjectsOfType<DropItemGimmick>());

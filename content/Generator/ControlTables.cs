@@ -105,11 +105,12 @@ public static partial class Program
             ("Checking", "調べる"), ("OpenShop", "買い物"), ("ChangeEquipment", "装備変更"), ("PartySetting", "パーティ編成"), ("Campfire", "キャンプ"),
             ("MoveToNextFloor", "降りる"), ("DrinkWater", "水を飲む"), ("PickUpItem", "拾う"), ("MoveMap", "移動"),
         }.Select(i => new InteractionInfo { Key = i.Key, DisplayName = i.Name, LimitDistance = 2f, ActionSkillId = i.Key == "MoveMap" ? "Control_MoveMap" : "Control_ActGimmick" }));
-        // A goblin to target (C4), hostile to the player's side (it searches with the combat branch's "Default" range).
+        // A goblin to target (C4), hostile to the player's side (it searches with the combat branch's "Default" range); it
+        // thinks as the slimes do (their thinking pattern, CombatTables.cs: it walks up to its target and bites).
         Write("Control", "FigureTemplate", new[] { new FigureTemplate
         {
             Id = 130001, Name = "Goblin", AvatarId = 130001, DefaultFigureType = FigureType.Monster, RegionType = FigureRegionType.MonsterRegion,
-            BaseParamId = "Goblin", Life = 1, Health = 40, Vigour = 5, Endurance = 5, Strength = 5, Dexterity = 5, Agility = 5, Intelligence = 5, Wisdom = 5,
+            BaseParamId = "Goblin", AiTreeId = "Slime", Life = 1, Health = 40, Vigour = 5, Endurance = 5, Strength = 5, Dexterity = 5, Agility = 5, Intelligence = 5, Wisdom = 5,
             WalkSpeed = 2f, TurnAroundDegree = 360f,
         } });
         Write("Control", "FigureAvatar", new[] { new FigureAvatar { Id = 130001, AvatarKey = "Goblin", ModelScale = 1f } });
