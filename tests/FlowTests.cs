@@ -92,13 +92,24 @@ public class FlowTests
     }
 
     /// <summary>
-    /// The player's last life is lost (game over; the lethal hit itself is the combat's part), then LifeStatus asks
-    /// after its death sound and screen (6.5 s).
+    /// The player's one life is lost at once (game over; the death by enemies, DieByEnemies, takes 10 s more), then
+    /// LifeStatus asks after its death sound and screen (6.5 s).
     /// </summary>
     static void Die()
     {
         PlayerModel.Kill(loseLife: true, noItemDrop: false);
         Assert.True(Play.Until(() => Browser.Instance.Modals.Any(), 600));
+    }
+
+    /// <summary>
+    /// The player walks into floor 1's range alarm (1 m south and 5 m east of the start, on the way to the stairs), which
+    /// sends the goblin and the slime to him, and stands there: their bites take his health and his one life (game over),
+    /// then LifeStatus asks after its death sound and screen.
+    /// </summary>
+    static void DieByEnemies()
+    {
+        Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(8.5f, -4.5f));
+        Assert.True(Play.Until(() => Browser.Instance.Modals.Any(), 1200));
     }
 
     /// <summary>The positions the figures are sent to from now on (the warps the figures' views carry out), by figure id.</summary>
@@ -244,7 +255,7 @@ public class FlowTests
     public void A7_DeathOffersARetryAtTheLastCamp()
     {
         Play.Dungeon();
-        Die();
+        DieByEnemies();
         Assert.Equal("GameOver", ActionMap);
         Assert.Contains("直前の拠点に戻ってやり直しますか", GameScene.Screen());
 

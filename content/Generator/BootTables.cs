@@ -67,7 +67,9 @@ public static partial class Program
         Write("BasicRule", "World", new[] { new World { ItemPickupSeByRarity = { "None", "040_GetItem", "040_GetItem", "041_GetRareItem", "041_GetRareItem", "041_GetRareItem" },
             ItemDropByRarity = drops.ToList(), AmuletDropByRarity = drops.ToList() } });
 
-        // The player 100001, the party 100002, 100012, 100013, and the tavern folk Home.Initialize creates.
+        // The player 100001, the party 100002, 100012, 100013, and the tavern folk Home.Initialize creates. One life each: a
+        // figure's further lives are revives, which need health to come back while it is down (no HealingPower here), so
+        // the player's death is the game over (LifeStatus: the retry or the tavern).
         var figures = new (int Id, string Name)[]
         {
             (100001, "Adventurer"), (100002, "Knight"), (100012, "Mage"), (100013, "Thief"),
@@ -76,7 +78,7 @@ public static partial class Program
         Write("Boot", "FigureTemplate", figures.Select(f => new FigureTemplate
         {
             Id = f.Id, Name = f.Name, CustomParamId = f.Name, AvatarId = f.Id, RegionType = FigureRegionType.PlayerRegion, DefaultFigureType = FigureType.Humanoid,
-            Life = 3, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
+            Life = 1, Health = 100, Vigour = 10, Endurance = 10, Strength = 10, Dexterity = 10, Agility = 10, Intelligence = 10, Wisdom = 10,
             WalkSpeed = 3f, TurnAroundDegree = 360f,
             AiTreeId = f.Id is 100001 or 100002 or 100012 or 100013 ? "Ally" : "", // the party's thinking pattern (CombatTables.cs)
         }));
