@@ -248,7 +248,8 @@ public class CombatTests
     }
 
     // E1: floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
-    // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell and south picks it up.
+    // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell (scattered round it):
+    // the player walks to the nearer and south picks it up.
     [Fact]
     public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
     {
