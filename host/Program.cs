@@ -953,7 +953,7 @@ public static class GameScene
     }
 
     /// <summary>
-    /// The texts under root, one a line; those of the UI's selected object (the pad's cursor) are marked "&gt;", and those of
+    /// The texts under root, one a line (a button without one by its name in brackets); those of the UI's selected object (the pad's cursor) are marked "&gt;", and those of
     /// a button on a canvas that takes clicks (one with a raycaster) end with "@x,y", the screen pixels of its centre (through the
     /// main camera on a canvas in the world).
     /// </summary>
@@ -963,9 +963,13 @@ public static class GameScene
             && b.transform is RectTransform r && r.TransformPoint(r.rect.center) is var w
             && (caster.GetComponent<Canvas>().renderMode == RenderMode.WorldSpace ? Camera.main.WorldToScreenPoint(w) : w) is var c ? $" @{c.x:0},{c.y:0}" : "";
         var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
-        var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform))
-            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => t.isActiveAndEnabled).Select(t => (t.text, t.transform)))
-            .Where(t => !string.IsNullOrWhiteSpace(t.text))
+        static bool shows(Component t) => t is TMPro.TMP_Text { isActiveAndEnabled: true } tmp && !string.IsNullOrWhiteSpace(tmp.text)
+            || t is UnityEngine.UI.Text { isActiveAndEnabled: true } text && !string.IsNullOrWhiteSpace(text.text);
+        var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Where(shows).Select(t => (text: t.text, t.transform))
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(shows).Select(t => (text: t.text, t.transform)))
+            // A shown button whose label is art (none is shipped): its name in brackets.
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(b => b.isActiveAndEnabled && !b.GetComponentsInChildren<Component>().Any(shows))
+                .Select(b => (text: "[" + b.name + "]", b.transform)))
             .Select(t => (selected && t.transform.IsChildOf(selected.transform) ? "> " : "  ") + t.text.Replace("\n", "\n  ") + at(t.transform));
         return title + "\n" + string.Concat(texts.Select(t => t + "\n"));
     }
