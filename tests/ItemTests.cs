@@ -191,13 +191,12 @@ public class ItemTests
         Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
     }
 
-    // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the pointer on each), they
+    // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the d-pad on each), they
     // stay on in the dungeon, whose preset keeps what the party carries from the home.
     [Fact]
     public void TheRacksSecondWeaponAndArmourStayOnInTheDungeon()
     {
-        static void pick<T>(System.Func<T, bool> which) where T : Component => UnityEngine.EventSystems.EventSystem.current
-            .SetSelectedGameObject(Browser.Instance.GetComponentsInChildren<T>().First(which).gameObject);
+        static void pick<T>(System.Func<T, bool> which) where T : Component => Assert.True(Play.Navigate(go => go && go.GetComponent<T>() is T t && which(t)));
         Play.Home();
         Singleton<ShopGenerator>.Instance.RePickAllShop();
         Act("ShopModal");
@@ -222,9 +221,7 @@ public class ItemTests
         Press("<Gamepad>/buttonSouth");
         Press("<Gamepad>/buttonEast");
 
-        var home = GameMaster.Instance;
-        GameMaster.Instance.MoveMap(10001);
-        Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+        Assert.True(Play.GoDown());
         var equipment = GameMaster.ReadField.Player.Inventory.Equipment;
         Assert.Equal((8009, 8010), (equipment.Weapon.TemplateId, equipment.ChestArmor.TemplateId));
     }
