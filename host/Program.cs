@@ -932,6 +932,8 @@ public static class GameScene
         var s = new StringBuilder();
         var browser = Browser.Instance;
         if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
+        // The map page shows the floor map: its ground level's fog cells, a row of tiles a line.
+        if (browser && browser.CurrentPage is MapPage && Object.FindObjectOfType<Quabetro.Dungeon.Map.UiMap>() is { } uiMap && uiMap.Container.Find("0") is { } ground) s.Append(Fog(ground));
         if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
         if (Object.FindObjectOfType<DebugMenu>() is { IsShown: true } debugMenu) s.Append(Texts("debug menu", debugMenu.gameObject));
         if (Object.FindObjectOfType<CameraAdjuster>() is { } adjuster && Texts("camera adjuster", adjuster.gameObject) is var panel && panel.Contains("\n  ")) s.Append(panel);
@@ -949,6 +951,21 @@ public static class GameScene
         }
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
+        return s.ToString();
+    }
+
+    /// <summary>The floor map's fog cells (named "x, y, z", y the tile row southwards): '#' fogged, '.' cleared, '@' the player's tile.</summary>
+    static string Fog(Transform map)
+    {
+        var cells = map.Cast<Transform>().Select(c => (n: c.name.Split(", "), c)).Where(t => t.n.Length == 3 && t.n.All(p => int.TryParse(p, out _)))
+            .Select(t => (x: int.Parse(t.n[0]), y: int.Parse(t.n[1]), fogged: t.c.gameObject.activeSelf)).ToList();
+        if (cells.Count == 0 || !Quabetro.Middleware.GameMaster.Instance || !Quabetro.Middleware.GameMaster.Instance.GameStarted) return "";
+        var player = Quabetro.Middleware.GameMaster.ReadField.Player.Position;
+        var (px, py) = ((int)MathF.Floor(player.X), (int)MathF.Floor(-player.Z));
+        var s = new StringBuilder("  fog ('#' fogged, '.' cleared, '@' the player)\n");
+        for (var y = cells.Min(c => c.y); y <= cells.Max(c => c.y); y++)
+            s.Append("  ").Append(Enumerable.Range(cells.Min(c => c.x), cells.Max(c => c.x) - cells.Min(c => c.x) + 1).Select(x => x == px && y == py ? '@'
+                : cells.Any(c => c.x == x && c.y == y && c.fogged) ? '#' : cells.Any(c => c.x == x && c.y == y) ? '.' : ' ').ToArray()).Append('\n');
         return s.ToString();
     }
 
