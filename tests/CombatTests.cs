@@ -294,16 +294,18 @@ public class CombatTests
     }
 
     // E2: the north button plays the skill slot's Fire bolt: a bolt (RangeSkillPrefab "FireBolt") flies at the locked-on
-    // goblin and hits it once for 20, adding 40 to its fire stack.
+    // goblin, which walks up to bite, and hits it once for 20, adding 40 to its fire stack.
     [Fact]
     public void TheFireBoltFromThePadHitsTheLockedOnGoblin()
     {
-        Play.Dungeon(ai: false);
+        Play.Dungeon();
         var goblin = Placed(130001);
+        var hits = new List<int>();
+        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == goblin.Id && d.OwnerFigureId == Player.Id).Subscribe(d => hits.Add(d.Damage));
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);
         Press("<Gamepad>/buttonNorth", 60);
-        Assert.Equal(20, goblin.HealthGauge.Value);
+        Assert.Equal(new[] { 20 }, hits);
         Assert.InRange(goblin.GetStackGauge(SkillElement.Fire).Value, 30, 40);
         Assert.Empty(Object.FindObjectsOfType<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>());
     }

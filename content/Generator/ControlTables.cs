@@ -93,8 +93,8 @@ public static partial class Program
             // The way to another map (InteractionInfo "MoveMap"): Id 0 goes to the map of the interaction found (its EntityInfo.MapId).
             new ActionSkillTemplate { Id = "Control_MoveMap", Name = "Move map", ActionFrame = 1, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.MoveMap } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
-            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any): 20 to whom it hits and 40 to the fire stack.
-            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any): 20 to whom it hits and 40 to the fire stack, once.
+            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
