@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 public static class Program
 {
-    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | hold <binding path> [x,y] frames | mouse x,y | screen | quit";
+    const string Help = "commands: frames N (or N) | key <KeyCode> | press <binding path> [x,y] [frames] | hold <binding path> [x,y] frames | mouse x,y | type <text> | screen | quit";
 
     public static int Main(string[] args)
     {
@@ -29,6 +29,7 @@ public static class Program
             else if (w[0] == "frames" && int.TryParse(w[1], out n)) EngineLoop.RunFrames(n);
             else if (w[0] == "key" && Enum.TryParse<KeyCode>(w[1], true, out var key)) { Input.Press(key); EngineLoop.RunFrames(1); }
             else if (w[0] == "press" || w[0] == "hold") Press(w[1].Split(' ', StringSplitOptions.RemoveEmptyEntries), w[0] == "press");
+            else if (w[0] == "type") { Input.Type(w[1]); EngineLoop.RunFrames(1); }
             else if (w[0] == "mouse" && w[1].Split(',') is { Length: 2 } m && int.TryParse(m[0], out var x) && int.TryParse(m[1], out var y)) Input.MoveMouse(new Vector2(x, y));
             else Console.WriteLine(Help);
         }
@@ -334,8 +335,13 @@ public static class GameScene
                 return view;
             });
         CombatPrefabs(palette);
-        // The debug menu's argument field (a debug panel) has the button that hands the typed text on.
-        RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f => Child(f.gameObject, "OK", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button)).GetComponent<TMPro.TextMeshProUGUI>().text = "OK");
+        // The debug menu's argument field (a debug panel) has the button that hands the typed text on, and its input field an
+        // image that takes the click that selects it (then the keyboard types into it).
+        RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f =>
+        {
+            Child(f.gameObject, "OK", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button)).GetComponent<TMPro.TextMeshProUGUI>().text = "OK";
+            f.GetComponentInChildren<TMPro.TMP_InputField>(true).gameObject.AddComponent<UnityEngine.UI.Image>();
+        });
         // The search debug draws' material (SearchTargetDebug, SearchRangePainter).
         UnityEngine.AddressableAssets.Addressables.Register("Assets/Scripts/Debug/ObjectDebugger/SearchTargetDebugger/SearchDebugMaterial.mat", new Material(Shader.Find("Blank")));
         // The camera adjuster (ResourceCache "CameraAdjuster", a debug panel; built inactive, as its copy is woken): its panel,
@@ -986,7 +992,7 @@ public static class GameScene
             .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(shows).Select(t => (text: t.text, t.transform)))
             // A shown button whose label is art (none is shipped): its name in brackets.
             .Concat(root.GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(b => b.isActiveAndEnabled && !b.GetComponentsInChildren<Component>().Any(shows))
-                .Select(b => (text: "[" + b.name + "]", b.transform)))
+                .Select(b => (text: "[" + b.name + "]" + (b is TMPro.TMP_InputField { text: not "" } field ? " " + field.text : ""), b.transform)))
             .Select(t => (selected && t.transform.IsChildOf(selected.transform) ? "> " : "  ") + t.text.Replace("\n", "\n  ") + at(t.transform));
         return title + "\n" + string.Concat(texts.Select(t => t + "\n"));
     }

@@ -254,6 +254,7 @@ public class CombatTests
     public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
     {
         Play.Dungeon(ai: false);
+        UnityEngine.Random.InitState(1); // where the drops land is drawn at random: a draw whose drops lie clear of the chest by the start
         var goblin = Placed(130001);
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);
@@ -265,6 +266,7 @@ public class CombatTests
         Press("<Gamepad>/buttonWest");
         Assert.True(goblin.IsDeath);
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
+        EngineLoop.RunFrames(60); // they bounce, then lie still
 
         var (gold, potions) = (Count(6101), Count(1003));
         // The player walks up to a drop he can reach (where a drop lands is drawn at random: one may lie against the wall).

@@ -313,6 +313,16 @@ public class StoryTests
         Play.CloseDebugMenu();
         Assert.True(Play.Until(() => GameMaster.Instance != first && GameMaster.Instance.GameStarted, 1200));
         Assert.Equal(1000102, GameMaster.ReadField.Map.CurrentStageId);
+        // So many floors on as typed into the argument field (clicked, then the keyboard), handed on by its OK.
+        var second = GameMaster.Instance;
+        Play.OpenDebugMenu("マップ選択", "指定回数");
+        Click("[inputField_]");
+        Input.Type("1");
+        EngineLoop.RunFrames(1);
+        Click("OK");
+        Play.CloseDebugMenu();
+        Assert.True(Play.Until(() => GameMaster.Instance != second && GameMaster.Instance.GameStarted, 1200));
+        Assert.Equal(1000103, GameMaster.ReadField.Map.CurrentStageId);
     }
 
     // Q6: key C switches the camera rig to its debug free camera, which starts at the live view and the keypad moves;

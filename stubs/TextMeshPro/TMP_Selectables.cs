@@ -7,11 +7,17 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    /// <summary>The host types by setting text.</summary>
+    /// <summary>The keyboard's typed characters (Input.inputString) reach it while it is selected, a backspace erasing the last one.</summary>
     public class TMP_InputField : Selectable
     {
         [SerializeField] string m_Text = "";
         public string text { get => m_Text; set => m_Text = value ?? ""; }
+
+        void Update()
+        {
+            if (Input.inputString.Length == 0 || EventSystem.current == null || EventSystem.current.currentSelectedGameObject != gameObject) return;
+            foreach (var c in Input.inputString) m_Text = c == '\b' ? m_Text.Substring(0, Math.Max(0, m_Text.Length - 1)) : m_Text + c;
+        }
     }
 
     /// <summary>

@@ -57,6 +57,10 @@ namespace UnityEngine
         public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
         /// <summary>Stand-in only: moves the mouse (pixels from the bottom-left of the screen).</summary>
         public static void MoveMouse(Vector2 position) => mousePosition = position;
+        static (int frame, string text) s_Typed;
+        /// <summary>Stand-in only: types text, the frame's characters (as Press, in the next frame or this one); '\b' is a backspace.</summary>
+        public static void Type(string text) => s_Typed = (PressFrame, text);
+        public static string inputString => s_Typed.frame == Time.frameCount ? s_Typed.text ?? "" : "";
 
         public static bool GetKey(KeyCode key) => Held(key);
         public static bool GetKeyDown(KeyCode key) => Began(key);
