@@ -228,9 +228,9 @@ public static class GameScene
         });
         // The slime's model (FigureAvatar 140001, "Slime"; no art is shipped): a figure model (FigureModel, made inactive, as
         // Zenject instantiates a prefab, so that GameBoard injects it before it wakes) that also carries the figure's AI.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Slime", () => NameLabel(FigureModel("Slime", typeof(FigureAi), typeof(AiActionInput))));
         // The goblin's (FigureAvatar 130001, "Goblin") thinks as the slime's does.
-        RenriRia.AddressableAssets.Addressables.Register("Figure/Goblin", () => NameLabel(FigureModel("Goblin", typeof(FigureAi), typeof(AiActionInput))));
+        foreach (var key in new[] { "Slime", "Goblin" })
+            RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => NameLabel(FigureModel(key, typeof(FigureAi), typeof(AiActionInput))));
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
@@ -293,8 +293,8 @@ public static class GameScene
             setter.SetActive(true);
             return setter;
         });
-        // The models of the content's other figures (FigureAvatar keys): the boot's and the wanderer.
-        foreach (var key in new[] { "Adventurer", "Knight", "Mage", "Thief", "Barkeeper", "Cook", "Merchant", "Wanderer" })
+        // The models of the content's other figures (FigureAvatar keys): the boot's tavern folk and the wanderer.
+        foreach (var key in new[] { "Barkeeper", "Cook", "Merchant", "Wanderer" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
         // The party's: the player's model clears the fog it walks into (FogVoid); the others think for themselves, as the
         // slime does (the figure's AI: its tree and the skills it uses).
@@ -963,15 +963,17 @@ public static class GameScene
     /// <summary>The floor map's fog cells (named "x, y, z", y the tile row southwards): '#' fogged, '.' cleared, '@' the player's tile.</summary>
     static string Fog(Transform map)
     {
-        var cells = map.Cast<Transform>().Select(c => (n: c.name.Split(", "), c)).Where(t => t.n.Length == 3 && t.n.All(p => int.TryParse(p, out _)))
-            .Select(t => (x: int.Parse(t.n[0]), y: int.Parse(t.n[1]), fogged: t.c.gameObject.activeSelf)).ToList();
-        if (cells.Count == 0 || !Quabetro.Middleware.GameMaster.Instance || !Quabetro.Middleware.GameMaster.Instance.GameStarted) return "";
+        // A tile may hold cells of several layers: it is fogged while any of them is.
+        var fogged = map.Cast<Transform>().Select(c => (n: c.name.Split(", "), c)).Where(t => t.n.Length == 3 && t.n.All(p => int.TryParse(p, out _)))
+            .GroupBy(t => (x: int.Parse(t.n[0]), y: int.Parse(t.n[1])), t => t.c.gameObject.activeSelf).ToDictionary(g => g.Key, g => g.Any(f => f));
+        if (fogged.Count == 0 || !Quabetro.Middleware.GameMaster.Instance || !Quabetro.Middleware.GameMaster.Instance.GameStarted) return "";
         var player = Quabetro.Middleware.GameMaster.ReadField.Player.Position;
         var (px, py) = ((int)MathF.Floor(player.X), (int)MathF.Floor(-player.Z));
+        var (minX, maxX, minY, maxY) = (fogged.Keys.Min(k => k.x), fogged.Keys.Max(k => k.x), fogged.Keys.Min(k => k.y), fogged.Keys.Max(k => k.y));
         var s = new StringBuilder("  fog ('#' fogged, '.' cleared, '@' the player)\n");
-        for (var y = cells.Min(c => c.y); y <= cells.Max(c => c.y); y++)
-            s.Append("  ").Append(Enumerable.Range(cells.Min(c => c.x), cells.Max(c => c.x) - cells.Min(c => c.x) + 1).Select(x => x == px && y == py ? '@'
-                : cells.Any(c => c.x == x && c.y == y && c.fogged) ? '#' : cells.Any(c => c.x == x && c.y == y) ? '.' : ' ').ToArray()).Append('\n');
+        for (var y = minY; y <= maxY; y++)
+            s.Append("  ").Append(Enumerable.Range(minX, maxX - minX + 1).Select(x => x == px && y == py ? '@'
+                : fogged.TryGetValue((x, y), out var f) ? (f ? '#' : '.') : ' ').ToArray()).Append('\n');
         return s.ToString();
     }
 

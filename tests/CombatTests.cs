@@ -229,13 +229,6 @@ public class CombatTests
         EngineLoop.RunFrames(frames + 10);
     }
 
-    /// <summary>The left stick walks the player straight to (x, z) (the camera looks north, along +z).</summary>
-    static void WalkTo(float x, float z)
-    {
-        var way = new Vector2(x - Player.Position.X, z - Player.Position.Z);
-        Walk(way.x / way.magnitude, way.y / way.magnitude, (int)(way.magnitude / 0.05f));
-    }
-
     static int Count(int templateId) => Player.Inventory.ItemBox.Items.Where(v => v.TemplateId == templateId).Sum(v => v.Count);
 
     /// <summary>F9 (a debug key) takes the party down to the next floor.</summary>
@@ -324,8 +317,7 @@ public class CombatTests
         Assert.Equal("Slime king", view.BossName.text);
         Press("<Gamepad>/select", 3);
         Assert.True(Player.Party.PartyPlanInProgress);
-        WalkTo(3.5f, -2.5f);
-        WalkTo(6f, -2.5f); // along the open north row, towards the king
+        Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(6f, -2.5f)); // along the open north row, towards the king
         Press("<Gamepad>/rightStickPress", 5);
         Assert.Equal(king.Id, Player.TargetFigureId.Value);
         Press("<Gamepad>/buttonWest");
@@ -341,12 +333,12 @@ public class CombatTests
     {
         Play.Dungeon();
         NextFloor();
-        WalkTo(4.5f, -5.6f);
+        Play.Walk(new Vector2(4.5f, -5.6f));
         Assert.Equal("OpenTreasureBox", Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth", 120);
         Assert.InRange(Player.HealthGauge.Value, 1, 99);
 
-        WalkTo(3.4f, -3.5f);
+        Play.Walk(new Vector2(3.4f, -3.5f));
         Assert.Equal("OpenTreasureBox", Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth", 240);
         Assert.True(Player.Position.X > 7f, $"the player stands at {Player.Position.X}, {Player.Position.Z}");
@@ -359,8 +351,7 @@ public class CombatTests
     {
         Play.Dungeon();
         var knight = Home.Info.Figures.First(f => f.TemplateId == 100002);
-        WalkTo(2.7f, -2.7f);
-        WalkTo(3.5f, -3.5f);
+        Play.Walk(new Vector2(2.7f, -2.7f), new Vector2(3.5f, -3.5f));
         Assert.Equal("TalkToFigure", Player.InteractionContext.InteractionKey);
         Press("<Gamepad>/buttonSouth", 20);
         Press("<Gamepad>/buttonSouth", 60); // his line

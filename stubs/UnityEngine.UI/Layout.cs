@@ -1,4 +1,4 @@
-// Stand-in for uGUI's layout (UnityEngine.UI: LayoutGroup, VerticalLayoutGroup, HorizontalLayoutGroup, GridLayoutGroup, LayoutRebuilder).
+// Stand-in for uGUI's layout (UnityEngine.UI: LayoutGroup, HorizontalOrVerticalLayoutGroup, VerticalLayoutGroup, HorizontalLayoutGroup, GridLayoutGroup, LayoutRebuilder).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,37 +37,27 @@ namespace UnityEngine.UI
         }
     }
 
-    public class VerticalLayoutGroup : LayoutGroup
+    /// <summary>Places its children one after another along its axis (vertical: top to bottom; horizontal: left to right), spacing apart.</summary>
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         [SerializeField] float m_Spacing;
         public float spacing { get => m_Spacing; set => m_Spacing = value; }
+        internal abstract bool Vertical { get; }
         internal override void SetLayout()
         {
-            float y = m_Padding.top;
+            float along = 0f;
             foreach (var c in Children())
             {
                 var size = c.rect.size;
-                Place(c, m_Padding.left, y, size);
-                y += size.y + m_Spacing;
+                Place(c, m_Padding.left + (Vertical ? 0f : along), m_Padding.top + (Vertical ? along : 0f), size);
+                along += (Vertical ? size.y : size.x) + m_Spacing;
             }
         }
     }
 
-    public class HorizontalLayoutGroup : LayoutGroup
-    {
-        [SerializeField] float m_Spacing;
-        public float spacing { get => m_Spacing; set => m_Spacing = value; }
-        internal override void SetLayout()
-        {
-            float x = m_Padding.left;
-            foreach (var c in Children())
-            {
-                var size = c.rect.size;
-                Place(c, x, m_Padding.top, size);
-                x += size.x + m_Spacing;
-            }
-        }
-    }
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { internal override bool Vertical => true; }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { internal override bool Vertical => false; }
 
     /// <summary>Fills rows from the upper left with as many columns as fit the width.</summary>
     public class GridLayoutGroup : LayoutGroup
