@@ -234,6 +234,14 @@ public static class GameScene
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
+        // The graphics qualities the debug menu's 画質 lists (label "GraphicQuality"): the quality levels' pipeline assets, in the
+        // levels' order (choosing one sets the level of its index).
+        RenriRia.AddressableAssets.Addressables.RegisterLabel("GraphicQuality", new[] { "Low", "Medium", "High" }.Select(n =>
+        {
+            var asset = ScriptableObject.CreateInstance<UnityEngine.Rendering.Universal.UniversalRenderPipelineAsset>();
+            asset.name = n;
+            return (Object)asset;
+        }).ToArray());
         // The rally's cut-in banner (CutinEvent "AdventurerCombatRally" → "Ui/CutIn/CombatBanner"): a message that opens and
         // closes in 0.25 s each; made inactive, as CutinEventView wakes it once it is filled.
         RenriRia.AddressableAssets.Addressables.Register("Ui/CutIn/CombatBanner", () =>
@@ -322,11 +330,33 @@ public static class GameScene
             {
                 var view = RenriRia.AddressableAssets.Addressables.Blank(key);
                 Component part(string name) => (Component)typeof(RenriRia.Debug.ObjectDebug).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view.GetComponent<RenriRia.Debug.ObjectDebug>());
-                foreach (var name in new[] { "menuPool_", "objectName_", "pageCountText_" }) part(name).transform.SetParent(part("contents_").transform, false);
-                part("menuPool_").gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>(); // the menus stand side by side
+                // The panel hangs from its top left corner (where ObjectDebug puts it, on screen); the menus stand side by side from
+                // there, and its last row (ObjectDebug leaves a node's height and the page number's below the menus) holds the
+                // object's name, the page buttons (under "PagingSystem", whose clicks ObjectDebug keeps the menu open for) and
+                // the page number.
+                var contents = (RectTransform)part("contents_").transform;
+                contents.pivot = new Vector2(0f, 1f);
+                var pool = (RectTransform)part("menuPool_").transform;
+                pool.SetParent(contents, false);
+                (pool.anchorMin, pool.anchorMax, pool.pivot, pool.anchoredPosition) = (Vector2.up, Vector2.up, Vector2.up, Vector2.zero);
+                pool.gameObject.AddComponent<UnityEngine.UI.HorizontalLayoutGroup>();
+                var paging = (RectTransform)Child(contents.gameObject, "PagingSystem", typeof(RectTransform), typeof(UnityEngine.UI.HorizontalLayoutGroup)).transform;
+                (paging.anchorMin, paging.anchorMax, paging.pivot, paging.anchoredPosition) = (Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero);
+                paging.sizeDelta = new Vector2(400f, 44f);
+                void page(string label, UnityEngine.Events.UnityAction turn)
+                {
+                    var button = Child(paging.gameObject, label, typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button));
+                    button.GetComponent<TMPro.TextMeshProUGUI>().text = label;
+                    button.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(turn);
+                }
+                part("objectName_").transform.SetParent(paging, false);
+                page("前ページ", view.GetComponent<RenriRia.Debug.ObjectDebug>().PageBack);
+                part("pageCountText_").transform.SetParent(paging, false);
+                page("次ページ", view.GetComponent<RenriRia.Debug.ObjectDebug>().PageNext);
+                foreach (Transform b in paging) ((RectTransform)b).sizeDelta = new Vector2(100f, 44f);
+                view.AddComponent<ObjectDebugColumns>();
                 var menu = view.GetComponentInChildren<RenriRia.Debug.ObjectDebugMenu>(true);
                 menu.gameObject.SetActive(false);
-                menu.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>(); // its rows stack top to bottom
                 var node = Child(menu.gameObject, "Node", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(UnityEngine.UI.Button), typeof(RenriRia.Debug.ObjectDebugNode));
                 ((RectTransform)node.transform).sizeDelta = new Vector2(100f, 44f); // ObjectDebug's NodeSize
                 Set(node.GetComponent<RenriRia.Debug.ObjectDebugNode>(), "name_", node.GetComponent<TMPro.TextMeshProUGUI>());
@@ -777,22 +807,33 @@ public static class GameScene
     /// The behaviour trees of the thinking patterns (AiThinkingPatternTable), built from the game's tasks with the variables
     /// FigureAi sets (InitFigureAi, the Init* distances, MovePosition). A slime answers the alarm's signal key ("Alarm", the
     /// tactics command that sends it to where the alarm rang) and an alert (the player becomes its target), and walks up to
-    /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player.
+    /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player. Each tree
+    /// first runs the debug tree (its task "DebugBehaviorTreeReference", which FigureAi keeps only while デバッグ用のAIツリー
+    /// is on): the number keys of the debug control figure ("key1".."key0") make it act, each key a skill: a slash, its skill
+    /// slot's skill, its item slot's item, a roll, a bite, a strike, a fire slash, a call for a slime, a last stand,
+    /// invincibility. The pattern's debug tree ("&lt;pattern&gt;DebugTree", FigureAi.ChangeToDebugTree) answers the keys alone.
     /// </summary>
     static void Trees()
     {
+        var keys = Node(new Selector(), new[] { "CombatSlash", "Control_UseSkillSlot", "Control_UseItemSlot", "Control_Roll", "CombatBite", "CombatStrike", "CombatFireSlash", "CombatCallSlime", "CombatLastStand", "DebugAddInvincible" }
+            .Select((skill, i) => (Task)Node(new Sequence(), new HasReceivedEvent { eventName = $"key{(i + 1) % 10}" },
+                new SequentialAction { AcceptNonTarget = true, ForceExecute = true, ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = skill, ForceFaceToTarget = false } } })).ToArray());
+        var debugTree = ScriptableObject.CreateInstance<ExternalBehavior>();
+        (debugTree.name, debugTree.BehaviorSource.RootTask) = ("DebugTree", keys);
+        Task debug() => new BehaviorTreeReference { FriendlyName = "DebugBehaviorTreeReference", externalBehaviors = new[] { debugTree } };
+        foreach (var pattern in new[] { "Slime", "Ally" }) Tree(pattern + "DebugTree", Node(new Selector(), debug(), new WaitFrame { Frame = 10 }));
         Task strike(string skill) => Node(new Sequence(),
             Node(new Selector(), new IsTargetInRange { Range = Shared<SharedFloat>("InitAttackableDistance") }, new ApproachAction { Target = ApproachAction.Targets.Target, IsHoming = true }),
             new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = skill } } },
             new WaitFrame { Frame = 30 });
         var alarm = Node(new ActionInstructionSelector { Commands = new() { new Quabetro.Ai.Command { Name = "Alarm", Level = 1 } } },
             new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true });
-        Tree("SlimeTree", Node(new Selector(),
+        Tree("SlimeTree", Node(new Selector(), debug(),
             Node(new Sequence(), new HasReceivedTacticsInstructionEvent { eventName = "TacticsInstruction", ActionInstructionSelector = alarm }, alarm),
             Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
             Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
             new WaitFrame { Frame = 10 }));
-        Tree("AllyTree", Node(new Selector(),
+        Tree("AllyTree", Node(new Selector(), debug(),
             Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.PlayerTarget, IsReturnFailureWhenTargetNull = true }, strike("CombatStrike")),
             Node(new Sequence(), new FollowTarget { Target = FollowTarget.Targets.Player, NeedFollowDistance = 2f, WalkRange = 1f }, new WaitFrame { Frame = 10 })));
     }
@@ -999,3 +1040,37 @@ public static class GameScene
         return title + "\n" + string.Concat(texts.Select(t => t + "\n"));
     }
 }
+
+/// <summary>
+/// The per-object debug menu placeholder's rows (FigureDebugMenuView's, SummonDebugMenuView's): a menu shows ten rows
+/// (ObjectDebug.MinNodeLength, the height it gives a menu), so a longer menu's rows stand in columns of ten, side by side,
+/// the menu as wide as its columns; the panel stays on screen with them, its page row at its bottom.
+/// </summary>
+public class ObjectDebugColumns : MonoBehaviour
+{
+    void LateUpdate()
+    {
+        var view = GetComponent<RenriRia.Debug.ObjectDebug>();
+        if (RenriRia.Debug.ObjectDebug.Current != view) return;
+        var width = 0f;
+        foreach (var menu in GetComponentsInChildren<RenriRia.Debug.ObjectDebugMenu>())
+        {
+            var rows = menu.GetComponentsInChildren<RenriRia.Debug.ObjectDebugNode>().Select(n => (RectTransform)n.transform).ToList();
+            var rowWidth = rows.Count > 0 ? rows[0].sizeDelta.x : 0f;
+            for (var i = 0; i < rows.Count; i++)
+            {
+                (rows[i].anchorMin, rows[i].anchorMax, rows[i].pivot) = (Vector2.up, Vector2.up, Vector2.up);
+                rows[i].anchoredPosition = new Vector2(i / view.MinNodeLength * rowWidth, -(i % view.MinNodeLength) * rows[i].sizeDelta.y);
+            }
+            var rect = (RectTransform)menu.transform;
+            rect.sizeDelta = new Vector2((rows.Count + view.MinNodeLength - 1) / view.MinNodeLength * rowWidth + 20f, rect.sizeDelta.y);
+            width += rect.sizeDelta.x;
+        }
+        var contents = (RectTransform)transform.Find("contents_");
+        ((RectTransform)contents.Find("PagingSystem")).anchoredPosition = Vector2.zero; // at the bottom of the panel as sized now
+        var canvas = (RectTransform)GetComponentInParent<Canvas>().transform;
+        var at = contents.localPosition;
+        contents.localPosition = new Vector3(Mathf.Min(at.x, canvas.sizeDelta.x / 2 - width), at.y, at.z);
+    }
+}
+

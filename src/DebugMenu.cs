@@ -56,6 +56,8 @@ public class DebugMenu : MonoBehaviour
     private GameObject view_;
     private TMPro.TextMeshProUGUI title_;
     private readonly List<Button> rows_ = new List<Button>();
+    // The level whose entry is being chosen (Select).
+    private Level choosing_;
 
     const KeyCode ToggleKey = KeyCode.F12;
     const string BackName = "戻る";
@@ -102,12 +104,17 @@ public class DebugMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows names as a new level; choosing entry i calls onSelect(i). The level stays open until closed.
+    /// Shows names as a new level; choosing entry i calls onSelect(i). The level stays open until closed. A level that
+    /// opens itself again (the same title) while one of its entries is chosen is redrawn in place (a switch showing its
+    /// new value).
     /// </summary>
     public static void OpenTree(string title, IReadOnlyList<string> names, Action<int> onSelect)
     {
         var menu = Instance;
-        menu.levels_.Add(new Level { Title = title, Names = names, OnSelect = onSelect });
+        var level = new Level { Title = title, Names = names, OnSelect = onSelect };
+        if (menu.choosing_ != null && menu.levels_.Count > 1 && menu.levels_[menu.levels_.Count - 1] == menu.choosing_ && menu.choosing_.Title == title)
+            menu.levels_[menu.levels_.Count - 1] = level;
+        else menu.levels_.Add(level);
         menu.IsShown = true;
         menu.draw();
     }
@@ -119,7 +126,12 @@ public class DebugMenu : MonoBehaviour
     {
         if (levels_.Count == 0) return;
         var level = levels_[levels_.Count - 1];
-        if (index >= 0 && index < level.Names.Count) level.OnSelect(index);
+        if (index >= 0 && index < level.Names.Count)
+        {
+            choosing_ = level;
+            try { level.OnSelect(index); }
+            finally { choosing_ = null; }
+        }
         draw();
     }
 

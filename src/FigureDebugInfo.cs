@@ -125,6 +125,8 @@ public class FigureDebugInfo : FigureCommandResponseHandler
     /// </summary>
     private void Update() 
     {
+        // Its pages are there once SetupSubscribe has run (a new map's figures wake before): until then nothing is chosen.
+        if (data_.Count == 0) return;
         var state = getState();
         // A view the static defaults choose is set up as ChangeDisplayState sets one up (the old view ends, the new one's
         // Init runs), without becoming this instance's own choice.

@@ -538,11 +538,11 @@ public class GameDebugMenuListener
     }
     public static void EnableFogOfWar()
     {
-        DungeonGenerator.DebugFogEnabled = 2;
+        DungeonGenerator.DebugFogEnabled = 1;
     }
     public static void DisableFogOfWar()
     {
-        DungeonGenerator.DebugFogEnabled = 1;
+        DungeonGenerator.DebugFogEnabled = 2;
     }
 
     public async UniTask LoadDungenArea()

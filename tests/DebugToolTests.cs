@@ -118,4 +118,35 @@ public class DebugToolTests
             DungeonGenerator.DebugAreaName = null;
         }
     }
+
+    // Q2: the debug menu's 画質 lists the graphics qualities (label "GraphicQuality") and a choice sets that quality level;
+    // フォグオブウォー無効 builds the next floors without fog, 有効 with it (F8 builds the floor anew).
+    [Fact]
+    public void GraphicQualityAndFogRowsDoAsNamed()
+    {
+        Play.Home();
+        try
+        {
+            Play.OpenDebugMenu("表示", "画質");
+            Assert.Equal(new[] { "Low", "Medium", "High", "戻る" }, DebugMenu.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.GetComponent<TMPro.TMP_Text>().text).Take(4));
+            Play.ChooseInDebugMenu("High");
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+
+            int fogVolumes() => Object.FindObjectOfType<DungeonGenerator>().Stage.GetComponentsInChildren<Transform>(true).Count(t => t.name == "FogVolume(Clone)");
+            Play.OpenDebugMenu("マップ", "フォグオブウォー無効");
+            EnterDungeon();
+            Assert.Equal(0, fogVolumes());
+            Play.OpenDebugMenu("マップ", "フォグオブウォー有効");
+            Play.CloseDebugMenu();
+            var floor = GameMaster.Instance;
+            Input.Press(KeyCode.F8);
+            Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+            Assert.NotEqual(0, fogVolumes());
+        }
+        finally
+        {
+            DungeonGenerator.DebugFogEnabled = 0;
+            QualitySettings.SetQualityLevel(0);
+        }
+    }
 }

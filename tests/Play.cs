@@ -94,13 +94,13 @@ static class Play
     }
 
     /// <summary>
-    /// Chooses the shown debug menu's row whose name contains name as the player does: the pad's d-pad down from the first
+    /// Chooses the shown debug menu's row named name (else the first whose name contains it) as the player does: the pad's d-pad down from the first
     /// row (selected when a level shows) to it, then the pad's submit.
     /// </summary>
     public static void ChooseInDebugMenu(string name)
     {
         var rows = DebugMenu.Instance.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => b.GetComponent<TMPro.TMP_Text>().text).ToList();
-        var index = rows.FindIndex(n => n.Contains(name));
+        var index = rows.IndexOf(name) is var exact and >= 0 ? exact : rows.FindIndex(n => n.Contains(name));
         if (index < 0) throw new InvalidOperationException($"no debug menu row {name} in {string.Join(", ", rows)}");
         for (var i = 0; i < index; i++)
         {

@@ -458,20 +458,30 @@ public class StoryTests
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
     }
 
-    // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its
-    // type; an entry runs its ObjectDebugListener action on the figure: adding a debug status opens the sub-menu of
-    // debug statuses, and choosing one adds it; creating a figure (in place of that sub-menu) lists the templates, and
-    // choosing one creates it there. A right click on nothing opens no menu; a left click off it closes it.
+    // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its type,
+    // ten a page, every row on screen (a longer sub-menu in columns of ten): each ObjectDebugListener action, for a party
+    // member as for a slime; an entry runs its action on the figure: invincibility (the debug skill), its removal among
+    // the statuses, a debug status, the debug skills' list, creating a figure there, the AI switch, an emoticon. A right click
+    // on nothing opens no menu; a left click off it closes it.
     [Fact]
     public void RightClickedFigureGetsItsDebugMenu()
     {
         Play.Home();
-        string[] rows() => Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Select(n => n.GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
-        void choose(string row) // a left click on the row where it shows
+        var nodes = new Func<RenriRia.Debug.ObjectDebugNode[]>(Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>);
+        string[] rows() => nodes().Select(n => n.GetComponent<TMPro.TextMeshProUGUI>().text).ToArray();
+        void choose(string row) => Click(row, "hud");
+        void rightClick(Game.IReadOnlyFigureModel figure)
         {
-            var node = (RectTransform)Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Single(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row).transform;
-            Input.MoveMouse(node.TransformPoint(node.rect.center));
-            Key(KeyCode.Mouse0);
+            Input.MoveMouse(Camera.main.WorldToScreenPoint(Object.FindObjectOfType<GameBoard>().GetFigure(figure.Id).Transform.position + Vector3.up));
+            Key(KeyCode.Mouse1);
+        }
+        void onScreen() => Assert.All(nodes(), n => Assert.True(new Rect(0f, 0f, UnityEngine.Screen.width, UnityEngine.Screen.height).Contains(ShownAt(n.GetComponent<TMPro.TextMeshProUGUI>().text)), n.name));
+        List<string> pages()
+        {
+            var all = new List<string>();
+            for (var i = 0; i < 4; i++, Click("次ページ", "hud")) { onScreen(); all.AddRange(rows()); }
+            for (var i = 0; i < 4; i++) Click("前ページ", "hud");
+            return all;
         }
         Input.MoveMouse(new Vector2(5f, 5f));
         Key(KeyCode.Mouse1);
@@ -479,25 +489,61 @@ public class StoryTests
         Assert.Empty(rows());
 
         var view = Object.FindObjectOfType<FigureDebugMenuView>();
-        Input.MoveMouse(Camera.main.WorldToScreenPoint(GameMaster.ReadField.Player.Position.ToUnity() + Vector3.up));
-        Key(KeyCode.Mouse1);
+        rightClick(GameMaster.ReadField.Figures.Single(f => f.TemplateId == 100012));
         Assert.Same(view, RenriRia.Debug.ObjectDebug.Current);
-        var figure = GameMaster.ReadField.GetFigure(view.CurrentSelected.GetId());
-        Assert.Equal(new[] { "デバッグ状態追加", "フィギュア生成" }, rows());
-        choose("デバッグ状態追加");
+        var mage = GameMaster.ReadField.GetFigure(view.CurrentSelected.GetId()); // a party member
+        Assert.True(mage.IsCharacter && !mage.IsPlayer);
+        Assert.Equal(10, rows().Length);
+        var actions = pages();
+        Assert.Equal(39, actions.Distinct().Count());
+        Assert.Equal(new[] { "無敵", "AI オン/オフ", "デバッグスキル使用", "状態追加", "デバッグ状態追加", "状態削除" }, actions.Take(6));
+        Assert.True(Play.Until(() => !mage.IsInPerformance)); // the party's arrival on the map
+        choose("無敵");
+        EngineLoop.RunFrames(5);
+        Assert.Contains(mage.Statuses, s => s.Active && s.TemplateId == "Invincible");
+        choose("デバッグスキル使用");
         Assert.Contains("[デバッグ]無敵", rows());
+        choose("状態削除");
+        choose("Invincible");
+        Assert.DoesNotContain(mage.Statuses, s => s.Active && s.TemplateId == "Invincible");
+        choose("デバッグ状態追加");
         choose("[デバッグ]無敵");
-        Assert.Contains(figure.Statuses, s => s.Active && s.TemplateId == "DebugStatus001");
+        Assert.Contains(mage.Statuses, s => s.Active && s.TemplateId == "DebugStatus001");
+        while (!rows().Contains("フィギュア生成")) Click("次ページ", "hud");
         choose("フィギュア生成");
-        Assert.DoesNotContain("[デバッグ]無敵", rows());
-        var barkeepers = GameMaster.ReadField.Figures.Count(f => f.TemplateId == 100053);
-        choose("100053  Barkeeper");
-        Assert.Equal(barkeepers + 1, GameMaster.ReadField.Figures.Count(f => f.TemplateId == 100053));
+        Assert.Contains("140001  Slime", rows()); // thirteen templates: two columns, on screen
+        onScreen();
+        var slimes = GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001);
+        choose("140001  Slime");
+        Assert.Equal(slimes + 1, GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001));
+
+        // The slime, created at the mage: its menu lists the same actions; its AI is switched, it shows an emoticon.
+        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
+        Play.Walk(new Vector2(0f, 3f));
+        rightClick(slime);
+        Assert.Equal(slime.Id, view.CurrentSelected.GetId());
+        Assert.Equal(string.Join(",", actions), string.Join(",", pages()));
+        var tree = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+        var ai = tree.enabled;
+        choose("AI オン/オフ");
+        Assert.Equal(!ai, tree.enabled);
+        while (!rows().Contains("感情表示")) Click("次ページ", "hud");
+        choose("感情表示");
+        choose("Angry");
+        Assert.Contains("  emote Angry\n", GameScene.Screen());
 
         Input.MoveMouse(new Vector2(5f, 5f));
         Key(KeyCode.Mouse0);
         Assert.Null(RenriRia.Debug.ObjectDebug.Current);
         Assert.Empty(rows());
+    }
+
+    /// <summary>Where the screen shows the button text (its first "text @x,y").</summary>
+    static Vector2 ShownAt(string text)
+    {
+        var at = System.Text.RegularExpressions.Regex.Match(GameScene.Screen(), $@"^[ >] {System.Text.RegularExpressions.Regex.Escape(text)} @(-?\d+),(-?\d+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
+        Assert.True(at.Success, $"no {text} on the screen");
+        return new Vector2(int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value));
     }
 
     // J2: the east button opens the map page in the tavern too, on its floor map (the d-pad steps through its heights);
@@ -595,25 +641,47 @@ public class StoryTests
     }
 
     // Q4: a figure created from the debug menu can be chosen as the debug control figure: the number keys then send
-    // "key1".."key0" to its behaviour tree; its AI's debug label names it.
+    // "key1".."key0" to its behaviour tree; its AI's debug label names it. With the debug value デバッグ用のAIツリーを使用 on
+    // (a switch redraws its level in place: back goes to the root), the figures made from then on run the debug tree,
+    // whose keys make the chosen one act: 0 makes it invincible, 8 calls a slime.
     [Fact]
     public void DebugControlFigureGetsTheNumberKeys()
     {
         Play.Home();
-        Play.OpenDebugMenu("フィギュア", "フィギュア生成", "140001: Slime");
-        Play.OpenDebugMenu("フィギュア", "操作フィギュア選択", ": Slime");
-        Play.CloseDebugMenu();
-        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
-        var model = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform;
-        var keys = new System.Collections.Generic.List<string>();
-        var tree = model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
-        tree.RegisterEvent("key1", () => keys.Add("key1"));
-        tree.RegisterEvent("key0", () => keys.Add("key0"));
-        Key(KeyCode.Alpha1);
-        Key(KeyCode.Alpha0);
-        Key(KeyCode.Alpha1);
-        Assert.Equal(new[] { "key1", "key0", "key1" }, keys);
-        Assert.Equal("Slime", model.GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>().GetComponent<TMPro.TMP_Text>().text);
+        try
+        {
+            Play.OpenDebugMenu("デバッグ値");
+            var depth = DebugMenu.Instance.Levels.Count;
+            DebugMenuChoose("デバッグ用のAIツリーを使用");
+            Assert.True(FigureAi.UseDebugBehaviorTree);
+            Assert.Equal(depth, DebugMenu.Instance.Levels.Count);
+            Assert.Contains("デバッグ用のAIツリーを使用: ○", Screen);
+            DebugMenuChoose("戻る");
+            Assert.Contains("debug menu\n  DebugMenu\n", Screen);
+            Play.OpenDebugMenu("フィギュア", "フィギュア生成", "140001: Slime");
+            Play.OpenDebugMenu("フィギュア", "操作フィギュア選択", ": Slime");
+            Play.CloseDebugMenu();
+            var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
+            var model = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform;
+            EngineLoop.RunFrames(150); // its tree runs
+            var keys = new System.Collections.Generic.List<string>();
+            var tree = model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+            tree.RegisterEvent("key1", () => keys.Add("key1"));
+            tree.RegisterEvent("key0", () => keys.Add("key0"));
+            Key(KeyCode.Alpha1);
+            Key(KeyCode.Alpha0);
+            Key(KeyCode.Alpha1);
+            Assert.Equal(new[] { "key1", "key0", "key1" }, keys);
+            Assert.Equal("Slime", model.GetComponentInChildren<Quabetro.BehaviorDesigner.Debug.NameLabel>().GetComponent<TMPro.TMP_Text>().text);
+            Assert.True(Play.Until(() => slime.Statuses.Any(s => s.Active && s.TemplateId == "Invincible"), 600));
+            var slimes = GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001);
+            Key(KeyCode.Alpha8);
+            Assert.True(Play.Until(() => GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001) == slimes + 1, 600));
+        }
+        finally
+        {
+            FigureAi.UseDebugBehaviorTree = false;
+        }
     }
 
     // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
@@ -652,6 +720,20 @@ public class StoryTests
             Play.OpenDebugMenu("デバッグ表示", "移動情報");
             Assert.Contains("figure Adventurer\n  [移動情報]\n", Screen);
             Assert.Contains("  Gravity：", Screen);
+            // After a map change (the story tests' map) the new figures' overlays show the chosen page, and follow the next choice.
+            using (var log = new ConsoleLog())
+            {
+                var home = GameMaster.Instance;
+                Play.OpenDebugMenu("マップ選択", "10117 ");
+                Play.CloseDebugMenu();
+                Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
+                EngineLoop.RunFrames(5);
+                Assert.Contains("figure Adventurer\n  [移動情報]\n", Screen);
+                Play.OpenDebugMenu("デバッグ表示", "ステータス情報");
+                Assert.DoesNotContain("[移動情報]", Screen);
+                Assert.Contains("figure Adventurer\n  [ステータス情報]", Screen);
+                Assert.DoesNotContain("[Exception]", log.ToString());
+            }
             Play.OpenDebugMenu("デバッグ表示", "アニメ情報");
             Assert.Contains("遷移(Base)：", Screen);
             Play.OpenDebugMenu("デバッグ表示", "基本情報");

@@ -71,9 +71,31 @@ public static partial class Program
         // on a stage of its own, whose id names the test map (StoryProgressManager.DEBUG_MAP_ID).
         Write("Story", "MapTemplate", new[] { new MapTemplate { Id = 10117, Name = "ストーリーテスト", Prefab = "Tavern", StartStageId = 10117, CustomPresetId = 10999 } });
         Write("Story", "MapStage", new[] { new MapStage { Id = 10117 } });
-        // A figure's right-click debug menu (FigureDebugMenuView) for humanoids: add a debug status, create a figure.
-        Write("Story", "FigureDebug", new[] { ("デバッグ状態追加", "AddStatusByDebug"), ("フィギュア生成", "CreateFigure") }
-            .Select(d => new FigureDebug { Name = d.Item1, FigureType = FigureType.Humanoid, Action = d.Item2 }));
+        // A figure's right-click debug menu (FigureDebugMenuView): each ObjectDebugListener action, for humanoids (the party,
+        // the tavern's folk) and monsters alike, ten a page (ObjectDebug.MinNodeLength). Not listed: OpenSoundFolder (it
+        // reads the editor's audio folder) and TerminateMode (not written: it logs 未実装).
+        var figureDebugs = new[]
+        {
+            ("無敵", "Invincible"), ("AI オン/オフ", "AiTurnOnOffToggle"), ("デバッグスキル使用", "UseSkill"), ("状態追加", "AddStatus"),
+            ("デバッグ状態追加", "AddStatusByDebug"), ("状態削除", "RemoveStatus"), ("アイテム追加", "AddItem"), ("アイテムドロップ", "DropItem"),
+            ("まとめてドロップ", "DropItems"), ("ドロップテスト", "DropItemTest"), ("エフェクト 1-99", "TestEffect100"), ("エフェクト 100-199", "TestEffect200"),
+            ("エフェクト 200-299", "TestEffect300"), ("食材追加", "AddFoodItem"), ("アミュレット追加", "AddAmuletItem"), ("スキル変更", "ChangeExtraEquipment"),
+            ("パッシブ付与", "AddPassiveItem"), ("パーティ入れ替え", "ChangePartyMember"), ("装備変更", "ChangeEquipment"), ("アミュレットドロップ", "DropAmulet"),
+            ("撃破ドロップ", "DeathDropItem"), ("ターゲット変更", "Retarget"), ("ログ切り替え", "SwitchLogEnabled"), ("削除", "Delete"),
+            ("AIツリー変更", "ChangeAiTree"), ("AIモード変更", "ChangeAiMode"), ("テレポート", "Teleport"), ("感情表示", "ShowEmoticon"),
+            ("フィギュア資料", "TimeUpMessage"), ("パーティプラン達成", "CompletePartyPlan"), ("デバッグ情報表示", "DebugInfoDisplay"), ("基礎能力値", "StatsSetting"),
+            ("スキルで能力値設定", "SetStatsBySkill"), ("リアクション", "Reaction"), ("被ダメ方向", "HitBack"), ("索敵範囲の描画", "DrawSearchSensor"),
+            ("フィギュア生成(絞り込み検索)", "FigureTypeMenuParent"), ("フィギュア生成", "CreateFigure"), ("警告信号", "CreateAlertSignal"),
+        };
+        Write("Story", "FigureDebug", new[] { FigureType.Humanoid, FigureType.Monster }.SelectMany(type => figureDebugs
+            .Select((d, i) => new FigureDebug { Name = d.Item1, FigureType = type, Action = d.Item2, PageIndex = i / 10 })));
+        // The debug skills (ObjectDebugListener's 無敵 and デバッグスキル使用, the debug menu's デバッグスキル使用: ids holding "Debug"):
+        // invincibility, for as long as the figure lives.
+        Write("Story", "ActionSkillTemplate", new[]
+        {
+            new ActionSkillTemplate { Id = "DebugAddInvincible", Name = "[デバッグ]無敵", ActionFrame = 1,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "Invincible" } } } },
+        });
 
         // The party hears of a member's fall and return.
         Write("Story", "GameNotification", new[]

@@ -52,6 +52,9 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Rendering.Universal
 {
+    /// <summary>URP's pipeline asset (a quality level's); the host names them.</summary>
+    public class UniversalRenderPipelineAsset : RenderPipelineAsset { }
+
     public sealed class Bloom : VolumeComponent
     {
         public MinFloatParameter intensity = new MinFloatParameter(0f, 0f, true);

@@ -115,9 +115,10 @@ namespace RenriRia.Debug
 				Destroy(menuPool_.GetChild(i).gameObject);
 			}
 
+			// A new menu starts at the first page: the page is set before the page's nodes are taken.
+			pageIndex_ = 0;
 			var nodeLength = getNodeData(currentSelected_);
 
-			pageIndex_ = 0;
 			pageCountText_.SetText($"{pageIndex_ + 1}");
 			CreateMenu(nodeLength);
 			setMode(Status.Main);
