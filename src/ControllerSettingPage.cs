@@ -116,6 +116,7 @@ public class ControllerSettingPage : Page
         if (input)
         {
             reflectChanges();
+            StateSerializer.SaveHome();
         };
 
 

@@ -169,18 +169,21 @@ public class ControlTests
         Play.Home();
         var actions = ActionsOfPlayer();
         string page() => Browser.Instance.CurrentPage.GetType().Name;
-        Input.Press(KeyCode.F11);
-        Assert.True(Play.Until(() => page() == "ControllerSettingPage", 60));
-        EngineLoop.RunFrames(2);
-        Assert.Equal(0f, Time.timeScale);
-
-        // The first row (OpenMenu, on start) is selected: south clears it, then west is captured. Attack, which had west,
-        // takes start. East asks to save; south says yes.
-        Press("<Gamepad>/buttonSouth", 1, 5);
-        Press("<Gamepad>/buttonWest", 1, 20);
-        Press("<Gamepad>/buttonEast", 1, 30);
-        Assert.Contains(Browser.Instance.Modals, m => m is YesNoModal);
-        Press("<Gamepad>/buttonSouth", 1, 30);
+        // The first row (OpenMenu) is selected: south clears it, then the button is captured; the action that had it takes
+        // OpenMenu's. East asks to save; south says yes.
+        void rebindOpenMenu(string button)
+        {
+            Input.Press(KeyCode.F11);
+            Assert.True(Play.Until(() => page() == "ControllerSettingPage", 60));
+            EngineLoop.RunFrames(2);
+            Assert.Equal(0f, Time.timeScale);
+            Press("<Gamepad>/buttonSouth", 1, 5);
+            Press(button, 1, 20);
+            Press("<Gamepad>/buttonEast", 1, 30);
+            Assert.Contains(Browser.Instance.Modals, m => m is YesNoModal);
+            Press("<Gamepad>/buttonSouth", 1, 30);
+        }
+        rebindOpenMenu("<Gamepad>/buttonWest"); // Attack, which had west, takes start
         Assert.Equal("EmptyPage", page());
         Assert.Equal(1f, Time.timeScale);
         var saved = Home.Info.InputActionBindings.ToDictionary(b => b.ActionName, b => b.BindingPath);
@@ -194,21 +197,17 @@ public class ControlTests
         Press("<Gamepad>/buttonWest", 1, 30);
         Assert.Equal("MainMenuPage", page());
 
-        // They survive a restart: F9 saves the home (and goes on, here to the home again); the next boot reads it and
-        // builds the battle map with them.
+        // A second rebinding (OpenMenu onto north) and a restart straight after: each yes saved the home; the next boot reads
+        // it and builds the battle map with them.
         Press("<Gamepad>/buttonEast", 1, 30);
-        bool restarts(Action act)
-        {
-            var last = GameMaster.Instance;
-            act();
-            return Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200);
-        }
-        Assert.True(restarts(() => Input.Press(KeyCode.F9)));
-        Assert.True(restarts(() => new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot))));
+        rebindOpenMenu("<Gamepad>/buttonNorth");
+        var last = GameMaster.Instance;
+        new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot));
+        Assert.True(Play.Until(() => GameMaster.Instance != last && GameMaster.Instance.GameStarted, 1200));
         actions = ActionsOfPlayer();
         Press("<Gamepad>/start", 1, 40);
         Assert.Equal(new[] { "CombatSlash" }, actions);
-        Press("<Gamepad>/buttonWest", 1, 30);
+        Press("<Gamepad>/buttonNorth", 1, 30);
         Assert.Equal("MainMenuPage", page());        Press("<Gamepad>/buttonEast", 1, 30);
     }
 

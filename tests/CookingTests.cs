@@ -49,9 +49,12 @@ public class CookingTests
         for (var i = 0; i < 4; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning, the stew
         Assert.Equal((1, 0, 0), (Count(Stew), Count(Meat), Count(Herb)));
         Assert.Equal(Stew, GameMaster.ReadField.Cooking.DishHistory.Single().Dish);
-        Assert.True(FinishMeal());
+        var shown = new System.Collections.Generic.List<string>();
+        Assert.True(Play.Until(() => { shown.Add(GameScene.Screen()); Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40));
         Assert.Equal(0, Count(CampingSet)); // used up by a meal
         Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
+        // Each member's growth panel shows the growth that happened: 10 → 11.
+        Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains("  筋力\n  10\n  11\n")));
     }
 
     [Fact]

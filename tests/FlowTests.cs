@@ -168,15 +168,16 @@ public class FlowTests
     [Fact]
     public void A3_TheNextBootContinuesTheSavedHomeOrStartsANewOne()
     {
-        // A new game: the player enters each map with 100 gold; going home keeps the gold and saves the home (200).
+        // A new game: the player starts with 100 gold and enters the dungeon with 100 more; going home keeps the gold and
+        // saves the home (200), which the continued game keeps (the home gives a new game's money once).
         Play.Dungeon();
         GameManager.GoToHome();
         Assert.True(Play.Until(() => GameMaster.ReadField.Map.TemplateId == HomeMap && GameMaster.Instance.GameStarted));
-        Assert.Equal(300, Gold);
+        Assert.Equal(200, Gold);
 
         static void boot() => Assert.True(NextMapStarts(() => new GameObject("Boot", typeof(InitializeDownloadPanel), typeof(GameBoot))));
         boot();
-        Assert.Equal((HomeMap, 300), (GameMaster.ReadField.Map.TemplateId, Gold));
+        Assert.Equal((HomeMap, 200), (GameMaster.ReadField.Map.TemplateId, Gold));
 
         // A save that can't be read: the boot starts a new game rather than an empty home.
         File.WriteAllBytes(SavePath(StateSerializer.GetHomeInfoFilename()), new byte[] { 10, 200 });
@@ -328,15 +329,17 @@ public class FlowTests
         Assert.Equal(RespawnPointInfo.Types.PointType.Faucet, GameMaster.ReadField.RespawnPointInfo.PointType);
         Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
 
-        // On game over the pad's start retries there: the player, who walked away, is sent back to it and revived.
+        // On game over the pad's start retries there, beside the death's question, which closes: the player, who walked
+        // away, is sent back to it and revived.
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 20);
         EngineLoop.RunFrames(20);
-        PlayerModel.Kill(loseLife: true, noItemDrop: false);
-        Assert.True(Play.Until(() => ActionMap == "GameOver", 10));
-        var warps = Warps();
+        Die();
+        Assert.Equal("GameOver", ActionMap);
+        var (warps, gold) = (Warps(), Gold);
         InputSystem.Press("<Gamepad>/start");
         EngineLoop.RunFrames(2);
 
+        Assert.DoesNotContain(Browser.Instance.Modals, m => m is YesNoModal);
         Assert.True(PlayerModel.IsAlive);
         var at = GameMaster.ReadField.RespawnPointInfo.Position;
         Assert.Equal((3.5f, -7.5f), (MathF.Round(at.X * 2) / 2, MathF.Round(at.Z * 2) / 2));
@@ -350,6 +353,13 @@ public class FlowTests
         InputSystem.Press("<Gamepad>/dpad/up");
         EngineLoop.RunFrames(2);
         Assert.NotEqual(skill, PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId);
+
+        // One retry, one fee: the corpse collector's message (north closes it) takes 50, and nothing asks again.
+        Assert.True(Play.Until(() => GameScene.Screen().Contains("【Gold x 50】を徴収致します。")));
+        InputSystem.Press("<Gamepad>/buttonNorth");
+        EngineLoop.RunFrames(120);
+        Assert.Empty(Browser.Instance.Modals);
+        Assert.Equal(gold - 50, Gold);
     }
 
     [Fact]

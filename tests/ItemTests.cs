@@ -172,27 +172,29 @@ public class ItemTests
         Play.Home();
         GameMaster.Player.ChangeEquipment(GameMaster.ReadField.Player.Inventory.ItemBox.GetItem(9001).Id); // the sword off: bare hands
         Assert.Equal(9001, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        GameMaster.Player.AddItem(8009, 1); // a long sword in the bag
         Act("EquipmentSettingPage"); // bare hands act too
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
-        Press("<Gamepad>/buttonSouth"); // its first row: the short sword
+        Assert.True(Play.Navigate(go => go.GetComponent<EquipmentButton>()?.Element.ItemData?.TemplateId == 8009));
+        Press("<Gamepad>/buttonSouth");
         Assert.True(Open<YesNoModal>());
         Press("<Gamepad>/buttonSouth"); // 装備を変更しますか? yes
-        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Assert.Equal(8009, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
         Press("<Gamepad>/buttonSouth"); // the rack answers again
         Assert.IsType<EquipmentSettingPage>(Browser.Instance.CurrentPage);
-        Press("<Gamepad>/buttonSouth"); // the sword again
-        Press("<Gamepad>/buttonSouth"); // yes
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
+        // The continued game keeps the rack's choice and the gold: the starting gear and money are a new game's.
         Continue();
-        Assert.Equal(8003, GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId);
+        Assert.Equal((8009, 100), (GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId, Count(Gold)));
     }
 
     // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the d-pad on each), they
-    // stay on in the dungeon, whose preset keeps what the party carries from the home.
+    // stay on in the dungeon, whose preset keeps what the party carries from the home; E1: the long sword's attack (14)
+    // joins the slash, which takes 16 from the goblin (the short sword's 12).
     [Fact]
     public void TheRacksSecondWeaponAndArmourStayOnInTheDungeon()
     {
@@ -224,6 +226,13 @@ public class ItemTests
         Assert.True(Play.GoDown());
         var equipment = GameMaster.ReadField.Player.Inventory.Equipment;
         Assert.Equal((8009, 8010), (equipment.Weapon.TemplateId, equipment.ChestArmor.TemplateId));
+
+        var hits = new System.Collections.Generic.List<int>();
+        using var _ = UniRx.ObservableExtensions.Subscribe(GameMaster.FigureAll.OnDamage, d => { if (d.OwnerFigureId == Player.Data.Id) hits.Add(d.Damage); });
+        EngineLoop.RunFrames(10);
+        Press("<Gamepad>/rightStickPress", 5); // the goblin by the start
+        Press("<Gamepad>/buttonWest");
+        Assert.Equal(16, hits.First());
     }
 
     // C5, F3: the third floor's chest gives the large potion (lott 7502), which the item slot takes beside the potion; the
@@ -269,16 +278,24 @@ public class ItemTests
         Press("<Gamepad>/buttonNorth"); // the first slot again: take the barkeeper out
         Assert.Equal("Mage,Thief", party());
         Press("<Gamepad>/dpad/down");
-        Press("<Gamepad>/dpad/down"); // the empty third slot takes the knight
+        Press("<Gamepad>/dpad/down"); // the empty third slot takes the cook
         Press("<Gamepad>/buttonSouth");
-        Select("Knight");
+        Select("Cook");
         Press("<Gamepad>/buttonSouth");
-        Assert.Equal("Mage,Thief,Knight", party());
+        Assert.Equal("Mage,Thief,Cook", party());
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
         Continue();
-        Assert.Equal("Mage,Thief,Knight", party());
+        Assert.Equal("Mage,Thief,Cook", party());
+        // I2: the cook, a member now, has his member screen (his skills listed), which east closes.
+        MemberScreen(3);
+        var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());
+        Assert.Contains(member.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Cook");
+        Press("<Gamepad>/buttonEast");
+        Assert.IsType<PartyViewModal>(Browser.Instance.GetTopModal());
+        Press("<Gamepad>/buttonEast");
+        Assert.Empty(Browser.Instance.Modals);
     }
 
     // F1

@@ -47,14 +47,15 @@ public static partial class Program
             new FigureSearchInfo { Id = "Slime", NormalSearchRange = 6f, NormalSearchAngle = 120f, InfightSearchRange = 10f, InfightSearchAngle = 360f, AlertRangeWhenInfight = 6f, AlertReceiveRange = 10f },
         });
 
-        // The player's slash (the sword's weapon action) hits the target directly for 12 damage and, with the sword's hit box
+        // The player's slash (the sword's weapon action) hits the target directly for 2 damage and the attacker's attack (the
+        // hit's owner, Scope Hit: the short sword's 10, the long sword's 14) and, with the sword's hit box
         // (on from frame 4 to 14), whatever else it touches, the target once (HitInvincibleFrame); the fire slash adds 40 to
         // its fire stack (100 burns).
         // The guard slime's last stand keeps it from dying once; the mother's call summons a slime; the rally is a cut-in;
         // the grab starts a carry (CollaboInfo below) that the throw ends.
         Write("Combat", "ActionSkillTemplate", new[]
         {
-            combatSwordSlash(combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 12, Pow = 1f },
+            combatSwordSlash(combatSlash("CombatSlash", new SkillEventCode { Type = SkillEventType.Damage, Amount = 2, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } },
                 new SkillEventCode { Type = SkillEventType.AddPlanTask, Id = 7401 })),
             combatSlash("CombatFireSlash", new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 }),
             new ActionSkillTemplate
@@ -73,8 +74,8 @@ public static partial class Program
             new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } },
                 ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfStatus, Key = "CollaboOwner" } } } } },
             new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
-            // The enemies' attack (their behaviour trees play it): a bite on their target for 15.
-            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 15, Pow = 1f }),
+            // The enemies' attack (their behaviour trees play it): a bite on their target for 15 and the biter's attack.
+            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 15, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } }),
             // The bolt of a chest's trap (its RangeSkillCreator fires "RangeSkillPrefab/FireBolt"): 20 to whoever it hits, once.
             new ActionSkillTemplate { Id = "CombatBoltTrap", Name = "Bolt trap", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },

@@ -339,7 +339,11 @@ namespace Game
             figure.SetPartyId(joinParty(1, figure.Id));
             // Only the first floor uses the clear-party preset.
             var useClearPartyPreset = Map.FloorNum == 1;
-            figure.Initialize(useClearPartyPreset, Map.CustomPreset.InventoryIds[index], Map.CustomPreset.DefaultStatsIds[index]);
+            // A figure's first map (a new game's party, a member the board sent) gives it its own starting items; at the home
+            // one that has been in a map before (it holds its gauges) keeps what it holds: a continued or returning party.
+            var firstMap = holdingFigure.PointGauges.Count == 0;
+            figure.Initialize(useClearPartyPreset, firstMap ? 0 : Map.CustomPreset.InventoryIds[index], Map.CustomPreset.DefaultStatsIds[index],
+                firstMap || Map.TemplateId != MapModel.HOME_MAP_TEMPLATE_ID);
 
             return figure;
         }

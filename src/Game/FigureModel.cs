@@ -1973,8 +1973,9 @@ namespace Game
     /// Builds runtime state. Status must exist before CooldownSlot and the gauges, since their
     /// callbacks read it. The gauges are rebuilt from scratch, keeping only current health. On a
     /// non-map-start load, PointGauges must already contain a HealthGauge, or the Value read fails.
+    /// Without startingItems a map start adds no starting items: the figure keeps what it holds.
     /// </summary>
-    public void Initialize(bool initAtMapStart, int figureInventoryId = 0, string defaultStatsId = "")
+    public void Initialize(bool initAtMapStart, int figureInventoryId = 0, string defaultStatsId = "", bool startingItems = true)
     {
       // Status
       this.Status = new FigureStatusData(Statuses, setChangeParamsUpdateRequiredFlag);
@@ -2027,11 +2028,11 @@ namespace Game
           this.StatsData.Set(defaultFigureStats.StatsData);
         }
 
-        if (IsPlayer)
+        if (IsPlayer && startingItems)
         {
           Inventory.AddStartingItemByPlayer();
         }
-        Inventory.AddStartingItem(figureInventoryId > 0 ? figureInventoryId : TemplateId);
+        if (startingItems) Inventory.AddStartingItem(figureInventoryId > 0 ? figureInventoryId : TemplateId);
         Life = MaxLife;
         current = TotalHealth;
         Inventory.Refill();

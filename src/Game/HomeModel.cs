@@ -322,6 +322,7 @@ namespace Game {
     }
 
     public void UpdateInputActionBindings(scg::List<InputActionBinding> inputActionBindings) {
+      dirty_ = true;
       InputActionBindings = inputActionBindings;
     }
     #endregion

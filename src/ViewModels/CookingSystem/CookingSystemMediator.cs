@@ -162,6 +162,8 @@ namespace ViewModels.CookingSystem
                 if (!result.Success) return result;
 
                 var oriStats = getOriStats();
+                // The growth the dish brings, taken from the stats and the dish history before AddDishHistory applies it.
+                var growthResults = members.ToDictionary(member => member, member => getGrowthResult(member.Data, result.Info));
                 dataMediator_.AddDishHistory(result.Info);
                 var nutrition = GameMaster.Instance.GetNewestNutrition(G.CookingSystemConfig.DisplayAccumulationNutritionCount);
                 await ui_.ShowDishResult(G.FindItemById(result.Info.Dish, true), nutrition);
@@ -173,7 +175,7 @@ namespace ViewModels.CookingSystem
 
                 foreach (var member in members)
                 {
-                    var growthResult = getGrowthResult(member.Data, result.Info);
+                    var growthResult = growthResults[member];
                     if (isAnyGrowingUp(growthResult)) await ui_.ShowMemberStatsDiff(member, growthResult);
                 }
                 return result;

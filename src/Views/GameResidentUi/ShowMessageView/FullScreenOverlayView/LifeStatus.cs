@@ -102,6 +102,9 @@ namespace Views.GameResidentUi.ShowMessageView.FullScreenOverlayView
             // sent home.
             if (GameMaster.Player.CanRetryLastCamp)
             {
+                // A retry taken beside the question (the GameOver map's start) revives the player, whose OnRevive cancels
+                // this source: the open question closes, and the asking ends (askGoLastCamp, askGoTavern).
+                using var closeOnRevive = lifeStatusCts_.Token.Register(() => Browser.CloseModal(nameof(YesNoModal)));
                 await askGoLastCamp();
             }
             else
@@ -131,6 +134,7 @@ namespace Views.GameResidentUi.ShowMessageView.FullScreenOverlayView
         /// </summary>
         private async UniTask askGoLastCamp()
         {
+            if (!GameMaster.Player.GameOver) return;
             var param = new ModalOption
             {
                 Param = new YesNoModalParam
@@ -159,6 +163,7 @@ namespace Views.GameResidentUi.ShowMessageView.FullScreenOverlayView
         /// </summary>
         private async UniTask askGoTavern()
         {
+            if (!GameMaster.Player.GameOver) return;
             var param = new ModalOption
             {
                 Param = new YesNoModalParam
