@@ -141,13 +141,35 @@ public static class GameScene
             drop.GetComponent<DropItemGimmick>().CharacterAnimationName = "PickUp";
             return drop;
         });
-        // An amulet modal's choices are ingredient buttons, in its column.
-        RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m => Set(m, "ingredientObjPool_",
-            Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), RenriRia.AddressableAssets.Addressables.Column(m.transform)).AddComponent<PoolBehaviour>()));
-        // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
+        // An amulet modal's choices are ingredient buttons, in its column; it sounds as it shows and as it tells the amulet chosen.
+        RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m =>
+        {
+            Set(m, "ingredientObjPool_", Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), RenriRia.AddressableAssets.Addressables.Column(m.transform)).AddComponent<PoolBehaviour>());
+            Set(m, "showUpSe_", "134_Amulet01");
+            Set(m, "effectMessageSe_", "115_AmuletDrop");
+        });
+        // The character panel (CharacterDataInfo, AmuletModal's preview) names each status in a pooled line and the attack
+        // and support skills in two.
+        RenriRia.AddressableAssets.Addressables.Prepare<CharacterDataInfo>(i =>
+        {
+            var buff = ((Component)Get(i, "buffInfoPool_")).gameObject.AddComponent<CharacterDataBuffInfo>();
+            Set(buff, "effectDescriptionText_", Add<TMPro.TextMeshProUGUI>(buff.gameObject, "Effect"));
+            Set(buff, "effectValueText_", Add<TMPro.TextMeshProUGUI>(buff.gameObject, "Value"));
+            var skills = (System.Collections.IList)Get(i, "SkillSetList");
+            foreach (var name in new[] { "AttackSkill", "SupportSkill" })
+            {
+                var skill = Activator.CreateInstance(skills.GetType().GetGenericArguments()[0]);
+                Set(skill, "SkillIcon", Add<UnityEngine.UI.Image>(i.gameObject, name + "Icon"));
+                Set(skill, "SkillNameText", Add<TMPro.TextMeshProUGUI>(i.gameObject, name));
+                skills.Add(skill);
+            }
+        });
+        // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model), four seats around it and
+        // the sound of its fire.
         RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
         {
             c.InteractionType = InteractionEntity.Type.Campfire;
+            Set(c, "fireSe_", "111_Bonfire");
             c.gameObject.AddComponent<SphereCollider>();
             var seats = (System.Collections.IList)Get(c, "seatDataList_");
             for (var i = 0; i < 4; i++)
@@ -739,6 +761,13 @@ public static class GameScene
             return trap;
         });
         RenriRia.AddressableAssets.Addressables.Register("EffectPrefab/CombatTeleportSign", () => RenriRia.AddressableAssets.Addressables.Blank("EffectPrefab/CombatTeleportSign", typeof(SimpleAutoDestroyEffect)));
+        // A blow's hit effect (the slimes' FigureAvatar.DamagedEffect) ends by itself, a quarter second after it shows.
+        RenriRia.AddressableAssets.Addressables.Register("EffectPrefab/CombatHitSpark", () =>
+        {
+            var spark = RenriRia.AddressableAssets.Addressables.Blank("EffectPrefab/CombatHitSpark", typeof(SimpleAutoDestroyEffect));
+            (spark.GetComponent<SimpleAutoDestroyEffect>().UseDestroyAfterSeconds, spark.GetComponent<SimpleAutoDestroyEffect>().DestroyAfterSeconds) = (true, 0.25f);
+            return spark;
+        });
         // The palette's barrel (Tiled Barrel): a breakable (BreakableObject, weighed on its Rigidbody) whose hurt box, a 1 m
         // cube, breaks at the first blow of a hit box, dropping what its Tiled item lot says.
         var barrel = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/BreakableObject");
@@ -932,7 +961,7 @@ public static class GameScene
     static void Set(object target, string field, object value)
         => target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
-    /// <summary>The current page and the open modals with the texts they show (those of active objects' enabled text components), the debug menu and the camera adjuster while shown, then the texts the resident UI shows and where the player stands.</summary>
+    /// <summary>The current page and the open modals with the texts they show (those of active objects' enabled text components), the debug menu and the camera adjuster while shown, then the texts the resident UI shows, the volumes and where the player stands.</summary>
     public static string Screen()
     {
         var s = new StringBuilder();
@@ -955,6 +984,8 @@ public static class GameScene
             var shown = Texts("figure " + figure.name, figure.gameObject) + string.Concat(emotes);
             if (shown.Contains("\n  ")) s.Append(shown);
         }
+        // What the speakers would play at: the audio system's volumes (0 to 1).
+        if (AudioSystem.Instance is { } audio && audio) s.Append($"volume master {audio.VolumeMaster:0.##}, BGM {audio.VolumeBGM:0.##}, SE {audio.VolumeSE:0.##}, voice {audio.VolumeVoice:0.##}\n");
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();

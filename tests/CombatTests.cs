@@ -258,6 +258,7 @@ public class CombatTests
         Press("<Gamepad>/buttonWest");
         Press("<Gamepad>/buttonWest");
         Assert.True(goblin.IsDeath);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip && s.clip.name == "071_HumanDown"); // FigureConfig's death sound
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
         EngineLoop.RunFrames(60); // they bounce, then lie still
 

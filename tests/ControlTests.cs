@@ -156,6 +156,9 @@ public class ControlTests
         Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
         Press("<Gamepad>/dpad/up");
         Assert.Equal(7302, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        // The ward (7302) guards the party round the player for 10 s (each member takes half the damage).
+        Press("<Gamepad>/buttonNorth", 1, 20);
+        Assert.All(Player.Party.Members.Append(Player), m => Assert.True(m.Status.HasStatusActive("Control_Warded"), m.Template.Name));
         Press("<Gamepad>/dpad/up");
         Press("<Gamepad>/dpad/up");
         Press("<Gamepad>/dpad/up");

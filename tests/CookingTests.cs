@@ -46,6 +46,7 @@ public class CookingTests
         Assert.Equal(4, members.Count);
         Camp();
         Assert.True(Cooking);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip && s.clip.name == "111_Bonfire"); // the fire lit
         for (var i = 0; i < 4; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning, the stew
         Assert.Equal((1, 0, 0), (Count(Stew), Count(Meat), Count(Herb)));
         Assert.Equal(Stew, GameMaster.ReadField.Cooking.DishHistory.Single().Dish);

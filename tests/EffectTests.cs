@@ -10,9 +10,9 @@ public class EffectTests
 {
     static GameObject trail() => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name.StartsWith("SlashTrail"));
 
-    // M1: the player's slash (an Effect skill event) has the figure's effect creator load its preset's effect prefab
-    // ("EffectPrefab/SlashTrail") and show it where the player stands, and its painter add the material "EffectGlow" to the
-    // figure's meshes; the RemoveEffect and RemoveMat events take both away.
+    // M1: the west button's slash (CombatSlash, its Effect and AddMat skill events) has the figure's effect creator load its
+    // preset's effect prefab ("EffectPrefab/SlashTrail") and show it where the player stands, and its painter add the
+    // material "EffectGlow" to the figure's meshes; the RemoveEffect and RemoveMat events take both away.
     [Fact]
     public void SlashShowsItsTrailEffect()
     {
@@ -21,7 +21,7 @@ public class EffectTests
         var figure = Object.FindObjectOfType<GameBoard>().GetFigure(player.Id).Transform;
         var body = figure.Find("Body").GetComponent<MeshRenderer>();
         bool glows() => body.sharedMaterials.Any(m => m && m.name.StartsWith("EffectGlow"));
-        GameMaster.GameDebug.FigureViewModels[player.Id].Action("EffectSlash");
+        InputSystem.Press("<Gamepad>/buttonWest");
         Assert.True(Play.Until(() => trail() != null && glows(), 10));
         var effect = trail();
         Assert.True(effect.activeSelf);
@@ -46,7 +46,8 @@ public class EffectTests
 
     // M1: the north button's fire bolt hits a slime 3 m ahead: the slime's hit effect (FigureAvatar.DamagedEffect
     // "CombatHitSpark", scaled by EffectConfig) shows where it was hurt, and its ground effect (EffectAdditionalGround) lays a
-    // decal ("CombatSlashDecal") on the floor below, which fades out (EasyDecalShaderController) and is gone after a second.
+    // decal ("CombatSlashDecal") on the floor below, which fades out (EasyDecalShaderController) and is gone after a second;
+    // the hit effect ends by itself before.
     [Fact]
     public void ABlowShowsTheTargetsHitEffectAndADecalOnTheFloor()
     {
@@ -62,5 +63,6 @@ public class EffectTests
         var decal = named("CombatSlashDecal");
         Assert.Equal(0f, decal.transform.position.y);
         Assert.True(Play.Until(() => !decal, 90));
+        Assert.Null(named("CombatHitSpark"));
     }
 }

@@ -299,12 +299,16 @@ public class ItemTests
 
     // F2: the third floor's choice drop (a Tiled drop of set 7510, picked up by the player's interaction) stops the world
     // while the amulet modal offers its amulets, each held one (one at most) swapped for another of lott 7511, and gives
-    // the one chosen; F8: the main menu then shows the amulets held.
+    // the one chosen; F8: the main menu then shows the amulets held, each giving its passive (guard: defense +5, vigour:
+    // health +10), which the modal's preview names.
     [Fact]
     public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
     {
         Play.Floor(3);
+        var (health, defense) = (GameMaster.ReadField.Player.TotalHealth, GameMaster.ReadField.Player.TotalDefense);
         GameMaster.Player.AddItem(7512, 1); // held already: the drop offers another of its lott instead
+        EngineLoop.RunFrames(2);
+        Assert.Equal((health, defense + 5), (GameMaster.ReadField.Player.TotalHealth, GameMaster.ReadField.Player.TotalDefense));
         WalkToInteraction(1, 0);
         InputSystem.Press("<Gamepad>/buttonSouth");
         Assert.True(Play.Until(Open<AmuletModal>, 120)); // after the player stoops for it
@@ -313,24 +317,32 @@ public class ItemTests
         var names = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.All(new[] { "Amulet of vigour", "Amulet of haste", "Amulet of wits" }, n => Assert.Contains(n, names));
         Assert.DoesNotContain("Amulet of guard", names);
+        Assert.Contains("Vigour", names); // the first's passive, previewed
+        Press("<Gamepad>/dpad/down");
+        Assert.Contains("Haste", Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text));
+        Press("<Gamepad>/dpad/up");
 
         Press("<Gamepad>/buttonSouth", 120); // the first, by id
         Assert.False(Open<AmuletModal>());
         Assert.Equal((1, 1, 0, 0), (Count(7511), Count(7512), Count(7513), Count(7514)));
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
         Assert.NotEqual(0f, GameMaster.ReadField.GameTimeSpeed.Value);
+        Assert.Equal((health + 10, defense + 5), (GameMaster.ReadField.Player.TotalHealth, GameMaster.ReadField.Player.TotalDefense));
 
         Press("<Gamepad>/start");
         var texts = Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage).GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text);
         Assert.Equal(new[] { "Amulet of guard", "Amulet of vigour" }, texts.Where(t => t.StartsWith("Amulet"))); // as held
     }
 
-    // F8
+    // F8: the amulets held each give their passive (haste: 20% faster, wits: cooldowns 20% shorter).
     [Fact]
     public void MainMenuShowsTheAmuletsHeld()
     {
         Play.Home();
+        var speed = GameMaster.ReadField.Player.MoveSpeed;
         GameMaster.Player.AddItem(7513, 1);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(speed * 1.2f, GameMaster.ReadField.Player.MoveSpeed, 3);
         GameMaster.Player.AddItem(7511, 1);
         Press("<Gamepad>/start");
         var page = Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
@@ -338,6 +350,11 @@ public class ItemTests
         // In the amulets' order (ItemTemplate.Sort, then as held), each with its count.
         var shown = texts.Where(t => t.StartsWith("Amulet")).ToList();
         Assert.Equal(new[] { "Amulet of haste", "Amulet of vigour" }, shown);
+
+        Press("<Gamepad>/buttonEast");
+        GameMaster.Player.AddItem(7514, 1);
+        Press("<Gamepad>/buttonNorth"); // the fire bolt, whose node cools down for 120 frames
+        Assert.Contains(GameMaster.ReadField.Player.CooldownSlot.Slots, s => s.PeriodFrame == 96);
     }
 
     // F3

@@ -149,7 +149,8 @@ public class WorldTests
         Assert.True(fogged(10, 3));
     }
 
-    // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM.
+    // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM. Q2: the
+    // volumes start as the Sound row gives them; the debug menu's 音量 rows mute one and restore it.
     [Fact]
     public void EnteringAFloorPlaysItsStageBgm()
     {
@@ -157,6 +158,13 @@ public class WorldTests
         EngineLoop.RunFrames(90);
         Assert.DoesNotContain(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.loop);
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip && s.clip.name == "261_NewArea");
+        var audio = AudioSystem.Instance;
+        Assert.Equal((1f, 0.8f, 0.9f, 1f), (audio.VolumeMaster, audio.VolumeBGM, audio.VolumeSE, audio.VolumeVoice));
+        Play.OpenDebugMenu("音量", "BGM");
+        Assert.Equal(0f, audio.VolumeBGM);
+        Play.ChooseInDebugMenu("BGM");
+        Play.CloseDebugMenu();
+        Assert.Equal(0.8f, audio.VolumeBGM);
 
         Assert.True(Play.GoDown());
         EngineLoop.RunFrames(90);

@@ -38,6 +38,7 @@ public static partial class Program
             DashAvoidanceThreshold = 0.2f, // a release of the roll button within 0.2 s rolls (0: only a release in the same instant)
             ContinuousEnemySearchFrame = 180, // an enemy once seen stays searched for 3 s (0: never searched)
             DebuffSettings = { new DebuffSetting { Elem = SkillElement.Fire, ActiveFrame = 300 } }, // a full fire stack burns for 5 s
+            DefaultDeathSe = "071_HumanDown", // a figure without a death sound of its own (FigureAvatar.DeathSe) falls with this
         } });
         Write("BasicRule", "InputConfig", new[] { new InputConfig { LeftStickThreshold = 0.04f, RightStickThreshold = 0.04f } });
         // Every figure also holds an empty debt entry: leaving the dungeon empties each figure's debt (KeyItem.EmptyDebt).
@@ -59,7 +60,8 @@ public static partial class Program
             TargetClearDistance = 20f, // the player loses a target farther than this (0 would refuse every target)
             InteractionDistance = 2f, // how far the player finds an interaction (0: only what it touches)
         } });
-        Write("BasicRule", "Sound", new[] { new Sound() });
+        // The volumes the audio system starts with (AudioSystem.ReadyLibrary; the debug menu's 音量 rows mute and restore them).
+        Write("BasicRule", "Sound", new[] { new Sound { MasterVolume = 1f, BgmVolume = 0.8f, SeVolume = 0.9f, VoiceVolume = 1f } });
         Write("BasicRule", "SpecialItemMessageConfig", new[] { new SpecialItemMessageConfig() });
         // The pickup sound per item rarity (RarityRank: none, common … legendary); "None" is silent. A drop's sound and
         // effect per rarity (no effect: no art is shipped).

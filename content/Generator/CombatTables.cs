@@ -191,6 +191,15 @@ public static partial class Program
         (skill.Animation, skill.WeaponEffectId) = ("Slash", "SwordTrail");
         skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 4 });
         skill.PlaySkillEvents.Add(new SkillEventCode { Type = SkillEventType.SetActiveHitBox, Key = "Weapon", StartF = 14, Active = BoolParam.False });
+        // Its effect (EffectTables' preset "EffectSlashTrail") shows at the figure, and its meshes carry the material
+        // "Material/EffectGlow", until frame 15.
+        skill.PlaySkillEvents.AddRange(new[]
+        {
+            new SkillEventCode { Type = SkillEventType.Effect, Key = "EffectSlashTrail" },
+            new SkillEventCode { Type = SkillEventType.RemoveEffect, Key = "EffectSlashTrail", StartF = 15 },
+            new SkillEventCode { Type = SkillEventType.AddMat, Key = "EffectGlow" },
+            new SkillEventCode { Type = SkillEventType.RemoveMat, Key = "EffectGlow", StartF = 15 },
+        });
         return skill;
     }
 

@@ -97,8 +97,13 @@ public static partial class Program
             new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
-            new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10 },
+            // The ward: a 6 m sphere round its user for 5 frames (FigureHitBox's "Sphere"), from frame 10, gives each living
+            // member of the user's party it touches, the user too, "Control_Warded" for 10 s.
+            new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "ControlParty" }, HitInvincibleFrame = 30,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "Sphere", Range = 6f, StartF = 10, ActiveF = 5 } },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "Control_Warded" }, ActiveF = 600 } } },
         });
+        Write("Control", "ScopePattern", new[] { new ScopePattern { Id = "ControlParty", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive }, new ScopeCode { Type = ScopeCodeType.SameParty } } } });
         // The interactions the map objects carry (InteractionEntity.Type): each acts on its gimmick, but MoveMap, which leaves the map.
         Write("Control", "InteractionInfo", new (string Key, string Name)[]
         {
@@ -122,6 +127,8 @@ public static partial class Program
         {
             new StatusTemplate { Id = "Run", Name = "Run", Params = { new ChangeParam { Type = ChangeParamType.MoveSpeedRate, Rate = 2f } } },
             new StatusTemplate { Id = "GimmickEvent", Name = "GimmickEvent" },
+            // The ward's guard: half the damage taken.
+            new StatusTemplate { Id = "Control_Warded", Name = "Ward", DisplayName = "Ward", Params = { new ChangeParam { Type = ChangeParamType.HurtDamageRate, Rate = 0.5f } } },
         });
         // Two skills (attack and support) for the player's four slots and each party member's typed slots; node 0 is the
         // empty item's (the weapon's skill item when it has none).

@@ -15,19 +15,26 @@ public static partial class Program
             new InputKeyMapping { Id = "UI", ActionName = "OnNorth", BindingTypeId = "North", CustomAction = "OnNorthButtonClick" },
             new InputKeyMapping { Id = "UI", ActionName = "OnRShoulder", BindingTypeId = "RightShoulder", CustomAction = "OnRShoulderButtonClick" } });
 
-        // Amulets (drops to choose from), and a skill the knight (100002) alone can learn: a scenario's GetItem teaches it
-        // (GameManager.ReplaceActiveSkill).
+        // Amulets (drops to choose from), each held giving its passive status, and a skill the knight (100002) alone can
+        // learn: a scenario's GetItem teaches it (GameManager.ReplaceActiveSkill).
         Write("Item", "ItemTemplate", new[]
         {
-            new ItemTemplate { Id = 7511, Name = "Amulet of vigour", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Vigour +1." },
-            new ItemTemplate { Id = 7512, Name = "Amulet of guard", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Endurance +1." },
-            new ItemTemplate { Id = 7513, Name = "Amulet of haste", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Agility +1." },
-            new ItemTemplate { Id = 7514, Name = "Amulet of wits", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Wisdom +1." },
+            new ItemTemplate { Id = 7511, Name = "Amulet of vigour", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Health +10.", Passive = "ItemVigour" },
+            new ItemTemplate { Id = 7512, Name = "Amulet of guard", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Defense +5.", Passive = "ItemGuard" },
+            new ItemTemplate { Id = 7513, Name = "Amulet of haste", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Moves 20% faster.", Passive = "ItemHaste" },
+            new ItemTemplate { Id = 7514, Name = "Amulet of wits", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 2, Desc = "Skills cool down 20% sooner.", Passive = "ItemWits" },
             new ItemTemplate { Id = 7521, Name = "Shield bash", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Rarity = 2, Desc = "Bashes with the shield." },
             new ItemTemplate { Id = 1004, Name = "大回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 3, UseConsumeCount = 1, ActionSkillIdOnUse = "Item_DrinkLarge", Desc = "Heals much health.", Rarity = 2, SalePrice = 10 },
             new ItemTemplate { Id = 8009, Name = "Long sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A longer, heavier sword.", Rarity = 2, SalePrice = 20 },
             new ItemTemplate { Id = 8010, Name = "Chain mail", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Linked rings of iron.", Rarity = 2, SalePrice = 20 },
         });
+        Write("Item", "StatusTemplate", new (string Id, string Name, ChangeParam Param)[]
+        {
+            ("ItemVigour", "Vigour", new ChangeParam { Type = ChangeParamType.HealthUp, Amount = 10 }),
+            ("ItemGuard", "Guard", new ChangeParam { Type = ChangeParamType.DefenseUp, Amount = 5 }),
+            ("ItemHaste", "Haste", new ChangeParam { Type = ChangeParamType.MoveSpeedUp, Rate = 0.2f }),
+            ("ItemWits", "Wits", new ChangeParam { Type = ChangeParamType.CooldownRate, Rate = 0.8f }),
+        }.Select(p => new StatusTemplate { Id = p.Id, Name = p.Name, DisplayName = p.Name, Params = { p.Param } }));
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
         Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
 

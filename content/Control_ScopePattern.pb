@@ -1,0 +1,2 @@
+
+ControlParty
