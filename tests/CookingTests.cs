@@ -55,6 +55,25 @@ public class CookingTests
         Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
     }
 
+    // F6 from cooking: meat with herbs also makes a hunter's stew, which packs the fire slash (7306, the thief's alone): once it
+    // is eaten its performance hands the skill over, and the replacement modal asks to put it in place of his attack skill.
+    [Fact]
+    public void AHuntersStewTeachesTheThiefItsSkillIfTheModalAgrees()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(Herb, 1);
+        var thief = GameMaster.Player.Party.Members.Single(m => m.Template.Id == 100013);
+        Camp();
+        for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning
+        Assert.True(Play.Navigate("Hunter's stew")); // the dishes stand side by side
+        Press("<Gamepad>/buttonSouth");
+        Assert.True(Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return Browser.Instance.Modals.Any(m => m is ReplaceItemModal); }, 10));
+        Assert.Contains("Fire slash", GameScene.Screen());
+        Press("<Gamepad>/buttonSouth", 30); // yes
+        Assert.Equal(7306, thief.Inventory.SkillSlot.AttackSkill.TemplateId);
+        Assert.True(FinishMeal());
+    }
+
     [Fact]
     public void CampRefusesWithoutAnIngredientOrACampingSet()
     {

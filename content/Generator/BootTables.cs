@@ -123,7 +123,7 @@ public static partial class Program
             new CookingElement { Id = 3201, ElementType = CookingElement.Types.Type.Seasoning, Mineral = 10, Category = "Salt", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 0, 0, 0, 0 } },
             new CookingElement { Id = 3301, ElementType = CookingElement.Types.Type.Dish, Carbohydrates = 10, Cookery = "Stew", FigureIds = { 100001, 100002, 100012, 100013 }, PreferenceValue = { 1, 1, 1, 1 } },
         });
-        Write("Boot", "DishRecipe", new[] { new DishRecipe { MainIngredientId = 3001, SubIngredientId = 3101, Dish_1 = 3301 } });
+        Write("Boot", "DishRecipe", new[] { new DishRecipe { MainIngredientId = 3001, SubIngredientId = 3101, Dish_1 = 3301, Dish_2 = 3302 } }); // or a hunter's stew (CookingTables)
         Write("Boot", "ItemRecipe", new[] { new ItemRecipe { Id = 1, CreateItemId = 3301, CreateType = ItemRecipe.Types.CreateType.CampCooking,
             DetailIngredient = { new ItemRecipe.Types.DetailIngredient { Name = "Meat", RequireDesc = "1" }, new ItemRecipe.Types.DetailIngredient { Name = "Herb", RequireDesc = "1" } } } });
         Write("Boot", "CookingStatusRiseRate", System.Enum.GetValues<CookingStatusRiseRate.Types.Status>()

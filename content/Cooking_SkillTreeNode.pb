@@ -1,0 +1,2 @@
+"Š9
+Fire slash(<2CombatFireSlash
