@@ -233,10 +233,12 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
         controller_.Ex.Update();
     }
 
-    /// <summary>An action skill plays its animation, whose frame events (e.g. the weapon's trail) the figure hands on.</summary>
+    /// <summary>An action skill plays its animation, whose frame events (e.g. the weapon's trail) the figure hands on; a
+    /// scenario's idle commands set and clear the idle pose.</summary>
     public override void SetupSubscribe()
     {
         figureViewModel_.OnActionSkill.Subscribe(onActionSkill).AddTo(gameObject);
+        figureViewModel_.OnScenarioCommand.Subscribe(onScenarioCommand).AddTo(gameObject);
     }
 
     // MESSAGE RECEIVE

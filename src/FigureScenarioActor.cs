@@ -8,6 +8,7 @@ using Quabetro.MiniMap;
 using Quabetro.Middleware;
 using Quabetro.Scenario;
 using Game;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -48,6 +49,12 @@ public class FigureScenarioActor : FigureCommandResponseHandler, IActGimmick, IA
 
         disableTalkIfOutOfDistance().Forget();
 
+    }
+
+    /// <summary>The scenario's commands to this actor that its view model hands on (anim, walk, fade-outs) play here.</summary>
+    protected override void afterInit()
+    {
+        figureViewModel_.OnScenarioCommand.Subscribe(cmd => onScenarioCommand(cmd).Forget()).AddTo(gameObject);
     }
 
 

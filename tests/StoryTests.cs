@@ -455,6 +455,7 @@ public class StoryTests
         Assert.Equal("s7601", barkeeper.Info.StoryInfo.Id);
         Assert.Equal("s01_barkeeper", Home.Narrative.Story.FindScenarioByActorInfo(barkeeper.Info));
         Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 10);
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
     }
 
@@ -565,6 +566,107 @@ public class StoryTests
         cookGivesAPotion();
         Assert.Equal("s7601_002", node());
         Object.Destroy(trigger.gameObject);
+    }
+
+    // P1, P3: after shopping the knight still talks: the potion bought at the trader moves s7601 on (s7601_002), whose node
+    // gives him a talk (its first: the bar's is gone) that calls the barkeeper over (CreateActor) and lets him talk
+    // (ActorCanTalk); the barkeeper trades a potion for meat (NeedItem, ConsumeItem), which moves the story on again,
+    // where the knight talks of the dungeon once more.
+    [Fact]
+    public void AfterShoppingTheKnightCallsTheBarkeeperWhoTradesMeat()
+    {
+        Play.Home(ai: false);
+        Play.TitlePlayed();
+        var story = Home.Narrative.Story;
+        var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.Template.Name == "Knight");
+        Play.Walk(new Vector2(-3.5f, 3.5f), new Vector2(-2.5f, 0f)); // the bar (the knight's talk), the trader
+        Press("<Gamepad>/buttonSouth", 40); // the trader's menu
+        Press("<Gamepad>/buttonSouth", 40); // 購入
+        Press("<Gamepad>/buttonSouth", 40); // the potion
+        Press("<Gamepad>/buttonSouth", 40); // one
+        Press("<Gamepad>/buttonEast", 40);
+        Press("<Gamepad>/buttonEast", 40);
+        Assert.Equal("s7601_002", story.GetStoryCurrentNode("s7601").Id);
+
+        Play.WalkUpTo(knight);
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying); // Someone is coming.
+        Press("<Gamepad>/buttonSouth", 30); // You look hungry.
+        Press("<Gamepad>/buttonSouth", 30); // Come to the bar when you want something.
+        Press("<Gamepad>/buttonSouth", 30);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Assert.True(GameMaster.ActorAll.TryGetActor("Barkeeper", out var actor));
+        var barkeeper = GameMaster.ReadField.GetFigure(actor.Transform.gameObject.GetFigureId());
+        Assert.True(barkeeper.Status.CanTalk);
+
+        // The player stands a metre from him on his side away from the knight (the nearer figure answers).
+        Vector2 beyond(Game.IReadOnlyFigureModel to, Game.IReadOnlyFigureModel from) =>
+            new Vector2(to.Position.X, to.Position.Z) + (new Vector2(to.Position.X - from.Position.X, to.Position.Z - from.Position.Z)).normalized;
+        Play.Walk(beyond(barkeeper, knight));
+        Press("<Gamepad>/buttonSouth", 10); // What can I get you?
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.True(Play.Navigate("A potion for meat"));
+        Press("<Gamepad>/buttonSouth", 30); // A fair trade.
+        Press("<Gamepad>/buttonSouth", 30);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Assert.Equal(0, GameMaster.ReadField.Player.Inventory.ItemBox.Items.Where(i => i.TemplateId == 1003).Sum(i => i.Count));
+        Assert.Equal("s7601_003", story.GetStoryCurrentNode("s7601").Id);
+
+        using var log = new ConsoleLog();
+        Play.Walk(beyond(knight, barkeeper));
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.Contains("Barkeeper: Welcome, adventurer.", log.ToString()); // s01_barkeeper, his talk of the dungeon
+    }
+
+    // P2: the scenario commands no talk uses, one label (sc9999_commands) the debug menu's シナリオ再生テスト plays: each
+    // runs, its result in the log or on the figures (the merchant walks in, moves, sits and stands, takes a status, an
+    // effect and a material, walks off; the party hears a signal; a wanderer comes; a lott's reward, a held item taken; the
+    // cook jumps off); the barkeeper's talk opens the party board's page and his wares, each closed back into the talk.
+    [Fact]
+    public void TheScenarioCommandsRunFromTheScenarioTestAndTheBarkeepersTalk()
+    {
+        Play.Home();
+        Play.TitlePlayed();
+        using var log = new ConsoleLog();
+        int gold() => GameMaster.ReadField.Player.Inventory.ItemBox.Items.Where(i => i.TemplateId == 6101).Sum(i => i.Count);
+        var before = gold();
+        PlayScenarioFromDebugMenu("sc9999_commands");
+        Assert.True(Play.Until(() => log.ToString().Contains("Merchant: Good day."), 180));
+        Assert.True(GameMaster.ActorAll.TryGetActor("Merchant", out var actor));
+        var merchant = GameMaster.ReadField.GetFigure(actor.Transform.gameObject.GetFigureId());
+        var body = actor.Transform.Find("Body").GetComponent<MeshRenderer>();
+        Press("<Gamepad>/buttonSouth", 120); // his tricks, then the trades
+        Assert.Contains("Merchant: Thank you for the potion.", log.ToString());
+        Assert.True(merchant.Status.HasStatusActive("CanTalk"));
+        Assert.Contains(body.sharedMaterials, m => m && m.name.StartsWith("EffectGlow"));
+        Assert.Contains(GameMaster.ReadField.Figures, f => f.TemplateId == 120001);
+        Assert.Equal(before + 10, gold());
+        Press("<Gamepad>/buttonSouth", 120); // he walks off; the cook comes
+        Press("<Gamepad>/buttonSouth", 120); // the cook jumps off
+        Assert.True(Play.Until(() => !GameManager.Ui.ScenarioPlayer.IsPlaying, 60));
+        foreach (var result in new[] { "ScenarioCommandLog The scenario command test begins.", "ScenarioCommandFadeInOut 30f", "ScenarioCommandWalkFadein Merchant",
+                     "ScenarioCommandWalk Merchant", "ScenarioCommandSetIdle", "ScenarioCommandResetIdle", "onEffectEvent: EffectSlashTrail", "inactiveByEntryKey: EffectSlashTrail",
+                     "[Knight] 指示:\"Alarm\"", "ScenarioCommandCreateFigure 120001", "ScenarioCommandItemLott アイテム抽選 LottID:7501", "ScenarioCommandPlayerRandomItem",
+                     "ScenarioCommandConsumeItem アイテム消費 1003", "ScenarioCommandWalkFadeout Merchant", "ScenarioCommandJumpFadeout" })
+            Assert.Contains(result, log.ToString());
+        Assert.Equal(2, GameMaster.ReadField.Figures.Count(f => f.TemplateId is 100067 or 100066 && f.IsDeath)); // both left the world
+
+        PlayScenarioFromDebugMenu("s7601_trade");
+        Press("<Gamepad>/buttonSouth", 10);
+        Assert.True(Play.Navigate("Company"));
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 30);
+        Assert.Equal("PartySettingPage", Page);
+        Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying); // the talk waits for the page
+        Press("<Gamepad>/buttonEast", 30);
+        Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        PlayScenarioFromDebugMenu("s7601_trade");
+        Press("<Gamepad>/buttonSouth", 10);
+        Press("<Gamepad>/buttonSouth", 30); // Provisions
+        Assert.Equal("MenuPage", Page);
+        Assert.Contains("購入", Screen);
+        Press("<Gamepad>/buttonEast", 30);
+        Assert.Contains("Barkeeper: Mind the stairs.", log.ToString());
     }
 
     // Q4: the debug value switch for the player's search range draws it from the next map on: the player's search

@@ -12,13 +12,21 @@ public static partial class Program
         // A scenario id names its story before the first '_' (ScenarioInfo.LoadInit); a node id its story likewise.
         // Story s7601 (a common story from the new game on) hears of the game while one of its actors is on stage: the
         // knight of the party (given a scenario) or the barkeeper (created by its scenario); getting a potion moves it on,
-        // at its second node it waits for meat. At its first node the barkeeper talks of the dungeon.
+        // at its second node it waits for meat. At its first node the barkeeper talks of the dungeon; from the second on
+        // he trades (s7601_trade), and the knight's talk, once the node clears the bar's, calls the barkeeper over
+        // (s7601_barkeeper, which lets the barkeeper talk and gives the knight his talk of the dungeon back), then, once
+        // provided, is his talk of the dungeon again.
         Write("Story", "StoryInfo", new[]
         {
             new StoryInfo { Id = "s7601", Title = "Provisions", Type = StoryInfo.Types.Type.Common, DefaultStart = true,
                 ActorInfos = { new ActorInfo { ActorKey = "Knight", Name = "Knight", FigureTemplateId = 100002 },
                     new ActorInfo { ActorKey = "Barkeeper", Name = "Barkeeper", FigureTemplateId = 100053 } } },
+            // The scenario command test's (never started): the merchant and the cook, whom its scenario brings on.
+            new StoryInfo { Id = "sto9999", Title = "Scenario command test", Type = StoryInfo.Types.Type.Common,
+                ActorInfos = { new ActorInfo { ActorKey = "Merchant", Name = "Merchant", FigureTemplateId = 100067 }, new ActorInfo { ActorKey = "Cook", Name = "Cook", FigureTemplateId = 100066 } } },
         });
+        SituationActors s7601Actors(string knight) => new SituationActors { Actors = { new SituationActors.Types.Actor { ActorKey = "Knight", ScLabel = knight },
+            new SituationActors.Types.Actor { ActorKey = "Barkeeper", ScLabel = "s7601_trade" } } };
         NarrativeEvent onGetItem(int item, string next) => new NarrativeEvent { Type = NarrativeEvent.Types.Type.OnGetItem, Param = { Id = item },
             Cmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.StorySetNode, Key = next } } };
         Write("Story", "StoryNodeInfo", new[]
@@ -26,8 +34,9 @@ public static partial class Program
             new StoryNodeInfo { Id = "s01_002", Title = "Heard of the dungeon" },
             new StoryNodeInfo { Id = "s7601_001", Title = "Find a potion", NarrativeEvents = { onGetItem(1003, "s7601_002") },
                 SituationActors = { new SituationActors { Actors = { new SituationActors.Types.Actor { ActorKey = "Barkeeper", ScLabel = "s01_barkeeper" } } } } },
-            new StoryNodeInfo { Id = "s7601_002", Title = "Find meat", NarrativeEvents = { onGetItem(3001, "s7601_003") } },
-            new StoryNodeInfo { Id = "s7601_003", Title = "Provided" },
+            new StoryNodeInfo { Id = "s7601_002", Title = "Find meat", NarrativeEvents = { onGetItem(3001, "s7601_003") }, SituationActors = { s7601Actors("s7601_barkeeper") } },
+            new StoryNodeInfo { Id = "s7601_003", Title = "Provided", SituationActors = { s7601Actors("s01_barkeeper") } },
+            new StoryNodeInfo { Id = "sto9999_001", Title = "Scenario commands" }, // a story's first node (StoryInfo.DefaultNode)
         });
         Write("Story", "ScenarioInfo", new[]
         {
@@ -40,8 +49,18 @@ public static partial class Program
                 ResultBCmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.GameProgInc, Key = "LeftTheBarkeeper" } },
             },
             new ScenarioInfo { Id = "s01_cook" }, // the cook hands over a potion
-            new ScenarioInfo { Id = "s7601_barkeeper" }, // the barkeeper steps in front of the party (CreateActor)
+            // The barkeeper steps in front of the party (CreateActor) and can be talked to; the knight talks of the dungeon again.
+            new ScenarioInfo { Id = "s7601_barkeeper", ResultACmds = { new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.ActorCanTalk, Key = "Barkeeper", Flag = true },
+                new NarrativeCmdCode { Type = NarrativeCmdCode.Types.Type.ActorScOverwrite, Key = "Knight", Val = "s01_barkeeper" } } },
+            new ScenarioInfo { Id = "s7601_trade" }, // the barkeeper's wares (TraderMenu), his meat for a potion, the party board, goodbye
+            // The scenario commands that no talk uses, one after another (content/scenario/Test.tsv), for the debug menu's
+            // シナリオ再生テスト.
+            new ScenarioInfo { Id = "sc9999_commands" },
         });
+
+        // How far a scenario's walk moves a figure a frame (Walk, WalkFadein, WalkFadeout; ScenarioCommandManager.ScenarioMove
+        // looks it up by the figure's base param id first: "" for the tavern folk): 3 m/s.
+        Write("Story", "AnimMoveSpeed", new[] { new AnimMoveSpeed { Key = "Walk", ParamId = "", Speed = 0.05f } });
 
         // Casual talk: two lines, the first the knight's with his emoticon, the second a second later.
         Write("Story", "CasualTalkMessage", new[]

@@ -397,7 +397,8 @@ namespace Quabetro.Scenario
             {
                 log($"{nameof(ScenarioCommandPartySettingPage)}");
                 scenarioPlayer_.Pause();
-                await GameManager.Ui.OpenPage<PartySettingPage>();
+                // Waits until the page is left, so the scenario goes on once the party is set.
+                await GameManager.Ui.OpenPage<PartySettingPage>(wait: true);
                 scenarioPlayer_.Resume();
             }
 
