@@ -46,6 +46,7 @@ public class CookingTests
         Assert.Equal(4, members.Count);
         Camp();
         Assert.True(Cooking);
+        Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip && s.clip.name == "111_Bonfire"); // the fire lit
         for (var i = 0; i < 4; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning, the stew
         Assert.Equal((1, 0, 0), (Count(Stew), Count(Meat), Count(Herb)));
         Assert.Equal(Stew, GameMaster.ReadField.Cooking.DishHistory.Single().Dish);
@@ -55,6 +56,25 @@ public class CookingTests
         Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
         // Each member's growth panel shows the growth that happened: 10 → 11.
         Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains("  筋力\n  10\n  11\n")));
+    }
+
+    // F6 from cooking: meat with herbs also makes a hunter's stew, which packs the fire slash (7306, the thief's alone): once it
+    // is eaten its performance hands the skill over, and the replacement modal asks to put it in place of his attack skill.
+    [Fact]
+    public void AHuntersStewTeachesTheThiefItsSkillIfTheModalAgrees()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(Herb, 1);
+        var thief = GameMaster.Player.Party.Members.Single(m => m.Template.Id == 100013);
+        Camp();
+        for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning
+        Assert.True(Play.Navigate("Hunter's stew")); // the dishes stand side by side
+        Press("<Gamepad>/buttonSouth");
+        Assert.True(Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return Browser.Instance.Modals.Any(m => m is ReplaceItemModal); }, 10));
+        Assert.Contains("Fire slash", GameScene.Screen());
+        Press("<Gamepad>/buttonSouth", 30); // yes
+        Assert.Equal(7306, thief.Inventory.SkillSlot.AttackSkill.TemplateId);
+        Assert.True(FinishMeal());
     }
 
     [Fact]
