@@ -216,6 +216,11 @@ public static class GameScene
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
+            // The pit's death zone: a trigger 2 m under the ground, as wide, that pulls whoever falls into it back to standing
+            // ground (FigureMover.OnTriggerEnter).
+            var pit = Child(trap.gameObject, "DeathZone", typeof(BoxCollider));
+            pit.tag = LayerTagPack.DEATH_ZONE;
+            (pit.GetComponent<BoxCollider>().isTrigger, pit.GetComponent<BoxCollider>().center, pit.GetComponent<BoxCollider>().size) = (true, new Vector3(0f, -3f, 0f), new Vector3(1.5f, 2f, 1.5f));
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         // The floor map's debug icon (a label) and its cell (a quad).
@@ -268,10 +273,11 @@ public static class GameScene
         localLight.AddComponent<LocalDirectionLightEventTrigger>();
         localLight.layer = LayerMask.NameToLayer("PushBoxOnly");
         // A restricted area (Tiled PrefabAnchor "Map/Prefab/RestrictedArea"): the graph update that closes a 4 m square to
-        // the navmesh once it is scanned, on its anchor.
+        // the navmesh (makes it unwalkable) once it is scanned, on its anchor.
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/RestrictedArea", () =>
         {
             var area = new GameObject("RestrictedArea", typeof(Pathfinding.GraphUpdateScene), typeof(BoxCollider));
+            area.GetComponent<Pathfinding.GraphUpdateScene>().modifyWalkability = true;
             area.AddComponent<RestrictedArea>().GraphUpdateScene = area.GetComponent<Pathfinding.GraphUpdateScene>();
             (area.GetComponent<BoxCollider>().isTrigger, area.GetComponent<BoxCollider>().size) = (true, new Vector3(4f, 1f, 4f));
             Child(area, "Anchor", typeof(Anchor));
@@ -846,7 +852,8 @@ public static class GameScene
     /// The dungeon theme of that name (a MapStage's DefaultGlobalVolume; no art is shipped), which the theme pass
     /// (ThemeManager.PrepareMapThemeData) loads by label: floor A laid with blank floor tiles that figures stand on
     /// (patterns: 0 the 1x1, 1 the 2x2 filler, the last the largest), and the link logic "Main" giving wall A a blank piece
-    /// at every height for every wall shape and side count (a part's container "<shape letter><sides>_", e.g. "C1_").
+    /// at every height for every wall shape and side count (a part's container "<shape letter><sides>_", e.g. "C1_"), a
+    /// corner's, T's and cross's covering its arms.
     /// </summary>
     static void Theme(string name)
     {
@@ -867,11 +874,29 @@ public static class GameScene
         var wallBox = wall.AddComponent<BoxCollider>();
         (wallBox.center, wallBox.size) = (new Vector3(0f, 2f, 0f), new Vector3(1f, 4f, 1f));
         (wall.layer, wall.tag) = (LayerMask.NameToLayer("Field"), LayerTagPack.WALL_TAG);
+        // A corner's (A, B), T's (D) and cross's (E) piece also covers the arm cells beside its centre that the theme pass
+        // keeps for that part (CornerProcess, TRoadProcess, CrossProcess): unturned (its Rotation flag turns it) a corner's
+        // arms point east and north, a T's west, north and east.
+        GameObject armed(string name, params Vector3[] arms)
+        {
+            var piece = RenriRia.AddressableAssets.Addressables.Blank("Theme/" + name);
+            foreach (var arm in arms)
+            {
+                var cell = Child(piece, "Arm", typeof(BoxCollider));
+                cell.transform.localPosition = arm;
+                (cell.GetComponent<BoxCollider>().center, cell.GetComponent<BoxCollider>().size) = (wallBox.center, wallBox.size);
+                (cell.layer, cell.tag) = (wall.layer, wall.tag);
+            }
+            return piece;
+        }
+        var corner = armed("WallCorner", Vector3.zero, Vector3.right, Vector3.forward);
+        var pieces = new System.Collections.Generic.Dictionary<char, GameObject> { ['A'] = corner, ['B'] = corner, ['C'] = wall, ['F'] = wall,
+            ['D'] = armed("WallT", Vector3.zero, Vector3.left, Vector3.forward, Vector3.right), ['E'] = armed("WallCross", Vector3.zero, Vector3.left, Vector3.forward, Vector3.right, Vector3.back) };
         var group = new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.GroupDataInfo { Name = "Wall", GroupName = "Wall", GUID = "Wall" };
         foreach (var shape in "ABCDEF")
             foreach (var sides in new[] { 1, 2 })
                 group.UsableParts.Add(new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.PartInfo { Name = $"{shape}{sides}", Length = 1, ContainerName = $"{shape}{sides}_",
-                    ObjectParts = Enum.GetValues<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.PartPositions>().Select(p => new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.Part { PartPosition = p, Object = wall }).ToList() });
+                    ObjectParts = Enum.GetValues<Quabetro.Dungeon.ObjectGroup.ObjectCombiner.PartPositions>().Select(p => new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.Part { PartPosition = p, Object = pieces[shape] }).ToList() });
         logic.GroupDatas.Add(group);
         logic.LinkLogics.Add(new Quabetro.Dungeon.ObjectGroup.ObjectCombiner.TileTypePackData { Name = "Wall", TileType = Quabetro.Dungeon.Tiled.TileTypes.WallA, RootGroupName = "Wall", GroupDataGuid = new() { "Wall" } });
         RenriRia.AddressableAssets.Addressables.RegisterLabel(name + "_LinkLogicData", logic);

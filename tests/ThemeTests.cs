@@ -12,7 +12,7 @@ public class ThemeTests
 {
     // B2: entering the first floor (MapTemplate 10001, theme "3DCastleDungeon"), ThemeManager loads the theme by its labels
     // and lays its floor tiles over every floor cell of dungeon_b1 (once each) but the stair's 2x2 footprint, and its wall
-    // pieces on wall cells only.
+    // pieces over every wall cell (the corners', T's and crosses' over their arms too) and no floor cell.
     [Fact]
     public void TheFloorsTilesAndWallsGetTheirThemeObjects()
     {
@@ -34,9 +34,11 @@ public class ThemeTests
                       select (Mathf.FloorToInt(t.position.x - n / 2f) + dx, Mathf.FloorToInt(-t.position.z - n / 2f) + dz);
         var stair = new[] { (9, 4), (9, 5), (10, 4), (10, 5) };
         Assert.Equal(cells(3).Except(stair), covered.OrderBy(c => c));
-        var walls = stage.Find("Walls").Cast<Transform>().Select(t => (Mathf.FloorToInt(t.position.x), Mathf.FloorToInt(-t.position.z))).ToList();
-        Assert.NotEmpty(walls);
-        Assert.Subset(cells(2).ToHashSet(), walls.ToHashSet());
+        // Every wall cell is in a piece's collider (a corner's, T's and cross's covering its arms), no floor cell is.
+        var walls = stage.Find("Walls").GetComponentsInChildren<Collider>().Select(c => c.bounds).ToList();
+        bool walled((int x, int y) c) => walls.Any(b => b.Contains(new Vector3(c.x + 0.5f, 1f, -c.y - 0.5f)));
+        Assert.All(cells(2), c => Assert.True(walled(c), $"wall cell {c}"));
+        Assert.DoesNotContain(cells(3), walled);
     }
 
     // B2: the wall west of the start stops the player who walks into it with the stick: he stays on the floor, at its edge.

@@ -35,7 +35,9 @@ public class TrapTests
     }
 
     // E3: floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
-    // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls.
+    // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls
+    // into the pit's death zone, which pulls him back (within 2 s, before the long fall's own check) onto the ground that
+    // stands now, at the pit's edge, where he stays.
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
     {
@@ -43,12 +45,18 @@ public class TrapTests
         var trap = Object.FindObjectsOfType<FallTrapGimmick>().Single();
         var ground = trap.BreakableObject;
         EngineLoop.RunFrames(10);
-        Assert.True(ground && trap.Unused && GameMaster.ReadField.Player.Position.ToUnity().y == 0f);
+        var player = GameMaster.ReadField.Player;
+        Assert.True(ground && trap.Unused && player.Position.ToUnity().y == 0f);
 
-        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 80);
-        EngineLoop.RunFrames(90);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 20);
+        EngineLoop.RunFrames(60);
         Assert.False(ground);
         Assert.False(trap.Unused);
-        Assert.True(GameMaster.ReadField.Player.Position.ToUnity().y < -1f);
+        Assert.True(player.Position.ToUnity().y < -1f);
+        Assert.True(Play.Until(() => player.OnGround, 90));
+        EngineLoop.RunFrames(60);
+        Assert.True(player.OnGround && !player.IsDeath);
+        Assert.Equal(0f, player.Position.ToUnity().y);
+        Assert.InRange(Vector3.Distance(player.Position.ToUnity(), trap.transform.position), 0.2f, 1.5f);
     }
 }

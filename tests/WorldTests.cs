@@ -102,7 +102,9 @@ public class WorldTests
 
     // B6, the third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
     // whose floor chunk's trigger puts the player on floor 0 again), a restricted area in the stair area, whose local light
-    // turns the global light to Moonlight's colour once the player walks east through the door into it.
+    // turns the global light to Moonlight's colour once the player walks east through the door into it. The restricted area
+    // (a 4 m square, closed to the navmesh) keeps out the player, who walks south into it, and a goblin that comes for him
+    // from beyond it.
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
     {
@@ -113,11 +115,24 @@ public class WorldTests
         Assert.Equal(("Torchlight", new Color(1f, 0.7f, 0.4f)), (lights.CurrentLoadedGlobalLightName, light.color));
         var layers = GameManager.FloorLayerManager.FloorLayer;
         Assert.Equal((50, 0, 0, 0), (layers.TotalFloorCount, layers.PlayerFloor, layers.EnterFloorId, layers.ExitFloorId));
-        Assert.Equal(new Vector3(17f, 0f, -4f), Object.FindObjectOfType<RestrictedArea>().transform.position);
+        Assert.Equal(new Vector3(17f, 0f, -9f), Object.FindObjectOfType<RestrictedArea>().transform.position);
 
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
         EngineLoop.RunFrames(420); // 4 s east, then the light's two 1 s blends (colour, intensity)
         Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
+
+        var square = new Bounds(new Vector3(17f, 0f, -9f), new Vector3(3.9f, 1f, 3.9f)); // the square, less a rim for its edge
+        var goblin = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };
+        goblin.Position.Set(new Game.QuabetroVector3(13f, 0f, -9.5f));
+        var figures = new[] { GameMaster.ReadField.Player, GameMaster.ReadField.GetFigure(GameMaster.GameBoard.CreateFigure(goblin).FigureId) };
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0, -1), 100);
+        for (var i = 0; i < 240; i++)
+        {
+            EngineLoop.RunFrames(1);
+            Assert.DoesNotContain(figures, f => square.Contains(f.Position.ToUnity()));
+        }
+        Assert.Equal(-7f, PlayerPosition.z);
+        Assert.True(Vector3.Distance(figures[1].Position.ToUnity(), PlayerPosition) < 2f); // the goblin came round to him
     }
 
     // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:

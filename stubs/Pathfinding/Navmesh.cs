@@ -1,4 +1,4 @@
-// Stand-in for the A* Pathfinding Project's navmesh modifiers (NavmeshCut, NavmeshAdd, GraphUpdateScene); there is no navmesh to change.
+// Stand-in for the A* Pathfinding Project's navmesh modifiers (NavmeshCut, NavmeshAdd: no navmesh to cut or add to; GraphUpdateScene: an update of the graphs).
 using UnityEngine;
 
 namespace Pathfinding
@@ -7,8 +7,14 @@ namespace Pathfinding
 
     public class NavmeshAdd : MonoBehaviour { }
 
+    /// <summary>A graph update over its collider's bounds, applied to the active AstarPath with its settings.</summary>
     public class GraphUpdateScene : MonoBehaviour
     {
-        public void Apply() { }
+        public bool modifyWalkability;
+        public bool setWalkability;
+        public bool updatePhysics;
+
+        public void Apply() => AstarPath.active.UpdateGraphs(new GraphUpdateObject(GetComponent<Collider>().bounds)
+            { modifyWalkability = modifyWalkability, setWalkability = setWalkability, updatePhysics = updatePhysics });
     }
 }

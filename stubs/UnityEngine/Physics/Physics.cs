@@ -124,13 +124,37 @@ namespace UnityEngine
         static IDisposable s_Step;
         internal static void EnsureStep() => s_Step ??= EngineLoop.Subscribe(EnginePhase.FixedUpdate, Step);
 
-        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity, then trigger messages are sent.</summary>
+        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity (a falling one lands, Land), then trigger messages are sent.</summary>
         internal static void Step()
         {
             if (!autoSimulation) return;
             foreach (var r in Rigidbody.s_All.ToArray())
-                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
+                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += Land(r, r.velocity * Time.fixedDeltaTime);
             Triggers();
+        }
+
+        /// <summary>
+        /// The one contact there is: a body's step down ends where the bottom of its solid colliders would pass the top of a solid
+        /// collider of the Field layer (the ground) under them, and its fall stops there.
+        /// </summary>
+        static Vector3 Land(Rigidbody r, Vector3 step)
+        {
+            if (step.y >= 0f) return step;
+            var own = r.GetComponentsInChildren<Collider>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == r).Select(c => c.bounds).ToArray();
+            if (own.Length == 0) return step;
+            var body = own[0];
+            foreach (var b in own) body.Encapsulate(b);
+            var (field, top) = (LayerMask.NameToLayer("Field"), float.NegativeInfinity);
+            foreach (var c in Live())
+            {
+                if (c.isTrigger || c.gameObject.layer != field || c.transform.IsChildOf(r.transform)) continue;
+                var g = c.bounds;
+                if (g.max.y <= body.min.y && g.max.y > body.min.y + step.y && g.max.y > top
+                    && g.min.x < body.max.x + step.x && g.max.x > body.min.x + step.x && g.min.z < body.max.z + step.z && g.max.z > body.min.z + step.z) top = g.max.y;
+            }
+            if (float.IsNegativeInfinity(top)) return step;
+            r.velocity = new Vector3(r.velocity.x, 0f, r.velocity.z);
+            return new Vector3(step.x, top - body.min.y, step.z);
         }
 
         static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
