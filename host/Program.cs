@@ -57,6 +57,9 @@ public static class GameScene
     public static void Start()
     {
         typeof(VirtualMouseScaler).GetMethod("Initialize", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+        // The project's layer collision matrix (its physics settings): a figure's hurt box passes through the field (ground and
+        // walls), which its push box stands on.
+        Physics.IgnoreLayerCollision(LayerMask.NameToLayer("HurtBox"), LayerMask.NameToLayer("Field"));
         SceneManager.Register("GameScene", Build);
         // CanvasLog's line prefab: a text.
         RenriRia.AddressableAssets.Addressables.Register("CanvasLogText", () => new GameObject("CanvasLogText", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI), typeof(CanvasLogText)));
@@ -283,8 +286,9 @@ public static class GameScene
             Child(area, "Anchor", typeof(Anchor));
             return area;
         });
-        // The floor's layers (Tiled PrefabAnchor "Map/Prefab/FloorLayer"): a FloorLayerSetterWithBoxCollider whose floor chunk is a
-        // 40 m square, 3 m high (a cube mesh gives its bounds), a trigger that tells the floor layers which floor the player is on.
+        // The floor's layers (Tiled PrefabAnchor "Map/Prefab/FloorLayer"): a FloorLayerSetterWithBoxCollider whose floor chunks are
+        // 40 m squares one storey (Layer.CeilingHeight) high (a cube mesh gives their bounds), stacked upward from the ground
+        // (floor 0, then the upper level's floor 1), triggers that tell the floor layers which floor the player is on.
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/FloorLayer", () =>
         {
             var setter = new GameObject("FloorLayer");
@@ -293,12 +297,69 @@ public static class GameScene
             chunk.SetActive(false);
             chunk.GetComponent<MeshFilter>().sharedMesh = new Mesh { vertices = new[] { -Vector3.one / 2, Vector3.one / 2 } };
             chunk.GetComponent<BoxCollider>().isTrigger = true;
-            (chunk.transform.localScale, chunk.layer) = (new Vector3(40f, 3f, 40f), LayerMask.NameToLayer("PushBoxOnly"));
+            (chunk.transform.localScale, chunk.layer) = (new Vector3(40f, Quabetro.Dungeon.Tiled.Layer.CeilingHeight, 40f), LayerMask.NameToLayer("PushBoxOnly"));
             setter.AddComponent<Quabetro.Dungeon.FloorLayer.FloorLayerSetterWithBoxCollider>().BaseFloor = chunk;
+            setter.GetComponent<Quabetro.Dungeon.FloorLayer.FloorLayerSetterWithBoxCollider>().FloorSpawnDirection = Vector3.up;
             Child(setter, "Anchor", typeof(Anchor));
             setter.SetActive(true);
             return setter;
         });
+        // The palette's upper level (Tiled StructureObject, at its 4x3 rectangle's centre): a gallery whose floor, ground 4 m wide
+        // and 3 m deep, is one storey (Layer.CeilingHeight) up, drawn with a blank material; under it the area (three corner
+        // points, FloorLayerViewSetterWithBounds) where the player sees no floor above his (VisibleRange x 4 below, y 0 above),
+        // so the gallery's floor fades while he walks under it.
+        var gallery = palette.StructureObject[0];
+        var deck = Child(gallery, "Floor", typeof(MeshFilter), typeof(MeshRenderer));
+        deck.transform.localPosition = Vector3.up * Quabetro.Dungeon.Tiled.Layer.CeilingHeight;
+        deck.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Blank"));
+        var deckBox = deck.AddComponent<BoxCollider>();
+        (deckBox.center, deckBox.size, deck.layer, deck.tag) = (new Vector3(0f, -0.5f, 0f), new Vector3(4f, 1f, 3f), LayerMask.NameToLayer("Field"), "MapGround");
+        var under = Child(gallery, "Under", typeof(Quabetro.Dungeon.FloorLayer.FloorLayerViewSetterWithBounds), typeof(Quabetro.Dungeon.FloorLayer.FloorLayerViewSetter));
+        var view = under.GetComponent<Quabetro.Dungeon.FloorLayer.FloorLayerViewSetterWithBounds>();
+        (view.AutoUsePlayAsTarget, view.UseChildeAsPoints, view.VisibleRange) = (true, true, new Vector2(4f, 0f));
+        under.GetComponent<Quabetro.Dungeon.FloorLayer.FloorLayerViewSetter>().ProcessStaging = view;
+        foreach (var corner in new[] { new Vector3(-1.5f, 0.5f, -1f), new Vector3(1.5f, 2.5f, 1f), new Vector3(-1.5f, 0.5f, 1f) })
+            Child(under, "Point").transform.localPosition = corner; // each point takes a unit cube: the box is the gallery's, 3 m high
+        // The palette's ladder (Tiled Ladder, turned to face what it leans on): a LadderGimmick at its foot that takes the one who
+        // uses it up to its head, one storey up, and one at its head that takes him down to its foot, each answering the
+        // interaction "Climb" (the head's saying 降りる) from its own side and used again and again; the climber holds
+        // "GimmickEvent_Ladder" (content's row: he floats, out of gravity's pull) until he is off.
+        var ladder = palette.Ladder[0];
+        var (foot, head) = (Child(ladder, "Foot"), Child(ladder, "Head"));
+        head.transform.localPosition = Vector3.up * Quabetro.Dungeon.Tiled.Layer.CeilingHeight;
+        foreach (var (end, to, way, side, text) in new[] { (foot, head, Quabetro.Dungeon.LadderGimmick.MoveType.Up, -0.5f, ""), (head, foot, Quabetro.Dungeon.LadderGimmick.MoveType.Down, 0.5f, "降りる") })
+        {
+            var rung = end.AddComponent<Quabetro.Dungeon.LadderGimmick>();
+            (rung.InteractionType, rung.OneShot, rung.MovingMethod, rung.EndPosition, rung.InteractionText) = (InteractionEntity.Type.Climb, false, way, to.transform, text);
+            rung.AnimationData = new Quabetro.Dungeon.LadderGimmick.LadderAnimationData { startStateName = "LadderStart", moveStateName = "Ladder", endStateName = "LadderEnd" };
+            InteractionPoint(rung, new Vector3(0f, 1f, side)); // at chest height, in front of the foot, behind the head (on what it leans on)
+        }
+        // The palette's climbable step (Tiled ClimbableObject, its front turned away from the ledge it stands under): a
+        // ClimbObjectsGimmick whose ray point is half a metre over the ledge's height, a metre in front (over the ground below
+        // the ledge), so its ray reaches the ground there: the one who faces the ledge within 0.7 m is put up on it, the one on
+        // it facing out is put down. Its interaction "Climb" is a 1 m sphere at the ledge's edge, half way up, seen from above
+        // and below through the ledge (IgnoreWall). Its parts (VariablePartsController, which its Tiled switches turn on and off)
+        // are none.
+        var step = palette.ClimbableObject[0];
+        step.AddComponent<VariablePartsController>().Parts = new System.Collections.Generic.List<GameObject>();
+        var ledge = Child(step, "Ledge"); // the gimmick, at the top of the ledge's edge
+        ledge.transform.localPosition = new Vector3(0f, Quabetro.Dungeon.Tiled.Layer.CeilingHeight, 0.5f);
+        var climb = ledge.AddComponent<ClimbObjectsGimmick>();
+        climb.OneShot = false;
+        var rayPoint = Child(ledge, "RayHeightPoint").transform;
+        rayPoint.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        Set(climb, "rayHeightPoint_", rayPoint);
+        var climbPoint = Child(ledge, "InteractionFlag", typeof(SphereCollider));
+        (climbPoint.GetComponent<SphereCollider>().isTrigger, climbPoint.GetComponent<SphereCollider>().radius, climbPoint.transform.localPosition) = (true, 1f, new Vector3(0f, -2.5f, 0f));
+        var climbEntity = climbPoint.AddComponent<InteractionEntity>();
+        (climbEntity.InteractionType, climbEntity.EntityInfo.IgnoreWall) = (InteractionEntity.Type.Climb, true);
+        // The palette's local volume (Tiled LocalVolume, at its rectangle's centre): a post-processing volume over its area (the
+        // unit box its object scales, a trigger) whose profile ("Volume/Local/<setting>") applies while the camera's volume
+        // trigger (the player) is in it.
+        var localVolume = palette.LocalVolume[0];
+        localVolume.AddComponent<UnityEngine.Rendering.Volume>().isGlobal = false;
+        var volumeArea = localVolume.AddComponent<BoxCollider>();
+        (volumeArea.isTrigger, volumeArea.center, localVolume.layer) = (true, new Vector3(0f, 0.5f, 0f), LayerMask.NameToLayer("PushBoxOnly"));
         // The models of the content's other figures (FigureAvatar keys): the boot's tavern folk and the wanderer.
         foreach (var key in new[] { "Barkeeper", "Cook", "Merchant", "Wanderer" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => FigureModel(key));
@@ -980,6 +1041,16 @@ public static class GameScene
             var shown = Texts("figure " + figure.name, figure.gameObject) + string.Concat(emotes);
             if (shown.Contains("\n  ")) s.Append(shown);
         }
+        // On a floor with floor layers, each floor's alpha from the ground up (the floors FloorLayerManager fades) and the player's
+        // floor; on one with local volumes, the post-processing volume in effect where the camera's volume trigger (the player)
+        // is: the local one of highest priority whose area holds it, else the global one.
+        if (Object.FindObjectOfType<Quabetro.Dungeon.FloorLayer.FloorLayerSetterWithBoxCollider>() && Object.FindObjectOfType<Quabetro.Dungeon.FloorLayer.FloorLayerManager>() is { } floors)
+            s.Append($"floor layers {string.Join(" ", floors.FloorLayer.FloorLayers.Take(3).Select(f => f.y.ToString("0.##")))} (the player on floor {floors.FloorLayer.PlayerFloor})\n");
+        var volumes = Object.FindObjectsOfType<UnityEngine.Rendering.Volume>();
+        if (volumes.Any(v => !v.isGlobal) && Object.FindObjectOfType<VolumeTriggerManager>() is { VolumeTrigger: { } trigger }
+            && (volumes.Where(v => !v.isGlobal && v.GetComponent<Collider>().bounds.Contains(trigger.position)).OrderByDescending(v => v.priority).FirstOrDefault()
+                ?? volumes.FirstOrDefault(v => v.isGlobal)) is { profile: { } profile })
+            s.Append($"volume {profile.name}\n");
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
         return s.ToString();

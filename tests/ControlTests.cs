@@ -269,6 +269,37 @@ public class ControlTests
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
     }
 
+    // C8, the ladder and the climbable step of floor 3's gallery (one storey up): at the ladder's foot south takes the player
+    // up onto the gallery (floor 1 of the floor layers); at its north edge, facing out, south puts him down by the step; below,
+    // facing the edge, south puts him up; at the ladder's head south takes him down again.
+    [Fact]
+    public void TheLadderAndTheClimbableStepTakeThePlayerUpAndDown()
+    {
+        Play.Floor(3);
+        var layers = GameManager.FloorLayerManager.FloorLayer;
+        void act(Vector2[] way, int frames)
+        {
+            Play.Walk(way);
+            Assert.True(Player.FoundInteraction);
+            Assert.Equal("Climb", Player.InteractionContext.InteractionKey);
+            Press("<Gamepad>/buttonSouth", 1, frames);
+        }
+        act(new[] { new Vector2(3.5f, -8.5f), new Vector2(6f, -8.5f) }, 150);
+        Assert.InRange(Player.Position.Y, 4f, 4.1f);
+        Assert.True(Player.OnGround);
+        Assert.Equal(1, layers.PlayerFloor);
+
+        act(new[] { new Vector2(10.5f, -8f), new Vector2(10.5f, -7.4f) }, 60);
+        Assert.True(Player.OnGround && Player.Position.Y == 0f && Player.Position.Z > -7f, Player.Position.ToString());
+
+        act(new[] { new Vector2(10.5f, -5.5f), new Vector2(10.5f, -6.5f) }, 60);
+        Assert.True(Player.OnGround && Player.Position.Y == 4f && Player.Position.Z < -7f, Player.Position.ToString());
+
+        act(new[] { new Vector2(8f, -7.2f), new Vector2(8f, -8.5f) }, 150);
+        Assert.InRange(Player.Position.Y, -0.1f, 0f);
+        Assert.Equal(0, layers.PlayerFloor);
+    }
+
     // N1: holding the left trigger turns the "Camera" layer on: d-pad right turns the camera a step (to the next
     // diagonal), the right stick turns it, its press turns it back; let go, d-pad right is the item slot's again.
     [Fact]

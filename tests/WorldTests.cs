@@ -101,10 +101,11 @@ public class WorldTests
     }
 
     // B6, the third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
-    // whose floor chunk's trigger puts the player on floor 0 again), a restricted area in the stair area, whose local light
-    // turns the global light to Moonlight's colour once the player walks east through the door into it. The restricted area
-    // (a 4 m square, closed to the navmesh) keeps out the player, who walks south into it, and a goblin that comes for him
-    // from beyond it.
+    // whose floor chunk's trigger puts the player on floor 0 again), an upper level (the gallery, one storey up: floor 1) and a
+    // local volume ("Shade") under it: the player who walks under the gallery sees its floor fade and stands in the volume,
+    // both back once he is out; a restricted area in the stair area, whose local light turns the global light to Moonlight's
+    // colour once the player walks east through the door into it. The restricted area (a 4 m square, closed to the navmesh)
+    // keeps out the player, who walks south into it, and a goblin that comes for him from beyond it.
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
     {
@@ -116,6 +117,15 @@ public class WorldTests
         var layers = GameManager.FloorLayerManager.FloorLayer;
         Assert.Equal((50, 0, 0, 0), (layers.TotalFloorCount, layers.PlayerFloor, layers.EnterFloorId, layers.ExitFloorId));
         Assert.Equal(new Vector3(17f, 0f, -9f), Object.FindObjectOfType<RestrictedArea>().transform.position);
+
+        var shade = Object.FindObjectsOfType<Volume>().Single(v => !v.isGlobal);
+        bool inShade() => shade.GetComponent<Collider>().bounds.Contains(GameManager.VolumeTriggerManager.VolumeTrigger.position);
+        Assert.Equal((1f, false), (layers.FloorLayers[1].y, inShade()));
+        Play.Walk(new Vector2(3.5f, -8.5f), new Vector2(9f, -8.5f));
+        Assert.Equal((0, 0f, true, "Shade"), (layers.PlayerFloor, layers.FloorLayers[1].y, inShade(), shade.profile.name));
+        Play.Walk(new Vector2(9f, -5.5f), new Vector2(3.5f, -3.5f));
+        EngineLoop.RunFrames(20);
+        Assert.Equal((1f, false), (layers.FloorLayers[1].y, inShade()));
 
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
         EngineLoop.RunFrames(420); // 4 s east, then the light's two 1 s blends (colour, intensity)

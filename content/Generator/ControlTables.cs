@@ -104,6 +104,7 @@ public static partial class Program
         {
             ("Checking", "調べる"), ("OpenShop", "買い物"), ("ChangeEquipment", "装備変更"), ("PartySetting", "パーティ編成"), ("Campfire", "キャンプ"),
             ("MoveToNextFloor", "降りる"), ("DrinkWater", "水を飲む"), ("PickUpItem", "拾う"), ("MoveMap", "移動"),
+            ("Climb", "登る"), // the ladder and the climbable step (content/tmx/dungeon_b3a)
         }.Select(i => new InteractionInfo { Key = i.Key, DisplayName = i.Name, LimitDistance = 2f, ActionSkillId = i.Key == "MoveMap" ? "Control_MoveMap" : "Control_ActGimmick" }));
         // A goblin to target (C4), hostile to the player's side (it searches with the combat branch's "Default" range); it
         // thinks as the slimes do (their thinking pattern, CombatTables.cs: it walks up to its target and bites).
@@ -122,6 +123,8 @@ public static partial class Program
         {
             new StatusTemplate { Id = "Run", Name = "Run", Params = { new ChangeParam { Type = ChangeParamType.MoveSpeedRate, Rate = 2f } } },
             new StatusTemplate { Id = "GimmickEvent", Name = "GimmickEvent" },
+            // One on a ladder (LadderGimmick's extra key) floats: gravity leaves him while the ladder moves him.
+            new StatusTemplate { Id = "GimmickEvent_Ladder", Name = "GimmickEvent_Ladder", Attribute = { StatusAttributeType.Levitation } },
         });
         // Two skills (attack and support) for the player's four slots and each party member's typed slots; node 0 is the
         // empty item's (the weapon's skill item when it has none).

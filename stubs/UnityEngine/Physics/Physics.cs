@@ -42,8 +42,14 @@ namespace UnityEngine
         public static bool autoSimulation { get; set; } = true;
         public static bool queriesHitBackfaces { get; set; }
         public static bool queriesHitTriggers { get; set; } = true;
-        /// <summary>No layer pair is set to ignore each other.</summary>
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
+        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+        /// <summary>The layer collision matrix: the pairs set to ignore each other (none at first).</summary>
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => s_IgnoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) s_IgnoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            else s_IgnoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        }
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
@@ -134,17 +140,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The one contact there is: a body's step down ends where the bottom of its solid colliders would pass the top of a solid
-        /// collider of the Field layer (the ground) under them, and its fall stops there.
+        /// The one contact there is: a body's step down ends where the bottom of its solid colliders (those whose layer collides with
+        /// the Field layer) would pass the top of a solid collider of the Field layer (the ground) under them, and its fall stops there.
         /// </summary>
         static Vector3 Land(Rigidbody r, Vector3 step)
         {
             if (step.y >= 0f) return step;
-            var own = r.GetComponentsInChildren<Collider>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == r).Select(c => c.bounds).ToArray();
+            var field = LayerMask.NameToLayer("Field");
+            var own = r.GetComponentsInChildren<Collider>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == r && !GetIgnoreLayerCollision(c.gameObject.layer, field))
+                .Select(c => c.bounds).ToArray();
             if (own.Length == 0) return step;
             var body = own[0];
             foreach (var b in own) body.Encapsulate(b);
-            var (field, top) = (LayerMask.NameToLayer("Field"), float.NegativeInfinity);
+            var top = float.NegativeInfinity;
             foreach (var c in Live())
             {
                 if (c.isTrigger || c.gameObject.layer != field || c.transform.IsChildOf(r.transform)) continue;
