@@ -42,8 +42,14 @@ namespace UnityEngine
         public static bool autoSimulation { get; set; } = true;
         public static bool queriesHitBackfaces { get; set; }
         public static bool queriesHitTriggers { get; set; } = true;
-        /// <summary>No layer pair is set to ignore each other.</summary>
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => false;
+        static readonly HashSet<(int, int)> s_IgnoredLayers = new HashSet<(int, int)>();
+        /// <summary>The layer collision matrix: the pairs set to ignore each other (none at first).</summary>
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => s_IgnoredLayers.Contains((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) s_IgnoredLayers.Add((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+            else s_IgnoredLayers.Remove((Mathf.Min(layer1, layer2), Mathf.Max(layer1, layer2)));
+        }
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = Default, QueryTriggerInteraction queryTriggerInteraction = Global) => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
@@ -124,13 +130,39 @@ namespace UnityEngine
         static IDisposable s_Step;
         internal static void EnsureStep() => s_Step ??= EngineLoop.Subscribe(EnginePhase.FixedUpdate, Step);
 
-        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity, then trigger messages are sent.</summary>
+        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity (a falling one lands, Land), then trigger messages are sent.</summary>
         internal static void Step()
         {
             if (!autoSimulation) return;
             foreach (var r in Rigidbody.s_All.ToArray())
-                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += r.velocity * Time.fixedDeltaTime;
+                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += Land(r, r.velocity * Time.fixedDeltaTime);
             Triggers();
+        }
+
+        /// <summary>
+        /// The one contact there is: a body's step down ends where the bottom of its solid colliders (those whose layer collides with
+        /// the Field layer) would pass the top of a solid collider of the Field layer (the ground) under them, and its fall stops there.
+        /// </summary>
+        static Vector3 Land(Rigidbody r, Vector3 step)
+        {
+            if (step.y >= 0f) return step;
+            var field = LayerMask.NameToLayer("Field");
+            var own = r.GetComponentsInChildren<Collider>().Where(c => !c.isTrigger && c.enabled && c.attachedRigidbody == r && !GetIgnoreLayerCollision(c.gameObject.layer, field))
+                .Select(c => c.bounds).ToArray();
+            if (own.Length == 0) return step;
+            var body = own[0];
+            foreach (var b in own) body.Encapsulate(b);
+            var top = float.NegativeInfinity;
+            foreach (var c in Live())
+            {
+                if (c.isTrigger || c.gameObject.layer != field || c.transform.IsChildOf(r.transform)) continue;
+                var g = c.bounds;
+                if (g.max.y <= body.min.y && g.max.y > body.min.y + step.y && g.max.y > top
+                    && g.min.x < body.max.x + step.x && g.max.x > body.min.x + step.x && g.min.z < body.max.z + step.z && g.max.z > body.min.z + step.z) top = g.max.y;
+            }
+            if (float.IsNegativeInfinity(top)) return step;
+            r.velocity = new Vector3(r.velocity.x, 0f, r.velocity.z);
+            return new Vector3(step.x, top - body.min.y, step.z);
         }
 
         static HashSet<(Collider, Collider)> s_Touching = new HashSet<(Collider, Collider)>();
