@@ -410,7 +410,15 @@ public static class GameScene
             foreach (var part in new[] { "Ui/InProgressTactics", "Ui/PlanCard" })
                 RenriRia.AddressableAssets.Addressables.Blank(part).transform.SetParent(v.transform, false);
         });
-        RenriRia.AddressableAssets.Addressables.Prepare<InProgressTactics>(t => States(t.GetComponent<UIPlayable>(), "In", "Out"));
+        // Its banner's In shows the plan's title and its Out hides it again (each view is built afresh, as those states act on
+        // its own title).
+        RenriRia.AddressableAssets.Addressables.Register("Ui/PartyPlanView", () => RenriRia.AddressableAssets.Addressables.Blank("Ui/PartyPlanView"));
+        RenriRia.AddressableAssets.Addressables.Prepare<InProgressTactics>(t =>
+        {
+            var states = States(t.GetComponent<UIPlayable>(), "In", "Out");
+            states[0].onAnimationEnd.AddListener(() => t.TitleText.enabled = true);
+            states[1].onAnimationEnd.AddListener(() => t.TitleText.enabled = false);
+        });
         RenriRia.AddressableAssets.Addressables.Prepare<PlanCard>(c =>
         {
             Set(c, "spriteAtlas_", new UnityEngine.U2D.SpriteAtlas());
@@ -777,7 +785,8 @@ public static class GameScene
     /// The behaviour trees of the thinking patterns (AiThinkingPatternTable), built from the game's tasks with the variables
     /// FigureAi sets (InitFigureAi, the Init* distances, MovePosition). A slime answers the alarm's signal key ("Alarm", the
     /// tactics command that sends it to where the alarm rang) and an alert (the player becomes its target), and walks up to
-    /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player.
+    /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player, and carries out
+    /// the party plan.
     /// </summary>
     static void Trees()
     {
@@ -792,9 +801,15 @@ public static class GameScene
             Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
             Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
             new WaitFrame { Frame = 10 }));
-        Tree("AllyTree", Node(new Selector(),
+        Task ally() => Node(new Selector(),
             Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.PlayerTarget, IsReturnFailureWhenTargetNull = true }, strike("CombatStrike")),
-            Node(new Sequence(), new FollowTarget { Target = FollowTarget.Targets.Player, NeedFollowDistance = 2f, WalkRange = 1f }, new WaitFrame { Frame = 10 })));
+            Node(new Sequence(), new FollowTarget { Target = FollowTarget.Targets.Player, NeedFollowDistance = 2f, WalkRange = 1f }, new WaitFrame { Frame = 10 }));
+        Task boss(string skill) => Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Boss, IsReturnFailureWhenTargetNull = true }, strike(skill));
+        // The party plan's branches, by the tactics command the plan gives (none; "CombatSlimeHunt", the plan set, to the
+        // knight: he hunts the boss; "CombatSlimeHuntComplete", the plan fired, to the party: each strikes the boss with the
+        // plan's blow, which ends the plan and so clears the command).
+        Tree("AllyTree", Node(new ActionInstructionSelector { Commands = new[] { "", "CombatSlimeHunt", "CombatSlimeHuntComplete" }.Select(n => new Quabetro.Ai.Command { Name = n, Level = 1 }).ToList() },
+            ally(), Node(new Selector(), boss("CombatStrike"), ally()), boss("CombatSlimeHuntBlow")));
     }
 
     /// <summary>Registers "AiBehaviorTree/&lt;name&gt;": a tree repeating its body forever, with the variables FigureAi sets.</summary>

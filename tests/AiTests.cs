@@ -7,8 +7,8 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The engines that run from the data the host builds: the figures' behaviour trees and a short event's timeline, on floor 1
-// of the dungeon, driven with the pad.
+// The engines that run from the data the host builds: the figures' behaviour trees and a short event's timeline, on floors 1
+// and 2 of the dungeon, driven with the pad.
 [Collection("Engine")]
 public class AiTests
 {
@@ -105,5 +105,50 @@ public class AiTests
         Assert.Contains(Player.Id, ends);
         Assert.Contains(partner.Id, ends);
         Assert.True(partner.HealthGauge.Value <= health - 25);
+    }
+    // D2: on floor 2 the party carry out the party plan against the slime king (F1 keeps the party alive among the slimes):
+    // Select sets the plan, whose key the knight's tree takes; the player walks up to the king, locks on and slashes until
+    // the plan's task is done; the left stick's press fires it: the party's trees take its key and strike the king with the
+    // plan's blow, which ends the plan (its banner goes and the key is cleared), and Select starts a new one.
+    [Fact]
+    public void ThePartyCarryOutThePlanOnTheSecondFloorAndSelectStartsANewOne()
+    {
+        Play.Dungeon();
+        var floor = GameMaster.Instance;
+        Input.Press(KeyCode.F9);
+        Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+        Input.Press(KeyCode.F1);
+        EngineLoop.RunFrames(1);
+        var party = Player.Party;
+        var king = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 140004);
+        var knight = Object.FindObjectOfType<GameBoard>().GetFigure(Player.PartyMembers.Single(m => m.TemplateId == 100002).Id).Transform.GetComponent<FigureAi>();
+        InputSystem.Press("<Gamepad>/select");
+        EngineLoop.RunFrames(3);
+        Assert.True(party.PartyPlanInProgress);
+        Assert.Equal("combatslimehunt", knight.BlackBoard.Tactics.Current);
+        Assert.Contains("Slime hunt", GameScene.Screen());
+
+        Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(5.5f, -2.5f));
+        InputSystem.Press("<Gamepad>/rightStickPress", 5);
+        EngineLoop.RunFrames(5);
+        for (var i = 0; i < 5 && !party.PartyPlanCompleted; i++)
+        {
+            InputSystem.Press("<Gamepad>/buttonWest");
+            EngineLoop.RunFrames(40);
+        }
+        var blows = new List<(int, int)>();
+        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == king.Id).Subscribe(d => blows.Add((d.OwnerFigureId, d.Damage)));
+        InputSystem.Press("<Gamepad>/leftStickPress");
+        EngineLoop.RunFrames(3);
+        Assert.True(party.PartyPlanFinished);
+        Assert.True(Play.Until(() => !party.PartyPlanInProgress, 300));
+        Assert.Contains(blows, b => b.Item2 == 10 && Player.PartyMembers.Any(m => m.Id == b.Item1)); // the plan's blow
+        Assert.Equal("", knight.BlackBoard.Tactics.Current);
+        Assert.True(Play.Until(() => !GameScene.Screen().Contains("Slime hunt"), 300));
+
+        InputSystem.Press("<Gamepad>/select");
+        EngineLoop.RunFrames(3);
+        Assert.True(party.PartyPlanInProgress);
+        Assert.False(party.PartyPlanFinished);
     }
 }

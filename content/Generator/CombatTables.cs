@@ -80,6 +80,10 @@ public static partial class Program
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
             // The party's (their trees play it on the player's target): a blow for 5.
             combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }),
+            // The party plan's blow (the party's trees play it on the boss once the plan fires): 10, and the plan ends.
+            new ActionSkillTemplate { Id = "CombatSlimeHuntBlow", Name = "Slime hunt blow", ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack }, new SkillEventCode { Type = SkillEventType.EndPartyPlan } },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
             // The finisher (short event below): a blow for 5 whose hit starts the short event; the event's finishing blow (20).
             combatSlash("CombatFinisher", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }, new SkillEventCode { Type = SkillEventType.ShortEvent, Key = "CombatFinisher" }),
             new ActionSkillTemplate { Id = "CombatFinisherBlow", Name = "Finishing blow", HitScopePatternIds = { "CombatAlive" }, OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
