@@ -3,4 +3,5 @@
 
 GuardSlime
 SlimeMother
-	SlimeKing
+	SlimeKing
+	RedDragon

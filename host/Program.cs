@@ -231,6 +231,10 @@ public static class GameScene
         // The goblin's (FigureAvatar 130001, "Goblin") thinks as the slime's does.
         foreach (var key in new[] { "Slime", "Goblin" })
             RenriRia.AddressableAssets.Addressables.Register("Figure/" + key, () => NameLabel(FigureModel(key, typeof(FigureAi), typeof(AiActionInput))));
+        // The slime king's (FigureAvatar 140004, "SlimeKing") is the slime's with a crown and bursting jelly (SlimeKing).
+        RenriRia.AddressableAssets.Addressables.Register("Figure/SlimeKing", () => NameLabel(SlimeKing(FigureModel("SlimeKing", typeof(FigureAi), typeof(AiActionInput)))));
+        // The crown it drops: a loose part (its Rigidbody takes the drop's blow).
+        RenriRia.AddressableAssets.Addressables.Register("FigureParts/SlimeKingCrown", () => new GameObject("SlimeKingCrown", typeof(Rigidbody), typeof(MeshFilter), typeof(MeshRenderer)));
         // The trees the figures' AI loads ("AiBehaviorTree/<thinking pattern>Tree") and the short event's timeline.
         Trees();
         ShortEvents();
@@ -632,6 +636,73 @@ public static class GameScene
         return go;
     }
 
+    /// <summary>
+    /// The slime king's parts: a crown on its head that a break of its body (FigureBodyPartsInfo "SlimeKing") knocks off and that
+    /// it picks up again (DropPartsModule: key "Crown", dropped as "FigureParts/SlimeKingCrown"), and its jelly (shown while
+    /// whole), which bursts into three fragments that fly up when the crown falls and come back onto their places on the
+    /// body when it is picked up (FragmentController, active while they are out). The frame events of its animations
+    /// "Action.CrownFall" (CombatCrownFall, the break's reaction) and "Action.CrownPickUp" (CombatCrownPickUp, its tree plays it
+    /// at the dropped crown) set these off, as "Action.Slash" starts the sword's trail.
+    /// </summary>
+    static GameObject SlimeKing(GameObject model)
+    {
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        var crown = Child(model.GetComponent<CharacterSystem.AvatarPartsInfo>().PartsInfos.Single(p => p.Type == CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head).Transform.gameObject, "Crown", typeof(DropPartsModule));
+        var drop = crown.GetComponent<DropPartsModule>();
+        Set(drop, "dropPartsName_", "SlimeKingCrown");
+        var option = Activator.CreateInstance(typeof(DropPartsModule).GetNestedType("DropOption", flags));
+        option.GetType().GetField("Key").SetValue(option, "Crown");
+        option.GetType().GetField("BlowAwayMultiplier_").SetValue(option, 1f);
+        option.GetType().GetField("LocalVelocity").SetValue(option, new Vector3(0f, 2f, -2f));
+        var options = (System.Collections.IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(option.GetType()));
+        options.Add(option);
+        Set(drop, "dropOptions_", options);
+
+        var jelly = Child(model, "Jelly", typeof(MeshFilter), typeof(MeshRenderer));
+        var fragments = Child(model, "Fragments");
+        fragments.SetActive(false);
+        var controller = fragments.AddComponent<Views.Physics.Fragment.FragmentController>();
+        var infos = new System.Collections.Generic.List<Views.Physics.Fragment.FragmentInfo>();
+        foreach (var at in new[] { new Vector3(0.3f, 0.5f, 0f), new Vector3(-0.3f, 0.5f, 0f), new Vector3(0f, 0.9f, 0f) })
+        {
+            var place = Child(jelly, "Piece").transform;
+            place.localPosition = at;
+            var info = Add<Views.Physics.Fragment.FragmentInfo>(fragments, "Fragment");
+            (info.transform.localPosition, info.PositionReference) = (at, place);
+            info.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
+            infos.Add(info);
+        }
+        Set(controller, "inactiveTargetOnSplit_", new System.Collections.Generic.List<GameObject> { jelly });
+        Set(controller, "fragmentInfoList_", infos);
+        // The burst ("Burst", the key of CrownFall's event): each fragment flies up at 2 m/s; the recovery moves them back in 20 frames.
+        var velocity = new Views.Physics.Fragment.SplitProperty.SelectableProperty.FragmentVelocity();
+        var up = Activator.CreateInstance(typeof(Views.Physics.Fragment.SplitProperty.SelectableProperty.FragmentVelocity).Assembly.GetType("Views.Physics.Fragment.SplitProperty.SelectableProperty.FixedVelocity"), true);
+        Set(up, "value_", Vector3.up * 2f);
+        Set(velocity, "fixedVelocity_", up);
+        var keys = new Views.Physics.Fragment.SplitProperty.Setting.AnimationKeyPropertyCollection();
+        Set(keys, "keyPropertyList_", new System.Collections.Generic.List<Views.Physics.Fragment.SplitProperty.Setting.AnimationKeyProperty> { new() { Key = "Burst", Velocity = velocity } });
+        var split = new Views.Physics.Fragment.SplitProcess();
+        Set(split, "animationKeyPropertyCollection_", keys);
+        Set(controller, "splitProcess_", split);
+        var back = new Views.Physics.Fragment.RecoveryProperty.AllRecoveryPropertyFactory { MoveFrameSetting = new Common.MultiAttributeValue.MultiAttributeIntFactory() };
+        Set(back.MoveFrameSetting, "fixInt_", Activator.CreateInstance(typeof(Common.MultiAttributeValue.MultiAttributeIntFactory).Assembly.GetType("Common.MultiAttributeValue.FixInt"), 20));
+        var recovery = new Views.Physics.Fragment.RecoveryProcess();
+        Set(recovery, "recoveryPropertyFactory_", back);
+        Set(controller, "recoveryProcess_", recovery);
+
+        AnimationFrameEvent part(int frame, AnimationFrameEvent.EventType type) =>
+            new() { Frame = frame, Event = type, Key = "Crown", Option = new() { Parts = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head } };
+        var fall = ScriptableObject.CreateInstance<ActionEventStateMachineBehaviour>();
+        fall.FrameEvents = new() { new() { Frame = 5, Event = AnimationFrameEvent.EventType.FragmentPlay, Key = "Burst" }, part(5, AnimationFrameEvent.EventType.DropParts) };
+        var pickUp = ScriptableObject.CreateInstance<ActionEventStateMachineBehaviour>();
+        pickUp.FrameEvents = new() { new() { Frame = 20, Event = AnimationFrameEvent.EventType.FragmentRecovery }, part(20, AnimationFrameEvent.EventType.PickUpParts) };
+        var controllerAsset = model.GetComponent<Animator>().runtimeAnimatorController;
+        controllerAsset.AddBehaviour(fall, 0, "Action.CrownFall");
+        controllerAsset.AddBehaviour(pickUp, 0, "Action.CrownPickUp");
+        model.GetComponent<Animator>().runtimeAnimatorController = controllerAsset; // the animator takes them up
+        return model;
+    }
+
     /// <summary>The AI's debug name label over a model's head (Behavior Designer's NameLabel): a label on a world-space canvas.</summary>
     static GameObject NameLabel(GameObject model)
     {
@@ -693,10 +764,12 @@ public static class GameScene
         // The fire bolt ("RangeSkillPrefab/FireBolt", fired by a figure's RangeSkill event or a RangeSkillCreator): a trigger
         // sphere tagged HitBox whose node graph (RangeSkillEx.EngineBuildInfo, as ProjectileRangeSkill.GetBuildInfo builds
         // one) flies it forward at 10 m/s, then stops and releases it at its first hit or at a wall. Each bolt is built anew,
-        // its graph pointing at itself.
-        RenriRia.AddressableAssets.Addressables.Register("RangeSkillPrefab/FireBolt", () =>
+        // its graph pointing at itself. The dragon's falling rock ("RangeSkillPrefab/FallingRock") flies as the bolt, and stops
+        // at the ground.
+        foreach (var (name, end) in new[] { ("FireBolt", "MapWall"), ("FallingRock", "MapGround") })
+        RenriRia.AddressableAssets.Addressables.Register("RangeSkillPrefab/" + name, () =>
         {
-            var bolt = new GameObject("FireBolt") { tag = LayerTagPack.HIT_BOX_TAG };
+            var bolt = new GameObject(name) { tag = LayerTagPack.HIT_BOX_TAG };
             bolt.SetActive(false);
             bolt.transform.position = Vector3.up; // a figure's bolt flies 1 m above its feet (FigureHitBox adds the prefab's offset)
             var sphere = bolt.AddComponent<SphereCollider>();
@@ -707,7 +780,7 @@ public static class GameScene
             var flying = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineBuilder.EngineBuilder.NodeInfo("Flying", new()
             {
                 new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.SkillCountInfo { Count = 1 }, stop, off, release) { PathName = "Hit" },
-                new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ColliderHitInfo { HitTargetTag = "MapWall" }, stop, off, release) { PathName = "Wall" },
+                new(new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ColliderHitInfo { HitTargetTag = end }, stop, off, release) { PathName = "Wall" },
             });
             var start = new Views.ActionSkill.ActionSkill.RangeSkillModule.EngineBuilder.EngineBuilder.NodeInfo("Start", new()
             {
@@ -747,6 +820,81 @@ public static class GameScene
             return trap;
         });
         RenriRia.AddressableAssets.Addressables.Register("EffectPrefab/CombatTeleportSign", () => RenriRia.AddressableAssets.Addressables.Blank("EffectPrefab/CombatTeleportSign", typeof(SimpleAutoDestroyEffect)));
+        // A turret (Tiled PrefabAnchor "Map/Prefab/BoltTurret", turned by its RotateOffset): a RangeSkillCreator that fires a fire
+        // bolt of "CombatBoltTrap" from 1 m above its anchor along its front every 2 s (RepeatFrame), from the map's start.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/BoltTurret", () =>
+        {
+            var turret = new GameObject("BoltTurret");
+            turret.SetActive(false);
+            var creator = turret.AddComponent<RangeSkillCreator>();
+            (creator.ActionSkillId, creator.SkillPrefabName, creator.RepeatFrame, creator.ActiveFrame) = ("CombatBoltTrap", "FireBolt", 120, 120);
+            creator.SkillRoot = Child(turret, "SkillRoot").transform;
+            creator.SkillRoot.localPosition = Vector3.up;
+            // The anchor marks the cell's corner (turned west, the turret stands a cell west of its anchor's cell).
+            Child(turret, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f);
+            turret.SetActive(true);
+            return turret;
+        });
+        // The dragon's falling rocks (Tiled PrefabAnchor "Map/Prefab/DragonFallRockTrap"): rocks hanging 4 m over the anchor's
+        // cell (the dummy it hides once they fall), a RangeSkillCreator that drops a rock of "CombatFallingRock" from there, and
+        // the cell's event trigger (on the PushBoxOnly layer, where figures' areas are found) that sets the trap off when the
+        // player steps in, once.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/DragonFallRockTrap", () =>
+        {
+            var trap = new GameObject("DragonFallRockTrap");
+            trap.SetActive(false);
+            var rocks = trap.AddComponent<DragonFallRockTrap>();
+            var drop = Add<RangeSkillCreator>(trap, "RockDrop");
+            (drop.ActionSkillId, drop.SkillPrefabName, drop.FireWhenCreated, drop.ActiveFrame) = ("CombatFallingRock", "FallingRock", false, 60);
+            drop.SkillRoot = Child(drop.gameObject, "SkillRoot").transform;
+            (drop.SkillRoot.localPosition, drop.SkillRoot.localRotation) = (new Vector3(0f, 4f, 0f), Quaternion.Euler(90f, 0f, 0f)); // its front points down
+            Set(rocks, "fallRockTrap_", drop);
+            var hanging = Child(trap, "HangingRocks");
+            hanging.transform.localPosition = drop.SkillRoot.localPosition;
+            Set(rocks, "dummyObj_", hanging);
+            var trigger = Child(trap, "Trigger", typeof(BoxCollider));
+            var cell = trigger.GetComponent<BoxCollider>();
+            (cell.isTrigger, cell.center, trigger.layer) = (true, new Vector3(0f, 0.5f, 0f), LayerMask.NameToLayer("PushBoxOnly"));
+            var events = trigger.AddComponent<Quabetro.Dungeon.EventTrigger>();
+            (events.EventName, events.OneShot, events.Targets) = ("FallRock", true, new System.Collections.Generic.List<GameObject> { trap });
+            Set(events, "collider_", cell);
+            Child(trap, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the cell's corner
+            trap.SetActive(true);
+            return trap;
+        });
+        // The dragon's pitfall (Tiled PrefabAnchor "Map/Prefab/DragonPitfallTrap", over a pit): a breakable (weighed on its
+        // Rigidbody) of ground a metre square over the pit, which the trap breaks once it has set the red dragon (100038) on
+        // it, and its dragon trigger, a strip 9 m long across the anchor's row (on the PushBoxOnly layer), that acts the trap
+        // when the dragon steps in. Nothing else acts it (its interaction is the automatic one, with no area).
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/DragonPitfallTrap", () =>
+        {
+            var trap = new GameObject("DragonPitfallTrap");
+            trap.SetActive(false);
+            var pitfall = trap.AddComponent<DragonPitfallTrap>();
+            pitfall.InteractionType = InteractionEntity.Type.AutoActGimmick;
+            var ground = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/BreakableObject");
+            ground.transform.SetParent(trap.transform, false);
+            ground.AddComponent<Rigidbody>().isKinematic = true;
+            Ground(Child(ground, "Ground"), 1f);
+            Set(pitfall, "breakableObject_", ground.GetComponent<BreakableObject>());
+            var area = Child(trap, "DragonArea", typeof(BoxCollider));
+            var strip = area.GetComponent<BoxCollider>();
+            (strip.isTrigger, strip.center, strip.size, area.layer) = (true, new Vector3(0f, 0.5f, 0f), new Vector3(9f, 1f, 1f), LayerMask.NameToLayer("PushBoxOnly"));
+            Set(area.AddComponent<DragonEventTrigger>(), "baseGimmick_", pitfall);
+            typeof(Quabetro.Dungeon.EventTrigger).GetField("collider_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(area.GetComponent<DragonEventTrigger>(), strip);
+            Child(trap, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the cell's corner
+            trap.SetActive(true);
+            return trap;
+        });
+        // The palette's dragon portcullis (a Tiled door of variant 2; the placeholder carries its DragonPortcullis): a shutter
+        // along the 2 m door, 3 m high, that starts raised (at its end point, 3 m up) and that each act lowers to its start
+        // point or raises again, a metre a second; an event trigger that targets the door (Tiled EventTrigger's Target1) acts
+        // it. Its looks (its ExtraProcessHelper's processes) are art.
+        var portcullis = palette.DragonPortcullis.GetComponent<DragonPortcullis>();
+        portcullis.InteractionType = InteractionEntity.Type.AutoActGimmick;
+        var shutter = ((GameObject)Get(portcullis, "shutterObj_")).AddComponent<BoxCollider>();
+        (shutter.center, shutter.size, shutter.tag) = (new Vector3(0f, 1.5f, 0f), new Vector3(0.2f, 3f, 2f), "MapWall"); // along the door
+        ((Transform)Get(portcullis, "endPoint_")).localPosition = Vector3.up * 3f;
         // The palette's barrel (Tiled Barrel): a breakable (BreakableObject, weighed on its Rigidbody) whose hurt box, a 1 m
         // cube, breaks at the first blow of a hit box, dropping what its Tiled item lot says.
         var barrel = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/BreakableObject");
@@ -784,7 +932,8 @@ public static class GameScene
     /// <summary>
     /// The behaviour trees of the thinking patterns (AiThinkingPatternTable), built from the game's tasks with the variables
     /// FigureAi sets (InitFigureAi, the Init* distances, MovePosition). A slime answers the alarm's signal key ("Alarm", the
-    /// tactics command that sends it to where the alarm rang) and an alert (the player becomes its target), and walks up to
+    /// tactics command that sends it to where the alarm rang), picks up a crown it dropped, answers an alert (the player
+    /// becomes its target), and walks up to
     /// its target, or to what it sees, and bites; an ally strikes the player's target, else follows the player, and carries out
     /// the party plan.
     /// </summary>
@@ -798,6 +947,10 @@ public static class GameScene
             new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true });
         Tree("SlimeTree", Node(new Selector(),
             Node(new Sequence(), new HasReceivedTacticsInstructionEvent { eventName = "TacticsInstruction", ActionInstructionSelector = alarm }, alarm),
+            // A dropped crown (the slime king's, DropPartsModule): it goes within reach of it (the crown stays where it came off,
+            // up by the king's head: the stand-in's bodies do not fall) and picks it up.
+            Node(new Sequence(), new IsDropPartExist { Key = "Crown" }, new ApproachAction { Target = ApproachAction.Targets.DropParts, Key = "Crown", EndReachedDis = 3.5f },
+                new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = "CombatCrownPickUp" } } }),
             Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
             Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
             new WaitFrame { Frame = 10 }));

@@ -204,6 +204,8 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     {
         // A scenario set on a figure parameter (FigureAll.SetScenario) goes to the party's figures it names.
         GameMaster.FigureAll.OnSetScenario.Where(canSetScenario).Subscribe(res => onSetScenario(res).Forget()).AddTo(this);
+        // Its animations' frame events that act on the figure itself (emoticons, meshes, dropped parts).
+        OnAnimationFrameEvent.Subscribe(onAnimationEvent).AddTo(this);
     }
     private bool canSetScenario(SetScenarioResponse res)
     {

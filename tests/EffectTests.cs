@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The effects job (jobs.md M1), driven from the home map the way the program reaches it.
+// The effects jobs (jobs.md M1, E6), driven from the home map, or the floor, the way the program reaches it.
 [Collection("Engine")]
 public class EffectTests
 {
@@ -62,5 +62,37 @@ public class EffectTests
         var decal = named("CombatSlashDecal");
         Assert.Equal(0f, decal.transform.position.y);
         Assert.True(Play.Until(() => !decal, 90));
+    }
+    // E6: on floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
+    // the bolt: it breaks the king's body (FigureBodyPartsInfo), whose reaction's animation "Action.CrownFall" bursts its
+    // jelly into fragments that fly off (FragmentController) and knocks its crown off (DropPartsModule: the loose crown);
+    // its tree then goes to the crown and plays "Action.CrownPickUp", which takes the crown back and gathers the jelly.
+    [Fact]
+    public void TheSlimeKingsBrokenBodyLosesItsCrownAndJellyAndGathersThemAgain()
+    {
+        Play.Dungeon();
+        var floor = GameMaster.Instance;
+        Input.Press(KeyCode.F9);
+        Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+        Input.Press(KeyCode.F1);
+        var king = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.ReadField.Figures.Single(f => f.TemplateId == 140004).Id).Transform;
+        var crown = king.GetComponentInChildren<DropPartsModule>(true).gameObject;
+        var fragments = king.GetComponentInChildren<Views.Physics.Fragment.FragmentController>(true).gameObject;
+        var jelly = king.Find("Jelly").gameObject;
+        Assert.True(crown.activeSelf && jelly.activeSelf && !fragments.activeSelf);
+
+        Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(5.5f, -2.5f));
+        InputSystem.Press("<Gamepad>/rightStickPress", 5);
+        EngineLoop.RunFrames(5);
+        InputSystem.Press("<Gamepad>/buttonNorth");
+        Assert.True(Play.Until(() => fragments.activeSelf && !jelly.activeSelf && !crown.activeSelf, 60));
+        var loose = GameObject.Find("SlimeKingCrown");
+        Assert.True(loose.activeSelf);
+        var piece = fragments.transform.GetChild(0);
+        var at = piece.position;
+        EngineLoop.RunFrames(10);
+        Assert.True(piece.position.y > at.y); // flying off
+
+        Assert.True(Play.Until(() => crown.activeSelf && !loose.activeSelf && jelly.activeSelf && !fragments.activeSelf, 300));
     }
 }

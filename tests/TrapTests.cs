@@ -51,4 +51,34 @@ public class TrapTests
         Assert.False(trap.Unused);
         Assert.True(GameMaster.ReadField.Player.Position.ToUnity().y < -1f);
     }
+    // E3: floor 3's turret and the dragon's traps. The turret (a repeating RangeSkillCreator, south-east of the start area)
+    // fires its bolts on its own along the area's south row, and hits the player who stands in it. In the stair area the red
+    // dragon that comes for the player steps onto its pitfall's strip, is set on the pit and falls as its ground breaks; the
+    // player walking onto the portcullis's event trigger lowers the portcullis, and onto the falling rocks' cell brings a
+    // rock down on him.
+    [Fact]
+    public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
+    {
+        Play.Floor(3);
+        var player = GameMaster.ReadField.Player;
+        static int bolts() => Object.FindObjectsOfType<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>().Length;
+        Assert.True(Play.Until(() => bolts() > 0, 200));
+        Play.Walk(new Vector2(3.5f, -9.5f));
+        Assert.True(Play.Until(() => player.HealthGauge.Value == 80, 200));
+
+        var dragon = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 100038);
+        var pit = Object.FindObjectOfType<DragonPitfallTrap>().GetComponentInChildren<BreakableObject>();
+        Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(13.5f, -4.5f));
+        Assert.True(Play.Until(() => dragon.Position.ToUnity().y < -1f, 300));
+        Assert.False(pit);
+
+        var shutter = ((GameObject)typeof(DragonPortcullis).GetField("shutterObj_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+            .GetValue(Object.FindObjectOfType<DragonPortcullis>())).transform;
+        Assert.Equal(3f, shutter.localPosition.y);
+        Play.Walk(new Vector2(13.5f, -6.5f));
+        Assert.True(Play.Until(() => shutter.localPosition.y == 0f, 300));
+
+        Play.Walk(new Vector2(12.5f, -7.5f));
+        Assert.True(Play.Until(() => player.HealthGauge.Value == 55, 60));
+    }
 }

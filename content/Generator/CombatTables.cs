@@ -18,7 +18,12 @@ public static partial class Program
             combatEnemy(140002, "Guard slime", "GuardSlime"),
             combatEnemy(140003, "Slime mother", "SlimeMother"),
             combatBoss(140004, "Slime king", "SlimeKing"),
+            combatEnemy(100038, "Red dragon", "RedDragon"), // the one the dragon's pitfall takes (floor 3, content/tmx/dungeon_b3b.xml)
         });
+        // The slime king's body breaks at 20 damage to it (the hits that reach its hurt box, e.g. a fire bolt): its crown falls
+        // (CombatCrownFall), and it picks it up again (CombatCrownPickUp, its tree plays it): their animations' frame events
+        // (the host's model "Figure/SlimeKing") drop the crown and burst its jelly, and take the crown back and gather the jelly.
+        Write("Combat", "FigureBodyPartsInfo", new[] { new FigureBodyPartsInfo { Id = "SlimeKing", PartsKey = "Body", DamageRate = 1f, Health = 20, OnBreakPartsActionSkillId = "CombatCrownFall" } });
         Write("Combat", "FigurePlanInfo", new[] { new FigurePlanInfo { Id = "SlimeKing", PlanKey = "", ActiveFrame = 600 } });
         // A blow on a slime shows the hit effect "EffectPrefab/CombatHitSpark" (FigureSkillHitEffect), sized by the blow.
         Write("Combat", "FigureAvatar", new[]
@@ -26,10 +31,11 @@ public static partial class Program
             new FigureAvatar { Id = 140001, AvatarKey = "Slime", ModelScale = 1f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1f },
             new FigureAvatar { Id = 140002, AvatarKey = "GuardSlime", Model = "Slime", ModelScale = 1f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1f },
             new FigureAvatar { Id = 140003, AvatarKey = "SlimeMother", Model = "Slime", ModelScale = 1.5f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 1.5f },
-            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", Model = "Slime", ModelScale = 2f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 2f },
+            new FigureAvatar { Id = 140004, AvatarKey = "SlimeKing", ModelScale = 2f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 2f },
+            new FigureAvatar { Id = 100038, AvatarKey = "RedDragon", Model = "Goblin", ModelScale = 2f, DamagedEffect = "CombatHitSpark", DamagedEffectScale = 2f },
         });
-        // Slimes are hostile to figures without a param id (the boot's player and party), as goblins are.
-        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing" }
+        // Slimes (and the red dragon) are hostile to figures without a param id (the boot's player and party), as goblins are.
+        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing", "RedDragon" }
             .Select(id => new FigureEnemyRelation { Id = id, EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } }));
         Write("Combat", "FigureReaction", new[]
         {
@@ -37,7 +43,7 @@ public static partial class Program
             new FigureReaction { Id = "SlimeMother", ReactionKey = "Born", ActionSkillId = "CombatCallSlime" },
         });
         // Slimes are hostile to figures without a param id (the boot's player and party): a slime that sees one makes it its enemy.
-        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing" }
+        Write("Combat", "FigureEnemyRelation", new[] { "Slime", "GuardSlime", "SlimeMother", "SlimeKing", "RedDragon" }
             .Select(id => new FigureEnemyRelation { Id = id, EnemyRelation = { new EnemyRelation { ParamId = "", Hostility = true } } }));
         // Search ranges: the slime's, and "Default", which FigureTemplate.SearchInfo falls back to for figures without
         // param ids (the boot's player and party, who alert others when they enter a fight).
@@ -78,6 +84,11 @@ public static partial class Program
             // The bolt of a chest's trap (its RangeSkillCreator fires "RangeSkillPrefab/FireBolt"): 20 to whoever it hits, once.
             new ActionSkillTemplate { Id = "CombatBoltTrap", Name = "Bolt trap", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
+            // The rock the dragon's falling-rock trap drops ("RangeSkillPrefab/FallingRock"): 25 to whoever it hits, once.
+            new ActionSkillTemplate { Id = "CombatFallingRock", Name = "Falling rock", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 25 } } },
+            new ActionSkillTemplate { Id = "CombatCrownFall", Name = "Crown fall", ActionFrame = 40, Animation = "CrownFall" },
+            new ActionSkillTemplate { Id = "CombatCrownPickUp", Name = "Crown pick-up", ActionFrame = 40, Animation = "CrownPickUp" },
             // The party's (their trees play it on the player's target): a blow for 5.
             combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }),
             // The party plan's blow (the party's trees play it on the boss once the plan fires): 10, and the plan ends.
