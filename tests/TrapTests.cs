@@ -76,8 +76,13 @@ public class TrapTests
 
         var dragon = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 100038);
         var pit = Object.FindObjectOfType<DragonPitfallTrap>().GetComponentInChildren<BreakableObject>();
-        Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(13.5f, -4.5f));
-        Assert.True(Play.Until(() => dragon.Position.ToUnity().y < -1f, 300));
+        // He falls while the player walks up, and is pulled back onto the ground at the pit's edge: his lowest point tells.
+        var lowest = 0f;
+        using (EngineLoop.Subscribe(EnginePhase.Update, () => lowest = Mathf.Min(lowest, dragon.Position.ToUnity().y)))
+        {
+            Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(13.5f, -4.5f));
+            Assert.True(Play.Until(() => lowest < -1f, 300));
+        }
         Assert.False(pit);
 
         var shutter = ((GameObject)typeof(DragonPortcullis).GetField("shutterObj_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
