@@ -144,6 +144,20 @@ public static class GameScene
         // An amulet modal's choices are ingredient buttons, in its column.
         RenriRia.AddressableAssets.Addressables.Prepare<AmuletModal>(m => Set(m, "ingredientObjPool_",
             Object.Instantiate(new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Ui/IngredientObjectButton"), RenriRia.AddressableAssets.Addressables.Column(m.transform)).AddComponent<PoolBehaviour>()));
+        // The amulet modal's character panel (CharacterDataInfo) lists the player's two skills: the attack skill's icon and name,
+        // then the support skill's.
+        RenriRia.AddressableAssets.Addressables.Prepare<CharacterDataInfo>(info =>
+        {
+            var skills = (System.Collections.IList)Get(info, "SkillSetList");
+            foreach (var name in new[] { "AttackSkill", "SupportSkill" })
+            {
+                var set = Activator.CreateInstance(skills.GetType().GetGenericArguments()[0]);
+                Set(set, "SkillIcon", Add<UnityEngine.UI.Image>(info.gameObject, name + "Icon"));
+                Set(set, "SkillNameText", Add<TMPro.TextMeshProUGUI>(info.gameObject, name));
+                ((UnityEngine.UI.Image)Get(set, "SkillIcon")).raycastTarget = ((TMPro.TextMeshProUGUI)Get(set, "SkillNameText")).raycastTarget = false;
+                skills.Add(set);
+            }
+        });
         // A campfire (CampGimmick) answers the "Campfire" interaction, has a collider (its model) and four seats around it.
         RenriRia.AddressableAssets.Addressables.Prepare<CampGimmick>(c =>
         {
@@ -174,6 +188,15 @@ public static class GameScene
             tab.DisplayPackName = "All";
             tab.TypeList = ItemTypeDisplayPack.ItemTypePanelOption.ItemTypeStringList.Select(t => new ItemTypeDisplayPack.ItemTypePanelOption { ItemTypeSetting = t }).ToList();
             p.defaultFocusItemTypeSetting = tab;
+        });
+        // The map page's camera zooms from 5 to 25 (its orthographic size, 15 at first) by a quarter a frame while a trigger is
+        // held, and the left stick pans it a quarter metre a frame.
+        RenriRia.AddressableAssets.Addressables.Prepare<MapPage>(p =>
+        {
+            var zoom = Get(p, "changeCameraSizeInfo_");
+            foreach (var (field, value) in new[] { ("MinSize", 5f), ("MaxSize", 25f), ("ChangeSpeed", 0.25f) }) Set(zoom, field, value);
+            Set(p, "changeCameraSizeInfo_", zoom);
+            Set(p, "mapMoveSpeed_", 0.25f);
         });
         // The Addressables catalog lists the content pack's situation maps (TmxPool.ListupSituationFiles; their text is read from content/tmx).
         var situations = System.IO.Path.Combine(Configure.ContentDir, "tmx", "Situation");
@@ -416,6 +439,19 @@ public static class GameScene
             Set(c, "spriteAtlas_", new UnityEngine.U2D.SpriteAtlas());
             States(((Component)Get(c, "uiPlayable_")).GetComponent<UIPlayable>(), "Stop", "Completed", "End");
         });
+        // The full-screen overlays (FullScreenOverlayView.OverOverlayList, shown by name): "ToBeContinue", which the last floor's
+        // stairs open: its text and the hints of the GameClear map's buttons (south returns to the tavern, start restarts).
+        RenriRia.AddressableAssets.Addressables.Prepare<FullScreenOverlayView>(v =>
+        {
+            foreach (var blank in v.OverOverlayList) Object.DestroyImmediate(blank.gameObject);
+            var overlay = Child(v.gameObject, "ToBeContinue", typeof(RectTransform), typeof(CanvasGroup), typeof(UnityEngine.UI.VerticalLayoutGroup));
+            foreach (var text in new[] { "To Be Continued", "酒場に戻る", "やり直す" })
+            {
+                var label = Add<TMPro.TextMeshProUGUI>(overlay, text);
+                (label.text, label.raycastTarget) = (text, false);
+            }
+            v.OverOverlayList = new[] { overlay.GetComponent<CanvasGroup>() };
+        });
         // The HUD's amulet slots are item slots (SlotItemInfo) that its pool clones.
         RenriRia.AddressableAssets.Addressables.Prepare<PlayerHudView>(v =>
         {
@@ -423,6 +459,30 @@ public static class GameScene
             slot.transform.SetParent(v.transform, false);
             Object.DestroyImmediate(((Component)Get(v, "amuletSlotItemInfoPool_")).gameObject);
             Set(v, "amuletSlotItemInfoPool_", slot.GetComponent<PoolBehaviour>());
+            RenriRia.AddressableAssets.Addressables.Blank("Ui/SpecialActionView").transform.SetParent(v.transform, false);
+        });
+        // The party action view (SpecialActionView, in the HUD), under its debug switch: the player's two slots (the weapon's
+        // skill, the skill slot's) and the party's six twice, those shown while none is chosen and those the right stick
+        // chooses from (each slot its skill's name, its cooldown, its user's icon), and the stick's arrow.
+        RenriRia.AddressableAssets.Addressables.Prepare<SpecialActionView>(v =>
+        {
+            var root = ((GameObject)Get(v, "debugActiveController_")).transform;
+            var players = (System.Collections.Generic.List<Views.GameResidentUi.SpecialActionView.ActionSlotPanel>)Get(v, "playerActionSlotList_");
+            States((UIPlayable)Get(players[0], "uiPlayable_"), "OnSelect", "DeSelect", "Decide");
+            players[0].transform.SetParent(root, false);
+            players.Add(Object.Instantiate(players[0], root));
+            var party = Get(v, "partyActionSlot_");
+            foreach (var name in new[] { "deselectSlotPack_", "onSelectSlotPack_" })
+            {
+                var pack = Get(party, name);
+                var container = ((GameObject)Get(pack, "Container")).transform;
+                container.SetParent(root, false);
+                var slots = (System.Collections.Generic.List<Views.GameResidentUi.SpecialActionView.ActionSlotPanel>)Get(pack, "SlotList");
+                slots.ForEach(s => Object.DestroyImmediate(s.gameObject));
+                slots.Clear();
+                for (var i = 0; i < 6; i++) slots.Add(Object.Instantiate(players[0], container));
+            }
+            ((Component)Get(party, "stickArrow_")).transform.SetParent(root, false);
         });
         // The floor title (ShowMessageView's AnimationMessage): two lines (the map's name, the floor) on a panel, held 0.5 s,
         // that its Close state hides (in 0.25 s) and its Open state shows again (at once). Each view is built afresh, as
@@ -441,6 +501,15 @@ public static class GameScene
             states[0].length = 0f;
             states[0].onAnimationEnd.AddListener(() => panel.SetActive(true));
             states[1].onAnimationEnd.AddListener(() => panel.SetActive(false));
+            // The common message (its MessageDialogue: the text and the icon on a panel), that its Open state shows (at once)
+            // and its Close state hides (in 0.25 s), once its seconds have run.
+            var dialogue = (MessageDialogue)Get(view.GetComponent<ShowMessageView>(), "messageDialogue_");
+            var dialoguePanel = Child(dialogue.gameObject, "Panel", typeof(RectTransform));
+            foreach (var part in new[] { "messageText_", "icon_" }) ((Component)Get(dialogue, part)).transform.SetParent(dialoguePanel.transform, false);
+            var dialogueStates = States((UIPlayable)typeof(BaseMessageDialogue).GetField("uiPlayable_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialogue), "Open", "Close");
+            dialogueStates[0].length = 0f;
+            dialogueStates[0].onAnimationEnd.AddListener(() => dialoguePanel.SetActive(true));
+            dialogueStates[1].onAnimationEnd.AddListener(() => dialoguePanel.SetActive(false));
             return view;
         });
         // An emoticon image pops in and out (the Emoticon rows' ShowAnimation "Pop": its emote pool's states PopIn, PopOut)
@@ -510,7 +579,8 @@ public static class GameScene
         vcam.AddCinemachineComponent<Cinemachine.CinemachineOrbitalTransposer>();
         vcam.AddCinemachineComponent<Cinemachine.CinemachineComposer>();
         Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "DebugFreeLook"); // the debug free camera (key C)
-        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "OnEvent"); // the camera events' camera (CameraEventPointAction)
+        // the camera events' camera (CameraEventPointAction), with the offset an event point sets
+        Add<Cinemachine.CinemachineVirtualCamera>(driver.gameObject, "OnEvent").gameObject.AddComponent<Cinemachine.CinemachineCameraOffset>();
         Add<Cinemachine.CinemachineTargetGroup>(driver.gameObject, "TargetGroup");
         driver.BindCinemachineBrain(view.gameObject.AddComponent<Cinemachine.CinemachineBrain>());
         Set(camera.GetComponent<PlayerCamera>(), "gameCamera_", view);
@@ -940,6 +1010,13 @@ public static class GameScene
         if (browser && browser.CurrentPage) s.Append(Texts("page " + browser.CurrentPage.GetType().Name, browser.CurrentPage.gameObject));
         // The map page shows the floor map: its ground level's fog cells, a row of tiles a line.
         if (browser && browser.CurrentPage is MapPage && Object.FindObjectOfType<Quabetro.Dungeon.Map.UiMap>() is { } uiMap && uiMap.Container.Find("0") is { } ground) s.Append(Fog(ground));
+        // and where its camera looks: the ground at the screen's centre, and the height of the view (its zoom).
+        if (browser && browser.CurrentPage is MapPage && GameManager.CameraHandler.UiMapCamera.Camera is { } mapCamera)
+        {
+            var (at, forward) = (mapCamera.transform.position, mapCamera.transform.forward);
+            var centre = at - forward * (at.y / forward.y);
+            s.Append($"  view at ({centre.x:0.#}, {centre.z:0.#}), {mapCamera.orthographicSize * 2:0.#} m high\n");
+        }
         if (browser) foreach (var modal in browser.Modals) s.Append(Texts("modal " + modal.GetType().Name, modal.gameObject));
         if (Object.FindObjectOfType<DebugMenu>() is { IsShown: true } debugMenu) s.Append(Texts("debug menu", debugMenu.gameObject));
         if (Object.FindObjectOfType<CameraAdjuster>() is { } adjuster && Texts("camera adjuster", adjuster.gameObject) is var panel && panel.Contains("\n  ")) s.Append(panel);
@@ -986,14 +1063,21 @@ public static class GameScene
     {
         static string at(Transform t) => t.GetComponentInParent<UnityEngine.UI.Selectable>() is { } b && b.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>() is { } caster
             && b.transform is RectTransform r && r.TransformPoint(r.rect.center) is var w
+            && (caster.GetComponent<Canvas>().renderMode != RenderMode.WorldSpace || Camera.main) // none while a map loads
             && (caster.GetComponent<Canvas>().renderMode == RenderMode.WorldSpace ? Camera.main.WorldToScreenPoint(w) : w) is var c ? $" @{c.x:0},{c.y:0}" : "";
         var selected = UnityEngine.EventSystems.EventSystem.current ? UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject : null;
-        static bool shows(Component t) => t is TMPro.TMP_Text { isActiveAndEnabled: true } tmp && !string.IsNullOrWhiteSpace(tmp.text)
-            || t is UnityEngine.UI.Text { isActiveAndEnabled: true } text && !string.IsNullOrWhiteSpace(text.text);
+        static bool shows(Component t) => (t is TMPro.TMP_Text { isActiveAndEnabled: true } tmp && !string.IsNullOrWhiteSpace(tmp.text)
+            || t is UnityEngine.UI.Text { isActiveAndEnabled: true } text && !string.IsNullOrWhiteSpace(text.text)) && !hidden(t);
+        // Under a canvas group faded out (alpha 0) nothing shows.
+        static bool hidden(Component c)
+        {
+            for (var t = c.transform; t; t = t.parent) if (t.GetComponent<CanvasGroup>() is { alpha: 0f }) return true;
+            return false;
+        }
         var texts = root.GetComponentsInChildren<TMPro.TMP_Text>().Where(shows).Select(t => (text: t.text, t.transform))
             .Concat(root.GetComponentsInChildren<UnityEngine.UI.Text>().Where(shows).Select(t => (text: t.text, t.transform)))
             // A shown button whose label is art (none is shipped): its name in brackets.
-            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(b => b.isActiveAndEnabled && !b.GetComponentsInChildren<Component>().Any(shows))
+            .Concat(root.GetComponentsInChildren<UnityEngine.UI.Selectable>().Where(b => b.isActiveAndEnabled && !hidden(b) && !b.GetComponentsInChildren<Component>().Any(shows))
                 .Select(b => (text: "[" + b.name + "]" + (b is TMPro.TMP_InputField { text: not "" } field ? " " + field.text : ""), b.transform)))
             .Select(t => (selected && t.transform.IsChildOf(selected.transform) ? "> " : "  ") + t.text.Replace("\n", "\n  ") + at(t.transform));
         return title + "\n" + string.Concat(texts.Select(t => t + "\n"));

@@ -26,6 +26,8 @@ public class Browser : MonoSingleton<Browser>
     UniTaskCompletionSource<object> currentLeft_;
     int denyGoTo_;
     Canvas canvas_;
+    IUiInputAction openedOver_;
+    int openedFrame_ = -1;
 
     public Canvas Canvas => canvas_ != null ? canvas_ : canvas_ = GetComponent<Canvas>();
 
@@ -44,9 +46,18 @@ public class Browser : MonoSingleton<Browser>
     public Modal GetTopModal() => modals_.Count > 0 ? modals_[modals_.Count - 1] : null;
 
     /// <summary>
-    /// Input goes to the top modal, else to the current page.
+    /// Input goes to the top modal, else to the current page; in the frame a page or modal opens, to what had it before
+    /// (the press that opens a page presses nothing in it).
     /// </summary>
-    public IUiInputAction GetCurrentUiAction() => modals_.Count > 0 ? GetTopModal() : current_;
+    public IUiInputAction GetCurrentUiAction() =>
+        openedFrame_ == Time.frameCount && openedOver_ is UnityEngine.Object over && over ? openedOver_ : modals_.Count > 0 ? GetTopModal() : current_;
+
+    void opening()
+    {
+        if (openedFrame_ == Time.frameCount) return;
+        openedOver_ = modals_.Count > 0 ? GetTopModal() : current_;
+        openedFrame_ = Time.frameCount;
+    }
 
     /// <summary>
     /// The camera the canvas is drawn through in ScreenSpaceCamera mode (ResidentUiSystem's UI camera).
@@ -159,6 +170,7 @@ public class Browser : MonoSingleton<Browser>
         var oldLeft = currentLeft_;
         old?.OnSaveState(currentOption_);
 
+        opening();
         var page = (Page)create(type);
         page.transform.SetSiblingIndex(0);
         current_ = page;
@@ -206,6 +218,7 @@ public class Browser : MonoSingleton<Browser>
         opt ??= new ModalOption();
         if (opt.CloseWhenShow) CloseAllModal();
 
+        opening();
         var modal = (Modal)create(type);
         modal.transform.SetAsLastSibling();
         modal.OnClose = new UniTaskCompletionSource<object>();

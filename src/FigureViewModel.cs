@@ -4214,6 +4214,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         FigureAll.OnUpdateTarget.Subscribe(doUpdateTargetByAllFigure).AddTo(token);
         FigureAll.OnCollaboEnd.Where(hasCollaboEnd).Subscribe(onCollaboEnd).AddTo(token);
         FigureAll.OnCooking.Where(hasCooking).Subscribe(onCooking).AddTo(token);
+        FigureAll.OnUseActiveSkill.Where(res => figure_.IsSameFigureId(res.TargetFigureId)).Subscribe(onReceiveUseActiveSkill).AddTo(token);
         initByShortEvent();
         initByInventory();
         initByScenario();

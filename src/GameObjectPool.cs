@@ -22,7 +22,12 @@ public class GameObjectPool
         while (free_.Count > 0 && g == null) g = free_.Pop();
         var parentTransform = parent != null ? parent.transform : template_.transform.parent;
         if (g == null) g = Object.Instantiate(template_, parentTransform, false);
-        else if (g.transform.parent != parentTransform) g.transform.SetParent(parentTransform, false);
+        else
+        {
+            // A reused copy goes last, as a new one does, so that a list rebuilt keeps its order.
+            if (g.transform.parent != parentTransform) g.transform.SetParent(parentTransform, false);
+            g.transform.SetAsLastSibling();
+        }
         used_.Add(g);
         g.SetActive(setActive);
         return g;

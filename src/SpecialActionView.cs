@@ -32,6 +32,33 @@ public class SpecialActionView : MonoBehaviour
 	List<CooldownSlotData> cooldownSlots_ = new List<CooldownSlotData>();
 	public GameObject CooldownSlot;
 
+	void Awake()
+	{
+		// The player's figure fills the slots; its cooldowns and its party actions' decisions show on them.
+		GameMaster.GameBoard.OnCreateFigureByPlayer.Subscribe(res =>
+		{
+			figureViewModel_ = res.FigureViewModel;
+			figureViewModel_.OnUpdateCooldown.Subscribe(onSetPlayerActionCooldown).AddTo(gameObject);
+			figureViewModel_.OnUseActiveSkill.Subscribe(_ => onDecidePartyAction()).AddTo(gameObject);
+			updateActionSlot().Forget();
+		}).AddTo(gameObject);
+		// The party's members (the player's group) show their cooldowns.
+		GameMaster.GameBoard.OnCreateCharacter.Where(res => res.FigureData.Party.GroupId == 1 && !res.FigureData.IsPlayer)
+			.Subscribe(onCreatePartyMember).AddTo(gameObject);
+		GameMaster.Player.OnActionShortcutMode.Where(_ => figureViewModel_ != null)
+			.Subscribe(mode => doChangePartyActionSlot(mode).Forget()).AddTo(gameObject);
+		var index = GameMaster.Player.OnUpdatePartyActionSelect.Value.Index;
+		GameMaster.Player.OnUpdatePartyActionSelect.Subscribe(select =>
+		{
+			onPartyActionIndex(select.Index, index);
+			index = select.Index;
+		}).AddTo(gameObject);
+
+		// デバッグ用
+		GameManager.Ui.ViewObservable.OnDebugSetViewActive.Where(res => res.SpecifyView == "PartyAction")
+			.Subscribe(_ => debugActiveController_.SetActiveEx(!debugActiveController_.activeSelf)).AddTo(gameObject);
+	}
+
 	async UniTask updateActionSlot()
 	{
 		// Fills the party slots first and then the player's own slots; the second fill is not

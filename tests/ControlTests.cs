@@ -260,6 +260,8 @@ public class ControlTests
         var here = Player.Position.Z;
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
         Assert.Contains("新しい拠点を発見しました", GameScene.Screen());
+        // The common message closes once its 3 s have run.
+        Assert.True(Play.Until(() => !GameScene.Screen().Contains("新しい拠点を発見しました"), 300));
 
         // Used once, it is not found again, and the respawn point stays where it was set.
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 10);
@@ -275,6 +277,9 @@ public class ControlTests
     public void HoldingTheLeftTriggerTurnsTheCamera()
     {
         Play.Home();
+        // The world runs a step first: a layer enabled on the same world frame as the Battle layer (the map's start) ties
+        // with it, and both layers' right-stick actions (the camera's turn and the target switch, which turns it too) act.
+        EngineLoop.RunFrames(2);
         float rotation() => GameMaster.Camera.Info.Rotation;
         Assert.Equal(0f, rotation());
         InputSystem.Press("<Gamepad>/leftTrigger", 40);
@@ -331,17 +336,31 @@ public class ControlTests
         Assert.Empty(used);
 
         // Held, the party layer takes the stick and south: up-right (30°) is the first member's attack skill, down-left
-        // (210°) the third member's support skill.
+        // (210°) the third member's support skill. The HUD's party action view shows the player's slot (Fire bolt, 2 s)
+        // and the name of the skill the stick picks; the one used shows its cooldown.
+        var view = UnityEngine.Object.FindObjectOfType<SpecialActionView>();
+        string[] shown() => view.GetComponentsInChildren<TMPro.TMP_Text>().Where(t => t.isActiveAndEnabled && t.text != "").Select(t => t.text).ToArray();
         InputSystem.Press("<Gamepad>/leftShoulder", 60);
         InputSystem.Press("<Gamepad>/rightStick", new Vector2(0.5f, 0.866f), 10);
         EngineLoop.RunFrames(3);
         Assert.Equal(global::Player.ActionShortcutMode.Party, GameMaster.Player.OnActionShortcutMode.Value);
+        Assert.Equal(new[] { "Fire bolt", "2", "Fire bolt" }, shown());
         Press("<Gamepad>/buttonSouth", 1, 20);
         InputSystem.Press("<Gamepad>/rightStick", new Vector2(-0.5f, -0.866f), 10);
         EngineLoop.RunFrames(3);
+        Assert.Equal(new[] { "Fire bolt", "2", "Ward" }, shown());
         Press("<Gamepad>/buttonSouth", 1, 20);
         Assert.Equal(new[] { (members[0], Game.SkillSlotData.Types.SlotType.Attack), (members[2], Game.SkillSlotData.Types.SlotType.Support) }, used);
+        var slot = view.GetComponentsInChildren<Views.GameResidentUi.SpecialActionView.ActionSlotPanel>(true).Last(s => s.IdentificationKey == $"CommonSkillAction:{members[2]}");
+        Assert.True(slot.GetComponentInChildren<Views.GameResidentUi.PartyStatusView.SlotCoolDown>(true).IsCoolDownCounting);
         EngineLoop.RunFrames(30);
         Assert.Equal(global::Player.ActionShortcutMode.None, GameMaster.Player.OnActionShortcutMode.Value);
+
+        // The debug menu's パーティアクションUI hides the view and shows it again.
+        Play.OpenDebugMenu("表示", "パーティアクションUI");
+        Assert.Empty(shown());
+        Play.OpenDebugMenu("表示", "パーティアクションUI");
+        Play.CloseDebugMenu();
+        Assert.Contains("Ward", shown());
     }
 }

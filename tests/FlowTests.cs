@@ -147,12 +147,13 @@ public class FlowTests
     {
         Play.Home();
         var templates = G.MapTemplates;
-        // F5 in the main menu (the game paused): the rebuilt UI keys are on, so east closes the menu and the game goes on.
+        // F5 in battle: the rebuilt UI keys are on, and the press of start that opens the main menu presses nothing in it (it
+        // stays open); east closes it and the game goes on.
+        Input.Press(KeyCode.F5);
+        EngineLoop.RunFrames(5);
         InputSystem.Press("<Gamepad>/start");
         EngineLoop.RunFrames(5);
         Assert.IsType<MainMenuPage>(Browser.Instance.CurrentPage);
-        Input.Press(KeyCode.F5);
-        EngineLoop.RunFrames(5);
         InputSystem.Press("<Gamepad>/buttonEast");
         EngineLoop.RunFrames(5);
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
@@ -192,14 +193,17 @@ public class FlowTests
         Assert.Equal((DungeonMap, Floor2, "始まりの迷宮\n地下2階"), (GameMaster.ReadField.Map.TemplateId, GameMaster.ReadField.Map.CurrentStageId, GameMaster.ReadField.Map.FloorName));
         Assert.Equal(new Vector3(3.5f, 0, -3.5f), PlayerFigure.Transform.position);
 
-        // Floors 3 to 5 follow; the last one's NextStageId is 0: its stairs open "ToBeContinue" (the GameClear mode, the world stopped).
+        // Floors 3 to 5 follow; the last one's NextStageId is 0: its stairs open "ToBeContinue" (the GameClear mode, the world
+        // stopped), the overlay that fades in over the HUD with its buttons' hints.
         while (GameMaster.ReadField.Map.CurrentStage.NextStageId != 0) Assert.True(NextMapStarts(TakeStairs));
         Assert.Equal(LastFloor, GameMaster.ReadField.Map.CurrentStageId);
         var master = GameMaster.Instance;
+        Assert.DoesNotContain("To Be Continued", GameScene.Screen());
         TakeStairs();
         Assert.True(Play.Until(() => ActionMap == "GameClear"));
         Assert.Same(master, GameMaster.Instance);
         Assert.True(Play.Until(() => Time.timeScale == 0f, 5));
+        Assert.True(Play.Until(() => GameScene.Screen().Contains("To Be Continued\n  酒場に戻る\n  やり直す"), 200));
 
         // Going on past the last floor (F9, GameManager.GoToNextFloor) ends the run at home.
         Assert.True(NextMapStarts(() => Input.Press(KeyCode.F9)));

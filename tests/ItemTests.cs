@@ -263,6 +263,9 @@ public class ItemTests
         Act("PartySettingPage");
         Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
         Press("<Gamepad>/buttonSouth"); // the first slot: choose who goes there
+        // The figure's panel, built again for the list's cursor from its pooled rows, keeps its rows' order.
+        var texts = Browser.Instance.CurrentPage.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
+        Assert.True(texts.IndexOf("攻撃力") < texts.IndexOf("防御力"));
         Select("Barkeeper");
         Press("<Gamepad>/buttonSouth");
         Assert.Equal("Barkeeper,Mage,Thief", party());
@@ -313,6 +316,8 @@ public class ItemTests
         var names = Browser.Instance.GetTopModal().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.All(new[] { "Amulet of vigour", "Amulet of haste", "Amulet of wits" }, n => Assert.Contains(n, names));
         Assert.DoesNotContain("Amulet of guard", names);
+        // Its character panel shows the player's attack and support skills.
+        Assert.Equal(new[] { "Fire bolt", "Ward" }, names.Where(n => n is "Fire bolt" or "Ward"));
 
         Press("<Gamepad>/buttonSouth", 120); // the first, by id
         Assert.False(Open<AmuletModal>());

@@ -436,13 +436,17 @@ public class StoryTests
         // his scenario, its result going through the actor's narrative handler: asking about the dungeon moves s01 on.
         Play.WalkUpTo(knight);
         Assert.Equal("TalkToFigure", GameMaster.ReadField.Player.InteractionContext.InteractionKey);
+        // The talk's camera event ("Camera/011_PlayScenario") puts the view on the event camera until the talk ends.
+        var driver = GameManager.CameraHandler.PlayerCamera.CameraDriver;
         Press("<Gamepad>/buttonSouth");
         Assert.True(GameManager.Ui.ScenarioPlayer.IsPlaying);
+        Assert.Equal("OnEvent", driver.CurrentCMCamera.Name);
         Press("<Gamepad>/buttonSouth", 10);
         Press("<Gamepad>/buttonSouth", 10);
         Press("<Gamepad>/buttonSouth", 10);
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
         Assert.Equal("s01_002", Home.Narrative.Story.GetStoryCurrentNode("s01").Id);
+        Assert.Equal("Default", driver.CurrentCMCamera.Name);
 
         // A scenario's CreateActor brings the barkeeper, an actor of story s7601: the figure appears as that actor, and
         // its talk is the one its story's current node gives it.
@@ -526,6 +530,20 @@ public class StoryTests
         Assert.False(cameras.PlayerCamera.GameCamera.enabled);
         Assert.Equal("Menu", ActionMap);
         Assert.Equal(0f, Time.timeScale);
+        // Held, the right trigger zooms in and the left out (the view's height, within its range); the left stick pans, its
+        // press recentres.
+        Assert.Contains("view at (3.1, -3.1), 30 m high", Screen);
+        InputSystem.Press("<Gamepad>/rightTrigger", 20);
+        EngineLoop.RunFrames(20);
+        Assert.Contains("20.5 m high", Screen);
+        InputSystem.Press("<Gamepad>/leftTrigger", 80);
+        EngineLoop.RunFrames(80);
+        Assert.Contains("50 m high", Screen);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 20);
+        EngineLoop.RunFrames(20);
+        Assert.DoesNotContain("view at (3.1, -3.1)", Screen);
+        Press("<Gamepad>/leftStickPress");
+        Assert.Contains("view at (3.1, -3.1), 50 m high", Screen);
 
         Press("<Gamepad>/buttonEast");
         Assert.Equal("EmptyPage", Page);

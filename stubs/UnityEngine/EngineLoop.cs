@@ -83,6 +83,9 @@ namespace UnityEngine
                 finally { Time.s_InFixed = false; }
             }
             RunPhase(EnginePhase.PreUpdate);
+            // As in Unity, what was made before the Update phase has started by then (its continuations may use it); what
+            // the phase makes starts before its first Update.
+            RunStarts();
             RunPhase(EnginePhase.Update);
             RunStarts();
             CallAll(m => m.Update);
