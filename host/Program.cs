@@ -246,11 +246,12 @@ public static class GameScene
         });
         // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
         Ground(palette.Floor, 1f);
-        // Its 8 m door (the join of a Solid floor's two areas, content/tmx/dungeon_b3*) is a blank door that figures walk
-        // through, on ground of its length (the door's own floor; the door cells hold no floor tile).
+        // Its 8 m door (the join of a Solid floor's two areas, content/tmx/dungeon_b3*) stands on a floor of its length (the door
+        // cells hold no floor tile) that is no ground to walk on (not MapGround): the door is shut, and walks the one who opens
+        // it through (MapObjects).
         var door = palette.Door8m.AddComponent<BoxCollider>();
         (door.center, door.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 8f));
-        (palette.Door8m.layer, palette.Door8m.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
+        palette.Door8m.layer = LayerMask.NameToLayer("Field");
         // The third floor's dressing (content/tmx/dungeon_b3*). Its global light (MapStage.DefaultGlobalLight, Light/Global/<name>)
         // and the one its local light turns to: directional lights.
         foreach (var (name, color) in new[] { ("Torchlight", new Color(1f, 0.7f, 0.4f)), ("Moonlight", new Color(0.5f, 0.6f, 1f)) })
@@ -335,6 +336,7 @@ public static class GameScene
                 return view;
             });
         CombatPrefabs(palette);
+        MapObjects(palette);
         // The debug menu's argument field (a debug panel) has the button that hands the typed text on, and its input field an
         // image that takes the click that selects it (then the keyboard types into it).
         RenriRia.AddressableAssets.Addressables.Prepare<RenriRia.Debug.InputArgumentField>(f =>
@@ -453,9 +455,9 @@ public static class GameScene
             Set(p, "displaySecond_", 1.5f);
             States((UIPlayable)Get(p, "imageUiPlayable_"), "PopIn", "PopOut");
         });
-        // The camera events that a campfire and scenarios play ("Camera/<setting>"): a point the event camera looks at from
-        // where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
-        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand" })
+        // The camera events that a campfire, scenarios, a door and a view spot play ("Camera/<setting>"): a point the event camera
+        // looks at from where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
+        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand", "Camera/004_DoorOpenFocus", "Camera/014_WindowLookAtPoint" })
             RenriRia.AddressableAssets.Addressables.Register(key, () =>
             {
                 var point = RenriRia.AddressableAssets.Addressables.Blank(key);
@@ -651,6 +653,12 @@ public static class GameScene
         slash.FrameEvents = new() { new() { Frame = 4, Event = AnimationFrameEvent.EventType.StartByWeaponTrail }, new() { Frame = 14, Event = AnimationFrameEvent.EventType.EndByWeaponTrail } };
         var controller = new RuntimeAnimatorController { layers = new[] { CharacterSystem.CharacterAnimator.BASE_LAYER, CharacterSystem.CharacterAnimator.UPPER_BODY_LAYER } };
         controller.AddBehaviour(slash, 0, "Action.Slash");
+        // The base layer's transition data (AnimatorTransitionsData; its row names the layer), by which an emote has ended once
+        // the state the figure plays has played through (a door's push, then idle).
+        var transitions = ScriptableObject.CreateInstance<AnimatorTransitionsData>();
+        transitions.TransitionDataAsset = ScriptableObject.CreateInstance<TransitionDataAsset>();
+        transitions.TransitionDataAsset.TransitionDatas.Add(new TransitionData(CharacterSystem.CharacterAnimator.BASE_LAYER, "", 0, "", 0));
+        controller.AddBehaviour(transitions);
         go.GetComponent<Animator>().runtimeAnimatorController = controller;
         var avatar = go.GetComponent<CharacterSystem.AvatarPartsInfo>();
         avatar.ModelRoot = go.transform.Find("Body");
@@ -771,6 +779,102 @@ public static class GameScene
             Set(fade, "disappearCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f)));
             return decal;
         });
+    }
+
+    /// <summary>
+    /// The map objects the player acts on beyond the chests and traps (content/tmx: floor 3's door; floor 4's start room the
+    /// lever and its brazier, the jump ramp and the view spot; floor 5's start room the shaft, the hermit, the crack in the
+    /// wall and the alarms), each answering its interaction (MapObject_InteractionInfo) at its interaction point.
+    /// </summary>
+    static void MapObjects(Palette palette)
+    {
+        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" at
+        // its centre, 1 m up. Opened, it sets the one who opened it on his side's stand position (1.5 m off, facing it), plays
+        // its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
+        var door = Add<DoorGimmick>(palette.Door8m, "Door");
+        door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+        (door.InteractionType, door.WalkingDistanceByAfterOpenDoor) = (InteractionEntity.Type.OpenDoor, 3f);
+        InteractionPoint(door, Vector3.up);
+        (door.FrontStandPosition, door.BackStandPosition) = (Child(door.gameObject, "Front").transform, Child(door.gameObject, "Back").transform);
+        (door.FrontStandPosition.localPosition, door.BackStandPosition.localPosition) = (Vector3.forward * 1.5f, Vector3.back * 1.5f);
+        Set(door, "onOpen_", new UnityEngine.Events.UnityEvent());
+        Set(door, "onClose_", new UnityEngine.Events.UnityEvent());
+        // The lever (Tiled InteractSwitch; its Group links what it drives): pulled or pushed again each time ("ActGimmick"), the
+        // player standing a metre before it; it switches its workers. The brazier it drives (Tiled Brazier) is a light
+        // (LightGimmick: its light and its fire's particles), put out as the game starts and lit or put out by the lever.
+        var lever = palette.InteractSwitch.AddComponent<Quabetro.Dungeon.LeverSwitchGimmick>();
+        (lever.InteractionType, lever.OneShot) = (InteractionEntity.Type.ActGimmick, false);
+        InteractionPoint(lever, Vector3.up);
+        Set(lever, "interacterPoint_", Child(palette.InteractSwitch, "InteracterPoint"));
+        ((GameObject)Get(lever, "interacterPoint_")).transform.localPosition = Vector3.back;
+        Set(lever, "animator_", palette.InteractSwitch.AddComponent<Animator>());
+        var brazier = palette.Brazier[0].AddComponent<Quabetro.Dungeon.LightGimmick>();
+        Set(brazier, "light_", Add<Light>(brazier.gameObject, "Light"));
+        Set(brazier, "particleSystem_", Add<ParticleSystem>(brazier.gameObject, "Fire"));
+        // The jump ramp (Tiled JumpRamp): "JumpMove" jumps the player ("Jumphigh") to its point, 3 m ahead of it.
+        var ramp = palette.JumpRamp.AddComponent<Quabetro.Dungeon.MoveGimmick>();
+        ramp.InteractionType = InteractionEntity.Type.JumpMove;
+        InteractionPoint(ramp, Vector3.up * 0.5f);
+        Set(ramp, "point_", Child(palette.JumpRamp, "Point").transform);
+        ((Transform)Get(ramp, "point_")).localPosition = Vector3.forward * 3f;
+        // The view spot (Tiled CameraViewSpot, which names its camera setting): "LookingRoom" turns the player to observing
+        // (ObserveGimmick with its view spot staging and view port) and plays its camera event 8 m ahead of him until he
+        // cancels (east).
+        var spot = palette.CameraViewSpot[0];
+        var observe = spot.AddComponent<Quabetro.Dungeon.ObserveGimmick>();
+        observe.InteractionType = InteractionEntity.Type.LookingRoom;
+        InteractionPoint(observe, Vector3.up);
+        spot.AddComponent<ViewPortInfo>();
+        (observe.ObjectParamSetting, observe.OnObserveParamSetting) = (new Quabetro.Dungeon.ObserveGimmick.ObjectParam(),
+            new Quabetro.Dungeon.ObserveGimmick.OnObserveParam { ObserveGimmickStaging = spot.AddComponent<ObserveGimmickWithViewSpot>() });
+        // The shaft (Tiled Teleporter, whose MovePoint is where it leads): "SpatialMove" sets the player a metre before its rim,
+        // walks him over it and drops him 3 m down it (JumpOff), then, the screen black, sets him at its point; he kneels
+        // and gets up. Its rim is its first collider (off while he goes).
+        var shaft = palette.Teleporter[0];
+        var rim = Child(shaft, "Rim", typeof(BoxCollider));
+        rim.GetComponent<BoxCollider>().isTrigger = true;
+        var jump = shaft.AddComponent<SpatialMoveGimmick>();
+        (jump.InteractionType, jump.MoveMeans) = (InteractionEntity.Type.SpatialMove, SpatialMoveGimmick.MoveType.JumpOff);
+        (jump.MoveAnimationName, jump.KneelingAnimationName, jump.EndAnimationName) = ("JumpOff", "Kneel", "Standup");
+        InteractionPoint(jump, Vector3.up * 0.5f);
+        (jump.StandPosition, jump.WarpStartingPosition, jump.FallPosition) = (Child(shaft, "Stand").transform, rim.transform, Child(shaft, "Fall").transform);
+        (jump.StandPosition.localPosition, jump.FallPosition.localPosition) = (Vector3.back, new Vector3(0f, -3f, 0f));
+        // The hermit (Tiled Npc, whose ActorInfo names its actor): "TalkToNpc" plays the actor's scenario (TalkGimmick).
+        var hermit = palette.Npcs[0].AddComponent<TalkGimmick>();
+        hermit.InteractionType = InteractionEntity.Type.TalkToNpc;
+        InteractionPoint(hermit, Vector3.up);
+        // The crack in the wall (Tiled PrefabAnchor "Map/Prefab/Crack"): "Checking" does what its rows say (CustomGimmick's
+        // extended data): a scrape, then the player is through, 3 m on, facing on.
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/Crack", () =>
+        {
+            var crack = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/Crack");
+            Child(crack, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the crack stands on its cell's centre
+            var custom = crack.AddComponent<CustomGimmick>();
+            (custom.InteractionType, custom.OneShot) = (InteractionEntity.Type.Checking, false);
+            InteractionPoint(custom, Vector3.up);
+            var (to, on) = (Child(crack, "Through").transform, Child(crack, "On").transform);
+            (to.localPosition, on.localPosition) = (Vector3.forward * 3f, Vector3.forward * 4f);
+            ((System.Collections.Generic.List<GimmickExtendedData>)typeof(BaseGimmick).GetField("gimmickExtendedDataList_", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(custom)).AddRange(new[]
+            {
+                new GimmickExtendedData { Type = GimmickExtendedData.EventType.PlaySoundWhenAct, SoundName = "202_IronboxOpen" },
+                new GimmickExtendedData { Type = GimmickExtendedData.EventType.WarpPositionWhenAct, WarpPosition = new GimmickExtendedData.WarpPositionData { MovingPosition = to, DirPosition = on } },
+            });
+            return crack;
+        });
+        // The party alarm (Tiled AlarmToParty, PartyId n: the figures of Tiled GroupId n): stepping into it signals the key
+        // "Alarm" to that party. The simple alarm (Tiled PrefabAnchor "Map/Prefab/SimpleAlarm") signals "Alarm" to the figures
+        // it lists: floor 5's first placed figure (the second made, after the player), the party alarm's watchman. Each is a 1 m area.
+        palette.AlarmToParty.AddComponent<PartyAlarmTrap>();
+        RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/SimpleAlarm", () =>
+        {
+            var trap = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/SimpleAlarm", typeof(SimpleAlarmTrap)).GetComponent<SimpleAlarmTrap>();
+            Child(trap.gameObject, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f);
+            (trap.SignalKey, trap.TrapDistance) = ("Alarm", 1f);
+            trap.AlarmTargets.Add(2);
+            return trap.gameObject;
+        });
+        var party = palette.AlarmToParty.GetComponent<PartyAlarmTrap>();
+        (party.SignalKey, party.TrapDistance) = ("Alarm", 1f);
     }
 
     /// <summary>

@@ -33,15 +33,21 @@ public class FlowTests
 
     /// <summary>
     /// From the floor's start the player walks to its stairs (floor 1's along the open row south of the start, floor 2's
-    /// round the pillar by the north row, floor 3's east along the start's row through the door on its areas' shared edge
-    /// (x 11); floors 4 and 5 lay their rooms and corridors anew each time: the way the player sees) and presses the
-    /// interact button.
+    /// round the pillar by the north row, floor 3's east along the start's row to the shut door on its areas' shared edge
+    /// (x 11), whose interact button opens it and walks him through; floors 4 and 5 lay their rooms and corridors anew each
+    /// time: the way the player sees) and presses the interact button.
     /// </summary>
     static void TakeStairs()
     {
         if (GameMaster.ReadField.Map.CurrentStageId == Floor1) Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(8.5f, -4.5f));
         else if (GameMaster.ReadField.Map.CurrentStageId == Floor2) Play.Walk(new Vector2(3.5f, -2.5f), new Vector2(8f, -2.5f));
-        else if (GameMaster.ReadField.Map.CurrentStageId == Floor3) Play.Walk(new Vector2(11.5f, -3.5f), new Vector2(16.5f, -4.5f));
+        else if (GameMaster.ReadField.Map.CurrentStageId == Floor3)
+        {
+            Play.Walk(new Vector2(10.5f, -4.5f));
+            InputSystem.Press("<Gamepad>/buttonSouth");
+            Play.Until(() => !Gimmick<DoorGimmick>().Unused && PlayerFigure.PushBox.enabled);
+            Play.Walk(new Vector2(16.5f, -4.5f));
+        }
         else Play.Walk(WayToTheStairs());
         InputSystem.Press("<Gamepad>/buttonSouth");
     }

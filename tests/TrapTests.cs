@@ -51,4 +51,40 @@ public class TrapTests
         Assert.False(trap.Unused);
         Assert.True(GameMaster.ReadField.Player.Position.ToUnity().y < -1f);
     }
+
+    // D3: floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime
+    // watching the stair room); the player walks into it with the stick: it shuts itself and signals "Alarm" to that party.
+    [Fact]
+    public void WalkingIntoThePartyAlarmSignalsItsParty()
+    {
+        Play.Floor(5);
+        var trap = Object.FindObjectsOfType<PartyAlarmTrap>().Single();
+        var party = GameMaster.ReadField.GetPartyByGroupId(trap.GropuId).Members.Select(m => m.Id).ToList();
+        var signals = new List<Command.BehaviorSignalResponse>();
+        GameMaster.FigureAll.OnBehaviorSignal.Subscribe(signals.Add);
+
+        Play.Walk(new Vector2(trap.transform.position.x, trap.transform.position.z));
+        Assert.False(trap.gameObject.activeSelf);
+        Assert.Equal(140001, GameMaster.ReadField.GetFigure(party.Single()).TemplateId);
+        Assert.Equal(party, signals.Single().FigureIds);
+        Assert.Equal("Alarm", signals.Single().SignalKey);
+    }
+
+    // D3: floor 5's simple alarm (Tiled PrefabAnchor "Map/Prefab/SimpleAlarm", south of the start) signals "Alarm" to the figures
+    // it lists (the stair room's slime); the player walks into it (south, then west, clear of the party alarm).
+    [Fact]
+    public void WalkingIntoTheSimpleAlarmSignalsTheFiguresItLists()
+    {
+        Play.Floor(5);
+        var trap = Object.FindObjectsOfType<SimpleAlarmTrap>().Single(t => t.GetType() == typeof(SimpleAlarmTrap));
+        var signals = new List<Command.BehaviorSignalResponse>();
+        GameMaster.FigureAll.OnBehaviorSignal.Subscribe(signals.Add);
+
+        var (at, to) = (GameMaster.ReadField.Player.Position, trap.transform.position);
+        Play.Walk(new Vector2(at.X, to.z), new Vector2(to.x, to.z));
+        Assert.False(trap.gameObject.activeSelf);
+        Assert.Equal(140001, GameMaster.ReadField.GetFigure(signals.Single().FigureIds.Single()).TemplateId);
+        Assert.Equal(trap.AlarmTargets, signals.Single().FigureIds);
+        Assert.Equal("Alarm", signals.Single().SignalKey);
+    }
 }

@@ -23,6 +23,7 @@ public static partial class Program
         CookingTables();
         DumpTables();
         EffectTables();
+        MapObjectTables();
         Console.WriteLine($"content written to {outDir_}");
     }
 
@@ -38,6 +39,7 @@ public static partial class Program
     static partial void CookingTables();
     static partial void DumpTables();
     static partial void EffectTables();
+    static partial void MapObjectTables();
 
     /// <summary>Writes <prefix>_<type>.pb holding the rows in order.</summary>
     static void Write<T>(string prefix, string type, IEnumerable<T> rows) where T : Message

@@ -7,8 +7,8 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>
-    /// States come from Play/CrossFadeInFixedTime; a state's clip is the controller clip of the same name (length 1 s and
-    /// no loop without one). Time advances by deltaTime * speed each frame after Update (in FixedUpdate for AnimatePhysics).
+    /// States come from Play/CrossFadeInFixedTime; a state's clip is the controller clip of the same name (without one, a
+    /// blank clip of its name: length 1 s, no loop). Time advances by deltaTime * speed each frame after Update (in FixedUpdate for AnimatePhysics).
     /// The controller's StateMachineBehaviours get OnStateEnter/Update/Exit for the states they sit on (AddBehaviour).
     /// </summary>
     public class Animator : Behaviour
@@ -157,7 +157,7 @@ namespace UnityEngine
             return L.next == null ? default : new AnimatorTransitionInfo(L.dur, L.elapsed / L.dur);
         }
         float NextWeight(Layer L) => L.next == null ? 0f : Mathf.Clamp01(L.elapsed / L.dur);
-        static AnimatorClipInfo[] Clips(State s, float weight) => s?.clip == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(s.clip, weight) };
+        static AnimatorClipInfo[] Clips(State s, float weight) => s == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(s.clip ??= new AnimationClip { name = s.path }, weight) };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) { var L = At(layerIndex); return Clips(L.cur, 1f - NextWeight(L)); }
         public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) { var L = At(layerIndex); return Clips(L.next, NextWeight(L)); }
         public void GetCurrentAnimatorClipInfo(int layerIndex, List<AnimatorClipInfo> clips) { clips.Clear(); clips.AddRange(GetCurrentAnimatorClipInfo(layerIndex)); }
@@ -166,12 +166,34 @@ namespace UnityEngine
         /// <summary>Back to no state and default parameters.</summary>
         public void Rebind() { m_Layers = null; m_Params = null; }
 
-        // ---- root motion: none ----
+        // ---- root motion: none but target matching ----
         public Vector3 rootPosition => transform.position;
         public Quaternion rootRotation => transform.rotation;
         public Vector3 deltaPosition => Vector3.zero;
         public Quaternion deltaRotation => Quaternion.identity;
-        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime) { }
+        sealed class Match { public Vector3 target, weight; public float start, end; public State state; public Vector3 from; }
+        [NonSerialized] Match m_Match;
+        /// <summary>
+        /// Moves the root (this transform) so that it reaches matchPosition (by the mask's weight on each axis) when the base
+        /// layer's state reaches targetNormalizedTime, from where it stood at startNormalizedTime; one match at a time (later calls
+        /// are dropped until it ends), on the state that is current outside a transition, as in Unity.
+        /// </summary>
+        public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime)
+        {
+            if (m_Match == null) m_Match = new Match { target = matchPosition, weight = weightMask.positionXYZWeight, start = startNormalizedTime, end = targetNormalizedTime };
+        }
+        void StepMatch()
+        {
+            var L = Layers[0];
+            if (L.cur == null || L.next != null) return;
+            if (m_Match.state != null && m_Match.state != L.cur) { m_Match = null; return; }
+            var t = L.cur.time / L.cur.length;
+            if (t < m_Match.start) return;
+            if (m_Match.state == null) (m_Match.state, m_Match.from) = (L.cur, transform.position);
+            var k = Mathf.Clamp01((t - m_Match.start) / Mathf.Max(m_Match.end - m_Match.start, 1e-5f));
+            transform.position = m_Match.from + Vector3.Scale(m_Match.target - m_Match.from, m_Match.weight) * k;
+            if (t >= m_Match.end) m_Match = null;
+        }
 
         // ---- behaviours ----
         List<(StateMachineBehaviour b, int layer, string state)> Behaviours => m_Behaviours ??= Source == null ? new List<(StateMachineBehaviour, int, string)>()
@@ -201,6 +223,7 @@ namespace UnityEngine
                 if (L.cur != null) Send(L.cur, i, 1);
                 if (L.next != null) Send(L.next, i, 1);
             }
+            if (m_Match != null) StepMatch();
         }
 
         void Send(State s, int layer, int kind)

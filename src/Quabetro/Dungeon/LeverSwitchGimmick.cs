@@ -38,7 +38,7 @@ namespace Quabetro.Dungeon
     //--------------------------------------------
     private LeverState leverState_;
 
-    List<IWorker> IOwner.Workers { get; set; }
+    List<IWorker> IOwner.Workers { get; set; } = new List<IWorker>();
 
     //--------------------------------------------
     // Monobehaviour method

@@ -39,7 +39,8 @@ namespace Quabetro.Dungeon
     //--------------------------------------------
     protected async override UniTask onAct(IReadOnlyFigure figure)
     {
-      figure.CharaAnime.Play(moveAnimationName_);
+      // Played at once (no cross-fade), so that it is the state TargetMoving matches on.
+      figure.CharaAnime.Play(moveAnimationName_, transitionDuration: 0f);
       // Turns the figure toward the target before the jump, so the movement follows the direction
       // it faces.
       figure.Transform.LookAt(point_);

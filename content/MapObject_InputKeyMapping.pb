@@ -1,0 +1,2 @@
+<
+ObservationCameraCancelObservationCamera"East:Cancel

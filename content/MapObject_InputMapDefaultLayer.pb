@@ -1,0 +1,2 @@
+&
+ObservationCameraObservationCamera

@@ -1,0 +1,4 @@
+'
+m01
+The hermit :
+HermitHermit
