@@ -783,8 +783,8 @@ public static class GameScene
 
     /// <summary>
     /// The map objects the player acts on beyond the chests and traps (content/tmx: floor 3's door; floor 4's start room the
-    /// lever and its brazier, the jump ramp and the view spot; floor 5's start room the shaft, the hermit, the crack in the
-    /// wall and the alarms), each answering its interaction (MapObject_InteractionInfo) at its interaction point.
+    /// lever and its brazier, the jump ramp and the view spot; floor 5's start room the shaft, the hermit, the crack and the
+    /// alarms), each answering its interaction (MapObject_InteractionInfo) at its interaction point.
     /// </summary>
     static void MapObjects(Palette palette)
     {
@@ -843,8 +843,8 @@ public static class GameScene
         var hermit = palette.Npcs[0].AddComponent<TalkGimmick>();
         hermit.InteractionType = InteractionEntity.Type.TalkToNpc;
         InteractionPoint(hermit, Vector3.up);
-        // The crack in the wall (Tiled PrefabAnchor "Map/Prefab/Crack"): "Checking" does what its rows say (CustomGimmick's
-        // extended data): a scrape, then the player is through, 3 m on, facing on.
+        // The crack (a crawlway, Tiled PrefabAnchor "Map/Prefab/Crack"): "Checking" does what its rows say (CustomGimmick's
+        // extended data): a scrape, then the player is through it, 3 m on, facing on.
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/Crack", () =>
         {
             var crack = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/Crack");
@@ -864,7 +864,8 @@ public static class GameScene
         // The party alarm (Tiled AlarmToParty, PartyId n: the figures of Tiled GroupId n): stepping into it signals the key
         // "Alarm" to that party. The simple alarm (Tiled PrefabAnchor "Map/Prefab/SimpleAlarm") signals "Alarm" to the figures
         // it lists: floor 5's first placed figure (the second made, after the player), the party alarm's watchman. Each is a 1 m area.
-        palette.AlarmToParty.AddComponent<PartyAlarmTrap>();
+        var party = palette.AlarmToParty.AddComponent<PartyAlarmTrap>();
+        (party.SignalKey, party.TrapDistance) = ("Alarm", 1f);
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/SimpleAlarm", () =>
         {
             var trap = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/SimpleAlarm", typeof(SimpleAlarmTrap)).GetComponent<SimpleAlarmTrap>();
@@ -873,8 +874,6 @@ public static class GameScene
             trap.AlarmTargets.Add(2);
             return trap.gameObject;
         });
-        var party = palette.AlarmToParty.GetComponent<PartyAlarmTrap>();
-        (party.SignalKey, party.TrapDistance) = ("Alarm", 1f);
     }
 
     /// <summary>

@@ -102,7 +102,8 @@ public class WorldTests
 
     // B6, the third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
     // whose floor chunk's trigger puts the player on floor 0 again), a restricted area in the stair area, whose local light
-    // turns the global light to Moonlight's colour once the player walks east through the door into it.
+    // turns the global light to Moonlight's colour once the player is in it: 1 m south and east to the door, whose interact
+    // button opens it and walks him through.
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
     {
@@ -115,8 +116,12 @@ public class WorldTests
         Assert.Equal((50, 0, 0, 0), (layers.TotalFloorCount, layers.PlayerFloor, layers.EnterFloorId, layers.ExitFloorId));
         Assert.Equal(new Vector3(17f, 0f, -4f), Object.FindObjectOfType<RestrictedArea>().transform.position);
 
-        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
-        EngineLoop.RunFrames(420); // 4 s east, then the light's two 1 s blends (colour, intensity)
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0, -1), 20);
+        EngineLoop.RunFrames(20);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 160);
+        EngineLoop.RunFrames(160);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/buttonSouth");
+        EngineLoop.RunFrames(360); // 4 s through the door, then the light's two 1 s blends (colour, intensity)
         Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
     }
 
