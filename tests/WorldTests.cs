@@ -104,7 +104,8 @@ public class WorldTests
     // whose floor chunk's trigger puts the player on floor 0 again), an upper level (the gallery, one storey up: floor 1) and a
     // local volume ("Shade") under it: the player who walks under the gallery sees its floor fade and stands in the volume,
     // both back once he is out; a restricted area in the stair area, whose local light turns the global light to Moonlight's
-    // colour once the player walks east through the door into it. The restricted area (a 4 m square, closed to the navmesh)
+    // colour once the player is in it: 1 m south and east to the door, whose interact button opens it and walks him
+    // through. The restricted area (a 4 m square, closed to the navmesh)
     // keeps out the player, who walks south into it, and a goblin that comes for him from beyond it.
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
@@ -127,8 +128,12 @@ public class WorldTests
         EngineLoop.RunFrames(20);
         Assert.Equal((1f, false), (layers.FloorLayers[1].y, inShade()));
 
-        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
-        EngineLoop.RunFrames(420); // 4 s east, then the light's two 1 s blends (colour, intensity)
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0, -1), 20);
+        EngineLoop.RunFrames(20);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 160);
+        EngineLoop.RunFrames(160);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/buttonSouth");
+        EngineLoop.RunFrames(360); // 4 s through the door, then the light's two 1 s blends (colour, intensity)
         Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
 
         var square = new Bounds(new Vector3(17f, 0f, -9f), new Vector3(3.9f, 1f, 3.9f)); // the square, less a rim for its edge
