@@ -66,7 +66,8 @@ public class SimpleRangeEvent : MonoBehaviour
 
     private static Transform findPlayer()
     {
-        var player = GameMaster.Instance == null ? null : GameMaster.Player.Figure;
+        // The player figure is there once the game has started (a map's objects wake before it is made).
+        var player = GameMaster.Instance == null || !GameMaster.Instance.GameStarted ? null : GameMaster.Player.Figure;
         if (player == null) return null;
         return GameManager.GameBoard.TryGetFigure(player.Id, out var figure) ? figure.Transform : null;
     }
