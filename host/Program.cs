@@ -754,7 +754,9 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
-        // The build's commit id, on the resident UI, in its lower right corner.
+        // The build's commit id, on the resident UI, in its lower right corner: placed once the overlay covers the screen
+        // (the stand-in canvas takes the screen's size when enabled, and its children keep their places, not their anchors).
+        residentUi.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
         var commitId = Child(residentUi, "CommitId", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
         var commitRect = (RectTransform)commitId.transform;
         (commitRect.anchorMin, commitRect.anchorMax, commitRect.pivot, commitRect.sizeDelta, commitRect.anchoredPosition) = (Vector2.right, Vector2.right, Vector2.right, new Vector2(600f, 30f), Vector2.zero);

@@ -493,6 +493,8 @@ public class StoryTests
         Assert.Null(RenriRia.Debug.ObjectDebug.Current);
         Assert.Empty(rows());
 
+        // The player walks ahead: the party, which arrives behind him (or on his spot), stands between him and the camera.
+        Play.Walk(new Vector2(0f, 3f));
         var view = Object.FindObjectOfType<FigureDebugMenuView>();
         rightClick(GameMaster.ReadField.Figures.Single(f => f.TemplateId == 100012));
         Assert.Same(view, RenriRia.Debug.ObjectDebug.Current);
@@ -524,7 +526,7 @@ public class StoryTests
 
         // The slime, created at the mage: its menu lists the same actions; its AI is switched, it shows an emoticon.
         var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
-        Play.Walk(new Vector2(0f, 3f));
+        Play.Walk(new Vector2(0f, 6f));
         rightClick(slime);
         Assert.Equal(slime.Id, view.CurrentSelected.GetId());
         Assert.Equal(string.Join(",", actions), string.Join(",", pages()));
