@@ -1129,10 +1129,12 @@ public static class GameScene
     /// </summary>
     static void MapObjects(Palette palette)
     {
-        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" at
-        // its centre, 1 m up. Opened, it sets the one who opened it on his side's stand position (1.5 m off, facing it), plays
-        // its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
+        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor"
+        // 1 m up, 2.5 m north of its centre, on the start's row, where the way from the start meets it (by its centre stands the
+        // gallery's climbable step, whose "Climb" it would answer before). Opened, it sets the one who opened it on his side's
+        // stand position (1.5 m off, facing it), plays its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
         var door = Add<DoorGimmick>(palette.Door8m, "Door");
+        door.transform.localPosition = new Vector3(0f, 0f, 2.5f);
         door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
         (door.InteractionType, door.WalkingDistanceByAfterOpenDoor) = (InteractionEntity.Type.OpenDoor, 3f);
         InteractionPoint(door, Vector3.up);
