@@ -754,7 +754,9 @@ public static class GameScene
         Set(residentUi.GetComponent<ResidentUiSystem>(), "selfCamera_", Add<Camera>(residentUi, "UiCamera"));
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvasGroup_", residentUi.GetComponent<CanvasGroup>());
         Set(residentUi.GetComponent<ResidentUiSystem>(), "canvas_", residentUi.GetComponent<Canvas>());
-        // The build's commit id, on the resident UI, in its lower right corner.
+        // The build's commit id, on the resident UI, in its lower right corner: placed once the overlay covers the screen
+        // (the stand-in canvas takes the screen's size when enabled, and its children keep their places, not their anchors).
+        residentUi.GetComponent<Canvas>().renderMode = RenderMode.ScreenSpaceOverlay;
         var commitId = Child(residentUi, "CommitId", typeof(RectTransform), typeof(TMPro.TextMeshProUGUI));
         var commitRect = (RectTransform)commitId.transform;
         (commitRect.anchorMin, commitRect.anchorMax, commitRect.pivot, commitRect.sizeDelta, commitRect.anchoredPosition) = (Vector2.right, Vector2.right, Vector2.right, new Vector2(600f, 30f), Vector2.zero);
@@ -1127,10 +1129,12 @@ public static class GameScene
     /// </summary>
     static void MapObjects(Palette palette)
     {
-        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" at
-        // its centre, 1 m up. Opened, it sets the one who opened it on his side's stand position (1.5 m off, facing it), plays
-        // its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
+        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor"
+        // 1 m up, 2.5 m north of its centre, on the start's row, where the way from the start meets it (by its centre stands the
+        // gallery's climbable step, whose "Climb" it would answer before). Opened, it sets the one who opened it on his side's
+        // stand position (1.5 m off, facing it), plays its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
         var door = Add<DoorGimmick>(palette.Door8m, "Door");
+        door.transform.localPosition = new Vector3(0f, 0f, 2.5f);
         door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
         (door.InteractionType, door.WalkingDistanceByAfterOpenDoor) = (InteractionEntity.Type.OpenDoor, 3f);
         InteractionPoint(door, Vector3.up);
