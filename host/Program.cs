@@ -251,11 +251,7 @@ public static class GameScene
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
-            // The pit's death zone: a trigger 2 m under the ground, as wide, that pulls whoever falls into it back to standing
-            // ground (FigureMover.OnTriggerEnter).
-            var pit = Child(trap.gameObject, "DeathZone", typeof(BoxCollider));
-            pit.tag = LayerTagPack.DEATH_ZONE;
-            (pit.GetComponent<BoxCollider>().isTrigger, pit.GetComponent<BoxCollider>().center, pit.GetComponent<BoxCollider>().size) = (true, new Vector3(0f, -3f, 0f), new Vector3(1.5f, 2f, 1.5f));
+            DeathZone(trap.gameObject, 1.5f);
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
         // The floor map's debug icon (a label) and its cell (a quad).
@@ -299,11 +295,11 @@ public static class GameScene
         // Its floor tile is ground the figures stand on: a 1 m cell whose top is at the tile's height.
         Ground(palette.Floor, 1f);
         // Its 8 m door (the join of a Solid floor's two areas, content/tmx/dungeon_b3*) stands on a floor of its length (the door
-        // cells hold no floor tile) that is no ground to walk on (not MapGround): the door is shut, and walks the one who opens
-        // it through (MapObjects).
-        var door = palette.Door8m.AddComponent<BoxCollider>();
-        (door.center, door.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(1f, 1f, 8f));
-        palette.Door8m.layer = LayerMask.NameToLayer("Field");
+        // cells hold no floor tile), ground cut out of the navmesh (a NavmeshCut over it, "Doorway") while the door is shut: it
+        // walks the one who opens it through, and the open door's doorway is walked (MapObjects).
+        Ground(palette.Door8m, 1f);
+        palette.Door8m.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 8f);
+        Add<Pathfinding.NavmeshCut>(palette.Door8m, "Doorway").rectangleSize = new Vector2(1f, 8f);
         // The third floor's dressing (content/tmx/dungeon_b3*). Its global light (MapStage.DefaultGlobalLight, Light/Global/<name>)
         // and the one its local light turns to: directional lights.
         foreach (var (name, color) in new[] { ("Torchlight", new Color(1f, 0.7f, 0.4f)), ("Moonlight", new Color(0.5f, 0.6f, 1f)) })
@@ -1055,8 +1051,9 @@ public static class GameScene
         });
         // The dragon's pitfall (Tiled PrefabAnchor "Map/Prefab/DragonPitfallTrap", over a pit): a breakable (weighed on its
         // Rigidbody) of ground a metre square over the pit, which the trap breaks once it has set the red dragon (100038) on
-        // it, and its dragon trigger, a strip 9 m long across the anchor's row (on the PushBoxOnly layer), that acts the trap
-        // when the dragon steps in. Nothing else acts it (its interaction is the automatic one, with no area).
+        // it, the pit's death zone, and its dragon trigger, a strip 9 m long across the anchor's row (on the PushBoxOnly layer),
+        // that acts the trap when the dragon steps in and then goes (its events: a persistent call that sets it inactive).
+        // Nothing else acts it (its interaction is the automatic one, with no area).
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/DragonPitfallTrap", () =>
         {
             var trap = new GameObject("DragonPitfallTrap");
@@ -1068,10 +1065,14 @@ public static class GameScene
             ground.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(ground, "Ground"), 1f);
             Set(pitfall, "breakableObject_", ground.GetComponent<BreakableObject>());
+            DeathZone(trap, 1f);
             var area = Child(trap, "DragonArea", typeof(BoxCollider));
             var strip = area.GetComponent<BoxCollider>();
             (strip.isTrigger, strip.center, strip.size, area.layer) = (true, new Vector3(0f, 0.5f, 0f), new Vector3(9f, 1f, 1f), LayerMask.NameToLayer("PushBoxOnly"));
             Set(area.AddComponent<DragonEventTrigger>(), "baseGimmick_", pitfall);
+            var once = new UnityEngine.Events.UnityEvent();
+            UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(once, area.SetActive, false);
+            Set(area.GetComponent<DragonEventTrigger>(), "events_", once);
             typeof(Quabetro.Dungeon.EventTrigger).GetField("collider_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(area.GetComponent<DragonEventTrigger>(), strip);
             Child(trap, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the cell's corner
             trap.SetActive(true);
@@ -1127,17 +1128,25 @@ public static class GameScene
     /// </summary>
     static void MapObjects(Palette palette)
     {
-        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" at
-        // its centre, 1 m up. Opened, it sets the one who opened it on his side's stand position (1.5 m off, facing it), plays
-        // its camera event ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
+        // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" 2 m
+        // north of its centre (clear of the gallery's climbable step by its south half), 1 m up. Opened, it sets the one who
+        // opened it on his side's stand position (1.5 m off its centre, facing it), plays its camera event
+        // ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
         var door = Add<DoorGimmick>(palette.Door8m, "Door");
         door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
         (door.InteractionType, door.WalkingDistanceByAfterOpenDoor) = (InteractionEntity.Type.OpenDoor, 3f);
-        InteractionPoint(door, Vector3.up);
+        InteractionPoint(door, new Vector3(-2f, 1f, 0f)); // the child faces east: its -x is north
         (door.FrontStandPosition, door.BackStandPosition) = (Child(door.gameObject, "Front").transform, Child(door.gameObject, "Back").transform);
         (door.FrontStandPosition.localPosition, door.BackStandPosition.localPosition) = (Vector3.forward * 1.5f, Vector3.back * 1.5f);
-        Set(door, "onOpen_", new UnityEngine.Events.UnityEvent());
-        Set(door, "onClose_", new UnityEngine.Events.UnityEvent());
+        // Its events (persistent calls, as the inspector sets them): opened, its doorway's cut goes (the doorway is walkable both
+        // ways); shut, it comes back.
+        var doorway = palette.Door8m.transform.Find("Doorway").gameObject;
+        foreach (var (field, cut) in new[] { ("onOpen_", false), ("onClose_", true) })
+        {
+            var done = new UnityEngine.Events.UnityEvent();
+            UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(done, doorway.SetActive, cut);
+            Set(door, field, done);
+        }
         // The lever (Tiled InteractSwitch; its Group links what it drives): pulled or pushed again each time ("ActGimmick"), the
         // player standing a metre before it; it switches its workers. The brazier it drives (Tiled Brazier) is a light
         // (LightGimmick: its light and its fire's particles), put out as the game starts and lit or put out by the lever.
@@ -1382,6 +1391,19 @@ public static class GameScene
         var box = go.AddComponent<BoxCollider>();
         (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(width, 1f, width));
         (go.layer, go.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
+    }
+
+    /// <summary>
+    /// A pit's death zone under its ground (width wide): a trigger 2 m deep from 0.875 m under the ground's top, that pulls whoever
+    /// falls into it back to a spot of standing ground that he stood on (FigureMover.OnTriggerEnter), not one in the zone: a
+    /// body's check (isRayCastHitDeathZone, a sphere as wide as the body is tall about its middle) finds the zone from over the
+    /// pit, not from the ground 0.3 m or more beside it.
+    /// </summary>
+    static void DeathZone(GameObject pit, float width)
+    {
+        var zone = Child(pit, "DeathZone", typeof(BoxCollider)).GetComponent<BoxCollider>();
+        zone.tag = LayerTagPack.DEATH_ZONE;
+        (zone.isTrigger, zone.center, zone.size) = (true, new Vector3(0f, -1.875f, 0f), new Vector3(width, 2f, width));
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] components)

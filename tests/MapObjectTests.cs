@@ -29,7 +29,8 @@ public class MapObjectTests
     static bool Acted(BaseGimmick gimmick) => Play.Until(() => !gimmick.Unused && PlayerFigure.PushBox.enabled, 900);
 
     // Floor 3's door is shut: the player walking east stops before it (x 11); the interact button opens it: its camera event
-    // plays, the door walks him through (east of it), and the camera comes back to him as he leaves the door.
+    // plays, the door walks him through (east of it), and the camera comes back to him as he leaves the door. Open, its
+    // doorway is walkable: he walks back west through it.
     [Fact]
     public void TheDoorOpensAndWalksThePlayerThrough()
     {
@@ -45,6 +46,8 @@ public class MapObjectTests
         Assert.True(Acted(door));
         Assert.True(PlayerAt.x > 12.5f);
         Assert.True(Play.Until(() => LiveCamera == "Default", 300));
+        Play.Walk(new Vector2(9.5f, -4.5f));
+        Assert.True(PlayerAt.x < 10f);
     }
 
     // Floor 4's lever drives its brazier, put out as the floor starts: pulled, the brazier lights; pushed, it goes out.

@@ -36,8 +36,8 @@ public class TrapTests
 
     // E3: floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
     // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls
-    // into the pit's death zone, which pulls him back (within 2 s, before the long fall's own check) onto the ground that
-    // stands now, at the pit's edge, where he stays.
+    // into the pit's death zone, which pulls him back (before the long fall's own check) to the spot of ground he stood on
+    // that is clear of the zone (the navmesh still holds the broken ground, which is in it): the start, where he stays.
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
     {
@@ -46,7 +46,8 @@ public class TrapTests
         var ground = trap.BreakableObject;
         EngineLoop.RunFrames(10);
         var player = GameMaster.ReadField.Player;
-        Assert.True(ground && trap.Unused && player.Position.ToUnity().y == 0f);
+        var start = player.Position.ToUnity();
+        Assert.True(ground && trap.Unused && start.y == 0f);
 
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 20);
         EngineLoop.RunFrames(60);
@@ -56,14 +57,14 @@ public class TrapTests
         Assert.True(Play.Until(() => player.OnGround, 90));
         EngineLoop.RunFrames(60);
         Assert.True(player.OnGround && !player.IsDeath);
-        Assert.Equal(0f, player.Position.ToUnity().y);
-        Assert.InRange(Vector3.Distance(player.Position.ToUnity(), trap.transform.position), 0.2f, 1.5f);
+        Assert.Equal(start, player.Position.ToUnity());
     }
     // E3: floor 3's turret and the dragon's traps. The turret (a repeating RangeSkillCreator, south-east of the start area)
     // fires its bolts on its own along the area's south row, and hits the player who stands in it. In the stair area the red
-    // dragon that comes for the player steps onto its pitfall's strip, is set on the pit and falls as its ground breaks; the
-    // player walking onto the portcullis's event trigger lowers the portcullis, and onto the falling rocks' cell brings a
-    // rock down on him.
+    // dragon that comes for the player (who goes through the door) steps onto its pitfall's strip, is set on the pit and falls
+    // as its ground breaks, into the pit's death zone, which pulls him back to the ground beside the pit; the strip has gone, so
+    // he does not fall again. The player walking onto the portcullis's event trigger lowers the portcullis, and onto the
+    // falling rocks' cell brings a rock down on him.
     [Fact]
     public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
     {
@@ -76,23 +77,33 @@ public class TrapTests
 
         var dragon = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 100038);
         var pit = Object.FindObjectOfType<DragonPitfallTrap>().GetComponentInChildren<BreakableObject>();
-        // He falls while the player walks up, and is pulled back onto the ground at the pit's edge: his lowest point tells.
-        var lowest = 0f;
-        using (EngineLoop.Subscribe(EnginePhase.Update, () => lowest = Mathf.Min(lowest, dragon.Position.ToUnity().y)))
-        {
-            Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(13.5f, -4.5f));
-            Assert.True(Play.Until(() => lowest < -1f, 300));
-        }
-        Assert.False(pit);
-
         var shutter = ((GameObject)typeof(DragonPortcullis).GetField("shutterObj_", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
             .GetValue(Object.FindObjectOfType<DragonPortcullis>())).transform;
         Assert.Equal(3f, shutter.localPosition.y);
+        // He falls while the player walks up: his lowest point tells.
+        var lowest = 0f;
+        using (EngineLoop.Subscribe(EnginePhase.Update, () => lowest = Mathf.Min(lowest, dragon.Position.ToUnity().y)))
+        {
+            Play.Walk(new Vector2(3.5f, -4.5f), new Vector2(10.5f, -4.5f));
+            InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 40);
+            EngineLoop.RunFrames(40);
+            InputSystem.Press("<Gamepad>/buttonSouth");
+            Assert.True(Play.Until(() => lowest < -1f, 300));
+            Assert.False(pit);
+            Assert.True(Play.Until(() => dragon.OnGround && dragon.Position.ToUnity().y == 0f, 300));
+            Assert.InRange(Vector3.Distance(dragon.Position.ToUnity(), Object.FindObjectOfType<DragonPitfallTrap>().transform.position), 0.5f, 2f);
+            lowest = 0f;
+            EngineLoop.RunFrames(180);
+            Assert.Equal(0f, lowest);
+        }
         Play.Walk(new Vector2(13.5f, -6.5f));
         Assert.True(Play.Until(() => shutter.localPosition.y == 0f, 300));
 
+        // The rock's blow (25, the dragon's beside him are not counted).
+        var blows = new List<int>();
+        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == player.Id && d.OwnerFigureId != dragon.Id).Subscribe(d => blows.Add(d.Damage));
         Play.Walk(new Vector2(12.5f, -7.5f));
-        Assert.True(Play.Until(() => player.HealthGauge.Value == 55, 60));
+        Assert.True(Play.Until(() => blows.Contains(25), 60));
     }
 
     // D3: floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime

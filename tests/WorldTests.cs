@@ -135,6 +135,7 @@ public class WorldTests
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/buttonSouth");
         EngineLoop.RunFrames(360); // 4 s through the door, then the light's two 1 s blends (colour, intensity)
         Assert.Equal(("Moonlight", new Color(0.5f, 0.6f, 1f)), (lights.CurrentLoadedGlobalLightName, light.color));
+        Play.Walk(new Vector2(17f, -5.5f)); // east, over the square
 
         var square = new Bounds(new Vector3(17f, 0f, -9f), new Vector3(3.9f, 1f, 3.9f)); // the square, less a rim for its edge
         var goblin = new Command.CreateFigureCommand { FigureTemplateId = 130001, RegionType = Game.FigureRegionType.MonsterRegion };

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEvent/UnityAction (UnityEngine.Events), Assert (UnityEngine.Assertions) and ObjectPool (UnityEngine.Pool).
+// Stand-in for Unity's UnityEvent/UnityAction (UnityEngine.Events; the editor's UnityEventTools, UnityEditor.Events), Assert (UnityEngine.Assertions) and ObjectPool (UnityEngine.Pool).
 using System;
 using System.Collections.Generic;
 
@@ -10,15 +10,38 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
     public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
-    /// <summary>Listeners added at run time; persistent (inspector) calls do not exist here.</summary>
+    /// <summary>
+    /// Persistent calls (serialized, as the inspector sets them: a target object, its method and the argument; Instantiate copies
+    /// them onto the copy's objects), invoked first, then the listeners added at run time (not copied).
+    /// </summary>
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> m_Listeners = new List<Delegate>();
+        [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         public void RemoveAllListeners() => m_Listeners.Clear();
         internal void Add(Delegate d) { if (d != null) m_Listeners.Add(d); }
         internal void Remove(Delegate d) { int i = m_Listeners.LastIndexOf(d); if (i >= 0) m_Listeners.RemoveAt(i); }
-        internal Delegate[] Snapshot() => m_Listeners.ToArray();
+        /// <summary>Invokes the persistent calls and gives the run-time listeners to invoke next.</summary>
+        internal Delegate[] Snapshot()
+        {
+            foreach (var call in m_PersistentCalls.ToArray()) call.Invoke();
+            return m_Listeners.ToArray();
+        }
+    }
+
+    /// <summary>One persistent call: the target's method of one bool parameter, with its argument.</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+        public bool m_BoolArgument;
+
+        internal void Invoke()
+        {
+            if (m_Target) m_Target.GetType().GetMethod(m_MethodName, new[] { typeof(bool) }).Invoke(m_Target, new object[] { m_BoolArgument });
+        }
     }
 
     [Serializable]
@@ -48,6 +71,18 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1, T2> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1, T2> call) => Remove(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> a in Snapshot()) a(arg0, arg1, arg2); }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    using UnityEngine.Events;
+
+    /// <summary>The editor's way to add persistent calls to an event (what the inspector's event list writes).</summary>
+    public static class UnityEventTools
+    {
+        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) =>
+            unityEvent.m_PersistentCalls.Add(new PersistentCall { m_Target = (UnityEngine.Object)call.Target, m_MethodName = call.Method.Name, m_BoolArgument = argument });
     }
 }
 
