@@ -1020,7 +1020,7 @@ public static class GameScene
             creator.SkillRoot = Child(turret, "SkillRoot").transform;
             creator.SkillRoot.localPosition = Vector3.up;
             // The anchor marks the cell's corner (turned west, the turret stands a cell west of its anchor's cell).
-            Child(turret, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f);
+            CornerAnchor(turret);
             turret.SetActive(true);
             return turret;
         });
@@ -1047,7 +1047,7 @@ public static class GameScene
             var events = trigger.AddComponent<Quabetro.Dungeon.EventTrigger>();
             (events.EventName, events.OneShot, events.Targets) = ("FallRock", true, new System.Collections.Generic.List<GameObject> { trap });
             Set(events, "collider_", cell);
-            Child(trap, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the cell's corner
+            CornerAnchor(trap);
             trap.SetActive(true);
             return trap;
         });
@@ -1076,7 +1076,7 @@ public static class GameScene
             UnityEditor.Events.UnityEventTools.AddBoolPersistentListener(once, area.SetActive, false);
             Set(area.GetComponent<DragonEventTrigger>(), "events_", once);
             typeof(Quabetro.Dungeon.EventTrigger).GetField("collider_", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(area.GetComponent<DragonEventTrigger>(), strip);
-            Child(trap, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the cell's corner
+            CornerAnchor(trap);
             trap.SetActive(true);
             return trap;
         });
@@ -1198,7 +1198,7 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/Crack", () =>
         {
             var crack = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/Crack");
-            Child(crack, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f); // the crack stands on its cell's centre
+            CornerAnchor(crack);
             var custom = crack.AddComponent<CustomGimmick>();
             (custom.InteractionType, custom.OneShot) = (InteractionEntity.Type.Checking, false);
             InteractionPoint(custom, Vector3.up);
@@ -1219,7 +1219,7 @@ public static class GameScene
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/SimpleAlarm", () =>
         {
             var trap = RenriRia.AddressableAssets.Addressables.Blank("Map/Prefab/SimpleAlarm", typeof(SimpleAlarmTrap)).GetComponent<SimpleAlarmTrap>();
-            Child(trap.gameObject, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f);
+            CornerAnchor(trap.gameObject);
             (trap.SignalKey, trap.TrapDistance) = ("Alarm", 1f);
             trap.AlarmTargets.Add(2);
             return trap.gameObject;
@@ -1394,6 +1394,9 @@ public static class GameScene
         (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(width, 1f, width));
         (go.layer, go.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
     }
+
+    /// <summary>The anchor of a prefab that stands on its Tiled cell's centre: at the cell's corner, where the anchor object is.</summary>
+    static void CornerAnchor(GameObject prefab) => Child(prefab, "Anchor", typeof(Anchor)).transform.localPosition = new Vector3(-0.5f, 0f, -0.5f);
 
     /// <summary>
     /// A pit's death zone under its ground (width wide): a trigger 2 m deep from 0.875 m under the ground's top, that pulls whoever

@@ -113,10 +113,7 @@ public class AiTests
     [Fact]
     public void ThePartyCarryOutThePlanOnTheSecondFloorAndSelectStartsANewOne()
     {
-        Play.Dungeon();
-        var floor = GameMaster.Instance;
-        Input.Press(KeyCode.F9);
-        Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+        Play.Floor(2);
         Input.Press(KeyCode.F1);
         EngineLoop.RunFrames(1);
         var party = Player.Party;

@@ -72,10 +72,7 @@ public class EffectTests
     [Fact]
     public void TheSlimeKingsBrokenBodyLosesItsCrownAndJellyAndGathersThemAgain()
     {
-        Play.Dungeon();
-        var floor = GameMaster.Instance;
-        Input.Press(KeyCode.F9);
-        Assert.True(Play.Until(() => GameMaster.Instance != floor && GameMaster.Instance.GameStarted, 1200));
+        Play.Floor(2);
         Input.Press(KeyCode.F1);
         var king = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.ReadField.Figures.Single(f => f.TemplateId == 140004).Id).Transform;
         var crown = king.GetComponentInChildren<DropPartsModule>(true).gameObject;

@@ -37,11 +37,7 @@ public class StoryTests
     /// <summary>A left click where the screen shows the button text (its first "text @x,y" after the line after).</summary>
     static void Click(string text, string after = "")
     {
-        var screen = GameScene.Screen();
-        var at = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(after, StringComparison.Ordinal)),
-            $@"^[ >] {System.Text.RegularExpressions.Regex.Escape(text)} @(-?\d+),(-?\d+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
-        Assert.True(at.Success, $"no {text} to click on the screen");
-        Input.MoveMouse(new Vector2(int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value)));
+        Input.MoveMouse(ShownAt(text, after));
         Key(KeyCode.Mouse0);
     }
 
@@ -546,9 +542,11 @@ public class StoryTests
     }
 
     /// <summary>Where the screen shows the button text (its first "text @x,y").</summary>
-    static Vector2 ShownAt(string text)
+    static Vector2 ShownAt(string text, string after = "")
     {
-        var at = System.Text.RegularExpressions.Regex.Match(GameScene.Screen(), $@"^[ >] {System.Text.RegularExpressions.Regex.Escape(text)} @(-?\d+),(-?\d+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
+        var screen = GameScene.Screen();
+        var at = System.Text.RegularExpressions.Regex.Match(screen.Substring(screen.IndexOf(after, StringComparison.Ordinal)),
+            $@"^[ >] {System.Text.RegularExpressions.Regex.Escape(text)} @(-?\d+),(-?\d+)$", System.Text.RegularExpressions.RegexOptions.Multiline);
         Assert.True(at.Success, $"no {text} on the screen");
         return new Vector2(int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value));
     }
