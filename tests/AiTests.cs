@@ -31,18 +31,27 @@ public class AiTests
     }
 
     // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree; the fight alerts the goblin by the
-    // start, which comes too); the right stick locks on to the nearest foe and the party strike the player's target until it
-    // dies, the player striking none (AllyTree); the lock passes to the other foe and the button lets go; the player walks
-    // off south through the gap with the stick and the party follow.
+    // start, which comes too); E1: the ward (d-pad up, north) halves the biter's attack in the bites that follow; the right
+    // stick locks on to the nearest foe and the party strike the player's target until it dies, the player striking none
+    // (AllyTree); the lock passes to the other foe and the button lets go; the player walks off south through the gap with
+    // the stick and the party follow.
     [Fact]
     public void ASlimeBitesThePlayerAndThePartyKillHisTargetAndFollowHim()
     {
         Play.Dungeon();
         var slime = Slime(Player.Position.X + 2f, Player.Position.Z - 2f);
-        var bites = new List<int>();
-        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == Player.Id).Subscribe(d => bites.Add(d.OwnerFigureId));
-        Assert.True(Play.Until(() => bites.Contains(slime.Id), 300));
+        var bites = new List<(int Owner, int Damage)>();
+        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == Player.Id).Subscribe(d => bites.Add((d.OwnerFigureId, d.Damage)));
+        Assert.True(Play.Until(() => bites.Any(b => b.Owner == slime.Id), 300));
         Assert.True(Distance(slime, Player) < 1.5f);
+        var unwarded = bites[0].Damage;
+        InputSystem.Press("<Gamepad>/dpad/up");
+        EngineLoop.RunFrames(2);
+        InputSystem.Press("<Gamepad>/buttonNorth");
+        Assert.True(Play.Until(() => Player.Status.HasStatusActive("Control_Warded"), 60));
+        var n = bites.Count;
+        Assert.True(Play.Until(() => bites.Count > n, 300));
+        Assert.True(bites[n].Damage < unwarded);
 
         InputSystem.Press("<Gamepad>/rightStickPress", 5);
         EngineLoop.RunFrames(5);
@@ -82,7 +91,7 @@ public class AiTests
     // E7: the mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
     // and south play it for the player on his locked-on target (a slime beside him, or a nearer foe); its hit (5) starts the
     // short event "CombatFinisher" with the target as partner, whose timeline's signals hit it with the finishing blow (20)
-    // and end the event for all in it.
+    // and end the event for all in it; the mage takes its cooldown only.
     [Fact]
     public void TheMagesFinisherFromThePadPlaysItsShortEventToTheEnd()
     {
@@ -93,6 +102,8 @@ public class AiTests
         EngineLoop.RunFrames(5);
         var partner = GameMaster.ReadField.GetFigure(Player.TargetFigureId.Value);
         var health = partner.HealthGauge.Value;
+        var mage = Player.PartyMembers.Single(m => m.TemplateId == 100012);
+        var mageHealth = mage.HealthGauge.Value;
         var ends = new List<int>();
         using var _ = GameMaster.FigureAll.OnShortEventEnd.Subscribe(c => ends.Add(c.FigureId));
 
@@ -105,6 +116,7 @@ public class AiTests
         Assert.Contains(Player.Id, ends);
         Assert.Contains(partner.Id, ends);
         Assert.True(partner.HealthGauge.Value <= health - 25);
+        Assert.Equal(mageHealth, mage.HealthGauge.Value); // she takes the finisher's cooldown only
     }
     // D2: on floor 2 the party carry out the party plan against the slime king (F1 keeps the party alive among the slimes):
     // Select sets the plan, whose key the knight's tree takes; the player walks up to the king, locks on and slashes until

@@ -354,12 +354,14 @@ public class ControlTests
         Assert.False(Player.IsTargeting);
     }
 
-    // C6
+    // C6 (the members whose skills are used take their cooldowns only, not the skills' blows)
     [Fact]
     public void HoldingTheShoulderLetsTheStickPickAPartyMembersSkill()
     {
         Play.Home();
         var members = Player.PartyMembers.Select(m => m.Id).ToArray();
+        int[] health() => Player.PartyMembers.Select(m => m.HealthGauge.Value).ToArray();
+        var before = health();
         Assert.Equal(3, members.Length);
         var used = new List<(int, Game.SkillSlotData.Types.SlotType)>();
         GameMaster.FigureAll.OnUseActiveSkill.Subscribe(r => used.Add((r.TargetFigureId, r.SlotType)));
@@ -384,6 +386,7 @@ public class ControlTests
         Assert.Equal(new[] { "Fire bolt", "2", "Ward" }, shown());
         Press("<Gamepad>/buttonSouth", 1, 20);
         Assert.Equal(new[] { (members[0], Game.SkillSlotData.Types.SlotType.Attack), (members[2], Game.SkillSlotData.Types.SlotType.Support) }, used);
+        Assert.Equal(before, health());
         var slot = view.GetComponentsInChildren<Views.GameResidentUi.SpecialActionView.ActionSlotPanel>(true).Last(s => s.IdentificationKey == $"CommonSkillAction:{members[2]}");
         Assert.True(slot.GetComponentInChildren<Views.GameResidentUi.PartyStatusView.SlotCoolDown>(true).IsCoolDownCounting);
         EngineLoop.RunFrames(30);

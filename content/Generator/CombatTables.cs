@@ -80,8 +80,9 @@ public static partial class Program
             new ActionSkillTemplate { Id = "CombatThrow", Name = "Throw", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.CollaboEnd } },
                 ActionCond = { new ActionCondCode { Type = ActionCondCode.Types.FrameType.Any, Option = { new ActionExtraCond { Type = ActionExtraCond.Types.CondType.IfStatus, Key = "CollaboOwner" } } } } },
             new ActionSkillTemplate { Id = "CombatThrown", Name = "Thrown", ActionFrame = 10, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
-            // The enemies' attack (their behaviour trees play it): a bite on their target for 15 and the biter's attack.
-            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 15, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } }),
+            // The enemies' attack (their behaviour trees play it): a bite on their target for 2 and the biter's attack (its
+            // fangs' 18, less the bitten one's defense: 15 through the leather armor, halved by the ward).
+            combatSlash("CombatBite", new SkillEventCode { Type = SkillEventType.Damage, Amount = 2, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } }),
             // The bolt of a chest's trap (its RangeSkillCreator fires "RangeSkillPrefab/FireBolt"): 20 to whoever it hits, once.
             new ActionSkillTemplate { Id = "CombatBoltTrap", Name = "Bolt trap", ActionFrame = 1, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
@@ -90,15 +91,22 @@ public static partial class Program
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 25 } } },
             new ActionSkillTemplate { Id = "CombatCrownFall", Name = "Crown fall", ActionFrame = 40, Animation = "CrownFall" },
             new ActionSkillTemplate { Id = "CombatCrownPickUp", Name = "Crown pick-up", ActionFrame = 40, Animation = "CrownPickUp" },
-            // The party's (their trees play it on the player's target): a blow for 5.
-            combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }),
-            // The party plan's blow (the party's trees play it on the boss once the plan fires): 10, and the plan ends.
+            // The party's (their trees play it on the player's target): a blow for half the striker's attack (Scope Hit, as the
+            // slash: 5 with the short sword each member holds).
+            combatSlash("CombatStrike", new SkillEventCode { Type = SkillEventType.Damage, Pow = 0.5f, Scope = new ScopeParam { Type = ScopeType.Hit } }),
+            // The party plan's blow (the party's trees play it on the boss once the plan fires): the striker's attack (10), and the plan ends.
             new ActionSkillTemplate { Id = "CombatSlimeHuntBlow", Name = "Slime hunt blow", ActionFrame = 20, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" },
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack }, new SkillEventCode { Type = SkillEventType.EndPartyPlan } },
-                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10 } } },
-            // The finisher (short event below): a blow for 5 whose hit starts the short event; the event's finishing blow (20).
-            combatSlash("CombatFinisher", new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 }, new SkillEventCode { Type = SkillEventType.ShortEvent, Key = "CombatFinisher" }),
-            new ActionSkillTemplate { Id = "CombatFinisherBlow", Name = "Finishing blow", HitScopePatternIds = { "CombatAlive" }, OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20 } } },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } } } },
+            // The finisher (short event below): a blow (its hit "CombatFinisherHit") for 5 whose hit starts the short event; the
+            // event's finishing blow, 10 and the attacker's attack (20 with the short sword). The finisher's own on-hit events
+            // are none: the mage whose finisher the player uses (the party action) receives them and takes its cooldown only.
+            new ActionSkillTemplate { Id = "CombatFinisher", Name = "CombatFinisher", ActionFrame = 20, RecoveryFrame = 10,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.DirectAttack, SkillId = "CombatFinisherHit" } } },
+            new ActionSkillTemplate { Id = "CombatFinisherHit", Name = "CombatFinisher", HitScopePatternIds = { "CombatAlive" }, OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 5 } },
+                OnHitPlaySkillEvents = { new SkillEventCode { Type = SkillEventType.ShortEvent, Key = "CombatFinisher" } } },
+            new ActionSkillTemplate { Id = "CombatFinisherBlow", Name = "Finishing blow", HitScopePatternIds = { "CombatAlive" },
+                OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 10, Pow = 1f, Scope = new ScopeParam { Type = ScopeType.Hit } } } },
         });
         // The grab skill's action (its skill tree node's): the skill button grabs, and while carrying (CollaboOwner) throws.
         Write("Combat", "CombatAction", new[] { new CombatAction { Id = "Combat_GrabThrow", ActionKey = ":Auto", Input = ActionInputType.Push, CommonAction = { "CombatThrow", "CombatGrab" } } });
@@ -149,7 +157,13 @@ public static partial class Program
             new ItemTemplate { Id = 7303, Name = "Rally", ItemType = ItemType.SupportTech, DefaultMaxCount = 1, Desc = "Rallies the party.", Rarity = 1 },
             new ItemTemplate { Id = 7304, Name = "Grab", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Grabs a foe, then throws it.", Rarity = 1 },
             new ItemTemplate { Id = 7305, Name = "Finisher", ItemType = ItemType.AttackTech, DefaultMaxCount = 1, Desc = "Strikes, then finishes the foe.", Rarity = 1 },
+            new ItemTemplate { Id = 8101, Name = "Fangs", ItemType = ItemType.Weapon, DefaultMaxCount = 1 },
         });
+        // The attack the blows count (Scope Hit): the enemies bite with their fangs (18), the party and the tavern folk the
+        // board offers strike with the short sword (10) the player starts with (InventoryData.AddStartingItem: the template's row).
+        Write("Combat", "EquipmentParam", new[] { new EquipmentParam { Id = 8101, EquipmentType = EquipmentType.RightHand, StandardAttack = 18 } });
+        Write("Combat", "FigureInventory", new[] { (8101, new[] { 130001, 140001, 140002, 140003, 140004, 100038 }), (8003, new[] { 100002, 100012, 100013, 100053, 100066, 100067 }) }
+            .SelectMany(w => w.Item2.Select(id => new FigureInventory { Id = id, EquipmentItemIds = { w.Item1, 9002, 9003, 9004, 9005, 9006 } })));
         Write("Combat", "SkillTreeNode", new[]
         {
             new SkillTreeNode { Id = 7303, Name = "Rally", ActionSkillId = "CombatRally", CooldownFrame = 300 },

@@ -93,12 +93,16 @@ public static partial class Program
             // The way to another map (InteractionInfo "MoveMap"): Id 0 goes to the map of the interaction found (its EntityInfo.MapId).
             new ActionSkillTemplate { Id = "Control_MoveMap", Name = "Move map", ActionFrame = 1, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.MoveMap } } },
             new ActionSkillTemplate { Id = "Control_Drink", Name = "Drink", ActionFrame = 20, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 30, Attr = SkillEventAttribute.IsPotion } } },
-            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any): 20 to whom it hits and 40 to the fire stack, once.
-            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
-                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", Dist = 0.5f, StartF = 10, ActiveF = 120 } },
+            // The fire bolt fires "RangeSkillPrefab/FireBolt" (at the target, if any), its hit "Control_FireBoltHit": 20 to whom
+            // it hits and 40 to the fire stack, once. The bolt's own on-hit events are none: a member whose bolt the player
+            // uses (the party action) receives them (FigureViewModel.onReceiveUseActiveSkill), and takes its cooldown only.
+            new ActionSkillTemplate { Id = "Control_FireBolt", Name = "Fire bolt", ActionFrame = 30, RecoveryFrame = 10,
+                PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "FireBolt", SkillId = "Control_FireBoltHit", Dist = 0.5f, StartF = 10, ActiveF = 120 } } },
+            new ActionSkillTemplate { Id = "Control_FireBoltHit", Name = "Fire bolt", HitScopePatternIds = { "CombatAlive" }, HitInvincibleFrame = 30,
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.Damage, Amount = 20, Pow = 1f }, new SkillEventCode { Type = SkillEventType.DebuffDamage, DmgElem = SkillElement.Fire, Amount = 40 } } },
             // The ward: a 6 m sphere round its user for 5 frames (FigureHitBox's "Sphere"), from frame 10, gives each living
-            // member of the user's party it touches, the user too, "Control_Warded" for 10 s.
+            // member of the user's party it touches, the user too, "Control_Warded" for 10 s (a member whose ward the player
+            // uses, the party action, receives it as well).
             new ActionSkillTemplate { Id = "Control_Ward", Name = "Ward", ActionFrame = 30, RecoveryFrame = 10, HitScopePatternIds = { "ControlParty" }, HitInvincibleFrame = 30,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.RangeSkill, Key = "Sphere", Range = 6f, StartF = 10, ActiveF = 5 } },
                 OnHitSkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "Control_Warded" }, ActiveF = 600 } } },
