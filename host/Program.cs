@@ -628,6 +628,13 @@ public static class GameScene
             dialogueStates[1].onAnimationEnd.AddListener(() => dialoguePanel.SetActive(false));
             return view;
         });
+        // A right-hand message (a got item, a casual talk line) is held 3 s of game time, then goes back to its pool; its count
+        // shows in its count group (hidden for none).
+        RenriRia.AddressableAssets.Addressables.Prepare<RightMessage>(m =>
+        {
+            Set(m, "displayFrame_", 180);
+            ((Component)Get(m, "countText_")).transform.SetParent(((GameObject)Get(m, "countGroup_")).transform, false);
+        });
         // An emoticon image pops in and out (the Emoticon rows' ShowAnimation "Pop": its emote pool's states PopIn, PopOut)
         // and is held 1.5 s.
         RenriRia.AddressableAssets.Addressables.Prepare<Views.FigureUi.FigureTextMessageView.FigureEmoteView>(v =>
@@ -1231,7 +1238,8 @@ public static class GameScene
     /// FigureAi sets (InitFigureAi, the Init* distances, MovePosition). A slime answers the alarm's signal key ("Alarm", the
     /// tactics command that sends it to where the alarm rang), picks up a crown it dropped, answers an alert (the player
     /// becomes its target), and walks up to its target, or to what it sees, and bites; an ally strikes the player's target,
-    /// else follows the player, and carries out the party plan. Each tree
+    /// else follows the player, carries out the party plan, and answers "Alarm" (a scenario's AiSignal, an alarm in range)
+    /// by running to where the signal points, then ends that instruction (EndTactics). Each tree
     /// first runs the debug tree (its task "DebugBehaviorTreeReference", which FigureAi keeps only while デバッグ用のAIツリー
     /// is on): the number keys of the debug control figure ("key1".."key0") make it act, each key a skill: a slash, its skill
     /// slot's skill, its item slot's item, a roll, a bite, a strike, a fire slash, a call for a slime, a last stand,
@@ -1268,8 +1276,9 @@ public static class GameScene
         // The party plan's branches, by the tactics command the plan gives (none; "CombatSlimeHunt", the plan set, to the
         // knight: he hunts the boss; "CombatSlimeHuntComplete", the plan fired, to the party: each strikes the boss with the
         // plan's blow, which ends the plan and so clears the command).
-        Tree("AllyTree", Node(new Selector(), debug(), Node(new ActionInstructionSelector { Commands = new[] { "", "CombatSlimeHunt", "CombatSlimeHuntComplete" }.Select(n => new Quabetro.Ai.Command { Name = n, Level = 1 }).ToList() },
-            ally(), Node(new Selector(), boss("CombatStrike"), ally()), boss("CombatSlimeHuntBlow"))));
+        Tree("AllyTree", Node(new Selector(), debug(), Node(new ActionInstructionSelector { Commands = new[] { "", "CombatSlimeHunt", "CombatSlimeHuntComplete", "Alarm" }.Select(n => new Quabetro.Ai.Command { Name = n, Level = 1 }).ToList() },
+            ally(), Node(new Selector(), boss("CombatStrike"), ally()), boss("CombatSlimeHuntBlow"),
+            Node(new Sequence(), new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true }, new EndTactics()))));
     }
 
     /// <summary>Registers "AiBehaviorTree/&lt;name&gt;": a tree repeating its body forever, with the variables FigureAi sets.</summary>

@@ -343,8 +343,8 @@ public class StoryTests
     }
 
     // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's title (its
-    // name and floor), which closes again; an item given in a talk shows in the right-hand feed and the slot counts it;
-    // the party hears of a fall.
+    // name and floor), which closes again; an item given in a talk shows in the right-hand feed, for 3 s, and the slot
+    // counts it; the party hears of a fall.
     [Fact]
     public void HudShowsTheItemSlotAndTheItemsTheTalkGives()
     {
@@ -365,6 +365,7 @@ public class StoryTests
         Press("<Gamepad>/buttonSouth", 10);
         hud = Object.FindObjectOfType<PlayerHudView>().GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.Contains("1", hud);
+        Assert.True(Play.Until(() => !messages.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text.Contains("回復瓶")), 240));
 
         // In the dungeon the party is told of a member's fall (the GameNotification row); the lethal hit is the
         // combat's part.
@@ -392,9 +393,9 @@ public class StoryTests
         Assert.Equal(RenderMode.ScreenSpaceCamera, Browser.Instance.Canvas.renderMode);
     }
 
-    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay: the tavern chat, which
-    // the player starts by walking up to the bar (its map trigger "Talk,TavernChat"); the knight says the first with his
-    // emoticon over him.
+    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay and for 3 s: the tavern
+    // chat, which the player starts by walking up to the bar (its map trigger "Talk,TavernChat"); the knight says the
+    // first with his emoticon over him.
     [Fact]
     public void CasualTalkShowsItsLinesInTurn()
     {
@@ -406,6 +407,9 @@ public class StoryTests
         Assert.DoesNotContain("Down we go, then.", Screen);
         EngineLoop.RunFrames(70);
         Assert.Contains("Down we go, then.", Screen);
+        Assert.True(Play.Until(() => !Screen.Contains("Smells of ale in here."), 120));
+        Assert.Contains("Down we go, then.", Screen);
+        Assert.True(Play.Until(() => !Screen.Contains("Down we go, then."), 120));
     }
 
     // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
@@ -684,8 +688,10 @@ public class StoryTests
 
     // P2: the scenario commands no talk uses, one label (sc9999_commands) the debug menu's シナリオ再生テスト plays: each
     // runs, its result in the log or on the figures (the merchant walks in, moves, sits and stands, takes a status, an
-    // effect and a material, walks off; the party hears a signal; a wanderer comes; a lott's reward, a held item taken; the
-    // cook jumps off); the barkeeper's talk opens the party board's page and his wares, each closed back into the talk.
+    // effect and a material, walks off; the party's trees take the signal "Alarm" as their instruction, which they carry
+    // out (to the spot where it found them) once the scenario lets them act, and end; a wanderer comes; a lott's reward, a
+    // held item taken; the cook jumps off); the barkeeper's talk opens the party board's page and his wares, each closed
+    // back into the talk.
     [Fact]
     public void TheScenarioCommandsRunFromTheScenarioTestAndTheBarkeepersTalk()
     {
@@ -705,12 +711,16 @@ public class StoryTests
         Assert.Contains(body.sharedMaterials, m => m && m.name.StartsWith("EffectGlow"));
         Assert.Contains(GameMaster.ReadField.Figures, f => f.TemplateId == 120001);
         Assert.Equal(before + 10, gold());
+        var party = GameMaster.ReadField.Player.PartyMembers.Select(m => GameManager.GameBoard.GetFigure(m.Id).Transform.GetComponent<FigureAi>()).ToList();
+        Assert.Equal(3, party.Count);
+        Assert.All(party, ai => Assert.Equal("alarm", ai.BlackBoard.Tactics.Current));
         Press("<Gamepad>/buttonSouth", 120); // he walks off; the cook comes
         Press("<Gamepad>/buttonSouth", 120); // the cook jumps off
         Assert.True(Play.Until(() => !GameManager.Ui.ScenarioPlayer.IsPlaying, 60));
+        Assert.True(Play.Until(() => party.All(ai => ai.BlackBoard.Tactics.Current == ""), 60));
         foreach (var result in new[] { "ScenarioCommandLog The scenario command test begins.", "ScenarioCommandFadeInOut 30f", "ScenarioCommandWalkFadein Merchant",
                      "ScenarioCommandWalk Merchant", "ScenarioCommandSetIdle", "ScenarioCommandResetIdle", "onEffectEvent: EffectSlashTrail", "inactiveByEntryKey: EffectSlashTrail",
-                     "[Knight] 指示:\"Alarm\"", "ScenarioCommandCreateFigure 120001", "ScenarioCommandItemLott アイテム抽選 LottID:7501", "ScenarioCommandPlayerRandomItem",
+                     "ScenarioCommandCreateFigure 120001", "ScenarioCommandItemLott アイテム抽選 LottID:7501", "ScenarioCommandPlayerRandomItem",
                      "ScenarioCommandConsumeItem アイテム消費 1003", "ScenarioCommandWalkFadeout Merchant", "ScenarioCommandJumpFadeout" })
             Assert.Contains(result, log.ToString());
         Assert.Equal(2, GameMaster.ReadField.Figures.Count(f => f.TemplateId is 100067 or 100066 && f.IsDeath)); // both left the world
