@@ -1,1 +1,1 @@
-É>ºControl_SwordÊ>@
+É>ºControl_SwordÊSwordÊ>@

@@ -193,8 +193,8 @@ public class ItemTests
     }
 
     // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the d-pad on each), they
-    // stay on in the dungeon, whose preset keeps what the party carries from the home; E1: the long sword's attack (14)
-    // joins the slash, which takes 16 from the goblin (the short sword's 12).
+    // stay on in the dungeon, whose preset keeps what the party carries from the home; its slash breaks the barrel; E1:
+    // the long sword's attack (14) joins the slash, which takes 16 from the goblin (the short sword's 12).
     [Fact]
     public void TheRacksSecondWeaponAndArmourStayOnInTheDungeon()
     {
@@ -226,6 +226,11 @@ public class ItemTests
         Assert.True(Play.GoDown());
         var equipment = GameMaster.ReadField.Player.Inventory.Equipment;
         Assert.Equal((8009, 8010), (equipment.Weapon.TemplateId, equipment.ChestArmor.TemplateId));
+        // The long sword's blade (the short sword's model, with its hit box) breaks the barrel a step west, no lock-on.
+        InputSystem.Press("<Gamepad>/leftStick", Vector2.left, 3);
+        EngineLoop.RunFrames(13);
+        Press("<Gamepad>/buttonWest", 60);
+        Assert.Empty(Object.FindObjectsOfType<BreakableObject>().Where(b => !b.GetComponentInParent<FallTrapGimmick>()));
 
         var hits = new System.Collections.Generic.List<int>();
         using var _ = UniRx.ObservableExtensions.Subscribe(GameMaster.FigureAll.OnDamage, d => { if (d.OwnerFigureId == Player.Data.Id) hits.Add(d.Damage); });

@@ -60,10 +60,10 @@ public static partial class Program
             PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.Heal, Amount = 60, Attr = SkillEventAttribute.IsPotion },
                 new SkillEventCode { Type = SkillEventType.PlayVoice, Key = "Drink" } } } }); // the drinker's voice "<avatar>_Drink"
         // A second weapon and armour for the rack (EquipmentSettingPage lists these ids), which the trader sells; the long
-        // sword takes the short sword's actions.
+        // sword takes the short sword's actions and model.
         Write("Item", "EquipmentParam", new[]
         {
-            new EquipmentParam { Id = 8009, EquipmentType = EquipmentType.RightHand, StandardAttack = 14, CombatActionIds = { "Control_Sword" } },
+            new EquipmentParam { Id = 8009, EquipmentType = EquipmentType.RightHand, StandardAttack = 14, CombatActionIds = { "Control_Sword" }, Model = "Sword" },
             new EquipmentParam { Id = 8010, EquipmentType = EquipmentType.ChestArmor, StandardDefense = 8 },
         });
         Write("Item", "ShopItem", new[]
