@@ -243,7 +243,7 @@ public static class GameScene
         // The collapsing ground (Tiled CollapseGround, the palette's first): a fall trap that the figure stepping into its area
         // (a trigger) acts on by itself and that breaks the ground it links: a breakable (weighed on its Rigidbody) whose
         // child is floor ground 1.5 m wide, as the floor tile below (CollapseGround stands a quarter metre off its cell's
-        // centre, so the ground covers the cell).
+        // centre, so the ground covers the cell), with its hurt box.
         RenriRia.AddressableAssets.Addressables.Prepare<FallTrapGimmick>(trap =>
         {
             trap.InteractionType = InteractionEntity.Type.AutoActGimmick;
@@ -251,6 +251,7 @@ public static class GameScene
             trap.transform.Find("activationArea_").GetComponent<Collider>().isTrigger = true;
             trap.BreakableObject.gameObject.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(trap.BreakableObject.gameObject, "Ground"), 1.5f);
+            HurtBox(trap.BreakableObject.gameObject, 1.5f);
             DeathZone(trap.gameObject, 1.5f);
         });
         palette.CollapseGround[0] = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/FallTrapGimmick");
@@ -1052,8 +1053,8 @@ public static class GameScene
             return trap;
         });
         // The dragon's pitfall (Tiled PrefabAnchor "Map/Prefab/DragonPitfallTrap", over a pit): a breakable (weighed on its
-        // Rigidbody) of ground a metre square over the pit, which the trap breaks once it has set the red dragon (100038) on
-        // it, the pit's death zone, and its dragon trigger, a strip 9 m long across the anchor's row (on the PushBoxOnly layer),
+        // Rigidbody) of ground a metre square over the pit, with its hurt box, which the trap breaks once it has set the red
+        // dragon (100038) on it, the pit's death zone, and its dragon trigger, a strip 9 m long across the anchor's row (on the PushBoxOnly layer),
         // that acts the trap when the dragon steps in and then goes (its events: a persistent call that sets it inactive).
         // Nothing else acts it (its interaction is the automatic one, with no area).
         RenriRia.AddressableAssets.Addressables.Register("Map/Prefab/DragonPitfallTrap", () =>
@@ -1066,6 +1067,7 @@ public static class GameScene
             ground.transform.SetParent(trap.transform, false);
             ground.AddComponent<Rigidbody>().isKinematic = true;
             Ground(Child(ground, "Ground"), 1f);
+            HurtBox(ground, 1f);
             Set(pitfall, "breakableObject_", ground.GetComponent<BreakableObject>());
             DeathZone(trap, 1f);
             var area = Child(trap, "DragonArea", typeof(BoxCollider));
@@ -1393,6 +1395,17 @@ public static class GameScene
         var box = go.AddComponent<BoxCollider>();
         (box.center, box.size) = (new Vector3(0f, -0.5f, 0f), new Vector3(width, 1f, width));
         (go.layer, go.tag) = (LayerMask.NameToLayer("Field"), "MapGround");
+    }
+
+    /// <summary>
+    /// A breakable ground's hurt box (BaseEnvironmentObject's, from whose centre a hit box's wall test starts): a trigger as
+    /// wide as the ground, in its slab (so it blocks no one).
+    /// </summary>
+    static void HurtBox(GameObject breakable, float width)
+    {
+        var box = Child(breakable, "HurtBox", typeof(BoxCollider)).GetComponent<BoxCollider>();
+        box.tag = LayerTagPack.HURT_BOX_TAG;
+        (box.isTrigger, box.center, box.size) = (true, new Vector3(0f, -0.5f, 0f), new Vector3(width, 1f, width));
     }
 
     /// <summary>The anchor of a prefab that stands on its Tiled cell's centre: at the cell's corner, where the anchor object is.</summary>

@@ -37,7 +37,8 @@ public class TrapTests
     // E3: floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
     // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls
     // into the pit's death zone, which pulls him back (before the long fall's own check) to the spot of ground he stood on
-    // that is clear of the zone (the navmesh still holds the broken ground, which is in it): the start, where he stays.
+    // that is clear of the zone (the navmesh still holds the broken ground, which is in it): the start, where he stays. The
+    // ward's spread before it leaves the ground whole.
     [Fact]
     public void WalkingOntoTheCollapsingGroundBreaksIt()
     {
@@ -48,6 +49,17 @@ public class TrapTests
         var player = GameMaster.ReadField.Player;
         var start = player.Position.ToUnity();
         Assert.True(ground && trap.Unused && start.y == 0f);
+        // The ward (the second skill slot) spreads over the ground, whose hurt box it finds: the ground is whole, nothing thrown.
+        var log = new System.IO.StringWriter();
+        var output = System.Console.Out;
+        System.Console.SetOut(log);
+        InputSystem.Press("<Gamepad>/dpad/up");
+        EngineLoop.RunFrames(5);
+        InputSystem.Press("<Gamepad>/buttonNorth");
+        EngineLoop.RunFrames(40);
+        System.Console.SetOut(output);
+        Assert.True(ground && trap.Unused && player.Status.HasStatusActive("Control_Warded"));
+        Assert.DoesNotContain("[Exception]", log.ToString());
 
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 20);
         EngineLoop.RunFrames(60);
