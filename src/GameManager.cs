@@ -369,6 +369,8 @@ public class GameManager : MonoSingleton<GameManager>
         await UniTask.Delay(600, cancellationToken: this.GetCancellationTokenOnDestroy());
         await Ui.OverlayImageFade(Command.OverlayViewFadeResponse.Types.FadeType.FadeOut, Color.black, 0.16f);
         await UniTask.Delay(100, cancellationToken: this.GetCancellationTokenOnDestroy());
+        // The messages close with north, the skill button: the battle input is off while they show.
+        GameMaster.Player.ChangeOperationMode(Player.OperationMode.Menu);
 
         // Debt repayment is shown and applied before the retry payment. A frame boundary sits
         // between the two, so the second check sees the state left by the first.
@@ -391,6 +393,7 @@ public class GameManager : MonoSingleton<GameManager>
                 UiFooter.BackgroundSize.Small);
             GameMaster.Player.PaymentForRetry();
         }
+        GameMaster.Player.ChangeOperationModeByBattle();
     }
 
     async UniTask doOpenMenu(Command.OpenMenuResponse res)

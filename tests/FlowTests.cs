@@ -364,12 +364,15 @@ public class FlowTests
         EngineLoop.RunFrames(2);
         Assert.NotEqual(skill, PlayerModel.Inventory.SkillSlot.CurrentSkill.TemplateId);
 
-        // One retry, one fee: the corpse collector's message (north closes it) takes 50, and nothing asks again.
+        // One retry, one fee: the corpse collector's message (north closes it, and plays no skill: the battle input is off
+        // while it shows) takes 50, and nothing asks again; the pad is back on the battle map.
         Assert.True(Play.Until(() => GameScene.Screen().Contains("【Gold x 50】を徴収致します。")));
         InputSystem.Press("<Gamepad>/buttonNorth");
         EngineLoop.RunFrames(120);
         Assert.Empty(Browser.Instance.Modals);
         Assert.Equal(gold - 50, Gold);
+        Assert.False(PlayerModel.Status.HasStatusActive("Control_Warded")); // the slot's ward (10 s), not cast
+        Assert.Equal("Battle", ActionMap);
     }
 
     [Fact]
