@@ -70,7 +70,14 @@ public class CookingTests
         for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning
         Assert.True(Play.Navigate("Hunter's stew")); // the dishes stand side by side
         Press("<Gamepad>/buttonSouth");
-        Assert.True(Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return Browser.Instance.Modals.Any(m => m is ReplaceItemModal); }, 10));
+        var chimed = false; // L1: the handing over chimes (CookingSystemConfig's FoodEffectiveSe)
+        Assert.True(Play.Until(() =>
+        {
+            Press("<Gamepad>/buttonSouth", 30);
+            chimed |= Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip && s.clip.name == "161_Rare");
+            return Browser.Instance.Modals.Any(m => m is ReplaceItemModal);
+        }, 10));
+        Assert.True(chimed);
         Assert.Contains("Fire slash", GameScene.Screen());
         Press("<Gamepad>/buttonSouth", 30); // yes
         Assert.Equal(7306, thief.Inventory.SkillSlot.AttackSkill.TemplateId);

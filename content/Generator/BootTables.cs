@@ -28,6 +28,7 @@ public static partial class Program
             },
             // Meal ranks by unbalance (max - min nutrition): 100 and over rank 0, 50 and over rank 1, else 2 (the first threshold reached).
             StatusRiseRateThreshold = { 100f, 50f, 0f }, StatusRiseRateUpPreferenceValue = 1, DisplayAccumulationNutritionCount = 3,
+            FoodEffectiveSe = "161_Rare", // a meal taking effect on the party (a skill handed over) chimes as the cooking modal's growth panels do
         } });
         // A hit effect's scale by the blow's damage rate: under 0.5 small, under 1.5 as is, else large.
         Write("BasicRule", "EffectConfig", new[] { new EffectConfig { DamageEffectScaleDamageRateThreshold = { 0.5f, 1.5f }, DamageEffectScaleDamageRateMultiplier = { 0.8f, 1f, 1.5f } } });
