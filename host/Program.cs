@@ -1083,12 +1083,18 @@ public static class GameScene
         // The palette's dragon portcullis (a Tiled door of variant 2; the placeholder carries its DragonPortcullis): a shutter
         // along the 2 m door, 3 m high, that starts raised (at its end point, 3 m up) and that each act lowers to its start
         // point or raises again, a metre a second; an event trigger that targets the door (Tiled EventTrigger's Target1) acts
-        // it. Its looks (its ExtraProcessHelper's processes) are art.
+        // it. Its looks (its ExtraProcessHelper's processes) are art. It stands on a floor of its length (the door cells hold no
+        // floor tile), which the shutter cuts out of the navmesh once down (a NavmeshCut on it, a metre high about it): walked
+        // under while it is up, not once it is down.
         var portcullis = palette.DragonPortcullis.GetComponent<DragonPortcullis>();
         portcullis.InteractionType = InteractionEntity.Type.AutoActGimmick;
         var shutter = ((GameObject)Get(portcullis, "shutterObj_")).AddComponent<BoxCollider>();
         (shutter.center, shutter.size, shutter.tag) = (new Vector3(0f, 1.5f, 0f), new Vector3(0.2f, 3f, 2f), "MapWall"); // along the door
         ((Transform)Get(portcullis, "endPoint_")).localPosition = Vector3.up * 3f;
+        var underneath = Child(palette.DragonPortcullis, "Ground");
+        Ground(underneath, 1f);
+        underneath.GetComponent<BoxCollider>().size = new Vector3(1f, 1f, 2f);
+        Add<Pathfinding.NavmeshCut>(shutter.gameObject, "Cut").rectangleSize = new Vector2(1f, 2f);
         // The palette's barrel (Tiled Barrel): a breakable (BreakableObject, weighed on its Rigidbody) whose hurt box, a 1 m
         // cube, breaks at the first blow of a hit box, dropping what its Tiled item lot says.
         var barrel = RenriRia.AddressableAssets.Addressables.Blank("Map/Object/BreakableObject");
@@ -1133,10 +1139,10 @@ public static class GameScene
         // Floor 3's door (the palette's Door8m): a door (DoorGimmick, on a child facing across it, east) that answers "OpenDoor" 2 m
         // north of its centre (clear of the gallery's climbable step by its south half), 1 m up. Opened, it sets the one who
         // opened it on his side's stand position (1.5 m off its centre, facing it), plays its camera event
-        // ("Camera/004_DoorOpenFocus") and walks him 3 m, through it.
+        // ("Camera/004_DoorOpenFocus"), walks him 3 m, through it, and gives the camera back once he is 2 m from its centre.
         var door = Add<DoorGimmick>(palette.Door8m, "Door");
         door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
-        (door.InteractionType, door.WalkingDistanceByAfterOpenDoor) = (InteractionEntity.Type.OpenDoor, 3f);
+        (door.InteractionType, door.WalkingDistanceByAfterOpenDoor, door.CallBackCameraWhenOutofDistance) = (InteractionEntity.Type.OpenDoor, 3f, 2f);
         InteractionPoint(door, new Vector3(-2f, 1f, 0f)); // the child faces east: its -x is north
         (door.FrontStandPosition, door.BackStandPosition) = (Child(door.gameObject, "Front").transform, Child(door.gameObject, "Back").transform);
         (door.FrontStandPosition.localPosition, door.BackStandPosition.localPosition) = (Vector3.forward * 1.5f, Vector3.back * 1.5f);
@@ -1189,9 +1195,10 @@ public static class GameScene
         InteractionPoint(jump, Vector3.up * 0.5f);
         (jump.StandPosition, jump.WarpStartingPosition, jump.FallPosition) = (Child(shaft, "Stand").transform, rim.transform, Child(shaft, "Fall").transform);
         (jump.StandPosition.localPosition, jump.FallPosition.localPosition) = (Vector3.back, new Vector3(0f, -3f, 0f));
-        // The hermit (Tiled Npc, whose ActorInfo names its actor): "TalkToNpc" plays the actor's scenario (TalkGimmick).
+        // The hermit (Tiled Npc, whose ActorInfo names its actor): "TalkToNpc" plays the actor's scenario (TalkGimmick), each
+        // time he is talked to.
         var hermit = palette.Npcs[0].AddComponent<TalkGimmick>();
-        hermit.InteractionType = InteractionEntity.Type.TalkToNpc;
+        (hermit.InteractionType, hermit.OneShot) = (InteractionEntity.Type.TalkToNpc, false);
         InteractionPoint(hermit, Vector3.up);
         // The crack (a crawlway, Tiled PrefabAnchor "Map/Prefab/Crack"): "Checking" does what its rows say (CustomGimmick's
         // extended data): a scrape, then the player is through it, 3 m on, facing on.
@@ -1486,6 +1493,7 @@ public static class GameScene
             s.Append($"volume {profile.name}\n");
         var player = Quabetro.Middleware.GameMaster.Instance && Quabetro.Middleware.GameMaster.Instance.GameStarted ? Quabetro.Middleware.GameMaster.ReadField.Player : null; // none while a map loads
         if (player != null) s.Append($"player at ({player.Position.X:0.##}, {player.Position.Y:0.##}, {player.Position.Z:0.##})\n");
+        if (player != null && Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>() is { CurrentCMCamera: { } live }) s.Append($"camera {live.name}\n");
         return s.ToString();
     }
 

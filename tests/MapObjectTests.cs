@@ -29,8 +29,8 @@ public class MapObjectTests
     static bool Acted(BaseGimmick gimmick) => Play.Until(() => !gimmick.Unused && PlayerFigure.PushBox.enabled, 900);
 
     // Floor 3's door is shut: the player walking east stops before it (x 11); the interact button opens it: its camera event
-    // plays, the door walks him through (east of it), and the camera comes back to him as he leaves the door. Open, its
-    // doorway is walkable: he walks back west through it.
+    // plays while the door walks him through (east of it), and the camera comes back to him as he walks on, away from the
+    // door. Open, its doorway is walkable: he walks back west through it.
     [Fact]
     public void TheDoorOpensAndWalksThePlayerThrough()
     {
@@ -43,8 +43,10 @@ public class MapObjectTests
 
         InputSystem.Press("<Gamepad>/buttonSouth");
         Assert.True(Play.Until(() => LiveCamera == "OnEvent", 120));
-        Assert.True(Acted(door));
+        Assert.True(Play.Until(() => LiveCamera != "OnEvent" || !door.Unused && PlayerFigure.PushBox.enabled, 900));
+        Assert.Equal("OnEvent", LiveCamera);
         Assert.True(PlayerAt.x > 12.5f);
+        Play.Walk(new Vector2(13.5f, -5f));
         Assert.True(Play.Until(() => LiveCamera == "Default", 300));
         Play.Walk(new Vector2(9.5f, -4.5f));
         Assert.True(PlayerAt.x < 10f);
@@ -91,7 +93,8 @@ public class MapObjectTests
         Assert.True(Play.Until(() => ActionMap == "Battle" && LiveCamera == "Default", 300));
     }
 
-    // Floor 5's shaft: the player walks over its rim, drops down it and comes out at its point (the teleport point it names).
+    // Floor 5's shaft: the player walks over its rim, drops down it and comes out at its point (the teleport point it names),
+    // on the ground, and walks on (back to where he stood before the shaft).
     [Fact]
     public void TheShaftDropsThePlayerToWhereItLeads()
     {
@@ -104,9 +107,14 @@ public class MapObjectTests
         Assert.True(Play.Until(() => (lowest = Mathf.Min(lowest, PlayerAt.y)) < 0f && !shaft.Unused && PlayerFigure.PushBox.enabled, 900));
         Assert.True(lowest < -2f);
         Assert.True(new Vector2(to.x - PlayerAt.x, to.z - PlayerAt.z).magnitude < 0.2f);
+        Assert.InRange(PlayerAt.y, to.y - 0.01f, to.y + 0.01f);
+        Play.Walk(new Vector2(stand.x, stand.z));
+        Assert.True(new Vector2(stand.x - PlayerAt.x, stand.z - PlayerAt.z).magnitude < 0.2f);
+        Assert.InRange(PlayerAt.y, stand.y - 0.01f, stand.y + 0.01f);
     }
 
-    // Floor 5's hermit talks once the player has come up to him (the event trigger before him gives him his talk).
+    // Floor 5's hermit talks once the player has come up to him (the event trigger before him gives him his talk): a press at
+    // him from the east, before that, plays nothing and leaves him to talk once the player has stepped before him.
     [Fact]
     public void TheHermitTalks()
     {
@@ -117,6 +125,11 @@ public class MapObjectTests
         try
         {
             var before = Object.FindObjectsOfType<Quabetro.Dungeon.EventTrigger>().Single(t => t.EventName == "ReachedPlace,Hermit").GetComponent<Collider>().bounds.center;
+            var him = Object.FindObjectOfType<TalkGimmick>().GetComponentInChildren<InteractionEntity>().transform.position;
+            Play.Walk(new Vector2(PlayerAt.x, him.z), new Vector2(him.x + 1.5f, him.z));
+            InputSystem.Press("<Gamepad>/buttonSouth");
+            EngineLoop.RunFrames(30);
+            Assert.Equal("Battle", ActionMap);
             Play.Walk(new Vector2(before.x, before.z));
             InputSystem.Press("<Gamepad>/buttonSouth");
             Assert.True(Play.Until(() => ActionMap == "Talk"));

@@ -63,8 +63,9 @@ public class TrapTests
     // fires its bolts on its own along the area's south row, and hits the player who stands in it. In the stair area the red
     // dragon that comes for the player (who goes through the door) steps onto its pitfall's strip, is set on the pit and falls
     // as its ground breaks, into the pit's death zone, which pulls him back to the ground beside the pit; the strip has gone, so
-    // he does not fall again. The player walking onto the portcullis's event trigger lowers the portcullis, and onto the
-    // falling rocks' cell brings a rock down on him.
+    // he does not fall again. The player brushing the portcullis's event trigger as the door walks him out lowers the
+    // portcullis: while it is still up he walks under it, once it is down it stops him (and, walked off, he stays where he
+    // went). Walking onto the falling rocks' cell brings a rock down on him.
     [Fact]
     public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
     {
@@ -88,6 +89,9 @@ public class TrapTests
             InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 40);
             EngineLoop.RunFrames(40);
             InputSystem.Press("<Gamepad>/buttonSouth");
+            Assert.True(Play.Until(() => player.Position.X > 13f && GameManager.GameBoard.GetFigure(player.Id).PushBox.enabled, 300));
+            Play.Walk(new Vector2(14.5f, -6.5f), new Vector2(14.5f, -8.5f));
+            Assert.True(player.Position.X > 14.3f && player.Position.Z < -8.3f);
             Assert.True(Play.Until(() => lowest < -1f, 300));
             Assert.False(pit);
             Assert.True(Play.Until(() => dragon.OnGround && dragon.Position.ToUnity().y == 0f, 300));
@@ -96,8 +100,15 @@ public class TrapTests
             EngineLoop.RunFrames(180);
             Assert.Equal(0f, lowest);
         }
-        Play.Walk(new Vector2(13.5f, -6.5f));
         Assert.True(Play.Until(() => shutter.localPosition.y == 0f, 300));
+        Play.Walk(new Vector2(13.7f, -8.5f));
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 90);
+        EngineLoop.RunFrames(90);
+        Assert.InRange(player.Position.X, 13.7f, 14.05f);
+        Play.Walk(new Vector2(14f, -10f));
+        EngineLoop.RunFrames(120);
+        Assert.True(Vector2.Distance(new Vector2(14f, -10f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);
+        Play.Walk(new Vector2(13.5f, -6.5f));
 
         // The rock's blow (25, the dragon's beside him are not counted).
         var blows = new List<int>();

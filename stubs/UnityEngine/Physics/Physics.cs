@@ -135,12 +135,17 @@ namespace UnityEngine
         static IDisposable s_Step;
         internal static void EnsureStep() => s_Step ??= EngineLoop.Subscribe(EnginePhase.FixedUpdate, Step);
 
-        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity (a falling one lands, Land), then trigger messages are sent.</summary>
+        /// <summary>One simulation step (each fixed step while autoSimulation is on): non-kinematic bodies move by their velocity (a falling one lands, Land) along the axes their constraints leave free (a frozen axis's velocity is zeroed), then trigger messages are sent.</summary>
         internal static void Step()
         {
             if (!autoSimulation) return;
             foreach (var r in Rigidbody.s_All.ToArray())
-                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero) r.transform.position += Land(r, r.velocity * Time.fixedDeltaTime);
+                if (!r.m_Destroyed && r.gameObject.activeInHierarchy && !r.isKinematic && r.velocity != Vector3.zero)
+                {
+                    var (v, f) = (r.velocity, r.constraints);
+                    r.velocity = new Vector3((f & RigidbodyConstraints.FreezePositionX) != 0 ? 0f : v.x, (f & RigidbodyConstraints.FreezePositionY) != 0 ? 0f : v.y, (f & RigidbodyConstraints.FreezePositionZ) != 0 ? 0f : v.z);
+                    r.transform.position += Land(r, r.velocity * Time.fixedDeltaTime);
+                }
             Triggers();
         }
 
