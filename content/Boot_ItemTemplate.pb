@@ -1,3 +1,3 @@
 None=ë	å›å¾©ç“¶ (:Control_DrinkjHeals some health.€'Ã>Short sword
- jA plain sword.'Æ>Leather armor jPlain armor.Õ/Gold Ÿ?óCamping set :UseCampingSetjSets up a camp to cook at.¹Meat 	xHerb 	xSalt 	x&åStew 	jMeat stewed with herbs.©FBare right hand
+ jA plain sword.'Æ>Leather armor jPlain armor.Õ/Gold Ÿ?óCamping set :UseCampingSetjSets up a camp to cook at.¹Meat 	xHerb 	xSalt 	x&åStew 	jMeat stewed with herbs.©FBare right hand
  ªFBare left hand «FNo helm ¬FNo gauntlets ­FNo chest armor ®FNo leg armor 

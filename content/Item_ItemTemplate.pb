@@ -3,4 +3,5 @@ ItemVigourjHealth +10.ê3ÿ:Amulet of guard	 b	ItemGuardjDefense +5.ê9
 ê3…>
 Long sword
  jA longer, heavier sword.Äê0 >
-Chain mail jLinked rings of iron.Äê
+Chain mail jLinked rings of iron.Äê4€:Charm of vigour	 b
+ItemVigourjHealth +10.ê5‹:Talisman of guard	 b	ItemGuardjDefense +5.ê$Î:Stout heart jHealth +10.ê

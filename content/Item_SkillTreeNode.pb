@@ -1,1 +1,2 @@
-á:Shield bash
+á:Shield bashë:Stout heartJ
+ItemVigour

@@ -768,15 +768,17 @@ public static class GameScene
     /// <summary>
     /// A figure's model ("Figure/&lt;model&gt;"; no art is shipped), built inactive as a prefab asset is: the body (Rigidbody
     /// moved by FigureMover, the path agent, the animator), the push box "[Body]PushBox" that sensors find, and the
-    /// handlers that move the figure, search around it, act on gimmicks, enter trigger areas and create and paint its effects; components: what else the model carries.
+    /// handlers that move the figure, search around it (on its child "SearchArea", where the debug menu finds the search
+    /// sensor), act on gimmicks, enter trigger areas, create and paint its effects and bend its spine under a hitback; components: what else the model carries.
     /// </summary>
     public static GameObject FigureModel(string name, params Type[] components)
     {
         var go = new GameObject(name) { tag = LayerTagPack.FIGURE_TAG };
         go.SetActive(false);
         go.AddComponent<Rigidbody>().useGravity = false;
-        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureSearchSensor), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter) }.Concat(components))
+        foreach (var c in new[] { typeof(Pathfinding.RichAI), typeof(Animator), typeof(FigureMover), typeof(FigureInteractionSensor), typeof(FigureActGimmick), typeof(FigureAreaEventInvoker), typeof(FigureEffectCreator), typeof(FigureMaterialPainter), typeof(FigureDamageTilt) }.Concat(components))
             go.AddComponent(c);
+        Child(go, "SearchArea", typeof(FigureSearchSensor));
         go.AddComponent<MaterialPainter>();
         go.AddComponent<Pathfinding.AIDestinationSetter>(); // gives the path agent the mover's destination (FigureMover.SetDestination)
         go.AddComponent<FigureWarpMove>(); // moves the figure when it is warped (a retry at camp, a scenario)
@@ -791,7 +793,7 @@ public static class GameScene
         var finisher = Child(go, "CombatFinisher");
         (finisher.tag, finisher.transform.localPosition) = ("PartsPoint", Vector3.forward);
         Child(go, "Body", typeof(MeshFilter), typeof(MeshRenderer)); // the mesh its painter paints
-        // The avatar's parts: the body's centre and the head.
+        // The avatar's parts: the body's centre, the spine and the head.
         Transform point(CharacterSystem.AvatarPartsInfo.AvatarPartsType type, float height)
         {
             var t = Child(go, type.ToString()).transform;
@@ -802,7 +804,9 @@ public static class GameScene
         {
             new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Center, 0.9f) },
             new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Head, 1.6f) },
+            new CharacterSystem.AvatarPartsInfo.PartsInfo { Type = CharacterSystem.AvatarPartsInfo.AvatarPartsType.Spine1, Transform = point(CharacterSystem.AvatarPartsInfo.AvatarPartsType.Spine1, 1.2f) },
         };
+        go.transform.Find("Spine1").gameObject.AddComponent<AnimatedBone>(); // posed by its animation, under the bend
         var box = Child(go, "[Body]PushBox", typeof(CapsuleCollider));
         box.tag = LayerTagPack.FIGURE_TAG;
         box.layer = LayerMask.NameToLayer("PushBox");
@@ -1252,7 +1256,16 @@ public static class GameScene
             new WaitFrame { Frame = 30 });
         var alarm = Node(new ActionInstructionSelector { Commands = new() { new Quabetro.Ai.Command { Name = "Alarm", Level = 1 } } },
             new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true });
-        Tree("SlimeTree", Node(new Selector(), debug(),
+        // Its modes (the variable "Mode", which the figure debug menu's AIモード変更 sets: its selector's actions, each a tree
+        // reference named by its mode): "Battle", what it does, and "Stay", standing by.
+        Task mode(string name, Task body)
+        {
+            var tree = ScriptableObject.CreateInstance<ExternalBehavior>();
+            (tree.name, tree.BehaviorSource.RootTask) = (name, body);
+            return new BehaviorTreeReference { FriendlyName = name, externalBehaviors = new[] { tree } };
+        }
+        Tree("SlimeTree", Node(new Selector(), debug(), Node(new ActionSelector { Value = new SharedString { Name = "Mode", IsShared = true, Value = "Battle" }, Actions = new() { "Battle", "Stay" } },
+            mode("Battle", Node(new Selector(),
             Node(new Sequence(), new HasReceivedTacticsInstructionEvent { eventName = "TacticsInstruction", ActionInstructionSelector = alarm }, alarm),
             // A dropped crown (the slime king's, DropPartsModule): it goes within reach of it (the crown stays where it came off,
             // up by the king's head: the stand-in's bodies do not fall) and picks it up.
@@ -1260,7 +1273,7 @@ public static class GameScene
                 new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = "CombatCrownPickUp" } } }),
             Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
             Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
-            new WaitFrame { Frame = 10 }));
+            new WaitFrame { Frame = 10 })), mode("Stay", new WaitFrame { Frame = 10 }))));
         Task ally() => Node(new Selector(),
             Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.PlayerTarget, IsReturnFailureWhenTargetNull = true }, strike("CombatStrike")),
             Node(new Sequence(), new FollowTarget { Target = FollowTarget.Targets.Player, NeedFollowDistance = 2f, WalkRange = 1f }, new WaitFrame { Frame = 10 }));
@@ -1569,3 +1582,15 @@ public class ObjectDebugColumns : MonoBehaviour
     }
 }
 
+/// <summary>
+/// A model's bone as its animation poses it (no clips are shipped: its pose at rest), written at each physics step as an
+/// animator that animates physics writes its bones, before the figure's handlers add to it (FigureDamageTilt's bend).
+/// </summary>
+public class AnimatedBone : MonoBehaviour
+{
+    Quaternion pose_;
+
+    void Awake() => pose_ = transform.localRotation;
+
+    void FixedUpdate() => transform.localRotation = pose_;
+}

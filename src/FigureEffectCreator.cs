@@ -27,11 +27,13 @@ public class FigureEffectCreator : FigureCommandResponseHandler
 
     private bool showTestUi_ = false;
 
-    /// <summary>The skill events' effect responses and the animation's effect keys create and remove effects.</summary>
+    /// <summary>The skill events' effect responses, the animation's effect keys and the debug's effect commands (on this
+    /// figure) create and remove effects.</summary>
     public override void SetupSubscribe()
     {
         figureViewModel_.OnEffectEvent.Subscribe(res => onEffectEvent(res).ForgetWithErrorHandling()).AddTo(gameObject);
         figure_.OnAnimationFrameEvent.Subscribe(onAnimationFrameEvent).AddTo(gameObject);
+        GameMaster.GameDebug.OnEffectEvent.Where(cmd => cmd.FigureId == figureData_.Id).Subscribe(cmd => effectDebug(cmd).ForgetWithErrorHandling()).AddTo(gameObject);
     }
 
     private async UniTask effectDebug(Command.EffectDebugCommand cmd)

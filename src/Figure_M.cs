@@ -206,6 +206,8 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         GameMaster.FigureAll.OnSetScenario.Where(canSetScenario).Subscribe(res => onSetScenario(res).Forget()).AddTo(this);
         // Its animations' frame events that act on the figure itself (emoticons, meshes, dropped parts).
         OnAnimationFrameEvent.Subscribe(onAnimationEvent).AddTo(this);
+        // It leaves the world: the model is released.
+        figureViewModel_.OnLeaveFromWorld.Subscribe(onLeaveFromWorld).AddTo(this);
     }
     private bool canSetScenario(SetScenarioResponse res)
     {

@@ -541,6 +541,53 @@ public class StoryTests
         Assert.Empty(rows());
     }
 
+    // Q3: on floor 1, the goblin's debug menu: ドロップテスト drops five of the item chosen (an ingredient or amulet of rarity 1
+    // or 3), まとめてドロップ as many as chosen, アミュレットドロップ the floor's party drop (amulets), 被ダメ方向 bends its spine
+    // from the blow, 索敵範囲の描画 draws its search range, AIモード変更 sets its tree's mode, 削除 takes it out of the world.
+    [Fact]
+    public void FigureDebugMenuDropsBendsAndDeletesTheGoblin()
+    {
+        Play.Dungeon(ai: false);
+        EngineLoop.RunFrames(60);
+        var goblin = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 130001);
+        var model = Object.FindObjectOfType<GameBoard>().GetFigure(goblin.Id).Transform;
+        int drops() => Object.FindObjectsOfType<DropItemGimmick>().Length;
+        void choose(string row) => Click(row, "hud");
+        void page(string row, string turn = "次ページ") { while (!Object.FindObjectsOfType<RenriRia.Debug.ObjectDebugNode>().Any(n => n.GetComponent<TMPro.TextMeshProUGUI>().text == row)) Click(turn, "hud"); }
+        Input.MoveMouse(Camera.main.WorldToScreenPoint(model.position + Vector3.up));
+        Key(KeyCode.Mouse1);
+        Assert.Equal(goblin.Id, Object.FindObjectOfType<FigureDebugMenuView>().CurrentSelected.GetId());
+
+        var before = drops();
+        choose("ドロップテスト");
+        choose("Rare Amulet");
+        Assert.True(Play.Until(() => drops() == before + 5));
+        choose("まとめてドロップ");
+        choose("3");
+        Assert.True(Play.Until(() => drops() == before + 8));
+        page("アミュレットドロップ");
+        choose("アミュレットドロップ");
+        Assert.True(Play.Until(() => drops() == before + 9));
+        page("被ダメ方向");
+        var spine = model.Find("Spine1");
+        var upright = spine.localRotation;
+        choose("被ダメ方向");
+        choose("前からの攻撃");
+        Assert.True(Play.Until(() => Quaternion.Angle(spine.localRotation, upright) > 5f, 30));
+        Assert.True(Play.Until(() => Quaternion.Angle(spine.localRotation, upright) < 0.1f, 60)); // and straightens again
+        choose("索敵範囲の描画");
+        choose("表示");
+        Assert.True(model.Find("searchInfo[Normal]").gameObject.activeSelf);
+        page("削除", "前ページ");
+        choose("AIモード変更");
+        choose("Stay");
+        choose("開始");
+        Assert.Equal("Stay", model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().GetVariable("Mode").GetValue());
+        choose("削除");
+        Assert.True(Play.Until(() => !model));
+        Assert.DoesNotContain(GameMaster.ReadField.Figures, f => f.Id == goblin.Id && f.IsAlive);
+    }
+
     /// <summary>Where the screen shows the button text (its first "text @x,y").</summary>
     static Vector2 ShownAt(string text, string after = "")
     {
@@ -749,7 +796,7 @@ public class StoryTests
             Assert.True(Play.Until(() => GameMaster.Instance != home && GameMaster.Instance.GameStarted, 1200));
             EngineLoop.RunFrames(2);
             var player = Object.FindObjectOfType<GameBoard>().GetFigure(GameMaster.Player.Figure.Id).Transform;
-            Assert.NotNull(player.GetComponent<SearchTargetDebug>());
+            Assert.NotNull(player.Find("SearchArea").GetComponent<SearchTargetDebug>()); // on its search sensor
             var painter = player.GetComponentInChildren<SearchRangePainter>().GetComponent<MeshRenderer>();
             Assert.Equal(new Color(1f, 0f, 0f, 0.5f), painter.sharedMaterial.color);
         }

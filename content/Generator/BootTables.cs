@@ -96,8 +96,9 @@ public static partial class Program
             new ItemTemplate { Id = 6101, Name = "Gold", ItemType = ItemType.KeyItem, DefaultMaxCount = 99999 },
             new ItemTemplate { Id = 1011, Name = "Camping set", ItemType = ItemType.KeyItem, DefaultMaxCount = 1, Desc = "Sets up a camp to cook at.", ActionSkillIdOnUse = "UseCampingSet" },
             new ItemTemplate { Id = 3001, Name = "Meat", ItemType = ItemType.KeyIngredient, DefaultMaxCount = 9, PurchasePrice = 20 },
-            new ItemTemplate { Id = 3101, Name = "Herb", ItemType = ItemType.SubIngredient, DefaultMaxCount = 9, PurchasePrice = 5 },
-            new ItemTemplate { Id = 3201, Name = "Salt", ItemType = ItemType.Seasoning, DefaultMaxCount = 9, PurchasePrice = 5 },
+            // The herb and the salt are of rarity 1 and 3: the figure debug menu's drop tests drop an ingredient of each.
+            new ItemTemplate { Id = 3101, Name = "Herb", ItemType = ItemType.SubIngredient, DefaultMaxCount = 9, PurchasePrice = 5, Rarity = 1 },
+            new ItemTemplate { Id = 3201, Name = "Salt", ItemType = ItemType.Seasoning, DefaultMaxCount = 9, PurchasePrice = 5, Rarity = 3 },
             new ItemTemplate { Id = 3301, Name = "Stew", ItemType = ItemType.Food, DefaultMaxCount = 9, Desc = "Meat stewed with herbs." },
         }.Concat(bare.Select(b => new ItemTemplate { Id = b.Id, Name = b.Name, ItemType = b.Item, DefaultMaxCount = 1 })));
         Write("Boot", "EquipmentParam", new[]

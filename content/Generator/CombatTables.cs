@@ -167,6 +167,10 @@ public static partial class Program
             new ScopePattern { Id = "CombatAlive", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive }, new ScopeCode { Type = ScopeCodeType.IsEnemy } } },
             new ScopePattern { Id = "ActivateFloorTrap", ScopeCode1 = { new ScopeCode { Type = ScopeCodeType.IsAlive } } },
         });
+        // A medium hitback, for every figure ("Default"; the figure debug menu's 被ダメ方向 deals one from the direction
+        // chosen): the body bends 10 degrees with the blow and straightens again (FigureDamageTilt); it moves no one.
+        Write("Combat", "FigureHitbackInfo", new[] { new FigureHitbackInfo { Id = "Default", HitbackLevel = HitbackLevel.Medium, BendAngle = 10f,
+            TiltWaitMoveSeconds = 0.1f, TiltWaitStandBySeconds = 0.1f, TiltWaitReturnSeconds = 0.2f } });
     }
 
     static FigureTemplate combatEnemy(int id, string name, string param) => new FigureTemplate

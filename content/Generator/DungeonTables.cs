@@ -65,6 +65,7 @@ public static partial class Program
         stage.CommonStory.AddRange(commonStory ?? new int[0]);
         stage.AreaIds.Add(areaId.ToString());
         stage.NormalAreas = normalAreas; // the debug menu's area test lists these area sets (DumpTables)
+        stage.GroupDropItemLottId = 7511; // a party's drop: amulets (the figure debug menu's アミュレットドロップ drops it)
         return stage;
     }
 

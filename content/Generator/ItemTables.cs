@@ -27,6 +27,11 @@ public static partial class Program
             new ItemTemplate { Id = 1004, Name = "大回復瓶", ItemType = ItemType.Potion, DefaultMaxCount = 3, UseConsumeCount = 1, ActionSkillIdOnUse = "Item_DrinkLarge", Desc = "Heals much health.", Rarity = 2, SalePrice = 10 },
             new ItemTemplate { Id = 8009, Name = "Long sword", ItemType = ItemType.Weapon, DefaultMaxCount = 1, Desc = "A longer, heavier sword.", Rarity = 2, SalePrice = 20 },
             new ItemTemplate { Id = 8010, Name = "Chain mail", ItemType = ItemType.Armor, DefaultMaxCount = 1, Desc = "Linked rings of iron.", Rarity = 2, SalePrice = 20 },
+            // An amulet of rarity 1 and one of rarity 3 (the figure debug menu's drop tests drop one of each), and a passive
+            // skill (the menu's パッシブ付与 lists those a figure may take) for the passive slot: vigour while it is set.
+            new ItemTemplate { Id = 7515, Name = "Charm of vigour", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 1, Desc = "Health +10.", Passive = "ItemVigour" },
+            new ItemTemplate { Id = 7516, Name = "Talisman of guard", ItemType = ItemType.Amulet, DefaultMaxCount = 1, Rarity = 3, Desc = "Defense +5.", Passive = "ItemGuard" },
+            new ItemTemplate { Id = 7531, Name = "Stout heart", ItemType = ItemType.PassiveItem, DefaultMaxCount = 1, Rarity = 1, Desc = "Health +10." },
         });
         Write("Item", "StatusTemplate", new (string Id, string Name, ChangeParam Param)[]
         {
@@ -35,8 +40,17 @@ public static partial class Program
             ("ItemHaste", "Haste", new ChangeParam { Type = ChangeParamType.MoveSpeedUp, Rate = 0.2f }),
             ("ItemWits", "Wits", new ChangeParam { Type = ChangeParamType.CooldownRate, Rate = 0.8f }),
         }.Select(p => new StatusTemplate { Id = p.Id, Name = p.Name, DisplayName = p.Name, Params = { p.Param } }));
-        Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" } });
-        Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } });
+        Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" },
+            new SkillTreeNode { Id = 7531, Name = "Stout heart", Passive = "ItemVigour" } });
+        // Who may take a skill (the figure debug menu's スキル変更 and パッシブ付与 list these, for a slot of the skill's type: the
+        // player's slots take any skill, so not his): the shield bash the knight, the skills each figure holds (FigureSkillInfo)
+        // that figure, the passive skill the party's members.
+        Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } }
+            .Concat(new (int Id, int[] Figures)[]
+            {
+                (7301, new[] { 100002, 100013, 100053, 100066, 100067 }), (7302, new[] { 100002, 100012, 100013, 100053, 100066, 100067 }),
+                (7305, new[] { 100012 }), (7531, new[] { 100002, 100012, 100013 }),
+            }.Select(e => new FigureExclusiveItem { Id = e.Id, FigureTemplateIds = e.Figures.ToList(), Available = e.Figures.Select(_ => true).ToList() })));
 
         // A treasure chest is opened by the player's interaction (Control's gimmick act), within 2 m.
         Write("Item", "InteractionInfo", new[] { new InteractionInfo { Key = "OpenTreasureBox", DisplayName = "開ける", LimitDistance = 2f, ActionSkillId = "Control_ActGimmick" } });

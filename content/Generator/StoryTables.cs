@@ -114,6 +114,8 @@ public static partial class Program
         {
             new ActionSkillTemplate { Id = "DebugAddInvincible", Name = "[デバッグ]無敵", ActionFrame = 1,
                 PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.SetStatus, Status = { "Invincible" } } } },
+            // The figure debug menu's 削除 (GameDebug.RemoveFigure): the figure leaves the world.
+            new ActionSkillTemplate { Id = "LeaveFromWorld", Name = "Leave", ActionFrame = 1, PlaySkillEvents = { new SkillEventCode { Type = SkillEventType.LeaveFromWorld } } },
         });
 
         // The party hears of a member's fall and return.

@@ -48,6 +48,7 @@ namespace Scrmizu
 
         public void SetItemData(IEnumerable<object> data)
         {
+            template(); // hidden, with no data too
             itemData_.Clear();
             itemData_.AddRange(data);
             for (int i = 0; i < itemData_.Count; i++) show(i);
