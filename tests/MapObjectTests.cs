@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Quabetro.Middleware;
 using UnityEngine;
@@ -119,10 +118,7 @@ public class MapObjectTests
     public void TheHermitTalks()
     {
         Play.Floor(5);
-        var old = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
+        using (var log = new ConsoleLog())
         {
             var before = Object.FindObjectsOfType<Quabetro.Dungeon.EventTrigger>().Single(t => t.EventName == "ReachedPlace,Hermit").GetComponent<Collider>().bounds.center;
             var him = Object.FindObjectOfType<TalkGimmick>().GetComponentInChildren<InteractionEntity>().transform.position;
@@ -135,7 +131,6 @@ public class MapObjectTests
             Assert.True(Play.Until(() => ActionMap == "Talk"));
             Assert.Contains("Hermit: The stairs lie east of here.", log.ToString());
         }
-        finally { Console.SetOut(old); }
         InputSystem.Press("<Gamepad>/buttonSouth");
         Assert.True(Play.Until(() => ActionMap == "Battle"));
     }

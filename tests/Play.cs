@@ -172,3 +172,13 @@ static class Play
     /// <summary>Navigate to the selectable that shows the text.</summary>
     public static bool Navigate(string text) => Navigate(go => go && go.GetComponentsInChildren<TMPro.TMP_Text>().Any(t => t.text == text));
 }
+
+/// <summary>Collects what the game writes to the console (Debug.Log) while it is in use.</summary>
+sealed class ConsoleLog : IDisposable
+{
+    readonly TextWriter old_ = Console.Out;
+    readonly StringWriter log_ = new StringWriter();
+    public ConsoleLog() => Console.SetOut(log_);
+    public override string ToString() => log_.ToString();
+    public void Dispose() => Console.SetOut(old_);
+}

@@ -49,16 +49,6 @@ public class StoryTests
         EngineLoop.RunFrames(1);
     }
 
-    /// <summary>Collects what the game writes to the console (Debug.Log) while it is in use.</summary>
-    sealed class ConsoleLog : IDisposable
-    {
-        readonly TextWriter old_ = Console.Out;
-        readonly StringWriter log_ = new StringWriter();
-        public ConsoleLog() => Console.SetOut(log_);
-        public override string ToString() => log_.ToString();
-        public void Dispose() => Console.SetOut(old_);
-    }
-
     // J1: the start button opens the main menu with the game paused in menu mode; cancel closes it and the game goes on.
     [Fact]
     public void MainMenuOpensPausedAndClosesBackToTheGame()

@@ -50,16 +50,15 @@ public class TrapTests
         var start = player.Position.ToUnity();
         Assert.True(ground && trap.Unused && start.y == 0f);
         // The ward (the second skill slot) spreads over the ground, whose hurt box it finds: the ground is whole, nothing thrown.
-        var log = new System.IO.StringWriter();
-        var output = System.Console.Out;
-        System.Console.SetOut(log);
-        InputSystem.Press("<Gamepad>/dpad/up");
-        EngineLoop.RunFrames(5);
-        InputSystem.Press("<Gamepad>/buttonNorth");
-        EngineLoop.RunFrames(40);
-        System.Console.SetOut(output);
+        using (var log = new ConsoleLog())
+        {
+            InputSystem.Press("<Gamepad>/dpad/up");
+            EngineLoop.RunFrames(5);
+            InputSystem.Press("<Gamepad>/buttonNorth");
+            EngineLoop.RunFrames(40);
+            Assert.DoesNotContain("[Exception]", log.ToString());
+        }
         Assert.True(ground && trap.Unused && player.Status.HasStatusActive("Control_Warded"));
-        Assert.DoesNotContain("[Exception]", log.ToString());
 
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 20);
         EngineLoop.RunFrames(60);
