@@ -41,6 +41,9 @@ public class SpecialActionView : MonoBehaviour
 			figureViewModel_.OnUpdateCooldown.Subscribe(onSetPlayerActionCooldown).AddTo(gameObject);
 			figureViewModel_.OnUseActiveSkill.Subscribe(_ => onDecidePartyAction()).AddTo(gameObject);
 			updateActionSlot().Forget();
+			// The armed skill (the skill slot's cursor, or an equip into the armed slot) refills the player's slots.
+			res.FigureData.Inventory.ObserveEveryValueChanged(v => v.SkillSlot.CurrentSkill).Skip(1)
+				.Subscribe(_ => doChangePartyActionSlot(Player.ActionShortcutMode.None).Forget()).AddTo(gameObject);
 		}).AddTo(gameObject);
 		// The party's members (the player's group) show their cooldowns.
 		GameMaster.GameBoard.OnCreateCharacter.Where(res => res.FigureData.Party.GroupId == 1 && !res.FigureData.IsPlayer)

@@ -152,17 +152,22 @@ public class ControlTests
         Press("<Gamepad>/dpad/left");
         Assert.Equal(new[] { "1", "回復瓶", "大回復瓶" }, hud());
 
-        // The d-pad cycles the skill slots: 7301, 7302, then the grab and the rally, back to 7301.
-        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        // The d-pad cycles the skill slots: 7301, 7302, then the grab and the rally, back to 7301; the HUD's skill slot
+        // reads the armed one.
+        var view = UnityEngine.Object.FindObjectOfType<SpecialActionView>();
+        string slot() => view.GetComponentsInChildren<TMPro.TMP_Text>().First(t => t.isActiveAndEnabled && t.text != "").text;
+        Assert.Equal((7301, "Fire bolt"), (Player.Inventory.SkillSlot.CurrentSkill.TemplateId, slot()));
         Press("<Gamepad>/dpad/up");
-        Assert.Equal(7302, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Assert.Equal((7302, "Ward"), (Player.Inventory.SkillSlot.CurrentSkill.TemplateId, slot()));
         // The ward (7302) guards the party round the player for 10 s (each member takes half the damage).
         Press("<Gamepad>/buttonNorth", 1, 20);
         Assert.All(Player.Party.Members.Append(Player), m => Assert.True(m.Status.HasStatusActive("Control_Warded"), m.Template.Name));
         Press("<Gamepad>/dpad/up");
+        Assert.Equal("Grab", slot());
         Press("<Gamepad>/dpad/up");
+        Assert.Equal("Rally", slot());
         Press("<Gamepad>/dpad/up");
-        Assert.Equal(7301, Player.Inventory.SkillSlot.CurrentSkill.TemplateId);
+        Assert.Equal((7301, "Fire bolt"), (Player.Inventory.SkillSlot.CurrentSkill.TemplateId, slot()));
     }
 
     // C9
