@@ -647,13 +647,14 @@ public static class GameScene
             States((UIPlayable)Get(p, "imageUiPlayable_"), "PopIn", "PopOut");
         });
         // The camera events that a campfire, scenarios, a door and a view spot play ("Camera/<setting>"): a point the event camera
-        // looks at from where the game camera is, until the caller cancels it (CameraEventPointAction with its info).
-        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand", "Camera/004_DoorOpenFocus", "Camera/014_WindowLookAtPoint" })
+        // looks at from where the game camera is, until the caller cancels it (CameraEventPointAction with its info). The
+        // campfire's eating zoom closes in on the fire (a FOV of 25 against the lens's 40).
+        foreach (var key in new[] { "Camera/013_CampFocus", "Camera/020_CampEatingFocus", "Camera/011_PlayScenario", "Camera/019_ScenarioCommand", "Camera/004_DoorOpenFocus", "Camera/014_WindowLookAtPoint" })
             RenriRia.AddressableAssets.Addressables.Register(key, () =>
             {
                 var point = RenriRia.AddressableAssets.Addressables.Blank(key);
                 var info = point.AddComponent<Quabetro.CameraSystem.CameraEventPointInfo>();
-                (info.CancelByCalling, info.UseFov) = (true, false);
+                (info.CancelByCalling, info.UseFov, info.PointCameraFov) = (true, key.Contains("Eating"), 25f);
                 point.AddComponent<Quabetro.CameraSystem.CameraEventPointAction>();
                 return point;
             });

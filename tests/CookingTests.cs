@@ -33,8 +33,11 @@ public class CookingTests
     /// <summary>The ingredients the modal offers.</summary>
     static int[] Offered() => Browser.Instance.GetComponentsInChildren<IngredientButton>().Select(b => b.ItemTemplateId).Where(id => id > 0).ToArray();
 
-    /// <summary>Presses south through the dish, nutrition and growth panels until the modal closes.</summary>
-    static bool FinishMeal() => Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40);
+    /// <summary>Presses south through the dish, nutrition and growth panels until the modal closes, then waits out the camp.</summary>
+    static bool FinishMeal() => Play.Until(() => { Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40) && CampEnded();
+
+    /// <summary>Waits while the party stands up from the fire and the camp ends (the campfire used).</summary>
+    static bool CampEnded() => Play.Until(() => !Object.FindObjectOfType<CampGimmick>().Unused);
 
     // G1
     [Fact]
@@ -51,11 +54,23 @@ public class CookingTests
         Assert.Equal((1, 0, 0), (Count(Stew), Count(Meat), Count(Herb)));
         Assert.Equal(Stew, GameMaster.ReadField.Cooking.DishHistory.Single().Dish);
         var shown = new System.Collections.Generic.List<string>();
-        Assert.True(Play.Until(() => { shown.Add(GameScene.Screen()); Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40));
+        var camera = GameManager.CameraHandler.PlayerCamera.GameCamera;
+        var fov = camera.fieldOfView;
+        Assert.True(Play.Until(() => { shown.Add(GameScene.Screen()); fov = Mathf.Min(fov, camera.fieldOfView); Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40));
+        Assert.True(fov < 30f, $"the eating zoom's FOV {fov}"); // N1: the meal zooms in on the fire
         Assert.Equal(0, Count(CampingSet)); // used up by a meal
         Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
         // Each member's growth panel shows the growth that happened: 10 → 11.
         Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains("  筋力\n  10\n  11\n")));
+        // N1: after the meal the camera comes back to the player and follows him as he walks off.
+        Assert.True(CampEnded());
+        Assert.Contains("\ncamera Default", GameScene.Screen());
+        var player = GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id).Transform;
+        var (from, offset) = (player.position, camera.transform.position - player.position);
+        InputSystem.Press("<Gamepad>/leftStick", new Vector2(0f, 1f), 60);
+        EngineLoop.RunFrames(60);
+        Assert.True(Vector3.Distance(from, player.position) > 2f);
+        Assert.True(Vector3.Distance(offset, camera.transform.position - player.position) < 0.05f, $"the camera at {camera.transform.position}, the player at {player.position}");
     }
 
     // F6 from cooking: meat with herbs also makes a hunter's stew, which packs the fire slash (7306, the thief's alone): once it

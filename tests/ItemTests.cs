@@ -12,7 +12,7 @@ using Xunit;
 [Collection("Engine")]
 public class ItemTests
 {
-    const int Gold = 6101, Potion = 1003, LargePotion = 1004;
+    const int Gold = 6101, Potion = 1003, LargePotion = 1004, LongSword = 8009, ChainMail = 8010;
 
     static IReadOnlyFigure Player => GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id);
 
@@ -73,16 +73,30 @@ public class ItemTests
         Assert.True(Open<BrowserUi.Modals.CountCheckModal>());
         Press("<Gamepad>/buttonSouth"); // yes, one
         Assert.Equal((90, 1), (Count(Gold), Count(Potion)));
+        Select("40"); // the long sword, then the chain mail below it, at 40 gold each
+        for (var i = 0; i < 2; i++) { Press("<Gamepad>/buttonSouth"); Press("<Gamepad>/buttonSouth"); Press("<Gamepad>/dpad/down", 5); }
+        Assert.Equal((10, 1, 1), (Count(Gold), Count(LongSword), Count(ChainMail)));
 
         Press("<Gamepad>/buttonEast");
         Assert.False(Open<PurchaseModal>());
         Select("売却");
         Press("<Gamepad>/buttonSouth");
+        Assert.Equal(new[] { "4", "20", "20" }, Prices()); // the potion, the long sword, the chain mail
         Press("<Gamepad>/buttonSouth"); // the potion
         Assert.True(Open<YesNoModal>());
         Press("<Gamepad>/buttonSouth"); // yes
-        Assert.Equal((94, 0), (Count(Gold), Count(Potion)));
+        Assert.Equal((14, 0), (Count(Gold), Count(Potion)));
+        // The list then shows the wares left, its empty slots no price.
+        Assert.Equal(new[] { "20", "20" }, Prices());
+        Assert.True(Play.Navigate(b => b && b.GetComponent<BrowserUi.Pages.ShopPage.ShopHavingItemButton>()?.ItemData?.TemplateId == ChainMail));
+        Press("<Gamepad>/buttonSouth");
+        Press("<Gamepad>/buttonSouth"); // yes
+        Assert.Equal((34, 0), (Count(Gold), Count(ChainMail)));
+        Assert.Equal(new[] { "20" }, Prices());
     }
+
+    /// <summary>The prices that the sale list's buttons show, top to bottom.</summary>
+    static string[] Prices() => System.Text.RegularExpressions.Regex.Matches(GameScene.Screen(), @"^[ >] (\d+) @555,\d+$", System.Text.RegularExpressions.RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
 
     // One press, one action: the interact press that opens a counter's page is not taken by the button the page selects
     // as well (the trader's 購入, the rack's first piece, the board's first slot).

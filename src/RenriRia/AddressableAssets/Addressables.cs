@@ -278,6 +278,8 @@ namespace RenriRia.AddressableAssets
                     else if (v != null && f.FieldType.IsClass && f.FieldType.Assembly == typeof(Addressables).Assembly && !(v is Object)
                              && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && depth < FillDepth)
                         fillFields(v, f.FieldType, parent, depth + 1);
+                    // A struct's Group holds the parts after it (a price's text and icon), so that hiding the group hides them.
+                    if (target is ValueType && f.Name == "Group" && f.GetValue(target) is GameObject group) parent = group.transform;
                 }
         }
 
