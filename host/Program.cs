@@ -1301,6 +1301,10 @@ public static class GameScene
         Tree("AllyTree", Node(new Selector(), debug(), Node(new ActionInstructionSelector { Commands = new[] { "", "CombatSlimeHunt", "CombatSlimeHuntComplete", "Alarm" }.Select(n => new Quabetro.Ai.Command { Name = n, Level = 1 }).ToList() },
             ally(), Node(new Selector(), boss("CombatStrike"), ally()), boss("CombatSlimeHuntBlow"),
             Node(new Sequence(), new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true }, new EndTactics()))));
+        // The skill-set debug tree (FigureAi.ChangeToSkillSetDebugTree, the figure debug menu's スキルセードツリー): the debug
+        // keys, else the figure walks up to its target, or to what it sees, and uses its skill slot's skill (スキル変更 sets it).
+        Tree("SkillSetDebugTree", Node(new Selector(), debug(), Node(new Sequence(), Node(new Selector(), new IsTargeting(),
+            new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("Control_UseSkillSlot")), new WaitFrame { Frame = 10 }));
     }
 
     /// <summary>Registers "AiBehaviorTree/&lt;name&gt;": a tree repeating its body forever, with the variables FigureAi sets.</summary>

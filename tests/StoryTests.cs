@@ -537,11 +537,12 @@ public class StoryTests
 
     // Q3: on floor 1, the goblin's debug menu: ドロップテスト drops five of the item chosen (an ingredient or amulet of rarity 1
     // or 3), まとめてドロップ as many as chosen, アミュレットドロップ the floor's party drop (amulets), 被ダメ方向 bends its spine
-    // from the blow, 索敵範囲の描画 draws its search range, AIモード変更 sets its tree's mode, 削除 takes it out of the world.
+    // from the blow, 索敵範囲の描画 draws its search range, AIモード変更 sets its tree's mode, ターゲット変更 and AIツリー変更's
+    // スキルセードツリー make it cast its skill slot's fire bolt at the player, 削除 takes it out of the world.
     [Fact]
     public void FigureDebugMenuDropsBendsAndDeletesTheGoblin()
     {
-        Play.Dungeon(ai: false);
+        Play.Dungeon();
         EngineLoop.RunFrames(60);
         var goblin = GameMaster.ReadField.Figures.Single(f => f.TemplateId == 130001);
         var model = Object.FindObjectOfType<GameBoard>().GetFigure(goblin.Id).Transform;
@@ -577,6 +578,11 @@ public class StoryTests
         choose("Stay");
         choose("開始");
         Assert.Equal("Stay", model.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>().GetVariable("Mode").GetValue());
+        choose("ターゲット変更");
+        choose("Adventurer");
+        choose("AIツリー変更");
+        choose("スキルセードツリー");
+        Assert.True(Play.Until(() => GameMaster.ReadField.Player.GetStackGauge(Game.SkillElement.Fire).Value > 0));
         choose("削除");
         Assert.True(Play.Until(() => !model));
         Assert.DoesNotContain(GameMaster.ReadField.Figures, f => f.Id == goblin.Id && f.IsAlive);

@@ -154,7 +154,8 @@ public static partial class Program
         Write("Control", "FigureInventory", new[] { new FigureInventory { Id = 100001, EquipmentItemIds = { 8003, 9002, 9003, 9004, 8006, 9006 } } });
         // The player's third and fourth slots hold the grab and the rally; the mage's attack skill is the finisher (7305),
         // whose hit plays a short event (CombatTables). The tavern folk the party board offers (100053, 100066, 100067)
-        // hold the members' two.
-        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013, 100053, 100066, 100067 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = id == 100001 ? new() { 7301, 7302, 7304, 7303 } : new() { id == 100012 ? 7305 : 7301, 7302 } }));
+        // hold the members' two; the goblin and the slime the fire bolt (their skill-set debug tree casts it).
+        Write("Control", "FigureSkillInfo", new[] { 100001, 100002, 100012, 100013, 100053, 100066, 100067 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = id == 100001 ? new() { 7301, 7302, 7304, 7303 } : new() { id == 100012 ? 7305 : 7301, 7302 } })
+            .Concat(new[] { 130001, 140001 }.Select(id => new FigureSkillInfo { Id = id, SkillItemTemplateIds = { 7301 } })));
     }
 }

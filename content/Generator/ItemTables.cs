@@ -43,8 +43,8 @@ public static partial class Program
         Write("Item", "SkillTreeNode", new[] { new SkillTreeNode { Id = 7521, Name = "Shield bash" },
             new SkillTreeNode { Id = 7531, Name = "Stout heart", Passive = "ItemVigour" } });
         // Who may take a skill (the figure debug menu's スキル変更 and パッシブ付与 list these, for a slot of the skill's type: the
-        // player's slots take any skill, so not his): the shield bash the knight, the skills each figure holds (FigureSkillInfo)
-        // that figure, the passive skill the party's members.
+        // player's slots take any skill, so not his): the shield bash the knight, the skills each member holds (FigureSkillInfo)
+        // that member, the passive skill the party's members.
         Write("Item", "FigureExclusiveItem", new[] { new FigureExclusiveItem { Id = 7521, FigureTemplateIds = { 100002 }, Available = { true } } }
             .Concat(new (int Id, int[] Figures)[]
             {
