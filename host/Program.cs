@@ -232,6 +232,7 @@ public static class GameScene
         // player's sensor sees it.
         InteractionPoint(palette.Faucet[0].GetComponent<SavepointGimmick>(), new Vector3(0f, 1f, 0.5f));
         palette.Chest.AddComponent<TreasureBoxGimmick>().InteractionType = InteractionEntity.Type.OpenTreasureBox;
+        InteractionPoint(palette.Chest.GetComponent<TreasureBoxGimmick>(), Vector3.up * 0.5f); // over the floor, as the drop's
         // Its drop (Tiled DropItem, filled from its lott: content/tmx/dungeon_b3a's amulets) is the drop the player chooses from.
         palette.DropItem = new RenriRia.AddressableAssets.Addressables().Load<GameObject>("Map/Object/007_ChoiceDropItem");
         Child(palette.FogOfWar, "FogVolume", typeof(MeshFilter), typeof(MeshRenderer));
@@ -689,7 +690,8 @@ public static class GameScene
             Make("GlobalLightSetter", typeof(Quabetro.ShaderBase.Graphics.GlobalLightSetter)),
             astar, dungeon,
         };
-        astar.GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n }).ToArray();
+        // The graphs keep the figures' radius (their agents' and push boxes', 0.3 m) from the ground's edges.
+        astar.GetComponent<AstarPath>().data.graphs = new[] { "PlayerNavmesh", "NpcNavmesh" }.Select(n => new Pathfinding.RecastGraph { name = n, characterRadius = 0.3f }).ToArray();
         var manager = Make("GameManager", typeof(GameManager), typeof(Ui.UiMediator.UiMediator), typeof(InitializeDownloadPanel));
         var board = Make("GameBoard", typeof(GameBoard), typeof(GameSceneInstaller), typeof(Zenject.SceneContext));
         // The player's camera rig: the main camera with Cinemachine's brain, the driver with its "Default" virtual camera and target group, the fog control.

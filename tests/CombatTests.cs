@@ -242,12 +242,12 @@ public class CombatTests
 
     // E1: floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
     // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell (scattered round it):
-    // the player walks to the nearer and south picks it up.
+    // the player walks to each, by a wall or by the chest, and south picks it up.
     [Fact]
     public void ThePlayerLocksOnToTheGoblinSlashesItToDeathAndPicksUpItsDrop()
     {
         Play.Dungeon(ai: false);
-        UnityEngine.Random.InitState(1); // where the drops land is drawn at random: a draw whose drops lie clear of the chest by the start
+        UnityEngine.Random.InitState(4); // where the drops land is drawn at random: a draw whose drops lie one by the wall, one at the chest
         var goblin = Placed(130001);
         EngineLoop.RunFrames(10);
         Press("<Gamepad>/rightStickPress", 5);
@@ -262,31 +262,44 @@ public class CombatTests
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
         EngineLoop.RunFrames(60); // they bounce, then lie still
 
+        pickUpEveryDrop();
+    }
+
+    /// <summary>
+    /// The player walks toward each drop lying about (the stick at it, a few frames at a time) until it is what his interaction
+    /// finds, and south picks it up: the lot 7501 (10 gold and a potion) is in the bag, whether a drop lies by a wall or by the chest.
+    /// </summary>
+    static void pickUpEveryDrop()
+    {
         var (gold, potions) = (Count(6101), Count(1003));
-        // The player walks up to a drop he can reach (where a drop lands is drawn at random: one may lie against the wall).
-        foreach (var drop in Object.FindObjectsOfType<DropItemGimmick>().Select(d => d.transform.position).ToList())
+        for (var n = 0; n < 2 && Object.FindObjectsOfType<DropItemGimmick>().FirstOrDefault() is DropItemGimmick drop; n++)
         {
-            var me = Player.Position.ToUnity();
-            Play.Walk(new Vector2(drop.x, drop.z) + new Vector2(me.x - drop.x, me.z - drop.z).normalized);
-            if (Play.Until(() => Player.InteractionContext.InteractionKey == "PickUpItem", 30)) break;
+            for (var i = 0; i < 100 && Player.InteractionContext.InteractionKey != "PickUpItem"; i++)
+            {
+                InputSystem.Press("<Gamepad>/leftStick", new Vector2(drop.transform.position.x - Player.Position.X, drop.transform.position.z - Player.Position.Z).normalized, 3);
+                EngineLoop.RunFrames(3);
+            }
+            Assert.True(Player.InteractionContext.InteractionKey == "PickUpItem", $"the drop at {drop.transform.position}");
+            Press("<Gamepad>/buttonSouth", 60);
         }
-        Assert.Equal("PickUpItem", Player.InteractionContext.InteractionKey);
-        Press("<Gamepad>/buttonSouth", 60);
-        Assert.Single(Object.FindObjectsOfType<DropItemGimmick>());
-        Assert.True(Count(6101) > gold || Count(1003) > potions);
+        Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
+        Assert.Equal((gold + 10, potions + 1), (Count(6101), Count(1003)));
     }
 
     // E6: floor 1's barrel (a Tiled Barrel, a breakable with lot 7501) stands a step west of the start; the player turns to
-    // it and one slash of the sword's hit box breaks it: it is gone, its lot dropped.
+    // it and one slash of the sword's hit box breaks it: it is gone, its lot dropped, which the player picks up.
     [Fact]
     public void OneSlashBreaksTheBarrelWhichDropsItsLot()
     {
         Play.Dungeon();
+        UnityEngine.Random.InitState(1); // a draw whose drops lie by the walls, one west, one north
         Assert.Single(Object.FindObjectsOfType<BreakableObject>(), b => !b.GetComponentInParent<FallTrapGimmick>());
         Walk(-1f, 0f, 3);
         Press("<Gamepad>/buttonWest");
         Assert.Empty(Object.FindObjectsOfType<BreakableObject>().Where(b => !b.GetComponentInParent<FallTrapGimmick>()));
         Assert.True(Play.Until(() => Object.FindObjectsOfType<DropItemGimmick>().Length == 2, 180));
+        EngineLoop.RunFrames(60);
+        pickUpEveryDrop();
     }
 
     // E2: the north button plays the skill slot's Fire bolt: a bolt (RangeSkillPrefab "FireBolt") flies at the locked-on

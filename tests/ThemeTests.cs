@@ -41,7 +41,8 @@ public class ThemeTests
         Assert.DoesNotContain(cells(3), walled);
     }
 
-    // B2: the wall west of the start stops the player who walks into it with the stick: he stays on the floor, at its edge.
+    // B2: the wall west of the start stops the player who walks into it with the stick: he stays on the floor, his radius
+    // (0.3 m) from the wall at its edge.
     [Fact]
     public void ThePlayerWalkingIntoAWallStopsAtIt()
     {
@@ -49,6 +50,6 @@ public class ThemeTests
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(-1f, 0f), 120);
         EngineLoop.RunFrames(120);
         var at = GameMaster.ReadField.Player.Position.ToUnity();
-        Assert.Equal((2f, 0f), (Mathf.Round(at.x * 100f) / 100f, at.y));
+        Assert.Equal((2.3f, 0f), (Mathf.Round(at.x * 100f) / 100f, at.y));
     }
 }

@@ -116,9 +116,9 @@ public class TrapTests
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 90);
         EngineLoop.RunFrames(90);
         Assert.InRange(player.Position.X, 13.7f, 14.05f);
-        Play.Walk(new Vector2(14f, -10f));
+        Play.Walk(new Vector2(14f, -9.5f));
         EngineLoop.RunFrames(120);
-        Assert.True(Vector2.Distance(new Vector2(14f, -10f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);
+        Assert.True(Vector2.Distance(new Vector2(14f, -9.5f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);
         Play.Walk(new Vector2(13.5f, -6.5f));
 
         // The rock's blow (25, the dragon's beside him are not counted).
