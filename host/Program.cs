@@ -1274,6 +1274,9 @@ public static class GameScene
             Node(new Selector(), new IsTargetInRange { Range = Shared<SharedFloat>("InitAttackableDistance") }, new ApproachAction { Target = ApproachAction.Targets.Target, IsHoming = true }),
             new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = skill } } },
             new WaitFrame { Frame = 30 });
+        // It keeps its target, or takes what it sees, walks up to it and uses the skill.
+        Task hunt(string skill) => Node(new Sequence(), Node(new Selector(), new IsTargeting(),
+            new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike(skill));
         var alarm = Node(new ActionInstructionSelector { Commands = new() { new Quabetro.Ai.Command { Name = "Alarm", Level = 1 } } },
             new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true });
         // Its modes (the variable "Mode", which the figure debug menu's AIモード変更 sets: its selector's actions, each a tree
@@ -1292,7 +1295,7 @@ public static class GameScene
             Node(new Sequence(), new IsDropPartExist { Key = "Crown" }, new ApproachAction { Target = ApproachAction.Targets.DropParts, Key = "Crown", EndReachedDis = 3.5f },
                 new SequentialAction { ActionSkillDatas = new[] { new ActionSkillData { ActionSkillId = "CombatCrownPickUp" } } }),
             Node(new Sequence(), new HasReceivedEvent { eventName = "AlertSignal" }, new FindTargetAction { FindMode = FindTargetAction.FindingModes.Player }),
-            Node(new Sequence(), Node(new Selector(), new IsTargeting(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("CombatBite")),
+            hunt("CombatBite"),
             new WaitFrame { Frame = 10 })), mode("Stay", new WaitFrame { Frame = 10 }))));
         Task ally() => Node(new Selector(),
             Node(new Sequence(), new FindTargetAction { FindMode = FindTargetAction.FindingModes.PlayerTarget, IsReturnFailureWhenTargetNull = true }, strike("CombatStrike")),
@@ -1306,8 +1309,7 @@ public static class GameScene
             Node(new Sequence(), new MoveToPositionAction { Destination = Shared<SharedVector3>("MovePosition"), IsRun = true }, new EndTactics()))));
         // The skill-set debug tree (FigureAi.ChangeToSkillSetDebugTree, the figure debug menu's スキルセードツリー): the debug
         // keys, else the figure walks up to its target, or to what it sees, and uses its skill slot's skill (スキル変更 sets it).
-        Tree("SkillSetDebugTree", Node(new Selector(), debug(), Node(new Sequence(), Node(new Selector(), new IsTargeting(),
-            new FindTargetAction { FindMode = FindTargetAction.FindingModes.Searched, IsReturnFailureWhenTargetNull = true }), strike("Control_UseSkillSlot")), new WaitFrame { Frame = 10 }));
+        Tree("SkillSetDebugTree", Node(new Selector(), debug(), hunt("Control_UseSkillSlot"), new WaitFrame { Frame = 10 }));
     }
 
     /// <summary>Registers "AiBehaviorTree/&lt;name&gt;": a tree repeating its body forever, with the variables FigureAi sets.</summary>
