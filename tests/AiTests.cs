@@ -71,14 +71,14 @@ public class AiTests
     }
 
     // D3: floor 1's range alarm signals the figures within 5 m when the player walks into it: the signal's key ("Alarm")
-    // reaches a slime's tree as its tactics command, which sends it to where the alarm rang (from north of the stairs: the
-    // stand-in's agents go straight, and the stairs' cells hold no ground).
+    // reaches a slime's tree as its tactics command, which sends it to where the alarm rang (from the far side of the
+    // stairs, whose cells hold no ground: it walks round them).
     [Fact]
     public void TheFloorsAlarmSendsASlimeInRangeToIt()
     {
         Play.Dungeon();
         var alarm = Object.FindObjectsOfType<AlarmTrap>().Single().transform.position;
-        var slime = Slime(alarm.x + 2f, alarm.z + 2f);
+        var slime = Slime(alarm.x + 2f, alarm.z - 2.5f);
         EngineLoop.RunFrames(30);
         var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
         Assert.Equal("", ai.BlackBoard.Tactics.Current);

@@ -341,11 +341,11 @@ public class CombatTests
 
     // E3: floor 2's chests hold traps: the one south of the start fires its bolt trap (a RangeSkillCreator's fire bolt) at
     // the player who opens it; the one west of the start springs its TeleportTrap, sending the player to the floor's
-    // far corner (the chest's MovePoint).
+    // far corner (the chest's MovePoint). The AI is off: the floor's slimes would walk up and hem the player in.
     [Fact]
     public void TheSecondFloorsChestTrapsShootAndTeleport()
     {
-        Play.Dungeon();
+        Play.Dungeon(ai: false);
         NextFloor();
         Play.Walk(new Vector2(4.5f, -5.6f));
         Assert.Equal("OpenTreasureBox", Player.InteractionContext.InteractionKey);

@@ -4,9 +4,10 @@ using UnityEngine;
 
 namespace Pathfinding
 {
-    /// <summary>An agent that, once given a destination, moves straight toward it at maxSpeed on the loop's Update frames until
-    /// within endReachedDistance. With updatePosition off it only moves its own simulated position (FinalizeMovement sets it).
-    /// It needs a Seeker beside it, as the package's agents do.</summary>
+    /// <summary>An agent that, once given a destination, follows the path that the active AstarPath's search finds to it over
+    /// its Seeker's graphs (found again as it or the destination moves), at maxSpeed on the loop's Update frames, until within
+    /// endReachedDistance of the path's end. With updatePosition off it only moves its own simulated position (FinalizeMovement
+    /// sets it). It needs a Seeker beside it, as the package's agents do.</summary>
     [RequireComponent(typeof(Seeker))]
     public class RichAI : MonoBehaviour
     {
@@ -33,27 +34,48 @@ namespace Pathfinding
         }
 
         public bool hasPath => m_HasPath;
-        /// <summary>Paths are straight lines worked out at once, so none is ever pending.</summary>
+        /// <summary>Paths are worked out at once, so none is ever pending.</summary>
         public bool pathPending => false;
         public void SearchPath() => m_HasPath = !float.IsPositiveInfinity(m_Destination.x);
         public Vector3 position => updatePosition ? transform.position : m_Position;
         public Vector3 velocity { get; private set; }
-        public float remainingDistance => m_HasPath ? Vector3.Distance(position, m_Destination) : float.PositiveInfinity;
+        public float remainingDistance
+        {
+            get
+            {
+                if (!m_HasPath) return float.PositiveInfinity;
+                var (from, length) = (position, 0f);
+                foreach (var corner in Corners()) (from, length) = (corner, length + Vector3.Distance(from, corner));
+                return length;
+            }
+        }
         public bool reachedEndOfPath => m_HasPath && remainingDistance <= endReachedDistance;
         public bool traversingOffMeshLink => false;
 
         public Vector3 desiredVelocity =>
-            !m_HasPath || isStopped || reachedEndOfPath ? Vector3.zero : (m_Destination - position).normalized * maxSpeed;
+            !m_HasPath || isStopped || reachedEndOfPath ? Vector3.zero : (Corners()[0] - position).normalized * maxSpeed;
 
-        /// <summary>The corners left on the (straight) path: the destination.</summary>
-        public List<Vector3> NextCorners => m_HasPath ? new List<Vector3> { m_Destination } : new List<Vector3>();
+        /// <summary>The corners left on the path, its end last.</summary>
+        public List<Vector3> NextCorners => m_HasPath ? new List<Vector3>(Corners()) : new List<Vector3>();
 
         public void GetRemainingPath(List<Vector3> buffer, out bool stale)
         {
             buffer.Clear();
             buffer.Add(position);
-            if (m_HasPath) buffer.Add(m_Destination);
+            if (m_HasPath) buffer.AddRange(Corners());
             stale = false;
+        }
+
+        List<Vector3> m_Corners;
+        (Vector3, Vector3, int) m_CornersOf;
+
+        /// <summary>The corners of the path from the position to the destination, searched again each frame and as either moves.</summary>
+        List<Vector3> Corners()
+        {
+            var of = (position, m_Destination, Time.frameCount);
+            if (m_Corners != null && m_CornersOf == of) return m_Corners;
+            m_CornersOf = of;
+            return m_Corners = AstarPath.active ? AstarPath.active.FindCorners(position, m_Destination, GetComponent<Seeker>().graphMask) : new List<Vector3> { m_Destination };
         }
 
         /// <summary>null clears the path (until a destination is given again).</summary>
@@ -84,7 +106,7 @@ namespace Pathfinding
         {
             velocity = canMove ? desiredVelocity : Vector3.zero;
             if (velocity == Vector3.zero) return;
-            var pos = position + Vector3.ClampMagnitude(velocity * Time.deltaTime, remainingDistance);
+            var pos = position + Vector3.ClampMagnitude(velocity * Time.deltaTime, Vector3.Distance(position, Corners()[0]));
             m_Position = pos;
             if (updatePosition) transform.position = pos;
             var flat = new Vector3(velocity.x, 0, velocity.z);
