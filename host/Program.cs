@@ -494,7 +494,7 @@ public static class GameScene
             foreach (var (name, slider, min, max, value, buttons) in new (string, Type, float, float, Type, Type[])[]
             {
                 ("Fov", typeof(FovSlider), 1f, 179f, typeof(FovValue), new[] { typeof(FovAddButton), typeof(FovSubButton) }),
-                ("Distance", typeof(DistanceSlider), -60f, 60f, typeof(DistanceValue), new Type[0]),
+                ("Distance", typeof(DistanceSlider), -39f, 60f, typeof(DistanceValue), new Type[0]),
                 ("CameraPositionX", null, -10f, 10f, typeof(CameraPositionXValue), new[] { typeof(CameraPositionXSliderSubButton) }),
                 ("CameraPositionY", typeof(CameraPositionYSlider), -10f, 10f, typeof(CameraPositionYValue), new[] { typeof(CameraPositionYSliderAddButton), typeof(CameraPositionYSliderSubButton) }),
                 ("CameraPositionZ", typeof(CameraPositionZSlider), -10f, 10f, typeof(CameraPositionZValue), new[] { typeof(CameraPositionZSliderAddButton), typeof(CameraPositionZSliderSubButton) }),

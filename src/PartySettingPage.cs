@@ -34,7 +34,9 @@ public class PartySettingPage : Page
 
     public override void OnNorthButtonClick(InputAction.CallbackContext context)
     {
-        if (context.started && !choosingCharacter_) partyField_.RemoveMember();
+        if (!context.started || choosingCharacter_) return;
+        partyField_.RemoveMember();
+        memberInfo_.SetCharacterInfo(partyField_.GetCurrentCharacterData());
     }
 
     public override void OnEastButtonClick(InputAction.CallbackContext context)

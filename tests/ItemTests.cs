@@ -290,26 +290,28 @@ public class ItemTests
         Assert.Equal("Knight,Mage,Thief", party());
         Act("PartySettingPage");
         Assert.IsType<PartySettingPage>(Browser.Instance.CurrentPage);
-        Press("<Gamepad>/buttonSouth"); // the first slot: choose who goes there
+        Press("<Gamepad>/dpad/down");
+        Press("<Gamepad>/buttonSouth"); // the middle slot: choose who goes there
         // The figure's panel, built again for the list's cursor from its pooled rows, keeps its rows' order.
         var texts = Browser.Instance.CurrentPage.GetComponentsInChildren<TMPro.TMP_Text>().Select(t => t.text).ToList();
         Assert.True(texts.IndexOf("攻撃力") < texts.IndexOf("防御力"));
         Select("Barkeeper");
         Press("<Gamepad>/buttonSouth");
-        Assert.Equal("Barkeeper,Mage,Thief", party());
-        Press("<Gamepad>/buttonNorth"); // the first slot again: take the barkeeper out
-        Assert.Equal("Mage,Thief", party());
-        Press("<Gamepad>/dpad/down");
+        Assert.Equal("Knight,Barkeeper,Thief", party());
+        Press("<Gamepad>/buttonNorth"); // the middle slot again: take the barkeeper out
+        Assert.Equal("Knight,Thief", party());
+        // The member panel shows the thief, who is in the selected slot now, not the barkeeper.
+        Assert.Equal("Thief", Browser.Instance.CurrentPage.GetComponentInChildren<BrowserUi.Pages.PartySettingPage.PartyMemberDataInfo>().GetComponentInChildren<TMPro.TMP_Text>().text);
         Press("<Gamepad>/dpad/down"); // the empty third slot takes the cook
         Press("<Gamepad>/buttonSouth");
         Select("Cook");
         Press("<Gamepad>/buttonSouth");
-        Assert.Equal("Mage,Thief,Cook", party());
+        Assert.Equal("Knight,Thief,Cook", party());
         Press("<Gamepad>/buttonEast");
         Assert.IsType<EmptyPage>(Browser.Instance.CurrentPage);
 
         Continue();
-        Assert.Equal("Mage,Thief,Cook", party());
+        Assert.Equal("Knight,Thief,Cook", party());
         // I2: the cook, a member now, has his member screen (his skills listed), which east closes.
         MemberScreen(3);
         var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());

@@ -248,11 +248,13 @@ public class StoryTests
         Assert.DoesNotContain("debug menu", Screen);
         var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
         var offset = Quabetro.CameraSystem.CinemachineCameraDriver.DebugCameraFov;
-        Click("Distance"); // at its middle: 0 of -60..60
-        Assert.Equal(driver.DefaultCameraFov, Camera.main.fieldOfView);
+        Click("Distance"); // at its middle: 10.5 of -39..60
+        Assert.Equal(driver.DefaultCameraFov + 10.5f, Camera.main.fieldOfView);
         Press("<Gamepad>/dpad/right"); // a tenth of its range
-        Assert.Equal(driver.DefaultCameraFov + 12f, Camera.main.fieldOfView);
-        Assert.Equal("12", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
+        Assert.Equal(driver.DefaultCameraFov + 20.4f, Camera.main.fieldOfView, 3);
+        Assert.Equal("20", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
+        for (int i = 0; i < 7; i++) Press("<Gamepad>/dpad/left"); // down to its low end: the lens's 40 less 39
+        Assert.Equal(1f, Camera.main.fieldOfView, 3);
         Click("CameraRotateY +");
         Assert.Equal(1f, driver.transform.localEulerAngles.y, 3);
         Quabetro.CameraSystem.CinemachineCameraDriver.DebugCameraFov = offset; // the next games' camera as before (the offset outlives a game)
