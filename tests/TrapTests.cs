@@ -71,12 +71,13 @@ public class TrapTests
         Assert.Equal(start, player.Position.ToUnity());
     }
     // E3: floor 3's turret and the dragon's traps. The turret (a repeating RangeSkillCreator, south-east of the start area)
-    // fires its bolts on its own along the area's south row, and hits the player who stands in it. In the stair area the red
-    // dragon that comes for the player (who goes through the door) steps onto its pitfall's strip, is set on the pit and falls
-    // as its ground breaks, into the pit's death zone, which pulls him back to the ground beside the pit; the strip has gone, so
-    // he does not fall again. The player brushing the portcullis's event trigger as the door walks him out lowers the
-    // portcullis: while it is still up he walks under it, once it is down it stops him (and, walked off, he stays where he
-    // went). Walking onto the falling rocks' cell brings a rock down on him.
+    // fires its bolts on its own along the area's south row, and hits the player who stands in it. Through the door, walking
+    // onto the falling rocks' cell brings a rock down on him; then F1 keeps the party alive (the dragon's bites would kill
+    // him). In the stair area the red dragon that comes for the player (who goes through the door) steps onto its pitfall's
+    // strip, is set on the pit and falls as its ground breaks, into the pit's death zone, which pulls him back to the ground
+    // beside the pit; the strip has gone, so he does not fall again. The player brushing the portcullis's event trigger as the
+    // door walks him out lowers the portcullis: while it is still up he walks under it, once it is down it stops him (and,
+    // walked off, he stays where he went).
     [Fact]
     public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
     {
@@ -101,6 +102,14 @@ public class TrapTests
             EngineLoop.RunFrames(40);
             InputSystem.Press("<Gamepad>/buttonSouth");
             Assert.True(Play.Until(() => player.Position.X > 13f && GameManager.GameBoard.GetFigure(player.Id).PushBox.enabled, 300));
+            // The rock's blow (25, the dragon's are not counted).
+            var blows = new List<int>();
+            using (GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == player.Id && d.OwnerFigureId != dragon.Id).Subscribe(d => blows.Add(d.Damage)))
+            {
+                Play.Walk(new Vector2(12.5f, -7.5f));
+                Assert.True(Play.Until(() => blows.Contains(25), 60));
+            }
+            Input.Press(KeyCode.F1);
             Play.Walk(new Vector2(14.5f, -6.5f), new Vector2(14.5f, -8.5f));
             Assert.True(player.Position.X > 14.3f && player.Position.Z < -8.3f);
             Assert.True(Play.Until(() => lowest < -1f, 300));
@@ -119,13 +128,6 @@ public class TrapTests
         Play.Walk(new Vector2(14f, -9.5f));
         EngineLoop.RunFrames(120);
         Assert.True(Vector2.Distance(new Vector2(14f, -9.5f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);
-        Play.Walk(new Vector2(13.5f, -6.5f));
-
-        // The rock's blow (25, the dragon's beside him are not counted).
-        var blows = new List<int>();
-        using var _ = GameMaster.FigureAll.OnDamage.Where(d => d.FigureId == player.Id && d.OwnerFigureId != dragon.Id).Subscribe(d => blows.Add(d.Damage));
-        Play.Walk(new Vector2(12.5f, -7.5f));
-        Assert.True(Play.Until(() => blows.Contains(25), 60));
     }
 
     // D3: floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime
