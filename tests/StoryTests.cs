@@ -253,7 +253,7 @@ public class StoryTests
         Press("<Gamepad>/dpad/right"); // a tenth of its range
         Assert.Equal(driver.DefaultCameraFov + 20.4f, Camera.main.fieldOfView, 3);
         Assert.Equal("20", adjuster.GetComponentInChildren<DistanceValue>().Value.text);
-        for (int i = 0; i < 7; i++) Press("<Gamepad>/dpad/left"); // down to its low end: the lens's 40 less 39
+        for (var i = 0; i < 7; i++) Press("<Gamepad>/dpad/left"); // down to its low end: the lens's 40 less 39
         Assert.Equal(1f, Camera.main.fieldOfView, 3);
         Click("CameraRotateY +");
         Assert.Equal(1f, driver.transform.localEulerAngles.y, 3);
