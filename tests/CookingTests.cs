@@ -59,9 +59,10 @@ public class CookingTests
         Assert.True(Play.Until(() => { shown.Add(GameScene.Screen()); fov = Mathf.Min(fov, camera.fieldOfView); Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40));
         Assert.True(fov < 30f, $"the eating zoom's FOV {fov}"); // N1: the meal zooms in on the fire
         Assert.Equal(0, Count(CampingSet)); // used up by a meal
-        Assert.All(members, m => Assert.Equal(11, m.StatsData.Strength));
-        // Each member's growth panel shows the growth that happened: 10 → 11.
-        Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains("  筋力\n  10\n  11\n")));
+        // Rank 3 raises each stat by 1.5 to 2.0 (CookingTables), rounded to two decimals: 10 → 11 or 12.
+        Assert.All(members, m => Assert.InRange(m.StatsData.Strength, 11, 12));
+        // Each member's growth panel shows the growth that happened: 10 → his own new value.
+        Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains($"  筋力\n  10\n  {m.StatsData.Strength}\n")));
         // N1: after the meal the camera comes back to the player and follows him as he walks off.
         Assert.True(CampEnded());
         Assert.Contains("\ncamera Default", GameScene.Screen());
