@@ -544,13 +544,27 @@ public static class GameScene
                 RenriRia.AddressableAssets.Addressables.Blank(part).transform.SetParent(v.transform, false);
         });
         // Its banner's In shows the plan's title and its Out hides it again (each view is built afresh, as those states act on
-        // its own title).
+        // its own title); under it the plan's task line (TaskContents, Required) draws its task items from its pool.
         RenriRia.AddressableAssets.Addressables.Register("Ui/PartyPlanView", () => RenriRia.AddressableAssets.Addressables.Blank("Ui/PartyPlanView"));
         RenriRia.AddressableAssets.Addressables.Prepare<InProgressTactics>(t =>
         {
             var states = States(t.GetComponent<UIPlayable>(), "In", "Out");
             states[0].onAnimationEnd.AddListener(() => t.TitleText.enabled = true);
             states[1].onAnimationEnd.AddListener(() => t.TitleText.enabled = false);
+            var tasks = Child(t.gameObject, "TaskContents", typeof(RectTransform), typeof(TaskContents)).GetComponent<TaskContents>();
+            tasks.TaskType = TaskContents.PlanTaskType.Required;
+            var item = RenriRia.AddressableAssets.Addressables.Blank("Ui/TaskItem", typeof(PoolBehaviour));
+            item.transform.SetParent(tasks.transform, false);
+            Set(tasks, "taskItemBase_", item.GetComponent<PoolBehaviour>());
+        });
+        // A task item: its text, its icon (a blank sprite) that its atlas's blank icons turn off or on (those of a task with
+        // no icon of its own), its In, InProgress and Completed states and the sound its completion plays.
+        RenriRia.AddressableAssets.Addressables.Prepare<TaskItem>(i =>
+        {
+            Set(i, "completedSe_", "031_missiontassei");
+            ((UnityEngine.UI.Image)Get(i, "icon_")).sprite = Chip("");
+            Set(i, "atlas_", new UnityEngine.U2D.SpriteAtlas(Chip("PlanIconOff000"), Chip("PlanIconOn000")));
+            States(((Component)Get(i, "effecter_")).GetComponent<UIPlayable>(), "In", "InProgress", "Completed");
         });
         RenriRia.AddressableAssets.Addressables.Prepare<PlanCard>(c =>
         {

@@ -144,6 +144,7 @@ public class CombatTests
 
     // D2: Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
     // press (PartyPlanIgnition) sets it off only once its task (two slashes during the plan) is done, then tells the party.
+    // The plan view's banner shows the task's line, counting the slashes, until the plan ends.
     [Fact]
     public void PartyPlanStartsAgainstABossAndFiresWhenItsTaskIsDone()
     {
@@ -160,6 +161,7 @@ public class CombatTests
         Play.Until(() => false, 3);
         Assert.True(party.PartyPlanInProgress);
         Assert.Equal("CombatSlimeHunt", party.PlanInfo.PlanKey);
+        Assert.True(Play.Until(() => GameScene.Screen().Contains("Strike twice 0/2"), 30));
 
         attack(king, "CombatSlash");
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/select"); // refused while a plan runs: the strike still counts
@@ -167,12 +169,16 @@ public class CombatTests
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStickPress");
         Play.Until(() => false, 3);
         Assert.False(party.PartyPlanFinished); // one strike of two
+        Assert.Contains("Strike twice 1/2", GameScene.Screen());
         attack(king, "CombatSlash");
         Assert.True(party.PartyPlanCompleted);
+        Assert.Contains("Strike twice 2/2", GameScene.Screen());
+        Assert.Equal("Completed", Object.FindObjectOfType<TaskItem>().GetComponentInChildren<UIPlayableEx>().CurrentState);
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStickPress");
         Play.Until(() => false, 3);
         Assert.True(party.PartyPlanFinished);
         Assert.Equal("CombatSlimeHuntComplete", Assert.Single(fired).PartyPlanKey);
+        Assert.True(Play.Until(() => !GameScene.Screen().Contains("Strike twice"), 300));
     }
 
     // E5: the player's rally (a Cutin skill event) has the game master show the cut-in "AdventurerCombatRally"; the resident
