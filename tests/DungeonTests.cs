@@ -80,13 +80,13 @@ public class DungeonTests
             Assert.Equal(0f, player.y);
             Assert.True(Vector3.Distance(player, Object.FindObjectOfType<StairGimmick>().transform.position) > 10f);
             if (kind != StageTypes.Solid) continue;
-            // The door stands on the areas' shared edge (x 11), shut: 1 m south and east the player stops before it; the interact
-            // button opens it and it walks him past it, on his feet.
+            // The door stands on the areas' shared edge (x 11), shut: 1 m south and east the player stops the character radius
+            // before it (x 10.7); the interact button opens it and it walks him past it, on his feet.
             InputSystem.Press("<Gamepad>/leftStick", new Vector2(0, -1), 20);
             EngineLoop.RunFrames(20);
             InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 240);
             EngineLoop.RunFrames(240);
-            Assert.Equal(11f, GameMaster.ReadField.Player.Position.X, 0.05f);
+            Assert.Equal(10.7f, GameMaster.ReadField.Player.Position.X, 0.05f);
             InputSystem.Press("<Gamepad>/buttonSouth");
             EngineLoop.RunFrames(240);
             Assert.Equal((13, 0f), (Mathf.FloorToInt(GameMaster.ReadField.Player.Position.X), GameMaster.ReadField.Player.Position.Y));

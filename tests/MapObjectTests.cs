@@ -27,9 +27,9 @@ public class MapObjectTests
     /// <summary>Runs frames until the gimmick has acted and the player is back to himself (his push box on again).</summary>
     static bool Acted(BaseGimmick gimmick) => Play.Until(() => !gimmick.Unused && PlayerFigure.PushBox.enabled, 900);
 
-    // Floor 3's door is shut: the player walking east stops before it (x 11); the interact button opens it: its camera event
-    // plays while the door walks him through (east of it), and the camera comes back to him as he walks on, away from the
-    // door. Open, its doorway is walkable: he walks back west through it.
+    // Floor 3's door is shut: the player walking east stops the character radius before it (x 10.7); the interact button
+    // opens it: its camera event plays while the door walks him through (east of it), and the camera comes back to him as he
+    // walks on, away from the door. Open, its doorway is walkable: he walks back west through it.
     [Fact]
     public void TheDoorOpensAndWalksThePlayerThrough()
     {
@@ -38,7 +38,7 @@ public class MapObjectTests
         Play.Walk(new Vector2(10.5f, -4.5f));
         InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 40);
         EngineLoop.RunFrames(40);
-        Assert.True(PlayerAt.x <= 11.05f);
+        Assert.True(PlayerAt.x <= 10.75f);
 
         InputSystem.Press("<Gamepad>/buttonSouth");
         Assert.True(Play.Until(() => LiveCamera == "OnEvent", 120));

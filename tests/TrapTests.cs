@@ -76,8 +76,8 @@ public class TrapTests
     // him). In the stair area the red dragon that comes for the player (who goes through the door) steps onto its pitfall's
     // strip, is set on the pit and falls as its ground breaks, into the pit's death zone, which pulls him back to the ground
     // beside the pit; the strip has gone, so he does not fall again. The player brushing the portcullis's event trigger as the
-    // door walks him out lowers the portcullis: while it is still up he walks under it, once it is down it stops him (and,
-    // walked off, he stays where he went).
+    // door walks him out lowers the portcullis: while it is still up he walks under it, once it is down it stops him the
+    // character radius (0.3 m) before it, from the west and along its south edge (and, walked off, he stays where he went).
     [Fact]
     public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
     {
@@ -121,10 +121,13 @@ public class TrapTests
             Assert.Equal(0f, lowest);
         }
         Assert.True(Play.Until(() => shutter.localPosition.y == 0f, 300));
-        Play.Walk(new Vector2(13.7f, -8.5f));
-        InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 90);
-        EngineLoop.RunFrames(90);
-        Assert.InRange(player.Position.X, 13.7f, 14.05f);
+        foreach (var z in new[] { -8.5f, -9f }) // from the west, then along its south edge
+        {
+            Play.Walk(new Vector2(13f, z));
+            InputSystem.Press("<Gamepad>/leftStick", new Vector2(1f, 0f), 90);
+            EngineLoop.RunFrames(90);
+            Assert.InRange(player.Position.X, 13.6f, 13.75f);
+        }
         Play.Walk(new Vector2(14f, -9.5f));
         EngineLoop.RunFrames(120);
         Assert.True(Vector2.Distance(new Vector2(14f, -9.5f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);

@@ -7,7 +7,8 @@ namespace Pathfinding
 {
     /// <summary>
     /// A cut in the navmesh: while it is enabled (and its object active) the ground within its box, a rectangle about its centre
-    /// (its transform's position plus center, axis-aligned) and its height, answers no query (AstarPath.GetNearest).
+    /// (its transform's position plus center, axis-aligned) and its height, widened by the agents' radius in x and z as the
+    /// package expands cuts by default, answers no query (AstarPath.GetNearest).
     /// </summary>
     public class NavmeshCut : MonoBehaviour
     {
@@ -21,8 +22,8 @@ namespace Pathfinding
 
         void OnDisable() => s_Enabled.Remove(this);
 
-        internal static IEnumerable<Bounds> Cuts() =>
-            s_Enabled.Where(c => c).Select(c => new Bounds(c.transform.position + c.center, new Vector3(c.rectangleSize.x, c.height, c.rectangleSize.y)));
+        internal static IEnumerable<Bounds> Cuts(float radius) =>
+            s_Enabled.Where(c => c).Select(c => new Bounds(c.transform.position + c.center, new Vector3(c.rectangleSize.x + 2f * radius, c.height, c.rectangleSize.y + 2f * radius)));
     }
 
     public class NavmeshAdd : MonoBehaviour { }
