@@ -505,6 +505,7 @@ public class FigureMover : FigureCommandResponseHandler
 
 	private void rotateIfNeeded()
 	{
+		rotated_ = false;
 		if (useAgent_ && figureData_.CanMoving && EnableRotation)
 		{
 			if (figureData_.IsTargeting && !figureData_.IsRunMove && !IsAiFaceFront)

@@ -78,6 +78,7 @@ public class TrapTests
     // beside the pit; the strip has gone, so he does not fall again. The player brushing the portcullis's event trigger as the
     // door walks him out lowers the portcullis: while it is still up he walks under it, once it is down it stops him the
     // character radius (0.3 m) before it, from the west and along its south edge (and, walked off, he stays where he went).
+    // The dragon chases its target as the player walks up and down the area, turning as it arrives, and bites on once he stands.
     [Fact]
     public void FloorThreesTurretFiresAndTheDragonsTrapsAct()
     {
@@ -131,6 +132,10 @@ public class TrapTests
         Play.Walk(new Vector2(14f, -9.5f));
         EngineLoop.RunFrames(120);
         Assert.True(Vector2.Distance(new Vector2(14f, -9.5f), new Vector2(player.Position.X, player.Position.Z)) < 0.3f);
+        Play.Walk(new Vector2(12f, -3f), new Vector2(13f, -8.5f), new Vector2(12f, -3f), new Vector2(13f, -8.5f));
+        var bites = 0;
+        using (((FigureViewModel)GameMaster.GameDebug.FigureViewModels[dragon.Id]).OnActionSkill.Subscribe(_ => bites++))
+            Assert.True(Play.Until(() => bites >= 2, 300));
     }
 
     // D3: floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime
