@@ -106,7 +106,8 @@ public class WorldTests
     // both back once he is out; a restricted area in the stair area, whose local light turns the global light to Moonlight's
     // colour once the player is in it: 1 m south and east to the door, whose interact button opens it and walks him
     // through. The restricted area (a 4 m square, closed to the navmesh)
-    // keeps out the player, who walks south into it, and a goblin that comes for him from beyond it.
+    // keeps out the player, who walks south into it, and a goblin that comes for his party from beyond it (F1 keeps the party
+    // standing against the dragon, whose bites would stop him).
     [Fact]
     public void TheThirdFloorTakesItsLightsFloorLayersAndRestrictedArea()
     {
@@ -128,6 +129,7 @@ public class WorldTests
         EngineLoop.RunFrames(20);
         Assert.Equal((1f, false), (layers.FloorLayers[1].y, inShade()));
 
+        Input.Press(KeyCode.F1);
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(0, -1), 20);
         EngineLoop.RunFrames(20);
         UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/leftStick", new Vector2(1, 0), 160);
@@ -148,7 +150,8 @@ public class WorldTests
             Assert.DoesNotContain(figures, f => square.Contains(f.Position.ToUnity()));
         }
         Assert.Equal(-7f, PlayerPosition.z);
-        Assert.True(Vector3.Distance(figures[1].Position.ToUnity(), PlayerPosition) < 2f); // the goblin came round to him
+        var party = GameMaster.ReadField.Player.PartyMembers.Append(GameMaster.ReadField.Player);
+        Assert.Contains(party, f => Vector3.Distance(figures[1].Position.ToUnity(), f.Position.ToUnity()) < 1f); // the goblin came round to his party
     }
 
     // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:
