@@ -65,7 +65,7 @@ public class AIMover : MonoBehaviour {
 				rig.velocity = ((pathss[0] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
 				// Snapping the agent back to where the Rigidbody left the body keeps the planned
 				// path starting from the real position.
-				agent.Teleport(transform.position, true);
+				agent.Teleport(transform.position, false);
 			}
             else {
 				agent.GetRemainingPath(pathss, out bool stale);
@@ -73,7 +73,7 @@ public class AIMover : MonoBehaviour {
 				// Index 1 is used because the remaining path starts with the current position; a
 				// path with fewer than two points throws here.
 				rig.velocity = ((pathss[1] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
-				agent.Teleport(transform.position, true);
+				agent.Teleport(transform.position, false);
 			}
 		}
 	}
