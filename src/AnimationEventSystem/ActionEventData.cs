@@ -15,7 +15,7 @@ namespace AnimationEventSystem
         
         
         [SerializeReference] private List<AnimationFrameEvent> eventDataList_;
-        [SerializeReference] private AnimationClip clip_;
+        [SerializeField] private AnimationClip clip_;
         [SerializeReference] private WithoutFrameData onEnterData_;
         [SerializeReference] private WithoutFrameData onExitData_;
         [SerializeReference] private List<StateOverrideData> stateOverrideDataList_;
