@@ -50,8 +50,8 @@ namespace AnimationEventSystem
                     searchDataDictionary_ = new();
                 }
 
-                // The cache is only rebuilt when counts differ, so replacing an entry without
-                // changing the count leaves it stale until a lookup miss forces a rebuild.
+                // The cache is only rebuilt here when counts differ; a hit that no longer matches
+                // the list is caught at lookup, which then forces a rebuild.
                 if (searchDataDictionary_.Count != EditDataList.Count)
                 {
                     resetSearchDic();
@@ -63,8 +63,8 @@ namespace AnimationEventSystem
                 searchDataDictionary_.Clear();
                 foreach (var d in EditDataList)
                 {
-                    // Add throws if two entries share a clip.
-                    searchDataDictionary_.Add(d.Clip,d);
+                    // TryAdd keeps the first entry for a duplicate clip, as in play mode.
+                    searchDataDictionary_.TryAdd(d.Clip,d);
                 }
             }
             
@@ -127,7 +127,7 @@ namespace AnimationEventSystem
                 
                 checkSearchDataDic();
                 
-                if (searchDataDictionary_.TryGetValue(clip, out menuStruct))
+                if (searchDataDictionary_.TryGetValue(clip, out menuStruct) && EditDataList.Contains(menuStruct))
                 {
                     return true;
                 }
