@@ -123,4 +123,16 @@ public class AnimationFrameEvent
 
         return result;
     }
+
+    public override int GetHashCode()
+    {
+        unchecked
+        {
+            int hash = 17;
+            hash = hash * 31 + Frame;
+            hash = hash * 31 + (int)Event;
+            hash = hash * 31 + Id;
+            return hash;
+        }
+    }
 }
