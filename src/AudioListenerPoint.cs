@@ -14,7 +14,7 @@ public class AudioListenerPoint : MonoBehaviour
     /// <summary>
     /// This blends from color2_ at r 0 towards color1_ as r grows.
     /// </summary>
-    float Blend( float a, float b, float r ) { return a * r + b * ( 1.0f - r ) / 2; }
+    float Blend( float a, float b, float r ) { return a * r + b * ( 1.0f - r ); }
 
     // Start is called before the first frame update
     void Start()
