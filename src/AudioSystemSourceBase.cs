@@ -42,6 +42,7 @@ public abstract class AudioSystemSourceBase : MonoBehaviour
         {
             MonoSingleton<TELSALIA.BufferSystem>.Instance.Return( this.target );
             this.target = null;
+            this.instanceId = 0;
         }
 
         public float ListenerDistance2 
