@@ -90,9 +90,10 @@ public abstract class BaseEnvironmentObject : MonoBehaviour
             // 同じスキルコンテキストの攻撃が重複して当たらないようにチェックする
             var contextId = entity.Info.SkillContextId;
 
-            // The wall test starts from the hurt box center. A blocked hit does not record the
+            // The wall test starts from the hurt box center, or from this object's position when
+            // there is no hurt box. A blocked hit does not record the
             // context ID, so a later hit from the same context can still land.
-            if(SkillHitBlockedByWall && entity.IsBlockedByWall(hurtBox_.bounds.center, transform))
+            if(SkillHitBlockedByWall && entity.IsBlockedByWall(hurtBox_ != null ? hurtBox_.bounds.center : transform.position, transform))
             {
                 // 壁を超えて攻撃が当たらない
             }
