@@ -93,6 +93,10 @@ public class BossInfoView : UiMediatorMember
 						case "Rush": ModeName.SetText("怒りの猛進"); break;
 					}
 				}
+				else
+				{
+					inProgressMode.Hide();
+				}
 			});
 		healthGauge_.SetMax(figureViewModel_.Figure.MaxHealth);
 		healthGauge_.SetCurrent(figureViewModel_.Figure.HealthGauge.Value);
