@@ -131,7 +131,7 @@ namespace BrowserUi.CommonComponent
             }
             else
             {
-                column = actualElementCount / row;
+                column = (actualElementCount + row - 1) / row;
             }
                 
             // 幅の計算
