@@ -85,6 +85,11 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
         private Color defaultMsgColor_;
 
         /// <summary>
+        /// 能力値チャートの目標の割合
+        /// </summary>
+        private List<float> abilityRates_ = new List<float>() { 0, 0, 0, 0, 0 };
+
+        /// <summary>
         /// 初期化を行います。
         /// </summary>
         private void Awake()
@@ -111,6 +116,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
             setMsg(valueMsg);
 
             // 各値を沿ったチャートを更新
+            abilityRates_ = getValueRate(abilityInfo);
             abilityRadarChart_.AsyncSetValues(getValueRate(abilityInfo), timeSetting_.Value).Forget();
         }
 
@@ -218,7 +224,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
             // 現在の値に沿ったチャートを更新
             afterChart_.AsyncSetValues(getValueRate(afterAbilityInfo), timeSetting_.Value).Forget();
             // フラグにより変更後と現在の値が同じなら非表示にする
-            bool visible = !showAfterOnlyDiff_ || afterChart_.IsDiff(abilityRadarChart_);
+            bool visible = !showAfterOnlyDiff_ || !getValueRate(afterAbilityInfo).SequenceEqual(abilityRates_);
             afterChart_.SetVisible(visible);
         }
 
