@@ -10,9 +10,12 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
 
         protected override async UniTask performance(Master.RecipePerformance.Types.PerformanceCode performanceCode, Game.DishInfo dishInfo, Dictionary<int, Game.IReadOnlyStatsData> oriStats, System.Threading.CancellationToken cts)
         {
-            // member is null when MemberIndex is past the party size, and the TemplateId read
-            // below then throws if oriStats is not empty.
+            // member is null when MemberIndex is past the party size; nothing is shown then.
             var member = getMemberByPartyIndex(performanceCode.MemberIndex);
+            if (member == null)
+            {
+                return;
+            }
             // oriStats holds the stats from before cooking keyed by template id; only the entry of
             // the chosen member is shown.
             foreach (var (member_id, statsData) in oriStats)
