@@ -107,13 +107,13 @@ public class CameraManager : BaseViewModel
         // While the player figure is moving, velocity input is ignored entirely, including any
         // mode change.
         if (Quabetro.Middleware.GameMaster.Player.Figure.IsMoving) return;
-        // Zero input while observing returns the camera to player mode; any other input switches
+        // Zero input while observing returns the camera to player mode; any nonzero input switches
         // to observation mode before the velocity is applied.
         if (Field.Instance.Camera.IsObservation && x == 0 && y == 0)
         {
             ChangeMode(CameraInfo.CameraMode.Player);
         }
-        else
+        else if (x != 0 || y != 0)
         {
             ChangeMode(CameraInfo.CameraMode.Observation);
         }
