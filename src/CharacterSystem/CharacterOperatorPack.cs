@@ -56,10 +56,10 @@ namespace CharacterSystem
 		/// <param name="setting"> AttackDesc.Setting </param>
 		public void ExecuteWeaponEffect(object setting)
 		{
-			// Iterates the raw list, so null entries not yet removed by WeaponEffectList are
-			// called here too.
+			// Iterates the raw list and skips null entries not yet removed by WeaponEffectList.
 			foreach (var weaponEffect in weaponEffects_)
 			{
+				if (weaponEffect == null) continue;
 				weaponEffect.SetInfo(setting);
 			}
 		}
