@@ -48,7 +48,7 @@ public class ClimbObjectsGimmick : BaseGimmick, IActGimmickRule
         {
             // The figure is snapped to the hit point only when the ray hits; if it misses, nothing
             // moves and no animation plays.
-            figure.Transform.rotation.SetLookRotation(onGroundRayBuffer_.point);
+            figure.Transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(onGroundRayBuffer_.point - figure.Transform.position, Vector3.up));
             figure.Transform.position = onGroundRayBuffer_.point;
             await figure.CharaAnime.Ex.PlayEmotionAsync("ClimbUp");
         }
