@@ -72,6 +72,7 @@ public class ControllerSettingPage : Page
     public override void OnLShoulderButtonClick(InputAction.CallbackContext context)
     {
         if (!context.started) { return; }
+        if (isChangeButton_) { return; }
         controllerTypePanel_.ChangeToLeftType();
         changeState(-1);
         diplayButtonList();
@@ -79,6 +80,7 @@ public class ControllerSettingPage : Page
     public override void OnRShoulderButtonClick(InputAction.CallbackContext context)
     {
         if (!context.started) { return; }
+        if (isChangeButton_) { return; }
         controllerTypePanel_.ChangeToRightType();
         changeState(1);
         diplayButtonList();
@@ -99,6 +101,7 @@ public class ControllerSettingPage : Page
     /// </summary>
     public override void OnEastButtonClick(InputAction.CallbackContext context)
     {
+        if (!context.started) { return; }
         if (isChangeButton_) { return; }
 
         _ = Cloce();
