@@ -64,9 +64,9 @@ public class DecalFadeDestroyEffect : MonoBehaviour
             return;
         }
 
-        // A new material from the same shader keeps edits off the shared asset; its properties
-        // start at shader defaults, not the original material's values.
-        myMaterial_ = new Material(decalProjector_.material.shader);
+        // A copy of the projector's material keeps edits off the shared asset; its properties
+        // start from the original material's values.
+        myMaterial_ = new Material(decalProjector_.material);
         this.decalProjector_.material = myMaterial_;
 
         if (lockRotate)
