@@ -490,7 +490,7 @@ public class DoorGimmick : BaseGimmick, IEventInvokable, IMoveCameraToPoint, IWo
         {
             if (isOpenToFront_)
             {
-                CloseAsync().Forget();
+                Close();
                 isOpenToFront_ = false;
             }
             else
@@ -500,6 +500,7 @@ public class DoorGimmick : BaseGimmick, IEventInvokable, IMoveCameraToPoint, IWo
                 animator_.speed = 2.0f;
                 playAnimationAsync("FastOpen").Forget();
                 animator_.speed = 1.0f;;
+                state_ = DoorState.Open;
                 isOpenToFront_ = true;
             }
         
