@@ -132,10 +132,10 @@ public class DragonPortcullis : BaseGimmick, IEventInvokable, IWorker
         switch (state)
         {
             case PortcullisState.Opened:    // 開いた状態
-                PortcullisExtraProcessHelper.TryDoProcess("ShutterOpenProcess");
+                PortcullisExtraProcessHelper?.TryDoProcess("ShutterOpenProcess");
                 break;
             case PortcullisState.Closed:    // 閉じた状態
-                PortcullisExtraProcessHelper.TryDoProcess("ShutterDefaultOnLockProcess");
+                PortcullisExtraProcessHelper?.TryDoProcess("ShutterDefaultOnLockProcess");
                 break;
         }
     }
