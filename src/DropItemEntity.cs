@@ -42,8 +42,8 @@ public class DropItemEntity : MonoBehaviourEx
     /// </summary>
     public int GetHighestRarity()
     {
-        // レアリティの低い順に並べる
-        var orderedRarityItem = DropItemInfo.OrderBy(v => G.FindItemById(v.TemplateId).Rarity);
+        // レアリティの高い順に並べる
+        var orderedRarityItem = DropItemInfo.OrderByDescending(v => G.FindItemById(v.TemplateId).Rarity);
         // 先頭を返す
         return G.FindItemById(orderedRarityItem.First().TemplateId).Rarity;
     }
