@@ -104,6 +104,7 @@ public class EasyDecalShaderController : MonoBehaviour, RenriRia.IPoolable
         }
 
         controlFloatShaderValueKey_ = Shader.PropertyToID(controlFloatShaderValue);
+        timeCounter_ = 0f;
 
         if (lockRotate)
         {
@@ -112,8 +113,7 @@ public class EasyDecalShaderController : MonoBehaviour, RenriRia.IPoolable
     }
 
     /// <summary>
-    /// timeCounter_ is never reset in OnEnable, so a reused instance continues from its previous
-    /// count.
+    /// timeCounter_ is reset in OnEnable, so a reused instance starts its count from zero.
     /// </summary>
     private void Update()
     {
