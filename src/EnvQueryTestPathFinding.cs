@@ -16,7 +16,8 @@ public class EnvQueryTestPathFinding : EnvQueryTest
     public override void RunTest(
         int currentTest, List<EnvQueryItem> envQueryItems)
     {
-        var t = figureAi_.GetFigure(TargetType).Transform;
+        var figure = figureAi_.GetFigure(TargetType);
+        var t = figure != null ? figure.Transform : null;
 
         if (IsActive == false || t == null || envQueryItems == null)
         {
