@@ -109,7 +109,7 @@ public class EquipmentSettingPage : Page, UiSettingTarget
             Param = new YesNoModalParam(){Message = "装備を変更しますか?",UseBackground = true},
             DelayAcceptInputSecond = 0.5f
         });
-        if (toChangeEquipment)
+        if (toChangeEquipment && equipmentBtn.Element.ItemData != null)
         {
             GameMaster.Player.ChangeEquipment(equipmentBtn.Element.ItemData.Id);
             characterDataPanel_.SetCharacterInfo(Home.Info.Player);
@@ -182,7 +182,10 @@ public class EquipmentSettingPage : Page, UiSettingTarget
     }
     public override void OnEastButtonClick(InputAction.CallbackContext context)
     {
-        exitPage();
+        if (context.started)
+        {
+            exitPage();
+        }
     }
     
     private void exitPage()
