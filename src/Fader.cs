@@ -18,8 +18,8 @@ public class Fader<T> : IFader where T : Renderer
 	{
 		targets_ = g.GetComponentsInChildren<T>(true).SelectMany(v => v.materials);
 		alphatFade_ = Shader.PropertyToID("_AlphaFade");
-		// Only materials not on the URP Lit shader have a default alpha recorded, so FadeIn needs
-		// every material to have a default entry.
+		// Only materials not on the URP Lit shader have a default alpha recorded, so FadeIn skips
+		// materials without a default entry.
 		foreach(var v in targets_.Where(v => !v.shader.name.Contains("Universal Render Pipeline/Lit")))
 		{
 			default_[v] = v.GetFloat(alphatFade_);
@@ -36,8 +36,9 @@ public class Fader<T> : IFader where T : Renderer
 		{
 			foreach(var v in targets_)
 			{
+				if(!default_.TryGetValue(v, out var def)) continue;
 				var val = v.GetFloat(alphatFade_);
-				val = math.min(default_[v], val + rate);
+				val = math.min(def, val + rate);
 				v.SetFloat(alphatFade_, val);
 			}
 
