@@ -356,15 +356,14 @@ public class FigureColliders : MonoBehaviour
 
                 if (isHit)
                 {
-                    // Push-backs from all push boxes and all overlaps are summed; duplicates in
-                    // the overlap list add their push-back more than once.
+                    // Push-backs from all push boxes and all overlaps are summed.
                     writeResult += normal * distance;
                 }
             }
         }
 
-        // The offset is applied to the parent's current position, not the requested position.
-        var resultPosition = transform.parent.position + writeResult;
+        // The offset is applied to the requested position.
+        var resultPosition = position + writeResult;
         return resultPosition;
     }
     /// <summary>指定場所に移動した際に、衝突判定がゼロになるかチェック</summary>
@@ -572,11 +571,12 @@ public class FigureColliders : MonoBehaviour
                         break;
                 }
 
-                // The same collider is added once per candidate and push box, so the result can
-                // contain duplicates.
+                // Each collider is added only once, however many candidates and push boxes
+                // find it.
                 for (var j = 0; j < overlapCollidersCount; ++j)
                 {
-                    if (!PushBoxContains(tempRaycastColliderBuffer_[j]))
+                    if (!PushBoxContains(tempRaycastColliderBuffer_[j]) &&
+                        !interacts.Contains(tempRaycastColliderBuffer_[j]))
                     {
                         // pushBoxが含まれていない場合は対象
                         interacts.Add(tempRaycastColliderBuffer_[j]);
