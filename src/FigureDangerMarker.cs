@@ -15,6 +15,7 @@ public class FigureDangerMarker : FigureCommandResponseHandler
     //--- Field ---
     private Transform marker_;
     private float markerRadius_;
+    private bool hasLeftWorld_;
 
     //--- Method ---
 
@@ -33,15 +34,24 @@ public class FigureDangerMarker : FigureCommandResponseHandler
 
     private void leaveFromWorld(LeaveFromWorldResponse a)
     {
-        // Throws if the figure leaves before the asynchronous marker creation has assigned
-        // marker_.
-        Destroy(marker_.gameObject);
+        // If the asynchronous marker creation has not assigned marker_ yet, the marker is
+        // destroyed once creation completes.
+        hasLeftWorld_ = true;
+        if (marker_ != null)
+        {
+            Destroy(marker_.gameObject);
+        }
     }
 
     private async UniTaskVoid createMarker()
     {
         var obj = await gameBoard_.CreateFieldUi("FigureDangerMarker");
         marker_ = obj.transform;
+        if (hasLeftWorld_)
+        {
+            Destroy(marker_.gameObject);
+            return;
+        }
 
         marker_.transform.position = new Vector3(0, 0.05f, 0);
         var bodyCollider = figure_.PushBox as CapsuleCollider;
