@@ -14,8 +14,8 @@ public class FigureDebugInfoManager {
 
     public void Remove(FigureDebugInfo figureDebugInfo) {
         figureDebugInfoList_.Remove(figureDebugInfo);
-        // The 3D UI camera is dropped once one or no entries remain.
-        if (figureDebugInfoList_.Count <= 1) {
+        // The 3D UI camera is dropped once no entries remain.
+        if (figureDebugInfoList_.Count == 0) {
             Billboard.UiCamera3D = null;
         }
     }
