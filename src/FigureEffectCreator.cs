@@ -83,8 +83,10 @@ public class FigureEffectCreator : FigureCommandResponseHandler
             bool remove = effectCacheByEvent_[i].Item1 == null;
             if (isEffectCancelCondition(effectCacheByEvent_[i].Item2, type))
             {
-                destroyEffect(effectCacheByEvent_[i].Item1);
-                remove = true;
+                var effectObject = effectCacheByEvent_[i].Item1;
+                effectCacheByEvent_.RemoveAt(i);
+                destroyEffect(effectObject);
+                continue;
             }
 
             if (remove)
@@ -394,7 +396,7 @@ public class FigureEffectCreator : FigureCommandResponseHandler
 			var hasProcess = tryGetSpecialCancelProcess(activeEntryKey, out var process);
 			// The entry key list can hold objects destroyed elsewhere; destroyEffect returns on
 			// null.
-			foreach (var obj in effectCache_[activeEntryKey])
+			foreach (var obj in effectCache_[activeEntryKey].ToArray())
 			{
 				if (hasProcess)
 				{
@@ -438,6 +440,15 @@ public class FigureEffectCreator : FigureCommandResponseHandler
         globalEffectRecord_.Remove(effectObject.GetInstanceID());
     }
 
+    private void removeFromCache(GameObject effectObject)
+    {
+        foreach (var list in effectCache_.Values)
+        {
+            list.Remove(effectObject);
+        }
+        effectCacheByEvent_.RemoveAll(e => e.Item1 == effectObject);
+    }
+
     private void destroyEffect(GameObject effectObject)
     {
         if (effectObject == null)
@@ -446,6 +457,7 @@ public class FigureEffectCreator : FigureCommandResponseHandler
         log("destroyEffect: " + effectObject.name);
 
         removeRecord(effectObject);
+        removeFromCache(effectObject);
         
         // スキルエフェクトアニメーターのコンポーネントがついていたら
         if (effectObject.TryGetComponent<SkillEffectAnimator>(out var skillEffect))
