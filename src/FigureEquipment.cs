@@ -182,6 +182,9 @@ public partial class FigureEquipment : FigureCommandResponseHandler
     // The flag is set only after the early returns, so a skipped call never leaves it stuck on.
     isChangeMainWeapon_ = true;
 
+    try
+    {
+
     if(mainWeapon_.TryGetValue(partsType, out var weapon))
     {
       Toybox.Release(weapon.gameObject);
@@ -215,8 +218,11 @@ public partial class FigureEquipment : FigureCommandResponseHandler
     // Handlers are rebuilt for every registered weapon, not only the new one, so each change runs
     // Init and SetupSubscribe again on weapons already equipped.
     await initSubscribeComponent(figure_, figureViewModel_, gameBoard_);
-
-    isChangeMainWeapon_ = false;
+    }
+    finally
+    {
+      isChangeMainWeapon_ = false;
+    }
   }
 
   /// <summary>
@@ -251,6 +257,11 @@ public partial class FigureEquipment : FigureCommandResponseHandler
     }
 
     var equipmentObj = await Toybox.Instance.CreateEquipment(eve.Key, this.GetCancellationTokenOnDestroy());
+    if(subEquipment_.ContainsKey(eve.Option.Parts))
+    {
+      Toybox.Release(equipmentObj);
+      return;
+    }
     equipmentObj.name = equipmentObjectName;
     equipmentObj.transform.SetParent(equipmentRoot);
     equipmentObj.transform.localPosition = Vector3.zero;
@@ -296,11 +307,10 @@ public partial class FigureEquipment : FigureCommandResponseHandler
     {
       var subscribeComponents = weapon.Value.GetComponentsInChildren<ISubscribeComponent>(true);
 
-      // An empty result ends the whole loop, so weapons later in the dictionary get no setup
-      // either.
+      // A weapon with no subscribe components is skipped; later weapons still get their setup.
       if(!subscribeComponents.Valid())
       {
-        break;
+        continue;
       }
 
       var tasks = new List<UniTask>();
