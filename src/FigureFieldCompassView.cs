@@ -20,6 +20,10 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
     /// </summary>
     IReadOnlyFigure target_;
     int enemyTargetId_;
+    /// <summary>
+    /// Changing this value ends any running blink loop started with an older value.
+    /// </summary>
+    int blinkGeneration_;
     IReadOnlyFigureModel enemyTarget_ => GameMaster.ReadField.GetFigure(enemyTargetId_);
 
     HeartBeat heartBeatState_;
@@ -89,8 +93,7 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
         else if( target_.Data.HealthGauge.ValueRatio <= 0.5f )
         {
             heartBeatState_ = HeartBeat.HeartBeat;
-            // Each damage in the 25% to 50% band starts another endless blink loop, stopped only
-            // when this object is destroyed.
+            // Each damage in the 25% to 50% band restarts the blink loop, ending any earlier one.
             blinkingAlpha2( 8, 8, RedEffectCanvasGroup ).Forget();
         }
     }
@@ -102,6 +105,7 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
         // ignored.
         if( boss.IsBoss )
         {
+            blinkGeneration_++;
             enemyTargetId_ = res.FigureId;
 
             IReadOnlyFigure target;
@@ -132,6 +136,10 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
     void Update()
     {
         var shouldStopHeartBeat = false;
+        if( target_ == null || target_.Data.HealthGauge.ValueRatio > 0.5f )
+        {
+            blinkGeneration_++;
+        }
         if( target_ != null )
         {
             var angle = getAngleToTarget();
@@ -197,14 +205,17 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
     private async UniTaskVoid blinkingAlpha2(int delayFrame,int activeFrame,CanvasGroup canvasGroup)
     {
         var cts = this.GetCancellationTokenOnDestroy();
-        while (true)
+        var generation = ++blinkGeneration_;
+        while (generation == blinkGeneration_)
         {
             // Each cycle waits delayFrame frames, shows full alpha for activeFrame frames, then
             // drops to 0.2; with 8 and 8 it blinks every 16 frames.
             await UniTask.DelayFrame(delayFrame,cancellationToken:cts);
+            if (generation != blinkGeneration_) return;
 
             canvasGroup.alpha = 1;
             await UniTask.DelayFrame(activeFrame,cancellationToken:cts);
+            if (generation != blinkGeneration_) return;
             canvasGroup.alpha = 0.2f;
         }
     }
@@ -222,11 +233,11 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
         var targetViewportPoint = Camera.main.WorldToViewportPoint( target_.Transform.position );
         var targetPosition = new QuabetroVector2(targetViewportPoint.x, targetViewportPoint.y);
 
-        // A point behind the camera has its viewport coordinates flipped; negating them keeps the
-        // arc on the correct side.
+        // A point behind the camera has its viewport coordinates flipped; mirroring them around the
+        // screen centre keeps the arc on the correct side.
         if( targetViewportPoint.z < 0 )
         {
-            targetPosition *= -1;
+            targetPosition = new QuabetroVector2( 1, 1 ) - targetPosition;
         }
 
         var delta = targetPosition - myPosition;
