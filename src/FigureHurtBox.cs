@@ -58,9 +58,9 @@ public class FigureHurtBox : FigureCommandResponseHandler
                 b.gameObject.layer = LayerTagPack.GhostHurtBox.Index;
             }
         }
-        // This value is taken after the ghost layers are applied, so reverting always returns to
-        // HurtBox, not to the layer the collider started with.
-        defaultHurtBoxLayer_ = LayerTagPack.HurtBox.Index;
+        // This value matches the layer applied above, so reverting returns allies of the player
+        // to the ghost layer.
+        defaultHurtBoxLayer_ = (!figureData_.IsPlayer && figureData_.Party.ContainsPlayer) ? LayerTagPack.GhostHurtBox.Index : LayerTagPack.HurtBox.Index;
         addTwoHandRootHurtBox();
     }
 
@@ -271,8 +271,9 @@ public class FigureHurtBox : FigureCommandResponseHandler
                     {
                         var infoData = skillEntity.Info;
 
-                        // The reused command keeps adding IDs to HitFigureIds and never clears
-                        // them.
+                        // The reused command's HitFigureIds is cleared before this figure's ID is
+                        // added.
+                        beHitCommand_.HitFigureIds.Clear();
                         beHitCommand_.HitFigureIds.Add(figureData_.Id);
                         beHitCommand_.SkillContextId = infoData.SkillContextId;
                         QuabetroUtil.Convert(beHitCommand_.SkillForward, infoData.CurrentForward);
