@@ -36,17 +36,18 @@ public class FigureModeMarker : FigureCommandResponseHandler
 
     private void leaveFromWorld(LeaveFromWorldResponse a)
     {
-        Destroy(marker_.gameObject);
+        if (marker_ != null)
+            Destroy(marker_.gameObject);
     }
 
     private void doChangePlan(ChangePlanResponse res)
     {
-        // An empty plan hides the marker; this throws if the plan changes before the marker has
-        // been created.
+        // An empty plan hides the marker once it has been created.
         if (string.IsNullOrEmpty(res.PlanKey))
         {
             // マーカーがあるなら非表示にする
-            marker_.gameObject.SetActive(false);
+            if (marker_ != null)
+                marker_.gameObject.SetActive(false);
             return;
         }
 
@@ -120,7 +121,7 @@ public class FigureModeMarker : FigureCommandResponseHandler
             return;
 
         // 自分のモード
-        if (IsDirection && figureViewModel_.Figure.IsTargeting)
+        if (IsDirection && marker_ != null && figureViewModel_.Figure.IsTargeting)
         {
             Vector3 targetPosition = (figureViewModel_.Figure.TargetFigure.Position - figureViewModel_.Figure.Position).ToUnity();
             // Flattened to the ground plane; a target at the same X and Z gives a zero vector,

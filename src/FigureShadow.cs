@@ -24,7 +24,8 @@ public class FigureShadow : FigureCommandResponseHandler
 
     private void leaveFromWorld(Command.LeaveFromWorldResponse a)
     {
-        Destroy(shadow_.gameObject);
+        if (shadow_ != null)
+            Destroy(shadow_.gameObject);
     }
 
     async UniTaskVoid createShadow()
