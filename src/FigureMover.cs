@@ -510,7 +510,11 @@ public class FigureMover : FigureCommandResponseHandler
 		{
 			if (figureData_.IsTargeting && !figureData_.IsRunMove && !IsAiFaceFront)
 			{
-				updateRotation(rotateTowards(figureData_.TargetFigureId.Value));
+				var targetRotation = rotateTowards(figureData_.TargetFigureId.Value);
+				if (targetRotation != Quaternion.identity)
+				{
+					updateRotation(targetRotation);
+				}
 			}
 			else
 			{
@@ -1053,11 +1057,12 @@ public class FigureMover : FigureCommandResponseHandler
 		bool isCancel = false;
 		while (GameMaster.Frame - startFrame < moveFrame)
 		{
+			int frameIndex = GameMaster.Frame - startFrame;
 			isCancel = await UniTask.WaitForFixedUpdate(cancellationToken).SuppressCancellationThrow();
 			if (isCancel) { break; }
 			// curvePositions holds moveFrame + 1 points, so index k + 1 stays in range while k <
 			// moveFrame. Each step adds the gap between two neighbouring points on the curve.
-			delta = curvePositions[GameMaster.Frame - startFrame + 1] - curvePositions[GameMaster.Frame - startFrame];
+			delta = curvePositions[frameIndex + 1] - curvePositions[frameIndex];
 			if (res.IsClashToWall)
 			{
 				var center = figure_.CorrectDirCenter;
@@ -1195,11 +1200,16 @@ public class FigureMover : FigureCommandResponseHandler
 				SetIgnoreNavMesh(true, "HitbackEvent Start.");
 			}
 
-			await move(res.HitbackDisplacementPerFrame, cancellationToken);
-
-			if (noNavMesh)
+			try
 			{
-				SetIgnoreNavMesh(false, "HitbackEvent End.");
+				await move(res.HitbackDisplacementPerFrame, cancellationToken);
+			}
+			finally
+			{
+				if (noNavMesh)
+				{
+					SetIgnoreNavMesh(false, "HitbackEvent End.");
+				}
 			}
 		}
 	}
@@ -1237,6 +1247,7 @@ public class FigureMover : FigureCommandResponseHandler
 	public void SetTarget(Transform target)
 	{
 		// Each marker created here is released in clearMarker.
+		clearMarker();
 		destinationMarker_ = MarkerManager.Instance.Create(name + " の移動目標", target.position);
 		destinationSetter_.target = target;
 	}
