@@ -65,9 +65,9 @@ public class FigureShadow : FigureCommandResponseHandler
         // height 0 the ratio is 1, at ShadowScaleMaximumHeight it reaches 0. With maximum 2 and
         // height 1: 1 - 1/4 = 0.75.
         float newShadowSizeRatio = 1f - distanceSq / (shadowScaleMaximumHeight * shadowScaleMaximumHeight);
-        // The upper bound is the capsule radius, not 1, so the shadow never grows past the body
-        // width; it stays 0 if PushBox is not a CapsuleCollider.
-        var clampedShadowSize = Mathf.Clamp(newShadowSizeRatio, 0f, shadowRadius_);
+        // The ratio is clamped to 0..1, so the shadow never grows past its full size
+        // and never turns negative.
+        var clampedShadowSize = Mathf.Clamp(newShadowSizeRatio, 0f, 1f);
         updateScale(clampedShadowSize);
     }
 }
