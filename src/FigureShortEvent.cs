@@ -379,8 +379,11 @@ public class FigureShortEvent : FigureCommandResponseHandler
                 if (track is AnimationTrack && figureWarpOriginPositions_.ContainsKey(track.name))
                 {
                     genericBindingFigures_[track.name].Transform.position = figureWarpOriginPositions_[track.name];
-                    // Throws if no partner stream was bound, because the lookup uses the indexer.
-                    genericBindingFigures_[track.name].Transform.LookAtAroundAxis(genericBindingFigures_[partnerStreamName_].Transform,Vector3.up);
+                    // Turns toward the partner only when a partner stream was bound.
+                    if (genericBindingFigures_.TryGetValue(partnerStreamName_, out IReadOnlyFigure boundPartner))
+                    {
+                        genericBindingFigures_[track.name].Transform.LookAtAroundAxis(boundPartner.Transform,Vector3.up);
+                    }
                 }
             }
             figureWarpOriginPositions_.Clear();
