@@ -114,7 +114,7 @@ public class FigureStatusInfoView : FigureCommandResponseHandler
     {
         // An empty plan key carries no plan to show, so no banner plays.
         GameMaster.FigureAll.OnChangePlan
-            .Where( res => !res.PlanKey.IsNullOrEmpty() )
+            .Where( res => !res.PlanKey.IsNullOrEmpty() && figureData_.IsSameFigureId( res.FigureId ) )
             .Subscribe( res =>
             {
                 var currentPlanSprite = this.SpriteAtlas.GetSpriteByCache("ModeInfoText"+ figureViewModel_.Figure.CurrentPlan);
