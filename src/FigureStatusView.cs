@@ -16,13 +16,13 @@ public class FigureStatusView : FigureCommandResponseHandler
 
     protected override void afterInit()
     {
-        // Short events force alpha to 0, and their end restores 1 whatever the visibility.
+        // Short events force alpha to 0, and their end restores the alpha matching the visibility.
         figureViewModel_.OnShortEventStart
             .Subscribe( _ => canvasGroup_.alpha = 0 )
             .AddTo( gameObject );
 
         figureViewModel_.OnShortEventEnd
-            .Subscribe( _ => canvasGroup_.alpha = 1 )
+            .Subscribe( _ => onVisible( figure_.Visible ) )
             .AddTo( gameObject );
     }
 
