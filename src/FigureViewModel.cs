@@ -339,10 +339,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
         else
         {
-            if (figure_.SequenceActionReserve(a, false))
-            {
-                playAction();
-            }
+            if (!figure_.SequenceActionReserve(a, false)) return;
+            playAction();
         }
         
         FigureAll.UseActiveSkillResponse(figure_.Id,character.Id, slotType);
@@ -478,8 +476,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     void playAction() => doPlayAction().Forget();
 
     /// <summary>
-    /// Returns false only when PreAction rejects the plan, which also drops the planned context. A
-    /// wait that is later cancelled still returns true.
+    /// Returns false when PreAction rejects the plan, which also drops the planned context, or when
+    /// the wait is cancelled.
     /// </summary>
     async UniTask<bool> doPlayAction()
     {
@@ -496,7 +494,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         // Read again after PreAction, because PreAction may replace the planned context.
         var nextActionContext = figure_.NextActionContext;
         var executeAction = await waitForAction(nextActionContext);
-        if(executeAction) doAction(nextActionContext);
+        if(!executeAction) return false;
+        doAction(nextActionContext);
         return true;
     }
 
