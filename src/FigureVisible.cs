@@ -41,12 +41,12 @@ public class FigureVisible : FigureCommandResponseHandler {
             if (idList.Contains(figure_.FigureId)) {
                 // Fade-in waits for a fade-out that actually ran; while the hide delay is still
                 // pending the figure is still visible, so no fade-in is needed.
-                if (isMaterialSet_ == false && visibleFadeOutTask_.Status == UniTaskStatus.Succeeded) {
+                if (isMaterialSet_ == false && visibleFadeOutTask_.Status != UniTaskStatus.Pending) {
                     isMaterialSet_ = true;
                     // Cancelling here stops any delay still running; the fade-in starts only after
                     // the cancel has registered on the token.
                     visibleFadeOutCts_.Cancel();
-                    if (visibleFadeOutCts_.IsCancellationRequested) {
+                    if (visibleFadeOutCts_.IsCancellationRequested && visibleFadeOutTask_.Status == UniTaskStatus.Succeeded) {
                         figure_.Avatar.MaterialPainter.DoMaterialProcess("OnVisibleFadeIn",
                             MaterialSettingEventResponse.Types.Type.Change,
                             figure_.GameObject,
@@ -68,6 +68,7 @@ public class FigureVisible : FigureCommandResponseHandler {
         // Linked to the destroy token so a pending delay ends with the object; a fresh source per
         // fade-out replaces the cancelled one.
         visibleFadeOutCts_ = CancellationTokenSource.CreateLinkedTokenSource(this.GetCancellationTokenOnDestroy());
+        visibleFadeOutTask_ = UniTask.FromCanceled();
         // A figure that comes back within the delay cancels this, and the fade-out never starts.
         await UniTask.Delay(hideWaitMillisecond_, cancellationToken: visibleFadeOutCts_.Token);
         visibleFadeOutTask_ = figure_.Avatar.MaterialPainter.DoMaterialProcess("OnVisibleFadeOut",

@@ -20,6 +20,7 @@ namespace Cysharp.Threading.Tasks
     {
         public static UniTask CompletedTask => default;
         public static UniTask<T> FromResult<T>(T value) => new UniTask<T>(value);
+        public static UniTask FromCanceled(CancellationToken cancellationToken = default) => Canceled(cancellationToken);
 
         internal static EnginePhase Phase(PlayerLoopTiming timing) => timing switch
         {
