@@ -69,6 +69,7 @@ public class FixTransformByRotation : MonoBehaviour
         var currentRotation = transform.rotation.eulerAngles.y;
         // Rounding up lets exact range bounds match; for example 44.2 becomes 45.
         targetRotation = Mathf.CeilToInt(targetRotation);
+        bool started = false;
 
         for (int i = 0; i < CheckRotationList.Count; i++)
         {
@@ -110,25 +111,27 @@ public class FixTransformByRotation : MonoBehaviour
                         break;
                 }
                 // Only the first entry whose range matches is applied.
+                started = true;
                 break;
             }
         }
 
-        if (!Reuseable)
+        if (!Reuseable && !started)
         {
-            // Without Reuseable the component removes itself after one check, whether or not
-            // anything matched.
+            // Without Reuseable the component removes itself after one check: at once when
+            // nothing matched, otherwise when the started rotation ends.
             Destroy(this);
         }
     }
 
     async UniTaskVoid LookNewRotation(Quaternion rotation)
     {
-        Cts = new System.Threading.CancellationTokenSource();
+        var cts = new System.Threading.CancellationTokenSource();
+        Cts = cts;
 
         while (true)
         {
-            if (Cts == null || Cts.IsCancellationRequested)
+            if (cts.IsCancellationRequested)
             {
                 break;
             }
@@ -150,6 +153,11 @@ public class FixTransformByRotation : MonoBehaviour
                  this.GetCancellationTokenOnDestroy()
                  );
         }
+
+        if (!Reuseable && (Cts == cts || Cts == null))
+        {
+            Destroy(this);
+        }
     }
 
     private void OnEnable()
@@ -166,7 +174,7 @@ public class FixTransformByRotation : MonoBehaviour
             return ;
 
         Cts?.Cancel();
-        // Clearing the source makes a running rotation loop stop at its next check; OnEnable then
+        // Cancelling the source makes a running rotation loop stop at its next check; OnEnable then
         // makes a new one.
         Cts = null;
     }
