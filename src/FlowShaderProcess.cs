@@ -59,7 +59,7 @@ public class FlowShaderProcess : BaseMaterialPaintShaderProcess
         }
         else
         {
-            material.SetTextureScale("_DisappearMap", new Vector2(UnityEngine.Random.Range(-1, 1), UnityEngine.Random.Range(-2, 2)));
+            material.SetTextureScale("_DisappearMap", new Vector2(UnityEngine.Random.Range(-1f, 1f), UnityEngine.Random.Range(-2f, 2f)));
             material.SetTextureOffset("_DisappearMap", Vector2.zero);
         }
 
