@@ -93,6 +93,7 @@ public class FootGrounder : MonoBehaviour
 			// Ready turns on at the third Update, when slot 1 is current and slot 0 is about to be
 			// reused, so both slots hold real data.
 			if (!ready_ && next == 0 && dataZeroOne_ > 0) ready_ = true;
+			if (dataZeroOne_ >= 0) data_[next].isGrounded = data_[dataZeroOne_].isGrounded;
 			data_[next].Set(legs[legIndex_]);
 			// True when the new snapshot has the same distances as the previous one.
 			changed_ = ready_ && data_[dataZeroOne_].Equals(data_[next]);
