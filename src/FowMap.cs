@@ -70,6 +70,7 @@ public class FogOfWarExplorer : MonoBehaviour
 
                 fieldData_.position = transform.position;
                 fieldData_.radius = radius;
+                fieldData_.radiusSquare = radius * radius;
                 FogOfWarEffect.UpdateFOWFieldData(fieldData_);
             }
         }
