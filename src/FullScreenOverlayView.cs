@@ -135,8 +135,12 @@ public class FullScreenOverlayView : UiMediatorMember
             MonoSingleton<AudioSystem>.Instance.PlaySe("188_Dying2");
     }
 
+    // Advanced by hideAll so that fades started earlier stop touching the alpha.
+    int fadeVersion_;
+
     async UniTask canvasFade(CanvasGroup canvasGroup, int maxFrame = 42, float start = 1f, float end = 0f)
     {
+        var version = fadeVersion_;
         canvasGroup.alpha = start;
 
 		var delta = 0;
@@ -149,6 +153,8 @@ public class FullScreenOverlayView : UiMediatorMember
             delta++;
 			
             await UniTask.WaitForEndOfFrame(this.GetCancellationTokenOnDestroy());
+            if (version != fadeVersion_)
+                return;
         }
 
         canvasGroup.alpha = end;
@@ -170,6 +176,7 @@ public class FullScreenOverlayView : UiMediatorMember
 
     void hideAll()
     {
+        fadeVersion_++;
 		foreach (var overlay in OverOverlayList) {
 			overlay.Hide();
 		}
