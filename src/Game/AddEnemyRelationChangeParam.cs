@@ -42,9 +42,9 @@ namespace Game
             switch ( param.Type )
             {
                 case ChangeParamType.AddEnemyRelation:
-                    // Dictionary.Add throws on a duplicate key, so the same key twice before a
-                    // Reset throws. The stack count is ignored.
-                    Value.Add(param.Key, new() { ParamId = param.Key, Hostility = param.Flag.TrueFalseOrDefault(false) } );
+                    // A later entry with the same key replaces the earlier one until the next
+                    // Reset. The stack count is ignored.
+                    Value[param.Key] = new() { ParamId = param.Key, Hostility = param.Flag.TrueFalseOrDefault(false) };
                     return;
             }
         }
