@@ -67,7 +67,7 @@ namespace Game
             var count = Slots.Sum(s => s.Count);
             // Clamped to the total item count. With no items, the upper bound is -1 and the result
             // is -1.
-            Index = Math.Clamp(index, 0, count - 1);
+            Index = count == 0 ? -1 : Math.Clamp(index, 0, count - 1);
         }
         
         // 次のIndex
