@@ -164,8 +164,8 @@ namespace Game {
         var lefthand = LeftHand;
         // True when the left-hand result is anything other than the left bare-hand item, including
         // a TwoHand item that fills the left hand. It is also true when that result's own type is
-        // LeftHand.
-        return (lefthand.Id != leftBareHand_.Id || lefthand.EquipmentParam.EquipmentType == EquipmentType.LeftHand);
+        // TwoHand.
+        return (lefthand.Id != leftBareHand_.Id || lefthand.EquipmentParam.EquipmentType == EquipmentType.TwoHand);
       }
     }
     public bool HasEquipped(int itemId) => ItemIds.Contains(itemId);
