@@ -1321,9 +1321,12 @@ namespace Game
       var frostAttackDamage = calcAttackDamage(attackInfo.Params, SkillElement.Frost);
       var lightningAttackDamage = calcAttackDamage(attackInfo.Params, SkillElement.Lightning);
       var baseDamage = 0f;
-      // Standard and other single elements have no case here, so baseDamage stays 0 and only
-      // FixedDamage applies.
+      // Elements with no case here leave baseDamage at 0, so only FixedDamage applies.
       switch (attackInfo.SkillElement) {
+        case SkillElement.Standard:
+          baseDamage = standardAttackDamage;
+          logByDamage($"StandardDamage: {standardAttackDamage}");
+          break;
         case SkillElement.All:
           baseDamage = standardAttackDamage + magicAttackDamage + fireAttackDamage + frostAttackDamage + lightningAttackDamage;
           logByDamage($"AllDamage: {baseDamage}");
