@@ -101,6 +101,7 @@ namespace Game
     /// <param name="baseParamType">種別</param>
     /// <param name="statuses">ステータスデータ</param>
     private int getBaseParam(BaseParamType baseParamType, List<StatusData> statuses = null) {
+      var changeParams = statuses == null ? changeParams_ : calcChangeParamsWithPassives(statuses);
       switch (baseParamType) {
         case BaseParamType.CurrentHealth: {
           return healthGauge_.Value;
@@ -117,8 +118,8 @@ namespace Game
         case BaseParamType.MaximumHealth: {
           // (base + equipment + fixed bonus + Vigour bonus) × rate, rounded up. For example, (500
           // + 50 + 0 + 30) × 1.1 = 638.
-          var current = MaxHealth + Inventory.Equipment.Param.Health + changeParams_.HealthFixed.Value + GetStatsBonusParam(StatsType.Vigour);
-          return GameMath.CeilingToPositive(current * changeParams_.HealthRate.Value);
+          var current = MaxHealth + Inventory.Equipment.Param.Health + changeParams.HealthFixed.Value + GetStatsBonusParam(StatsType.Vigour);
+          return GameMath.CeilingToPositive(current * changeParams.HealthRate.Value);
         }
         case BaseParamType.CurrentStamina: {
           return staminaGauge_.Value;
@@ -127,8 +128,8 @@ namespace Game
           return MaxStamina;
         }
         case BaseParamType.MaxStamina: {
-          var current = MaxStamina + changeParams_.StaminaFixed.Value + GetStatsBonusParam(StatsType.Endurance);
-          return GameMath.CeilingToPositive(current * changeParams_.StaminaRate.Value);
+          var current = MaxStamina + changeParams.StaminaFixed.Value + GetStatsBonusParam(StatsType.Endurance);
+          return GameMath.CeilingToPositive(current * changeParams.StaminaRate.Value);
         }
         case BaseParamType.StandardAttack:
         case BaseParamType.MagicAttack:
@@ -136,11 +137,11 @@ namespace Game
         case BaseParamType.FrostAttack:
         case BaseParamType.LightningAttack: {
           var current = Inventory.Equipment.Param.Params[baseParamType];
-          var extraValue = changeParams_.GetAttackFixed(baseParamType);
+          var extraValue = changeParams.GetAttackFixed(baseParamType);
           // Standard attack scales with Strength. All other elements scale with Intelligence.
           var statsType = baseParamType == BaseParamType.StandardAttack ? StatsType.Strength : StatsType.Intelligence;
           var statsBonus = GetStatsBonusParam(statsType);
-          var rate = changeParams_.GetAttackRate(baseParamType);
+          var rate = changeParams.GetAttackRate(baseParamType);
           return GameMath.FloorToPositive((current + extraValue + statsBonus) * rate);
         }
         case BaseParamType.StandardDefense:
@@ -149,8 +150,8 @@ namespace Game
         case BaseParamType.FrostDefense:
         case BaseParamType.LightningDefense: {
           var current = Inventory.Equipment.Param.Params[baseParamType];
-          var extraValue = changeParams_.GetDefanseFixed(baseParamType);
-          var rate = changeParams_.GetDefanseRate(baseParamType);
+          var extraValue = changeParams.GetDefanseFixed(baseParamType);
+          var rate = changeParams.GetDefanseRate(baseParamType);
           return GameMath.FloorToPositive((current + extraValue) * rate);
         }
         case BaseParamType.FireStackValue:
@@ -679,9 +680,9 @@ namespace Game
         case ScopeType.Self: { return IsSameFigureId(figureId); }
         case ScopeType.Party: { return IsSamePartyId(figure.PartyId); }
         case ScopeType.TargetFigure: { return IsSameFigureId(figure.TargetFigureId.Value); }
-        case ScopeType.NearMonster: { if (GetFigureWithScope(ScopeType.AroundMonster, out var nearMonster, ScopeType.NoneScopeType, ScopeSortType.NearDist)) { return IsSameFigureId(nearMonster.Id); } return false; }
-        case ScopeType.NearHumanoid: { if (GetFigureWithScope(ScopeType.AroundHumanoid, out var humanoid, ScopeType.NoneScopeType, ScopeSortType.NearDist, "")) { return IsSameFigureId(humanoid.Id); } return false; }
-        case ScopeType.NearMapObject: { if (GetFigureWithScope(ScopeType.AroundMapObject, out var mapObject, ScopeType.NoneScopeType, ScopeSortType.NearDist, "")) { return IsSameFigureId(mapObject.Id); } return false; }
+        case ScopeType.NearMonster: { if (figure.GetFigureWithScope(ScopeType.AroundMonster, out var nearMonster, ScopeType.NoneScopeType, ScopeSortType.NearDist)) { return IsSameFigureId(nearMonster.Id); } return false; }
+        case ScopeType.NearHumanoid: { if (figure.GetFigureWithScope(ScopeType.AroundHumanoid, out var humanoid, ScopeType.NoneScopeType, ScopeSortType.NearDist, "")) { return IsSameFigureId(humanoid.Id); } return false; }
+        case ScopeType.NearMapObject: { if (figure.GetFigureWithScope(ScopeType.AroundMapObject, out var mapObject, ScopeType.NoneScopeType, ScopeSortType.NearDist, "")) { return IsSameFigureId(mapObject.Id); } return false; }
         case ScopeType.PlayerFigure: { return IsPlayer; }
         case ScopeType.CollaboFigure: { return true; }
         case ScopeType.BossFigure: { return IsBoss; }
@@ -1337,6 +1338,20 @@ namespace Game
       afterUpdateChangeParams();
     }
 
+    private ChangeParams calcChangeParamsWithPassives(List<StatusData> passives) {
+      var changeParams = new ChangeParams();
+      changeParams.Reset();
+      reflectStatusChangeParams(changeParams, Statuses.Where(status => status.Category != StatusData.Types.Category.Passive).ToList());
+      reflectStatusChangeParams(changeParams, passives);
+      if (Party.IsValid) {
+        reflectFiguresChangeParams(changeParams, Party.Members);
+      }
+      else {
+        reflectFiguresChangeParams(changeParams, (IReadOnlyFigureModel)this);
+      }
+      return changeParams;
+    }
+
     private void setChangeParamsUpdateRequiredFlag(StatusData status) {
       if (status.Template.Params.Count == 0) {
         return;
@@ -1388,9 +1403,9 @@ namespace Game
     }
 
     private void reflectFiguresChangeParams(ChangeParams changeParams, IReadOnlyFigureModel figure) {
-      foreach (var slotData in Inventory.SkillSlot.SlotData) {
-        if (slotData.CurrentEquipItemSlotType == SkillSlotData.Types.SlotType.Passive) {
-          var skillTable = GetCurrentSkillTreeNode(slotData.Item);
+      foreach (var slotData in figure.Inventory.SkillSlot.SlotData) {
+        if (slotData.Item.Template.SlotType == SkillSlotData.Types.SlotType.Passive) {
+          var skillTable = figure.GetCurrentSkillTreeNode(slotData.Item);
           reflectItemChangeParams(changeParams, skillTable.ChangeParams, figure.Id, 1);
         }
       }
