@@ -165,8 +165,8 @@ namespace Game
     }
 
     private float getDistanceScore(int figureId) {
-      // The square root is taken of Distance's result before dividing by the search range.
-      var distance = (float)Math.Sqrt(Position.Distance(Field.Instance.GetFigure(figureId).Position));
+      // Distance's result is divided by the search range.
+      var distance = (float)Position.Distance(Field.Instance.GetFigure(figureId).Position);
       var distanceRate = distance / SearchInfo.Range;
       var distanceScore = 1f - distanceRate;
 
