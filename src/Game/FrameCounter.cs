@@ -32,7 +32,7 @@ namespace Game
         public int Count => ActiveFrame == 0 ? 0 : ElapsedFrame / ActiveFrame;
 
         // 進捗率（最大1）
-        public float Progress => Math.Min( (float)ElapsedFrame / (float)ActiveFrame, 1f );
+        public float Progress => ActiveFrame == 0 ? 1f : Math.Min( (float)ElapsedFrame / (float)ActiveFrame, 1f );
         
         public bool IsElapsedFrame => HasElapsedFrame( ActiveFrame, ElapsedFrame );
         /// <summary>
