@@ -823,10 +823,18 @@ namespace Game
 						continue;
 					int length;
 					using var rs = FileSystem.OpenRead(file);
-					// Each file is read with a single Read call into the shared buf_, and only the
-					// bytes returned in length are parsed.
-					length = rs.Read(buf_, 0, buf_.Length);
-					list.AddRange(PbFile.ReadPbList(constructor, buf_, 0, length).ToList());
+					// Each file is read to the end, starting in the shared buf_ and moving to a larger
+					// copy when it fills, and only the bytes read in length are parsed.
+					length = 0;
+					var data = buf_;
+					int read;
+					while ((read = rs.Read(data, length, data.Length - length)) > 0)
+					{
+						length += read;
+						if (length == data.Length)
+							Array.Resize(ref data, data.Length * 2);
+					}
+					list.AddRange(PbFile.ReadPbList(constructor, data, 0, length).ToList());
 				}
 				// An error is logged only when files exist for the type but yield no items. A type
 				// with no files at all returns an empty list silently.
