@@ -178,7 +178,7 @@ namespace Game
     /// Falls back to the box's none item when the cursor is past the end, so itemBox_ must be set
     /// by Init first.
     /// </summary>
-    public IReadOnlyItemData Current => Index < Count ? items_[Index] : itemBox_.NoneItem;
+    public IReadOnlyItemData Current => Index < items_.Count ? items_[Index] : itemBox_.NoneItem;
 
     /// <summary>
     /// GetRange throws if fewer than SlotNumByIndex items remain from Index.
@@ -265,9 +265,8 @@ namespace Game
 
     private int getNextPrevIndex(int value)
     {
-      // With one entry the cursor stays at 0 regardless of step. With zero entries the modulo
-      // below divides by zero.
-      if (Count == 1)
+      // With one entry or none the cursor stays at 0 regardless of step.
+      if (Count <= 1)
       {
         return 0;
       }
@@ -281,7 +280,7 @@ namespace Game
       }
       else if(next < 0)
       {
-        return Count + next % Count;
+        return (Count + next % Count) % Count;
       }
       else
       {
