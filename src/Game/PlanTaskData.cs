@@ -72,7 +72,7 @@ namespace Game
         /// <summary>
         /// ボーナス
         /// </summary>
-        public float Bonus => Count * PlanTask.Bonus;
+        public float Bonus => CompleteCount * PlanTask.Bonus;
 
         public int BonusForDisplay
         {
