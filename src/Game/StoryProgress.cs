@@ -120,9 +120,10 @@ namespace Game {
     public void UpdateProgress(IEnumerable<Story> stories) {
       // Marks dirty even if the new list equals the old one.
       Dirty = DirtyFlag.ApplyDirty();
-      // Cleared before adding, so passing Stories itself would leave the list empty.
+      // Copied before clearing, so passing Stories itself keeps its contents.
+      var newStories = stories.ToList();
       Stories.Clear();
-      Stories.AddRange(stories);
+      Stories.AddRange(newStories);
     }
     #endregion
 
