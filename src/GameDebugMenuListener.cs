@@ -722,11 +722,11 @@ public class GameDebugMenuListener
 
     void removeAbTest(string value)
     {
-        // With several tags present, only the ",value" form is removed. A tag in first position
-        // has no leading comma.
+        // With several tags present, the list is split on commas and the matching tag is dropped,
+        // wherever it sits.
         if (QuabetroSetting.AbTestTags.Contains(","))
         {
-            QuabetroSetting.AbTestTags = QuabetroSetting.AbTestTags.Replace($",{value}", string.Empty);
+            QuabetroSetting.AbTestTags = string.Join(",", QuabetroSetting.AbTestTags.Split(',').Where(t => t != value));
         }
         else
         {
@@ -741,7 +741,7 @@ public class GameDebugMenuListener
     public static void ChangeAbTest(string value)
     {
         var tag = value.Split('_')[0];
-        var regex = new Regex($"{tag}_(.+?),?");
+        var regex = new Regex($"{tag}_([^,]+)");
         QuabetroSetting.AbTestTags = regex.Replace(QuabetroSetting.AbTestTags, value);
     }
     
