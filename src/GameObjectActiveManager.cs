@@ -126,8 +126,8 @@ public class GameObjectActiveManager : MonoBehaviour
                     //  ***** 範囲ごとに分けたオブジェクトをテーブルに挿入する ****
                     {
                         //  ***** ブロックたちの長さ ****
-                        areaBlockWidth_ = Mathf.CeilToInt(Mathf.Abs(areaMaxWidth - areaMinWidth_) / areaDivisionsSize);
-                        areaBlockHeight_ = Mathf.CeilToInt(Mathf.Abs(areaMaxHeight - areaMinHeight_) / areaDivisionsSize);
+                        areaBlockWidth_ = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(areaMaxWidth - areaMinWidth_) / areaDivisionsSize));
+                        areaBlockHeight_ = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(areaMaxHeight - areaMinHeight_) / areaDivisionsSize));
 
                         //  ***** エリアに仕分けしたオブジェクト群 ****
                         var sortingTable = new Dictionary<Vector2Int, List<int>>();
