@@ -113,6 +113,7 @@ namespace InGameEditor
                 {
                     MenuDic[root].gameObject.SetActive(false);
                     mainRoot_.gameObject.SetActive(true);
+                    ScrollRect.content = mainRoot_.GetComponent<RectTransform>();
                 };
                 var backButtonInfo = new BaseButtonInfo(callback1, "Back");
 
