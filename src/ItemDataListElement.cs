@@ -64,7 +64,9 @@ public class ItemDataListElement
     private async UniTask setIcon(string iconName)
     {
         Image iconImage = this.displayComponent_.Icon;
+        IReadOnlyItemData requestedItem = ItemData;
         UnityEngine.Sprite icon = await Singleton<Toybox>.Instance.LoadItemIcon(iconName);
+        if (ItemData != requestedItem) return;
         iconImage.sprite = icon;
         displayComponent_.Icon.enabled = true;
     }
