@@ -4,9 +4,10 @@ public class JumpOffZone : MonoBehaviour
 {
     private void OnCollisionStay(Collision collision)
     {
-        // Uses the root of the touching object; it must have a FigureMover, or this throws.
+        // Uses the root of the touching object; roots without a FigureMover are ignored.
         GameObject obj = collision.transform.root.gameObject;
         var fm = obj.GetComponent<FigureMover>();
-        fm.SetIgnoreNavMesh(true, "JumpOffZone");
+        if (fm != null)
+            fm.SetIgnoreNavMesh(true, "JumpOffZone");
     }
 }
