@@ -37,8 +37,12 @@ public class MapObjectGenerator : StateMachine<MapObjectGenerator.Status>, IMapO
 				// The shuffle uses the map seed, so the same map always gives the same order for
 				// the non-player markers.
 				var markers = GetComponentsInChildren<IReadOnlyFigureMarker>(true).Shuffle(ReadField.Map.Seed);
-				// The player marker is queued even when none exists, so a null can be queued here.
-				markers_.Enqueue(markers.FirstOrDefault(v => v.IsPlayer));
+				// The player marker is queued first, when one exists.
+				var player = markers.FirstOrDefault(v => v.IsPlayer);
+				if (player != null)
+				{
+					markers_.Enqueue(player);
+				}
 				var boss = markers.FirstOrDefault(v => v.IsBoss);
 				if (boss != null)
 				{
