@@ -259,9 +259,8 @@ public partial class MapPage : Page, UiSettingTarget
         // corner is ignored.
         if (screenPoint == Vector3.zero) { return; }
         var ray = camera_.ScreenPointToRay(screenPoint);
-        // The third argument is a layer mask, while NameToLayer returns a layer index, so the mask
-        // used is the index value's bits.
-        var hits = Physics.RaycastAll(ray, Mathf.Infinity, LayerMask.NameToLayer("MiniMap"));
+        // The third argument is a layer mask built from the MiniMap layer.
+        var hits = Physics.RaycastAll(ray, Mathf.Infinity, LayerMask.GetMask("MiniMap"));
         if (hits.Count() > 0)
         {
             //タグがMapGroundだったら何かする。
