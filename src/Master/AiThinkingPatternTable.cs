@@ -203,16 +203,14 @@ namespace Master {
     /// </summary>
     public float ObserveMinDistance => ObserveDistance - ObserveSpace;
     /// <summary>
-    /// Draws a value in [0, max) and lifts anything below the minimum up to it, so results pile up
-    /// at the minimum instead of spreading evenly over the band. With 10 and 2, a draw of 5 returns
-    /// 8 and a draw of 11 returns 11.
+    /// Draws a value spread evenly over [min, max). With 10 and 2, results fall between 8 and 12.
     /// </summary>
     public float ObserveRandomDistance {
       get {
         // A new System.Random is made on every read, so reads close together in time can share a
         // time-based seed and give the same value.
         var rd = new System.Random();
-        var dist = (float)(rd.NextDouble() * ObserveMaxDistance);
+        var dist = (float)(ObserveMinDistance + rd.NextDouble() * (ObserveMaxDistance - ObserveMinDistance));
         return Math.Max(ObserveMinDistance, dist);
       }
     }
