@@ -227,7 +227,7 @@ namespace Master {
     /// Builds an Input System interaction string. A threshold of 0.5 gives "hold(duration=0.5)";
     /// with no hold it gives an empty string.
     /// </summary>
-    public string Interaction => useInteraction ? $"hold(duration={BindingType.PerformedThreshold})" : string.Empty;
+    public string Interaction => useInteraction ? $"hold(duration={BindingType.PerformedThreshold.ToString(System.Globalization.CultureInfo.InvariantCulture)})" : string.Empty;
     #endregion
     
   }
