@@ -477,7 +477,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
             fadeCounter -= 0.25f;
             fullBodyMaterialCache_.SetFloat(shaderRimFade_, fadeCounter);
 
-            await UniTask.Delay(50, cancellationToken: cancellationToken);
+            if (await UniTask.Delay(50, cancellationToken: cancellationToken).SuppressCancellationThrow()) break;
         }
         fullBodyMaterialCache_.SetFloat(shaderRimFade_, 0f);
 
@@ -683,7 +683,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
             if (mesh != null && r != mesh) continue;
             foreach (var m in r.materials)
             {
-                var originName = m.name.Split('(')[0];
+                var originName = m.name.Split('(')[0].TrimEnd();
                 if (!materialName.IsNullOrEmpty() && originName != materialName) continue;
                 // そのシェーダにプロパティがあるか
                 if (m.HasProperty(propertyName) == false) continue;
