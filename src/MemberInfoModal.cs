@@ -87,6 +87,8 @@ public class MemberInfoModal : Modal, UiSettingTarget
     // Clearing this makes a freshly shown member, including one reached with the shoulder buttons,
     // start focus on the first skill button.
     lastSelectedSkillBtn_ = null;
+    onSwitchPlayerSkill_?.Dispose();
+    onSwitchPlayerSkill_ = null;
     figureTemplateId_ = figureTemplateId;
     setMemberInfo();
     setSkillList();
