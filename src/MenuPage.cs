@@ -142,7 +142,11 @@ public class MenuPage : Page, UiSettingTarget
             // Each update reapplies the whole info to the same button, and the subscription lives
             // as long as this page's GameObject.
             info.OnUpdateButtonInfo
-                .Subscribe(res => setButtonInfo(btn, res))
+                .Subscribe(res =>
+                {
+                    res.OnUpdateButtonInfo = null;
+                    setButtonInfo(btn, res);
+                })
                 .AddTo(gameObject);
         }
     }
