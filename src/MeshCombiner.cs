@@ -31,7 +31,8 @@ public class MeshCombiner : MonoBehaviour
                 Logger.LogWarning(enables[i].gameObject.name + " was \"Static\".You could set this object non-static and this mesh will be combine with other meshes", "MeshCombiner");
                 continue;
             }
-            enables[i].TryGetComponent<MeshRenderer>(out var renderer);
+            if (!enables[i].TryGetComponent<MeshRenderer>(out var renderer))
+                continue;
 
             // The materials property hands back instanced copies, while sharedMaterials below is
             // used for the key and for rendering.
@@ -99,7 +100,20 @@ public class MeshCombiner : MonoBehaviour
 
             // Destroy is deferred, so the sources stay until the end of the frame and are not
             // listed again.
-            Destroy(enables[i].gameObject);
+            if (enables[i].gameObject == gameObject)
+            {
+                Destroy(renderer);
+                Destroy(enables[i]);
+            }
+            else
+            {
+                foreach (var child in enables[i].GetComponentsInChildren<Transform>(true))
+                {
+                    if (child.gameObject.isStatic && !child.parent.gameObject.isStatic)
+                        child.SetParent(this.transform);
+                }
+                Destroy(enables[i].gameObject);
+            }
         }
 
 
@@ -183,7 +197,7 @@ public class MeshCombiner : MonoBehaviour
         Material[] materials = enable.Value.sharedMaterials;
         foreach (Material materialInRenderer in materials)
         {
-            // Each distinct material adds one mesh that holds all submeshes, so a repeated
+            // Each distinct material adds one mesh that holds its own submeshes, so a repeated
             // material gives no extra mesh.
             if (!materialsInRenderer.Contains(materialInRenderer))
                 materialsInRenderer.Add(materialInRenderer);
@@ -194,6 +208,8 @@ public class MeshCombiner : MonoBehaviour
             List<CombineInstance> meshMaterialMatch = new List<CombineInstance>();
             for (int i = 0; i < materials.Length; i++)
             {
+                if (materials[i] != materialsInRenderer[materialIndex])
+                    continue;
                 CombineInstance comInstance = new CombineInstance();
                 comInstance.mesh = enable.Key.sharedMesh;
                 comInstance.subMeshIndex = i;
