@@ -28,7 +28,7 @@ public class ObjectlDestroyer : MonoSingleton<ObjectlDestroyer>
 	{
 		// Snapshot mode only: records the instance ids of matching objects that exist now, sorted
 		// for the merge below.
-		if (isSave)
+		if (isSave && 0 < monitoringFrameCount_)
 		{
 			samplingData_ = new List<int>();
 			foreach (GameObject obj in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
