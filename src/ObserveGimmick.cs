@@ -107,9 +107,15 @@ public class ObserveGimmickOld : BaseGimmick
         // Lock after switching to BossHead so nothing else changes the camera mode while watching;
         // it must be unlocked before switching back to Player.
         GameMaster.Camera.ModeChangeLock();
-        await waitInputCancel;
-        GameMaster.Camera.ModeChangeUnlock();
-        GameMaster.Camera.ChangeMode(Game.CameraInfo.CameraMode.Player);
+        try
+        {
+            await waitInputCancel;
+        }
+        finally
+        {
+            GameMaster.Camera.ModeChangeUnlock();
+            GameMaster.Camera.ChangeMode(Game.CameraInfo.CameraMode.Player);
+        }
     }
 
     private async UniTask watchRoom()
