@@ -49,9 +49,8 @@ public class ParticleCollisionEffect : MonoBehaviour
 
             // ローカル座標をワールド座標に変換
             var position = this.transform.TransformPoint(p.position);
-            // TransformPoint also applies translation, so the velocity passed on includes this
-            // object's position offset.
-            var velocity = this.transform.TransformPoint(p.velocity);
+            // 速度はベクトルとして変換する（位置のオフセットは含めない）
+            var velocity = this.transform.TransformVector(p.velocity);
 
             // エフェクト再生
             EffectSystem.Instance.PlayParticleGround(effectName_, position, velocity, scale_);
