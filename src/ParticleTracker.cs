@@ -126,11 +126,12 @@ public class ParticleTracker : MonoBehaviour
             updatePerParticleVelocity(updatePos, ref selfParticles_[i]);
             finishUpdatePosCount++;
 
-            // The counter is never reset, so after the first group every follower moves the index
-            // up by one, capped at the last target particle.
+            // After each full group the counter starts again and the index moves up by one,
+            // capped at the last target particle.
             if (finishUpdatePosCount >= particlesCountEachFollowPairs)
             {
                 specialPairIndex = Mathf.Min(specialPairIndex + 1, followTargetNum - 1);
+                finishUpdatePosCount = 0;
             }
 
         }
