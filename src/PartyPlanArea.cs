@@ -63,8 +63,17 @@ public class PartyPlanArea : MonoBehaviour
 	}
 
 	/// <summary>
-	/// An Update with no trigger-stay calls since the last pass does nothing, so characters that
-	/// leave while nothing else stays inside are not reported until a later trigger-stay call.
+	/// Marks the sets for comparison after each physics step, so that a step with no trigger-stay
+	/// calls still reports the characters that left.
+	/// </summary>
+	private void FixedUpdate()
+	{
+		dirty_ = true;
+	}
+
+	/// <summary>
+	/// An Update with no physics step since the last pass does nothing; after a step with no
+	/// trigger-stay calls, every character that was inside is reported as gone.
 	/// </summary>
 	private void Update()
 	{
