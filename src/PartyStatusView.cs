@@ -66,8 +66,10 @@ public class PartyStatusView : MonoBehaviourEx, IMediatorSettingMember
                    FirstOrDefault(v => v.FigureId == figure.Id);
         if (face != null)
         {
-            // The icon is destroyed, not returned to the pool, and its entry stays in hpBarList_.
-            Destroy(face.gameObject);
+            // The icon is hidden and a pooled one goes back to the pool, and its entry leaves hpBarList_.
+            hpBarList_.Remove(face);
+            face.gameObject.SetActive(false);
+            figureFaceIconPool_.Release(face.gameObject);
         }
     }
 
