@@ -23,10 +23,10 @@ public class PrefabReplacer : MonoBehaviour
 #if UNITY_EDITOR
         foreach (var prefab in prefabs)
         {
-            var replacement = PrefabUtility.InstantiatePrefab(prefab) as GameObject;
-            var matchChildren = System.Array.FindAll(GetComponentsInChildren<MeshRenderer>(), child => child.name == replacement.name);
+            var matchChildren = System.Array.FindAll(GetComponentsInChildren<MeshRenderer>(), child => child.name == prefab.name);
             foreach (var match in matchChildren)
             {
+                var replacement = PrefabUtility.InstantiatePrefab(prefab) as GameObject;
                 replacement.transform.position = match.transform.position;
                 replacement.transform.rotation = match.transform.rotation;
                 replacement.transform.localScale = match.transform.localScale;
