@@ -96,10 +96,10 @@ namespace Quabetro.BehaviorDesigner
 			if (Target == Targets.DropParts || Target == Targets.PartyLeaderDropParts)
 			{
 				var bb = Target == Targets.PartyLeaderDropParts
-					? figureAi_.GetFigure(FigureAi.TargetType.PartyLeader).BlackBoard
+					? figureAi_.GetFigure(FigureAi.TargetType.PartyLeader)?.BlackBoard
 					: blackBoard_;
 				// Drop parts are found by Key in either this or the party leader's blackboard.
-				target = bb.DropParts.ContainsKey(Key) ? bb.DropParts[Key].transform : null;
+				target = bb != null && bb.DropParts.ContainsKey(Key) ? bb.DropParts[Key].transform : null;
 			}
 			else
 			{
