@@ -140,9 +140,9 @@ namespace Quabetro.BehaviorDesigner
             }
 
             //逃げられる位置見つからない場合、距離一番逃げ先のavailableな場所を返す.
-            Vector3 finalReturn = checkedPos.OrderByDescending(x => Vector3.Distance(fleeStartPos, x)).FirstOrDefault();
-            // If no candidate passed, this list holds only the zeros from failed checks. If the
-            // list is empty, FirstOrDefault returns Vector3.zero.
+            Vector3 finalReturn = checkedPos.Where(x => x != Vector3.zero).OrderByDescending(x => Vector3.Distance(fleeStartPos, x)).DefaultIfEmpty(fleeStartPos).First();
+            // The zeros from failed checks are skipped. If no point remains, the start position
+            // is returned.
             return finalReturn;
         }
 
