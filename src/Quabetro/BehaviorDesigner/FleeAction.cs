@@ -66,13 +66,19 @@ namespace Quabetro.BehaviorDesigner
             if (arrived_)
             {
                 Vector3 goalPosition = calcDestination();
-                setDestination(goalPosition);
+                if (!goalPosition.IsZero())
+                {
+                    setDestination(goalPosition);
+                }
             }
             
             if (navigationAi_.remainingDistance <= EndReachedDis.Value) 
             {
                 Vector3 goalPosition = calcDestination();
-                setDestination(goalPosition);
+                if (!goalPosition.IsZero())
+                {
+                    setDestination(goalPosition);
+                }
             }
         }
 
@@ -143,7 +149,7 @@ namespace Quabetro.BehaviorDesigner
                     // Candidates are scored by their direction against the sum of current facing
                     // and flee direction. The highest dot product wins, and it starts at -1 so any
                     // point can qualify.
-                    Vector3 fleeAngle1 = transform.forward + fleeDir.normalized;
+                    Vector3 fleeAngle1 = (transform.forward + fleeDir.normalized).normalized;
                     Vector3 fleeAngle2 = (pos - transform.position).normalized;
 
                     //内積で距離を判断する.
