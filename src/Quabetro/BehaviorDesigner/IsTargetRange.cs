@@ -128,7 +128,8 @@ namespace Quabetro.BehaviorDesigner
         {
             if (TargetType == TargetTypes.SpawnPosition)
             {
-                return blackBoard_.SpawnPosition;
+                var spawnPos = blackBoard_.SpawnPosition;
+                return CalculateType == CalculateTypes.HeightOnly ? new UnityEngine.Vector3(0.0f, spawnPos.y, 0.0f) : spawnPos;
             }
 
             // The same blackboard choice as in isTargetNull. If Key were absent, the indexer would
@@ -137,11 +138,12 @@ namespace Quabetro.BehaviorDesigner
             {
                 var bb = TargetType == TargetTypes.PartyLeaderDropParts ? figureAi_.GetFigure(FigureAi.TargetType.PartyLeader).BlackBoard : blackBoard_;
 
-                return bb.DropParts[Key].transform.position;
+                var partsPos = bb.DropParts[Key].transform.position;
+                return CalculateType == CalculateTypes.HeightOnly ? new UnityEngine.Vector3(0.0f, partsPos.y, 0.0f) : partsPos;
             }
 
             // This path ignores Key and applies CalculateType. The spawn and drop-parts paths
-            // above return full positions even in HeightOnly mode.
+            // above also reduce to height only in HeightOnly mode.
             var posVec = figureAi_.GetFigure(convertType(TargetType)).Transform.position;
 
             switch (CalculateType)
