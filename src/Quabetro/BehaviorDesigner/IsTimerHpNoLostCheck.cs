@@ -33,15 +33,6 @@ namespace Quabetro.BehaviorDesigner
             });
         }
 
-        public override void OnEnd()
-        {
-            Owner.RegisterEvent(figureAi_.EventNames.GetName(EventName.DamagedByPlayer), () =>
-            {
-                ResetTimerTask.OnStart();
-                Logger.Log("【" + TimerName + "】プレやから攻撃された、タイマーリセット。", "IsTimer");
-            });
-        }
-
         public override TaskStatus OnUpdate()
         {
             // A missing timer is logged as an error and always gives Failure; there is no default
