@@ -15,6 +15,12 @@ namespace Quabetro.BehaviorDesigner
     public class LookAtTarget : ActionBase
     {
         private Quaternion prevRotate_;
+
+        public override void OnStart()
+        {
+            base.OnStart();
+            prevRotate_ = default(Quaternion);
+        }
         
         public override TaskStatus OnUpdate()
         {
