@@ -100,7 +100,7 @@ namespace Quabetro.BehaviorDesigner
             // The stored id follows whatever the enemy targets now, so
             // ProtectTargetTypes.MainCharacterOfTactics never trips the check above on a later
             // frame.
-            prevTargetedFigureId_ = enemy.TargetFigure.Id;
+            prevTargetedFigureId_ = enemy.TargetFigureId.Value == 0 ? 0 : enemy.TargetFigure.Id;
 
             var targetFigure = figureAi_.GetFigure(enemy.Id);
             
