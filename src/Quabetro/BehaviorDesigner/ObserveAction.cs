@@ -106,8 +106,8 @@ namespace Quabetro.BehaviorDesigner
                     }
                     else
                     {
-                        // With no fade-in, setDurationFrame is never called, so the "Observe"
-                        // timer keeps whatever state it had before.
+                        // With no fade-in, the "Observe" timer is set here before moving.
+                        setDurationFrame();
                         state_ = States.Move;
                     }
                     break;
