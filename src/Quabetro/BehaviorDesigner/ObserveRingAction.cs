@@ -82,13 +82,14 @@ namespace Quabetro.BehaviorDesigner
             {
                 ClockWireDirs.Clockwise => 1,
                 ClockWireDirs.Counterclockwise => -1,
+                _ => 0,
             };
 
             // 移動の中心 - キャラ から n. * 回転(角度(n), 90度(回転方向)) -> 到達終点
             var start = transform.position - centerPos_;
             // End point is the current radius vector rotated by ObserveAngle about Y; for
-            // Counterclockwise the rotated vector is negated before adding the centre.
-            endNode_ = centerPos_ + Quaternion.Euler(0, ObserveAngle, 0) * start * isRight;
+            // Counterclockwise the angle is negated before rotating.
+            endNode_ = centerPos_ + Quaternion.Euler(0, ObserveAngle * isRight, 0) * start;
 
             // The "ObserveLerp" timer drives the speed ramp-up here and is reused for the
             // ramp-down in arriveCheck.
