@@ -32,6 +32,7 @@ namespace Quabetro.BehaviorDesigner
 
         int skillCount_ = 0;
         Status status_;
+        CancellationTokenSource executeCts_;
 
         bool isComboBreak_ => actionCancel_ && !DontActionCancel;
 
@@ -74,6 +75,7 @@ namespace Quabetro.BehaviorDesigner
         public override void OnConditionalAbort()
         {
             figureAi_.MoveController.EnableRotation = true;
+            executeCts_?.Cancel();
             // IsExecutingSkill is cleared only once the figure can act again, not at the moment of
             // abort.
             disableExecutingSkill().Forget();
@@ -92,7 +94,10 @@ namespace Quabetro.BehaviorDesigner
             // Rolled before execute starts, so each run of the task gets fresh counter chances.
             setCounterTriggerable();
 
-            execute(getCancellationTokenOnDestroy(), skillDatas_).Forget();
+            executeCts_?.Cancel();
+            executeCts_?.Dispose();
+            executeCts_ = CancellationTokenSource.CreateLinkedTokenSource(getCancellationTokenOnDestroy());
+            execute(executeCts_.Token, skillDatas_).Forget();
         }
 
         public override TaskStatus OnUpdate()
@@ -143,11 +148,17 @@ namespace Quabetro.BehaviorDesigner
                 {
                     figureAi_.MoveController.EnableRotation = true;
                     // Rotation is re-enabled only while turning to face the target; this wait
-                    // never ends if the target is lost.
-                    await UniTask.WaitUntil(() => checkIsInCircularSector(), cancellationToken: cancellationToken);
+                    // also ends if the target is lost or the combo is cancelled.
+                    await UniTask.WaitUntil(() => isComboBreak_ || !figureData_.IsTargeting || checkIsInCircularSector(), cancellationToken: cancellationToken);
+                    if (isComboBreak_)
+                    {
+                        Logger.LogWarning($"{figureData_.LogHeader} スキルの実行を中断: {skillInfo.ActionSkillId}");
+                        break;
+                    }
                 }
                 Logger.Log($"{figureData_.LogHeader} 【Sequential】send action request : {skillInfo.ActionSkillId}");
                 aiActionInput_.UseActionSkill(skillInfo.ActionSkillId, Game.Directions.Center, ForceExecute);
+                skillCount_++;
             }
             // Waits for the last skill to finish before reporting completion.
             await UniTask.WaitUntil(() => figureData_.CanActionByNpc, cancellationToken: cancellationToken);
