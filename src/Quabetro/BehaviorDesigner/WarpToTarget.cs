@@ -127,10 +127,10 @@ namespace Quabetro.BehaviorDesigner
         private Vector3 calcWithOffset(Vector3 destination)
         {
             Vector3 selfPos = Vector3.forward;
-            // For SpawnPosition the spawn point itself stands in for a facing vector, so the
-            // offset turns by the angle of that position from world forward.
+            // For SpawnPosition there is no facing vector, so world forward is used and the
+            // offset is applied unrotated.
             Vector3 targetPos = 
-                Target == TargetTypes.SpawnPosition ? blackBoard_.SpawnPosition : getTarget().transform.forward;
+                Target == TargetTypes.SpawnPosition ? Vector3.forward : getTarget().transform.forward;
             
             Vector3 dirVertical = Vector3.up;
             Vector3 selfProVector =
@@ -162,13 +162,18 @@ namespace Quabetro.BehaviorDesigner
             Vector3 currentPos = this.transform.position;
             if (IsHitWall(currentPos, navMeshValidPos, out RaycastHit hitInfo))
             {
+                if (wantPos == currentPos)
+                {
+                    return currentPos;
+                }
+
                 // A blocked path retries at 90% of the way to the wanted point. Example: 20 units
                 // away becomes 18, then 16.2, and so on until no wall is hit.
                 Vector3 direction = (wantPos - currentPos) / 10.0f;
                 Vector3 newPosition = currentPos + direction * 9.0f;
                 
-                // Recursion ends only once the navmesh point has a clear line from the current
-                // position; the retry uses the original wantPos again.
+                // Recursion ends once the navmesh point has a clear line from the current
+                // position, or the wanted point has shrunk to the current position.
                 return fixPositionToValid(newPosition); 
             }
 
