@@ -133,6 +133,7 @@ namespace Quabetro.CameraSystem
         public void BindPlayerCamera(PlayerCamera playerCamera)
         {
             playerCamera_ = playerCamera;
+            cameraDriver_ = playerCamera.CameraDriver;
             isInit_ = true;
         }
 
@@ -144,6 +145,10 @@ namespace Quabetro.CameraSystem
             if (!isInit_)
             {
                 Logger.LogWarning("CameraEventPointAction が初期化されてない => " + gameObject.name, nameof(CameraEventPointAction));
+                return;
+            }
+            if (info_.EventState == EventPointState.OnStart || info_.EventState == EventPointState.OnEventing)
+            {
                 return;
             }
             // The order matters: the driver caches the current camera before the event camera is
@@ -450,8 +455,12 @@ namespace Quabetro.CameraSystem
                 if (info_.AutoDestroyAfterCancelByCallingTime > 0f)
                 {
                     // A ActionByOther point normally has the helper from AwakeDestroyCheck when
-                    // this time is above 0. Any other type with no helper on the object would hit
-                    // a null reference here.
+                    // this time is above 0. Any other type with no helper on the object gets one
+                    // added here.
+                    if (SimpleAutoDestroyEffect_ == null)
+                    {
+                        SimpleAutoDestroyEffect_ = gameObject.AddComponent<SimpleAutoDestroyEffect>();
+                    }
                     SimpleAutoDestroyEffect_.DestroyAfterSeconds = info_.AutoDestroyAfterCancelByCallingTime;
                     SimpleAutoDestroyEffect_.enabled = true;
                 }
