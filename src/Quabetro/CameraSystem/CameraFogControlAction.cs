@@ -95,14 +95,14 @@ namespace Quabetro.CameraSystem
             {
                 // The first entry stores the scene's normal distance (FogData.FogEndDistance), not
                 // the target. Popping the bottom of the stack therefore returns to the normal
-                // distance, while later entries store each target.
+                // distance, while later entries store the distance in effect before each blend.
                 if (LastViewDistacne.Count == 0)
                 {
                     LastViewDistacne.Push(new KeyValuePair<float, CinemachineBlendDefinition>(FogData.FogEndDistance, blendInfo));
                 }
                 else
                 {
-                    LastViewDistacne.Push(new KeyValuePair<float, CinemachineBlendDefinition>(nextFogEndDistance, blendInfo));
+                    LastViewDistacne.Push(new KeyValuePair<float, CinemachineBlendDefinition>(RenderSettings.fogEndDistance, blendInfo));
                 }
             }
             // The duration comes from the camera blend, so the fog change finishes together with
