@@ -62,7 +62,7 @@ namespace Quabetro.CameraSystem
                 // Only the top step differs: 10x for keyboard, 5x for gamepad.
                 debugCameraBoostSpeedSteps_ = new float[] { 0.5f, 1f, 10f };
             }
-            else if (Gamepad.all.Count() - 1 >= DebugGamePadIndex && Gamepad.all[DebugGamePadIndex].startButton.IsPressed())
+            else if (Gamepad.all.Count() - 1 >= DebugGamePadIndex && Gamepad.all[DebugGamePadIndex].startButton.wasPressedThisFrame)
             {
                 IsDebugKeyDown = true;
                 debugCameraBoostSpeedSteps_ = new float[] { 0.5f, 1f, 5f };
@@ -108,6 +108,12 @@ namespace Quabetro.CameraSystem
         public void EnterDebugCameraMode()
         {
             IsDebugKeyDown = true;
+            if (!IsDebugMode)
+            {
+                enterToDebugCamera();
+                var fadeObjectCollector = Object.FindObjectOfType<FadeObjectCollector>();
+                fadeObjectCollector?.AddNewPointToSubBounds(driver_.CurrentCMCamera.transform);
+            }
         }
 
         /// <summary>
@@ -285,10 +291,10 @@ namespace Quabetro.CameraSystem
             {
                 driver_.RotateCamera(Vector3.right, rotationDelta, Space.Self);
             }
-            else if (Input.GetKey(KeyCode.KeypadPlus))
+            else if (Input.GetKeyDown(KeyCode.KeypadPlus))
             {
-                // GetKey is true every frame while held, so holding the key cycles the boost each
-                // frame.
+                // GetKeyDown is true only on the frame the key goes down, so each press advances
+                // the boost one step.
                 ChangeCameraBoostSpeed();
             }
 
@@ -316,7 +322,7 @@ namespace Quabetro.CameraSystem
             {
                 DebugCameraRotation(rightStick);
             }
-            else if (Gamepad.all[DebugGamePadIndex].leftShoulder.IsPressed())
+            else if (Gamepad.all[DebugGamePadIndex].leftShoulder.wasPressedThisFrame)
             {
                 ChangeCameraBoostSpeed();
             }
