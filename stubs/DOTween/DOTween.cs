@@ -83,6 +83,7 @@ namespace DG.Tweening
         }
         public static T Play<T>(this T t) where T : Tween { if (t.active && !t.isComplete && t.sequenceParent == null) t.isPlaying = true; return t; }
         public static T Pause<T>(this T t) where T : Tween { if (t.active && t.sequenceParent == null) t.isPlaying = false; return t; }
+        public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t.active && t.isPlaying;
         public static bool IsComplete(this Tween t) => t.active && t.isComplete;
     }

@@ -996,16 +996,17 @@ namespace Quabetro.CameraSystem
                 }
                 if ( GetAngleDifference( lastRotation, rotation ) > JUMP_CUT_ROTATION )
                 {
-                    // A blend starts only when damping is in its normal state (false). The flag
-                    // flips to true before the sequence is built so that re-entrant calls hit the
-                    // guard above.
-                    if ( normalRotationDumping_ == false )
+                    // A blend starts when damping is in its normal state (false) or no blend is
+                    // running. The flag flips to true before the sequence is built so that
+                    // re-entrant calls hit the guard above.
+                    if ( normalRotationDumping_ == false || rotationBlendManager_ == null || rotationBlendManager_.IsActive() == false )
                     {
                         GameMaster.Camera.RotationLock();
                         normalRotationDumping_ = true;
                         //すり替える
                         var startValue = OrbitalTransposer.m_Heading.m_Bias;
                         var diffValue = lastRotation - rotation;
+                        var blendTransposer = OrbitalTransposer;
 
 
                         rotationBlendManager_ = DOTween.Sequence();
@@ -1103,8 +1104,8 @@ namespace Quabetro.CameraSystem
                         (
                             () =>
                             {
-                                OrbitalTransposer.m_Heading.m_Bias = startValue;
-                                lastCameraRotation_ = OrbitalTransposer.m_Heading.m_Bias;
+                                blendTransposer.m_Heading.m_Bias = startValue;
+                                lastCameraRotation_ = blendTransposer.m_Heading.m_Bias;
                             }
                         );
 
@@ -1296,7 +1297,10 @@ namespace Quabetro.CameraSystem
                     AddedTargetDic.Remove( key );
                 }
 
-                AddTargetToTargetGroup( AddedTargetDic[MasterFigureId], MasterFigureId );
+                if ( AddedTargetDic.TryGetValue( MasterFigureId, out var masterTarget ) )
+                {
+                    AddTargetToTargetGroup( masterTarget, MasterFigureId );
+                }
             }
             else
             {
