@@ -94,9 +94,12 @@ namespace Quabetro.Dungeon
                 })).target;
                 if (smerir != null)
                 {
-                    // Can throw when an earlier target lacks a FigureMarker, because the lambda
-                    // calls GetComponent without a null check.
-                    var figure = smerir.Targets.First(v => v.GetComponent<FigureMarker>().FigureTemplateId.IsMinotaur());
+                    // Targets without a FigureMarker are skipped.
+                    var figure = smerir.Targets.First(v =>
+                    {
+                        var marker = v.GetComponent<FigureMarker>();
+                        return marker != null && marker.FigureTemplateId.IsMinotaur();
+                    });
                     smerir.Targets.Remove(figure);
                     smerir.Targets.Insert(0, figure);
                 }
