@@ -70,7 +70,7 @@ namespace Quabetro.Dungeon
         {
             // Lazy setup on the first event, once Targets is filled; with no targets Average
             // throws.
-            if (up_.Count == 0)
+            if (up_.Count == 0 && down_.Count == 0)
             {
                 initialize();
             }
