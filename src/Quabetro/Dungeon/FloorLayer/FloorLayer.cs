@@ -386,9 +386,10 @@ namespace Quabetro.Dungeon.FloorLayer
         {
             if (doCache)
             {
-                // The range is pushed as passed in, before any swap for spawn direction, so a
-                // restore applies the swap again.
-                LastVisibleFloor.Push(new KeyValuePair<Vector2, bool>(range, skipBlend));
+                // The current range is pushed in its unswapped form, before the new range is
+                // applied, so a restore applies the swap again.
+                var lastRange = FloorSpawnDirection.y > 0 ? VisibleFloor : new Vector2(VisibleFloor.y, VisibleFloor.x);
+                LastVisibleFloor.Push(new KeyValuePair<Vector2, bool>(lastRange, skipBlend));
             }
 
             //上への生成方向の場合、下への眺め方を表現
