@@ -42,6 +42,9 @@ namespace Quabetro.Dungeon.FloorLayer
         [LabelAttribute("自動的に判定が有効か？（AutoCallStart）")]
         public bool AutoStart = true;
 
+        // Number of enters that applied the settings and still wait for their exit.
+        private int appliedEnterCount;
+
         private void Start()
         {
             if (ProcessStaging == null)
@@ -96,11 +99,12 @@ namespace Quabetro.Dungeon.FloorLayer
 
         private void OnTriggerEnter(Collider other)
         {
-            if (ProcessStaging == null)
+            if (ProcessStaging == null || !ProcessStaging.Activate)
             {
                 return;
             }
 
+            appliedEnterCount++;
             ProcessStaging.OnTriggerEnterProcess(other);
 
             if (ProcessStaging.ChangeViewDistance)
@@ -117,11 +121,12 @@ namespace Quabetro.Dungeon.FloorLayer
 
         private void OnTriggerExit(Collider other)
         {
-            if (ProcessStaging == null)
+            if (ProcessStaging == null || appliedEnterCount <= 0)
             {
                 return;
             }
 
+            appliedEnterCount--;
             ProcessStaging.OnTriggerExitProcess(other);
 
             if (ProcessStaging.ChangeViewDistance)
