@@ -215,9 +215,8 @@ namespace Quabetro.Dungeon
       // Throws if by is not a GameObject. A call coming from the side the lift is about to leave
       // is skipped, so a lever only summons the lift when it is on the far side.
       if (canMove(gameObject.transform.position)) return;
-      // Unlike the trigger entry, this does not check moving_, so a call during travel starts a
-      // second trip at the same time.
-      onAct();
+      // Like the trigger entry, a call during travel is ignored.
+      if (moving_ == false) onAct();
     }
 
     private bool canMove(Vector3 callPoint)
