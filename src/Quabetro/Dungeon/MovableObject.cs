@@ -9,9 +9,8 @@ namespace Quabetro.Dungeon
     private Rigidbody rigidbody_;
 
     /// <summary>
-    /// Velocity of the rigidbody at the world origin; for a rotating body this differs from its
-    /// centre velocity.
+    /// Linear velocity of the rigidbody's centre of mass.
     /// </summary>
-    public Vector3 Velocity => rigidbody_.GetPointVelocity(Vector3.zero);
+    public Vector3 Velocity => rigidbody_.velocity;
   }
 }
