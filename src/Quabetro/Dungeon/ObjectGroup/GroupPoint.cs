@@ -394,7 +394,7 @@ namespace Quabetro.Dungeon.ObjectGroup
                     // The angle is rounded to a whole degree so the exact case values below can
                     // match. For example, 89.9996 becomes 90, and -90 becomes 270. Angles that
                     // round to anything other than 0, 90, 180 or 270 leave the links untouched.
-                    yLocalAngle = Mathf.Round(checkAngle.y < 0 ? checkAngle.y + 360 : checkAngle.y);
+                    yLocalAngle = Mathf.Repeat(Mathf.Round(checkAngle.y), 360f);
 
                     //角度測定を行い、マイナス値になる場合は360で割った値に直す
                     var checkAngleY = yLocalAngle;
