@@ -78,10 +78,10 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
             {
                 // Every remaining group gets equal weight 1, so groups are chosen uniformly; only
                 // parts are weighted.
-                var randomDataIndex = Randomizer.RandomChoice(Enumerable.Repeat(1, usableData.Count()));
-                var randomData = usableData[randomDataIndex];
+                var randomDataIndex = usableData.Count > 0 ? Randomizer.RandomChoice(Enumerable.Repeat(1, usableData.Count())) : -1;
+                var randomData = randomDataIndex >= 0 ? usableData[randomDataIndex] : null;
 
-                var usablePart = removeNotUseablePart(tileData, randomData);
+                var usablePart = randomData != null ? removeNotUseablePart(tileData, randomData) : new List<PartInfo>();
                 if (usablePart.Count() == 0)
                 {
                     // Drops the empty group so the next loop draws only from groups not yet tried.
@@ -108,8 +108,9 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                         break;
                 }
 
-                // Overrides write Probability into the shared PartInfo objects, so the changed
-                // weight stays on the asset's parts for later calls too.
+                // Overrides write Probability into a local list of weights, so the asset's parts
+                // keep their own Probability for later calls.
+                var probabilities = usablePart.Select(i => i.Probability).ToList();
                 foreach (var overridePartInfo in pickedLogicData.OverridePartDatas)
                 {
                     for (var i = 0; i < usablePart.Count; i++)
@@ -120,12 +121,12 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                         if (part.Name.Length == overridePartInfo.PartName.Length &&
                             part.Name == overridePartInfo.PartName)
                         {
-                            part.Probability = overridePartInfo.Probability;
+                            probabilities[i] = overridePartInfo.Probability;
                         }
                     }
                 }
 
-                int pickIndex = Randomizer.RandomChoice(usablePart.Select(i => i.Probability));
+                int pickIndex = Randomizer.RandomChoice(probabilities);
                 var pickedPartData = usablePart[pickIndex];
 
                 pickedLogicDataNow = new PickedLogicData()
@@ -164,10 +165,10 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
 
             while (true)
             {
-                var randomDataIndex = Randomizer.RandomChoice(Enumerable.Repeat(1, usableData.Count()));
-                var randomData = usableData[randomDataIndex];
+                var randomDataIndex = usableData.Count > 0 ? Randomizer.RandomChoice(Enumerable.Repeat(1, usableData.Count())) : -1;
+                var randomData = randomDataIndex >= 0 ? usableData[randomDataIndex] : null;
 
-                var usablePart = removeNotUseablePart(tileData, randomData);
+                var usablePart = randomData != null ? removeNotUseablePart(tileData, randomData) : new List<PartInfo>();
                 if (usablePart.Count() == 0)
                 {
                     usableData.Remove(randomData);
@@ -197,12 +198,13 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                     if (usablePart.Count() == 0)
                     {
                         var errorComments =
-                            $"ロジックデータでFailBackが足りない部分を修正すべき　{pickedLogicData.Name}|{pickedLogicData.RootGroupName} TileType:{tileData.CenterTileType}|{randomData.StyleName}|{randomData.GroupName}";
+                            $"ロジックデータでFailBackが足りない部分を修正すべき　{pickedLogicData.Name}|{pickedLogicData.RootGroupName} TileType:{tileData.CenterTileType}|{randomData?.StyleName}|{randomData?.GroupName}";
                         Debug.LogWarning(errorComments);
                         return null;
                     }
                 }
 
+                var probabilities = usablePart.Select(i => i.Probability).ToList();
                 foreach (var overridePartInfo in pickedLogicData.OverridePartDatas)
                 {
                     for (var i = 0; i < usablePart.Count; i++)
@@ -211,12 +213,12 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                         if (part.Name.Length == overridePartInfo.PartName.Length &&
                             part.Name == overridePartInfo.PartName)
                         {
-                            part.Probability = overridePartInfo.Probability;
+                            probabilities[i] = overridePartInfo.Probability;
                         }
                     }
                 }
 
-                int pickIndex = Randomizer.RandomChoice(usablePart.Select(i => i.Probability));
+                int pickIndex = Randomizer.RandomChoice(probabilities);
                 var pickedPartData = usablePart[pickIndex];
 
                 var pickedLogicDataNow = new PickedLogicData()
