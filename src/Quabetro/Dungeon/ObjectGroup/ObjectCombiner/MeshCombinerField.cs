@@ -130,14 +130,14 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
         }
         
         /// <summary>
-        /// After checking name and path it removes the first entry with that name only, and
+        /// After checking name and path it removes the first entry with that name and path, and
         /// destroys its Body at once, which also works in the editor.
         /// </summary>
         public void RemoveData(MeshInfo data)
         {
             if (IsContainData(data))
             {
-                if (Field.TryFind(i => i.Name == data.Name, out var foundData))
+                if (Field.TryFind(i => i.Name == data.Name && i.filePath == data.filePath, out var foundData))
                 {
                     if(foundData.Body != null)
                         UnityEngine.Object.DestroyImmediate(foundData.Body);
