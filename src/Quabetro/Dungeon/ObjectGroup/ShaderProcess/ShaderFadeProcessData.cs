@@ -68,10 +68,11 @@ namespace Quabetro.Dungeon.ObjectGroup.ShaderProcess
 
         public override void DataInitialize(GameObject host)
         {
-            // A null ProcessData is logged, yet the next line still dereferences it.
+            // A null ProcessData is logged and leaves the data uninitialized.
             if (ProcessData == null)
             {
                 Logger.LogError($"{host.name} :ShaderFadeProcessDataのデータの初期化が失敗しました！");
+                return;
             }
             CurrentFadeProcess = ProcessData.DefaultValue;
             // The key is derived from the inspector string here, so the serialized
