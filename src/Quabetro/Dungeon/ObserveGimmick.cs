@@ -238,9 +238,8 @@ namespace Quabetro.Dungeon
       var infos = ObjectParamSetting.ViewPortInfo.GetComponentsInChildren<ObserveGimmick>();
       foreach (var i in infos)
       {
-        // This checks the ViewPortInfo object, not i, so either every child gets set up or none
-        // does.
-        if (ObjectParamSetting.ViewPortInfo.TryGetComponent(out ObserveGimmickWithWindow window))
+        // Only children that carry the window component are set up.
+        if (i.TryGetComponent(out ObserveGimmickWithWindow window))
         {
           i.OnObserveParamSetting.MoveCameraToPoint = viewPortInfo;
           if (i.ObjectParamSetting.UseParentAsLocalRootParent)
