@@ -186,12 +186,12 @@ namespace Quabetro.Dungeon.Patterned
                         return default(Rect);
                 }
             }
-            // Assumes end lies at or above start on both axes. For example, start (2,0,3) and end
+            // Covers the box spanned by start and end on both axes. For example, start (2,0,3) and end
             // (5,0,7) give a size of 4 by 5.
             return new Rect
             {
-                Position = start,
-                Size = new Vector2Int(end.x - start.x + 1, end.z - start.z + 1),
+                Position = new Vector3Int(Math.Min(start.x, end.x), start.y, Math.Min(start.z, end.z)),
+                Size = new Vector2Int(Math.Abs(end.x - start.x) + 1, Math.Abs(end.z - start.z) + 1),
             };
 
         }
@@ -205,8 +205,7 @@ namespace Quabetro.Dungeon.Patterned
 
         protected override (Vector3Int, Vector3Int) swap(Vector3Int start, Vector3Int end)
         {
-            // Orders the points by distance from the origin, which matches the positive-direction
-            // assumption above only when end also dominates on each axis.
+            // Orders the points by distance from the origin.
             if (end.sqrMagnitude < start.sqrMagnitude)
             {
                 var tmp = end;
