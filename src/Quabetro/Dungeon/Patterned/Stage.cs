@@ -295,7 +295,7 @@ namespace Quabetro.Dungeon.Patterned
                 var areaNo = path.To;
                 var areas = lots.Pick(areaNo);
                 var pathes = corridors.Where(v => v.From.Equals(path.To));
-                var tmx = await pick(token, areas, pathes.Select(v => CalcDirection(v.From, v.To)));
+                var tmx = await pick(token, areas, pathes.Select(v => CalcDirection(v.From, v.To)).Append(dir.Reverse()));
                 tmx.GetConnection(dir.Reverse(), 0).FixPosition(path.FixedWidth);
 
                 var origin = from.GetConnectionPosition(dir);
