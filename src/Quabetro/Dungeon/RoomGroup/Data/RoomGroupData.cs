@@ -138,10 +138,10 @@ namespace Quabetro.Dungeon.RoomGroup.Data
             var tiles = RoomInfo.IncludedTiles;
              var roomPosition = RoomInfo.RoomPosition;
             roomPosition.y = 0f;
-             // Tiles are read in groups of four, each group becoming one box; a count that is not
-             // a multiple of 4 reads past the end. Example: tiles (0,0),(2,0),(0,3),(2,3) give a
+             // Tiles are read in groups of four, each group becoming one box; tiles left over after
+             // the last full group of 4 are skipped. Example: tiles (0,0),(2,0),(0,3),(2,3) give a
              // box from -0.5 to 2.5 on x.
-             for (int i = 0; i < tiles.Count(); i += 4)
+             for (int i = 0; i + 3 < tiles.Count(); i += 4)
              {
                  // Starts as a unit cube around the first tile, so the box extends half a unit
                  // past the tile centres.
