@@ -85,6 +85,7 @@ namespace Quabetro.Dungeon
                 log.Clear();
                 areaJsons?.Reset();
                 pickedTmx_.Clear();
+                doorContainer = new Tiled.Tmx("DoorContainer");
 
                 // In non-shuffle mode each frame slot needs its own area id, so fewer ids than
                 // slots cannot be filled.
@@ -126,7 +127,7 @@ namespace Quabetro.Dungeon
                 // final start separately.
                 connectParam.StartArea = masterData.StartAreas.RandomAt();
             }
-            while (!tryConnectArea(connectParam, doorContainer));
+            while (tmxes.Count < floorMeta.AreaCount || !tryConnectArea(connectParam, doorContainer));
 
             // Runs after a successful join so that only the final layouts get start points marked.
             tmxes.FixStart(masterData.StartAreas);
