@@ -38,10 +38,10 @@ namespace Quabetro.Dungeon
                 Logger.LogError("区画 " + string.Join(", ", forLogging) + " はスタート地点候補ですが、スタート地点がありません.");
             }
 
-            // With no list, any area can be chosen, including one with no start point.
+            // With no list, any area that has a start point can be chosen.
             int startArea = masterData.Count() == 0
-                ? Randomizer.RandomAt(self.Select(v => v.AreaId))
-                : Randomizer.RandomAt(masterData);
+                ? Randomizer.RandomAt(starts.Select(v => v.AreaId).Distinct())
+                : Randomizer.RandomAt(masterData.Where(v => starts.Select(a => a.AreaId).Contains(v)));
             Tiled.Start winer = Randomizer.RandomAt(self.FirstOrDefault(v => v.AreaId.Equals(startArea)).GetObjects<Tiled.Start>());
 
             foreach (Tiled.Tmx tmx in self)
