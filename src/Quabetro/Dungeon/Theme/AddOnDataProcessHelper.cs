@@ -46,7 +46,7 @@ namespace Quabetro.Dungeon.Theme
 			UnityEngine.Object value;
 			// A cached name runs only the first matching entry found earlier; without the cache,
 			// every matching entry runs.
-			if (useCache && addOnProcessCache_.TryGetValue(processName, out value))
+			if (useCache && addOnProcessCache_.TryGetValue(processName ?? string.Empty, out value))
 			{
 				tryConvertObjectToAddOnProcess(data, value);
 			}
@@ -63,7 +63,7 @@ namespace Quabetro.Dungeon.Theme
 
 					// TryAdd keeps the first success, so later matches with the same name are
 					// never cached.
-					if(useCache) addOnProcessCache_.TryAdd(processName, process);
+					if(useCache) addOnProcessCache_.TryAdd(processName ?? string.Empty, process);
 				}
 			}
 		}
