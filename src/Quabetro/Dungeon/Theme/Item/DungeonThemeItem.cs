@@ -56,6 +56,11 @@ namespace Quabetro.Dungeon.Theme.Item
                         index++;
                     }
 
+                    if (list.Count == 0)
+                    {
+                        return default(TemplateObject);
+                    }
+
                     if (Application.isPlaying)
                     {
                         int[] reval = Randomizer.Shuffle(list).ToArray();
