@@ -57,7 +57,7 @@ namespace Quabetro.Dungeon.Theme.Item
                     // Each prop must have a MeshFilter with a mesh in its hierarchy before its
                     // extents are read.
                     MeshFilter childMesh = props.GetComponentInChildren<MeshFilter>();
-                    Vector3 childBounds = childMesh.sharedMesh.bounds.extents;
+                    Vector3 childBounds = AutoAdjustByParent ? childMesh.sharedMesh.bounds.extents : Vector3.zero;
                     // With AutoAdjustByParent the prop's extents shrink the range so its bounds
                     // stay inside the area.
                     if (!AutoAdjustByParent)
