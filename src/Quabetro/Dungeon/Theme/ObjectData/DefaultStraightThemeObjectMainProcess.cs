@@ -61,7 +61,11 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 				HashSet<RectInt> pillarPoints = new HashSet<RectInt>();
 				Quaternion straightRotation = Quaternion.identity;
 				var spawnPoints = processData.Map.GetWallPartsFromWallRect(
-					result.Key, resultData.SinglePatternList, pillarPoints, resultData.MinSpawnPillarSpace
+					result.Key,
+					result.Value.Pattern.width >= 2 || result.Value.Pattern.height >= 2
+						? resultData.DoublePatternList
+						: resultData.SinglePatternList,
+					pillarPoints, resultData.MinSpawnPillarSpace
 				);
 
 				var rotate = host.GetEdgeObjectFaceWithFaceData(isSideWall, result.Value.Pattern);
@@ -151,19 +155,18 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 					);
 
 					var spawnIndex = spawnPoint.Value;
-					if (miniMapPattern != null)
+					if (miniMapPattern != null && miniMapPattern.Count > 0)
 					{
 						if (!miniMapPattern.Valid(spawnIndex))
 						{
 							// An index outside the minimap list is replaced by a random valid one.
-							// An empty list would give no valid index.
 							spawnIndex = Randomizer.RandomRange(0, miniMapPattern.Count - 1);
 						}
 
 						miniMapPattern[spawnIndex].PickProp();
 					}
 
-					if (isMake)
+					if (isMake && miniMapPattern.Count > 0)
 					{
 						if (mini is
 						    IMakeMiniMapIconable makeMiniMapIconable &&
