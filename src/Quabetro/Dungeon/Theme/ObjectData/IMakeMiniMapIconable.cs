@@ -35,7 +35,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 
             // Icon scale is the pattern's width and height times ScaleRatio. For example, a 2x1
             // pattern with ScaleRatio (0.5,0.5) gives (1,0.5,1).
-            var ratio = new Vector3(patternInfo.width, patternInfo.height, 1);
+            var ratio = patternInfo != null ? new Vector3(patternInfo.width, patternInfo.height, 1) : Vector3.one;
             //取り合えずSortg順番をハードコーディングする 
             int sortOrder = 0;
             var tileType = themeCheckData.TileType;
@@ -108,7 +108,10 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 
                 // Using .material creates a per-renderer material copy, so each icon gets its own
                 // texture.
-                spriteRenderer.material.SetTexture("_MainTex", spriteRenderer.sprite.texture);
+                if (spriteRenderer.sprite != null)
+                {
+                    spriteRenderer.material.SetTexture("_MainTex", spriteRenderer.sprite.texture);
+                }
                 spriteRenderer.sortingOrder = sortOrder;
             }
             else
