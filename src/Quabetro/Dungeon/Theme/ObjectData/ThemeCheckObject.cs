@@ -80,7 +80,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
         /// </summary>
         public virtual void Replace(T targetType)
         {
-            if (DefaultData.Equals(null))
+            if (DefaultData == null)
             {
                 DefaultData = Data;
             }
