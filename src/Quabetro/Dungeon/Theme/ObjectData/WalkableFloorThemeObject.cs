@@ -98,7 +98,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                             // Icon layer is floor height times layers per floor plus this level's
                             // layer within it.
                             float localHierarchy = ((ProcessData.Map.Height) * Tmx.HierarchyCount + ProcessData.Map.Hierarchy);
-                            if (iconMethod != null && iconMethod.MakeMiniMapIcon(ProcessData.MiniMap, MiniMap.Data.Pattern[item.Value], position, (int)localHierarchy, CheckData, out _)) { }
+                            if (iconMethod != null && MiniMap.Data.Pattern.Valid(item.Value) && iconMethod.MakeMiniMapIcon(ProcessData.MiniMap, MiniMap.Data.Pattern[item.Value], position, (int)localHierarchy, CheckData, out _)) { }
                         }
 
                         placedCount++;
