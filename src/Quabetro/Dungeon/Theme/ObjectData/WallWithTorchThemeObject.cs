@@ -8,7 +8,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 {
     /// <summary>
     /// Holds the slots of a wall-with-torch prefab; TorchContainer expects "Torch" under the
-    /// pillar's first child, so the pillar must already be placed.
+    /// pillar's first child, and is null until the pillar is placed.
     /// </summary>
     public class WallWithTorchStructure : MonoBehaviour
     {
@@ -17,7 +17,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
         public Transform WallLeftContainer;
         public Transform WallRightContainer;
 
-        public Transform TorchContainer => PillarContainer == null ? null : PillarContainer.transform.GetChild(0).Find("Torch");
+        public Transform TorchContainer => PillarContainer == null || PillarContainer.childCount == 0 ? null : PillarContainer.transform.GetChild(0).Find("Torch");
 
         /// <summary>
         /// Turns on every torch whose name contains any given number; others are left as they are,
