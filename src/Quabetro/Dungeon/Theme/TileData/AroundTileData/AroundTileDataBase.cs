@@ -156,7 +156,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
 
         private int calculateDirectionLength(UnityEngine.Vector2Int startPosition, UnityEngine.Vector2Int direction, int length)
         {
-            var target = CenterPosition + direction;
+            var target = startPosition + direction;
             if(target == startPosition)
             {
                 return length;
@@ -193,8 +193,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 IsDiffStyleLeft = DiffStyleTileTypes.Contains(AroundTileTypes[1, 0]),
                 IsDiffStyleRight = DiffStyleTileTypes.Contains(AroundTileTypes[1, 2]),
 
-                UpLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.up, 0),
-                DownLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.down, 0),
+                UpLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.down, 0),
+                DownLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.up, 0),
                 LeftLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.left, 0),
                 RightLength = calculateDirectionLength(CenterPosition, UnityEngine.Vector2Int.right, 0)
             };
