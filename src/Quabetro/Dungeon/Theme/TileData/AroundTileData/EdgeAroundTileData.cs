@@ -193,23 +193,22 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             
             bool[] flags = new bool[6];
 
-            // In this expression && binds tighter than ||, so the HasDown condition only applies
-            // to the final Up > 0 term.
-            flags[0] = this.InnerDirection.UsedUp ||
+            // The HasDown condition applies to the whole bracketed group.
+            flags[0] = (this.InnerDirection.UsedUp ||
                        Tiled.Util.IsEdge(this.InnerDirection.Up) &&
                        !IsHeightSameWithCenter(AroundHeightMapInfo[0, 1]) ||
                        Tiled.Util.IsBalustrade(this.InnerDirection.Up) ||
                        this.InnerDirection.HasUp ||
-                       this.InnerDirection.Up > 0
+                       this.InnerDirection.Up > 0)
                        && this.InnerDirection.HasDown;
 
-            // As above, HasUp only applies to the Down > 0 term.
-            flags[1] = this.InnerDirection.UsedDown ||
+            // As above, HasUp applies to the whole bracketed group.
+            flags[1] = (this.InnerDirection.UsedDown ||
                        Tiled.Util.IsEdge(this.InnerDirection.Down) &&
                        !IsHeightSameWithCenter(AroundHeightMapInfo[2, 1]) ||
                        Tiled.Util.IsBalustrade(this.InnerDirection.Down) ||
                        this.InnerDirection.HasDown ||
-                       this.InnerDirection.Down > 0
+                       this.InnerDirection.Down > 0)
                        && this.InnerDirection.HasUp;
 
             flags[2] = Tiled.Util.IsBalustrade(this.InnerDirection.Up) && Tiled.Util.IsBalustrade(this.InnerDirection.Down);
