@@ -168,17 +168,16 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             // 以下の構造なら貫通しない
             bool[] checkList = new[]
             {
-                InnerDirection.UsedUp || (InnerDirection.Up.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[0, 1]) == false) || InnerDirection.Up.IsEdge() || InnerDirection.HasUp || InnerDirection.Up > 0 && InnerDirection.HasDown,
-                InnerDirection.UsedDown || (InnerDirection.Down.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[2, 1]) == false) || InnerDirection.Down.IsEdge() || InnerDirection.HasDown || InnerDirection.Down > 0 && InnerDirection.HasUp,
+                (InnerDirection.UsedUp || (InnerDirection.Up.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[0, 1]) == false) || InnerDirection.Up.IsEdge() || InnerDirection.HasUp || InnerDirection.Up > 0) && InnerDirection.HasDown,
+                (InnerDirection.UsedDown || (InnerDirection.Down.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[2, 1]) == false) || InnerDirection.Down.IsEdge() || InnerDirection.HasDown || InnerDirection.Down > 0) && InnerDirection.HasUp,
                 InnerDirection.Up.IsEdge() && InnerDirection.Down.IsEdge(),
                 (int)InnerDirection.Up > DeepTileTypeBorder && (int)InnerDirection.Down > DeepTileTypeBorder,
                 (int)InnerDirection.Up > DeepTileTypeBorder && InnerDirection.HasDown,
                 (int)InnerDirection.Down > DeepTileTypeBorder && InnerDirection.HasUp
             };
 
-            // In this list && binds tighter than ||, so the HasDown and HasUp conditions only
-            // qualify the "> 0" term. The first two patterns are looser than their horizontal
-            // counterparts.
+            // In this list the HasDown and HasUp conditions qualify the whole first two patterns,
+            // matching their horizontal counterparts.
             return checkList.Contains(true);
         }
 
