@@ -173,7 +173,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 return true;
             }
             else if (hasNothingRight && !hasNothingLeft && !hasNothingTop && !hasNothingDown || (hasNothingLeft && hasNothingRight &&
-                    (hasGroundLeftUp || hasNothingDown)))
+                    (hasGroundLeftUp || hasGroundLeftDown)))
             {
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
                 FlagData.AddFlag(CommonWallFlags.FaceTo_Up.ToString());
@@ -244,8 +244,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             var hasGroundDown = AroundTileTypes[1, 2].IsFloor();
 
             // && binds tighter than ||. This means (floor left and right, none up or down) or
-            // (floor up only).
-            if (hasGroundLeft && hasGroundRight && !hasGroundTop && !hasGroundDown || hasGroundTop && !hasGroundDown && !hasGroundLeft && !hasGroundRight)
+            // (floor up and down, none left or right).
+            if (hasGroundLeft && hasGroundRight && !hasGroundTop && !hasGroundDown || hasGroundTop && hasGroundDown && !hasGroundLeft && !hasGroundRight)
             {
                 FlagData.AddFlag(CommonWallFlags.SideDirection_Double.ToString());
                 return true;
@@ -741,8 +741,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             {
                 // 縦棒
                 // 元は上下を塞いでいるか確認し、距離を保つためにその内側を変えている
-                InnerDirection.UsedUp || InnerDirection.HasUp || InnerDirection.Up > 0 && InnerDirection.HasDown,
-                InnerDirection.UsedDown || InnerDirection.HasDown || InnerDirection.Down > 0 && InnerDirection.HasUp,
+                (InnerDirection.UsedUp || InnerDirection.HasUp || InnerDirection.Up > 0) && InnerDirection.HasDown,
+                (InnerDirection.UsedDown || InnerDirection.HasDown || InnerDirection.Down > 0) && InnerDirection.HasUp,
                 
                 // 棒が片方モグラの穴状の開口部のパターンを追加
                 
