@@ -284,16 +284,19 @@ namespace Quabetro.Dungeon.Theme.TileData.DataTileWriter
             UsedTileData usedTileData = null;
             if (lastData_ != null)
             {
+                // Direction 0 records the current tile's own layer, so NextLayer is pointed there
+                // before the tile data is created.
+                if (lastData_.CheckDirection == 0)
+                {
+                    lastData_.NextLayer = lastData_.LastAroundTileData.Layer;
+                    lastData_.NextHeightMap = lastData_.LastAroundTileData.HeightMap;
+                }
                 usedTileData = CreateUsedTileData(lastData_);
                 // A negative WriteTileValue records the tile without writing it.
                 if (lastData_.WriteTileValue >= 0)
                 {
                     if (lastData_.CheckDirection == 0)
                     {
-                        // Direction 0 writes into the current tile's own layer, and NextLayer is
-                        // pointed there first so the recorded layer matches the write.
-                        lastData_.NextLayer = lastData_.LastAroundTileData.Layer;
-                        lastData_.NextHeightMap = lastData_.LastAroundTileData.HeightMap;
                         lastData_.LastAroundTileData.Layer.Set(usedTileData.TilePosition.x,
                                                                usedTileData.TilePosition.y, lastData_.WriteTileValue, false);
                     }
