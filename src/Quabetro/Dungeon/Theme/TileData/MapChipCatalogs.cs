@@ -21,9 +21,9 @@ namespace Quabetro.Dungeon.Theme.TileData
         /// <returns></returns>
         public List<int> GetAllTypes()
         {
-            // This throws if any of the five arrays is null, because Concat rejects a null source.
+            // Any of the five arrays that is null is treated as empty.
             // The order is floor, wall, edge, handrail, water, and duplicates are kept.
-            return FloorTypes.Concat(WallTypes).Concat(EdgeTypes).Concat(HandrailTypes).Concat(WaterTypes).ToList();
+            return (FloorTypes ?? Enumerable.Empty<int>()).Concat(WallTypes ?? Enumerable.Empty<int>()).Concat(EdgeTypes ?? Enumerable.Empty<int>()).Concat(HandrailTypes ?? Enumerable.Empty<int>()).Concat(WaterTypes ?? Enumerable.Empty<int>()).ToList();
         }
     }
 }
