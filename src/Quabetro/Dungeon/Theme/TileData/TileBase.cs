@@ -264,8 +264,8 @@ namespace Quabetro.Dungeon.Theme.TileData
                 */
                
                var checkList = AllTileAroundTileDatas.ToDictionary(x => x.Key , x => x.Value.Where(i => processTileTypes.Contains((int)i.CenterTileType)).ToList()); // 1==階層 , 2== 同じ階層にある処理対象となる値
-               // The checks across layers look a layer up by its position in this key list, so
-               // keys are expected to run 0, 1, 2 and so on.
+               // The checks across layers look the next layer up by its key in checkList, so a
+               // missing key ends the walk.
                var layerIndexes = checkList.Keys.ToList();
                // [0] => Layer Index
                // [1] => Position
@@ -482,7 +482,7 @@ namespace Quabetro.Dungeon.Theme.TileData
                // match, a single grid on one side is copied to the other.
                void setSingleGridUpperLayerAround(int currentLayerIndex , Vector2Int position , AroundTileDataBase lastData)
                {
-                    int otherLayerIndex = layerIndexes.IndexOf(currentLayerIndex + 1);
+                    int otherLayerIndex = currentLayerIndex + 1;
                     // Stops at the top layer or when the next index is not in the list.
                     if (otherLayerIndex == -1) return;
                     if (!checkList.ContainsKey(otherLayerIndex)) return;
@@ -522,7 +522,7 @@ namespace Quabetro.Dungeon.Theme.TileData
                // layer of another wall type can also be retagged.
                void setSingleGridLowerLayerAround(int currentLayerIndex , Vector2Int position , AroundTileDataBase lastData)
                {
-                    int otherLayerIndex = layerIndexes.IndexOf(currentLayerIndex - 1);
+                    int otherLayerIndex = currentLayerIndex - 1;
                     if (otherLayerIndex == -1) return;
                     if (!checkList.ContainsKey(otherLayerIndex)) return;
 
@@ -678,7 +678,7 @@ namespace Quabetro.Dungeon.Theme.TileData
                               var setupData = new GroupPointProcessMultiEntity()
                               {
                                    Container = groupPointParent,
-                                   ProcessGameObjectName = logicData[0].SpawnPartObject.Object.name,
+                                   ProcessGameObjectName = logicData[0].SpawnPartObject?.Object.name,
                                    TilePosition = new KeyValuePair<int, Vector2Int>(logicData[0].LayerIndex , logicData[0].Position),
                                    PerLayerGroupPointDatas = this.PerLayerGroupPointDatas,
                                    TotalLength = logicData[0].TotalLength,
@@ -975,9 +975,13 @@ namespace Quabetro.Dungeon.Theme.TileData
                               }
                          }
                     }
+                    if (current.Id > 0)
+                    {
+                         PerLayerGroupPointDatas.Add(current);
+                         current = new WallGroupData();
+                    }
                }
 
-               // Any row group still open here is thrown away, not stored.
                current = new WallGroupData();
                // Column pass: j is x and i is y, so the stored positions keep the (x, y) order of
                // the row pass.
@@ -1037,6 +1041,11 @@ namespace Quabetro.Dungeon.Theme.TileData
                                    current = new WallGroupData();
                               }
                          }
+                    }
+                    if (current.Id > 0)
+                    {
+                         PerLayerGroupPointDatas.Add(current);
+                         current = new WallGroupData();
                     }
                }
 
