@@ -127,7 +127,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess
             var data = datas.First();
             // Only the first tile decides the starting shard logic; the tiles after it follow the
             // sub-group chain.
-            var shardLogicData = GetFirstShardLogicData(data, data.MinLength, linkLogicData);
+            var shardLogicData = GetFirstShardLogicData(data, useableMaxLength, linkLogicData);
 
             // With no matching logic, no tiles are produced for this run at all.
             if (shardLogicData == null)
@@ -135,7 +135,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess
 
             // This only takes effect on the first run this instance handles; after that
             // LastSubGroupInfos is kept and steers later runs.
-            SetupPassPickedLogicSubGroupData(data, data.MinLength, shardLogicData, linkLogicData);
+            SetupPassPickedLogicSubGroupData(data, useableMaxLength, shardLogicData, linkLogicData);
             var index = 0;
             // Any exception is logged and the tiles gathered before it are still returned, so a
             // bad entry cuts the run short instead of stopping the whole build.
