@@ -63,8 +63,8 @@ namespace Quabetro.Dungeon.Tiled
             {
                 Name = "自動生成",
                 Position = new Vector3(x1, 0, z1),
-                Scale = vector.dir == Direction.East ? new Vector2Int(x2 - x1, 1) : new Vector2Int(1, z2 - z1),
-                Gid = vector.dir == Direction.East ? TileTypes.DoorLR.ToInt() : TileTypes.DoorUD.ToInt()
+                Scale = vector.dir == Direction.East || vector.dir == Direction.West ? new Vector2Int(x2 - x1, 1) : new Vector2Int(1, z2 - z1),
+                Gid = vector.dir == Direction.East || vector.dir == Direction.West ? TileTypes.DoorLR.ToInt() : TileTypes.DoorUD.ToInt()
             };
         }
 
