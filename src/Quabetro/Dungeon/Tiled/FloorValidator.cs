@@ -128,6 +128,8 @@ namespace Quabetro.Dungeon.Tiled
                 if (current.IsGoal) goal = true;
             }
 
+            // The area reached by the last move counts as reached too.
+            floor_.Complete(current.AreaId);
             if (!goal) Logger.LogError(Game.Marker.D("ゴールとなる区画に到達できませんでした.").Text);
 
             return goal && floor_.CompetedAll(start);
