@@ -16,10 +16,10 @@ namespace Quabetro.Dungeon.Tiled
         int IVariant.Id { get; set; }
 
         /// <summary>
-        /// This property builds a new empty set on every read, so tiles added in Mapping are not
+        /// This property holds one set for the object's lifetime, so tiles added in Mapping are
         /// kept.
         /// </summary>
-        public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile => new HashSet<KeyValuePair<Layer, Vector2Int>>();
+        public HashSet<KeyValuePair<Layer, Vector2Int>> MappedTile { get; } = new HashSet<KeyValuePair<Layer, Vector2Int>>();
 
         int IMappable.Height { get; }
 
