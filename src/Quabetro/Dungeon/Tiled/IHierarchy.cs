@@ -111,11 +111,10 @@ namespace Quabetro.Dungeon.Tiled
       ((IHeight)layer).Height = ((IHeight)this).Height;
       layer.create(rect.width + (padding * 2), rect.height + (padding * 2));
 
-      // Loops stop at size + padding, not size + 2 * padding, so the far border remains at the
-      // grid default.
-      for (int y = 0; y < (rect.height + padding); y++)
+      // Loops stop at size, so both borders remain at the grid default.
+      for (int y = 0; y < rect.height; y++)
       {
-        for (int x = 0; x < (rect.width + padding); x++)
+        for (int x = 0; x < rect.width; x++)
         {
           layer.set(x + padding, y + padding, grid_.Get(x + rect.xMin, y + rect.yMin));
         }
