@@ -12,14 +12,10 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			// Id equal to Count still passes this check. The index below is one less than the
-			// chosen value, clamped to 0.
+			// Id equal to Count still passes this check; the Id is 1-based.
 			if ((this as IVariant).Id > palette.Barrels.Count) throw new System.Exception(Game.Marker.D("Id: {0} のタルはありません.\n{1}".F((this as IVariant).Id, this)).Text);
 
-			// The random range is Count-1, and one is then subtracted, so the value is treated as
-			// 1-based.
-			var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.Barrels.Count - 1) - 1);
-			return (palette.Barrels[index], string.Empty);
+			return ((this as IVariant).GetOrRandom(palette.Barrels), string.Empty);
 		}
 	}
 }

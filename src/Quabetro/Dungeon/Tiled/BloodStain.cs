@@ -9,12 +9,10 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			// Same rule as for barrels: the Id is treated as 1-based and the index is clamped at
-			// 0.
+			// Same rule as for barrels: the Id is treated as 1-based.
 			if ((this as IVariant).Id > palette.BloodStain.Count) throw new System.Exception(Game.Marker.D("Id: {0} の血痕はありません.\n{1}".F((this as IVariant).Id, this)).Text);
 
-			var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.BloodStain.Count - 1) - 1);
-			return (palette.BloodStain[index], string.Empty);
+			return ((this as IVariant).GetOrRandom(palette.BloodStain), string.Empty);
 		}
 	}
 }

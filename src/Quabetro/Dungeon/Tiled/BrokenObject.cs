@@ -41,9 +41,7 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			// The range here is the full Count, then minus one, clamped at 0.
-			var index = Math.Max(0, (this as IVariant).GetOrRandom(palette.BrokenObject.Count) - 1);
-			return (palette.BrokenObject[index], string.Empty);
+			return ((this as IVariant).GetOrRandom(palette.BrokenObject), string.Empty);
 		}
 	}
 }

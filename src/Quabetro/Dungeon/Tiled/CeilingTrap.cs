@@ -12,9 +12,8 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			// The Id is 1-based within Count-1 and clamped at 0, the same rule as Barrel.
-			int index = Mathf.Max(0, (this as IVariant).GetOrRandom(palette.CeilingTrap.Count - 1) - 1);
-			return (palette.CeilingTrap[index], string.Empty);
+			// The Id is 1-based, the same rule as Barrel.
+			return ((this as IVariant).GetOrRandom(palette.CeilingTrap), string.Empty);
 		}
 	}
 }

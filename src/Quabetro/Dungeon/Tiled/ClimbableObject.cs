@@ -10,9 +10,7 @@ namespace Quabetro.Dungeon.Tiled
 
 		public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
 		{
-			// The range is the full Count, then minus one, clamped at 0.
-			var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.ClimbableObject.Count) - 1);
-			return (palette.ClimbableObject[index], string.Empty);
+			return ((this as IVariant).GetOrRandom(palette.ClimbableObject), string.Empty);
 		}
 	}
 }

@@ -13,11 +13,7 @@ namespace Quabetro.Dungeon.Tiled
         
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
-            // GetOrRandom is given Count - 1 and one is subtracted from the result, clamped at 0
-            // so the palette index never goes negative. For example, a result of 1 picks element
-            // 0.
-            var repo = Math.Max(0, (this as IVariant).GetOrRandom(palette.CollapseGround.Count - 1) - 1);
-            return (palette.CollapseGround[repo], string.Empty);
+            return ((this as IVariant).GetOrRandom(palette.CollapseGround), string.Empty);
         }
 
         public override Vector3 UnityPosition()

@@ -15,12 +15,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <returns></returns>
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
-            // The variant is treated as starting at 1 and is moved to an index from 0, clamped at
-            // 0.
-            var v = ((IVariant)this).GetOrRandom(palette.GrassSpecs.Count) - 1;
-            var id = Math.Max(0, v);
-
-            return (palette.GrassSpecs[id], string.Empty);
+            return (((IVariant)this).GetOrRandom(palette.GrassSpecs), string.Empty);
         }
 
         /// <summary>

@@ -54,9 +54,9 @@ namespace Quabetro.Dungeon.Tiled
     /// </summary>
     public T GetOrRandom<T> (IEnumerable<T> items)
     {
-      // The random branch returns 0 to count - 1, and the subtract-and-clamp turns both 0 and 1
-      // into index 0.
-      int no = Math.Max(0, GetOrRandom(items.Count()) - 1);
+      // The random branch draws 0 to count - 1 (both ends included) and is used as the index
+      // directly; a set Id is 1-based, so it is shifted down by one.
+      int no = Math.Max(0, Id == 0 ? GetOrRandom(items.Count() - 1) : Id - 1);
 
       if (Id > items.Count())
       {
@@ -73,9 +73,9 @@ namespace Quabetro.Dungeon.Tiled
         throw new System.Exception(Game.Marker.D($"Id: {Id} のオブジェクトはありません.\n{this}").Text);
       }
 
-      // Random range uses list.Count - 1, so with Id 0 the result is an index up to Count - 3
-      // after the subtraction, clamped at 0.
-      int no = Math.Max(0, GetOrRandom(list.Count - 1) - 1);
+      // With Id 0 the random range covers every index from 0 to Count - 1; a set Id
+      // is 1-based, so it is shifted down by one, clamped at 0.
+      int no = Math.Max(0, Id == 0 ? GetOrRandom(list.Count - 1) : Id - 1);
 
       return list[no];
     }

@@ -65,8 +65,8 @@ namespace Quabetro.Dungeon.Tiled
 			var self = (IVariant)this;
 
 			var length = palette.Npcs.Count;
-			// Both branches are identical; the value from GetOrRandom is treated as 1-based.
-			var index = self.Id > 0 ? self.GetOrRandom(length) - 1 : self.GetOrRandom(length) - 1;
+			// A set Id is 1-based; Id 0 draws an index from 0 to length - 1.
+			var index = self.Id > 0 ? self.GetOrRandom(length) - 1 : self.GetOrRandom(length - 1);
 
 			if (index > palette.Npcs.Count)
 			{

@@ -14,10 +14,9 @@ namespace Quabetro.Dungeon.Tiled
 
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
-            // 1-based like StructureObject. For example, id 1 picks index 0, and ids of 0 or below
-            // clamp to index 0.
-            var index = System.Math.Max(0, (this as IVariant).GetOrRandom(palette.SpotLight.Count) - 1);
-            return (palette.SpotLight[index], string.Empty);
+            // 1-based like StructureObject. For example, id 1 picks index 0, and id 0 picks at
+            // random.
+            return ((this as IVariant).GetOrRandom(palette.SpotLight), string.Empty);
         }
     }
 }

@@ -9,10 +9,9 @@ namespace Quabetro.Dungeon.Tiled
         int IVariant.Id { get; set; }
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
         {
-            // Variant ids are 1-based here. For example, id 3 picks index 2, and id 0 or below
-            // clamps to index 0.
-            var index = Math.Max(0,(this as IVariant).GetOrRandom(palette.StructureObject.Count) -1);
-            return (palette.StructureObject[index], string.Empty);
+            // Variant ids are 1-based here. For example, id 3 picks index 2, and id 0 picks at
+            // random.
+            return ((this as IVariant).GetOrRandom(palette.StructureObject), string.Empty);
         }
 
         public float Height { get; set; }

@@ -29,10 +29,8 @@ namespace Quabetro.Dungeon.Tiled
     }
     public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
-      // The variant id is one-based, so subtracting one maps id 1 to the first prefab; zero or
-      // below clamps to index 0.
-      int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.Tent.Count - 1) - 1);
-      return (palette.Tent[idx], string.Empty);
+      // The variant id is one-based, so id 1 maps to the first prefab; zero picks at random.
+      return (((IVariant)this).GetOrRandom(palette.Tent), string.Empty);
     }
   }
 }

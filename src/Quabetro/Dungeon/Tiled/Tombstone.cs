@@ -14,9 +14,7 @@ namespace Quabetro.Dungeon.Tiled
       {
         throw new Exception(Game.Marker.D($"Id: {((IVariant)this).Id} の墓石はありません.\n{this}").Text);
       }
-      // One-based variant id converted to a list index and clamped at 0.
-      int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.Tombstones.Count - 1) - 1);
-      return (palette.Tombstones[idx], string.Empty);
+      return (((IVariant)this).GetOrRandom(palette.Tombstones), string.Empty);
     }
   }
 }

@@ -12,12 +12,11 @@ namespace Quabetro.Dungeon.Tiled
     int Protocol.IItemLot.Fixed { get; set; }
 
     /// <summary>
-    /// The variant id is one-based; zero or below clamps to the first prefab.
+    /// The variant id is one-based; zero picks a prefab at random.
     /// </summary>
     public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette)
     {
-      int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.Tree.Count - 1) - 1);
-      return (palette.Tree[idx], string.Empty);
+      return (((IVariant)this).GetOrRandom(palette.Tree), string.Empty);
     }
   }
 }

@@ -27,8 +27,7 @@ namespace Quabetro.Dungeon.Tiled
       {
         throw new Exception(Game.Marker.D($"Id: {((IVariant)this).Id} の木箱はありません.\n{this}").Text);
       }
-      int idx = Math.Max(0, ((IVariant)this).GetOrRandom(palette.WoodenBox.Count - 1) - 1);
-      return (palette.WoodenBox[idx], string.Empty);
+      return (((IVariant)this).GetOrRandom(palette.WoodenBox), string.Empty);
     }
 
     void IHeight.Apply(GameObject g)
