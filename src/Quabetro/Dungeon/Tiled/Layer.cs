@@ -56,10 +56,9 @@ namespace Quabetro.Dungeon.Tiled
 			var tmp = data_.FirstOrDefault(v => v != 0);
 			var key = Array.IndexOf(data_, tmp);
 
-			// The index is split by Depth rather than Width, so the result matches the row layout
-			// only when the grid is square.
-			this.Anchor.x = key % this.Depth;
-			this.Anchor.y = key / this.Depth;
+			// The index is split by Width, matching the row layout.
+			this.Anchor.x = key % this.Width;
+			this.Anchor.y = key / this.Width;
 		}
 
 		public bool IsWater(int x, int y)
@@ -347,7 +346,7 @@ namespace Quabetro.Dungeon.Tiled
 		/// <exception cref="Exception"></exception>
 		public void FixWall(Direction dir)
 		{
-			// The bounds are inclusive on both ends (<= below), so South and East touch index
+			// The bounds are inclusive on both ends (<= below), so the ranges reach index
 			// Depth or Width, one past the last cell. Get and Set handle out-of-range indices
 			// there.
 			int xStart, xEnd, yStart, yEnd;
@@ -357,13 +356,13 @@ namespace Quabetro.Dungeon.Tiled
 					(xStart, xEnd, yStart, yEnd) = (0, Width, 0, 0);
 					break;
 				case Direction.South:
-					(xStart, xEnd, yStart, yEnd) = (0, Width, Depth, Depth);
+					(xStart, xEnd, yStart, yEnd) = (0, Width, Depth - 1, Depth - 1);
 					break;
 				case Direction.West:
 					(xStart, xEnd, yStart, yEnd) = (0, 0, 0, Depth);
 					break;
 				case Direction.East:
-					(xStart, xEnd, yStart, yEnd) = (Width, Width, 0, Depth);
+					(xStart, xEnd, yStart, yEnd) = (Width - 1, Width - 1, 0, Depth);
 					break;
 				default:
 					throw new Exception(Game.Marker.D("").Text);
@@ -2943,9 +2942,9 @@ namespace Quabetro.Dungeon.Tiled
 										return false;
 									}
 
-									// Every direction is limited by downLength rather than by its
-									// own length, and at most four steps are checked.
-									for(int i = 0; i < result.downLength; i++)
+									// Every direction is limited by its own length, and at most
+									// four steps are checked.
+									for(int i = 0; i < length; i++)
 									{
 										var nextDesX = first + (checkDirection * i) + checkSide;
 										var nextAsX = first + (checkDirection * i) - checkSide;
