@@ -148,9 +148,8 @@ namespace Quabetro.Dungeon.Tiled
 
             if (Axis == AxisTypes.Horizontal)
             {
-                // In the horizontal branch the line is separated if either end falls outside; the
-                // vertical branch requires both ends to fall outside.
-                return !value.Start.x.IsRange(this.Start.x, End.x) || !value.End.x.IsRange(this.Start.x, End.x);
+                // In both branches the line is separated only if both ends fall outside.
+                return !value.Start.x.IsRange(this.Start.x, End.x) && !value.End.x.IsRange(this.Start.x, End.x);
             }
             else
             {
