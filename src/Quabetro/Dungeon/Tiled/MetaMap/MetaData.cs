@@ -141,7 +141,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                                            var d = (v as IArea).Position - from.Position;
                                            // A link counts as adjacent when the x and z offsets
                                            // are at most 1; a larger offset on either axis throws.
-                                           return d.x > 1 || d.z > 1;
+                                           return Mathf.Abs(d.x) > 1 || Mathf.Abs(d.z) > 1;
                                        }))
                 {
                     throw new Exception(
