@@ -22,8 +22,8 @@ namespace Quabetro.Dungeon.Tiled
 
 		override public void Setup(GameObject g)
 		{
-			// Only points that have a route and end it (Next == 0) are grouped here.
-			if (RouteId <= 0 || Next != 0)
+			// Only points that have a route are grouped here.
+			if (RouteId <= 0)
 			{
 				return;
 			}
