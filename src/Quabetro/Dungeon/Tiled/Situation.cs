@@ -146,12 +146,13 @@ namespace Quabetro.Dungeon.Tiled
 
 
             // rollbackによるリロードが発生しているかも。
-            if (winner == null && Category != "Any")
+            if (winner == null)
             {
                 // これはマップ出力を行わない場合に、
                 // アセット更新が行われてなくて失敗することになるので、エラーではない模様。
 
-                (Game.Marker.D($"ファイルパスに {screenplay.Tmx} を含むシチュエーションファイルが存在しません.\n.ファイルがある場合は、素材のアドレス更新がされていない？").Text ?? string.Empty).LogError();
+                if (Category != "Any")
+                    (Game.Marker.D($"ファイルパスに {screenplay.Tmx} を含むシチュエーションファイルが存在しません.\n.ファイルがある場合は、素材のアドレス更新がされていない？").Text ?? string.Empty).LogError();
                 return Enumerable.Empty<Master.Extension.Lot>();
             }
 
