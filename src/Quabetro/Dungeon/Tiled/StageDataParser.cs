@@ -1,5 +1,6 @@
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -626,7 +627,7 @@ namespace Quabetro.Dungeon.Tiled
                         else throw new Exception(Game.Marker.D($"{attribute} は {field.FieldType.Name} 型でなければなりません.\n{self}").Text);
                         break;
                     case "float":
-                        field.SetValue(self, float.Parse(value));
+                        field.SetValue(self, float.Parse(value, CultureInfo.InvariantCulture));
                         break;
                     case ""     :
                         if (field.FieldType.Name.Equals("String"))
@@ -681,7 +682,7 @@ namespace Quabetro.Dungeon.Tiled
                         break;
                     case "float":
                     case "single":
-                        property.SetValue(self, float.Parse(value));
+                        property.SetValue(self, float.Parse(value, CultureInfo.InvariantCulture));
                         break;
                     case ""     :
                     case "string":
@@ -720,7 +721,8 @@ namespace Quabetro.Dungeon.Tiled
                     case "polygon"  :
                         var points = value.Split(" ").Select(v => v.Split(",")).Select(v =>
                         {
-                            if (!float.TryParse(v[0], out var x) || !float.TryParse(v[1], out var y))
+                            if (!float.TryParse(v[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var x)
+                                || !float.TryParse(v[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var y))
                             throw new Exception($"{value}\n Vector2に変換するとき、float型に変換できませんでした");
                             // Points use the same 20-pixel scale as positions, e.g. "40,20"
                             // becomes (2, 1).
