@@ -46,7 +46,7 @@ namespace Quabetro.Dungeon.Tiled
         public override UnityEngine.Quaternion UnityRotate()
         {
             var q = base.UnityRotate();
-            q.y += 180f;
+            q *= UnityEngine.Quaternion.Euler(0f, 180f, 0f);
             return q;
         }
         public float Height { get; set; }
