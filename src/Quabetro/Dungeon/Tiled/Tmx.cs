@@ -829,7 +829,7 @@ namespace Quabetro.Dungeon.Tiled
 
             // Other objects turn about the true map centre using Unity positions, not about the
             // centre of a cell as tiles and lines do.
-            center = Size / 2;
+            center = new Vector2(Size.x / 2.0f, Size.y / 2.0f);
             Vector2 rotatePoint(Vector2 p)
             {
                 Vector3 t = Quaternion.Euler(0, angle, 0)
@@ -1104,9 +1104,9 @@ namespace Quabetro.Dungeon.Tiled
                 if (attachRooms.Count() == 0)
                 {
                     // When the blacklist has ruled out every candidate, the draw repeats over all
-                    // rooms of this type from the master data's id, so duplicates become possible.
+                    // rooms of this type from the same id, so duplicates become possible.
                     Logger.LogError("アタッチルームの候補がすべて使用済みです.\n重複を許可して抽選します.");
-                    attachRooms = Game.G.FindAttachRoomById(masterData.AttachRoomId)
+                    attachRooms = Game.G.FindAttachRoomById(attachRoomId)
                         .Where(v => s.Type.Equals(v.Type)).Select(v => (v, v.Weight));
                 }
 
