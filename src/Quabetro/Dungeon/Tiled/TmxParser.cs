@@ -92,12 +92,12 @@ namespace Quabetro.Dungeon.Tiled
             rect.x = dif.x;
             rect.y = dif.y;
 
-            data.ToList().Reverse();
+            Array.Reverse(data);
 
             var dif2 = cha(data.ToArray(), width, height);
 
-            rect.width = width - dif2.x;
-            rect.height = height - dif2.y;
+            rect.width = width - dif2.x - rect.x;
+            rect.height = height - dif2.y - rect.y;
 
             return rect;
         }
