@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Game;
 using Quabetro.Dungeon.Tiled.Enums;
@@ -97,8 +98,8 @@ namespace Quabetro.Dungeon.Tiled
         {
             var att = self.Attribute(attribute);
             if (att is null) return 0;
-            // Parses with the current culture, so the decimal separator depends on it.
-            if (float.TryParse(att.Value, out var result))
+            // Parses with the invariant culture, so the decimal separator is always a point.
+            if (float.TryParse(att.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var result))
             {
                 return result;
             }
