@@ -7,7 +7,7 @@ namespace Quabetro.FogOfWar
     public class FOWPregenerationMapData : MonoBehaviour,IFOWMapData
     {
 
-        public bool IsPregeneration => false;
+        public bool IsPregeneration => true;
 
         public bool this[int i, int j]
         {
