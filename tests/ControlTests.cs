@@ -188,7 +188,7 @@ public class ControlTests
             Press("<Gamepad>/buttonSouth", 1, 5);
             Press(button, 1, 20);
             Press("<Gamepad>/buttonEast", 1, 30);
-            Assert.Contains(Browser.Instance.Modals, m => m is YesNoModal);
+            Assert.Single(Browser.Instance.Modals, m => m is YesNoModal); // one press asks once
             Press("<Gamepad>/buttonSouth", 1, 30);
         }
         rebindOpenMenu("<Gamepad>/buttonWest"); // Attack, which had west, takes start
