@@ -266,6 +266,19 @@ public class StoryTests
         DebugMenuChoose("アイテム消費無効");
         Assert.Equal(notConsume, Game.ItemData.NotConsume);
 
+        // The AB tests: the range tag switches beside the display tag after it, and goes off from the list's front.
+        var abTags = QuabetroSetting.AbTestTags;
+        QuabetroSetting.AbTestTags = "";
+        Play.OpenDebugMenu("ABテスト");
+        DebugMenuChoose("指示範囲切り替え");
+        DebugMenuChoose("指示範囲の表示切り替え");
+        Assert.Equal("InteractDist_A,HideInteractionArea", QuabetroSetting.AbTestTags);
+        DebugMenuChoose("指示範囲切り替え");
+        Assert.Equal("InteractDist_B,HideInteractionArea", QuabetroSetting.AbTestTags);
+        DebugMenuChoose("指示範囲切り替え");
+        Assert.Equal("HideInteractionArea", QuabetroSetting.AbTestTags);
+        QuabetroSetting.AbTestTags = abTags;
+
         var logs = LoggerGui.Instance.GetComponentInChildren<Scrmizu.InfiniteScrollRect>(true);
         Assert.False(LoggerGui.Instance.gameObject.activeSelf);
         Key(KeyCode.F6);
