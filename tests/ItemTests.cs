@@ -527,6 +527,9 @@ public class ItemTests
     {
         Play.Home();
         MemberScreen(0);
+        SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Ward");
+        Press("<Gamepad>/buttonSouth"); // a skill whose slot is asked for, then left: it goes in no slot picked later
+        for (var i = 0; i < 4; i++) Press("<Gamepad>/rightShoulder"); // round the party: the knight, the mage, the thief, the player
         SelectIn<BrowserUi.Modals.MemberInfoModal.MemberSkillInfoButton>("Fire bolt");
         Press("<Gamepad>/buttonSouth"); // the skill, then the slot holding it: the first
         Press("<Gamepad>/buttonSouth");
