@@ -1327,29 +1327,25 @@ namespace Game
     /// self alone).
     /// </summary>
     private void recalcChangeParam() {
-      changeParams_.Reset();
-      reflectStatusChangeParams(changeParams_, Statuses);
-      if (Party.IsValid) {
-        reflectFiguresChangeParams(changeParams_, Party.Members);
-      }
-      else {
-        reflectFiguresChangeParams(changeParams_, (IReadOnlyFigureModel)this);
-      }
+      calcChangeParams(changeParams_, Statuses);
       afterUpdateChangeParams();
     }
 
     private ChangeParams calcChangeParamsWithPassives(List<StatusData> passives) {
       var changeParams = new ChangeParams();
+      calcChangeParams(changeParams, Statuses.Where(status => status.Category != StatusData.Types.Category.Passive).Concat(passives).ToList());
+      return changeParams;
+    }
+
+    private void calcChangeParams(ChangeParams changeParams, List<StatusData> statuses) {
       changeParams.Reset();
-      reflectStatusChangeParams(changeParams, Statuses.Where(status => status.Category != StatusData.Types.Category.Passive).ToList());
-      reflectStatusChangeParams(changeParams, passives);
+      reflectStatusChangeParams(changeParams, statuses);
       if (Party.IsValid) {
         reflectFiguresChangeParams(changeParams, Party.Members);
       }
       else {
         reflectFiguresChangeParams(changeParams, (IReadOnlyFigureModel)this);
       }
-      return changeParams;
     }
 
     private void setChangeParamsUpdateRequiredFlag(StatusData status) {

@@ -999,7 +999,7 @@ namespace Quabetro.CameraSystem
                     // A blend starts when damping is in its normal state (false) or no blend is
                     // running. The flag flips to true before the sequence is built so that
                     // re-entrant calls hit the guard above.
-                    if ( normalRotationDumping_ == false || rotationBlendManager_ == null || rotationBlendManager_.IsActive() == false )
+                    if ( normalRotationDumping_ == false || rotationBlendManager_.IsActive() == false )
                     {
                         GameMaster.Camera.RotationLock();
                         normalRotationDumping_ = true;

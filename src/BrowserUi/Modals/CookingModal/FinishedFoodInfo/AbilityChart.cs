@@ -117,7 +117,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
 
             // 各値を沿ったチャートを更新
             abilityRates_ = getValueRate(abilityInfo);
-            abilityRadarChart_.AsyncSetValues(getValueRate(abilityInfo), timeSetting_.Value).Forget();
+            abilityRadarChart_.AsyncSetValues(abilityRates_, timeSetting_.Value).Forget();
         }
 
         /// <summary>
@@ -222,9 +222,10 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
             setMsg(valueMsg);
 
             // 現在の値に沿ったチャートを更新
-            afterChart_.AsyncSetValues(getValueRate(afterAbilityInfo), timeSetting_.Value).Forget();
+            var afterRates = getValueRate(afterAbilityInfo);
+            afterChart_.AsyncSetValues(afterRates, timeSetting_.Value).Forget();
             // フラグにより変更後と現在の値が同じなら非表示にする
-            bool visible = !showAfterOnlyDiff_ || !getValueRate(afterAbilityInfo).SequenceEqual(abilityRates_);
+            bool visible = !showAfterOnlyDiff_ || !afterRates.SequenceEqual(abilityRates_);
             afterChart_.SetVisible(visible);
         }
 
