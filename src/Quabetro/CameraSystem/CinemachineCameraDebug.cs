@@ -78,12 +78,7 @@ namespace Quabetro.CameraSystem
             }
             else if (IsDebugKeyDown && !IsDebugMode)
             {
-                // The switch happens first, so the point registered with the fade collector is the
-                // new debug camera's transform.
-                enterToDebugCamera();
-                var fadeObjectCollector = Object.FindObjectOfType<FadeObjectCollector>();
-                fadeObjectCollector?.AddNewPointToSubBounds(driver_.CurrentCMCamera.transform);
-
+                EnterDebugCameraMode();
             }
             else if (IsDebugMode)
             {
@@ -110,6 +105,8 @@ namespace Quabetro.CameraSystem
             IsDebugKeyDown = true;
             if (!IsDebugMode)
             {
+                // The switch happens first, so the point registered with the fade collector is the
+                // new debug camera's transform.
                 enterToDebugCamera();
                 var fadeObjectCollector = Object.FindObjectOfType<FadeObjectCollector>();
                 fadeObjectCollector?.AddNewPointToSubBounds(driver_.CurrentCMCamera.transform);

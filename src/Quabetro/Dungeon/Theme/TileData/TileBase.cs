@@ -266,7 +266,6 @@ namespace Quabetro.Dungeon.Theme.TileData
                var checkList = AllTileAroundTileDatas.ToDictionary(x => x.Key , x => x.Value.Where(i => processTileTypes.Contains((int)i.CenterTileType)).ToList()); // 1==階層 , 2== 同じ階層にある処理対象となる値
                // The checks across layers look the next layer up by its key in checkList, so a
                // missing key ends the walk.
-               var layerIndexes = checkList.Keys.ToList();
                // [0] => Layer Index
                // [1] => Position
                Dictionary<int , HashSet<Vector2Int>> usedSingleGrids = new Dictionary<int, HashSet<Vector2Int>>();
