@@ -396,6 +396,7 @@ public class ItemTests
 
         Press("<Gamepad>/buttonEast");
         GameMaster.Player.AddItem(7514, 1);
+        EngineLoop.RunFrames(2); // the passive applies at the figure's next update, as haste's above
         Press("<Gamepad>/buttonNorth"); // the fire bolt, whose node cools down for 120 frames
         Assert.Contains(GameMaster.ReadField.Player.CooldownSlot.Slots, s => s.PeriodFrame == 96);
     }
