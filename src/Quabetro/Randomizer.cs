@@ -41,7 +41,7 @@ namespace Quabetro
         {
             // Inclusive on both ends: with a 2 and b 4, a float from 2 to 5 is rounded up minus
             // one, giving 2, 3 or 4.
-            return (int)Math.Ceiling(a + random_.NextFloat() * (b - a + 1)) - 1;
+            return Math.Max(a, (int)Math.Ceiling(a + random_.NextFloat() * (b - a + 1)) - 1);
         }
 
         public static float RandomRange(float a, float b)
