@@ -143,7 +143,7 @@ namespace Quabetro.RangeSkill
 
                 //初期のRIgitのGravityは0にして上で求めた初速度で発射そして、
                 //空に向かって飛ばした後、Rigit に飛ぶ力を加えて、地面の引力を掛けていく。
-                var gravity = 2 * vy / parabolaTopTime;
+                var gravity = vy / parabolaTopTime;
                 correctionRigidGravity(gravity).Forget();
                 rigidbody_.useGravity = true;
 
@@ -390,9 +390,9 @@ namespace Quabetro.RangeSkill
             // A count of 1 makes the hit path fire on the first skill hit.
             var hitInfo = new SkillCountInfo() {Count = 1};
             var hitProcess = new List<INodePathProcessInfo>();
-            if (Trails.Valid())
+            if (ShakeTrails.Valid())
             {
-                var trailInfo = new GameObjectShakeInfo() {IsStop = true, Target = Trails.ToList()};
+                var trailInfo = new GameObjectShakeInfo() {IsStop = true, Target = ShakeTrails.Where(t => t != null).Select(t => t.gameObject).ToList()};
                 hitProcess.Add(trailInfo);
             }
 
@@ -474,11 +474,11 @@ namespace Quabetro.RangeSkill
             var move = new MoveInfo()
                 {Speed = Speed, IsParabola = useParabola_, ParabolaHeight = parabolaHeight_, ParabolaDistance = parabolaDistance_};
             start.Add(move);
-            if (Trails.Valid())
+            if (ShakeTrails.Valid())
             {
                 var trail = new GameObjectShakeInfo()
                 {
-                    IsStop = false, Target = Trails.ToList(), IsLoop = true, LoopType = LoopType.Yoyo
+                    IsStop = false, Target = ShakeTrails.Where(t => t != null).Select(t => t.gameObject).ToList(), IsLoop = true, LoopType = LoopType.Yoyo
                 };
                 // These ranges copy the random shake values used in Awake.
                 trail.Duration.Value = new RandomFloat(5, 8);
