@@ -177,10 +177,10 @@ namespace Quabetro.RangeSkill
       // Waits a frame so the state info below reflects "End" instead of the previous state.
       yield return null;
 
-      // A struct snapshot taken once, so the WaitUntil below tests the same value every frame and
-      // does not follow the playing state.
+      // A struct snapshot that the WaitUntil below refreshes every frame, so it follows the
+      // playing state.
       var currentState = animator_.GetCurrentAnimatorStateInfo(0);
-      yield return new WaitUntil(() => currentState.IsFinished());
+      yield return new WaitUntil(() => (currentState = animator_.GetCurrentAnimatorStateInfo(0)).IsFinished());
 
       Toybox.Release(gameObject);
     }
