@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Rendering.PostProcessing;
 using Utage;
@@ -42,9 +43,8 @@ namespace Quabetro.Scenario
                         // rest.
                         var names = name.Split(STAGE_SPLIT_CHAR);
                         state.Name = names[0];
-                        // float.TryParse follows the current culture, so the decimal separator
-                        // depends on it.
-                        if (float.TryParse(names[1], out state.FixedTime) == false)
+                        // Parsed with the invariant culture, so the decimal separator is always '.'.
+                        if (float.TryParse(names[1], NumberStyles.Float, CultureInfo.InvariantCulture, out state.FixedTime) == false)
                         {
                             throw new ScenarioPlayer.ScenarioException(row.Grid.SheetName + " " +row.Grid.Name + " " + names[1] + " は数字じゃない");
                         }
