@@ -162,9 +162,9 @@ namespace Quabetro.Scenario
 	            ScenarioCommandManager.ActorTypes.Partner => partnerLookAtSystemMediator_ ? partnerLookAtSystemMediator_.GetBeenLookedTransform() : AppUtil.GetBeenSeenTransform(partnerTransform_),
 	            ScenarioCommandManager.ActorTypes.Party => partyLookAtSystemMediators_.Valid() ? partyLookAtSystemMediators_[0] ? partyLookAtSystemMediators_[0].GetBeenLookedTransform() : null : null,
 	            ScenarioCommandManager.ActorTypes.PartyAll => ownerLookAtSystemMediator_ ? ownerLookAtSystemMediator_.GetBeenLookedTransform() : AppUtil.GetBeenSeenTransform(ownerTransform_),
-	            ScenarioCommandManager.ActorTypes.PartyMember1 => partyLookAtSystemMediators_.Count > 0 ? partyLookAtSystemMediators_[0].GetBeenLookedTransform() : null,
-	            ScenarioCommandManager.ActorTypes.PartyMember2 => partyLookAtSystemMediators_.Count > 1 ? partyLookAtSystemMediators_[1].GetBeenLookedTransform() : null,
-	            ScenarioCommandManager.ActorTypes.PartyMember3 => partyLookAtSystemMediators_.Count > 2 ? partyLookAtSystemMediators_[2].GetBeenLookedTransform() : null,
+	            ScenarioCommandManager.ActorTypes.PartyMember1 => partyLookAtSystemMediators_.Count > 0 ? partyLookAtSystemMediators_[0] ? partyLookAtSystemMediators_[0].GetBeenLookedTransform() : null : null,
+	            ScenarioCommandManager.ActorTypes.PartyMember2 => partyLookAtSystemMediators_.Count > 1 ? partyLookAtSystemMediators_[1] ? partyLookAtSystemMediators_[1].GetBeenLookedTransform() : null : null,
+	            ScenarioCommandManager.ActorTypes.PartyMember3 => partyLookAtSystemMediators_.Count > 2 ? partyLookAtSystemMediators_[2] ? partyLookAtSystemMediators_[2].GetBeenLookedTransform() : null : null,
 	            ScenarioCommandManager.ActorTypes.ActorKey => lookAtTargetLookAtSystemMediator.IsNull() ? null : lookAtTargetLookAtSystemMediator.GetBeenLookedTransform(),
 	            _ => throw new ScenarioPlayer.ScenarioException(""),
             };
