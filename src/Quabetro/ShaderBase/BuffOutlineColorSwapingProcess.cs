@@ -51,8 +51,8 @@ namespace Quabetro.ShaderBase
             string nextBuffName = "";
             var usableOutlineDataCount = UseableOutlineData.Count;
 
-            // With a single entry the loop idles on yields instead of swapping, so one buff keeps
-            // its colour until another is added.
+            // With a single entry the loop holds that entry's values on the material instead of
+            // swapping, until another is added.
             while (UseableOutlineData.Count > 0)
             {
                 if (IsOnCancel || IsUnuseable || OutlineMaterial == null) break;
@@ -60,6 +60,13 @@ namespace Quabetro.ShaderBase
                 
                 if (UseableOutlineData.Count == 1 || IsOnPause)
                 {
+                    if (UseableOutlineData.Count == 1 && !IsOnPause)
+                    {
+                        var only = UseableOutlineData[0];
+                        OutlineMaterial.SetFloat(OutlineWidthKey, only.OutlineWidth);
+                        OutlineMaterial.SetColor(OutlineColorKey, only.Color);
+                        OutlineMaterial.SetFloat(OutlineAlphaKey, only.Alpha);
+                    }
                     await UniTask.Yield(cts);
                     continue;
                 }
@@ -143,7 +150,7 @@ namespace Quabetro.ShaderBase
         public override void DoRestart()
         {
             base.DoRestart();
-            if (isOnSwapping_ && swapToNext_.IsPlaying())
+            if (isOnSwapping_ && !swapToNext_.IsPlaying())
             {
                 swapToNext_.Play();
             }
