@@ -122,6 +122,7 @@ namespace Quabetro.ShaderBase
                     LastMinFps     = 0f;
                     LastSpawnCostTime   = 0f;
                     LastMemoryCost = 0f;
+                    lastHeapSize   = 0f;
 
                     DebugTexts     = new Dictionary<string, TextUi>();
                     // Keys come from the BaseUi and LastUi titles. UpdateUi looks each title up by
@@ -162,6 +163,7 @@ namespace Quabetro.ShaderBase
                 public float LastMinFps;
                 public float LastSpawnCostTime;
                 public float LastMemoryCost;
+                private float lastHeapSize;
 
                 Dictionary<string, TextUi> DebugTexts;
 
@@ -191,10 +193,11 @@ namespace Quabetro.ShaderBase
 
                     MinFps        = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance.fpsCounter.LastAverageValue;
                     SpawnCostTime = newSpawnCostTime;
-                    // Current heap size in MB minus the previous sample's MemoryCost, not minus
-                    // the previous heap size. Example: heap 120 MB, previous MemoryCost 20 gives
-                    // 100; the next sample at 125 MB then gives 25.
-                    MemoryCost    = UnityEngine.Profiling.Profiler.usedHeapSizeLong/ 1048576.0f-LastMemoryCost; //1MBに変換
+                    // Current heap size in MB minus the previous sample's heap size. Example: heap
+                    // 120 MB after a previous sample at 100 MB gives 20.
+                    var heapSize  = UnityEngine.Profiling.Profiler.usedHeapSizeLong/ 1048576.0f; //1MBに変換
+                    MemoryCost    = heapSize - lastHeapSize;
+                    lastHeapSize  = heapSize;
 
                     UpdateUi(BaseUi);
                     UpdateLastUi();
