@@ -82,10 +82,9 @@ namespace Quabetro.ShaderBase.Graphics
         public override async UniTask TryLoadGlobal(string fileName, CancellationToken cancellationToken)
         {
             if (string.IsNullOrEmpty(fileName)) return;
-            // Skip reloading a light that is already loaded. The name is stored before the await,
-            // so a failed or cancelled load still blocks a retry with the same name.
+            // Skip reloading a light that is already loaded. The name is stored only after a
+            // successful load, so a failed or cancelled load can be retried with the same name.
             if (CurrentLoadedGlobalLightName.Equals(fileName)) return;
-            CurrentLoadedGlobalLightName = fileName;
 
             // destroy previous global light
             foreach (Transform child in transform)
@@ -94,12 +93,14 @@ namespace Quabetro.ShaderBase.Graphics
                 // briefly while the new light loads.
                 Destroy(child.gameObject);
             }
+            CurrentLoadedGlobalLightName = "";
             
             var globalVolume = await load(fileName, true, cancellationToken);
 
             if (globalVolume != null)
             {
                 globalVolume.transform.SetParent(transform);
+                CurrentLoadedGlobalLightName = fileName;
             }
 
             await UniTask.CompletedTask;
@@ -110,12 +111,12 @@ namespace Quabetro.ShaderBase.Graphics
         {
             if (string.IsNullOrEmpty(fileName)) return;
             if (CurrentLoadedGlobalLightName.Equals(fileName)) return;
-            CurrentLoadedGlobalLightName = fileName;
 
             //　トランジション先となるDirectional Lightを取得
             tryGetDirectionLightFromObject(transform, out var currentDirectionLight);
 
             var loadedGlobalVolume = await load(fileName, true, cancellationToken);
+            CurrentLoadedGlobalLightName = fileName;
             
             if (currentDirectionLight == null)
             {
@@ -136,8 +137,8 @@ namespace Quabetro.ShaderBase.Graphics
                 }
 
                 // If the loaded object has no directional light, newDirectionLight is null here
-                // and this line throws.
-                Destroy(newDirectionLight.gameObject);
+                // and there is nothing to destroy.
+                if (newDirectionLight != null) Destroy(newDirectionLight.gameObject);
             }
             
             await UniTask.CompletedTask;
