@@ -55,8 +55,8 @@ namespace Quabetro.ShaderBase
         };
         
         /// <summary>
-        /// Indexed by spawn order; a zero entry matters only through currentMaxWaitTime_, which
-        /// this class never assigns.
+        /// Indexed by spawn order; a zero entry skips that effect through currentMaxWaitTime_,
+        /// which is read from this table on each spawn.
         /// </summary>
         private float[]     customPerEffectMaxDuration_     = new[]
         {
@@ -98,6 +98,7 @@ namespace Quabetro.ShaderBase
 
         public override async UniTask<(float waitTime, float spawnCostTime)> SpawnEffect(CancellationTokenSource cts)
         {
+            currentMaxWaitTime_ = indexCounter_ < customPerEffectMaxDuration_.Length ? customPerEffectMaxDuration_[indexCounter_] : DefaultMaxWaitTime;
             // While currentMaxWaitTime_ stays zero every call only advances the counter and spawns
             // nothing.
             if (currentMaxWaitTime_ == 0f)
@@ -162,9 +163,9 @@ namespace Quabetro.ShaderBase
 
         public IEnumerable<KeyValuePair<string, string>> GetEffectInfoByQuabetroGame()
         {
-            // A null preset list makes this return null even though a fixed list exists below.
-            if (Game.G.EffectPresets == null) return null;
+            // The fixed list below is used first; only without it does a null preset list return null.
             if (getSpawnEffectNameFromStringArray(out var data)) return data;
+            if (Game.G.EffectPresets == null) return null;
             return Game.G.EffectPresets.Select(i => new KeyValuePair<string, string>(i.Id, i.EffectAssetsName));
         }
 
