@@ -75,11 +75,15 @@ namespace Quabetro.ShaderBase
         }
         
         /// <summary>
-        /// May be called more than once; each call overwrites the stored default layer with the
-        /// target's current one.
+        /// May be called more than once; each call first restores the previous target's stored
+        /// layer, then stores the new target's current one.
         /// </summary>
         public void BindTargetAndChangeLayer(GameObject newBase = null)
         {
+            if (TargetObject != null)
+            {
+                TargetObject.SetLayer(defaultLayer_, ChangeLayerOption == ChangetLayerOptions.IncludeChild);
+            }
             doChangeLayer(newBase);
         }
         
