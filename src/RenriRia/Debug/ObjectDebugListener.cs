@@ -572,8 +572,8 @@ namespace RenriRia.Debug
                             var figureId = target.GetId();
                             var figure = GameMaster.ReadField.GetFigure(figureId);
                             var partyIndex = 0;
-                            // "Add" leaves partyIndex at 0, which adds the selected figure's Hid
-                            // to the party; "1" to "3" map to zero-based slots 0 to 2 and replace
+                            // "Add" leaves partyIndex at 0, which adds the created figure's Hid
+                            // to the end of the party; "1" to "3" map to zero-based slots 0 to 2 and replace
                             // the created figure into that slot.
                             switch (v)
                             {
@@ -588,8 +588,8 @@ namespace RenriRia.Debug
                                     break;
                             }
 
-                            // The figure is created before the branch, so on "Add" it is built but
-                            // the party gets the target's Hid, not the new figure's.
+                            // The figure is created before the branch, so on "Add" the party gets
+                            // the new figure's Hid.
                             var createdFigure = Home.Instance.CreateFigure(template.Id, false);
                             var pos = target.transform.position.ToQuabetro();
                             // Offsets the spawn half a unit on X and Z from the target so the new
@@ -603,7 +603,8 @@ namespace RenriRia.Debug
                             };
                             if (partyIndex == 0)
                             {
-                                Home.Instance.AddParty(figure.Hid);
+                                Home.Instance.AddParty(createdFigure.Hid);
+                                command.PartyIndex = Home.Info.PartyFigureHids.Count;
                             }
                             else
                             {
