@@ -17,7 +17,11 @@ namespace RenriRia.Debug
         {
             // Nodes whose first label is null or empty are dropped, so they keep their current
             // visibility through every search.
-            return nodes.Where(v => !v.GetComponentInChildren<TextMeshProUGUI>().text.IsNullOrEmpty());
+            return nodes.Where(v =>
+            {
+                var label = v.GetComponentInChildren<TextMeshProUGUI>(true);
+                return label != null && !label.text.IsNullOrEmpty();
+            });
         }
 
         private void Update()
@@ -38,7 +42,7 @@ namespace RenriRia.Debug
 
             foreach (var v in childeren)
             {
-                var text = v.GetComponentInChildren<TextMeshProUGUI>();
+                var text = v.GetComponentInChildren<TextMeshProUGUI>(true);
                 if (text == null) continue;
 
                 // The match is case-sensitive; an empty search word matches every label and shows
