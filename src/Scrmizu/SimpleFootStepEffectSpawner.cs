@@ -91,8 +91,8 @@ namespace Scrmizu
         }
 
         /// <summary>
-        /// Each spawn attempt during cool-down only subtracts one frame's deltaTime, so the
-        /// cool-down lasts for a count of calls, not for 0.15 seconds of real time.
+        /// The cool-down holds the time before which further spawn attempts are skipped, so it
+        /// lasts 0.15 seconds of real time.
         /// </summary>
         async UniTaskVoid spawnEffect(string effectName, Vector3 position)
         {
@@ -101,16 +101,14 @@ namespace Scrmizu
                 return;
             }
 
-            if (coolDown_ > 0)
+            if (Time.time < coolDown_)
             {
-                coolDown_ -= Time.deltaTime;
-
                 return;
             }
 
             // The cool-down is reset before the preset lookup, so a missing preset still blocks
             // the next steps.
-            coolDown_ = DefaultCoolDown;
+            coolDown_ = Time.time + DefaultCoolDown;
 
             var presetData = Game.G.FindEffectPresetById(effectName, true);
             if (presetData == null)
