@@ -80,7 +80,8 @@ namespace Scrmizu
                         SkinnedMeshs[i].BakeMesh(tempMesh);
                         var vertexs = tempMesh.vertices;
                         // Only the vertices are copied into a new mesh, as the shape module needs
-                        // positions alone; the previous mesh is not destroyed here.
+                        // positions alone; the previous mesh is destroyed here.
+                        Destroy(mesh_[i]);
                         mesh_[i] = new Mesh();
                         mesh_[i].vertices = vertexs;
                         var shape = particle_[i].shape;
