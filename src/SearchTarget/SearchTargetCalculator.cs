@@ -461,9 +461,9 @@ namespace SearchTarget
     {
         protected override bool isGetHighPriorityScore(CalculateVariables variables) => variables.PlayerPosition.Distance(variables.TargetPosition) < (variables.PriorityDistance * variables.PriorityDistance);
         protected override float getHighPriorityScore(CalculateVariables variables) => new OnlyDistanceStrategy().GetScore(variables);
-        protected override float getLowPriorityScore(CalculateVariables variables) => new CompositeScoreStrategy().GetScore(variables);
+        protected override float getLowPriorityScore(CalculateVariables variables) => new CompositeScoreStrategy().GetScore(variables) / (variables.DistanceWeight + variables.AngleWeight);
         protected override List<QuabetroVector3> getHighPriorityResult(float score, float unitDistance, CalculateVariables variables) => new OnlyDistanceStrategy().GetVerticesByScore(score, unitDistance, variables);
-        protected override List<QuabetroVector3> getLowPriorityResult(float score, float unitDistance, CalculateVariables variables) => new CompositeScoreStrategy().GetVerticesByScore(score, unitDistance, variables);
+        protected override List<QuabetroVector3> getLowPriorityResult(float score, float unitDistance, CalculateVariables variables) => new CompositeScoreStrategy().GetVerticesByScore(score * (variables.DistanceWeight + variables.AngleWeight), unitDistance, variables);
 
     }
 
@@ -482,8 +482,8 @@ namespace SearchTarget
     {
         protected override bool isGetHighPriorityScore(CalculateVariables variables) => Direction.GetAngle(variables.PlayerPosition, variables.PlayerForward, variables.TargetPosition) < variables.PriorityAngle;
         protected override float getHighPriorityScore(CalculateVariables variables) => new OnlyAngleStrategy().GetScore(variables);
-        protected override float getLowPriorityScore(CalculateVariables variables) => new CompositeScoreStrategy().GetScore(variables);
+        protected override float getLowPriorityScore(CalculateVariables variables) => new CompositeScoreStrategy().GetScore(variables) / (variables.DistanceWeight + variables.AngleWeight);
         protected override List<QuabetroVector3> getHighPriorityResult(float score, float unitDistance, CalculateVariables variables) => new OnlyAngleStrategy().GetVerticesByScore(score, unitDistance, variables);
-        protected override List<QuabetroVector3> getLowPriorityResult(float score, float unitDistance, CalculateVariables variables) => new CompositeScoreStrategy().GetVerticesByScore(score, unitDistance, variables);
+        protected override List<QuabetroVector3> getLowPriorityResult(float score, float unitDistance, CalculateVariables variables) => new CompositeScoreStrategy().GetVerticesByScore(score * (variables.DistanceWeight + variables.AngleWeight), unitDistance, variables);
     }
 }
