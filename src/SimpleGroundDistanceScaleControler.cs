@@ -58,7 +58,7 @@ public class SimpleGroundDistanceScaleControler : MonoBehaviour
             // Scale is defaultScale_ times (maxLevelGroundDistance minus the clamped distance);
             // e.g. max 2 and distance 0.5 from a base of 0 gives 1.5 times the default, and
             // distance 2 or more gives zero.
-            ControlObject.transform.localScale = defaultScale_ * (maxLevelGroundDistance - Mathf.Clamp(dist, targetY, maxLevelGroundDistance));
+            ControlObject.transform.localScale = defaultScale_ * (maxLevelGroundDistance - Mathf.Clamp(dist, 0f, maxLevelGroundDistance));
         }
         else
         {
