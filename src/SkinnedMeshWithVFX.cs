@@ -17,6 +17,7 @@ public class SkinnedMeshWithVFX : MonoBehaviour
 
     List<VisualEffect> vfxs = new List<VisualEffect>();
     int skinnedMeshUid;
+    Dictionary<int, Mesh> bakedMeshes = new Dictionary<int, Mesh>();
     public void Awake()
     {
         skinnedMeshUid = Shader.PropertyToID("TargetMesh");
@@ -53,6 +54,14 @@ public class SkinnedMeshWithVFX : MonoBehaviour
     public void OnDestroy()
     {
         StopAllCoroutines();
+        foreach (var mesh in bakedMeshes.Values)
+        {
+            if (mesh != null)
+            {
+                Destroy(mesh);
+            }
+        }
+        bakedMeshes.Clear();
     }
     public IEnumerator AutoUpdate()
     {
@@ -79,6 +88,12 @@ public class SkinnedMeshWithVFX : MonoBehaviour
                 meshTemp.vertices = verices;
 
                 vfxs[val.index].SetMesh(skinnedMeshUid, meshTemp);
+                Mesh previous;
+                if (bakedMeshes.TryGetValue(val.index, out previous) && previous != null)
+                {
+                    Destroy(previous);
+                }
+                bakedMeshes[val.index] = meshTemp;
 
                 Destroy(temporary);
                 temporary = null;
