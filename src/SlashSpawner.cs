@@ -101,20 +101,21 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
         }
         
         /// <summary>
-        /// The loop idles while Cts is null and exits once its token is cancelled. It also ends
-        /// when the object is destroyed.
+        /// The loop keeps the source it was started with, idles while that is null and exits once
+        /// its token is cancelled. It also ends when the object is destroyed.
         /// </summary>
         async UniTaskVoid doLateUpdate()
         {
+            var cts = Cts;
             while (true)
             {
-                if (Cts == null)
+                if (cts == null)
                 {
                     await UniTask.WaitForEndOfFrame(this.GetCancellationTokenOnDestroy());
                     continue;
                 }
                 
-                if (Cts.IsCancellationRequested)
+                if (cts.IsCancellationRequested)
                 {
                     break;
                 }
@@ -158,8 +159,9 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             }
             
             // The text is expected as four comma-separated 0–255 values, each divided by 255.
-            // "255,128,0,255" gives (1, 0.502, 0, 1). Parts that do not parse become 0.
-            Color valColor = new Color(0, 0, 0, 255);
+            // "255,128,0,255" gives (1, 0.502, 0, 1). Parts that do not parse become 0; missing
+            // parts stay 0, and a missing alpha stays 1.
+            Color valColor = new Color(0, 0, 0, 1);
             List<float> valSlit = new List<float>();
 
             if (newColor.Contains(','))
@@ -174,10 +176,10 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             {
                 float a = 0;
                 float.TryParse(newColor, out a);
-                valSlit.Add(a / 255);
+                valSlit.Add(a);
             }
            
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < 4 && i < valSlit.Count; i++)
             {
                 switch (i)
                 {
@@ -359,6 +361,8 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             {
                 topPoints_.Add(lastTopPoint_);
                 bottomPoints_.Add(lastBottomPoint_);
+
+                checkIsOutofRange();
             }
         }
 
@@ -381,6 +385,8 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             {
                 topPoints_.Add(TopPointer.position);
                 bottomPoints_.Add(BottomPointer.position);
+                
+                checkIsOutofRange();
             }
 
             updateMeshFlag_ = true;
@@ -772,7 +778,10 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
                         }
                     }
 
-                    await UniTask.WaitForEndOfFrame(this.GetCancellationTokenOnDestroy());
+                    if (await UniTask.WaitForEndOfFrame(this.GetCancellationTokenOnDestroy()).SuppressCancellationThrow())
+                    {
+                        break;
+                    }
                 }
             }
             
@@ -780,8 +789,24 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             // fade was awaiting frames.
             if (oldSlashEffect != null)
             {
-                Destroy(oldSlashEffect);
+                destroySlashObject(oldSlashEffect);
             }
+        }
+
+        // The trail object's generated mesh and copied materials go with it.
+        private void destroySlashObject(GameObject slash)
+        {
+            if (slash.TryGetComponent(out MeshFilter meshFilter) && meshFilter.sharedMesh != null)
+                Destroy(meshFilter.sharedMesh);
+            if (slash.TryGetComponent(out MeshRenderer renderer))
+            {
+                foreach (var material in renderer.sharedMaterials)
+                {
+                    if (material != null)
+                        Destroy(material);
+                }
+            }
+            Destroy(slash);
         }
 
         public void Clear()
@@ -820,7 +845,7 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
             {
                 if (slash != null)
                 {
-                    Destroy(slash);
+                    destroySlashObject(slash);
                 }
             }
 
@@ -1000,7 +1025,7 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
                 var tmpv = v + quat * vec;
                 tlist.Add(tmpv);
 
-                blist.Add(tmpv + (CenterPointer.position - tmpv).normalized * topAndBottomDistance);
+                blist.Add(CenterPointer ? tmpv + (CenterPointer.position - tmpv).normalized * topAndBottomDistance : v);
             }
         }
         
