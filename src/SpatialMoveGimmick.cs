@@ -331,7 +331,7 @@ public class SpatialMoveGimmick : BaseGimmick, ITargetTransForm
 			else
 			{
 				//該当の値まで進んだ場合にフェードを開始できるようにする.
-				canFadeIn_ = progress >= FadeInStartDictance;
+				canFadeIn_ = isMove_ && progress >= FadeInStartDictance;
 			}
 		}
 
