@@ -228,7 +228,7 @@ public class StoryProgressManager
         }
 
         // First push creates the stack, which moves the story from Unstarted to InProgress.
-        if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted))
+        if (!storyNodes_.ContainsKey(storyId))
         {
             storyNodes_.Add(storyId, new Stack<string>());
         }
@@ -278,7 +278,7 @@ public class StoryProgressManager
             return;
         }
 
-        if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted))
+        if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted) || !storyNodes_.ContainsKey(storyId))
         {
             Logger.LogWarning(string.Concat("無効操作: PopStoryNode, ", storyId, " は未開始"));
             return;
@@ -293,7 +293,7 @@ public class StoryProgressManager
 
         // A locked story can still be popped, since only End and Unstarted are rejected above.
         string oldStoryNodeId = storyNodes_[storyId].Pop();
-        string newStoryNodeId = GetStoryCurrentNode(storyId).Id;
+        string newStoryNodeId = storyNodes_[storyId].Peek();
 
         Game.G.ClearOverwriteScenarioOfActorInfoByStoryId(storyId);
 
@@ -563,14 +563,14 @@ public class StoryProgressManager
         Master.StoryNodeInfo storyNodeInfo = Game.G.FindStoryNodeInfoById(storyNodeId);
         string storyId = storyNodeInfo.StoryInfo.Id;
 
-        // A Locked story falls through; GetStoryCurrentNode returns null for it, so the .Id access
-        // below throws.
+        // A Locked story falls through; GetStoryCurrentNode returns null for it, so it reports
+        // false below.
         if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted) || IsStoryInState(storyId, Game.Story.Types.State.End))
         {
             return false;
         }
 
-        string currentNode = GetStoryCurrentNode(storyId).Id;
+        string currentNode = GetStoryCurrentNode(storyId)?.Id;
         var result = currentNode == storyNodeId;
         log($"チェック: {nameof(IsStoryAtNode)}, {storyId} {result}, current: {currentNode}, check: {storyNodeId}");
         return result;
@@ -584,7 +584,7 @@ public class StoryProgressManager
         Master.StoryNodeInfo storyNodeInfo = Game.G.FindStoryNodeInfoById(storyNodeId);
         string storyId = storyNodeInfo.StoryInfo.Id;
 
-        if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted))
+        if (IsStoryInState(storyId, Game.Story.Types.State.Unstarted) || !storyNodes_.ContainsKey(storyId))
         {
             return false;
         }
