@@ -142,11 +142,12 @@ namespace TELSALIA
 						// The ray starts 0.1 above the source point and reaches 0.5 down, so
 						// ground up to about 0.4 below the point can be found.
 						Ray ray = new Ray(playerPosition + adjustPlayerPointVec3_, Vector3.down);
-						// The results are not sorted and the buffer holds only two hits, so the
-						// first entry need not be the nearest.
+						// The results are not sorted and the buffer holds only two hits, so they
+						// are sorted nearest first.
 						int rayHit = Physics.RaycastNonAlloc(ray, rayHits_, SearchDistance, layer, QueryTriggerInteraction.Collide);
 						if(rayHit > 0)
 						{
+							Array.Sort(rayHits_, 0, rayHit, Comparison);
 							// The effect is lifted 0.05 above the hit surface.
 							Vector3 hitPoint = rayHits_[0].point + adjustObjectPointVec3_;
 							// The collider's object name is trimmed and lower-cased before it is
