@@ -1044,7 +1044,7 @@ public class AudioSystemLib : AudioSystemLibBase
 			if (audioSources_[i].source.IsPlaying &&
 				audioSources_[i].source.IsBgm)
 			{
-				audioSources_[i].source.FadeOut(1.0f, true);
+				audioSources_[i].source.FadeOut(durationTime, true);
 			}
 		}
 	}
@@ -1062,7 +1062,7 @@ public class AudioSystemLib : AudioSystemLibBase
 			{
 				// 再生中インスタンス一覧作成
 				fadeOutChannel.Add(i);
-				audioSources_[i].source.FadeOut(1.0f, true);
+				audioSources_[i].source.FadeOut(durationTime, true);
 			}
 		}
 
@@ -1274,9 +1274,21 @@ public class AudioSystemLib : AudioSystemLibBase
 	//! 汎用SE再生(指定チャンネルの再生)
 	/*! チャンネルを指定して再生するタイプ
 	 */
-	public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime) =>
-		doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
+	public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime)
+	{
+		if (delayTime <= 0f)
+		{
+			doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
 							channelName, false, volume, pitch, 0f);
+			return;
+		}
+		UniTask.Action(async () =>
+		{
+			await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
+			doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
+							channelName, false, volume, pitch, 0f);
+		})();
+	}
 	//! ループ用プレーヤー管理コード
 	public override void PlaySeLoop(string channelName, string fileName, GameObject targetGameObject) =>
 		doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject,
