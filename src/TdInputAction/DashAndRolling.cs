@@ -13,6 +13,7 @@ namespace TdInputAction
     public class DashAndRolling : TdFigureInputActionBase
     {
         double dashStartTime_ = 0;
+        bool dodgedOnPress_ = false;
 
         protected override void init()
         {
@@ -26,9 +27,10 @@ namespace TdInputAction
             {
                 dashStartTime_ = context.time;
 
-                // With the stick centred the dodge fires on press, so a quick release can send a
-                // second dodge through onCancel.
-                if (tdInputActionManager_.LeftDirection == Directions.Center)
+                // With the stick centred the dodge fires on press, so onCancel skips the dodge on
+                // a quick release.
+                dodgedOnPress_ = tdInputActionManager_.LeftDirection == Directions.Center;
+                if (dodgedOnPress_)
                 {
                     tdInputActionManager_.SendWeaponActionCommand
                     (
@@ -57,6 +59,10 @@ namespace TdInputAction
         /// </summary>
         protected override void onCancel()
         {
+            if (dodgedOnPress_)
+            {
+                return;
+            }
             tdInputActionManager_.SendWeaponActionCommand
             (
                 "AvoidanceAction",
