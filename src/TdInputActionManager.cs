@@ -30,10 +30,9 @@ public class TdInputActionManager : MonoBehaviour, ITdInputActionManager
 
 	private Subject<InputWeaponAction>inputActionQueue_ = new ();
 	/// <summary>
-	/// ThrottleFirstFrame(0) passes only the first command in each fixed frame, so a second command
-	/// sent in the same fixed step, such as Push and Release together, is dropped.
+	/// Every command is passed on in the order it is sent, including several in the same fixed step.
 	/// </summary>
-	IObservable<InputWeaponAction>onInputAction => inputActionQueue_.ThrottleFirstFrame(0, FrameCountType.FixedUpdate);
+	IObservable<InputWeaponAction>onInputAction => inputActionQueue_;
 	private Dictionary<string, HoldingActionData> holdingActions_ = new ();
 	
 	/// <summary>
