@@ -78,6 +78,10 @@ internal class TdInputSystem : MonoBehaviour
 				if (flag)
 				{
 					flag = false;
+					if (!device.enabled)
+					{
+						InputSystem.EnableDevice(device);
+					}
 				}
 				else
 				{
@@ -352,7 +356,7 @@ internal class TdInputSystem : MonoBehaviour
 		// clash with this action. Its own bindings are excluded, so an action never clashes with
 		// itself.
 		IEnumerable<string> source = from binding in playerInput_.currentActionMap.bindings
-			where binding.path.EndsWithFast(contextPath)
+			where binding.path.EndsWithFast("/" + contextPath)
 			where playerInput_.currentActionMap.FindAction(binding.action).enabled
 			where binding.action != context.action.name
 			select binding.action;
