@@ -134,9 +134,9 @@ public class TestMotionJoypad : MonoBehaviour
         Vector3 targetVelocity = Vector3.ClampMagnitude(direction, 1.0f) * walkSpeed;
         targetVelocity -= rigidBody.velocity;
         targetVelocity = new Vector3(Mathf.Clamp(targetVelocity.x, -walkSpeed, walkSpeed), 0, Mathf.Clamp(targetVelocity.z, -walkSpeed, walkSpeed));
-        // This assigns the clamped difference rather than the target, and the zeroed y also
-        // cancels falling speed every step.
-        rigidBody.velocity = targetVelocity;
+        // This adds the clamped difference to the current velocity, and the zeroed y keeps
+        // falling speed intact.
+        rigidBody.velocity += targetVelocity;
     }
 
     public GameObject ParentObject
