@@ -78,6 +78,7 @@ public class TestMotionCamera : MonoBehaviour
     /// </summary>
     public void Reset()
     {
+        if (!Application.isPlaying) return;
         // Goes back to the pose saved in Awake, which is taken before Start turns the camera to
         // look at the target.
         transform.SetPositionAndRotation(svPosition, svRotation);

@@ -63,6 +63,7 @@ public class TestMotionTarget : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
     public void Reset()
     {
+        if (!Application.isPlaying) return;
         transform.position = svPosition;
         transform.rotation = svRotation;
     }
