@@ -7,6 +7,7 @@ using UniRx;
 public class TextIndicator : MonoBehaviourEx {
 
     private TextMeshProUGUI tmp_;
+    private IDisposable subscription_;
 
     protected void Awake()
     {
@@ -16,6 +17,7 @@ public class TextIndicator : MonoBehaviourEx {
     public void SetObserver(IObservable<string> onValueChanged, int skip = 0)
     {
         // Skip drops the first skip values, so with the default 0 every value is shown.
-        onValueChanged.Skip(skip).Subscribe(v => tmp_.SetText(v));
+        subscription_?.Dispose();
+        subscription_ = onValueChanged.Skip(skip).Subscribe(v => tmp_.SetText(v)).AddTo(this);
     }
 }
