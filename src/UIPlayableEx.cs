@@ -115,7 +115,7 @@ public class UIPlayableEx : StateMachine<UIPlayableEx.Status>
 		registerState(state);
 		// Returns true only if the end event fired, so a play cut short by an overwrite yields
 		// false.
-		await UniTask.WaitUntil(()=> !isRunning_ );
+		await UniTask.WaitUntil(()=> !queue_.Contains(state) );
 
 		return hasCompleted_;
 	}
@@ -140,7 +140,10 @@ public class UIPlayableEx : StateMachine<UIPlayableEx.Status>
 
 		// Ends either on the end event or when an overwrite resets isRunning_.
 		await UniTask.WaitUntil(()=> hasCompleted_ || ( ! isRunning_ ));
-		queue_.Dequeue();
+		if (isRunning_)
+		{
+			queue_.Dequeue();
+		}
 		isRunning_ = false;
     }
 }
