@@ -76,7 +76,14 @@ namespace Ui.UiMediator
 		{
 			checkControlUiList();
 
-			// Each call inserts a wrapper object between the target and its current children, so
+			// A member that already has a live wrapper keeps it.
+			if (!target.MediatorControlTarget.IsNull())
+			{
+				addToControlList(target);
+				return;
+			}
+
+			// The first call inserts a wrapper object between the target and its current children, so
 			// settings act on the wrapper rather than on the member itself.
 			var controlTarget = addTargetComponent(target.GetSelfTransform());
 			// The concrete runtime type is recorded here. SettingTarget matches on this exact
