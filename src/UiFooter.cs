@@ -114,11 +114,11 @@ public class UiFooter : MonoBehaviour
             
             var obj =actionHint_.CloneSelf();
             Sprite sprite;
-            // A name that parses as a GamepadButton but has no sprite entry throws here, unlike
-            // the list overload, which falls back to no icon.
+            // A name that parses as a GamepadButton but has no sprite entry gets no icon, as in
+            // the list overload.
             if (Enum.TryParse(buttonType, out GamepadButton type))
             {
-                sprite = buttonSpriteDic_[type];
+                buttonSpriteDic_.TryGetValue(type, out sprite);
             }
             else
             {
