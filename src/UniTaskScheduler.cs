@@ -69,16 +69,27 @@ public class UniTaskScheduler : IDisposable
         }
 
         isInUpdate_ = true;
-        // UnitaskQueueの実行
-        if (0 < queue_.Count)
+        try
         {
-            var func = queue_.Dequeue();
-            await func.TaskFunc();
-            // Marks completion so the waiting AddUnitask call can resume. If the task throws, the
-            // flag is never set.
-            dic_[func] = true;
+            // UnitaskQueueの実行
+            if (0 < queue_.Count)
+            {
+                var func = queue_.Dequeue();
+                try
+                {
+                    await func.TaskFunc();
+                }
+                finally
+                {
+                    // Marks completion, also when the task throws, so the waiting AddUnitask call resumes.
+                    dic_[func] = true;
+                }
+            }
         }
-        isInUpdate_ = false;
+        finally
+        {
+            isInUpdate_ = false;
+        }
     }
 
     public async UniTask AddUnitask(UniTaskFunc func)

@@ -19,7 +19,7 @@ static class Play
     {
         FigureAi.EnabledAll = ai;
         // The UI's messages, queued one after another (UiTaskScheduler, which outlives a game), play out in the last game
-        // first: one left for a view that the new game's map load destroys would fail there and stop the queue.
+        // first: one left for a view that the new game's map load destroys would fail there.
         Until(() => UiTaskScheduler.Instance.Scheduler.IsAllTaskFinished());
         var last = GameMaster.Instance;
         Environment.SetEnvironmentVariable(Configure.SaveDirVariable, Directory.CreateTempSubdirectory("save").FullName);
