@@ -277,12 +277,14 @@ namespace ViewModels.CookingSystem
         async UniTask applyFoodEffectToPlayer()
         {
             //プレイヤーを再生
-            await UniTask.Delay(500, ignoreTimeScale: true, cancellationToken: playerFigureDestroyCts_);
+            var figureList = figureList_;
+            var playerDestroyToken = playerFigureDestroyCts_;
+            await UniTask.Delay(500, ignoreTimeScale: true, cancellationToken: playerDestroyToken);
             // Both 500 ms waits ignore time scale and stop if the first figure in the list is
             // destroyed; the first figure is taken to be the player.
-            GameMaster.FigureAll.Rest(figureList_.Select(m => m.FigureId).ToList());
+            GameMaster.FigureAll.Rest(figureList.Select(m => m.FigureId).ToList());
 
-            await UniTask.Delay(500, ignoreTimeScale: true, cancellationToken: playerFigureDestroyCts_);
+            await UniTask.Delay(500, ignoreTimeScale: true, cancellationToken: playerDestroyToken);
         }
 
 
