@@ -46,11 +46,13 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         public string Address;
         public override INodePathProcessInfo Clone()
         {
-            // Only CloneResource is copied. The copy loses IsFromAddressableAsset, Address and
+            // CloneResource, IsFromAddressableAsset and Address are copied. The copy loses
             // NeedWait.
             return new CloneGameObjectInfo
             {
-                CloneResource = CloneResource
+                CloneResource = CloneResource,
+                IsFromAddressableAsset = IsFromAddressableAsset,
+                Address = Address
             };
         }
         
