@@ -46,10 +46,10 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         public string Address;
         public override INodePathProcessInfo Clone()
         {
-            // CloneResource, IsFromAddressableAsset and Address are copied. The copy loses
-            // NeedWait.
+            // CloneResource, IsFromAddressableAsset, Address and NeedWait are copied.
             return new CloneGameObjectInfo
             {
+                NeedWait = NeedWait,
                 CloneResource = CloneResource,
                 IsFromAddressableAsset = IsFromAddressableAsset,
                 Address = Address

@@ -36,9 +36,10 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         
         public override INodePathProcessInfo Clone()
         {
-            // The time value is cloned, but NeedWait is not copied.
+            // The time value is cloned, and NeedWait is copied.
             return new DelayTimeInfo
             {
+                NeedWait = NeedWait,
                 DelayData = new SerializableInterface<IRangeSKillEngineTime>
                 {
                     Value = DelayData.Value.Clone()

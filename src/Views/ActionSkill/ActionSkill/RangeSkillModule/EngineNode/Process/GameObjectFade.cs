@@ -95,9 +95,10 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         
         public override INodePathProcessInfo Clone()
         {
-            // Target is shared with the original, not copied, and NeedWait is lost in the copy.
+            // Target is shared with the original, not copied.
             return new GameObjectFadeInfo
             {
+                NeedWait = NeedWait,
                 Target = Target,
                 FadeInfo = new SerializableInterface<IFadeTypeInfo>
                 {

@@ -112,9 +112,10 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         public override INodePathProcessInfo Clone()
         {
             // The Target list is copied, but the float and int values are shared with the
-            // original, and NeedWait is not copied.
+            // original.
             return new GameObjectShakeInfo
             {
+                NeedWait = NeedWait,
                 IsStop=IsStop,
                 Target = Target.ToList(),
                 Duration = new SerializableInterface<IRangeSkillEngineFloat>

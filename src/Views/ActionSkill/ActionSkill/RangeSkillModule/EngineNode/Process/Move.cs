@@ -107,6 +107,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         /// </summary>
         public override INodePathProcessInfo Clone() => new MoveInfo()
         {
+            NeedWait = NeedWait,
             Speed = Speed,
             IsParabola = IsParabola,
             ParabolaHeight = ParabolaHeight,

@@ -44,6 +44,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         /// </summary>
         public override INodePathProcessInfo Clone() => new PlayAnimationInfo()
         {
+            NeedWait = NeedWait,
             TargetAnimator = TargetAnimator,
             PlayStateName = PlayStateName,
         };

@@ -65,6 +65,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         /// </summary>
         public override INodePathProcessInfo Clone() => new PlayParticleSystemInfo()
         {
+            NeedWait = NeedWait,
             TargetList = TargetList,
             WithoutChild = WithoutChild
         };

@@ -39,6 +39,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
 
         public override INodePathProcessInfo Clone() => new PlaySeInfo()
         {
+            NeedWait = NeedWait,
             Name = Name,
             AsUi = AsUi,
         };

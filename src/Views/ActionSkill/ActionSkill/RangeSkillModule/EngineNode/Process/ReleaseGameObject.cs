@@ -43,6 +43,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         /// </summary>
         public override INodePathProcessInfo Clone() => new ReleaseGameObjectInfo()
         {
+            NeedWait = NeedWait,
             Target = new List<GameObject>(Target)
         };
     }

@@ -56,6 +56,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
 
         public override INodePathProcessInfo Clone() => new SetColliderEnableInfo()
         {
+            NeedWait = NeedWait,
             Enable = Enable,
             AllHitBox = AllHitBox,
             TargetList = new(TargetList)

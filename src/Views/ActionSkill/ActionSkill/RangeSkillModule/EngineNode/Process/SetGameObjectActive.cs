@@ -39,6 +39,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
         /// </summary>
         public override INodePathProcessInfo Clone() => new SetGameObjectActiveInfo()
         {
+            NeedWait = NeedWait,
             Active = Active,
             Target = new List<GameObject>(Target)
         };

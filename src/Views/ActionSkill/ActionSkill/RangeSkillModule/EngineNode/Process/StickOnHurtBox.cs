@@ -81,6 +81,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
 
         public override INodePathProcessInfo Clone() => new StickOnHurtBoxInfo()
         {
+            NeedWait = NeedWait,
             Sticker = Sticker,
             StickerScaleRate = StickerScaleRate,
             InactiveObjectList = new List<GameObject>(InactiveObjectList),
