@@ -53,7 +53,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
 
         /// <summary>
         /// Speed must be non-zero, since the flight time divides by it. Example: distance 10, speed
-        /// 5 and height 3 give 2 s of flight, 1 s to the apex, vertical speed 6 and gravity 12.
+        /// 5 and height 3 give 2 s of flight, 1 s to the apex, vertical speed 6 and gravity 6.
         /// </summary>
         private void parabolaSetting()
         {
@@ -66,7 +66,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
             velocity.y = initialVelocityY;
             rigidbody_.velocity = velocity;
 
-            float gravity = 2 * initialVelocityY / timeToReachApogee;
+            float gravity = initialVelocityY / timeToReachApogee;
 
             // Not awaited. It keeps pushing every physics step until the skill object is
             // destroyed.
