@@ -38,9 +38,8 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             // slides around the sphere instead of crossing it.
             var castPosition = getCastOnSphere(nextPosition, center, sphereRadius);
             
-            Vector3 centerPosition = center.position;
-            var aimVector = QuabetroUtil.ToQuabetro(aim.position - centerPosition);
-            var targetVector = QuabetroUtil.ToQuabetro(aimGoalPosition - centerPosition);
+            var aimVector = QuabetroUtil.ToQuabetro(getLocalVector(aim.position, center));
+            var targetVector = QuabetroUtil.ToQuabetro(getLocalVector(aimGoalPosition, center));
             float rotateAngle = getRotateAngle(aimVector, targetVector, maxAngleVelocity);
 
             // A zero angle means the aim and the goal lie on the same ray from the center, and no
