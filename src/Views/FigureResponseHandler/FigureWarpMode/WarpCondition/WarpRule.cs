@@ -104,7 +104,8 @@ namespace Views.FigureResponseHandler.FigureWarpMode.WarpCondition
             // cancels the wait.
             var deathCts = createDeathCheck(info_.Figure.CancellationTokenWhenDestroyed, onDeath: () => isWaitToWarp_ = false);
             var cts = CancellationTokenSource.CreateLinkedTokenSource(info_.Figure.CancellationTokenWhenDestroyed, deathCts.Token);
-            
+            try
+            {
             // アクション中にワープするのをやめてみる
             if (waitAction) await UniTask.WaitUntil(() => info_.Figure.Data.IsActionRecoveryFrameOver, PlayerLoopTiming.Update, cts.Token);
             var warpGoal = await getWarpGoalPosition(cts.Token);
@@ -114,6 +115,13 @@ namespace Views.FigureResponseHandler.FigureWarpMode.WarpCondition
             info_.Warp(warpGoal);
             isWaitToWarp_ = false;
             Log("Warp Check End");
+            }
+            finally
+            {
+                deathCts.Cancel();
+                deathCts.Dispose();
+                cts.Dispose();
+            }
         }
         
         /// <summary>
@@ -123,7 +131,7 @@ namespace Views.FigureResponseHandler.FigureWarpMode.WarpCondition
         {
             var deathCts = new CancellationTokenSource();
             var cts = CancellationTokenSource.CreateLinkedTokenSource(deathCts.Token, checkCancel);
-            keepCheckDeath(deathCts, cts.Token, onDeath).Forget();
+            keepCheckDeath(deathCts, cts.Token, onDeath).SuppressCancellationThrow().ContinueWith(_ => cts.Dispose()).Forget();
             return deathCts;
         }
 
