@@ -39,7 +39,7 @@ namespace Views.FigureUi.FigureDebuffStatusView
             // An empty gauge is hidden only if it is showing; it never appears just to show zero.
             if(currentValue == 0)
             {
-                if(gaugeUi_.gameObject.activeSelf)
+                if(gameObject.activeSelf)
                 {
                     Hide().Forget();
                 }
@@ -50,7 +50,7 @@ namespace Views.FigureUi.FigureDebuffStatusView
             // hide.
             if(currentValue == gaugeUi_.MaxValue)
             {
-                if (gaugeUi_.gameObject.activeSelf)
+                if (gameObject.activeSelf)
                 {
                     Hide().Forget();
                 }
