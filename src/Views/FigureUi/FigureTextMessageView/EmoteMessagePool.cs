@@ -78,9 +78,11 @@ namespace Views.FigureUi.FigureTextMessageView
             // 表示時間データ(自分で制御したい場合左記を使用する
             if (commonTime != null)
             {
-                // commonTime replaces the duration, but its token is taken from emote, which is
-                // dereferenced here.
-                task = commonTime.Wait(emote.gameObject.GetCancellationTokenOnDestroy());
+                // commonTime replaces the duration; its token is taken from emote when there is one,
+                // else from this pool object.
+                task = commonTime.Wait(emote != null
+                    ? emote.gameObject.GetCancellationTokenOnDestroy()
+                    : this.GetCancellationTokenOnDestroy());
             }
 
             // Alpha is held at 0 for one frame after playback starts, so the prefab does not flash
