@@ -354,12 +354,15 @@ namespace Ui.UiMediator
 
 			res.FigureIds.Add(figureId);
 
+			// Completes only when OnEmoticonEnd is signalled with the hash of this exact response
+			// object, or when the token is cancelled. It subscribes before the response is sent,
+			// since an emote that shows nothing signals its end while it is being sent.
+			var end = ViewObservableEnd.OnEmoticonEnd.WaitEnd(res.GetHashCode(), token);
+
 			//送信。
 			sendViewResponse(res);
 
-			// Completes only when OnEmoticonEnd is signalled with the hash of this exact response
-			// object, or when the token is cancelled.
-			await ViewObservableEnd.OnEmoticonEnd.WaitEnd(res.GetHashCode(), token);
+			await end;
 		}
 
 		public void Emoticon(string key, List<int> figureIds)

@@ -71,11 +71,12 @@ namespace Views.FigureUi.FigureTextMessageView.Message
             var emoteKey = res.Key;
             var emoteData = Game.G.FindEmoticonById(emoteKey);
 
-            // Image is expected as "Kind/name". With fewer than two segments the method returns
-            // without sending the end notification.
+            // Image is expected as "Kind/name". With fewer than two segments the method sends
+            // the end notification and returns.
             var imageData = emoteData.Image.Split('/');
             if (imageData.Length < 2)
             {
+                GameManager.Ui.ViewObservableEnd.OnEmoticonEnd.OnEnd(res.GetHashCode());
                 return;
             }
             
