@@ -52,6 +52,9 @@ namespace Views.FigureUi.FigureTextMessageView.Message
         /// 現在表示しているテキストの解放を行うオブジェクト
         /// </summary>
         private TextMessagePool currentDisplayingText_;
+        // Counts the displays started, so a display releases only if no later one has begun; the
+        // pool hands the same object out again.
+        private int displayCount_;
 
         public LifeStatusMessage(IconMessagePool iconMsgPool, TextMessagePool textMsgPool, CommonInfo info) : base(info)
         {
@@ -182,19 +185,21 @@ namespace Views.FigureUi.FigureTextMessageView.Message
         {
             // Recorded before fading in so that a later death or revive can release this message
             // partway through.
+            var displayId = ++displayCount_;
             currentDisplayingText_ = msg;
             await msg.FadeIn(fadeSecond_, token);
             await UniTask.Delay((int)(displaySecond_ * 1000), cancellationToken: token);
-            await releaseCurrentMsg(token);
+            if (displayCount_ == displayId) { await releaseCurrentMsg(token); }
         }
 
         private async UniTask releaseCurrentMsg(CancellationToken token)
         {
             // 表示しているテキストがなければ何もしない
             if (currentDisplayingText_ == null) { return; }
-            await currentDisplayingText_.FadeOut(fadeSecond_, token);
-            textMsgPool_.Release(currentDisplayingText_.gameObject);
-            currentDisplayingText_ = null;
+            var displaying = currentDisplayingText_;
+            await displaying.FadeOut(fadeSecond_, token);
+            textMsgPool_.Release(displaying.gameObject);
+            if (currentDisplayingText_ == displaying) { currentDisplayingText_ = null; }
         }
 
         private async UniTask msgFloating(Transform target, Vector3 bounceOffset, float second, Func<bool> stopFlag)
