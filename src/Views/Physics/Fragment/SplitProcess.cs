@@ -52,6 +52,10 @@ namespace Views.Physics.Fragment
             else
             {
                 var processCache = animationKeyPropertyCollection_.GetProcess(key);
+                if (processCache == null)
+                {
+                    return null;
+                }
                 // The chain is cloned before the template is appended, so the key's cached chain
                 // is not extended on each call.
                 processCache_ = processCache.Clone();
@@ -68,7 +72,7 @@ namespace Views.Physics.Fragment
             foreach (var fragment in fragments)
             {
                 // Rigidbody values are set first, then the fragment's own split setup runs.
-                process.Execute(fragment.Rigidbody);
+                process?.Execute(fragment.Rigidbody);
                 fragment.SplitSetting();
             }
 
