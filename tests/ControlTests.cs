@@ -117,6 +117,13 @@ public class ControlTests
         Assert.True(Play.Until(() => Player.CooldownSlot.IsEmptyCommonSkill, 120));
         Press("<Gamepad>/buttonNorth", 1, 40);
         Assert.Equal(3, actions.Count);
+
+        // The skill button acts while the weapon button is held too.
+        Assert.True(Play.Until(() => Player.CooldownSlot.IsEmptyCommonSkill, 120));
+        InputSystem.Press("<Gamepad>/buttonWest", 90);
+        EngineLoop.RunFrames(40);
+        Press("<Gamepad>/buttonNorth", 1, 60);
+        Assert.Equal(3, actions.Count(v => v == "Control_FireBolt"));
     }
 
     // C5
