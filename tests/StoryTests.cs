@@ -528,9 +528,19 @@ public class StoryTests
         var slimes = GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001);
         choose("140001  Slime");
         Assert.Equal(slimes + 1, GameMaster.ReadField.Figures.Count(f => f.TemplateId == 140001));
+        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
+
+        // パーティ入れ替え's Add makes a figure of the template chosen, puts it at the party's end and into the world.
+        var party = Home.Info.PartyFigureHids.ToList();
+        while (!rows().Contains("パーティ入れ替え")) Click("前ページ", "hud");
+        choose("パーティ入れ替え");
+        choose("Add");
+        choose("140001 Slime");
+        Assert.Equal(party.Count + 1, Home.Info.PartyFigureHids.Count);
+        Assert.DoesNotContain(Home.Info.PartyFigureHids.Last(), party);
+        Assert.Contains(GameMaster.ReadField.Figures, f => f.Hid == Home.Info.PartyFigureHids.Last());
 
         // The slime, created at the mage: its menu lists the same actions; its AI is switched, it shows an emoticon.
-        var slime = GameMaster.ReadField.Figures.Last(f => f.TemplateId == 140001);
         Play.Walk(new Vector2(0f, 6f));
         rightClick(slime);
         Assert.Equal(slime.Id, view.CurrentSelected.GetId());
