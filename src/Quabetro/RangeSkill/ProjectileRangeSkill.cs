@@ -385,6 +385,9 @@ namespace Quabetro.RangeSkill
             return new BuildInfo(new NodeGraphData<NodeInfo>(){ElementInfo = default_});
         }
 
+        /// The objects of the shake trails that the start path shakes and the hit path stops.
+        List<GameObject> shakeTrailObjects() => ShakeTrails.Where(t => t != null).Select(t => t.gameObject).ToList();
+
         NodePathInfo skillHitPath()
         {
             // A count of 1 makes the hit path fire on the first skill hit.
@@ -392,7 +395,7 @@ namespace Quabetro.RangeSkill
             var hitProcess = new List<INodePathProcessInfo>();
             if (ShakeTrails.Valid())
             {
-                var trailInfo = new GameObjectShakeInfo() {IsStop = true, Target = ShakeTrails.Where(t => t != null).Select(t => t.gameObject).ToList()};
+                var trailInfo = new GameObjectShakeInfo() {IsStop = true, Target = shakeTrailObjects()};
                 hitProcess.Add(trailInfo);
             }
 
@@ -478,7 +481,7 @@ namespace Quabetro.RangeSkill
             {
                 var trail = new GameObjectShakeInfo()
                 {
-                    IsStop = false, Target = ShakeTrails.Where(t => t != null).Select(t => t.gameObject).ToList(), IsLoop = true, LoopType = LoopType.Yoyo
+                    IsStop = false, Target = shakeTrailObjects(), IsLoop = true, LoopType = LoopType.Yoyo
                 };
                 // These ranges copy the random shake values used in Awake.
                 trail.Duration.Value = new RandomFloat(5, 8);

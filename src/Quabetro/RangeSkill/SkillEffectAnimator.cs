@@ -177,10 +177,8 @@ namespace Quabetro.RangeSkill
       // Waits a frame so the state info below reflects "End" instead of the previous state.
       yield return null;
 
-      // A struct snapshot that the WaitUntil below refreshes every frame, so it follows the
-      // playing state.
-      var currentState = animator_.GetCurrentAnimatorStateInfo(0);
-      yield return new WaitUntil(() => (currentState = animator_.GetCurrentAnimatorStateInfo(0)).IsFinished());
+      // The state info is read again every frame, so the wait follows the playing state.
+      yield return new WaitUntil(() => animator_.GetCurrentAnimatorStateInfo(0).IsFinished());
 
       Toybox.Release(gameObject);
     }

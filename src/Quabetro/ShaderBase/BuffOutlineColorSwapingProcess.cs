@@ -62,10 +62,7 @@ namespace Quabetro.ShaderBase
                 {
                     if (UseableOutlineData.Count == 1 && !IsOnPause)
                     {
-                        var only = UseableOutlineData[0];
-                        OutlineMaterial.SetFloat(OutlineWidthKey, only.OutlineWidth);
-                        OutlineMaterial.SetColor(OutlineColorKey, only.Color);
-                        OutlineMaterial.SetFloat(OutlineAlphaKey, only.Alpha);
+                        setOutline(UseableOutlineData[0]);
                     }
                     await UniTask.Yield(cts);
                     continue;
@@ -102,9 +99,7 @@ namespace Quabetro.ShaderBase
                 
                 // Snapping to the source values first keeps each swap starting from a known state
                 // even if a previous sequence was killed midway.
-                OutlineMaterial.SetFloat(OutlineWidthKey, from.OutlineWidth);
-                OutlineMaterial.SetColor(OutlineColorKey, from.Color);
-                OutlineMaterial.SetFloat(OutlineAlphaKey, from.Alpha);
+                setOutline(from);
                 
                 var outlineWidth = from.OutlineWidth;
                 var outlineColor = from.Color;
@@ -169,6 +164,13 @@ namespace Quabetro.ShaderBase
         private void endSwap()
         {
             isOnSwapping_ = false;
+        }
+
+        private void setOutline(BuffOutlineData data)
+        {
+            OutlineMaterial.SetFloat(OutlineWidthKey, data.OutlineWidth);
+            OutlineMaterial.SetColor(OutlineColorKey, data.Color);
+            OutlineMaterial.SetFloat(OutlineAlphaKey, data.Alpha);
         }
 
         private void OnDestroy()

@@ -1276,18 +1276,17 @@ public class AudioSystemLib : AudioSystemLibBase
 	 */
 	public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime)
 	{
-		if (delayTime <= 0f)
+		if (delayTime > 0f)
 		{
-			doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
-							channelName, false, volume, pitch, 0f);
+			UniTask.Action(async () =>
+			{
+				await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
+				PlaySeForChannel(channelName, targetGameObject, fileName, pitch, volume, 0f);
+			})();
 			return;
 		}
-		UniTask.Action(async () =>
-		{
-			await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
-			doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
+		doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
 							channelName, false, volume, pitch, 0f);
-		})();
 	}
 	//! ループ用プレーヤー管理コード
 	public override void PlaySeLoop(string channelName, string fileName, GameObject targetGameObject) =>
