@@ -1,67 +1,79 @@
-using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using Cysharp.Threading.Tasks;
 using UnityEngine;
-using Unity.Mathematics;
+using UnityEngine.UI;
 
-/// <summary>
-/// Fades materials of T renderers through the shader float "_AlphaFade".
-/// </summary>
-public class Fader<T> : IFader where T : Renderer
+public class Fader : MonoBehaviour
 {
-	private readonly IEnumerable<Material>      targets_;
-	private readonly int                        alphatFade_;
-	private readonly Dictionary<Material,float> default_ = new();
+  public Image Board;
+  CanvasGroup canvasGroup_;
 
-	public Fader(GameObject g)
-	{
-		targets_ = g.GetComponentsInChildren<T>(true).SelectMany(v => v.materials);
-		alphatFade_ = Shader.PropertyToID("_AlphaFade");
-		// Only materials not on the URP Lit shader have a default alpha recorded, so FadeIn skips
-		// materials without a default entry.
-		foreach(var v in targets_.Where(v => !v.shader.name.Contains("Universal Render Pipeline/Lit")))
-		{
-			default_[v] = v.GetFloat(alphatFade_);
-		}
-	}
+  CancellationTokenSource fadeCancel_;
 
-	public async UniTask FadeIn(CancellationToken token, int durationFrame)
-	{
-		// Steps are 1/durationFrame per frame, e.g. 30 frames gives about 0.033 per step; FadeIn
-		// never goes above the recorded default value.
-		var rate = 1f / durationFrame;
-		var cur = 0f;
-		while(cur < 1)
-		{
-			foreach(var v in targets_)
-			{
-				if(!default_.TryGetValue(v, out var def)) continue;
-				var val = v.GetFloat(alphatFade_);
-				val = math.min(def, val + rate);
-				v.SetFloat(alphatFade_, val);
-			}
+  void Awake()
+  {
+    canvasGroup_ = gameObject.GetComponentSafe<CanvasGroup>();
+    // The fader starts fully transparent.
+    canvasGroup_.alpha = 0;
+  }
+  /// <summary>
+  /// With no colour given, FadeOut uses black. FadeIn instead keeps whatever colour the board
+  /// already has.
+  /// </summary>
+  public async UniTask FadeOut(float duration = 0.5f, Option option = null)
+  {
+    option ??= new Option();
 
-			cur += rate;
-			await UniTask.Yield(PlayerLoopTiming.Update, token);
-		}
-	}
-	public async UniTask FadeOut(CancellationToken token, int durationFrame)
-	{
-		var rate = 1f / durationFrame;
-		var cur = 1f;
-		while(cur > 0)
-		{
-			foreach(var v in targets_)
-			{
-				var val = v.GetFloat(alphatFade_);
-				// FadeOut has no lower clamp and subtracts from whatever the current value is.
-				val -= rate;
-				v.SetFloat(alphatFade_, val);
-			}
+    if (option.Color != Color.clear)
+    {
+      Board.color = option.Color;
+    }
+    else
+    {
+      Board.color = Color.black;
+    }
 
-			cur -= rate;
-			await UniTask.Yield(PlayerLoopTiming.Update, token);
-		}
-	}
+    int alphaTo_ = 1;
+    await fadeProcess(alphaTo_, duration);
+  }
+
+  async UniTask fadeProcess(float goalAlpha, float duration)
+  {
+    // A new fade cancels the running one so the latest call wins. The cancelled caller's await
+    // ends with an OperationCanceledException.
+    fadeCancel_?.Cancel();
+    fadeCancel_ = new CancellationTokenSource();
+    float oriAlpha = canvasGroup_.alpha;
+    // Unscaled time keeps fades running while Time.timeScale is 0.
+    float startTime = Time.unscaledTime;
+
+    while (canvasGroup_.alpha != goalAlpha)
+    {
+      float rate = (Time.unscaledTime - startTime) / duration;
+      float newAlpha = Mathf.Lerp(oriAlpha, goalAlpha, rate);
+      newAlpha = Mathf.Clamp(newAlpha, 0, 1);
+      canvasGroup_.alpha = newAlpha;
+      await UniTask.Yield(PlayerLoopTiming.TimeUpdate, fadeCancel_.Token);
+    }
+
+    canvasGroup_.alpha = goalAlpha;
+  }
+
+  public async UniTask FadeIn(float duration = 0.5f, Option option = null)
+  {
+    option ??= new Option();
+
+    if (option.Color != Color.clear)
+    {
+      Board.color = option.Color;
+    }
+
+    int alphaTo_ = 0;
+    await fadeProcess(alphaTo_, duration);
+  }
+
+  public class Option
+  {
+    public Color Color = Color.clear;
+  }
 }
