@@ -355,7 +355,7 @@ internal class TdInputSystem : MonoBehaviour
 		// Other enabled actions in the current map whose binding ends with the same control path
 		// clash with this action. Its own bindings are excluded, so an action never clashes with
 		// itself.
-		IEnumerable<string> source = from binding in playerInput_.currentActionMap.bindings
+		IEnumerable<string> clashingActions = from binding in playerInput_.currentActionMap.bindings
 			where binding.path.EndsWithFast("/" + contextPath)
 			where playerInput_.currentActionMap.FindAction(binding.action).enabled
 			where binding.action != context.action.name
@@ -364,26 +364,26 @@ internal class TdInputSystem : MonoBehaviour
 		// let through. A layer with no recorded frame reads as 0, so it loses to any recorded one.
 		// On equal frames the current action's layer is kept, because only a strictly greater
 		// frame replaces it.
-		if (source.Valid())
+		if (clashingActions.Valid())
 		{
-			string text = context.action.name.Substring(0, context.action.name.IndexOf("/"));
-			IEnumerable<string> source2 = source.Select((string action) => action.Substring(0, action.IndexOf("/")));
-			string text2 = text;
-			foreach (string item in source2)
+			string currentLayer = context.action.name.Substring(0, context.action.name.IndexOf("/"));
+			IEnumerable<string> clashingLayers = clashingActions.Select((string action) => action.Substring(0, action.IndexOf("/")));
+			string winningLayer = currentLayer;
+			foreach (string layer in clashingLayers)
 			{
-				actionLayerEnabledFrame_.TryGetValue(item, out var value);
-				actionLayerEnabledFrame_.TryGetValue(text2, out var value2);
-				if (value > value2)
+				actionLayerEnabledFrame_.TryGetValue(layer, out var layerFrame);
+				actionLayerEnabledFrame_.TryGetValue(winningLayer, out var winningFrame);
+				if (layerFrame > winningFrame)
 				{
-					text2 = item;
+					winningLayer = layer;
 				}
 			}
-			bool flag = text2 == text;
-			if (flag)
+			bool currentLayerWins = winningLayer == currentLayer;
+			if (currentLayerWins)
 			{
-				log($"{context.action.name} has {source.Count()} duplicated paths." + "\n" + string.Join("\n", source));
+				log($"{context.action.name} has {clashingActions.Count()} duplicated paths." + "\n" + string.Join("\n", clashingActions));
 			}
-			return flag;
+			return currentLayerWins;
 		}
 		return true;
 	}
