@@ -68,16 +68,16 @@ internal class TdInputSystem : MonoBehaviour
 		if (inputDeviceCount_ != InputSystem.devices.Count)
 		{
 			inputDeviceCount_ = InputSystem.devices.Count;
-			bool flag = true;
+			bool isFirstGamepad = true;
 			foreach (InputDevice device in InputSystem.devices)
 			{
 				if (!(device is Gamepad) && !(device is Joystick))
 				{
 					continue;
 				}
-				if (flag)
+				if (isFirstGamepad)
 				{
-					flag = false;
+					isFirstGamepad = false;
 					if (!device.enabled)
 					{
 						InputSystem.EnableDevice(device);
@@ -126,9 +126,9 @@ internal class TdInputSystem : MonoBehaviour
 		playerInput_.SwitchCurrentActionMap(actionMapName);
 		// All layers start disabled, and only the default layers for this map are turned on.
 		disableActionLayers("All");
-		string[] array = Game.G.FindInputMapDefaultLayerById(actionMapName).Layers.ToArray();
-		log("Switch action map " + actionMapName + ", layers: " + string.Join(", ", array));
-		enableActionLayers(array);
+		string[] defaultLayers = Game.G.FindInputMapDefaultLayerById(actionMapName).Layers.ToArray();
+		log("Switch action map " + actionMapName + ", layers: " + string.Join(", ", defaultLayers));
+		enableActionLayers(defaultLayers);
 	}
 
 	private void addInputActionsIntoActionMap(InputActionMap map)
@@ -144,37 +144,37 @@ internal class TdInputSystem : MonoBehaviour
 			// Comma-separated paths become composites. One path is a plain binding, two are a
 			// button plus one modifier, three are a button plus two modifiers, and anything longer
 			// throws.
-			string[] array = item.Path.Split(",");
-			bool flag = false;
-			if (array.Length == 1)
+			string[] paths = item.Path.Split(",");
+			bool drivesLeftDirection = false;
+			if (paths.Length == 1)
 			{
 				if (item.Path == "wasdKeyboard")
 				{
 					inputAction.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s")
 						.With("Left", "<Keyboard>/a")
 						.With("Right", "<Keyboard>/d");
-					flag = true;
+					drivesLeftDirection = true;
 				}
 				else
 				{
 					inputAction.AddBinding(item.Path);
 					// Only a single plain binding can drive the left direction. The WASD composite
 					// also sets it, but modifier composites never do.
-					flag = item.Path.EndsWithFast("leftStick");
+					drivesLeftDirection = item.Path.EndsWithFast("leftStick");
 				}
 			}
-			else if (array.Length == 2)
+			else if (paths.Length == 2)
 			{
-				inputAction.AddCompositeBinding("ButtonWithOneModifier").With("Button", array[0]).With("Modifier", array[1]);
+				inputAction.AddCompositeBinding("ButtonWithOneModifier").With("Button", paths[0]).With("Modifier", paths[1]);
 			}
 			else
 			{
-				if (array.Length != 3)
+				if (paths.Length != 3)
 				{
 					throw new NotImplementedException($"[{GetType()}] 未対応入力パス {item.Path}");
 				}
-				inputAction.AddCompositeBinding("ButtonWithTwoModifiers").With("Button", array[0]).With("Modifier1", array[1])
-					.With("Modifier2", array[2]);
+				inputAction.AddCompositeBinding("ButtonWithTwoModifiers").With("Button", paths[0]).With("Modifier1", paths[1])
+					.With("Modifier2", paths[2]);
 			}
 			// A binding saved from the controller page (ReflectChanges) overrides master data's path.
 			IReadOnlyInputActionBinding saved = Home.Info.InputActionBindings.FirstOrDefault((IReadOnlyInputActionBinding binding) => binding.ActionName == item.Id + "/" + item.ActionName);
@@ -199,7 +199,7 @@ internal class TdInputSystem : MonoBehaviour
 			inputAction.started += execActionKey(item);
 			inputAction.performed += execActionKey(item);
 			inputAction.canceled += execActionKey(item);
-			if (flag)
+			if (drivesLeftDirection)
 			{
 				inputAction.started += execSetLeftDirection;
 				inputAction.performed += execSetLeftDirection;
