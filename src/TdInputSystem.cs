@@ -217,52 +217,52 @@ internal class TdInputSystem : MonoBehaviour
 	private void enableActionLayers(params string[] layers)
 	{
 		log("Enable action layers " + string.Join(", ", layers) + ".");
-		HashSet<string> hashSet = new HashSet<string>(layers);
+		HashSet<string> layerSet = new HashSet<string>(layers);
 		// "All" stands for every layer named by this map's key mappings. Duplicate layers collapse
 		// in the set.
-		if (hashSet.Contains("All"))
+		if (layerSet.Contains("All"))
 		{
-			IEnumerable<string> collection = from action in Game.G.FindInputKeyMappingById(playerInput_.currentActionMap.name)
+			IEnumerable<string> mappedLayers = from action in Game.G.FindInputKeyMappingById(playerInput_.currentActionMap.name)
 				select action.Layer;
-			hashSet = new HashSet<string>(collection);
+			layerSet = new HashSet<string>(mappedLayers);
 		}
-		foreach (InputAction action2 in playerInput_.currentActionMap.actions)
+		foreach (InputAction inputAction in playerInput_.currentActionMap.actions)
 		{
 			// Every action name must hold a "/" ahead of the layer name. With no "/", IndexOf
 			// gives -1 and Substring throws.
-			string item = action2.name.Substring(0, action2.name.IndexOf("/"));
-			if (hashSet.Contains(item))
+			string layer = inputAction.name.Substring(0, inputAction.name.IndexOf("/"));
+			if (layerSet.Contains(layer))
 			{
-				log("Action <" + action2.name + "> has been enabled.");
-				action2.Enable();
+				log("Action <" + inputAction.name + "> has been enabled.");
+				inputAction.Enable();
 			}
 		}
-		foreach (string item2 in hashSet)
+		foreach (string layer in layerSet)
 		{
 			// Records the enable frame for every requested layer, even one with no action in this
 			// map, because validInputAction uses these frames to settle clashes. Disabling does
 			// not clear them.
-			actionLayerEnabledFrame_[item2] = GameMaster.Frame;
+			actionLayerEnabledFrame_[layer] = GameMaster.Frame;
 		}
 	}
 
 	private void disableActionLayers(params string[] layers)
 	{
 		log("Disable action layers " + string.Join(", ", layers));
-		HashSet<string> hashSet = new HashSet<string>(layers);
-		if (hashSet.Contains("All"))
+		HashSet<string> layerSet = new HashSet<string>(layers);
+		if (layerSet.Contains("All"))
 		{
-			IEnumerable<string> collection = from action in Game.G.FindInputKeyMappingById(playerInput_.currentActionMap.name)
+			IEnumerable<string> mappedLayers = from action in Game.G.FindInputKeyMappingById(playerInput_.currentActionMap.name)
 				select action.Layer;
-			hashSet = new HashSet<string>(collection);
+			layerSet = new HashSet<string>(mappedLayers);
 		}
-		foreach (InputAction action2 in playerInput_.currentActionMap.actions)
+		foreach (InputAction inputAction in playerInput_.currentActionMap.actions)
 		{
-			string item = action2.name.Substring(0, action2.name.IndexOf("/"));
-			if (hashSet.Contains(item))
+			string layer = inputAction.name.Substring(0, inputAction.name.IndexOf("/"));
+			if (layerSet.Contains(layer))
 			{
-				log("Action <" + action2.name + "> has been disabled.");
-				action2.Disable();
+				log("Action <" + inputAction.name + "> has been disabled.");
+				inputAction.Disable();
 			}
 		}
 	}
