@@ -404,8 +404,8 @@ internal class TdInputSystem : MonoBehaviour
 		bool exit = false;
 		while (!exit)
 		{
-			string text = getInputDeviceButtonPath(type);
-			exit = string.IsNullOrEmpty(text);
+			string path = getInputDeviceButtonPath(type);
+			exit = string.IsNullOrEmpty(path);
 			await UniTask.Yield(cancellationToken: this.GetCancellationTokenOnDestroy());
 		}
 	}
@@ -415,14 +415,14 @@ internal class TdInputSystem : MonoBehaviour
 		Home instance = Home.Instance;
 		InputActionMap inputActionMap = getInputActionMap(map);
 		instance.UpdateInputActionBindings(dataList.Select((ControllerDataDisplayComponent data) => data.ToInputActionBindings()).ToList());
-		foreach (ControllerDataDisplayComponent data2 in dataList)
+		foreach (ControllerDataDisplayComponent data in dataList)
 		{
 			// Takes the first action whose name contains ActionName, so a short name can match a
 			// longer one.
-			InputAction action = inputActionMap.actions.Where((InputAction action) => action.name.Contains(data2.ActionName)).FirstOrDefault();
+			InputAction action = inputActionMap.actions.Where((InputAction action) => action.name.Contains(data.ActionName)).FirstOrDefault();
 			// A WASD entry adds a new composite on every call instead of overriding the existing
 			// binding.
-			if (data2.BindingPath == "wasdKeyboard")
+			if (data.BindingPath == "wasdKeyboard")
 			{
 				action.AddCompositeBinding("2DVector").With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s")
 					.With("Left", "<Keyboard>/a")
@@ -430,7 +430,7 @@ internal class TdInputSystem : MonoBehaviour
 			}
 			else
 			{
-				action.ApplyBindingOverride(data2.BindingPath);
+				action.ApplyBindingOverride(data.BindingPath);
 			}
 		}
 	}
@@ -468,22 +468,22 @@ internal class TdInputSystem : MonoBehaviour
 
 	private string getInputDeviceButtonPath(ControllerSettingPage.ControllerSettingType type)
 	{
-		Gamepad current = Gamepad.current;
-		Keyboard current2 = Keyboard.current;
-		Mouse current3 = Mouse.current;
-		string text = string.Empty;
+		Gamepad gamepad = Gamepad.current;
+		Keyboard keyboard = Keyboard.current;
+		Mouse mouse = Mouse.current;
+		string path = string.Empty;
 		// In gamepad mode the keyboard and mouse are not read. In other modes the keyboard is
 		// checked before the mouse, so a key press wins over a click on the same frame.
 		if (type == ControllerSettingPage.ControllerSettingType.Gamepad)
 		{
-			return getGamepadButtonPath(current);
+			return getGamepadButtonPath(gamepad);
 		}
-		text = getKeyboardButtonPath(current2);
-		if (string.IsNullOrEmpty(text))
+		path = getKeyboardButtonPath(keyboard);
+		if (string.IsNullOrEmpty(path))
 		{
-			text = getMouseButtonPath(current3);
+			path = getMouseButtonPath(mouse);
 		}
-		return text;
+		return path;
 	}
 
 	private string getGamepadButtonPath(Gamepad gamepad)
@@ -492,19 +492,18 @@ internal class TdInputSystem : MonoBehaviour
 		{
 			return string.Empty;
 		}
-		GamepadButton[] array = gamepads_;
-		foreach (GamepadButton gamepadButton in array)
+		foreach (GamepadButton gamepadButton in gamepads_)
 		{
 			if (gamepad[gamepadButton].wasPressedThisFrame)
 			{
-				string text = gamepad[gamepadButton].path;
+				string path = gamepad[gamepadButton].path;
 				string name = gamepad.name;
 				string deviceGroup = getDeviceGroup(gamepad.device);
 				// The concrete device name is swapped for a generic group. Example:
 				// "/XInputControllerWindows/buttonSouth" becomes "<Gamepad>/buttonSouth". A pad
 				// outside the listed types keeps its device-specific path.
-				text = ((deviceGroup != null) ? text.Replace("/" + name + "/", "<" + deviceGroup + ">/") : text);
-				return text;
+				path = ((deviceGroup != null) ? path.Replace("/" + name + "/", "<" + deviceGroup + ">/") : path);
+				return path;
 			}
 		}
 		return string.Empty;
@@ -516,12 +515,12 @@ internal class TdInputSystem : MonoBehaviour
 		{
 			if (allKey.wasPressedThisFrame)
 			{
-				string text = allKey.path;
+				string path = allKey.path;
 				string name = keyboard.name;
 				// The layout tag is built from the device name, so "/Keyboard/a" becomes
 				// "<Keyboard>/a".
-				text = ((name != null) ? text.Replace("/" + name + "/", "<" + name + ">/") : text);
-				return text;
+				path = ((name != null) ? path.Replace("/" + name + "/", "<" + name + ">/") : path);
+				return path;
 			}
 		}
 		return string.Empty;
@@ -535,15 +534,14 @@ internal class TdInputSystem : MonoBehaviour
 		list.Add(mouse.leftButton);
 		list.Add(mouse.middleButton);
 		list.Add(mouse.rightButton);
-		List<UnityEngine.InputSystem.Controls.ButtonControl> list2 = list;
-		foreach (UnityEngine.InputSystem.Controls.ButtonControl item in list2)
+		foreach (UnityEngine.InputSystem.Controls.ButtonControl button in list)
 		{
-			if (item.wasPressedThisFrame)
+			if (button.wasPressedThisFrame)
 			{
-				string text = item.path;
+				string path = button.path;
 				string name = mouse.name;
-				text = ((name != null) ? text.Replace("/" + name + "/", "<" + name + ">/") : text);
-				return text;
+				path = ((name != null) ? path.Replace("/" + name + "/", "<" + name + ">/") : path);
+				return path;
 			}
 		}
 		return string.Empty;
