@@ -152,13 +152,13 @@ public class SearchTargetDebug : MonoBehaviour
         mat1.color = LevelColor[0];
         meshData.Add(circleMesh,mat1);
 
-        var num = 1;
+        var levelIndex = 1;
         // Float accumulation can leave f just under 1 after the last step, which would index past
         // the colour list; the colour count decides how safe this is.
-        for(float f = calcYet; f < 1f; f += calcYet, num++)
+        for(float f = calcYet; f < 1f; f += calcYet, levelIndex++)
         {
             var scoreMesh = CreateMeshByScore(f); //  評価
-            var color = LevelColor[num];
+            var color = LevelColor[levelIndex];
             var mat = new Material(material_);
             mat.color = color;
             meshData.Add(scoreMesh, mat);

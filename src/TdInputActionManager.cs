@@ -218,14 +218,14 @@ public class TdInputActionManager : MonoBehaviour, ITdInputActionManager
 			return;
 		}
 		
-		TdInputActionBase val;
-		if (!inputActions_.TryGetValue(actionName, out val))
+		TdInputActionBase inputAction;
+		if (!inputActions_.TryGetValue(actionName, out inputAction))
 		{
 			// An unknown action name throws instead of being ignored.
 			throw new Exception("アクションがありません：" + actionName);
 		}
 
-		val.OnAction(context, option);
+		inputAction.OnAction(context, option);
 	}
 
 	bool DebugIsInputKeyboardAndMouse(InputAction.CallbackContext context)
