@@ -15,10 +15,10 @@ public class TestRoom : Map
     parent.transform.SetParent(this.transform);
     // Integer halving: size 3 gives start 10, so tiles sit at 10, 0 and -10 on each axis, matching
     // the 10-unit width of a default plane.
-    float startX = (float)((int)(size / 2) * 10);
+    float startX = (float)((size / 2) * 10);
     for (int i = 0; i < size; i++)
     {
-      float startY = (float)((int)(size / 2) * 10);
+      float startY = (float)((size / 2) * 10);
       for (int j = 0; j < size; j++)
       {
         GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Plane);

@@ -150,7 +150,7 @@ public class TestWalkAndRun : MonoBehaviour
 
 		text.SetText($"Walk:{animatorParamWalk:F1}");
 
-		animator.SetFloat(animatorParamWalkId, (float) animatorParamWalk);
+		animator.SetFloat(animatorParamWalkId, animatorParamWalk);
 		
 	}
 
