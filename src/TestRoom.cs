@@ -21,9 +21,9 @@ public class TestRoom : Map
       float startY = (float)((size / 2) * 10);
       for (int j = 0; j < size; j++)
       {
-        GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Plane);
-        obj.transform.SetParent(parent.transform);
-        obj.transform.position = new Vector3(startX, 0f, startY);
+        GameObject tile = GameObject.CreatePrimitive(PrimitiveType.Plane);
+        tile.transform.SetParent(parent.transform);
+        tile.transform.position = new Vector3(startX, 0f, startY);
         startY -= 10f;
       }
       startX -= 10f;
@@ -46,19 +46,19 @@ public class TestRoom : Map
       float startX = ((float)(s * 2) + 0.5f) * (i % 2 == 0 ? 1 : -1) * d;
       for (int j = 0; j < s; j++)
       {
-        GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Plane);
-        obj.transform.SetParent(parent.transform);
+        GameObject wallPiece = GameObject.CreatePrimitive(PrimitiveType.Plane);
+        wallPiece.transform.SetParent(parent.transform);
         // Half scale makes each plane 5 units wide, which is the step added along the wall below.
-        obj.transform.localScale = new Vector3(0.5f, 0f, 0.5f);
-        obj.transform.rotation = Quaternion.Euler(0f, (float)(i * 90), 90f);
+        wallPiece.transform.localScale = new Vector3(0.5f, 0f, 0.5f);
+        wallPiece.transform.rotation = Quaternion.Euler(0f, (float)(i * 90), 90f);
         if (i % 2 == 0)
         {
           // Even sides swap the two values, so these walls run along z and odd sides run along x.
-          obj.transform.position = new Vector3(startZ, 2.5f, startX);
+          wallPiece.transform.position = new Vector3(startZ, 2.5f, startX);
         }
         else
         {
-          obj.transform.position = new Vector3(startX, 2.5f, startZ);
+          wallPiece.transform.position = new Vector3(startX, 2.5f, startZ);
         }
 
         startX += (i % 2 == 0 ? -5f : 5f) * d;
