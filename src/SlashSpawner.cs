@@ -492,12 +492,12 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
                         subSlashEffect_.Add(new SlashEffectInfo());
                         subSlashMeshFilter_.Add(null);
 
-                        GameObject obj;
+                        GameObject slashObject;
                         MeshFilter meshFilter;
                         
-                        makeSlash("SubSlash", out obj, out meshFilter, TempSlashMaterial[i]);
+                        makeSlash("SubSlash", out slashObject, out meshFilter, TempSlashMaterial[i]);
                         
-                        subSlashEffect_[i].SlashObject = obj;
+                        subSlashEffect_[i].SlashObject = slashObject;
                         // A missing per-material fade time defaults to 1 second.
                         subSlashEffect_[i].FadeOutTime = i < TempSlashFadeOutTime.Count ? TempSlashFadeOutTime[i] : 1f;
                         
@@ -506,15 +506,15 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
                 }
                 else
                 {
-                    GameObject obj;
+                    GameObject slashObject;
                     MeshFilter meshFilter;
                     // A single temporary material replaces the main material. Two or more
                     // temporary materials without the sub-mesh flag fall back to SlashMaterial.
-                    makeSlash("Slash", out obj, out meshFilter, TempSlashMaterial.Count == 1 && !UseSubMeshForTempSlashMaterial ? TempSlashMaterial.First() : SlashMaterial);
+                    makeSlash("Slash", out slashObject, out meshFilter, TempSlashMaterial.Count == 1 && !UseSubMeshForTempSlashMaterial ? TempSlashMaterial.First() : SlashMaterial);
                     
                     slashEffect_ = new SlashEffectInfo()
                     {
-                        SlashObject = obj, 
+                        SlashObject = slashObject, 
                         FadeOutTime = SlashFadeOutTime >= 0 ? SlashFadeOutTime : -1
                     };
                     // The fade time is consumed by this slash. Later slashes fall back to the time
@@ -699,9 +699,9 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
 
             if (subSlashEffect_.Count > 0)
             {
-                foreach (var obj in subSlashEffect_)
+                foreach (var subSlash in subSlashEffect_)
                 {
-                    destroyOldEffectObject(obj.SlashObject, obj.FadeOutTime).Forget();
+                    destroyOldEffectObject(subSlash.SlashObject, subSlash.FadeOutTime).Forget();
                 }
             }
 
@@ -818,9 +818,9 @@ public class SlashSpawner : FigureCommandResponseHandler, IWeaponEffect, ICharac
 
             if (subSlashEffect_.Count > 0)
             {
-                foreach (var obj in subSlashEffect_)
+                foreach (var subSlash in subSlashEffect_)
                 {
-                    Clear(obj.SlashObject, true);
+                    Clear(subSlash.SlashObject, true);
                 }
             }
 
