@@ -18,8 +18,8 @@ public class SummonDebugSetting : MonoBehaviour
                 instance_ = FindObjectOfType<SummonDebugSetting>();
                 if (!instance_)
                 {
-                    var obj = new GameObject("SummonDebugSettingObj");
-                    instance_ = obj.AddComponent<SummonDebugSetting>();
+                    var settingObject = new GameObject("SummonDebugSettingObj");
+                    instance_ = settingObject.AddComponent<SummonDebugSetting>();
                 }
             }
             return instance_;

@@ -112,7 +112,7 @@ public class UiFooter : MonoBehaviour
             var buttonType = hintSplit[0];
             var message = hintSplit[1];
             
-            var obj =actionHint_.CloneSelf();
+            var actionHint =actionHint_.CloneSelf();
             Sprite sprite;
             // A name that parses as a GamepadButton but has no sprite entry gets no icon, as in
             // the list overload.
@@ -125,8 +125,8 @@ public class UiFooter : MonoBehaviour
                 sprite = null;
             }
             
-            obj.SetIcon(sprite);
-            obj.SetText(message);
+            actionHint.SetIcon(sprite);
+            actionHint.SetText(message);
         }
     }
     
@@ -139,15 +139,15 @@ public class UiFooter : MonoBehaviour
         
         foreach (var hintSetting in hintSettingList)
         {
-            var obj =actionHint_.CloneSelf();
+            var actionHint =actionHint_.CloneSelf();
             
             if (!buttonSpriteDic_.TryGetValue(hintSetting.Key, out var sprite))
             {
                 sprite = null;
             }
 
-            obj.SetIcon(sprite);
-            obj.SetText(hintSetting.Value);
+            actionHint.SetIcon(sprite);
+            actionHint.SetText(hintSetting.Value);
         }
     }
 
