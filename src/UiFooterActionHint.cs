@@ -40,9 +40,7 @@ public class UiFooterActionHint : MonoBehaviour
 
     public UiFooterActionHint CloneSelf()
     {
-        var obj = pool_.CreateOrReuse();
-
-        return obj.GetComponent<UiFooterActionHint>();
+        return pool_.CreateOrReuse().GetComponent<UiFooterActionHint>();
     }
 
     public void ReleaseAll()=>pool_.ReleaseAll();

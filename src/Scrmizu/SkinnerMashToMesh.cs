@@ -32,8 +32,7 @@ namespace Scrmizu
                 mesh_.Add(new Mesh());
                 // The clones are parented to this object; particle_[i] pairs with SkinnedMeshs[i]
                 // by index.
-                var obj = Instantiate(Particle.gameObject, transform);
-                particle_.Add(obj.GetComponent<ParticleSystem>());
+                particle_.Add(Instantiate(Particle.gameObject, transform).GetComponent<ParticleSystem>());
             }
 
             mashUpadte().Forget();
