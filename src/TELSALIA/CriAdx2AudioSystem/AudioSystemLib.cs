@@ -169,14 +169,14 @@ namespace TELSALIA.CriAdx2AudioSystem
 			{
 				// A fixed pool of MAX_AUDIOSOURCE children is built once; every play reuses one of
 				// them, and none is created later.
-				GameObject obj = new GameObject();
-				obj.transform.parent = transform;
+				GameObject sourceObject = new GameObject();
+				sourceObject.transform.parent = transform;
 
-				AudioSystemSource source = obj.AddComponent<AudioSystemSource>();
+				AudioSystemSource source = sourceObject.AddComponent<AudioSystemSource>();
 				source.Id = i;
 
 
-				audioSources_[i] = new AudioSystemLibBase.AudioSourceGameObject<AudioSystemSource>(i, obj, source);
+				audioSources_[i] = new AudioSystemLibBase.AudioSourceGameObject<AudioSystemSource>(i, sourceObject, source);
 			}
 			// Source 0 is the only BGM source. AudioSystemSource.Play accepts the BGM sheet only
 			// on a BGM source and refuses every other sheet on it, so BGM cues always use index 0.

@@ -773,15 +773,15 @@ public class AudioSystemLib : AudioSystemLibBase
 		// AudioSource生成
 		for (int i = 0; i < MAX_AUDIOSOURCE; ++i)
 		{
-			GameObject obj = new GameObject();
-			obj.transform.parent = transform;
+			GameObject sourceObject = new GameObject();
+			sourceObject.transform.parent = transform;
 
-			AudioSystemSource clipParam = obj.AddComponent<AudioSystemSource>();
+			AudioSystemSource clipParam = sourceObject.AddComponent<AudioSystemSource>();
 			// The Id equals the pool index, so the index doPlayAudio returns and the source's own
 			// Id stay in agreement.
 			clipParam.Id = i;
 
-			audioSources_[i] = new AudioSourceGameObject<AudioSystemSource>(i, obj, clipParam);
+			audioSources_[i] = new AudioSourceGameObject<AudioSystemSource>(i, sourceObject, clipParam);
 		}
 
 		//-----------------------
@@ -1011,7 +1011,7 @@ public class AudioSystemLib : AudioSystemLibBase
 	{
 		// The weights follow the snapshot order {Default, Reverb}: {0, 1} is full reverb and {1,
 		// 0} is dry.
-		float[] val = reverbFlag ? new[] {0.0f, 1.0f} : new[] {1.0f, 0.0f};
+		float[] snapshotWeights = reverbFlag ? new[] {0.0f, 1.0f} : new[] {1.0f, 0.0f};
 		foreach (var mixer in audioMixers)
 		{
 			MixerType mixerType;
@@ -1023,7 +1023,7 @@ public class AudioSystemLib : AudioSystemLibBase
 			{
 			case MixerType.Field:
 			case MixerType.Object:
-				mixer.TransitionToSnapshots(audioMixerSnapshot_[mixerType], val, 0.01f);
+				mixer.TransitionToSnapshots(audioMixerSnapshot_[mixerType], snapshotWeights, 0.01f);
 				break;
 			}
 		}
