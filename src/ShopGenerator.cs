@@ -17,9 +17,9 @@ public class ShopGenerator : Singleton<ShopGenerator>
         int shopId = Quabetro.Middleware.GameMaster.ReadField.Map.GetShopIdWithLottId(lottId);
         try
         {
-            var shop2 = new Shop(shopId);
-            shopLottCache_.Add(lottId, shop2);
-            return shop2;
+            var newShop = new Shop(shopId);
+            shopLottCache_.Add(lottId, newShop);
+            return newShop;
         }
         catch (Exception err)
         {
