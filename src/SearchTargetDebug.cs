@@ -205,8 +205,7 @@ public class SearchTargetDebug : MonoBehaviour
     private Mesh CreateMeshByScore(float score)
     {
         var circleVertices = getVerticesByScore(score);
-        var mesh = createMesh(circleVertices);
-        return mesh;
+        return createMesh(circleVertices);
     }
 
     //  ***** 点数単位の頂点を取得 ****

@@ -361,8 +361,7 @@ public class TestMotion : MonoBehaviour
                     animetionPlaySpeed = param.Item2;
                     // The new speed is applied at once only while playing; when paused (speed 0)
                     // it is stored and used on resume or the next play.
-                    bool state = graph.IsValid() && graph.GetRootPlayable(0).GetSpeed() > 0;
-                    if (state)
+                    if (graph.IsValid() && graph.GetRootPlayable(0).GetSpeed() > 0)
                     {
                         graph.GetRootPlayable(0).SetSpeed(animetionPlaySpeed);
                     }
