@@ -818,11 +818,11 @@ namespace TELSALIA.CriAdx2AudioSystem
 			{
 				// Converts linear amplitude to dB and clamps the result at -96: 1.0 gives 0 dB,
 				// 0.5 gives about -6 dB, and 0 or a negative value gives -96.
-				return Mathf.Max(20f * Mathf.Log10(value), -96);
+				return Mathf.Max(20f * Mathf.Log10(value), MinDb);
 			}
 			else
 			{
-				return -96;
+				return MinDb;
 			}
 		}
 		public override string SpectrumInformation()
@@ -843,7 +843,7 @@ namespace TELSALIA.CriAdx2AudioSystem
 			// Peak levels 0 and 1 are read as the left and right channels and shown on a -96 to 20
 			// dB scale.
 			return GenerateSoundBar(this.CalcDecibel(analyzerInfo.peakLevels[0]), this.CalcDecibel(analyzerInfo.peakLevels[1]),
-				-96f, 20f, use_source, reserve_source, MAX_AUDIOSOURCE);
+				MinDb, MaxDb, use_source, reserve_source, MAX_AUDIOSOURCE);
 		}
 	}
 }
