@@ -76,24 +76,24 @@ public class SkinnedMeshWithVFX : MonoBehaviour
             {
                 yield return new WaitForSeconds(RefreshRate);
             }
-            foreach (var val in ControlSkinnedMeshs.Select((value, index) => new { value , index}))
+            foreach (var skinned in ControlSkinnedMeshs.Select((value, index) => new { value , index}))
             {
                
                 Mesh temporary = new Mesh();
-                val.value.BakeMesh(temporary);    
+                skinned.value.BakeMesh(temporary);    
 
                 var verices = temporary.vertices;
                 // Only vertex positions go into the fresh mesh that is handed to the graph.
                 Mesh meshTemp = new Mesh();
                 meshTemp.vertices = verices;
 
-                vfxs[val.index].SetMesh(skinnedMeshUid, meshTemp);
+                vfxs[skinned.index].SetMesh(skinnedMeshUid, meshTemp);
                 Mesh previous;
-                if (bakedMeshes.TryGetValue(val.index, out previous) && previous != null)
+                if (bakedMeshes.TryGetValue(skinned.index, out previous) && previous != null)
                 {
                     Destroy(previous);
                 }
-                bakedMeshes[val.index] = meshTemp;
+                bakedMeshes[skinned.index] = meshTemp;
 
                 Destroy(temporary);
                 temporary = null;
