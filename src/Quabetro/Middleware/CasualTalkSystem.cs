@@ -55,9 +55,9 @@ namespace Quabetro.Middleware
             
             if (G.TryGetCasualTalkMessageById(casualTalkKey, out var casualTalkDatas))
             {
-                var array = casualTalkDatas.Where(data => data.FigureParamId == figure.Template.CustomParamId).OrderBy(data => data.Sort);
+                var figureTalks = casualTalkDatas.Where(data => data.FigureParamId == figure.Template.CustomParamId).OrderBy(data => data.Sort);
 
-                foreach (var data in array)
+                foreach (var data in figureTalks)
                 {
                     showTalkUi(data, figureId);
                 }
@@ -92,9 +92,9 @@ namespace Quabetro.Middleware
                     playerPartyMembers.Add(playerFigureMembers.Template.CustomParamId, playerFigureMembers.Id);
                 }
                 
-                var array = casualTalkDatas.OrderBy(data => data.Sort);
+                var sortedTalks = casualTalkDatas.OrderBy(data => data.Sort);
 
-                foreach (var data in array)
+                foreach (var data in sortedTalks)
                 {
                     await UniTask.Delay((int) (data.DelaySeconds * 1000f), cancellationToken: viewModelDisposeCts_.Token);
 
