@@ -143,19 +143,19 @@ namespace Quabetro.RangeSkill
       AppUtil.ClearArray(hitInfo_);
       // Casts from the target toward the skill and only as far as the skill, so walls behind it
       // are ignored.
-      int num = Physics.RaycastNonAlloc(targetPosition, dir, hitInfo_, dir.magnitude, LayerTagPack.FieldLayerMask);
-      var result = num > 0;
+      int hitCount = Physics.RaycastNonAlloc(targetPosition, dir, hitInfo_, dir.magnitude, LayerTagPack.FieldLayerMask);
+      var isBlocked = hitCount > 0;
 
       if (self != null)
       {
         // Only the first hit is checked against self; RaycastNonAlloc gives no order, so it is not
         // always the nearest.
-        result &= self != hitInfo_[0].transform;
+        isBlocked &= self != hitInfo_[0].transform;
       }
 
       Debug.DrawRay(targetPosition, dir, Color.magenta);
 
-      return result;
+      return isBlocked;
     }
 
     public void UpdateHurtBoxInfo(Collider collider)
