@@ -111,9 +111,9 @@ namespace Quabetro.RangeSkill
 
       // The flow objects never touch colliders directly; they push flags through this stream.
       trapAction_.OnUpdateSkillCollider
-        .Subscribe(flag =>
+        .Subscribe(isEnabled =>
         {
-          if (flag) { enableCollider(); }
+          if (isEnabled) { enableCollider(); }
           else { disableCollider(); }
         })
         .AddTo(gameObject);
