@@ -243,17 +243,17 @@ namespace Quabetro.BehaviorDesigner
 
             // With radius 16 and spacing 2 this makes 8 rings; ring i holds i*8 points spaced 2*i
             // apart, 288 samples in all plus the center.
-            int num = (int)UnityEngine.Mathf.Ceil(radius_ / spaceBetween_);
-            for (int i = 1; i <= num; i++)
+            int ringCount = (int)UnityEngine.Mathf.Ceil(radius_ / spaceBetween_);
+            for (int i = 1; i <= ringCount; i++)
             {
                 for (int j = 0; j < i * 8; j++)
                 {
                     // The angle step is 45 degrees divided by the ring index, so each ring covers
                     // one full turn.
-                    float f = 1.0f / i * j * MathF.PI / 4.0f;
-                    vector.x = i * spaceBetween_ * UnityEngine.Mathf.Sin(f);
+                    float angle = 1.0f / i * j * MathF.PI / 4.0f;
+                    vector.x = i * spaceBetween_ * UnityEngine.Mathf.Sin(angle);
                     vector.y = 0f;
-                    vector.z = i * spaceBetween_ * UnityEngine.Mathf.Cos(f);
+                    vector.z = i * spaceBetween_ * UnityEngine.Mathf.Cos(angle);
                     // IsWalkable overwrites vector through its out argument, but x and z are set
                     // again for every sample.
                     if ((spawnPos + vector).IsWalkable(out vector))
