@@ -250,10 +250,9 @@ namespace Quabetro.RangeSkill
         void destroyHitPrefab()
         {
             var hitVfx = Instantiate(HitPrefab, transform.position, transform.rotation);
-            var ps = hitVfx.TryGetComponent<ParticleSystem>(out var ps_);
-            if (ps)
+            if (hitVfx.TryGetComponent<ParticleSystem>(out var ps))
             {
-                Destroy(hitVfx, ps_.main.duration);
+                Destroy(hitVfx, ps.main.duration);
             }
             else
             {
