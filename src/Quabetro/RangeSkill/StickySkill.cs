@@ -137,8 +137,8 @@ namespace Quabetro.RangeSkill
             {
                 // Rebuilds the world point from position and rotation only, so target scale is
                 // ignored.
-                var m = lookAtTargetCollider.transform.position + lookAtTargetCollider.transform.rotation * localHitPoint;
-                transform.LookAt(m);
+                var lookAtPoint = lookAtTargetCollider.transform.position + lookAtTargetCollider.transform.rotation * localHitPoint;
+                transform.LookAt(lookAtPoint);
                 await UniTask.WaitForEndOfFrame(cancellationToken: this.GetCancellationTokenOnDestroy());
             }
         }
@@ -153,8 +153,8 @@ namespace Quabetro.RangeSkill
             var localHitPoint = data.LookAtTransform.InverseTransformPoint(data.PositionTransform.position);
             while (true)
             {
-                var m = data.LookAtTransform.position + data.LookAtTransform.rotation * localHitPoint;
-                transform.LookAt(m);
+                var lookAtPoint = data.LookAtTransform.position + data.LookAtTransform.rotation * localHitPoint;
+                transform.LookAt(lookAtPoint);
                 await UniTask.WaitForEndOfFrame(cancellationToken: this.GetCancellationTokenOnDestroy());
             }
 
