@@ -66,8 +66,7 @@ namespace Quabetro.BehaviorDesigner
 			}
 
 			var distance = (getTarget().Transform.position - transform.position).magnitude;
-			var result = distance > NeedFollowDistance;
-			return result;
+			return distance > NeedFollowDistance;
 		}
 
 		private IReadOnlyFigure getTarget()
@@ -114,8 +113,7 @@ namespace Quabetro.BehaviorDesigner
 					// Matches the target's speed, e.g. target 6 and self 4 gives 1.5, and beyond
 					// NeedBoostDistance with RunBoost 1.5 gives 2.25.
 					var boost = getTarget().Data.MoveSpeed / figure_.Data.MoveSpeed;
-					var tmp = dis <= NeedBoostDistance ? boost : boost * RunBoost;
-					figureAi_.MoveController.SpeedBoost = tmp;
+					figureAi_.MoveController.SpeedBoost = dis <= NeedBoostDistance ? boost : boost * RunBoost;
 				}
 			}
 		}
@@ -157,8 +155,7 @@ namespace Quabetro.BehaviorDesigner
 					constrainWalkability = true,
 					walkable = true,
 				};
-				var result = AstarPath.active.GetNearest(point, constrainData).position;
-				return result;
+				return AstarPath.active.GetNearest(point, constrainData).position;
 			}
 		}
 
