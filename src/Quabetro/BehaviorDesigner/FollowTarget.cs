@@ -108,12 +108,12 @@ namespace Quabetro.BehaviorDesigner
 				}
 				else
 				{
-					var surPloss = destination - transform.position;
-					var dis = surPloss.magnitude;
+					var toDestination = destination - transform.position;
+					var destinationDistance = toDestination.magnitude;
 					// Matches the target's speed, e.g. target 6 and self 4 gives 1.5, and beyond
 					// NeedBoostDistance with RunBoost 1.5 gives 2.25.
 					var boost = getTarget().Data.MoveSpeed / figure_.Data.MoveSpeed;
-					figureAi_.MoveController.SpeedBoost = dis <= NeedBoostDistance ? boost : boost * RunBoost;
+					figureAi_.MoveController.SpeedBoost = destinationDistance <= NeedBoostDistance ? boost : boost * RunBoost;
 				}
 			}
 		}
