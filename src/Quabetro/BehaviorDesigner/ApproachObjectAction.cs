@@ -30,11 +30,11 @@ namespace Quabetro.BehaviorDesigner
 		private IReadOnlyFigureModel FindNearestOne()
 		{
 			var targets = Middleware.GameMaster.ReadField.Figures.Where(figure => figure.TemplateId == FigureId);
-			var dis = targets.OrderBy(
+			var nearestFirst = targets.OrderBy(
 				figure=> figure.Position.Distance(figureData_.Position)); 
 			// Nearest matching figure; First throws if none exist, which startAbortCond checks
 			// first.
-			return dis.First();
+			return nearestFirst.First();
 		}
 
 		protected override Vector3 calcDestination()
