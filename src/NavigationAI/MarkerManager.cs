@@ -17,7 +17,7 @@ namespace NavigationAI
             // starts with capacity 10 and keeps at most 10000.
             markerPool_ = new ObjectPool<GameObject>(
                 createMarker,
-                (g) => g.SetActive(true),
+                (marker) => marker.SetActive(true),
                 releaseMarker,
                 null,
                 true,
@@ -28,16 +28,16 @@ namespace NavigationAI
 
         private GameObject createMarker()
         {
-            var g = new GameObject();
-            g.transform.SetParent(transform_);
-            return g;
+            var marker = new GameObject();
+            marker.transform.SetParent(transform_);
+            return marker;
         }
 
-        private void releaseMarker(GameObject g)
+        private void releaseMarker(GameObject marker)
         {
-            g.SetActive(false);
+            marker.SetActive(false);
             // The name set in Create is replaced while the marker is pooled.
-            g.name = "PooledMarker";
+            marker.name = "PooledMarker";
         }
 
         /// <summary>
@@ -52,9 +52,9 @@ namespace NavigationAI
             return marker;
         }
 
-        public void Release(GameObject g)
+        public void Release(GameObject marker)
         {
-            markerPool_.Release(g);
+            markerPool_.Release(marker);
         }
     }
 }
