@@ -172,17 +172,17 @@ namespace AnimationEventSystem
 
             public bool IsExistData(ActionEventData data)
             {
-                var f = EditDataList.Where(v => v != null);
-                return f.Any(v => v.EventData == data);
+                var nonNullEntries = EditDataList.Where(v => v != null);
+                return nonNullEntries.Any(v => v.EventData == data);
             }
 
             public ActionEventDataMenu Clone()
             {
-                var n = CreateInstance<ActionEventDataMenu>();
+                var clone = CreateInstance<ActionEventDataMenu>();
                 // Copies the list but shares the MenuStruct and ActionEventData objects, so
                 // editing an entry in place also changes the source menu.
-                n.EditDataList = EditDataList.ToList();
-                return n;
+                clone.EditDataList = EditDataList.ToList();
+                return clone;
             }
 
             [Serializable]
