@@ -56,12 +56,12 @@ namespace AnimationEventSystem
             }
 
             //ない場合空白データ作る
-            var n = new ActionEventDataMenu.MenuStruct()
+            var newMenu = new ActionEventDataMenu.MenuStruct()
             {
                 Clip = overrideData.Clip,
                 EventData = overrideData
             };
-            OverrideInfoList.Add(new OverrideInfo(n,overrideData));
+            OverrideInfoList.Add(new OverrideInfo(newMenu,overrideData));
         }
 
         /// <summary>
