@@ -36,8 +36,8 @@ namespace Quabetro.Scenario
             Distance = ParseCell<float>(AdvColumnName.Arg3);
 
             // 追加: インベントリID
-            if (TryParseCell(AdvColumnName.Arg9, out int t))
-                this.InventoryId = t;
+            if (TryParseCell(AdvColumnName.Arg9, out int inventoryId))
+                this.InventoryId = inventoryId;
         }
 
         /// <summary>

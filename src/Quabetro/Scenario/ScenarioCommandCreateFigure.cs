@@ -29,15 +29,15 @@ namespace Quabetro.Scenario
         public ScenarioCommandCreateFigure(StringGridRow row) : base(row)
         {
             FigureId = ParseCell<int>(AdvColumnName.Arg1);
-            var d = ParseCell<string>(AdvColumnName.Arg2);
+            var direction = ParseCell<string>(AdvColumnName.Arg2);
             // The sheet name joined with the type name goes into the error text so a bad row can
             // be found.
-            Direction = ScenarioCommandManager.ParseDirection(d, $"{row.Grid.SheetName}{GetType()}");
+            Direction = ScenarioCommandManager.ParseDirection(direction, $"{row.Grid.SheetName}{GetType()}");
             Distance = ParseCell<float>(AdvColumnName.Arg3);
 
             // 追加: インベントリID
-            if (TryParseCell(AdvColumnName.Arg9, out int t))
-                this.InventoryId = t;
+            if (TryParseCell(AdvColumnName.Arg9, out int inventoryId))
+                this.InventoryId = inventoryId;
         }
 
         /// <summary>
