@@ -56,12 +56,12 @@ namespace Quabetro
         public static int RandomChoice(IEnumerable<int> probs)
         {
             var probSum = probs.Sum();
-            var r = RandomRange(1, probSum);
-            var s = 0;
-            foreach(var (v,i) in probs.Indexed())
+            var roll = RandomRange(1, probSum);
+            var cumulative = 0;
+            foreach(var (weight,i) in probs.Indexed())
             {
-                s += v;
-                if (r <= s)
+                cumulative += weight;
+                if (roll <= cumulative)
                 {
                     return i;
                 }
