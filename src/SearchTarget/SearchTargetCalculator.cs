@@ -205,7 +205,7 @@ namespace SearchTarget
         {
             const float maxDegree = 180;
             float childDegree = Direction.GetAngle(playerPosition, playerForward, targetPosition);
-            float normalizedDegreeValue = (float)(childDegree / maxDegree);
+            float normalizedDegreeValue = (childDegree / maxDegree);
 
             normalizedDegreeValue = 1 - normalizedDegreeValue;
             return normalizedDegreeValue;
@@ -227,8 +227,8 @@ namespace SearchTarget
         {
             // 円柱ギズモを表示する頂点の計算
             QuabetroVector3 a = forward.Normalized * distance;
-            QuabetroVector3 right = QuabetroQuaternion.AngleAxis((float)degree, QuabetroVector3.Up) * a;
-            QuabetroVector3 left = QuabetroQuaternion.AngleAxis(-(float)degree, QuabetroVector3.Up) * a;
+            QuabetroVector3 right = QuabetroQuaternion.AngleAxis(degree, QuabetroVector3.Up) * a;
+            QuabetroVector3 left = QuabetroQuaternion.AngleAxis(-degree, QuabetroVector3.Up) * a;
             return new KeyValuePair<QuabetroVector3, QuabetroVector3>(right, left);
         }
 

@@ -58,7 +58,7 @@ namespace Quabetro.BehaviorDesigner
                 {
                     // The step is pi/(4k), so ring k is split into 8k equal angles and the points
                     // stay about spaceBetween_ apart along every ring.
-                    var angle =(float) (1f/(float)k * (float)i *Mathf.PI / 4);
+                    var angle = (1f/(float)k * (float)i *Mathf.PI / 4);
                     point.x = k * spaceBetween_ * Mathf.Sin (angle);
                     point.y = 0;
                     point.z = k * spaceBetween_ * Mathf.Cos (angle);
