@@ -127,8 +127,7 @@ namespace Quabetro.BehaviorDesigner
         {
             var enumType = typeof(FigureAi.TargetType);
             // Conversion goes by name, so the two enums may differ in order but not in spelling.
-            var retType = (FigureAi.TargetType)System.Enum.Parse(enumType, type.ToString());
-            return retType;
+            return (FigureAi.TargetType)System.Enum.Parse(enumType, type.ToString());
         }
 
         ///<summary>

@@ -77,8 +77,7 @@ namespace Quabetro.BehaviorDesigner
         private FigureAi.TargetType convertType(TargetTypes type)
         {
             var enumType = typeof(FigureAi.TargetType);
-            var retType = (FigureAi.TargetType)System.Enum.Parse(enumType, type.ToString());
-            return retType;
+            return (FigureAi.TargetType)System.Enum.Parse(enumType, type.ToString());
         }
 
         ///<summary>
