@@ -193,8 +193,7 @@ namespace Quabetro.BehaviorDesigner
             // 円扇形（正面）
             var circularSector = new CircularSector(transform.position, searchInfo.Range + 99f, transform.forward, searchInfo.Angle);
 
-            var result = CircularSector.IsInArea(circularSector, sharedFigureAi_.Value.Target.Transform.position);
-            return result;
+            return CircularSector.IsInArea(circularSector, sharedFigureAi_.Value.Target.Transform.position);
         }
 
         enum Status
