@@ -45,8 +45,7 @@ namespace Quabetro.Middleware
         
         public IReadOnlyItemData AddItem(int figureId, int itemTemplateId, int count = 1)
         {
-            var data = Field.Instance.DebugGetFigure(figureId).Inventory.ItemBox.AddItem( itemTemplateId , count);
-            return data;
+            return Field.Instance.DebugGetFigure(figureId).Inventory.ItemBox.AddItem( itemTemplateId , count);
         }
 
         public void SetStatsBySkillTreeNode(int figureId, int itemId, int index)
