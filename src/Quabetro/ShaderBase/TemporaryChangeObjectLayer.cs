@@ -65,8 +65,8 @@ namespace Quabetro.ShaderBase
         
         private void doChangeLayer(GameObject newBase = null)
         {
-            if(GetTargetObject(Target, out var result, newBase)) {
-                TargetObject   = result;
+            if(GetTargetObject(Target, out var foundObject, newBase)) {
+                TargetObject   = foundObject;
                 // The target's own layer is stored and later written back to children too, so
                 // children that started on other layers all end on this one.
                 defaultLayer_   = TargetObject.layer;
