@@ -133,11 +133,11 @@ namespace Quabetro.BehaviorDesigner
 
 			if (distance.magnitude <= NeedFollowDistance + WalkRange)
 			{
-				var dem = -distance.normalized;
+				var towardSelf = -distance.normalized;
 				// Aims at a point on the line toward this figure, NeedFollowDistance minus
 				// WalkRange from the target; with both 0.5 that is the target's own position.
 				var proximal = NeedFollowDistance - WalkRange;
-				return getTarget().Transform.position + dem * proximal;
+				return getTarget().Transform.position + towardSelf * proximal;
 			}
 			else
 			{
