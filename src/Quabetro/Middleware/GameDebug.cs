@@ -26,11 +26,11 @@ namespace Quabetro.Middleware
         public void Hitback(int figureId, QuabetroVector3 Direction)
         {
             // The hitback level is fixed at Medium; the direction comes from the caller.
-            var hir = Field.Instance.DebugGetFigure(figureId).GetHitbackInfo(HitbackLevel.Medium);
+            var hitbackInfo = Field.Instance.DebugGetFigure(figureId).GetHitbackInfo(HitbackLevel.Medium);
             FigureViewModels[figureId].DebugExecute(new Command.HitbackEventResponse
             {
-                HitbackInfoId   = hir.Id,
-                HitbackLevel    = hir.HitbackLevel,
+                HitbackInfoId   = hitbackInfo.Id,
+                HitbackLevel    = hitbackInfo.HitbackLevel,
                 SkillForward    = Direction
             });
         }
