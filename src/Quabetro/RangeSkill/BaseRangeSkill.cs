@@ -76,9 +76,9 @@ namespace Quabetro.RangeSkill
             // Visualizers are only created here. IsVisualize must be set before init, or later
             // toggling has nothing to show.
             if (IsVisualize) {
-                var vi = collider.gameObject.AddComponentSingle<ColliderVisualizer>();
-                vi.Initialize(ColliderVisualizer.VisualizerColorType.Red, string.Empty, 0, collider);
-                colliderVisualizers_.Add(vi);
+                var visualizer = collider.gameObject.AddComponentSingle<ColliderVisualizer>();
+                visualizer.Initialize(ColliderVisualizer.VisualizerColorType.Red, string.Empty, 0, collider);
+                colliderVisualizers_.Add(visualizer);
             }
         }
 
