@@ -118,24 +118,24 @@ namespace Quabetro.BehaviorDesigner
                 Vector3 rightPos = fleeStartPos + Quaternion.Euler(0f, -angleInterval * i, 0f) * fleeDir * wantMoveDis;
 
                 // 左右のどちらかに逃げられる場合は探索ループを抜けて、位置を返す
-                bool leftIsWalkable = IsWalkable(leftPos, out var lp);
+                bool leftIsWalkable = IsWalkable(leftPos, out var leftPoint);
                 // Failed points are stored as Vector3.zero, because IsWalkable sets resultPos to
                 // zero on failure.
-                checkedPos.Add(lp);
+                checkedPos.Add(leftPoint);
                 if (leftIsWalkable)
                 {
                     Logger.Log($"left check count = {i} / {loopLength}", "Escape");
-                    debugFinPos = lp;
-                    return lp;
+                    debugFinPos = leftPoint;
+                    return leftPoint;
                 }
 
-                bool rightIsWalkable = IsWalkable(rightPos, out var rp);
-                checkedPos.Add(rp);
+                bool rightIsWalkable = IsWalkable(rightPos, out var rightPoint);
+                checkedPos.Add(rightPoint);
                 if (rightIsWalkable)
                 {
                     Logger.Log($"right check count = {i} / {loopLength}", "Escape");
-                    debugFinPos = rp;
-                    return rp;
+                    debugFinPos = rightPoint;
+                    return rightPoint;
                 }
             }
 

@@ -120,23 +120,23 @@ namespace Quabetro.BehaviorDesigner
                         isWalkable(
                             fleeStartPos +
                             Quaternion.Euler(0f, angleInterval * i, 0f) * fleeDir * IntervalMoveDis,
-                            out var lp);
+                            out var leftPoint);
 
                     bool rightIsWalkable =
                         isWalkable(
                             fleeStartPos +
                             Quaternion.Euler(0f, -angleInterval * i, 0f) * fleeDir * IntervalMoveDis,
-                            out var rp);
+                            out var rightPoint);
 
                     // Left takes priority, and right is recorded only when left fails at the same
                     // angle.
                     if (leftIsWalkable)
                     {
-                        checkedPos.Add(lp);
+                        checkedPos.Add(leftPoint);
                     }
                     else if (rightIsWalkable)
                     {
-                        checkedPos.Add(rp);
+                        checkedPos.Add(rightPoint);
                     }
                 }
 
