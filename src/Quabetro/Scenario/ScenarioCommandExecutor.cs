@@ -127,17 +127,17 @@ namespace Quabetro.Scenario
                 var btns = selectionHandler.SelectionButtonParams.ToArray(); // 選んだものは非活性にする
                 for (var i = 0; i < btns.Length; i++)
                 {
-                    var p = btns[i];
-                    var msg = replaceParam(p.Message);
+                    var button = btns[i];
+                    var msg = replaceParam(button.Message);
                     // The return object is cast to string, so every button's return object must be
                     // a string or the cast throws.
-                    if (chosenSelection_.Contains((string)p.ReturnObject))
+                    if (chosenSelection_.Contains((string)button.ReturnObject))
                     {
                         var chosenLabelColor = new Color(0.4117647f, 0.4117647f, 0.4117647f);
                         msg = UiCommonAction.SetTextColor(msg, chosenLabelColor); // 選んだものは灰色表示に
                     }
-                    p.Message = msg;
-                    btns[i] = p;
+                    button.Message = msg;
+                    btns[i] = button;
                 }
                 var select = await GameManager.Ui.OpenSelectionModal<string>(desc, false, btns);
                 var label = select;
@@ -197,11 +197,11 @@ namespace Quabetro.Scenario
                             equippedSkills.Add(Home.Info.Player.Inventory.SkillSlot.AttackSkill.TemplateId);
                             equippedSkills.Add(Home.Info.Player.Inventory.SkillSlot.SupportSkill.TemplateId);
                             equippedSkills.Add(Home.Info.Player.Inventory.SkillSlot.PassiveSkill.TemplateId);
-                            foreach (var p in Home.Info.Party)
+                            foreach (var member in Home.Info.Party)
                             {
-                                equippedSkills.Add(p.Inventory.SkillSlot.AttackSkill.TemplateId);
-                                equippedSkills.Add(p.Inventory.SkillSlot.SupportSkill.TemplateId);
-                                equippedSkills.Add(p.Inventory.SkillSlot.PassiveSkill.TemplateId);
+                                equippedSkills.Add(member.Inventory.SkillSlot.AttackSkill.TemplateId);
+                                equippedSkills.Add(member.Inventory.SkillSlot.SupportSkill.TemplateId);
+                                equippedSkills.Add(member.Inventory.SkillSlot.PassiveSkill.TemplateId);
                             }
                             var retryCount = 0;
                             // Each pass draws a whole new set, and the loop stops once no drawn
