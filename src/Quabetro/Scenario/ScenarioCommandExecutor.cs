@@ -139,8 +139,7 @@ namespace Quabetro.Scenario
                     button.Message = msg;
                     btns[i] = button;
                 }
-                var select = await GameManager.Ui.OpenSelectionModal<string>(desc, false, btns);
-                var label = select;
+                var label = await GameManager.Ui.OpenSelectionModal<string>(desc, false, btns);
                 // 保存、子アドベンチャーが終わって戻ってきたら選択肢を非活性にするため
                 chosenSelection_.Add(label);
                 // Selection return objects carry a leading marker character; the set keeps the
