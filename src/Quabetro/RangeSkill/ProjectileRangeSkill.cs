@@ -161,12 +161,12 @@ namespace Quabetro.RangeSkill
             // instead; the net downward acceleration is exactly the value computed in getVelocity.
             var inGravity = gravity * rigidbody_.mass;
             var physicsGravity = Physics.gravity * rigidbody_.mass;
-            var currentG = new Vector3(0, -inGravity - physicsGravity.y, 0);
+            var correctionForce = new Vector3(0, -inGravity - physicsGravity.y, 0);
 
             //補正をかける。
             while (true)
             {
-                rigidbody_.AddForce(currentG);
+                rigidbody_.AddForce(correctionForce);
                 await UniTask.WaitForFixedUpdate(this.GetCancellationTokenOnDestroy());
             }
         }
@@ -379,9 +379,9 @@ namespace Quabetro.RangeSkill
             
             // The graph has a start node that launches the projectile, and its child node holds
             // the timed, hit and wall paths.
-            var default_ = new NodeInfo(noStickType, new List<NodePathInfo>(){noConditionPath()}, new NodeGraphData<NodeInfo>(){ElementInfo = projectileInfo});
+            var startNode = new NodeInfo(noStickType, new List<NodePathInfo>(){noConditionPath()}, new NodeGraphData<NodeInfo>(){ElementInfo = projectileInfo});
 
-            return new BuildInfo(new NodeGraphData<NodeInfo>(){ElementInfo = default_});
+            return new BuildInfo(new NodeGraphData<NodeInfo>(){ElementInfo = startNode});
         }
 
         /// The objects of the shake trails that the start path shakes and the hit path stops.
