@@ -47,9 +47,9 @@ namespace Quabetro.ShaderBase.Graphics
             }
         }
 
-        private void controlLigthActivate(Transform g, bool isActivate)
+        private void controlLigthActivate(Transform lightTransform, bool isActivate)
         {
-            g.gameObject.SetActiveEx(isActivate);
+            lightTransform.gameObject.SetActiveEx(isActivate);
         }
 
         public void SaveCurrentDirectionAsCache()
