@@ -416,21 +416,21 @@ namespace Quabetro.CameraSystem
             {
                 return;
             }
-            var getCameraOffset = getCameraFollowOffset( sourceCamera );
+            var followOffset = getCameraFollowOffset( sourceCamera );
 
             if ( setCamera.TryGetComponent<CinemachineVirtualCamera>( out var vCamera ) )
             {
                 var transposer = vCamera.GetCinemachineComponent<CinemachineTransposer>();
                 if ( transposer != null )
                 {
-                    transposer.m_FollowOffset = getCameraOffset;
+                    transposer.m_FollowOffset = followOffset;
                 }
                 else
                 {
                     var orbitalTransposer = vCamera.GetCinemachineComponent<CinemachineOrbitalTransposer>();
                     if ( orbitalTransposer != null )
                     {
-                        orbitalTransposer.m_FollowOffset = getCameraOffset;
+                        orbitalTransposer.m_FollowOffset = followOffset;
                     }
                 }
             }
