@@ -653,10 +653,10 @@ namespace Quabetro.ShaderBase
         protected void SetButton(string name, UnityAction action, Transform parent = null)
         {
             // With no parent given, the button goes under the background panel.
-            var buttonTest = Instantiate(ButtonPrefab, parent==null ? effectProfilerUI.BackGround.transform.transform : parent);
-            buttonTest.gameObject.SetActive(true);
-            buttonTest.gameObject.GetComponentInChildren<TextMeshProUGUI>().text = name;
-            buttonTest.onClick.AddListener(action);
+            var button = Instantiate(ButtonPrefab, parent==null ? effectProfilerUI.BackGround.transform.transform : parent);
+            button.gameObject.SetActive(true);
+            button.gameObject.GetComponentInChildren<TextMeshProUGUI>().text = name;
+            button.onClick.AddListener(action);
         }
 
         //UIを動的や非表示に変更する
