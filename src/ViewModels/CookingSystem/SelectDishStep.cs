@@ -116,10 +116,10 @@ namespace ViewModels.CookingSystem
             if(!food.ContainsItemType(ItemType.Food)) 
                 return false;
 
-            var obj=info_.DataMediator.GetCookingElementWithItem(food);
+            var foodElement=info_.DataMediator.GetCookingElementWithItem(food);
             // A SeasoningId of 0 means no seasoning is needed; any other value must be one the
             // party has.
-            if(obj.SeasoningId!=0&&!seasoningList.Contains(obj.SeasoningId))
+            if(foodElement.SeasoningId!=0&&!seasoningList.Contains(foodElement.SeasoningId))
                 return false;
             
 
