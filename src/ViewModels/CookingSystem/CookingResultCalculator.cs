@@ -175,11 +175,11 @@ namespace ViewModels.CookingSystem
         {
             // RankValue stores a min,max pair per rank, so rank 2 reads entries 4 and 5.
             int index = rank * 2; // 配列の番号をバラメーターの最小値を指す
-            float rate1 = table[statusType].RankValue[index];
-            float rate2 = table[statusType].RankValue[index + 1];
+            float minRate = table[statusType].RankValue[index];
+            float maxRate = table[statusType].RankValue[index + 1];
             // The float overload of Random.Range includes both ends; equal bounds give that fixed
             // value.
-            float rate = UnityEngine.Random.Range(rate1, rate2);
+            float rate = UnityEngine.Random.Range(minRate, maxRate);
 
             // Rounded to two decimals, e.g. 1.2345 becomes 1.23.
             return (float)Math.Round(rate, 2);
