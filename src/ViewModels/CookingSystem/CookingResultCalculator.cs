@@ -71,7 +71,7 @@ namespace ViewModels.CookingSystem
         /// </summary>
         private Game.NutritionData getNutritionData(List<Master.CookingElement> selectedElements)
         {
-            var nutritionData = new Game.NutritionData
+            return new Game.NutritionData
             {
                 Carbohydrates = selectedElements.Sum(e => e.Carbohydrates),
                 Vitamin = selectedElements.Sum(e => e.Vitamin),
@@ -79,7 +79,6 @@ namespace ViewModels.CookingSystem
                 Protein = selectedElements.Sum(e => e.Protein),
                 Mineral = selectedElements.Sum(e => e.Mineral)
             };
-            return nutritionData;
         }
 
         private List<Game.DishInfo.Types.GrowingParameter> getGrowingParameters(List<Game.DishInfo.Types.GrowingNutrition> growingNutritionList)

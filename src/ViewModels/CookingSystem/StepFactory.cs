@@ -46,8 +46,7 @@ namespace ViewModels.CookingSystem
             info.IsAnyDataError = operation.CookingRecorder.IsAnyDataError;
             info.DataMediator = operation.DataMediator;
                 
-            var step = new SelectDishStep(info);
-            return step;
+            return new SelectDishStep(info);
         }
 
         /// <summary>
@@ -77,8 +76,7 @@ namespace ViewModels.CookingSystem
             var info = getInfo<SelectElementStep.Info>(stepInfo, operation);
             info.TargetType = stepInfo.ElementType;
                 
-            var step = new SelectElementStep(info);
-            return step;
+            return new SelectElementStep(info);
         }
 
         /// <summary>

@@ -34,8 +34,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
                 await UniTask.WhenAll(shakeTaskList);
             }
             
-            var result=new GameObjectShakeResult();
-            return result;
+            return new GameObjectShakeResult();
         }
         
         private void stopTarget(Transform target)

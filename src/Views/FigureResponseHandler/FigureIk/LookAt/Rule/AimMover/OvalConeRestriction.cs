@@ -93,8 +93,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             var res = currentInfo.GetPositionWithAngle(angle);
             Vector3 projectedLocalVector = new Vector3(res.x, res.y, localPosition.z);
             
-            var result = targetMoveConstraintSetting_.Center.TransformPoint(projectedLocalVector);
-            return result;
+            return targetMoveConstraintSetting_.Center.TransformPoint(projectedLocalVector);
         }
 
         /// <summary>
