@@ -39,11 +39,11 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
             // The info object names its own runtime class; the chosen type must have a constructor
             // taking (info, updateObservable) or Activator throws before the cast check below.
             Type type = tryGetImplementType(conditionInfo);
-            object obj = Activator.CreateInstance(type, conditionInfo, updateObservable);
+            object createdCondition = Activator.CreateInstance(type, conditionInfo, updateObservable);
 
             // A type that builds but does not implement ICondition yields null here and is
             // reported as a creation error rather than returned.
-            ICondition nodeCondition = obj as ICondition;
+            ICondition nodeCondition = createdCondition as ICondition;
             if (nodeCondition != null)
             {
                 return nodeCondition;
@@ -71,9 +71,9 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
         {
             Type type = tryGetImplementType(processInfo);
             // The implementing type needs a constructor taking (info, infoPack) in that order.
-            object obj = Activator.CreateInstance(type, processInfo, infoPack);
+            object createdProcess = Activator.CreateInstance(type, processInfo, infoPack);
 
-            INodePathProcess nodeProcess = obj as INodePathProcess;
+            INodePathProcess nodeProcess = createdProcess as INodePathProcess;
             if (nodeProcess != null)
             {
                 return nodeProcess;
