@@ -120,7 +120,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
         
             var info = getOvalInfoAtZ(Vector3.forward * debugPositionZ);
             var vertices = getDebugFieldVertices_(info, debugPositionZ);
-            Vector3[] array = vertices.Select(v => targetMoveConstraintSetting_.Center.TransformPoint(v)).ToArray();
+            Vector3[] outlinePoints = vertices.Select(v => targetMoveConstraintSetting_.Center.TransformPoint(v)).ToArray();
 
             List<Vector3> quarterPoints = new List<Vector3>();
             int loopCount = 4;
@@ -137,7 +137,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
                 Popcron.Gizmos.Line(targetMoveConstraintSetting_.Center.position, cutPoint, color);
             }
         
-            Popcron.Gizmos.Lines(array,color);
+            Popcron.Gizmos.Lines(outlinePoints,color);
             
             Popcron.Gizmos.Sphere(targetMoveConstraintSetting_.Center.position,targetMoveConstraintSetting_.SphereRadius,color);
         }
