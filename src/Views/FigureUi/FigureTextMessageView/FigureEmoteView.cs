@@ -140,9 +140,9 @@ namespace Views.FigureUi.FigureTextMessageView
             }
         }
 
-        private void onDying(bool flag)
+        private void onDying(bool isDying)
         {
-            if (flag)
+            if (isDying)
             {
                 showForLoopEmote(":DyingStatus");
             }
@@ -171,9 +171,9 @@ namespace Views.FigureUi.FigureTextMessageView
             showForLoopEmote(":DyingStatus");
         }
 
-        private void onCanTalk(bool flag)
+        private void onCanTalk(bool canTalk)
         {
-            if (flag)
+            if (canTalk)
             {
                 showForLoopEmote(":CanTalkForPartyMember");
             }
