@@ -173,22 +173,22 @@ namespace BrowserUi.Modals.CookingModal
             CanDoAction      = true;
             // Moving the cursor previews the highlighted ingredient on the chart before it is
             // decided.
-            var disposable = ingredientSelector_.OnSelectItem
-                                                .Subscribe( updateAfterAbilityChart );
-            var disposable1 = ingredientSelector_.OnDecideItem.Subscribe( item =>
-                                                                          {
-                                                                              // Interaction is switched off as soon as an
-                                                                              // ingredient is decided, so no further input reaches
-                                                                              // the modal while that choice is processed.
-                                                                              SetInteractive( false );
-                                                                              memberMessageList_.OnSelectItem( item );
-                                                                          } );
+            var selectSubscription = ingredientSelector_.OnSelectItem
+                                                        .Subscribe( updateAfterAbilityChart );
+            var decideSubscription = ingredientSelector_.OnDecideItem.Subscribe( item =>
+                                                                                 {
+                                                                                     // Interaction is switched off as soon as an
+                                                                                     // ingredient is decided, so no further input reaches
+                                                                                     // the modal while that choice is processed.
+                                                                                     SetInteractive( false );
+                                                                                     memberMessageList_.OnSelectItem( item );
+                                                                                 } );
 
             // Both subscriptions live only for this await; disposing them afterwards stops later
             // selector events from touching the chart or messages.
             var result = await ingredientSelector_.Select( selectableList, this, defaultSelectIngredientId );
-            disposable1.Dispose();
-            disposable.Dispose();
+            decideSubscription.Dispose();
+            selectSubscription.Dispose();
             CanDoAction = false;
             return result;
         }
