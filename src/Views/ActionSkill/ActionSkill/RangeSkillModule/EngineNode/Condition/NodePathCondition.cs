@@ -33,12 +33,12 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition
             // phase Change
             Phase = ConditionPhase.Wait;
             // wait
-            var res = await waitSuccess(cancel).SuppressCancellationThrow();
+            var isCancelled = await waitSuccess(cancel).SuppressCancellationThrow();
             // phase change
-            Phase = res ? ConditionPhase.Cancled : ConditionPhase.Pass;
+            Phase = isCancelled ? ConditionPhase.Cancled : ConditionPhase.Pass;
             
-            // res is true on cancellation, so this inverts it into "passed".
-            return !res;
+            // isCancelled is true on cancellation, so this inverts it into "passed".
+            return !isCancelled;
         }
 
         /// <summary>
