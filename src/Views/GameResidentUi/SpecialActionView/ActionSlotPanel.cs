@@ -74,11 +74,11 @@ namespace Views.GameResidentUi.SpecialActionView
         {
             // While a cooldown is counting, the icon stays full colour even if the action is
             // unusable; the cooldown display handles that state itself.
-            var a = enable;
+            var showAsUsable = enable;
             if (coolDown_ != null)
-                a =  coolDown_.IsCoolDownCounting || enable; 
+                showAsUsable =  coolDown_.IsCoolDownCounting || enable; 
             // Unusable icons are tinted to 20% grey, with alpha kept at 1.
-            var color = a  ? Color.white : new Color(0.2f, 0.2f, 0.2f, 1);
+            var color = showAsUsable  ? Color.white : new Color(0.2f, 0.2f, 0.2f, 1);
             icon_.SetColor(color);
             userIcon_?.SetColor(color);
         }
