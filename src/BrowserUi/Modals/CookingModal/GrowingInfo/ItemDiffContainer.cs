@@ -66,8 +66,8 @@ namespace BrowserUi.Modals.CookingModal.GrowingInfo
                     // サブタイトル情報
                     case SubTitle subTitle:
                     {
-                        var t = subTitle_.CloneSelf();
-                        t.Set(subTitle.SubTitleText);
+                        var subTitleView = subTitle_.CloneSelf();
+                        subTitleView.Set(subTitle.SubTitleText);
                         break;
                     }
                     // 差分情報
