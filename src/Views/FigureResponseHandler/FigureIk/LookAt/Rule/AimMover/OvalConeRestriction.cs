@@ -90,8 +90,8 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             }
             var currentInfo = getOvalInfoAtZ(localPosition);
             var angle = getAngleAtZPlane(localPosition);
-            var res = currentInfo.GetPositionWithAngle(angle);
-            Vector3 projectedLocalVector = new Vector3(res.x, res.y, localPosition.z);
+            var ovalPoint = currentInfo.GetPositionWithAngle(angle);
+            Vector3 projectedLocalVector = new Vector3(ovalPoint.x, ovalPoint.y, localPosition.z);
             
             return targetMoveConstraintSetting_.Center.TransformPoint(projectedLocalVector);
         }
