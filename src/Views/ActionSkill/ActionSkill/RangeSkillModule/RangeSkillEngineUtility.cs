@@ -122,17 +122,17 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
 
         public static Node CreateNode(EngineBuilder.EngineBuilder.NodeInfo nodeInfo, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Condition.ConditionUpdateObservable updateObservable, Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.ProcessInfoPack processInfoPack)
         {
-            List<NodePath> Nodepathlis = nodeInfo.NodePathInfoList.Select(path => CreateNodePath(path, updateObservable, processInfoPack))
+            List<NodePath> nodePathList = nodeInfo.NodePathInfoList.Select(path => CreateNodePath(path, updateObservable, processInfoPack))
                                                                                                            .ToList();
             // A next node is attached only when its element info is valid; otherwise the node is
             // built without one.
             if (nodeInfo.NextNodeInfo != null && nodeInfo.NextNodeInfo.ElementInfo.IsValid)
             {
-                return new Node(nodeInfo, Nodepathlis, nodeInfo.NextNodeInfo.ElementInfo);
+                return new Node(nodeInfo, nodePathList, nodeInfo.NextNodeInfo.ElementInfo);
             }
             else
             {
-                return new Node(nodeInfo, Nodepathlis);
+                return new Node(nodeInfo, nodePathList);
             }
         }
 
