@@ -88,7 +88,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
                    .AddTo(gameObject);
 
             engine_.ProcessInfoPack.OnCloneGameObject
-                   .Subscribe(onConeGameObject)
+                   .Subscribe(onCloneGameObject)
                    .AddTo(gameObject);
 
             engine_.ProcessInfoPack.OnStickToHurtBox
@@ -116,7 +116,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule
             Toybox.Release(gameObject);
         }
 
-        private void onConeGameObject(CloneGameObjectResult result)
+        private void onCloneGameObject(CloneGameObjectResult result)
         {
             if (result.CloneResult.TryGetComponent<BaseRangeSkill>(out var skill))
             {
