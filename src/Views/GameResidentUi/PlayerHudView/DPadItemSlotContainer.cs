@@ -38,12 +38,12 @@ namespace Views.GameResidentUi.PlayerHudView
         /// <param name="itemId">使用されたアイテムID</param>
         public void OnUseItem(int itemId)
         {
-            foreach (var item in slotList_)
+            foreach (var slot in slotList_)
             {
                 // Every slot holding the used item is notified, not only the first one.
-                if (item.ItemId == itemId)
+                if (slot.ItemId == itemId)
                 {
-                    item.Decide();
+                    slot.Decide();
                 }
             }
         }
