@@ -23,7 +23,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             var castedPosition = targetPosition;
             if (isOutOfOvalCone(castedPosition))
             {
-                castedPosition = getCaseOnOvalCone(castedPosition);
+                castedPosition = getCastOnOvalCone(castedPosition);
             }
 
             if (isInSphere(castedPosition, targetMoveConstraintSetting_.Center,
@@ -78,7 +78,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
         /// Moves the point to the ellipse edge at its own depth, using the point's angle around
         /// local z. Points behind the center are mirrored forward first.
         /// </summary>
-        private Vector3 getCaseOnOvalCone(Vector3 goalPosition)
+        private Vector3 getCastOnOvalCone(Vector3 goalPosition)
         {
             var localPosition = getLocalVector(goalPosition, targetMoveConstraintSetting_.Center);
             if(localPosition.z == 0)
