@@ -119,7 +119,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             int debugPositionZ = 5;
         
             var info = getOvalInfoAtZ(Vector3.forward * debugPositionZ);
-            var vertices = getDebugFieldVertices_(info, debugPositionZ);
+            var vertices = getDebugFieldVertices(info, debugPositionZ);
             Vector3[] outlinePoints = vertices.Select(v => targetMoveConstraintSetting_.Center.TransformPoint(v)).ToArray();
 
             List<Vector3> quarterPoints = new List<Vector3>();
@@ -142,7 +142,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             Popcron.Gizmos.Sphere(targetMoveConstraintSetting_.Center.position,targetMoveConstraintSetting_.SphereRadius,color);
         }
 
-        private List<Vector3> getDebugFieldVertices_(OvalInfo info, float z)
+        private List<Vector3> getDebugFieldVertices(OvalInfo info, float z)
         {
             int angleInterval = 5;
             List<Vector3> result = new List<Vector3>();
