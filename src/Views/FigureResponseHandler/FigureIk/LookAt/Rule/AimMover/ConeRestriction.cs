@@ -70,13 +70,13 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
             return getNextFramePosition(aimGoalPosition, aim, targetMoveConstraintSetting_.Center, targetMoveConstraintSetting_.SphereRadius,targetMoveConstraintSetting_.MaxMoveOffsetVelocity,targetMoveConstraintSetting_.MaxAngularVelocity);
         }
         
-        public override void DrawAimMovableField(Color fieldColor_)
+        public override void DrawAimMovableField(Color fieldColor)
         {
             // The gizmo takes the full opening angle, so the half-angle is doubled. The length of
             // 100 only affects drawing.
             var angle = targetMoveConstraintSetting_.ConeAngle * 2;
-            Popcron.Gizmos.Cone(targetMoveConstraintSetting_.Center.position, targetMoveConstraintSetting_.Center.rotation,100,angle,fieldColor_);
-            Popcron.Gizmos.Sphere(targetMoveConstraintSetting_.Center.position,targetMoveConstraintSetting_.SphereRadius,fieldColor_);
+            Popcron.Gizmos.Cone(targetMoveConstraintSetting_.Center.position, targetMoveConstraintSetting_.Center.rotation,100,angle,fieldColor);
+            Popcron.Gizmos.Sphere(targetMoveConstraintSetting_.Center.position,targetMoveConstraintSetting_.SphereRadius,fieldColor);
         }
         
     }
