@@ -139,7 +139,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.IkSettingSwitcher
 			}
 		}
 
-		private async UniTask updateRigProxyWeight(CancellationToken cts)
+		private async UniTask updateRigProxyWeight(CancellationToken token)
 		{
 			List<RigProxy> removeList = new List<RigProxy>();
 
@@ -179,7 +179,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.IkSettingSwitcher
 					}
 				}
 
-				await UniTask.WaitForEndOfFrame(cts);
+				await UniTask.WaitForEndOfFrame(token);
 			}
 		}
 
