@@ -107,7 +107,7 @@ namespace Views.Physics.Fragment
         {
             bool shake = true;
             // The tween runs with snapping off and fade-out off, and a randomness of 90.
-            var task=fragmentInfo_.Fragment.transform.DOShakePosition(time,strength,vibrato, 90,false,false)
+            var tween=fragmentInfo_.Fragment.transform.DOShakePosition(time,strength,vibrato, 90,false,false)
                 .OnComplete(() => { shake = false; });
             bool isCancel = false;
             
@@ -118,7 +118,7 @@ namespace Views.Physics.Fragment
                 isCancel = await UniTask.WaitForEndOfFrame(cancel).SuppressCancellationThrow();
                 if (isCancel)
                 {
-                    task.Kill();
+                    tween.Kill();
                 }
             }
         }
