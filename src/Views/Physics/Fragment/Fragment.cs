@@ -174,7 +174,7 @@ namespace Views.Physics.Fragment
             Action<Vector3> valueSetter,
             AnimationCurve easingCurve,
             int frame,
-            CancellationToken cancle)
+            CancellationToken cancel)
         {
             for (var i = 0; i < frame; i++)
             {
@@ -188,7 +188,7 @@ namespace Views.Physics.Fragment
             
                 // Cancellation throws here, and WhenAll in the caller swallows it. In that case
                 // the final snap is skipped.
-                await UniTask.WaitForEndOfFrame(cancle);
+                await UniTask.WaitForEndOfFrame(cancel);
             }
             valueSetter(goalValueGetter());
             
