@@ -114,9 +114,9 @@ namespace Views.Physics.Fragment
         /// </summary>
         public void SetFragmentEnable(bool enable)
         {
-            foreach(var fragmentInfo in inactiveTargetOnSplit_)
+            foreach(var inactiveTarget in inactiveTargetOnSplit_)
             {
-                if(fragmentInfo != null) UnityExtensions.SetActiveEx(fragmentInfo, !enable);
+                if(inactiveTarget != null) UnityExtensions.SetActiveEx(inactiveTarget, !enable);
             }
 
             UnityExtensions.SetActiveEx(gameObject, enable);
