@@ -108,10 +108,10 @@ namespace Views.FigureUi.FigureTextMessageView.Message
             await UniTask.DelayFrame(60, cancellationToken: figure_.CancellationTokenWhenDestroyed);
 
             // 死亡のテキスト表示中にトークンが使われたらキャンセルされるので trueが返る
-            var cancel = await displayDeathText(deadCancellationToken_.Token).SuppressCancellationThrow();
+            var isCancelled = await displayDeathText(deadCancellationToken_.Token).SuppressCancellationThrow();
 
             // キャンセルされたら終わり
-            if (cancel) { return; }
+            if (isCancelled) { return; }
 
             await displayDeathIcon(deadCancellationToken_.Token);
         }
