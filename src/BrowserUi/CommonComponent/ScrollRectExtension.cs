@@ -145,11 +145,11 @@ namespace BrowserUi.CommonComponent
             float selfHeight = (layoutGroup_.cellSize.y) * row;
             
             var content = layoutGroup_.transform.RectTransform();
-            float getNewWidth = (layoutGroup_.padding.left + layoutGroup_.padding.right) + horizontalBetweenSizeTotal + selfWidth;
-            content.SetSizeX(getNewWidth); // 余白 + 間隔 + 要素数 * 幅
-            float getNewHeight = (layoutGroup_.padding.top + layoutGroup_.padding.bottom) + verticalBetweenSizeTotal + selfHeight;
+            float newWidth = (layoutGroup_.padding.left + layoutGroup_.padding.right) + horizontalBetweenSizeTotal + selfWidth;
+            content.SetSizeX(newWidth); // 余白 + 間隔 + 要素数 * 幅
+            float newHeight = (layoutGroup_.padding.top + layoutGroup_.padding.bottom) + verticalBetweenSizeTotal + selfHeight;
             // BUFFER_SIZE is added to the height only, never to the width.
-            content.SetSizeY(getNewHeight + BUFFER_SIZE);
+            content.SetSizeY(newHeight + BUFFER_SIZE);
             
             newestElementCount = actualElementCount;
         }
