@@ -227,13 +227,13 @@ namespace BrowserUi.CommonComponent
                 return;
             }
             
-            var check = currentEvent.currentSelectedGameObject.transform;
+            var selected = currentEvent.currentSelectedGameObject.transform;
             // Only a direct child of the content counts, so a selection outside this list never
             // scrolls it.
-            if (check.parent != scrollRect_.content.transform)
+            if (selected.parent != scrollRect_.content.transform)
                 return;
             
-            var rect = check.RectTransform();
+            var rect = selected.RectTransform();
 
             checkPosition(rect);
         }
