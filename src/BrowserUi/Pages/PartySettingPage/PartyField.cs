@@ -171,16 +171,16 @@ namespace BrowserUi.Pages.PartySettingPage
         {
             foreach (var member in memberBtnList_)
             {
-                bool current = !(data != null && member.FigureData != null) ||
+                bool toFade = !(data != null && member.FigureData != null) ||
                     member.FigureData.TemplateId != data.TemplateId;
-                member.SetFade(current);
+                member.SetFade(toFade);
             }
 
             foreach (var info in skillInfoList_)
             {
-                bool current = data == null ||
+                bool toFade = data == null ||
                     (!data.Inventory.SkillSlot.HasEquipped(info.SkillInfo.Id));
-                info.SetFade(current);
+                info.SetFade(toFade);
             }
         }
 
