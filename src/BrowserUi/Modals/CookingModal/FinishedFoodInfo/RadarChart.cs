@@ -50,7 +50,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
             {
                 // Values below three are raised to three so the chart always has at least a
                 // triangle to draw.
-                int newvalue = Mathf.Max(value, 3);
+                int newvalue = Mathf.Max(value, minSideCount_);
                 if (newvalue == valueList_.Count)
                     return;
 
