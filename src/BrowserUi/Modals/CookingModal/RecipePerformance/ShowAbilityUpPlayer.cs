@@ -18,9 +18,8 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
             }
             // oriStats holds the stats from before cooking keyed by template id; only the entry of
             // the chosen member is shown.
-            foreach (var (member_id, statsData) in oriStats)
+            foreach (var (templateId, statsData) in oriStats)
             {
-                var templateId = member_id;
                 if (templateId != member.TemplateId)
                 {
                     continue;
