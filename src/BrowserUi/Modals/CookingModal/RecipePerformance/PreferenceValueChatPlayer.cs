@@ -30,9 +30,9 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
             var dishTemplateId = dishInfo.Dish;
 
             // 専用セリフがある場合
-            if (DishSpecialSpeech.TryGetSpeech(member.TemplateId, dishTemplateId, out var speecheMsg))
+            if (DishSpecialSpeech.TryGetSpeech(member.TemplateId, dishTemplateId, out var speechMsg))
             {
-                displayMsg(member, speecheMsg);
+                displayMsg(member, speechMsg);
                 return Cysharp.Threading.Tasks.UniTask.CompletedTask;
             }
             
