@@ -62,17 +62,17 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
             var prevFrame = 0;
 
             // フレーム毎にグループ化して実行する
-            foreach (var gp in performance.Performance.GroupBy(p => p.Frame).OrderBy(g => g.Key))
+            foreach (var frameGroup in performance.Performance.GroupBy(p => p.Frame).OrderBy(g => g.Key))
             {
                 // Id 0 entries always play; other entries play only when their Id is in
                 // PerformanceFigureList. A frame whose entries are all filtered out is skipped
                 // without waiting.
-                var performances = gp.Where(p => param.PerformanceFigureList.Contains(p.Id) || p.Id == 0);
+                var performances = frameGroup.Where(p => param.PerformanceFigureList.Contains(p.Id) || p.Id == 0);
 
                 if (performances.Any())
                 {
                     // 待機するフレーム数
-                    var waitFrame = gp.Key - prevFrame;
+                    var waitFrame = frameGroup.Key - prevFrame;
                     
                     // フレーム待機をする
                     var isCancel = await UniTask.DelayFrame(waitFrame, PlayerLoopTiming.TimeUpdate, cancellationToken).SuppressCancellationThrow();
@@ -86,7 +86,7 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
 
                     // Updated only after a successful wait, which keeps the next wait relative to
                     // the last played group.
-                    prevFrame = gp.Key;
+                    prevFrame = frameGroup.Key;
                     
                     // 同じフレームに実行するパフォーマンスをまとめて実行する
                     var parallelList = new List<UniTask>();
