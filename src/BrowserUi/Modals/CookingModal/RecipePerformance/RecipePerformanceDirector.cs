@@ -213,15 +213,15 @@ namespace BrowserUi.Modals.CookingModal.RecipePerformance
         protected PreferenceInfo getTotalPreferenceValue(Game.IReadOnlyFigureModel member, Game.DishInfo info)
         {
             var totalPreference = 0;
-            var information = new List<int>(info.Ingredients);
-            information.Add(info.Dish);
+            var cookingIds = new List<int>(info.Ingredients);
+            cookingIds.Add(info.Dish);
             CookingElement highestElement = null;
 
             // A starting value of -100 means any element whose preference is -100 or lower never
             // becomes the highest, so highestElement can stay null.
             var maxValue = -100;
 
-            foreach (var cookingId in information)
+            foreach (var cookingId in cookingIds)
             {
                 // Ids unknown to the master are skipped and count toward neither the total nor the
                 // highest.
