@@ -124,9 +124,9 @@ namespace BrowserUi.Modals.CookingModal
         {
             // An option of any other type leaves cookingSystem_ as it was, and
             // GetSelectedElementNutrition then dereferences it.
-            if ( Option is Option ui_option )
+            if ( Option is Option cookingOption )
             {
-                cookingSystem_ = ui_option.System;
+                cookingSystem_ = cookingOption.System;
             }
 
             // Input stays off until a selection or display step turns it on.
