@@ -103,7 +103,7 @@ namespace BrowserUi.Modals.CookingModal
         /// </summary>
         private List<CookingElement> getElements(List<ItemTemplate> selectableList)
         {
-            List<CookingElement> ret = new List<CookingElement>();
+            List<CookingElement> elements = new List<CookingElement>();
 
             foreach (var item in selectableList)
             {
@@ -114,10 +114,10 @@ namespace BrowserUi.Modals.CookingModal
                     continue;
                 }
                 
-                ret.Add(element);
+                elements.Add(element);
             }
             
-            return ret;
+            return elements;
         }
 
         /// <summary>
