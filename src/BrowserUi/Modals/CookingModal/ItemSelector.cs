@@ -85,8 +85,8 @@ namespace BrowserUi.Modals.CookingModal
             var list = new List<ItemSelection>();
             foreach (var item in selectableList)
             {
-                var ingredientBtn = getBtn(item, afterDecideBtn, cookingModal);
-                list.Add(ingredientBtn);
+                var itemBtn = getBtn(item, afterDecideBtn, cookingModal);
+                list.Add(itemBtn);
             }
 
             if (list.Count == 0)
@@ -100,22 +100,22 @@ namespace BrowserUi.Modals.CookingModal
 
         private ItemSelection getBtn(ItemTemplate item, System.Action<ItemTemplate> afterDecideBtn, CookingModal cookingModal)
         {
-            var ingredientBtn = buttonPool_.CloneSelf();
+            var itemBtn = buttonPool_.CloneSelf();
             // Starts unclickable; Select enables it after opening, and deciding disables it again
             // so one button cannot decide twice.
-            ingredientBtn.Clickable = false;
-            ingredientBtn.Set(item, cookingModal);
-            ingredientBtn.SetSelectEvent(() => onSelectItem(item));
-            ingredientBtn.SetDecideAction(() =>
+            itemBtn.Clickable = false;
+            itemBtn.Set(item, cookingModal);
+            itemBtn.SetSelectEvent(() => onSelectItem(item));
+            itemBtn.SetDecideAction(() =>
             {
                 onDecideItem_.OnNext(item);
-                ingredientBtn.Clickable = false;
+                itemBtn.Clickable = false;
             }, () => afterDecideBtn(item));
 
             // Navigation is cleared per button and then rebuilt horizontally for the whole list in
             // getBtnList.
-            UiCommonAction.ClearNavigation(ingredientBtn);
-            return ingredientBtn;
+            UiCommonAction.ClearNavigation(itemBtn);
+            return itemBtn;
         }
         
         protected virtual async UniTask afterOpen(List<ItemSelection> buttonList)
