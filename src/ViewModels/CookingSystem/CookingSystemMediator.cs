@@ -358,12 +358,12 @@ namespace ViewModels.CookingSystem
         private bool tryCreateFood(int createItemId,
             List<int> costItemList)
         {
-            // hasAll is true when CanCreateItemFromRecipe returns false, so the method returns
+            // cannotCreate is true when CanCreateItemFromRecipe returns false, so the method returns
             // false and creates nothing in that case.
-            bool hasAll =
+            bool cannotCreate =
                 !GameMaster.Player.CanCreateItemFromRecipe(costItemList);
             
-            if (hasAll)
+            if (cannotCreate)
             {
                 return false;
             }
