@@ -149,7 +149,7 @@ namespace ViewModels.CookingSystem
             List<IReadOnlyFigure> members)
         {
             cookingCts_ = CancellationTokenSource.CreateLinkedTokenSource(token, viewModelDisposeCts_.Token);
-            var cts = cookingCts_.Token;
+            var cookingToken = cookingCts_.Token;
             performanceController_.SetCampObject(camp);
             performanceController_.SetFigureList(members);
             try
@@ -157,7 +157,7 @@ namespace ViewModels.CookingSystem
                 displayUi();
                 ui_.SetMembers(members);
 
-                var result = await system_.StartCooking(G.CookingSystemConfig, cts);
+                var result = await system_.StartCooking(G.CookingSystemConfig, cookingToken);
                 result.Success = result.Success && tryCreateFood(result.Info.Dish, result.Info.Ingredients);
                 if (!result.Success) return result;
 
@@ -167,11 +167,11 @@ namespace ViewModels.CookingSystem
                 dataMediator_.AddDishHistory(result.Info);
                 var nutrition = GameMaster.Instance.GetNewestNutrition(G.CookingSystemConfig.DisplayAccumulationNutritionCount);
                 await ui_.ShowDishResult(G.FindItemById(result.Info.Dish, true), nutrition);
-                await ui_.DisplayResultNutrition(nutrition, cts);
+                await ui_.DisplayResultNutrition(nutrition, cookingToken);
 
                 onEat?.Invoke();
                 await performanceController_.PlayFigureListEatingAnimation();
-                await performanceController_.PlayPerformance(result.Info, members, oriStats, cts);
+                await performanceController_.PlayPerformance(result.Info, members, oriStats, cookingToken);
 
                 foreach (var member in members)
                 {
