@@ -272,7 +272,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
         {
             // Vertices are spaced evenly, e.g. six sides put them 60 degrees apart from
             // startDegree_, going counter-clockwise.
-            float base_angle = 360f / SideCount;
+            float baseAngle = 360f / SideCount;
             float nowAngle = startDegree_;
             
             for (int i = 0; i < SideCount; i++)
@@ -289,7 +289,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
                 if (i >= verticesPositionCache_.Count)
                 {
                     verticesPositionCache_.Add(new Vector2(newX, newY));
-                    nowAngle += base_angle;
+                    nowAngle += baseAngle;
                     continue;
                 }
                 
@@ -298,7 +298,7 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
                 newPos.y = newY;
                 verticesPositionCache_[i] = newPos;
                 
-                nowAngle += base_angle;
+                nowAngle += baseAngle;
             }
             
         }
