@@ -50,21 +50,21 @@ namespace BrowserUi.Modals.CookingModal.FinishedFoodInfo
             {
                 // Values below three are raised to three so the chart always has at least a
                 // triangle to draw.
-                int newvalue = Mathf.Max(value, minSideCount_);
-                if (newvalue == valueList_.Count)
+                int newValue = Mathf.Max(value, minSideCount_);
+                if (newValue == valueList_.Count)
                     return;
 
                 // New vertices are appended with the default value of 1, and removal always trims
                 // from the end, so existing values keep their indices.
-                int diff = Mathf.Abs(newvalue - valueList_.Count);
-                if (newvalue > valueList_.Count)
+                int diff = Mathf.Abs(newValue - valueList_.Count);
+                if (newValue > valueList_.Count)
                 {
                     for (int i = 0; i < diff; i++)
                     {
                         valueList_.Add(defaultVerticesValue_);
                     }
                 }
-                else if (newvalue < valueList_.Count)
+                else if (newValue < valueList_.Count)
                 {
                     int indexFrom = valueList_.Count - diff;
                     valueList_.RemoveRange(indexFrom, diff);
