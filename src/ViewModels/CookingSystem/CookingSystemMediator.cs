@@ -231,10 +231,8 @@ namespace ViewModels.CookingSystem
                 // ignored
             }
 
-            var growthResult = figureModel
+            return figureModel
                 .CalcCookingStatGrowth(dishParam, dishDiscoveryParam);
-
-            return growthResult;
         }
 
         /// <summary>

@@ -160,8 +160,7 @@ namespace Views.GameResidentUi.GameNotification
         {
             // Only the {FigureName} placeholder is replaced, and other text passes through
             // unchanged.
-            var message = oriMsg.Replace("{FigureName}", figureData.Template.Name);
-            return message;
+            return oriMsg.Replace("{FigureName}", figureData.Template.Name);
         }
 
         private async UniTask showOnRevive(ReviveResponse res, Master.GameNotification notification)

@@ -20,8 +20,7 @@ namespace Views.ActionSkill.ActionSkill.RangeSkillModule.EngineNode.Process
             
             get
             {
-                var isHighlignt = Phase == ProcessPhase.Executing || Phase == ProcessPhase.End;
-                return isHighlignt;
+                return Phase == ProcessPhase.Executing || Phase == ProcessPhase.End;
             }
         }
         

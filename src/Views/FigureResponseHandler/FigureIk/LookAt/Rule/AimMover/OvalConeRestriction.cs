@@ -103,8 +103,7 @@ namespace Views.FigureResponseHandler.FigureIk.LookAt.Rule.AimMover
         {
             var target = new Vector2(localPosition.x, localPosition.y);
             var axis = Vector2.right;
-            var angle = Vector2.SignedAngle(axis, target);
-            return angle;
+            return Vector2.SignedAngle(axis, target);
         }
     
         protected override Vector3 getNextPosition(Vector3 aimGoalPosition, Transform aim)
