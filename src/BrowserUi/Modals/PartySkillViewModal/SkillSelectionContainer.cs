@@ -37,13 +37,13 @@ namespace BrowserUi.Modals.PartySkillViewModal
             {
                 // Each info gets its own clone. The closure captures that iteration's info, so
                 // each button updates with its own skill.
-                var sel = skillSelectionPool_.CloneSelf(true);
-                sel.Set(info.SkillData.Icon, () =>
+                var selection = skillSelectionPool_.CloneSelf(true);
+                selection.Set(info.SkillData.Icon, () =>
                 {
                     info.UpdateSkillInfo(info.SkillData);
                 }, info.Count);
                 
-                selectionList_.Add(sel);
+                selectionList_.Add(selection);
             }
         }
         
