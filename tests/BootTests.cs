@@ -5,7 +5,7 @@ using Quabetro.Middleware;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the host's boot (GameScene.Start, the scene host/ builds) reaches the home map, and F2 adds item 1003.
+// The host's boot (GameScene.Start, the scene host/ builds) reaches the home map, and F2 adds item 1003.
 [Collection("Engine")]
 public class BootTests
 {

@@ -8,7 +8,7 @@ using UnityEngine.InputSystem;
 using UnityEngine.InputSystem.XInput;
 using Xunit;
 
-// C1-C9: the player's controls, driven from the pad (the Input System stand-in) after the host's boot to the home map.
+// The player's controls, driven from the pad (the Input System stand-in) after the host's boot to the home map.
 [Collection("Engine")]
 public class ControlTests
 {
@@ -37,7 +37,6 @@ public class ControlTests
         return list;
     }
 
-    // C1
     [Fact]
     public void InputMapsAreBuiltFromMasterDataPerOperationMode()
     {
@@ -75,7 +74,6 @@ public class ControlTests
         finally { InputSystem.RemoveDevice(second); }
     }
 
-    // C7
     [Fact]
     public void PausingStopsWorldTimeAndTheBattleButtons()
     {
@@ -97,7 +95,6 @@ public class ControlTests
         Assert.Equal(new[] { "CombatSlash" }, actions);
     }
 
-    // C3
     [Fact]
     public void WeaponAndSkillButtonsActAndTheSkillCoolsDown()
     {
@@ -126,7 +123,6 @@ public class ControlTests
         Assert.Equal(3, actions.Count(v => v == "Control_FireBolt"));
     }
 
-    // C5
     [Fact]
     public void ItemAndSkillSlotsCycleAndTheItemSlotDrinksAPotion()
     {
@@ -177,7 +173,6 @@ public class ControlTests
         Assert.Equal((7301, "Fire bolt"), (Player.Inventory.SkillSlot.CurrentSkill.TemplateId, slot()));
     }
 
-    // C9
     [Fact]
     public void RebindingAButtonOnTheControllerPageSwapsItAndKeepsItInTheHome()
     {
@@ -226,7 +221,6 @@ public class ControlTests
         Assert.Equal("MainMenuPage", page());        Press("<Gamepad>/buttonEast", 1, 30);
     }
 
-    // C2
     [Fact]
     public void TheStickWalksThePlayerAndDashRunsAndRollsIt()
     {
@@ -256,7 +250,6 @@ public class ControlTests
         Assert.InRange(figure.transform.position.z - before.z, 2.7f, 3.3f);
     }
 
-    // C8
     [Fact]
     public void TheInteractButtonActsOnTheSavepointInReachOnce()
     {
@@ -285,7 +278,7 @@ public class ControlTests
         Assert.Equal(here, GameMaster.ReadField.RespawnPointInfo.Position.Z);
     }
 
-    // C8, the ladder and the climbable step of floor 3's gallery (one storey up): at the ladder's foot south takes the player
+    // The ladder and the climbable step of floor 3's gallery (one storey up): at the ladder's foot south takes the player
     // up onto the gallery (floor 1 of the floor layers); at its north edge, facing out, south puts him down by the step; below,
     // facing the edge, south puts him up; at the ladder's head south takes him down again.
     [Fact]
@@ -316,7 +309,7 @@ public class ControlTests
         Assert.Equal(0, layers.PlayerFloor);
     }
 
-    // N1: holding the left trigger turns the "Camera" layer on: d-pad right turns the camera a step (to the next
+    // Holding the left trigger turns the "Camera" layer on: d-pad right turns the camera a step (to the next
     // diagonal), the right stick turns it, its press turns it back; let go, d-pad right is the item slot's again.
     [Fact]
     public void HoldingTheLeftTriggerTurnsTheCamera()
@@ -340,7 +333,6 @@ public class ControlTests
         Assert.Equal(-45f, rotation());
     }
 
-    // C4
     [Fact]
     public void TheRightStickLocksOnTheNearestEnemyAndSwitchesSideways()
     {
@@ -366,7 +358,7 @@ public class ControlTests
         Assert.False(Player.IsTargeting);
     }
 
-    // C6 (the members whose skills are used take their cooldowns only, not the skills' blows)
+    // The members whose skills are used take their cooldowns only, not the skills' blows.
     [Fact]
     public void HoldingTheShoulderLetsTheStickPickAPartyMembersSkill()
     {
