@@ -30,8 +30,8 @@ public class AiTests
         EngineLoop.RunFrames(frames);
     }
 
-    // D1: a slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree; the fight alerts the goblin by the
-    // start, which comes too); E1: the ward (d-pad up, north) halves the biter's attack in the bites that follow; the right
+    // A slime 2.8 m from the player sees him, walks up to him and bites (SlimeTree; the fight alerts the goblin by the
+    // start, which comes too); the ward (d-pad up, north) halves the biter's attack in the bites that follow; the right
     // stick locks on to the nearest foe and the party strike the player's target until it dies, the player striking none
     // (AllyTree); the lock passes to the other foe and the button lets go; the player walks off south through the gap with
     // the stick and the party follow.
@@ -70,7 +70,7 @@ public class AiTests
         Assert.True(Play.Until(() => party.All(m => Distance(m, Player) < 1.5f), 300));
     }
 
-    // D3: floor 1's range alarm signals the figures within 5 m when the player walks into it: the signal's key ("Alarm")
+    // Floor 1's range alarm signals the figures within 5 m when the player walks into it: the signal's key ("Alarm")
     // reaches a slime's tree as its tactics command, which sends it to where the alarm rang (from the far side of the
     // stairs, whose cells hold no ground: it walks round them).
     [Fact]
@@ -89,7 +89,7 @@ public class AiTests
         Assert.True(Play.Until(() => Vector3.Distance(slime.Position.ToUnity(), alarm) < 0.5f, 400));
     }
 
-    // E7: the mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
+    // The mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
     // and south play it for the player on his locked-on target (a slime beside him, or a nearer foe); its hit (5) starts the
     // short event "CombatFinisher" with the target as partner, whose timeline's signals hit it with the finishing blow (20)
     // and end the event for all in it; the mage takes its cooldown only.
@@ -119,7 +119,7 @@ public class AiTests
         Assert.True(partner.HealthGauge.Value <= health - 25);
         Assert.Equal(mageHealth, mage.HealthGauge.Value); // she takes the finisher's cooldown only
     }
-    // D2: on floor 2 the party carry out the party plan against the slime king (F1 keeps the party alive among the slimes):
+    // On floor 2 the party carry out the party plan against the slime king (F1 keeps the party alive among the slimes):
     // Select sets the plan, whose key the knight's tree takes; the player walks up to the king, locks on and slashes until
     // the plan's task is done; the left stick's press fires it: the party's trees take its key and strike the king with the
     // plan's blow, which ends the plan (its banner goes and the key is cleared), and Select starts a new one.

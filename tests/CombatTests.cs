@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The combat jobs (jobs.md D, E), each driven from the home map the way the program reaches it.
+// The combat features, each driven from the home map the way the program reaches it.
 [Collection("Engine")]
 public class CombatTests
 {
@@ -37,7 +37,7 @@ public class CombatTests
         Play.Until(() => false, 40);
     }
 
-    // E1: the player's slashes take a summoned slime's health (its damage numbers show over it) and kill it; the board
+    // The player's slashes take a summoned slime's health (its damage numbers show over it) and kill it; the board
     // announces the death.
     [Fact]
     public void PlayerSlashesKillASlime()
@@ -98,7 +98,7 @@ public class CombatTests
         Assert.True(guard.IsDeath);
     }
 
-    // D1: a slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree", which the host builds) and
+    // A slime's AI loads the tree its thinking pattern names ("AiBehaviorTree/SlimeTree", which the host builds) and
     // hands the figure's events on to it: a blow from the player records where it came from and sends Damaged and
     // DamagedByPlayer to the tree.
     [Fact]
@@ -118,7 +118,7 @@ public class CombatTests
         Assert.NotEqual(Directions.Center, ai.BlackBoard.BeHitDirection);
     }
 
-    // D3: a slime mother (of a map group, as figure markers place them) has her Born reaction summon a slime into her
+    // A slime mother (of a map group, as figure markers place them) has her Born reaction summon a slime into her
     // party through the board; when the player strikes, the
     // player's fight alerts the figures within range (a slime 2 m away hears it, one 20 m away does not).
     [Fact]
@@ -142,7 +142,7 @@ public class CombatTests
         Assert.DoesNotContain(far.Id, heard);
     }
 
-    // D2: Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
+    // Select (StartPartyPlan) starts the party plan only while a boss is on the field and no plan runs; the left stick
     // press (PartyPlanIgnition) sets it off only once its task (two slashes during the plan) is done, then tells the party.
     // The plan view's banner shows the task's line, counting the slashes, until the plan ends.
     [Fact]
@@ -181,7 +181,7 @@ public class CombatTests
         Assert.True(Play.Until(() => !GameScene.Screen().Contains("Strike twice"), 300));
     }
 
-    // E5: the player's rally (a Cutin skill event) has the game master show the cut-in "AdventurerCombatRally"; the resident
+    // The player's rally (a Cutin skill event) has the game master show the cut-in "AdventurerCombatRally"; the resident
     // CutinEventView builds its banner with the message, and releases it when it has played.
     [Fact]
     public void RallyShowsItsCutinBanner()
@@ -194,7 +194,7 @@ public class CombatTests
         Assert.True(Play.Until(() => !cutins.Find("AdventurerCombatRally"), 120));
     }
 
-    // E4: the player's grab hits a slime and starts a carry (CollaboInfo "CombatCarry"): a session with the player as
+    // The player's grab hits a slime and starts a carry (CollaboInfo "CombatCarry"): a session with the player as
     // owner and the slime as partner, both marked; the throw ends it, clears the marks, and the slime takes the fall.
     [Fact]
     public void GrabCarriesASlimeUntilTheThrow()
@@ -246,7 +246,7 @@ public class CombatTests
         EngineLoop.RunFrames(10);
     }
 
-    // E1: floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
+    // Floor 1's goblin (a Tiled figure with drop lot 7501) stands by the start; the right stick locks on to it and the
     // west button's sword slash (CombatSlash, 12 a blow) kills it in four; its drop lies where it fell (scattered round it):
     // the player walks to each, by a wall or by the chest, and south picks it up.
     [Fact]
@@ -292,7 +292,7 @@ public class CombatTests
         Assert.Equal((gold + 10, potions + 1), (Count(6101), Count(1003)));
     }
 
-    // E6: floor 1's barrel (a Tiled Barrel, a breakable with lot 7501) stands a step west of the start; the player turns to
+    // Floor 1's barrel (a Tiled Barrel, a breakable with lot 7501) stands a step west of the start; the player turns to
     // it and one slash of the sword's hit box breaks it: it is gone, its lot dropped, which the player picks up.
     [Fact]
     public void OneSlashBreaksTheBarrelWhichDropsItsLot()
@@ -308,7 +308,7 @@ public class CombatTests
         pickUpEveryDrop();
     }
 
-    // E2: the north button plays the skill slot's Fire bolt: a bolt (RangeSkillPrefab "FireBolt") flies at the locked-on
+    // The north button plays the skill slot's Fire bolt: a bolt (RangeSkillPrefab "FireBolt") flies at the locked-on
     // goblin, which walks up to bite, and hits it once for 20, adding 40 to its fire stack.
     [Fact]
     public void TheFireBoltFromThePadHitsTheLockedOnGoblin()
@@ -325,7 +325,7 @@ public class CombatTests
         Assert.Empty(Object.FindObjectsOfType<Views.ActionSkill.ActionSkill.RangeSkillModule.RangeSkillEx>());
     }
 
-    // D2: floor 2 holds the slime king, a boss: the boss view shows it, and Select starts the party plan against it; the
+    // Floor 2 holds the slime king, a boss: the boss view shows it, and Select starts the party plan against it; the
     // player walks towards it, locks on, and two of the sword's slashes on it fulfil the plan's task.
     [Fact]
     public void TheSecondFloorsBossShowsAndItsPartyPlanRuns()
@@ -345,7 +345,7 @@ public class CombatTests
         Assert.True(Player.Party.PartyPlanCompleted);
     }
 
-    // E3: floor 2's chests hold traps: the one south of the start fires its bolt trap (a RangeSkillCreator's fire bolt) at
+    // Floor 2's chests hold traps: the one south of the start fires its bolt trap (a RangeSkillCreator's fire bolt) at
     // the player who opens it; the one west of the start springs its TeleportTrap, sending the player to the floor's
     // far corner (the chest's MovePoint). The AI is off: the floor's slimes would walk up and hem the player in.
     [Fact]
@@ -364,7 +364,7 @@ public class CombatTests
         Assert.True(Player.Position.X > 7f, $"the player stands at {Player.Position.X}, {Player.Position.Z}");
     }
 
-    // F6: floor 1's event trigger (a step north-west of the start) gives the knight a talk; south talks to him: his
+    // Floor 1's event trigger (a step north-west of the start) gives the knight a talk; south talks to him: his
     // scenario's GetItem teaches him the shield bash, and ReplaceItemModal asks to put it in place of his attack skill.
     [Fact]
     public void TheKnightsTalkTeachesHimASkillInPlaceOfHisOwnIfTheModalAgrees()
@@ -386,7 +386,7 @@ public class CombatTests
         Assert.True(Play.Until(() => !GameManager.Ui.ScenarioPlayer.IsPlaying, 60));
     }
 
-    // E4, E5: the player's third skill slot holds the grab: the north button grabs the locked-on goblin (a carry), and
+    // The player's third skill slot holds the grab: the north button grabs the locked-on goblin (a carry), and
     // again throws it (10 from the fall); the fourth holds the rally, whose cut-in banner shows.
     [Fact]
     public void TheSkillSlotsGrabAndThrowTheGoblinAndRally()
