@@ -4,13 +4,13 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The effects jobs (jobs.md M1, E6), driven from the home map, or the floor, the way the program reaches it.
+// The effects, driven from the home map, or the floor, the way the program reaches it.
 [Collection("Engine")]
 public class EffectTests
 {
     static GameObject trail() => Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name.StartsWith("SlashTrail"));
 
-    // M1: the west button's slash (CombatSlash, its Effect and AddMat skill events) has the figure's effect creator load its
+    // The west button's slash (CombatSlash, its Effect and AddMat skill events) has the figure's effect creator load its
     // preset's effect prefab ("EffectPrefab/SlashTrail") and show it where the player stands, and its painter add the
     // material "EffectGlow" to the figure's meshes; the RemoveEffect and RemoveMat events take both away.
     [Fact]
@@ -30,7 +30,7 @@ public class EffectTests
         Assert.True(Play.Until(() => !glows(), 5));
     }
 
-    // M1: the sword's trail: the west button's slash (CombatSlash) plays the player's "Action.Slash", whose frame events have
+    // The sword's trail: the west button's slash (CombatSlash) plays the player's "Action.Slash", whose frame events have
     // FigureEquipment start the sword's trail (its SlashSpawner records the blade's path) and end it with the slash; the idle
     // before it draws none.
     [Fact]
@@ -44,7 +44,7 @@ public class EffectTests
         Assert.True(Play.Until(() => !sword.AutoRecoder, 20));
     }
 
-    // M1: the north button's fire bolt hits a slime 3 m ahead: the slime's hit effect (FigureAvatar.DamagedEffect
+    // The north button's fire bolt hits a slime 3 m ahead: the slime's hit effect (FigureAvatar.DamagedEffect
     // "CombatHitSpark", scaled by EffectConfig) shows where it was hurt, and its ground effect (EffectAdditionalGround) lays a
     // decal ("CombatSlashDecal") on the floor below, which fades out (EasyDecalShaderController) and is gone after a second;
     // the hit effect ends by itself before.
@@ -65,7 +65,7 @@ public class EffectTests
         Assert.True(Play.Until(() => !decal, 90));
         Assert.Null(named("CombatHitSpark"));
     }
-    // E6: on floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
+    // On floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
     // the bolt: it breaks the king's body (FigureBodyPartsInfo), whose reaction's animation "Action.CrownFall" bursts its
     // jelly into fragments that fly off (FragmentController) and knocks its crown off (DropPartsModule: the loose crown);
     // its tree then goes to the crown and plays "Action.CrownPickUp", which takes the crown back and gathers the jelly.

@@ -6,7 +6,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The map objects the player acts on with the interact button (job C8), on the floors that hold them: floor 3's door, floor
+// The map objects the player acts on with the interact button, on the floors that hold them: floor 3's door, floor
 // 4's lever, jump ramp and view spot, floor 5's shaft, hermit and crack (host/Program.cs MapObjects, content/tmx).
 [Collection("Engine")]
 public class MapObjectTests
