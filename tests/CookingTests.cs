@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The cooking job (G1), driven from a new game on the home map: the main menu's キャンプ uses the camping set on the
+// Cooking, driven from a new game on the home map: the main menu's キャンプ uses the camping set on the
 // tavern's campfire, and the cooking modal's steps (main ingredient, sub-ingredient, seasoning, dish) are answered with the pad.
 [Collection("Engine")]
 public class CookingTests
@@ -39,7 +39,6 @@ public class CookingTests
     /// <summary>Waits while the party stands up from the fire and the camp ends (the campfire used).</summary>
     static bool CampEnded() => Play.Until(() => !Object.FindObjectOfType<CampGimmick>().Unused);
 
-    // G1
     [Fact]
     public void CampCooksAStewThatRaisesThePartysStats()
     {
@@ -57,13 +56,13 @@ public class CookingTests
         var camera = GameManager.CameraHandler.PlayerCamera.GameCamera;
         var fov = camera.fieldOfView;
         Assert.True(Play.Until(() => { shown.Add(GameScene.Screen()); fov = Mathf.Min(fov, camera.fieldOfView); Press("<Gamepad>/buttonSouth", 30); return !Cooking; }, 40));
-        Assert.True(fov < 30f, $"the eating zoom's FOV {fov}"); // N1: the meal zooms in on the fire
+        Assert.True(fov < 30f, $"the eating zoom's FOV {fov}"); // the meal zooms in on the fire
         Assert.Equal(0, Count(CampingSet)); // used up by a meal
         // Rank 3 raises each stat by 1.5 to 2.0 (CookingTables), rounded to two decimals: 10 → 11 or 12.
         Assert.All(members, m => Assert.InRange(m.StatsData.Strength, 11, 12));
         // Each member's growth panel shows the growth that happened: 10 → his own new value.
         Assert.All(members, m => Assert.Contains(shown, s => System.Text.RegularExpressions.Regex.IsMatch(s, $"  {m.Template.Name}\n  (体力|敏捷性)\n") && s.Contains($"  筋力\n  10\n  {m.StatsData.Strength}\n")));
-        // N1: after the meal the camera comes back to the player and follows him as he walks off.
+        // After the meal the camera comes back to the player and follows him as he walks off.
         Assert.True(CampEnded());
         Assert.Contains("\ncamera Default", GameScene.Screen());
         var player = GameManager.GameBoard.GetFigure(GameMaster.ReadField.Player.Id).Transform;
@@ -74,7 +73,7 @@ public class CookingTests
         Assert.True(Vector3.Distance(offset, camera.transform.position - player.position) < 0.05f, $"the camera at {camera.transform.position}, the player at {player.position}");
     }
 
-    // F6 from cooking: meat with herbs also makes a hunter's stew, which packs the fire slash (7306, the thief's alone): once it
+    // From cooking: meat with herbs also makes a hunter's stew, which packs the fire slash (7306, the thief's alone): once it
     // is eaten its performance hands the skill over, and the replacement modal asks to put it in place of his attack skill.
     [Fact]
     public void AHuntersStewTeachesTheThiefItsSkillIfTheModalAgrees()
@@ -86,7 +85,7 @@ public class CookingTests
         for (var i = 0; i < 3; i++) Press("<Gamepad>/buttonSouth"); // the meat, the herb, no seasoning
         Assert.True(Play.Navigate("Hunter's stew")); // the dishes stand side by side
         Press("<Gamepad>/buttonSouth");
-        var chimed = false; // L1: the handing over chimes (CookingSystemConfig's FoodEffectiveSe)
+        var chimed = false; // the handing over chimes (CookingSystemConfig's FoodEffectiveSe)
         Assert.True(Play.Until(() =>
         {
             Press("<Gamepad>/buttonSouth", 30);

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
 
-// The item, equipment, shop, cooking and party jobs (F, G, H, I), driven from a new game on the home map: the player
+// The item, equipment, shop, cooking and party features, driven from a new game on the home map: the player
 // walks up to the tavern's counters and presses the interact button, drops are acted on as the player's gimmick act
 // does, menus and modals go through the UI's buttons.
 [Collection("Engine")]
@@ -59,7 +59,6 @@ public class ItemTests
         Assert.True(Play.Until(() => GameMaster.ReadField.Player.FoundInteraction, 30));
     }
 
-    // H1
     [Fact]
     public void TraderSellsAPotionForItsPriceAndBuysItBack()
     {
@@ -141,7 +140,6 @@ public class ItemTests
         Assert.False(shop.CanBuy(potion, out _));
     }
 
-    // H2
     [Fact]
     public void GoingHomeRestocksTheShops()
     {
@@ -159,7 +157,6 @@ public class ItemTests
         Assert.Equal(5, restocked.GetRemainCount(potion));
     }
 
-    // F4
     [Fact]
     public void InventoryListsThePlayersItemsAndEquipsTheOnePicked()
     {
@@ -179,7 +176,6 @@ public class ItemTests
         Assert.False(Open<InventoryModal>());
     }
 
-    // F5
     [Fact]
     public void EquipmentRackChangesTheWeaponAndSavesTheHome()
     {
@@ -206,8 +202,8 @@ public class ItemTests
         Assert.Equal((8009, 100), (GameMaster.ReadField.Player.Inventory.Equipment.Weapon.TemplateId, Count(Gold)));
     }
 
-    // F5, the rack's second weapon and armour: bought from the trader and put on at the rack (the d-pad on each), they
-    // stay on in the dungeon, whose preset keeps what the party carries from the home; its slash breaks the barrel; E1:
+    // The rack's second weapon and armour: bought from the trader and put on at the rack (the d-pad on each), they
+    // stay on in the dungeon, whose preset keeps what the party carries from the home; its slash breaks the barrel;
     // the long sword's attack (14) joins the slash, which takes 16 from the goblin (the short sword's 12).
     [Fact]
     public void TheRacksSecondWeaponAndArmourStayOnInTheDungeon()
@@ -254,7 +250,7 @@ public class ItemTests
         Assert.Equal(16, hits.First());
     }
 
-    // C5, F3: the third floor's chest gives the large potion (lott 7502), which the item slot takes beside the potion; the
+    // The third floor's chest gives the large potion (lott 7502), which the item slot takes beside the potion; the
     // d-pad's right and left pick the next and the previous, down drinks the one picked.
     [Fact]
     public void TheThirdFloorsChestGivesALargePotionThatTheItemSlotPicksBesideThePotion()
@@ -274,14 +270,13 @@ public class ItemTests
         Press("<Gamepad>/dpad/down");
         Assert.Equal(0, Count(LargePotion));
         Assert.Equal(new[] { 60 }, heals);
-        // L1: drinking it the player says so (the skill's PlayVoice: the avatar's voice "Adventurer_Drink", at the player).
+        // Drinking it the player says so (the skill's PlayVoice: the avatar's voice "Adventurer_Drink", at the player).
         var voice = Object.FindObjectsOfType<AudioSource>().Single(a => a.clip && a.clip.name == "Adventurer_Drink");
         Assert.Equal("VOICE", voice.outputAudioMixerGroup.name);
         Press("<Gamepad>/dpad/left", 5);
         Assert.Equal(Potion, slot.Current.TemplateId);
     }
 
-    // I1
     [Fact]
     public void PartyBoardSwapsInAFigureRemovesOneAndSavesTheHome()
     {
@@ -312,7 +307,7 @@ public class ItemTests
 
         Continue();
         Assert.Equal("Knight,Thief,Cook", party());
-        // I2: the cook, a member now, has his member screen (his skills listed), which east closes.
+        // The cook, a member now, has his member screen (his skills listed), which east closes.
         MemberScreen(3);
         var member = Assert.IsType<MemberInfoModal>(Browser.Instance.GetTopModal());
         Assert.Contains(member.GetComponentsInChildren<TMPro.TMP_Text>(), t => t.text == "Cook");
@@ -322,7 +317,6 @@ public class ItemTests
         Assert.Empty(Browser.Instance.Modals);
     }
 
-    // F1
     [Fact]
     public void DropsScatterAndArePickedUp()
     {
@@ -338,9 +332,9 @@ public class ItemTests
         Assert.Empty(Object.FindObjectsOfType<DropItemGimmick>());
     }
 
-    // F2: the third floor's choice drop (a Tiled drop of set 7510, picked up by the player's interaction) stops the world
+    // The third floor's choice drop (a Tiled drop of set 7510, picked up by the player's interaction) stops the world
     // while the amulet modal offers its amulets, each held one (one at most) swapped for another of lott 7511, and gives
-    // the one chosen; F8: the main menu then shows the amulets held, each giving its passive (guard: defense +5, vigour:
+    // the one chosen; the main menu then shows the amulets held, each giving its passive (guard: defense +5, vigour:
     // health +10), which the modal's preview names.
     [Fact]
     public void AChoiceDropOffersItsLottsAmuletsAndGivesTheOneChosen()
@@ -377,7 +371,7 @@ public class ItemTests
         Assert.Equal(new[] { "Amulet of guard", "Amulet of vigour" }, texts.Where(t => t.StartsWith("Amulet"))); // as held
     }
 
-    // F8: the amulets held each give their passive (haste: 20% faster, wits: cooldowns 20% shorter).
+    // The amulets held each give their passive (haste: 20% faster, wits: cooldowns 20% shorter).
     [Fact]
     public void MainMenuShowsTheAmuletsHeld()
     {
@@ -401,7 +395,6 @@ public class ItemTests
         Assert.Contains(GameMaster.ReadField.Player.CooldownSlot.Slots, s => s.PeriodFrame == 96);
     }
 
-    // F3
     [Fact]
     public void TheFirstFloorsChestGivesItsLotOnceToThePlayersInteraction()
     {
@@ -420,7 +413,6 @@ public class ItemTests
         Assert.Equal((gold + 10, potions + 1), (Count(Gold), Count(Potion)));
     }
 
-    // F6
     [Fact]
     public void AScenariosGetItemTeachesTheKnightASkillInPlaceOfTheOneHeld()
     {
@@ -483,7 +475,6 @@ public class ItemTests
 
     static string[] Slots(Game.IReadOnlyFigureModel figure) => figure.Inventory.SkillSlot.SlotData.Select(s => s.Equipped ? s.Item.Template.Name : "").ToArray();
 
-    // I2
     [Fact]
     public void TheHudAndThePartyViewShowTheMembersInPartyOrderAndTheMemberScreenOpensOnTheOnePicked()
     {
@@ -508,7 +499,6 @@ public class ItemTests
         Assert.Empty(Browser.Instance.Modals);
     }
 
-    // F7
     [Fact]
     public void TheMemberScreenPutsTheSkillPickedIntoThePlayersSlotPicked()
     {
