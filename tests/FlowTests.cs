@@ -87,8 +87,8 @@ public class FlowTests
     }
 
     /// <summary>
-    /// Down to the last floor (5) by the debug key F9 (A4 walks the stairs of each floor), then its stairs: the
-    /// "ToBeContinue" screen.
+    /// Down to the last floor (5) by the debug key F9 (TheStairsGoDownAndTheLastFloorsEndTheRun walks the stairs of each
+    /// floor), then its stairs: the "ToBeContinue" screen.
     /// </summary>
     static void ReachTheEnd()
     {
@@ -135,7 +135,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A1_TheHomeMovesToTheDungeonWhoseFirstFloorBoots()
+    public void TheHomeMovesToTheDungeonWhoseFirstFloorBoots()
     {
         Play.Dungeon();
 
@@ -149,7 +149,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A2_F5ReloadsTheMasterDataAndTheGameGoesOn()
+    public void F5ReloadsTheMasterDataAndTheGameGoesOn()
     {
         Play.Home();
         var templates = G.MapTemplates;
@@ -173,7 +173,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A3_TheNextBootContinuesTheSavedHomeOrStartsANewOne()
+    public void TheNextBootContinuesTheSavedHomeOrStartsANewOne()
     {
         // A new game: the player starts with 100 gold and enters the dungeon with 100 more; going home keeps the gold and
         // saves the home (200), which the continued game keeps (the home gives a new game's money once).
@@ -193,7 +193,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A4_TheStairsGoDownAndTheLastFloorsEndTheRun()
+    public void TheStairsGoDownAndTheLastFloorsEndTheRun()
     {
         Play.Dungeon();
         Assert.True(NextMapStarts(TakeStairs));
@@ -218,7 +218,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A5_ReturnToTavernLeavesTheDungeon()
+    public void ReturnToTavernLeavesTheDungeon()
     {
         Play.Dungeon();
         ReachTheEnd();
@@ -241,7 +241,7 @@ public class FlowTests
     /// about the dungeon, then talks to him again.
     /// </summary>
     [Fact]
-    public void A6_TheScenarioLoadMapCommandJumpsToTheMap()
+    public void TheScenarioLoadMapCommandJumpsToTheMap()
     {
         Play.Home(ai: false);
         Play.TitlePlayed(); // the talk's lines queue behind the floor's title
@@ -263,7 +263,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A7_DeathOffersARetryAtTheLastCamp()
+    public void DeathOffersARetryAtTheLastCamp()
     {
         Play.Dungeon();
         DieByEnemies();
@@ -279,7 +279,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A7_DecliningTheRetryAndConfirmingGoesToTheTavern()
+    public void DecliningTheRetryAndConfirmingGoesToTheTavern()
     {
         Play.Dungeon();
         Die();
@@ -291,7 +291,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A7_TheRetryFeeIsLentWhenTheGoldIsShortAndRepaidLater()
+    public void TheRetryFeeIsLentWhenTheGoldIsShortAndRepaidLater()
     {
         Play.Dungeon();
         var player = GameMaster.Player;
@@ -315,7 +315,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A7_WithoutMoneyForTheRetryOnlyTheTavernIsOffered()
+    public void WithoutMoneyForTheRetryOnlyTheTavernIsOffered()
     {
         Play.Dungeon();
         GameMaster.Player.ConsumeItem(KeyItem.GOLD_ITEM_TEMPLATE_ID, Gold);
@@ -327,7 +327,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A8_RetryLastCampReturnsToTheSavepoint()
+    public void RetryLastCampReturnsToTheSavepoint()
     {
         Play.Dungeon();
         // The player walks to the faucet on the wall south of the start (through the gap in the wall row between) and
@@ -376,7 +376,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void A9_RestartReloadsTheFloorFromItsAutosave()
+    public void RestartReloadsTheFloorFromItsAutosave()
     {
         Play.Dungeon();
         ReachTheEnd();
@@ -388,7 +388,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void K1_TheHomeIsSavedWhenItChanged()
+    public void TheHomeIsSavedWhenItChanged()
     {
         Play.Home();
         Assert.True(StateSerializer.SaveHome());
@@ -405,7 +405,7 @@ public class FlowTests
     }
 
     [Fact]
-    public void K2_EachFloorChangeAutosavesTheFloorThatTheNextLoadRestores()
+    public void EachFloorChangeAutosavesTheFloorThatTheNextLoadRestores()
     {
         Play.Dungeon();
         Assert.False(StateSerializer.HasState());
