@@ -10,7 +10,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The dumps group's debug tools (Q9 dumps, R2 area test), each driven from a new game on the home map.
+// The debug tools' dumps and area test, each driven from a new game on the home map.
 [Collection("Engine")]
 public class DebugToolTests
 {
@@ -32,7 +32,7 @@ public class DebugToolTests
         return cells;
     }
 
-    // Q9: the dungeon generator's dump switches (set on the scene's generator, as its inspector does) write the floor
+    // The dungeon generator's dump switches (set on the scene's generator, as its inspector does) write the floor
     // as it is built into the working directory: DumpStage the merged stage as "<stage id>", DumpWallId each blueprint
     // layer as "Stage_Hieght:<hierarchy>.txt"; both are Tiled maps the game's parser reads back: the floor's TMX walls
     // within a blank border.
@@ -68,7 +68,7 @@ public class DebugToolTests
         }
     }
 
-    // Q9: a pattern floor whose rooms can't all be placed gives up after its last try and dumps the placed rooms to
+    // A pattern floor whose rooms can't all be placed gives up after its last try and dumps the placed rooms to
     // failed.tmx in the working directory (each room's cells hold 321 + its area number - 1).
     [Fact]
     public void FailedPatternFloorDumpsItsLastTry()
@@ -92,7 +92,7 @@ public class DebugToolTests
         }
     }
 
-    // R2: the debug menu's area test lists the area sets of every map's floors ("map/stage/area"; the tavern and the
+    // The debug menu's area test lists the area sets of every map's floors ("map/stage/area"; the tavern and the
     // dungeon's second floor have none) and rebuilds the current floor from the chosen area's TMX alone: the first
     // floor then has the second floor's 10x7 layout.
     [Fact]
@@ -119,7 +119,7 @@ public class DebugToolTests
         }
     }
 
-    // Q2: the debug menu's 画質 lists the graphics qualities (label "GraphicQuality") and a choice sets that quality level;
+    // The debug menu's 画質 lists the graphics qualities (label "GraphicQuality") and a choice sets that quality level;
     // フォグオブウォー無効 builds the next floors without fog, 有効 with it (F8 builds the floor anew).
     [Fact]
     public void GraphicQualityAndFogRowsDoAsNamed()

@@ -9,7 +9,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The floor flow (jobs A1-A9, K1, K2): from the home map into the dungeon map 10001, down its floors, death,
+// The floor flow: from the home map into the dungeon map 10001, down its floors, death,
 // retries, back to the tavern, and the saves on the way.
 [Collection("Engine")]
 public class FlowTests

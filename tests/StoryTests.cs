@@ -9,7 +9,7 @@ using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The story group's jobs (menus, HUD, modals, story and scenarios, debug tools), each driven from a new game on the home map.
+// The menus, HUD, modals, story and scenarios, and debug tools, each driven from a new game on the home map.
 [Collection("Engine")]
 public class StoryTests
 {
@@ -49,7 +49,7 @@ public class StoryTests
         EngineLoop.RunFrames(1);
     }
 
-    // J1: the start button opens the main menu with the game paused in menu mode; cancel closes it and the game goes on.
+    // The start button opens the main menu with the game paused in menu mode; cancel closes it and the game goes on.
     [Fact]
     public void MainMenuOpensPausedAndClosesBackToTheGame()
     {
@@ -75,7 +75,7 @@ public class StoryTests
         Assert.Equal("Battle", ActionMap);
     }
 
-    // P2: a scenario of the content's sheet plays in Utage: its text waits for NextMessage (the talk map's button),
+    // A scenario of the content's sheet plays in Utage: its text waits for NextMessage (the talk map's button),
     // its SoundEffect, party Emoticon and SelectionModal commands run, the chosen branch plays, and the player is back in battle.
     [Fact]
     public void ScenarioPlaysItsSheetAdvancingOnNextMessage()
@@ -110,7 +110,7 @@ public class StoryTests
         Assert.Equal("Battle", ActionMap);
     }
 
-    // P1: the scenario's result moves story s01 to its next node; the progress is kept in the home and survives a
+    // The scenario's result moves story s01 to its next node; the progress is kept in the home and survives a
     // save and a continue; a node the story already reached is not pushed again.
     [Fact]
     public void ScenarioResultMovesTheStoryAndTheSavedHomeKeepsIt()
@@ -136,7 +136,7 @@ public class StoryTests
         Assert.Equal(Game.Story.Types.State.InProgress, Home.Narrative.Story.GetStoryState("s01"));
     }
 
-    // J5: the generic modals answer through the UI input: the scenario's choice modal picks the entry the cursor
+    // The generic modals answer through the UI input: the scenario's choice modal picks the entry the cursor
     // moved to (the second: leave, result B counts a progression key and keeps the node), and the yes/no modal
     // (F11's key settings asking to save on cancel) returns yes and closes.
     [Fact]
@@ -169,7 +169,7 @@ public class StoryTests
         Assert.NotEmpty(Home.Info.InputActionBindings);
     }
 
-    // Q1: the function keys of this development build: F1 makes the party invincible, F3 fills every ingredient,
+    // The function keys of this development build: F1 makes the party invincible, F3 fills every ingredient,
     // F4 switches fighting off and on (party members stop attacking), F5 reloads the data, the debug menu and Utage (whose new
     // engine plays the sheets again), F9 goes to the next floor (none after the home map: back home, saved).
     [Fact]
@@ -211,7 +211,7 @@ public class StoryTests
         Assert.True(File.Exists(home));
     }
 
-    // Q2, Q5, Q7: the debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
+    // The debug menu is the tree of DebugMenuInfo rows, which its key (F12) shows and the screen lists; its
     // actions show the FPS counter (then send it to the background), toggle the resident UI, open the camera adjuster on
     // the browser canvas (a click picks its distance slider, whose steps by the pad set the live camera's FOV; a click on a
     // rotation's "+" turns the camera rig) and
@@ -326,7 +326,7 @@ public class StoryTests
         Assert.Equal(1000103, GameMaster.ReadField.Map.CurrentStageId);
     }
 
-    // Q6: key C switches the camera rig to its debug free camera, which starts at the live view and the keypad moves;
+    // Key C switches the camera rig to its debug free camera, which starts at the live view and the keypad moves;
     // C again goes back.
     [Fact]
     public void KeyCTogglesTheDebugFreeCamera()
@@ -347,7 +347,7 @@ public class StoryTests
         Assert.Equal("Default", driver.CurrentCMCamera.Name);
     }
 
-    // J3: the resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's title (its
+    // The resident HUD shows the player's item slot (the potion, none yet, and its count) and the floor's title (its
     // name and floor), which closes again; an item given in a talk shows in the right-hand feed, for 3 s, and the slot
     // counts it; the party hears of a fall.
     [Fact]
@@ -380,7 +380,7 @@ public class StoryTests
         Assert.True(Play.Until(() => Screen.Contains("Adventurer has fallen")));
     }
 
-    // J4: reloading the map (F8) shows the loading page, with its timer, over the screen until the map is built;
+    // Reloading the map (F8) shows the loading page, with its timer, over the screen until the map is built;
     // then the game goes on in an empty page.
     [Fact]
     public void LoadingPageCoversTheMapLoad()
@@ -398,7 +398,7 @@ public class StoryTests
         Assert.Equal(RenderMode.ScreenSpaceCamera, Browser.Instance.Canvas.renderMode);
     }
 
-    // P4: a casual talk shows its lines in the right-hand feed in order, each after its delay and for 3 s: the tavern
+    // A casual talk shows its lines in the right-hand feed in order, each after its delay and for 3 s: the tavern
     // chat, which the player starts by walking up to the bar (its map trigger "Talk,TavernChat"); the knight says the
     // first with his emoticon over him.
     [Fact]
@@ -417,7 +417,7 @@ public class StoryTests
         Assert.True(Play.Until(() => !Screen.Contains("Down we go, then."), 120));
     }
 
-    // P3: a map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
+    // A map's event trigger "SetScenario,<figure parameter>,<label>" (EventListerner.setScenario, what the trigger
     // runs when the player walks in) hands the scenario to the party's figure of that parameter: it becomes a
     // scenario actor registered under its parameter with that scenario, and can be talked to. The tavern's bar holds
     // "SetScenario,Knight,s01_barkeeper": the player walks up to it, then back to the knight, and the interact button
@@ -468,7 +468,7 @@ public class StoryTests
         Assert.False(GameManager.Ui.ScenarioPlayer.IsPlaying);
     }
 
-    // Q3: a right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its type,
+    // A right click on a figure opens its debug menu (FigureDebugMenuView) with the figure debug entries of its type,
     // ten a page, every row on screen (a longer sub-menu in columns of ten): each ObjectDebugListener action, for a party
     // member as for a slime; an entry runs its action on the figure: invincibility (the debug skill), its removal among
     // the statuses, a debug status, the debug skills' list, creating a figure there, the AI switch, an emoticon. A right click
@@ -560,7 +560,7 @@ public class StoryTests
         Assert.Empty(rows());
     }
 
-    // Q3: on floor 1, the goblin's debug menu: ドロップテスト drops five of the item chosen (an ingredient or amulet of rarity 1
+    // On floor 1, the goblin's debug menu: ドロップテスト drops five of the item chosen (an ingredient or amulet of rarity 1
     // or 3), まとめてドロップ as many as chosen, アミュレットドロップ the floor's party drop (amulets), 被ダメ方向 bends its spine
     // from the blow, 索敵範囲の描画 draws its search range, AIモード変更 sets its tree's mode, ターゲット変更 and AIツリー変更's
     // スキルセードツリー make it cast its skill slot's fire bolt at the player, 削除 takes it out of the world.
@@ -623,7 +623,7 @@ public class StoryTests
         return new Vector2(int.Parse(at.Groups[1].Value), int.Parse(at.Groups[2].Value));
     }
 
-    // J2: the east button opens the map page in the tavern too, on its floor map (the d-pad steps through its heights);
+    // The east button opens the map page in the tavern too, on its floor map (the d-pad steps through its heights);
     // on a dungeon floor the page, titled with the floor, shows it through the map camera with the game paused; cancel
     // closes it and the game camera and play come back.
     [Fact]
@@ -672,7 +672,7 @@ public class StoryTests
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // P1: a story hears the game's events only while one of its actors is on stage, and only the events its current
+    // A story hears the game's events only while one of its actors is on stage, and only the events its current
     // node waits for: the potion the cook gives moves s7601 on once the knight holds a scenario, not before;
     // at the next node another potion changes nothing.
     [Fact]
@@ -704,7 +704,7 @@ public class StoryTests
         Object.Destroy(trigger.gameObject);
     }
 
-    // P1, P3: after shopping the knight still talks: the potion bought at the trader moves s7601 on (s7601_002), whose node
+    // After shopping the knight still talks: the potion bought at the trader moves s7601 on (s7601_002), whose node
     // gives him a talk (its first: the bar's is gone) that calls the barkeeper over (CreateActor) and lets him talk
     // (ActorCanTalk); the barkeeper trades a potion for meat (NeedItem, ConsumeItem), which moves the story on again,
     // where the knight talks of the dungeon once more.
@@ -754,7 +754,7 @@ public class StoryTests
         Assert.Contains("Barkeeper: Welcome, adventurer.", log.ToString()); // s01_barkeeper, his talk of the dungeon
     }
 
-    // P2: the scenario commands no talk uses, one label (sc9999_commands) the debug menu's シナリオ再生テスト plays: each
+    // The scenario commands no talk uses, one label (sc9999_commands) the debug menu's シナリオ再生テスト plays: each
     // runs, its result in the log or on the figures (the merchant walks in, moves, sits and stands, takes a status, an
     // effect and a material, walks off; the party's trees take the signal "Alarm" as their instruction, which they carry
     // out (to the spot where it found them) once the scenario lets them act, and end; a wanderer comes; a lott's reward, a
@@ -811,7 +811,7 @@ public class StoryTests
         Assert.Contains("Barkeeper: Mind the stairs.", log.ToString());
     }
 
-    // Q4: the debug value switch for the player's search range draws it from the next map on: the player's search
+    // The debug value switch for the player's search range draws it from the next map on: the player's search
     // sensor adds its range painters, tinted from the search debug material, and the search target scores.
     [Fact]
     public void PlayerSearchRangeSwitchDrawsItsDebugOnTheNextMap()
@@ -838,7 +838,7 @@ public class StoryTests
         }
     }
 
-    // Q4: a figure created from the debug menu can be chosen as the debug control figure: the number keys then send
+    // A figure created from the debug menu can be chosen as the debug control figure: the number keys then send
     // "key1".."key0" to its behaviour tree; its AI's debug label names it. With the debug value デバッグ用のAIツリーを使用 on
     // (a switch redraws its level in place: back goes to the root), the figures made from then on run the debug tree,
     // whose keys make the chosen one act: 0 makes it invincible, 8 calls a slime.
@@ -882,7 +882,7 @@ public class StoryTests
         }
     }
 
-    // Q4: the map debug view lists the map templates once the map is built, with the current one chosen and shown;
+    // The map debug view lists the map templates once the map is built, with the current one chosen and shown;
     // choosing another from its list (opened by a click, the pad moving in it) loads it, and there it is the one chosen.
     [Fact]
     public void MapDebugViewLoadsTheChosenMap()
@@ -907,7 +907,7 @@ public class StoryTests
         Assert.Equal(2, Object.FindObjectOfType<MapDebugView>().GetComponentInChildren<TMPro.TMP_Dropdown>().value); // the dungeon is the one chosen
     }
 
-    // Q4: the debug menu's display choice (デバッグ表示) shows that page on each figure's debug overlay: the move, animation
+    // The debug menu's display choice (デバッグ表示) shows that page on each figure's debug overlay: the move, animation
     // and basic pages; a click on a figure's next page button turns its page.
     [Fact]
     public void FigureDebugPagesShowOnTheFigures()
