@@ -10,7 +10,7 @@ using Xunit;
 [Collection("Engine")]
 public class ThemeTests
 {
-    // B2: entering the first floor (MapTemplate 10001, theme "3DCastleDungeon"), ThemeManager loads the theme by its labels
+    // Entering the first floor (MapTemplate 10001, theme "3DCastleDungeon"), ThemeManager loads the theme by its labels
     // and lays its floor tiles over every floor cell of dungeon_b1 (once each) but the stair's 2x2 footprint, and its wall
     // pieces over every wall cell (the corners', T's and crosses' over their arms too) and no floor cell.
     [Fact]
@@ -41,7 +41,7 @@ public class ThemeTests
         Assert.DoesNotContain(cells(3), walled);
     }
 
-    // B2: the wall west of the start stops the player who walks into it with the stick: he stays on the floor, his radius
+    // The wall west of the start stops the player who walks into it with the stick: he stays on the floor, his radius
     // (0.3 m) from the wall at its edge.
     [Fact]
     public void ThePlayerWalkingIntoAWallStopsAtIt()

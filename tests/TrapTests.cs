@@ -10,7 +10,7 @@ using Xunit;
 [Collection("Engine")]
 public class TrapTests
 {
-    // D3: floor 1 of the dungeon carries a range alarm (Tiled AlarmToRange, 5 m east and 1 m south of the start); the player
+    // Floor 1 of the dungeon carries a range alarm (Tiled AlarmToRange, 5 m east and 1 m south of the start); the player
     // walks into it with the stick (past the wall east of the start): it shuts itself and signals the non-player figures
     // within its alarm range (a goblin beside it).
     [Fact]
@@ -34,7 +34,7 @@ public class TrapTests
         Assert.DoesNotContain(GameMaster.ReadField.Player.Id, signals.Single().FigureIds);
     }
 
-    // E3: floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
+    // Floor 1 carries collapsing ground (Tiled CollapseGround over a pit, 1 m north of the start), a fall trap; the player walks
     // into its area with the stick: the trap goes off by itself, breaks the ground it links and is used up; the player falls
     // into the pit's death zone, which pulls him back (before the long fall's own check) to the spot of ground he stood on
     // that is clear of the zone (the navmesh still holds the broken ground, which is in it): the start, where he stays. The
@@ -70,7 +70,7 @@ public class TrapTests
         Assert.True(player.OnGround && !player.IsDeath);
         Assert.Equal(start, player.Position.ToUnity());
     }
-    // E3: floor 3's turret and the dragon's traps. The turret (a repeating RangeSkillCreator, south-east of the start area)
+    // Floor 3's turret and the dragon's traps. The turret (a repeating RangeSkillCreator, south-east of the start area)
     // fires its bolts on its own along the area's south row, and hits the player who stands in it. Through the door, walking
     // onto the falling rocks' cell brings a rock down on him; then F1 keeps the party alive (the dragon's bites would kill
     // him). In the stair area the red dragon that comes for the player (who goes through the door) steps onto its pitfall's
@@ -138,7 +138,7 @@ public class TrapTests
             Assert.True(Play.Until(() => bites >= 2, 300));
     }
 
-    // D3: floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime
+    // Floor 5's party alarm (Tiled AlarmToParty, PartyId 1, in the start room) calls its party (Tiled GroupId 1: the slime
     // watching the stair room); the player walks into it with the stick: it shuts itself and signals "Alarm" to that party.
     [Fact]
     public void WalkingIntoThePartyAlarmSignalsItsParty()
@@ -156,7 +156,7 @@ public class TrapTests
         Assert.Equal("Alarm", signals.Single().SignalKey);
     }
 
-    // D3: floor 5's simple alarm (Tiled PrefabAnchor "Map/Prefab/SimpleAlarm", south of the start) signals "Alarm" to the figures
+    // Floor 5's simple alarm (Tiled PrefabAnchor "Map/Prefab/SimpleAlarm", south of the start) signals "Alarm" to the figures
     // it lists (the stair room's slime); the player walks into it (south, then west, clear of the party alarm).
     [Fact]
     public void WalkingIntoTheSimpleAlarmSignalsTheFiguresItLists()

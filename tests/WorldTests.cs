@@ -6,7 +6,7 @@ using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
 using Xunit;
 
-// The floor jobs of the world group, each reached as the program reaches it: a new game on the home map
+// The world's floor features, each reached as the program reaches it: a new game on the home map
 // (Play.Home), then the dungeon map 10001 through the tavern's exit (Play.GoDown).
 [Collection("Engine")]
 public class WorldTests
@@ -22,7 +22,7 @@ public class WorldTests
 
     static Vector3 PlayerPosition => GameMaster.ReadField.Player.Position.ToUnity();
 
-    // B4: the player's birth summons the party behind it, on the home map too, and the party HUD shows one icon each.
+    // The player's birth summons the party behind it, on the home map too, and the party HUD shows one icon each.
     [Fact]
     public void ThePartyIsSummonedWithThePlayer()
     {
@@ -39,7 +39,7 @@ public class WorldTests
         Assert.Equal(new[] { player.Id }.Concat(members.Select(m => m.Id)), icons.Select(i => i.FigureId));
     }
 
-    // B4 (the branch): battling alone, the player enters the floor without the party.
+    // Battling alone, the player enters the floor without the party.
     [Fact]
     public void BattlingAloneSummonsNoParty()
     {
@@ -53,7 +53,7 @@ public class WorldTests
         finally { Player.IsBattleAlone = false; }
     }
 
-    // B4 on the dungeon: the player spawns from the floor's start marker (TMX cell (2, 2)), the party with it.
+    // On the dungeon: the player spawns from the floor's start marker (TMX cell (2, 2)), the party with it.
     [Fact]
     public void TheDungeonFloorSpawnsThePlayerAtItsStartMarker()
     {
@@ -64,7 +64,7 @@ public class WorldTests
         Assert.Equal(3, GameMaster.ReadField.Player.PartyMembers.Count());
     }
 
-    // B3: the floor draws the common story in progress (w01, lott 7201) and stages its situation file on the floor's
+    // The floor draws the common story in progress (w01, lott 7201) and stages its situation file on the floor's
     // situation spot (cells (6..9, 1..2) of dungeon_b1): the wanderer stands on it; an ended story is not staged.
     [Fact]
     public void TheFloorStagesTheStoryInProgressOnItsSituationSpot()
@@ -79,7 +79,7 @@ public class WorldTests
         Assert.Empty(wanderers());
     }
 
-    // B5: Map.Init scans the scene's A* graphs for the floor (tile size for a plain map, bounds one unit taller).
+    // Map.Init scans the scene's A* graphs for the floor (tile size for a plain map, bounds one unit taller).
     [Fact]
     public void EnteringAFloorScansItsNavmeshGraphs()
     {
@@ -89,7 +89,7 @@ public class WorldTests
         Assert.All(graphs, g => Assert.Equal((96, 41f), (g.editorTileSize, g.forcedBoundsSize.y)));
     }
 
-    // B6: the floor gets its stage's global volume, and the camera's volume trigger follows the player.
+    // The floor gets its stage's global volume, and the camera's volume trigger follows the player.
     [Fact]
     public void TheFloorTakesItsVolumeAndTheVolumeTriggerFollowsThePlayer()
     {
@@ -100,7 +100,7 @@ public class WorldTests
         Assert.Equal(PlayerPosition, trigger.position);
     }
 
-    // B6, the third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
+    // The third floor's dressing: its stage's global light (Torchlight), its floor layers (a FloorLayerSetterWithBoxCollider
     // whose floor chunk's trigger puts the player on floor 0 again), an upper level (the gallery, one storey up: floor 1) and a
     // local volume ("Shade") under it: the player who walks under the gallery sees its floor fade and stands in the volume,
     // both back once he is out; a restricted area in the stair area, whose local light turns the global light to Moonlight's
@@ -154,7 +154,7 @@ public class WorldTests
         Assert.Contains(party, f => Vector3.Distance(figures[1].Position.ToUnity(), f.Position.ToUnity()) < 1f); // the goblin came round to his party
     }
 
-    // O1: the floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:
+    // The floor map holds a fog cell per tile of the floor (shown once the game starts), the floor its fog volumes:
     // those the player stands in have cleared, those away from him stand.
     [Fact]
     public void TheFloorMapIsFoggedOverTheFloor()
@@ -183,7 +183,7 @@ public class WorldTests
         Assert.True(fogged(10, 3));
     }
 
-    // L1: entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM. Q2: the
+    // Entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM. The
     // volumes start as the Sound row gives them; the debug menu's 音量 rows mute one and restore it.
     [Fact]
     public void EnteringAFloorPlaysItsStageBgm()
@@ -206,7 +206,7 @@ public class WorldTests
         Assert.Equal(("001_Dungeon", "BGM"), (bgm.clip.name, bgm.outputAudioMixerGroup.name));
     }
 
-    // L1, the listener rooms the game names: a boss's death (one that cannot revive) puts the listener in the "Dungeon" room,
+    // The listener rooms the game names: a boss's death (one that cannot revive) puts the listener in the "Dungeon" room,
     // whose listener is the player, no longer the default room.
     [Fact]
     public void ABossDeathPutsTheListenerInTheDungeonRoom()
@@ -221,7 +221,7 @@ public class WorldTests
         Assert.Equal(AudioSystem.ListenerType.Player, AudioSystem.Instance.NowListenerType);
     }
 
-    // N1: the game camera follows the player and turns about it as the field's camera turns (the right stick turns it).
+    // The game camera follows the player and turns about it as the field's camera turns (the right stick turns it).
     [Fact]
     public void TheGameCameraFollowsThePlayerAndTurnsWithTheFieldCamera()
     {
