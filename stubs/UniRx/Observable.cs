@@ -55,7 +55,7 @@ namespace UniRx
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector) => Rx.Select(source, selector);
         public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector) => Rx.SelectMany(source, selector);
         public static IObservable<T> Skip<T>(this IObservable<T> source, int count) => Rx.Skip(source, count);
-        public static IObservable<TResult> OfType<T, TResult>(this IObservable<T> source) => Rx.OfType<TResult>((IObservable<object>)Rx.Select(source, v => (object)v));
+        public static IObservable<TResult> OfType<T, TResult>(this IObservable<T> source) => Rx.OfType<TResult>(Rx.Select(source, v => (object)v));
         public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source) => Rx.Select(source, _ => Unit.Default);
 
         /// <summary>Collects values from the first one on and emits them as one list frameCount frames later.</summary>
