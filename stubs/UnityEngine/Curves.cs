@@ -39,7 +39,7 @@ namespace UnityEngine
             int n = m_Keys.Count;
             if (n == 0) return 0f;
             if (n == 1) return m_Keys[0].value;
-            float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time, len = t1 - t0;
+            float t0 = m_Keys[0].time, t1 = m_Keys[n - 1].time;
             if (time <= t0) return m_Keys[0].value;
             if (time >= t1) return m_Keys[n - 1].value;
             int i = 1;
