@@ -373,14 +373,14 @@ namespace BehaviorDesigner.Runtime
             if (!t.m_Running)
             {
                 t.m_Running = true;
-                if (t is ParentTask p0)
+                if (t is ParentTask parent)
                 {
-                    p0.m_RunningChild = null;
-                    p0.m_ChildStatus = TaskStatus.Inactive;
-                    p0.m_Interrupted = false;
-                    if (p0 is Composite c0) m_Watches.RemoveAll(w => w.comp == c0);
+                    parent.m_RunningChild = null;
+                    parent.m_ChildStatus = TaskStatus.Inactive;
+                    parent.m_Interrupted = false;
+                    if (parent is Composite composite) m_Watches.RemoveAll(w => w.comp == composite);
                 }
-                else if (t is BehaviorReference r0) r0.m_Index = 0;
+                else if (t is BehaviorReference reference) reference.m_Index = 0;
                 t.OnStart();
             }
             var s = t is ParentTask p ? RunParent(p) : t is BehaviorReference r ? RunReference(r) : t.OnUpdate();
