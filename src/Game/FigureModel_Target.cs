@@ -108,37 +108,37 @@ namespace Game
     }
 
     public IEnumerable<int> SortByNearAngle(IEnumerable<int> figureIds, float limitedAngle) {
-      var idToDistance = new Dictionary<int, float>();
+      var idToAngle = new Dictionary<int, float>();
       foreach (var id in figureIds) {
-        var val = Direction.GetAngle(Position, Forward, Field.Instance.GetFigure(id).Position);
-        if (val < limitedAngle) {
-          idToDistance.Add(id, val);
+        var angle = Direction.GetAngle(Position, Forward, Field.Instance.GetFigure(id).Position);
+        if (angle < limitedAngle) {
+          idToAngle.Add(id, angle);
         }
       }
-      var result = idToDistance.OrderBy(item => item.Value).Select(item => item.Key);
+      var result = idToAngle.OrderBy(item => item.Value).Select(item => item.Key);
       return result;
     }
 
     public IEnumerable<int> GetFiguresInDirectionRange(IEnumerable<int> figureIds, Directions direction, bool isDistanceIncreasing = true) {
-      var idToDistance = new Dictionary<int, float>();
+      var idToAngle = new Dictionary<int, float>();
       var limitedAngle = 90f;
       var originForward = Direction.GetVector3ByRotateDirection(QuabetroVector3.Forward, direction);
       Logger.Info($"Search form id: {Id} dir : {originForward}", "UpdateTarget");
       foreach (var id in figureIds.Where(i => !IsSameFigureId(i))) {
-        var val = Direction.GetAngle(Position, originForward, Field.Instance.GetFigure(id).Position);
-        if (val < limitedAngle) {
-          idToDistance.Add(id, val);
-          Logger.Info($"FigureId: {id} angle {val} valid", "UpdateTarget");
+        var angle = Direction.GetAngle(Position, originForward, Field.Instance.GetFigure(id).Position);
+        if (angle < limitedAngle) {
+          idToAngle.Add(id, angle);
+          Logger.Info($"FigureId: {id} angle {angle} valid", "UpdateTarget");
           continue;
         }
-        Logger.Info($"FigureId: {id} angle {val} not valid", "UpdateTarget");
+        Logger.Info($"FigureId: {id} angle {angle} not valid", "UpdateTarget");
       }
       IEnumerable<int> result;
       if (isDistanceIncreasing) {
-        result = idToDistance.OrderBy(item => Position.Distance(Field.Instance.GetFigure(item.Key).Position)).Select(item => item.Key);
+        result = idToAngle.OrderBy(item => Position.Distance(Field.Instance.GetFigure(item.Key).Position)).Select(item => item.Key);
       }
       else {
-        result = idToDistance.OrderByDescending(item => Position.Distance(Field.Instance.GetFigure(item.Key).Position)).Select(item => item.Key);
+        result = idToAngle.OrderByDescending(item => Position.Distance(Field.Instance.GetFigure(item.Key).Position)).Select(item => item.Key);
       }
 
       return result;
