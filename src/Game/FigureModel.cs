@@ -1462,8 +1462,7 @@ namespace Game
     #endregion
     #region 被ヒット判定
     public float CalcToughnessAttackRate() {
-      var rate = changeParams_.ToughnessAttackRate.Value;
-      return rate;
+      return changeParams_.ToughnessAttackRate.Value;
     }
 
     /// <summary>

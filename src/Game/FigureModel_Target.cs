@@ -115,8 +115,7 @@ namespace Game
           idToAngle.Add(id, angle);
         }
       }
-      var result = idToAngle.OrderBy(item => item.Value).Select(item => item.Key);
-      return result;
+      return idToAngle.OrderBy(item => item.Value).Select(item => item.Key);
     }
 
     public IEnumerable<int> GetFiguresInDirectionRange(IEnumerable<int> figureIds, Directions direction, bool isDistanceIncreasing = true) {

@@ -466,8 +466,7 @@ namespace Game {
       var index = getNextPrevIndex(value);
       // Indexes by list position. This agrees with Current only while each slot's Index equals its
       // position.
-      var item = SlotData[index];
-      return item;
+      return SlotData[index];
     }
 
     /// <summary>
