@@ -165,7 +165,7 @@ namespace Game
 
     private float getDistanceScore(int figureId) {
       // Distance's result is divided by the search range.
-      var distance = (float)Position.Distance(Field.Instance.GetFigure(figureId).Position);
+      var distance = Position.Distance(Field.Instance.GetFigure(figureId).Position);
       var distanceRate = distance / SearchInfo.Range;
       var distanceScore = 1f - distanceRate;
 
