@@ -255,7 +255,7 @@ namespace Master {
       // The cast to uint makes any enum value other than 0 count as set, including negatives.
       // Value 0 is the default NoEquipmentType, which is never written.
       if ((uint) EquipmentType != 0) {
-        output.WriteEnum(2, (int) EquipmentType, (object)EquipmentType);
+        output.WriteEnum(2, (int) EquipmentType, EquipmentType);
       }
       if (StandardAttack != 0) {
         output.WriteInt32(3, StandardAttack);

@@ -192,7 +192,7 @@ namespace Master {
         output.WriteString(1, Id);
       }
       if (UiType != global::Master.ScenarioInfo.Types.UiMediatorSettingType.Scenario) {
-        output.WriteEnum(2, (int) UiType, (object)UiType);
+        output.WriteEnum(2, (int) UiType, UiType);
       }
       if (ZoomCameraOverwrite != "") {
         output.WriteString(3, ZoomCameraOverwrite);

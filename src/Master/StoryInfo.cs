@@ -143,7 +143,7 @@ namespace Master {
         output.WriteString(2, Title);
       }
       if (Type != global::Master.StoryInfo.Types.Type.None) {
-        output.WriteEnum(3, (int) Type, (object)Type);
+        output.WriteEnum(3, (int) Type, Type);
       }
       if (DefaultStart != false) {
         output.WriteBool(4, DefaultStart);
