@@ -190,13 +190,13 @@ namespace Game {
     }
 
     /// <summary>
-    /// Replaces the slots with ones numbered 0 to num-1, all holding NoneItem. No unequip events
+    /// Replaces the slots with ones numbered 0 to count-1, all holding NoneItem. No unequip events
     /// fire, and Index is kept, so Current throws if Index is no longer a valid slot number.
     /// </summary>
-    public void CreateSlot(int num)
+    public void CreateSlot(int count)
     {
       SlotData.Clear();
-      for (var i = 0; i < num; i++)
+      for (var i = 0; i < count; i++)
       {
         var slot = new SkillSlotData(i, itemBox_.NoneItem.Id, SkillSlotData.Types.SlotType.Any);
         slot.Init(itemBox_);
@@ -219,17 +219,17 @@ namespace Game {
     /// Numbers the new slots from Count upward. This assumes the existing Index values run from 0
     /// to Count-1 without gaps.
     /// </summary>
-    public void AddSlot(int num)
+    public void AddSlot(int count)
     {
-      var n = 0;
+      var startIndex = 0;
       if (SlotData.Count > 0)
       {
-        n = SlotData.Count;
+        startIndex = SlotData.Count;
       }
 
-      for (var i = 0; i < num; i++)
+      for (var i = 0; i < count; i++)
       {
-        var slot = new SkillSlotData(n + i, itemBox_.NoneItem.Id, SkillSlotData.Types.SlotType.Any);
+        var slot = new SkillSlotData(startIndex + i, itemBox_.NoneItem.Id, SkillSlotData.Types.SlotType.Any);
         slot.Init(itemBox_);
         SlotData.Add(slot);
       }
@@ -479,14 +479,14 @@ namespace Game {
       // Wraps only to the far end, not by modulo. With 4 slots, Index 3 + 1 gives 0 and Index 0 -
       // 1 gives 3, but Index 0 + 5 also gives 0 rather than 1.
       if (SlotData.Count == 1) return 0;
-      var n = Index + value;
-      if (n >= SlotData.Count)
+      var nextIndex = Index + value;
+      if (nextIndex >= SlotData.Count)
         return 0;
       
-      if (n < 0)
+      if (nextIndex < 0)
         return SlotData.Count - 1;
       
-      return n;
+      return nextIndex;
     }
   }
 }
