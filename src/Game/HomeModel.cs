@@ -378,13 +378,13 @@ namespace Game {
         return false;
       }
 
-      var tmp = PartyFigureHids.IndexOf(figureHid1);
+      var from = PartyFigureHids.IndexOf(figureHid1);
       var to = PartyFigureHids.IndexOf(figureHid2);
 
       // Both positions are read before either write, because the first write changes what IndexOf
       // would return.
       AddPartyMemberAt(figureHid1, to);
-      AddPartyMemberAt(figureHid2, tmp);
+      AddPartyMemberAt(figureHid2, from);
 
       return true;
     }
