@@ -197,14 +197,14 @@ namespace Game {
     /// </summary>
     public void Equip(List<int> equipItemIds)
     {
-      var tmp = new List<int>();
+      var unequippedItemIds = new List<int>();
       foreach (var item in equipItemIds)
       {
-        tmp.AddRange(EquipFromItemIds(ItemIds, item));
+        unequippedItemIds.AddRange(EquipFromItemIds(ItemIds, item));
       }
       // All unequip events fire before any equip event. Equip events fire for every id passed in,
       // whether or not it stayed equipped.
-      foreach (var item in tmp)
+      foreach (var item in unequippedItemIds)
       {
         var unequipItem = itemBox_.GetItemById(item);
         unequipEventHandler_(unequipItem);
@@ -254,8 +254,8 @@ namespace Game {
     /// </summary>
     public List<int> Unequip(params EquipmentType[] equipmentTypes)
     {
-      var tmp = UnequipFromItemIds(ItemIds, equipmentTypes);
-      foreach (var item in tmp)
+      var unequippedItemIds = UnequipFromItemIds(ItemIds, equipmentTypes);
+      foreach (var item in unequippedItemIds)
       {
         var unequipItem = itemBox_.GetItemById(item);
         unequipEventHandler_(unequipItem);
@@ -263,7 +263,7 @@ namespace Game {
 
       Dirty = DirtyFlag.ApplyDirty();
       updateEquipmentParameter();
-      return tmp;
+      return unequippedItemIds;
     }
 
     private void updateEquipmentParameter()
