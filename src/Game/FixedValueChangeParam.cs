@@ -34,8 +34,8 @@ namespace Game
 
         public override string ToDisplayText()
         {
-            var str = createText( Value );
-            return string.Format( "{0} {1}", displayMessage_, str );
+            var valueText = createText( Value );
+            return string.Format( "{0} {1}", displayMessage_, valueText );
         }
 
         protected override bool match(ChangeParamType type)

@@ -36,8 +36,8 @@ namespace Game
 
         public override string ToDisplayText()
         {
-            var str = createRateText( Value );
-            return string.Format( "{0} {1}", displayMessage_, str );
+            var rateText = createRateText( Value );
+            return string.Format( "{0} {1}", displayMessage_, rateText );
         }
 
         protected override bool match(ChangeParamType type)
