@@ -953,14 +953,13 @@ namespace Master {
 		/// </summary>
 		public static int ToDir(Quabetro.Dungeon.Tiled.Enums.Direction dir)
 		{
-			var ret = dir switch {
+			return dir switch {
 				global::Quabetro.Dungeon.Tiled.Enums.Direction.South => 2,
 				global::Quabetro.Dungeon.Tiled.Enums.Direction.West => 4,
 				global::Quabetro.Dungeon.Tiled.Enums.Direction.East => 6,
 				global::Quabetro.Dungeon.Tiled.Enums.Direction.North => 8,
 				_ => throw new NotImplementedException(Game.Marker.D($"未定義の方向: {dir}").Text),
 			};
-			return ret;
 		}
 
 		public override string ToString()
