@@ -715,33 +715,33 @@ namespace Game
         }
         case ScopeType.NearMonster: {
           if (aroundSearchDataList_.Valid()) {
-            var target2 = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsMonster && data.Figure.IsAlive).OrderBy(a => a.Distance);
-            if (target2.IsEmpty()) {
+            var nearMonsters = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsMonster && data.Figure.IsAlive).OrderBy(a => a.Distance);
+            if (nearMonsters.IsEmpty()) {
               return false;
             }
-            figureId = target2.First().FigureId;
+            figureId = nearMonsters.First().FigureId;
             return true;
           }
           break;
         }
         case ScopeType.NearHumanoid: {
           if (aroundSearchDataList_.Valid()) {
-            var target2 = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsCharacter).OrderBy(a => a.Distance);
-            if (target2.IsEmpty()) {
+            var nearHumanoids = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsCharacter).OrderBy(a => a.Distance);
+            if (nearHumanoids.IsEmpty()) {
               return false;
             }
-            figureId = target2.First().FigureId;
+            figureId = nearHumanoids.First().FigureId;
             return true;
           }
           break;
         }
         case ScopeType.NearMapObject: {
           if (aroundSearchDataList_.Valid()) {
-            var target2 = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsMapObject).OrderBy(a => a.Distance);
-            if (target2.IsEmpty()) {
+            var nearMapObjects = aroundSearchDataList_.Where(data => data.IsVisible && data.Figure.IsMapObject).OrderBy(a => a.Distance);
+            if (nearMapObjects.IsEmpty()) {
               return false;
             }
-            figureId = target2.First().FigureId;
+            figureId = nearMapObjects.First().FigureId;
             return true;
           }
           break;
@@ -769,9 +769,9 @@ namespace Game
           break;
         }
         case ScopeType.LowHpPartyMember: {
-          var target2 = Party.MembersWithAlive.Where(m => !IsSameFigureId(m.Id)).OrderBy(m => m.HealthGauge.ValueRatio);
-          if (target2.Valid()) {
-            figureId = target2.First().Id;
+          var aliveMembersByHealth = Party.MembersWithAlive.Where(m => !IsSameFigureId(m.Id)).OrderBy(m => m.HealthGauge.ValueRatio);
+          if (aliveMembersByHealth.Valid()) {
+            figureId = aliveMembersByHealth.First().Id;
             return true;
           }
           break;
