@@ -992,12 +992,12 @@ namespace Game
     }
 
     public bool TryGetEnemyRelation(Dictionary<string, EnemyRelation> enemyRelation, Master.FigureTemplate figureTemplate, out EnemyRelation result) {
-      if (enemyRelation.TryGetValue(figureTemplate.CustomParamId, out var item)) {
-        result = item;
+      if (enemyRelation.TryGetValue(figureTemplate.CustomParamId, out var customRelation)) {
+        result = customRelation;
         return true;
       }
-      else if (enemyRelation.TryGetValue(figureTemplate.BaseParamId, out var item2)) {
-        result = item2;
+      else if (enemyRelation.TryGetValue(figureTemplate.BaseParamId, out var baseRelation)) {
+        result = baseRelation;
         return true;
       }
       result = null;
