@@ -44,7 +44,7 @@ namespace Game
 
             // The point count depends on BezierCurve.GetPoints. The vertical loop below assumes at
             // least MoveVerticalFrame points.
-            var nodes2 = BezierCurve.GetPoints(nodes, param.MoveHorizontalFrame,
+            var curvePoints = BezierCurve.GetPoints(nodes, param.MoveHorizontalFrame,
                 G.GameEaseToQuabetroEase(param.MoveHorizontalEase));
 
             // The arc is laid onto the horizontal points, so it cannot be longer than they are.
@@ -67,17 +67,17 @@ namespace Game
                 {
                     // The first MoveVerticalFrame points get height. Later points stay at height
                     // 0.
-                    nodes2[i].Y += verticalList[i];
+                    curvePoints[i].Y += verticalList[i];
                 }
             }
 
             // 差分を算出する
             var displacementList = new List<QuabetroVector3>();
             // Absolute positions become per-frame steps, so the result has one entry fewer than
-            // nodes2.
-            for (var i = 1; i < nodes2.Count; i++)
+            // curvePoints.
+            for (var i = 1; i < curvePoints.Count; i++)
             {
-                displacementList.Add(nodes2[i] - nodes2[i - 1]);
+                displacementList.Add(curvePoints[i] - curvePoints[i - 1]);
             }
 
             return displacementList;
