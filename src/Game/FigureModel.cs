@@ -594,10 +594,10 @@ namespace Game
           break;
         case Master.ActionCondCode.Types.FrameType.JustAfterAction:
           result = false;
-          if (frameCounters_.TryGetValue(FrameRecordType.AfterAction, out var counter2))
+          if (frameCounters_.TryGetValue(FrameRecordType.AfterAction, out var afterActionCounter))
           {
             // Counts from the last Action() call, which resets the AfterAction counter to 0.
-            result = counter2.HasActiveFrame(code.F > 0 ? code.F : DEFAULT_JUST_ACTION_FRAME);
+            result = afterActionCounter.HasActiveFrame(code.F > 0 ? code.F : DEFAULT_JUST_ACTION_FRAME);
           }
           break;
         default:
