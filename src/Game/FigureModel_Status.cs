@@ -1065,12 +1065,12 @@ namespace Game
           return;
         }
 
-        if (enemySearchData_.TryGetValue(figureId, out var v)) {
+        if (enemySearchData_.TryGetValue(figureId, out var searchData)) {
           // 非アクティブならヘイトをリセット
-          if (!v.Active) {
-            v.Hate = v.Hate.Reset();
+          if (!searchData.Active) {
+            searchData.Hate = searchData.Hate.Reset();
           }
-          v.SearchCounter.Overwrite(G.FigureConfig.ContinuousEnemySearchFrame, 0);
+          searchData.SearchCounter.Overwrite(G.FigureConfig.ContinuousEnemySearchFrame, 0);
         }
         else { // 存在しなければ登録
           var info = new EnemySearchData.HateRecord(0, figure.Template.MaxHate);
