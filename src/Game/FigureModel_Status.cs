@@ -964,19 +964,19 @@ namespace Game
     /// param. The first table with an entry decides.
     /// </summary>
     public bool HasEnemyRelation(IReadOnlyFigureModel figure) {
-      if (TryGetEnemyRelation(changeParams_.AddEnemyRelationChangeParam.Value, figure.Template, out var res)) {
-        return res.Hostility;
+      if (TryGetEnemyRelation(changeParams_.AddEnemyRelationChangeParam.Value, figure.Template, out var relation)) {
+        return relation.Hostility;
       }
-      foreach (var n in changeParams_.OverrideEnemyRelationChangeParam.Value) {
-        if (TryGetEnemyRelation(n, figure.Template, out res)) {
-          return res.Hostility;
+      foreach (var overrideParamId in changeParams_.OverrideEnemyRelationChangeParam.Value) {
+        if (TryGetEnemyRelation(overrideParamId, figure.Template, out relation)) {
+          return relation.Hostility;
         }
       }
-      if (TryGetEnemyRelation(Template.CustomParamId, figure.Template, out res)) {
-        return res.Hostility;
+      if (TryGetEnemyRelation(Template.CustomParamId, figure.Template, out relation)) {
+        return relation.Hostility;
       }
-      if (TryGetEnemyRelation(Template.BaseParamId, figure.Template, out res)) {
-        return res.Hostility;
+      if (TryGetEnemyRelation(Template.BaseParamId, figure.Template, out relation)) {
+        return relation.Hostility;
       }
       return false;
     }
