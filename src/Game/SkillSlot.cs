@@ -401,9 +401,9 @@ namespace Game {
 
     public bool TryGetByItemId(int itemId, out IReadOnlySkillSlotData slotData)
     {
-      if (tryGetByItemId(itemId, out var temp))
+      if (tryGetByItemId(itemId, out var foundSlot))
       {
-        slotData = temp;
+        slotData = foundSlot;
         return true;
       }
 
