@@ -77,15 +77,15 @@ namespace Master
         {
             // A numeric id is looked up as an area id and may give several tmx paths; any other
             // string is taken as the tmx path itself.
-            var src = new List<string>();
+            var tmxPaths = new List<string>();
             // Throws if areaNo is outside AreaIds.
             var id = AreaIds[areaNo];
             if (int.TryParse(id, out var areaId)) {
-                src.AddRange(G.FindMapAreaByAreaId(areaId, true).Select(v => v.Tmx));
+                tmxPaths.AddRange(G.FindMapAreaByAreaId(areaId, true).Select(area => area.Tmx));
             } else {
-                src.Add(id);
+                tmxPaths.Add(id);
             }
-            return src;
+            return tmxPaths;
         }
 
         // \note エリアマスタデータを一覧で返す
