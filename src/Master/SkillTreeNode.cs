@@ -77,17 +77,17 @@ namespace Master {
     /// </summary>
     public static void AfterLoad()
     {
-      foreach (var v in G.SkillTreeNodes)
+      foreach (var node in G.SkillTreeNodes)
       {
-        v.LoadInit();
+        node.LoadInit();
       }
       
       // Nodes sharing an Id get levels 1, 2, 3 and so on, in order of rising total required stats.
       // A node with ties keeps its list order, because OrderBy is stable.
-      var distinctIds = G.SkillTreeNodes.Select(v => v.Id).Distinct();
-      foreach (var v in distinctIds)
+      var distinctIds = G.SkillTreeNodes.Select(node => node.Id).Distinct();
+      foreach (var id in distinctIds)
       {
-        var dataList = G.FindSkillTreeNodeById(v, true);
+        var dataList = G.FindSkillTreeNodeById(id, true);
         var curLv = 1;
         foreach (var data in dataList.OrderBy(data => data.StatsData.TotalStatistics))
         {
@@ -125,7 +125,7 @@ namespace Master {
       var result = "";
       // Entries are separated by two spaces. When autoShiftLine is true, a newline follows every
       // second entry, giving two per row. A trailing newline remains after an even count.
-      foreach (var v in list)
+      foreach (var desc in list)
       {
         // This avoids a leading separator and one at the start of a new line.
         if (result != "" && result.Last() != '\n')
@@ -133,7 +133,7 @@ namespace Master {
           result += "  ";
         }
         
-        result += v;
+        result += desc;
         var shouldVrtlineFeed = index++ % 2 == 0 && autoShiftLine;
         if (shouldVrtlineFeed)
         {
