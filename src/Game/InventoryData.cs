@@ -321,7 +321,7 @@ namespace Game {
       // The condition keeps items, so matching types survive and everything else is dropped; with
       // holdMoney the template 6101 is also kept.
       ItemBox.DiscardItemsByCond(item => {
-        if (holdMoney && 6101 == item.TemplateId) {
+        if (holdMoney && KeyItem.GOLD_ITEM_TEMPLATE_ID == item.TemplateId) {
           return true;
         }
         return item.Template.ContainsItemType(ItemType.KeyItem, ItemType.Potion, ItemType.AttackTech, ItemType.SupportTech, ItemType.Weapon, ItemType.PassiveItem, ItemType.Shield, ItemType.Armor);

@@ -207,7 +207,7 @@ namespace Master
 
     public int GetCostItemId() {
       // A zero ExchangeItemId falls back to the fixed cost item 6101.
-      return ExchangeItemId == 0 ? 6101 : ExchangeItemId;
+      return ExchangeItemId == 0 ? Game.KeyItem.GOLD_ITEM_TEMPLATE_ID : ExchangeItemId;
     }
     #endregion
   }
