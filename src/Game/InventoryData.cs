@@ -197,7 +197,7 @@ namespace Game {
         
         var weaponOrArmorIdList = new System.Collections.Generic.List<int>();
         foreach(var itemTemplateId in figureInventory.EquipmentItemIds) {
-          if(itemTemplateId == 0) {
+          if(itemTemplateId == ItemBox.NONE_ITEM_TEMPLATE_ID) {
             continue;
           }
 
@@ -210,7 +210,7 @@ namespace Game {
       if(G.TryGetFigureSkillInfoById(figureInventoryId, out var figureSkillInfo)) {
         var index = 0;
         foreach(var skillItemTemplateId in figureSkillInfo.SkillItemTemplateIds) {
-          if(skillItemTemplateId == 0) {
+          if(skillItemTemplateId == ItemBox.NONE_ITEM_TEMPLATE_ID) {
             continue;
           }
 
