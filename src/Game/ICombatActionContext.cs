@@ -14,7 +14,7 @@ namespace Game
 		/// <summary>
 		/// アクションリザーブまでのクールタイム(秒)
 		/// </summary>
-		int CooldownSeconds { get => (int)(CooldownFrame / 60.0f); }
+		int CooldownSeconds { get => (int)(CooldownFrame / GameSetting.Frame); }
 
 		/// <summary>
 		/// Empty by default; nodes whose action key is ":Auto" take this value.

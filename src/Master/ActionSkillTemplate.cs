@@ -442,7 +442,7 @@ namespace Master {
         public int CooldownSeconds {
             get {
                 var ev = PlaySkillEvents.Find(e => e.Type == Game.SkillEventType.SetCooldown);
-                return (int)(ev?.ActiveF / 60f ?? 0);
+                return (int)(ev?.ActiveF / GameSetting.Frame ?? 0);
             }
         }
 

@@ -65,7 +65,7 @@ namespace Master {
     /// CooldownFrame is counted at 60 frames per second and truncated. For example, 150 frames
     /// gives 2 seconds, and 59 frames gives 0.
     /// </summary>
-    public int CooldownSeconds => (int)(CooldownFrame/ 60f);
+    public int CooldownSeconds => (int)(CooldownFrame/ GameSetting.Frame);
     public bool IsNone => Id == 0;
     public bool ValidActionSkill => !string.IsNullOrEmpty(ActionSkillId);
     public ActionSkillTemplate ActionSkill => G.FindActionSkillById(ActionSkillId, true);
