@@ -12,9 +12,9 @@ namespace Command {
     }
     public static ActGimmickEventResponse CreateInstance()
     {
-      ActGimmickEventResponse a_ = new ActGimmickEventResponse();
-      a_.Finish();
-      return a_;
+      ActGimmickEventResponse result = new ActGimmickEventResponse();
+      result.Finish();
+      return result;
     }
     public static ActGimmickEventResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static ActGimmickEventResponse ParseFrom(byte[] data)
     {
-      ActGimmickEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      ActGimmickEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ActGimmickEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      ActGimmickEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      ActGimmickEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ActGimmickEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      ActGimmickEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      ActGimmickEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

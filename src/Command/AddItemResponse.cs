@@ -18,9 +18,9 @@ namespace Command {
     }
 
     public static AddItemResponse CreateInstance() {
-      AddItemResponse obj = new AddItemResponse();
-      obj.Finish();
-      return obj;
+      AddItemResponse result = new AddItemResponse();
+      result.Finish();
+      return result;
     }
 
     public static AddItemResponse CreateEmpty() {
@@ -38,19 +38,19 @@ namespace Command {
     }
     
     public static AddItemResponse ParseFrom(byte[] data) {
-      AddItemResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      AddItemResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static AddItemResponse ParseFrom(System.IO.Stream input) {
-      AddItemResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      AddItemResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static AddItemResponse ParseFrom(CodedInputStream input) {
-      AddItemResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      AddItemResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(CodedInputStream input) {

@@ -21,9 +21,9 @@ namespace Command {
     }
 
     public static AlertSignalResponse CreateInstance() {
-      AlertSignalResponse obj = new AlertSignalResponse();
-      obj.Finish();
-      return obj;
+      AlertSignalResponse result = new AlertSignalResponse();
+      result.Finish();
+      return result;
     }
 
     public static AlertSignalResponse CreateEmpty() {
@@ -41,19 +41,19 @@ namespace Command {
     }
     
     public static AlertSignalResponse ParseFrom(byte[] data) {
-      AlertSignalResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      AlertSignalResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static AlertSignalResponse ParseFrom(System.IO.Stream input) {
-      AlertSignalResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      AlertSignalResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static AlertSignalResponse ParseFrom(CodedInputStream input) {
-      AlertSignalResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      AlertSignalResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(CodedInputStream input) {

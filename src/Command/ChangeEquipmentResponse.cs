@@ -13,9 +13,9 @@ namespace Command {
     }
 
     public static ChangeEquipmentResponse CreateInstance() {
-      ChangeEquipmentResponse obj = new ChangeEquipmentResponse();
-      obj.Finish();
-      return obj;
+      ChangeEquipmentResponse result = new ChangeEquipmentResponse();
+      result.Finish();
+      return result;
     }
 
     public static ChangeEquipmentResponse CreateEmpty() {
@@ -33,19 +33,19 @@ namespace Command {
     }
     
     public static ChangeEquipmentResponse ParseFrom(byte[] data) {
-      ChangeEquipmentResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      ChangeEquipmentResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ChangeEquipmentResponse ParseFrom(System.IO.Stream input) {
-      ChangeEquipmentResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      ChangeEquipmentResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ChangeEquipmentResponse ParseFrom(CodedInputStream input) {
-      ChangeEquipmentResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      ChangeEquipmentResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

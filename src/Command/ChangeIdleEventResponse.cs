@@ -12,9 +12,9 @@ namespace Command {
     }
     public static ChangeIdleEventResponse CreateInstance()
     {
-      ChangeIdleEventResponse a_ = new ChangeIdleEventResponse();
-      a_.Finish();
-      return a_;
+      ChangeIdleEventResponse result = new ChangeIdleEventResponse();
+      result.Finish();
+      return result;
     }
     public static ChangeIdleEventResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static ChangeIdleEventResponse ParseFrom(byte[] data)
     {
-      ChangeIdleEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      ChangeIdleEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ChangeIdleEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      ChangeIdleEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      ChangeIdleEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ChangeIdleEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      ChangeIdleEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      ChangeIdleEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

@@ -27,9 +27,9 @@ namespace Command {
     /// skips that step.
     /// </summary>
     public static CameraShakeResponse CreateInstance() {
-      CameraShakeResponse r = new CameraShakeResponse();
-      r.Finish();
-      return r;
+      CameraShakeResponse result = new CameraShakeResponse();
+      result.Finish();
+      return result;
     }
 
     public static CameraShakeResponse CreateEmpty() {
@@ -48,21 +48,21 @@ namespace Command {
 
     public static CameraShakeResponse ParseFrom(byte[] data)
 {
-      CameraShakeResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      CameraShakeResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static CameraShakeResponse ParseFrom(global::System.IO.Stream input) {
-      CameraShakeResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      CameraShakeResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static CameraShakeResponse ParseFrom(pb::CodedInputStream input) {
-      CameraShakeResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      CameraShakeResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>
@@ -167,9 +167,9 @@ namespace Command {
     }
 
     public static CameraFocusResponse CreateInstance() {
-      CameraFocusResponse r = new CameraFocusResponse();
-      r.Finish();
-      return r;
+      CameraFocusResponse result = new CameraFocusResponse();
+      result.Finish();
+      return result;
     }
 
     public static CameraFocusResponse CreateEmpty() {
@@ -188,21 +188,21 @@ namespace Command {
 
     public static CameraFocusResponse ParseFrom(byte[] data)
 {
-      CameraFocusResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      CameraFocusResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static CameraFocusResponse ParseFrom(global::System.IO.Stream input) {
-      CameraFocusResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      CameraFocusResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static CameraFocusResponse ParseFrom(pb::CodedInputStream input) {
-      CameraFocusResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      CameraFocusResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -294,9 +294,9 @@ namespace Command {
     }
 
     public static OpenMenuResponse CreateInstance() {
-      OpenMenuResponse r = new OpenMenuResponse();
-      r.Finish();
-      return r;
+      OpenMenuResponse result = new OpenMenuResponse();
+      result.Finish();
+      return result;
     }
 
     public static OpenMenuResponse CreateEmpty() {
@@ -315,21 +315,21 @@ namespace Command {
 
     public static OpenMenuResponse ParseFrom(byte[] data)
 {
-      OpenMenuResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      OpenMenuResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static OpenMenuResponse ParseFrom(global::System.IO.Stream input) {
-      OpenMenuResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      OpenMenuResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static OpenMenuResponse ParseFrom(pb::CodedInputStream input) {
-      OpenMenuResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      OpenMenuResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -401,9 +401,9 @@ namespace Command {
     }
 
     public static OpenScreenOverlayResponse CreateInstance() {
-      OpenScreenOverlayResponse r = new OpenScreenOverlayResponse();
-      r.Finish();
-      return r;
+      OpenScreenOverlayResponse result = new OpenScreenOverlayResponse();
+      result.Finish();
+      return result;
     }
 
     public static OpenScreenOverlayResponse CreateEmpty() {
@@ -422,21 +422,21 @@ namespace Command {
 
     public static OpenScreenOverlayResponse ParseFrom(byte[] data)
 {
-      OpenScreenOverlayResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      OpenScreenOverlayResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static OpenScreenOverlayResponse ParseFrom(global::System.IO.Stream input) {
-      OpenScreenOverlayResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      OpenScreenOverlayResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static OpenScreenOverlayResponse ParseFrom(pb::CodedInputStream input) {
-      OpenScreenOverlayResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      OpenScreenOverlayResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -504,9 +504,9 @@ namespace Command {
     }
 
     public static EmoticonResponse CreateInstance() {
-      EmoticonResponse r = new EmoticonResponse();
-      r.Finish();
-      return r;
+      EmoticonResponse result = new EmoticonResponse();
+      result.Finish();
+      return result;
     }
 
     public static EmoticonResponse CreateEmpty() {
@@ -525,21 +525,21 @@ namespace Command {
 
     public static EmoticonResponse ParseFrom(byte[] data)
 {
-      EmoticonResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      EmoticonResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static EmoticonResponse ParseFrom(global::System.IO.Stream input) {
-      EmoticonResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      EmoticonResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static EmoticonResponse ParseFrom(pb::CodedInputStream input) {
-      EmoticonResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      EmoticonResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -628,9 +628,9 @@ namespace Command {
     }
 
     public static MoveMapResponse CreateInstance() {
-      MoveMapResponse r = new MoveMapResponse();
-      r.Finish();
-      return r;
+      MoveMapResponse result = new MoveMapResponse();
+      result.Finish();
+      return result;
     }
 
     public static MoveMapResponse CreateEmpty() {
@@ -649,21 +649,21 @@ namespace Command {
 
     public static MoveMapResponse ParseFrom(byte[] data)
 {
-      MoveMapResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      MoveMapResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static MoveMapResponse ParseFrom(global::System.IO.Stream input) {
-      MoveMapResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      MoveMapResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static MoveMapResponse ParseFrom(pb::CodedInputStream input) {
-      MoveMapResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      MoveMapResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -736,9 +736,9 @@ namespace Command {
     }
 
     public static BehaviorSignalResponse CreateInstance() {
-      BehaviorSignalResponse r = new BehaviorSignalResponse();
-      r.Finish();
-      return r;
+      BehaviorSignalResponse result = new BehaviorSignalResponse();
+      result.Finish();
+      return result;
     }
 
     public static BehaviorSignalResponse CreateEmpty() {
@@ -757,21 +757,21 @@ namespace Command {
 
     public static BehaviorSignalResponse ParseFrom(byte[] data)
 {
-      BehaviorSignalResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      BehaviorSignalResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static BehaviorSignalResponse ParseFrom(global::System.IO.Stream input) {
-      BehaviorSignalResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      BehaviorSignalResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static BehaviorSignalResponse ParseFrom(pb::CodedInputStream input) {
-      BehaviorSignalResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      BehaviorSignalResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -871,9 +871,9 @@ namespace Command {
     }
 
     public static StartPartyPlanResponse CreateInstance() {
-      StartPartyPlanResponse r = new StartPartyPlanResponse();
-      r.Finish();
-      return r;
+      StartPartyPlanResponse result = new StartPartyPlanResponse();
+      result.Finish();
+      return result;
     }
 
     public static StartPartyPlanResponse CreateEmpty() {
@@ -892,21 +892,21 @@ namespace Command {
 
     public static StartPartyPlanResponse ParseFrom(byte[] data)
 {
-      StartPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      StartPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static StartPartyPlanResponse ParseFrom(global::System.IO.Stream input) {
-      StartPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      StartPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static StartPartyPlanResponse ParseFrom(pb::CodedInputStream input) {
-      StartPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      StartPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -1008,9 +1008,9 @@ namespace Command {
     }
 
     public static FinishPartyPlanResponse CreateInstance() {
-      FinishPartyPlanResponse r = new FinishPartyPlanResponse();
-      r.Finish();
-      return r;
+      FinishPartyPlanResponse result = new FinishPartyPlanResponse();
+      result.Finish();
+      return result;
     }
 
     public static FinishPartyPlanResponse CreateEmpty() {
@@ -1029,21 +1029,21 @@ namespace Command {
 
     public static FinishPartyPlanResponse ParseFrom(byte[] data)
 {
-      FinishPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      FinishPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static FinishPartyPlanResponse ParseFrom(global::System.IO.Stream input) {
-      FinishPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      FinishPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static FinishPartyPlanResponse ParseFrom(pb::CodedInputStream input) {
-      FinishPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      FinishPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -1138,9 +1138,9 @@ namespace Command {
     }
 
     public static EndPartyPlanResponse CreateInstance() {
-      EndPartyPlanResponse r = new EndPartyPlanResponse();
-      r.Finish();
-      return r;
+      EndPartyPlanResponse result = new EndPartyPlanResponse();
+      result.Finish();
+      return result;
     }
 
     public static EndPartyPlanResponse CreateEmpty() {
@@ -1159,21 +1159,21 @@ namespace Command {
 
     public static EndPartyPlanResponse ParseFrom(byte[] data)
 {
-      EndPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      EndPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static EndPartyPlanResponse ParseFrom(global::System.IO.Stream input) {
-      EndPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      EndPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static EndPartyPlanResponse ParseFrom(pb::CodedInputStream input) {
-      EndPartyPlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      EndPartyPlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
@@ -1248,9 +1248,9 @@ namespace Command {
     }
 
     public static ChangePlanResponse CreateInstance() {
-      ChangePlanResponse r = new ChangePlanResponse();
-      r.Finish();
-      return r;
+      ChangePlanResponse result = new ChangePlanResponse();
+      result.Finish();
+      return result;
     }
 
     public static ChangePlanResponse CreateEmpty() {
@@ -1269,21 +1269,21 @@ namespace Command {
 
     public static ChangePlanResponse ParseFrom(byte[] data)
 {
-      ChangePlanResponse r = CreateInstance();
-      r.MergeFrom(data);
-      return r;
+      ChangePlanResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static ChangePlanResponse ParseFrom(global::System.IO.Stream input) {
-      ChangePlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      ChangePlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static ChangePlanResponse ParseFrom(pb::CodedInputStream input) {
-      ChangePlanResponse r = CreateInstance();
-      r.MergeFrom(input);
-      return r;
+      ChangePlanResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

@@ -12,9 +12,9 @@ namespace Command {
     }
     public static CooldownResponse CreateInstance()
     {
-      CooldownResponse a_ = new CooldownResponse();
-      a_.Finish();
-      return a_;
+      CooldownResponse result = new CooldownResponse();
+      result.Finish();
+      return result;
     }
     public static CooldownResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static CooldownResponse ParseFrom(byte[] data)
     {
-      CooldownResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      CooldownResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static CooldownResponse ParseFrom(global::System.IO.Stream input)
     {
-      CooldownResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      CooldownResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static CooldownResponse ParseFrom(pb::CodedInputStream input)
     {
-      CooldownResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      CooldownResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

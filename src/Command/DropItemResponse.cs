@@ -23,9 +23,9 @@ namespace Command {
     }
 
     public static DropItemResponse CreateInstance() {
-      DropItemResponse obj = new DropItemResponse();
-      obj.Finish();
-      return obj;
+      DropItemResponse result = new DropItemResponse();
+      result.Finish();
+      return result;
     }
 
     public static DropItemResponse CreateEmpty() {
@@ -43,19 +43,19 @@ namespace Command {
     }
     
     public static DropItemResponse ParseFrom(byte[] data) {
-      DropItemResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      DropItemResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static DropItemResponse ParseFrom(System.IO.Stream input) {
-      DropItemResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      DropItemResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static DropItemResponse ParseFrom(CodedInputStream input) {
-      DropItemResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      DropItemResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(CodedInputStream input) {
@@ -165,9 +165,9 @@ namespace Command {
         }
 
         public static DropItemResponse.Types.DropItemInfo CreateInstance() {
-          DropItemResponse.Types.DropItemInfo obj = new DropItemResponse.Types.DropItemInfo();
-          obj.Finish();
-          return obj;
+          DropItemResponse.Types.DropItemInfo result = new DropItemResponse.Types.DropItemInfo();
+          result.Finish();
+          return result;
         }
 
         public static DropItemResponse.Types.DropItemInfo CreateEmpty() {
@@ -185,19 +185,19 @@ namespace Command {
         }
         
         public static DropItemResponse.Types.DropItemInfo ParseFrom(byte[] data) {
-          DropItemResponse.Types.DropItemInfo obj = CreateInstance();
-          obj.MergeFrom(data);
-          return obj;
+          DropItemResponse.Types.DropItemInfo result = CreateInstance();
+          result.MergeFrom(data);
+          return result;
         }
         public static DropItemResponse.Types.DropItemInfo ParseFrom(System.IO.Stream input) {
-          DropItemResponse.Types.DropItemInfo obj = CreateInstance();
-          obj.MergeFrom(input);
-          return obj;
+          DropItemResponse.Types.DropItemInfo result = CreateInstance();
+          result.MergeFrom(input);
+          return result;
         }
         public static DropItemResponse.Types.DropItemInfo ParseFrom(CodedInputStream input) {
-          DropItemResponse.Types.DropItemInfo obj = CreateInstance();
-          obj.MergeFrom(input);
-          return obj;
+          DropItemResponse.Types.DropItemInfo result = CreateInstance();
+          result.MergeFrom(input);
+          return result;
         }
 
         /// <summary>

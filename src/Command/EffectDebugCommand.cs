@@ -12,9 +12,9 @@ namespace Command {
     }
     public static EffectDebugCommand CreateInstance()
     {
-      EffectDebugCommand a_ = new EffectDebugCommand();
-      a_.Finish();
-      return a_;
+      EffectDebugCommand result = new EffectDebugCommand();
+      result.Finish();
+      return result;
     }
     public static EffectDebugCommand CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static EffectDebugCommand ParseFrom(byte[] data)
     {
-      EffectDebugCommand v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      EffectDebugCommand result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static EffectDebugCommand ParseFrom(global::System.IO.Stream input)
     {
-      EffectDebugCommand v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      EffectDebugCommand result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static EffectDebugCommand ParseFrom(pb::CodedInputStream input)
     {
-      EffectDebugCommand v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      EffectDebugCommand result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

@@ -13,9 +13,9 @@ namespace Command {
     }
     public static EffectEventResponse CreateInstance()
     {
-      EffectEventResponse a_ = new EffectEventResponse();
-      a_.Finish();
-      return a_;
+      EffectEventResponse result = new EffectEventResponse();
+      result.Finish();
+      return result;
     }
     public static EffectEventResponse CreateEmpty()
     {
@@ -38,21 +38,21 @@ namespace Command {
 
     public static EffectEventResponse ParseFrom(byte[] data)
     {
-      EffectEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      EffectEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static EffectEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      EffectEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      EffectEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static EffectEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      EffectEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      EffectEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

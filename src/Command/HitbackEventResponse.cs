@@ -15,9 +15,9 @@ namespace Command {
     }
     public static HitbackEventResponse CreateInstance()
     {
-      HitbackEventResponse a_ = new HitbackEventResponse();
-      a_.Finish();
-      return a_;
+      HitbackEventResponse result = new HitbackEventResponse();
+      result.Finish();
+      return result;
     }
     public static HitbackEventResponse CreateEmpty()
     {
@@ -40,21 +40,21 @@ namespace Command {
 
     public static HitbackEventResponse ParseFrom(byte[] data)
     {
-      HitbackEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      HitbackEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static HitbackEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      HitbackEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      HitbackEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static HitbackEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      HitbackEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      HitbackEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

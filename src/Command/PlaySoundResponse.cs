@@ -15,9 +15,9 @@ namespace Command {
     }
 
     public static PlaySoundResponse CreateInstance() {
-      PlaySoundResponse obj = new PlaySoundResponse();
-      obj.Finish();
-      return obj;
+      PlaySoundResponse result = new PlaySoundResponse();
+      result.Finish();
+      return result;
     }
 
     public static PlaySoundResponse CreateEmpty() {
@@ -39,19 +39,19 @@ namespace Command {
     /// before the fields are merged in.
     /// </summary>
     public static PlaySoundResponse ParseFrom(byte[] data) {
-      PlaySoundResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      PlaySoundResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static PlaySoundResponse ParseFrom(System.IO.Stream input) {
-      PlaySoundResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      PlaySoundResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static PlaySoundResponse ParseFrom(CodedInputStream input) {
-      PlaySoundResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      PlaySoundResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(CodedInputStream input) {

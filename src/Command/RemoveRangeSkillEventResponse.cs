@@ -14,9 +14,9 @@ namespace Command {
     /// </summary>
     public static RemoveRangeSkillEventResponse CreateInstance()
     {
-      RemoveRangeSkillEventResponse a_ = new RemoveRangeSkillEventResponse();
-      a_.Finish();
-      return a_;
+      RemoveRangeSkillEventResponse result = new RemoveRangeSkillEventResponse();
+      result.Finish();
+      return result;
     }
     public static RemoveRangeSkillEventResponse CreateEmpty()
     {
@@ -39,21 +39,21 @@ namespace Command {
 
     public static RemoveRangeSkillEventResponse ParseFrom(byte[] data)
     {
-      RemoveRangeSkillEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      RemoveRangeSkillEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static RemoveRangeSkillEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      RemoveRangeSkillEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      RemoveRangeSkillEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static RemoveRangeSkillEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      RemoveRangeSkillEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      RemoveRangeSkillEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

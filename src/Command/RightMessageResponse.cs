@@ -16,9 +16,9 @@ namespace Command {
     }
 
     public static RightMessageResponse CreateInstance() {
-      RightMessageResponse obj = new RightMessageResponse();
-      obj.Finish();
-      return obj;
+      RightMessageResponse result = new RightMessageResponse();
+      result.Finish();
+      return result;
     }
 
     public static RightMessageResponse CreateEmpty() {
@@ -36,19 +36,19 @@ namespace Command {
     }
     
     public static RightMessageResponse ParseFrom(byte[] data) {
-      RightMessageResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      RightMessageResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static RightMessageResponse ParseFrom(System.IO.Stream input) {
-      RightMessageResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      RightMessageResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static RightMessageResponse ParseFrom(CodedInputStream input) {
-      RightMessageResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      RightMessageResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

@@ -13,9 +13,9 @@ namespace Command {
     }
     public static SetActiveHitBoxEventResponse CreateInstance()
     {
-      SetActiveHitBoxEventResponse a_ = new SetActiveHitBoxEventResponse();
-      a_.Finish();
-      return a_;
+      SetActiveHitBoxEventResponse result = new SetActiveHitBoxEventResponse();
+      result.Finish();
+      return result;
     }
     public static SetActiveHitBoxEventResponse CreateEmpty()
     {
@@ -38,21 +38,21 @@ namespace Command {
 
     public static SetActiveHitBoxEventResponse ParseFrom(byte[] data)
     {
-      SetActiveHitBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      SetActiveHitBoxEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static SetActiveHitBoxEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      SetActiveHitBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveHitBoxEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static SetActiveHitBoxEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      SetActiveHitBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveHitBoxEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

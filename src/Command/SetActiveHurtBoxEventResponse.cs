@@ -12,9 +12,9 @@ namespace Command {
     }
     public static SetActiveHurtBoxEventResponse CreateInstance()
     {
-      SetActiveHurtBoxEventResponse a_ = new SetActiveHurtBoxEventResponse();
-      a_.Finish();
-      return a_;
+      SetActiveHurtBoxEventResponse result = new SetActiveHurtBoxEventResponse();
+      result.Finish();
+      return result;
     }
     public static SetActiveHurtBoxEventResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static SetActiveHurtBoxEventResponse ParseFrom(byte[] data)
     {
-      SetActiveHurtBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      SetActiveHurtBoxEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static SetActiveHurtBoxEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      SetActiveHurtBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveHurtBoxEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static SetActiveHurtBoxEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      SetActiveHurtBoxEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveHurtBoxEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

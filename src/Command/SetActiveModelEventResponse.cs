@@ -12,9 +12,9 @@ namespace Command {
     }
     public static SetActiveModelEventResponse CreateInstance()
     {
-      SetActiveModelEventResponse a_ = new SetActiveModelEventResponse();
-      a_.Finish();
-      return a_;
+      SetActiveModelEventResponse result = new SetActiveModelEventResponse();
+      result.Finish();
+      return result;
     }
     public static SetActiveModelEventResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static SetActiveModelEventResponse ParseFrom(byte[] data)
     {
-      SetActiveModelEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      SetActiveModelEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static SetActiveModelEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      SetActiveModelEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveModelEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static SetActiveModelEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      SetActiveModelEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      SetActiveModelEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)

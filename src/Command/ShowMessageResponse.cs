@@ -20,9 +20,9 @@ namespace Command {
     }
 
     public static ShowMessageResponse CreateInstance() {
-      ShowMessageResponse obj = new ShowMessageResponse();
-      obj.Finish();
-      return obj;
+      ShowMessageResponse result = new ShowMessageResponse();
+      result.Finish();
+      return result;
     }
 
     public static ShowMessageResponse CreateEmpty() {
@@ -40,19 +40,19 @@ namespace Command {
     }
     
     public static ShowMessageResponse ParseFrom(byte[] data) {
-      ShowMessageResponse obj = CreateInstance();
-      obj.MergeFrom(data);
-      return obj;
+      ShowMessageResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ShowMessageResponse ParseFrom(System.IO.Stream input) {
-      ShowMessageResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      ShowMessageResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ShowMessageResponse ParseFrom(CodedInputStream input) {
-      ShowMessageResponse obj = CreateInstance();
-      obj.MergeFrom(input);
-      return obj;
+      ShowMessageResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(CodedInputStream input) {

@@ -12,9 +12,9 @@ namespace Command {
     }
     public static StopAnimEventResponse CreateInstance()
     {
-      StopAnimEventResponse a_ = new StopAnimEventResponse();
-      a_.Finish();
-      return a_;
+      StopAnimEventResponse result = new StopAnimEventResponse();
+      result.Finish();
+      return result;
     }
     public static StopAnimEventResponse CreateEmpty()
     {
@@ -37,21 +37,21 @@ namespace Command {
 
     public static StopAnimEventResponse ParseFrom(byte[] data)
     {
-      StopAnimEventResponse v_ = CreateInstance();
-      v_.MergeFrom(data);
-      return v_;
+      StopAnimEventResponse result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static StopAnimEventResponse ParseFrom(global::System.IO.Stream input)
     {
-      StopAnimEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      StopAnimEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static StopAnimEventResponse ParseFrom(pb::CodedInputStream input)
     {
-      StopAnimEventResponse v_ = CreateInstance();
-      v_.MergeFrom(input);
-      return v_;
+      StopAnimEventResponse result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public override void MergeFrom(pb::CodedInputStream input)
