@@ -26,9 +26,9 @@ namespace Game
 
     public static QuabetroQuaternion CreateInstance()
     {
-      QuabetroQuaternion rv = new QuabetroQuaternion();
-      rv.Finish();
-      return rv;
+      QuabetroQuaternion result = new QuabetroQuaternion();
+      result.Finish();
+      return result;
     }
 
     public static QuabetroQuaternion CreateEmpty()
@@ -60,23 +60,23 @@ namespace Game
 
     public static QuabetroQuaternion ParseFrom(byte[] data)
     {
-      QuabetroQuaternion rv = CreateInstance();
-      rv.MergeFrom(data);
-      return rv;
+      QuabetroQuaternion result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static QuabetroQuaternion ParseFrom(global::System.IO.Stream input)
     {
-      QuabetroQuaternion rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroQuaternion result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static QuabetroQuaternion ParseFrom(pb::CodedInputStream input)
     {
-      QuabetroQuaternion rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroQuaternion result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     #region MergeFrom

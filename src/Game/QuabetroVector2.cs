@@ -23,9 +23,9 @@ namespace Game
 
     public static QuabetroVector2 CreateInstance()
     {
-      QuabetroVector2 rv = new QuabetroVector2();
-      rv.Finish();
-      return rv;
+      QuabetroVector2 result = new QuabetroVector2();
+      result.Finish();
+      return result;
     }
 
     public static QuabetroVector2 CreateEmpty()
@@ -55,23 +55,23 @@ namespace Game
 
     public static QuabetroVector2 ParseFrom(byte[] data)
     {
-      QuabetroVector2 rv = CreateInstance();
-      rv.MergeFrom(data);
-      return rv;
+      QuabetroVector2 result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static QuabetroVector2 ParseFrom(global::System.IO.Stream input)
     {
-      QuabetroVector2 rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroVector2 result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static QuabetroVector2 ParseFrom(pb::CodedInputStream input)
     {
-      QuabetroVector2 rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroVector2 result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     #region MergeFrom

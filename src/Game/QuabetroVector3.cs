@@ -24,9 +24,9 @@ namespace Game
 
     public static QuabetroVector3 CreateInstance()
     {
-      QuabetroVector3 rv = new QuabetroVector3();
-      rv.Finish();
-      return rv;
+      QuabetroVector3 result = new QuabetroVector3();
+      result.Finish();
+      return result;
     }
 
     public static QuabetroVector3 CreateEmpty()
@@ -56,23 +56,23 @@ namespace Game
 
     public static QuabetroVector3 ParseFrom(byte[] data)
     {
-      QuabetroVector3 rv = CreateInstance();
-      rv.MergeFrom(data);
-      return rv;
+      QuabetroVector3 result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static QuabetroVector3 ParseFrom(global::System.IO.Stream input)
     {
-      QuabetroVector3 rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroVector3 result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static QuabetroVector3 ParseFrom(pb::CodedInputStream input)
     {
-      QuabetroVector3 rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      QuabetroVector3 result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     #region MergeFrom

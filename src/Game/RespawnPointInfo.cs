@@ -28,9 +28,9 @@ namespace Game {
     #endregion
 
     public static RespawnPointInfo CreateInstance() {
-      RespawnPointInfo rv = new RespawnPointInfo();
-      rv.Finish();
-      return rv;
+      RespawnPointInfo result = new RespawnPointInfo();
+      result.Finish();
+      return result;
     }
 
     public static RespawnPointInfo CreateEmpty() {
@@ -57,21 +57,21 @@ namespace Game {
     /// fill.
     /// </summary>
     public static RespawnPointInfo ParseFrom(byte[] data) {
-      RespawnPointInfo rv = CreateInstance();
-      rv.MergeFrom(data);
-      return rv;
+      RespawnPointInfo result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static RespawnPointInfo ParseFrom(global::System.IO.Stream input) {
-      RespawnPointInfo rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      RespawnPointInfo result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static RespawnPointInfo ParseFrom(pb::CodedInputStream input) {
-      RespawnPointInfo rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      RespawnPointInfo result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     #region MergeFrom

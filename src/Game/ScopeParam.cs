@@ -20,9 +20,9 @@ namespace Game {
     #endregion
 
     public static ScopeParam CreateInstance() {
-      ScopeParam rv = new ScopeParam();
-      rv.Finish();
-      return rv;
+      ScopeParam result = new ScopeParam();
+      result.Finish();
+      return result;
     }
 
     public static ScopeParam CreateEmpty() {
@@ -45,21 +45,21 @@ namespace Game {
 
 
     public static ScopeParam ParseFrom(byte[] data) {
-      ScopeParam rv = CreateInstance();
-      rv.MergeFrom(data);
-      return rv;
+      ScopeParam result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
 
     public static ScopeParam ParseFrom(global::System.IO.Stream input) {
-      ScopeParam rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      ScopeParam result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     public static ScopeParam ParseFrom(pb::CodedInputStream input) {
-      ScopeParam rv = CreateInstance();
-      rv.MergeFrom(input);
-      return rv;
+      ScopeParam result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     #region MergeFrom
