@@ -27,21 +27,21 @@ namespace Master {
         }
 
         public static ActionSkillTemplate ParseFrom(byte[] data) {
-            ActionSkillTemplate rv = CreateInstance();
-            rv.MergeFrom(data);
-            return rv;
+            ActionSkillTemplate result = CreateInstance();
+            result.MergeFrom(data);
+            return result;
         }
 
         public static ActionSkillTemplate ParseFrom(pb::CodedInputStream input) {
-            ActionSkillTemplate rv = CreateInstance();
-            rv.MergeFrom(input);
-            return rv;
+            ActionSkillTemplate result = CreateInstance();
+            result.MergeFrom(input);
+            return result;
         }
 
         public static ActionSkillTemplate ParseFrom(global::System.IO.Stream input) {
-            ActionSkillTemplate rv = CreateInstance();
-            rv.MergeFrom(input);
-            return rv;
+            ActionSkillTemplate result = CreateInstance();
+            result.MergeFrom(input);
+            return result;
         }
 
         public string Id = "";

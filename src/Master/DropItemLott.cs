@@ -29,21 +29,21 @@ namespace Master {
     }
 
     public static DropItemLott ParseFrom(byte[] data) {
-      DropItemLott rv = CreateInstance ();
-      rv.MergeFrom (data);
-      return rv;
+      DropItemLott result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
 
     public static DropItemLott ParseFrom(pb::CodedInputStream input) {
-      DropItemLott rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      DropItemLott result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public static DropItemLott ParseFrom(global::System.IO.Stream input) {
-      DropItemLott rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      DropItemLott result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public int Id = 0;

@@ -27,21 +27,21 @@ namespace Master {
     }
 
     public static DropItemSet ParseFrom(byte[] data) {
-      DropItemSet rv = CreateInstance ();
-      rv.MergeFrom (data);
-      return rv;
+      DropItemSet result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
 
     public static DropItemSet ParseFrom(pb::CodedInputStream input) {
-      DropItemSet rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      DropItemSet result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public static DropItemSet ParseFrom(global::System.IO.Stream input) {
-      DropItemSet rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      DropItemSet result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public int Id = 0;

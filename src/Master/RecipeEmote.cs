@@ -32,21 +32,21 @@ namespace Master {
     /// constructor creates.
     /// </summary>
     public static RecipeEmote ParseFrom(byte[] data) {
-      RecipeEmote rv = CreateInstance ();
-      rv.MergeFrom (data);
-      return rv;
+      RecipeEmote result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
 
     public static RecipeEmote ParseFrom(pb::CodedInputStream input) {
-      RecipeEmote rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      RecipeEmote result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public static RecipeEmote ParseFrom(global::System.IO.Stream input) {
-      RecipeEmote rv = CreateInstance ();
-      rv.MergeFrom (input);
-      return rv;
+      RecipeEmote result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
     public int Id = 0;
