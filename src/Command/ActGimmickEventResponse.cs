@@ -106,14 +106,14 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (GimmickKey != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, GimmickKey);
+        size += pb::CodedOutputStream.ComputeStringSize(1, GimmickKey);
       }
       if (Range != 0F) {
-        size_ += pb::CodedOutputStream.ComputeFloatSize(2, Range);
+        size += pb::CodedOutputStream.ComputeFloatSize(2, Range);
       }
-      return size_;
+      return size;
     }
   }
 }

@@ -108,14 +108,14 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (ActionKey != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, ActionKey);
+        size += pb::CodedOutputStream.ComputeStringSize(1, ActionKey);
       }
       if (ActiveFrame != 0) {
-        size_ += pb::CodedOutputStream.ComputeInt32Size(2, ActiveFrame);
+        size += pb::CodedOutputStream.ComputeInt32Size(2, ActiveFrame);
       }
-      return size_;
+      return size;
     }
   }
 

@@ -305,93 +305,93 @@ namespace Command {
         /// Must follow WriteTo exactly; repeated fields add one tag plus value for each element.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( FigureTemplateId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureTemplateId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureTemplateId );
             }
             if ( IsPlayer != false ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 2, IsPlayer );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 2, IsPlayer );
             }
             if ( IsPartner != false ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 3, IsPartner );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 3, IsPartner );
             }
             if ( PartyIndex != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 4, PartyIndex );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 4, PartyIndex );
             }
             if ( GroupId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 5, GroupId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 5, GroupId );
             }
             if ( AdditionalFigureType != Game.FigureType.NoneFigureType ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 6, (int) AdditionalFigureType );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 6, (int) AdditionalFigureType );
             }
             if ( RegionType != Game.FigureRegionType.NoneFigureRegionType ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 7, (int) RegionType );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 7, (int) RegionType );
             }
             if ( Position != null ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 8, Position );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 8, Position );
             }
             if ( Rotation != null ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 9, Rotation );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 9, Rotation );
             }
             if ( PatrolWayName != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 10, PatrolWayName );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 10, PatrolWayName );
             }
             if ( MapEventKey != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 11, MapEventKey );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 11, MapEventKey );
             }
             if ( BehaviorType != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 12, BehaviorType );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 12, BehaviorType );
             }
             if ( ActorKey != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 13, ActorKey );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 13, ActorKey );
             }
             if ( IdentificationTags != null ) {
                 // Each string element is sized with its own tag, as in an unpacked repeated field.
                 foreach(string element__ in IdentificationTags) {
-                    size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 14, element__ );
+                    size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 14, element__ );
                 }
             }
             if ( DropItemLottId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 15, DropItemLottId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 15, DropItemLottId );
             }
             if ( DropItemSetId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 16, DropItemSetId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 16, DropItemSetId );
             }
             if ( DefaultAnimation != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 17, DefaultAnimation );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 17, DefaultAnimation );
             }
             if ( PatrolPoints != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 18, PatrolPoints );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 18, PatrolPoints );
             }
             if ( DefaultHealthRate != 0F ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeFloatSize( 19, DefaultHealthRate );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeFloatSize( 19, DefaultHealthRate );
             }
             if ( IsDeathFromStart != false ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 20, IsDeathFromStart );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 20, IsDeathFromStart );
             }
             if ( DisabledFogOfWarSensor != false ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 21, DisabledFogOfWarSensor );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 21, DisabledFogOfWarSensor );
             }
             if ( CasualTalkKeyOnPlayerNearby != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 22, CasualTalkKeyOnPlayerNearby );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 22, CasualTalkKeyOnPlayerNearby );
             }
             if ( InventoryId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 23, InventoryId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 23, InventoryId );
             }
             if ( MonsterLevel != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 24, MonsterLevel );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 24, MonsterLevel );
             }
             if ( ObjectHash != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 25, ObjectHash );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 25, ObjectHash );
             }
             if ( Option != null ) {
                 // Counts every option as its own tagged enum, which assumes WriteEnumArray writes
                 // unpacked.
                 foreach(CreateFigureOption element__ in Option) {
-                    size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 26, (int) element__ );
+                    size += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 26, (int) element__ );
                 }
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

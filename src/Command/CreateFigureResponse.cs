@@ -161,43 +161,43 @@ namespace Command {
         /// Keep in step with WriteTo; each IdentificationTags element adds its own field-7 size.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( FigureId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureId );
             }
             if ( Position != null ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 2, Position );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 2, Position );
             }
             if ( Rotation != null ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 3, Rotation );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 3, Rotation );
             }
             if ( PatrolWayName != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 4, PatrolWayName );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 4, PatrolWayName );
             }
             if ( BehaviorType != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 5, BehaviorType );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 5, BehaviorType );
             }
             if ( ActorKey != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 6, ActorKey );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 6, ActorKey );
             }
             if ( IdentificationTags != null ) {
                 foreach(string element__ in IdentificationTags) {
-                    size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 7, element__ );
+                    size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 7, element__ );
                 }
             }
             if ( DefaultAnimation != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 8, DefaultAnimation );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 8, DefaultAnimation );
             }
             if ( PatrolPoints != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 9, PatrolPoints );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 9, PatrolPoints );
             }
             if ( DisabledFogOfWarSensor != false ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 10, DisabledFogOfWarSensor );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeBoolSize( 10, DisabledFogOfWarSensor );
             }
             if ( ObjectHash != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 11, ObjectHash );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 11, ObjectHash );
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

@@ -84,14 +84,14 @@ namespace Command {
         /// Conditions must mirror WriteTo to keep SerializedSize exact.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( MapTemplateId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, MapTemplateId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, MapTemplateId );
             }
             if ( UiName != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 2, UiName );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 2, UiName );
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

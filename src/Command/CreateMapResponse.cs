@@ -75,11 +75,11 @@ namespace Command {
         /// Returns 0 when UiName is empty, matching WriteTo writing nothing.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( UiName != "" ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 2, UiName );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize( 2, UiName );
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

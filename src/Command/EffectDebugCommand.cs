@@ -106,14 +106,14 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (FigureId != 0) {
-        size_ += pb::CodedOutputStream.ComputeInt32Size(1, FigureId);
+        size += pb::CodedOutputStream.ComputeInt32Size(1, FigureId);
       }
       if (EffectPresetId != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(2, EffectPresetId);
+        size += pb::CodedOutputStream.ComputeStringSize(2, EffectPresetId);
       }
-      return size_;
+      return size;
     }
   }
 

@@ -116,17 +116,17 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (EffectPresetName != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, EffectPresetName);
+        size += pb::CodedOutputStream.ComputeStringSize(1, EffectPresetName);
       }
       if (RemoveActiveEntryKey != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(2, RemoveActiveEntryKey);
+        size += pb::CodedOutputStream.ComputeStringSize(2, RemoveActiveEntryKey);
       }
       if (DelayFrame != 0) {
-        size_ += pb::CodedOutputStream.ComputeInt32Size(3, DelayFrame);
+        size += pb::CodedOutputStream.ComputeInt32Size(3, DelayFrame);
       }
-      return size_;
+      return size;
     }
   }
 

@@ -133,26 +133,26 @@ namespace Command {
 
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (HitbackInfoId != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, HitbackInfoId);
+        size += pb::CodedOutputStream.ComputeStringSize(1, HitbackInfoId);
       }
       if (HitbackLevel != global::Game.HitbackLevel.NoneHitbackLevel) {
-        size_ += pb::CodedOutputStream.ComputeEnumSize(2, (int) HitbackLevel);
+        size += pb::CodedOutputStream.ComputeEnumSize(2, (int) HitbackLevel);
       }
       if (HitbackDisplacementPerFrame != null) {
         // Each element costs a tag, a length prefix and its body, with no packed encoding.
         foreach (global::Game.QuabetroVector3 element in HitbackDisplacementPerFrame) {
-          size_ += pb::CodedOutputStream.ComputeMessageSize(3, element);
+          size += pb::CodedOutputStream.ComputeMessageSize(3, element);
         }
       }
       if (SkillForward != null) {
-        size_ += pb::CodedOutputStream.ComputeMessageSize(4, SkillForward);
+        size += pb::CodedOutputStream.ComputeMessageSize(4, SkillForward);
       }
       if (Dir != global::Game.Directions.Center) {
-        size_ += pb::CodedOutputStream.ComputeEnumSize(5, (int) Dir);
+        size += pb::CodedOutputStream.ComputeEnumSize(5, (int) Dir);
       }
-      return size_;
+      return size;
     }
     /// <summary>
     /// Looked up on each access, without caching, from the id and the level.

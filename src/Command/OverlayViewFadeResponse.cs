@@ -119,17 +119,17 @@ namespace Command {
         /// bytes differ.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( Color != null ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 1, Color );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize( 1, Color );
             }
             if ( Type != OverlayViewFadeResponse.Types.FadeType.FadeIn ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 2, (int) Type );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 2, (int) Type );
             }
             if ( Second != 0F ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeFloatSize( 3, Second );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeFloatSize( 3, Second );
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

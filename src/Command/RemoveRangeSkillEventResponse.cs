@@ -103,11 +103,11 @@ namespace Command {
 
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (RemovePrefabName != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, RemovePrefabName);
+        size += pb::CodedOutputStream.ComputeStringSize(1, RemovePrefabName);
       }
-      return size_;
+      return size;
     }
     /// <summary>
     /// False for both an empty name and a null name.

@@ -114,17 +114,17 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (Name != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, Name);
+        size += pb::CodedOutputStream.ComputeStringSize(1, Name);
       }
       if (Active != false) {
-        size_ += pb::CodedOutputStream.ComputeBoolSize(2, Active);
+        size += pb::CodedOutputStream.ComputeBoolSize(2, Active);
       }
       if (SkillContextId != 0) {
-        size_ += pb::CodedOutputStream.ComputeInt32Size(3, SkillContextId);
+        size += pb::CodedOutputStream.ComputeInt32Size(3, SkillContextId);
       }
-      return size_;
+      return size;
     }
   }
 

@@ -105,14 +105,14 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (Name != "") {
-        size_ += pb::CodedOutputStream.ComputeStringSize(1, Name);
+        size += pb::CodedOutputStream.ComputeStringSize(1, Name);
       }
       if (Active != false) {
-        size_ += pb::CodedOutputStream.ComputeBoolSize(2, Active);
+        size += pb::CodedOutputStream.ComputeBoolSize(2, Active);
       }
-      return size_;
+      return size;
     }
   }
 

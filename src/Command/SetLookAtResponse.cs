@@ -91,14 +91,14 @@ namespace Command {
         /// Conditions mirror WriteTo so that SerializedSize equals the bytes written.
         /// </summary>
         private int CalcSerializedSize() {
-            int size__ = 0;
+            int size = 0;
             if ( FigureId != 0 ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureId );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size( 1, FigureId );
             }
             if ( LookAtSetting != SetLookAtResponse.Types.LookAtSetting.ForceLook ) {
-                size__ += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 2, (int) LookAtSetting );
+                size += Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize( 2, (int) LookAtSetting );
             }
-            return size__;
+            return size;
         }
         public override int SerializedSize {
             get  {

@@ -106,14 +106,14 @@ namespace Command {
     /// </summary>
     private int CalcSerializedSize()
     {
-      int size_ = 0;
+      int size = 0;
       if (ActiveFrame != 0) {
-        size_ += pb::CodedOutputStream.ComputeInt32Size(1, ActiveFrame);
+        size += pb::CodedOutputStream.ComputeInt32Size(1, ActiveFrame);
       }
       if (Active != false) {
-        size_ += pb::CodedOutputStream.ComputeBoolSize(2, Active);
+        size += pb::CodedOutputStream.ComputeBoolSize(2, Active);
       }
-      return size_;
+      return size;
     }
   }
 
