@@ -92,16 +92,16 @@ namespace Game
         /// </summary>
         private int CalcSerializedSize()
         {
-            int serialized_size = 0;
+            int size = 0;
             if (ParamId != "")
             {
-                serialized_size += CodedOutputStream.ComputeStringSize(1, ParamId);
+                size += CodedOutputStream.ComputeStringSize(1, ParamId);
             }
             if (Hostility != false)
             {
-                serialized_size += CodedOutputStream.ComputeBoolSize(2, Hostility);
+                size += CodedOutputStream.ComputeBoolSize(2, Hostility);
             }
-            return serialized_size;
+            return size;
         }
 
         string IReadOnlyEnemyRelation.ParamId => ParamId;

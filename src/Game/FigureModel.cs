@@ -313,98 +313,98 @@ namespace Game
     /// message is nested.
     /// </summary>
     private int CalcSerializedSize() {
-      int size_ = 0;
+      int size = 0;
       if (Hid != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(1, Hid);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(1, Hid);
       }
 
       if (Id != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(2, Id);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(2, Id);
       }
 
       if (TemplateId != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(3, TemplateId);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(3, TemplateId);
       }
 
       if (Level != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(4, Level);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(4, Level);
       }
 
       if (MaxHealth != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(5, MaxHealth);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(5, MaxHealth);
       }
 
       if (MaxStamina != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(6, MaxStamina);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(6, MaxStamina);
       }
 
       if (MaxLife != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(7, MaxLife);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(7, MaxLife);
       }
 
       if (StatsData != null) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(8, StatsData);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(8, StatsData);
       }
 
       if (Life != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(9, Life);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(9, Life);
       }
 
       if (Inventory != null) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(10, Inventory);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(10, Inventory);
       }
 
       if (Statuses != null) {
         foreach (StatusData element in Statuses) {
-          size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(11, element);
+          size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(11, element);
         }
 
       }
 
       if (PointGauges != null) {
         foreach (PointGauge element in PointGauges) {
-          size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(12, element);
+          size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(12, element);
         }
 
       }
 
       if (Record != null) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(13, Record);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeMessageSize(13, Record);
       }
 
       if (PlayerId != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(14, PlayerId);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(14, PlayerId);
       }
 
       if (PartyId != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(15, PartyId);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(15, PartyId);
       }
 
       if (FigureType != Game.FigureType.NoneFigureType) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(16, (int) FigureType);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(16, (int) FigureType);
       }
 
       if (Attribute != FigureAttributeType.NoneFigureAttributeType) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(17, (int) Attribute);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(17, (int) Attribute);
       }
 
       if (RegionType != FigureRegionType.NoneFigureRegionType) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(18, (int) RegionType);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeEnumSize(18, (int) RegionType);
       }
 
       if (MapEventKey != "") {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize(19, MapEventKey);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeStringSize(19, MapEventKey);
       }
 
       if (DropItemLottId != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(20, DropItemLottId);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(20, DropItemLottId);
       }
 
       if (DropItemSetId != 0) {
-        size_ += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(21, DropItemSetId);
+        size += global::Google.ProtocolBuffers.CodedOutputStream.ComputeInt32Size(21, DropItemSetId);
       }
 
-      return size_;
+      return size;
     }
 
     int IReadOnlyFigureModel.Hid { get => Hid; }

@@ -88,16 +88,16 @@ namespace Game
 
         private int CalcSerializedSize()
         {
-            int serialized_size = 0;
+            int size = 0;
             if (DeathCount != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(1, DeathCount);
+                size += CodedOutputStream.ComputeInt32Size(1, DeathCount);
             }
             if (InfightCount != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(2, InfightCount);
+                size += CodedOutputStream.ComputeInt32Size(2, InfightCount);
             }
-            return serialized_size;
+            return size;
         }
 
         int IReadOnlyFigureRecord.DeathCount => DeathCount;

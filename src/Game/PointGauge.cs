@@ -171,40 +171,40 @@ namespace Game
 
         private int CalcSerializedSize()
         {
-            int serialized_size = 0;
+            int size = 0;
             if (GaugeType != PointGaugeType.NoneGaugeType)
             {
-                serialized_size += CodedOutputStream.ComputeEnumSize(1, (int)GaugeType);
+                size += CodedOutputStream.ComputeEnumSize(1, (int)GaugeType);
             }
             if (Tag != "")
             {
-                serialized_size += CodedOutputStream.ComputeStringSize(2, Tag);
+                size += CodedOutputStream.ComputeStringSize(2, Tag);
             }
             if (FixedMaxValue != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(3, FixedMaxValue);
+                size += CodedOutputStream.ComputeInt32Size(3, FixedMaxValue);
             }
             if (Value != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(4, Value);
+                size += CodedOutputStream.ComputeInt32Size(4, Value);
             }
             if (IncAndDecPerInterval != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(5, IncAndDecPerInterval);
+                size += CodedOutputStream.ComputeInt32Size(5, IncAndDecPerInterval);
             }
             if (IncAndDecIntervalFrame != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(6, IncAndDecIntervalFrame);
+                size += CodedOutputStream.ComputeInt32Size(6, IncAndDecIntervalFrame);
             }
             if (IncAndDecIntervalRecoveryFrame != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(7, IncAndDecIntervalRecoveryFrame);
+                size += CodedOutputStream.ComputeInt32Size(7, IncAndDecIntervalRecoveryFrame);
             }
             if (ValueControl != BoolParam.NoneBoolParam)
             {
-                serialized_size += CodedOutputStream.ComputeEnumSize(8, (int)ValueControl);
+                size += CodedOutputStream.ComputeEnumSize(8, (int)ValueControl);
             }
-            return serialized_size;
+            return size;
         }
 
         PointGaugeType IReadOnlyPointGauge.GaugeType => GaugeType;

@@ -254,26 +254,26 @@ namespace Game
     /// </summary>
     private int CalcSerializedSize()
     {
-      int serialized = 0;
+      int size = 0;
 
       if (X != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(1, X);
+        size += pb::CodedOutputStream.ComputeFloatSize(1, X);
       }
       if (Y != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(2, Y);
+        size += pb::CodedOutputStream.ComputeFloatSize(2, Y);
       }
       if (Z != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(3, Z);
+        size += pb::CodedOutputStream.ComputeFloatSize(3, Z);
       }
       if (W != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(4, W);
+        size += pb::CodedOutputStream.ComputeFloatSize(4, W);
       }
 
-      return serialized;
+      return size;
     }
     #endregion
     #endregion

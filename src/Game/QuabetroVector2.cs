@@ -187,18 +187,18 @@ namespace Game
     /// </summary>
     private int CalcSerializedSize()
     {
-      int serialized = 0;
+      int size = 0;
 
       if (X != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(1, X);
+        size += pb::CodedOutputStream.ComputeFloatSize(1, X);
       }
       if (Y != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(2, Y);
+        size += pb::CodedOutputStream.ComputeFloatSize(2, Y);
       }
 
-      return serialized;
+      return size;
     }
     #endregion
   }

@@ -257,22 +257,22 @@ namespace Game
     /// </summary>
     private int CalcSerializedSize()
     {
-      int serialized = 0;
+      int size = 0;
 
       if (X != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(1, X);
+        size += pb::CodedOutputStream.ComputeFloatSize(1, X);
       }
       if (Y != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(2, Y);
+        size += pb::CodedOutputStream.ComputeFloatSize(2, Y);
       }
       if (Z != 0F)
       {
-        serialized += pb::CodedOutputStream.ComputeFloatSize(3, Z);
+        size += pb::CodedOutputStream.ComputeFloatSize(3, Z);
       }
 
-      return serialized;
+      return size;
     }
     #endregion
   }

@@ -146,17 +146,17 @@ namespace Game {
     }
 
     private int CalcSerializedSize() {
-      int serialized = 0;
+      int size = 0;
       // Must test the same conditions as WriteTo, or the length prefix written for this message
       // when nested will not match the bytes written.
       if (Position != null) {
-        serialized += pb::CodedOutputStream.ComputeMessageSize(1, Position);
+        size += pb::CodedOutputStream.ComputeMessageSize(1, Position);
       }
       if ((uint) PointType != 0U) {
-        serialized += pb::CodedOutputStream.ComputeEnumSize(2, (int) PointType);
+        size += pb::CodedOutputStream.ComputeEnumSize(2, (int) PointType);
       }
       
-      return serialized;
+      return size;
     }
     #endregion
     #endregion

@@ -156,18 +156,18 @@ namespace Game {
     /// body.
     /// </summary>
     private int CalcSerializedSize() {
-      int serialized = 0;
+      int size = 0;
       if ((uint) Type != 0U) {
-        serialized += pb::CodedOutputStream.ComputeEnumSize(1, (int) Type);
+        size += pb::CodedOutputStream.ComputeEnumSize(1, (int) Type);
       }
       if ((uint) Sort != 0U) {
-        serialized += pb::CodedOutputStream.ComputeEnumSize(2, (int) Sort);
+        size += pb::CodedOutputStream.ComputeEnumSize(2, (int) Sort);
       }
       if (Ptn != "") {
-        serialized += pb::CodedOutputStream.ComputeStringSize(3, Ptn);
+        size += pb::CodedOutputStream.ComputeStringSize(3, Ptn);
       }
       
-      return serialized;
+      return size;
     }
     #endregion
     #endregion

@@ -132,36 +132,36 @@ namespace Game
         /// </summary>
         private int CalcSerializedSize()
         {
-            int serialized_size = 0;
+            int size = 0;
             if (this.Vigour != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(1, this.Vigour);
+                size += CodedOutputStream.ComputeInt32Size(1, this.Vigour);
             }
             if (this.Endurance != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(2, this.Endurance);
+                size += CodedOutputStream.ComputeInt32Size(2, this.Endurance);
             }
             if (this.Strength != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(3, this.Strength);
+                size += CodedOutputStream.ComputeInt32Size(3, this.Strength);
             }
             if (this.Dexterity != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(4, this.Dexterity);
+                size += CodedOutputStream.ComputeInt32Size(4, this.Dexterity);
             }
             if (this.Agility != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(5, this.Agility);
+                size += CodedOutputStream.ComputeInt32Size(5, this.Agility);
             }
             if (this.Intelligence != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(6, this.Intelligence);
+                size += CodedOutputStream.ComputeInt32Size(6, this.Intelligence);
             }
             if (this.Wisdom != 0)
             {
-                serialized_size += CodedOutputStream.ComputeInt32Size(7, this.Wisdom);
+                size += CodedOutputStream.ComputeInt32Size(7, this.Wisdom);
             }
-            return serialized_size;
+            return size;
         }
 
         int IReadOnlyStatsData.Vigour => Vigour;

@@ -131,19 +131,19 @@ namespace Master {
             /// </summary>
             private int CalcSerializedSize()
     		{
-    		    int serialized = 0;
+    		    int size = 0;
     		    
     			    if (Type != Game.EventCondType.NoneEventCondType) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
+    					size += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
     				}
     				
     				if (Codes != null) {
     				    foreach (Game.SkillEventCode __i in Codes) {
-    						serialized += pb::CodedOutputStream.ComputeMessageSize(2, __i);
+    						size += pb::CodedOutputStream.ComputeMessageSize(2, __i);
     					}
     				}
     				
-    		    return serialized;
+    		    return size;
     		}
     } // end class StatusEventCode
   
@@ -311,41 +311,41 @@ namespace Master {
     		
             private int CalcSerializedSize()
     		{
-    		    int serialized = 0;
+    		    int size = 0;
     		    
     			    if (Type != Game.ChangeParamType.NoneChangeParamType) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
+    					size += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
     				}
     				
     			    if (Rate != 0.0f) {
-    					serialized += pb::CodedOutputStream.ComputeFloatSize(2, Rate);
+    					size += pb::CodedOutputStream.ComputeFloatSize(2, Rate);
     				}
     				
     			    if (Amount != 0) {
-    					serialized += pb::CodedOutputStream.ComputeInt32Size(3, Amount);
+    					size += pb::CodedOutputStream.ComputeInt32Size(3, Amount);
     				}
     				
     			    if (Key != "") {
-    					serialized += pb::CodedOutputStream.ComputeStringSize(4, Key);
+    					size += pb::CodedOutputStream.ComputeStringSize(4, Key);
     				}
     				
     			    if (Id != 0) {
-    					serialized += pb::CodedOutputStream.ComputeInt32Size(5, Id);
+    					size += pb::CodedOutputStream.ComputeInt32Size(5, Id);
     				}
     				
     			    if (OnlyOne != false) {
-    					serialized += pb::CodedOutputStream.ComputeBoolSize(6, OnlyOne);
+    					size += pb::CodedOutputStream.ComputeBoolSize(6, OnlyOne);
     				}
     				
     			    if (Flag != Game.BoolParam.NoneBoolParam) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(7, (int)Flag);
+    					size += pb::CodedOutputStream.ComputeEnumSize(7, (int)Flag);
     				}
     				
     			    if (Elem != Game.SkillElement.All) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(8, (int)Elem);
+    					size += pb::CodedOutputStream.ComputeEnumSize(8, (int)Elem);
     				}
     				
-    		    return serialized;
+    		    return size;
     		}
     } // end class ChangeParam
   
@@ -472,31 +472,31 @@ namespace Master {
     		
             private int CalcSerializedSize()
     		{
-    		    int serialized = 0;
+    		    int size = 0;
     		    
     			    if (Id != "") {
-    					serialized += pb::CodedOutputStream.ComputeStringSize(1, Id);
+    					size += pb::CodedOutputStream.ComputeStringSize(1, Id);
     				}
     				
     				if (ScopeCode1 != null) {
     				    foreach (ScopeCode __i in ScopeCode1) {
-    						serialized += pb::CodedOutputStream.ComputeMessageSize(2, __i);
+    						size += pb::CodedOutputStream.ComputeMessageSize(2, __i);
     					}
     				}
     				
     				if (ScopeCode2 != null) {
     				    foreach (ScopeCode __i in ScopeCode2) {
-    						serialized += pb::CodedOutputStream.ComputeMessageSize(3, __i);
+    						size += pb::CodedOutputStream.ComputeMessageSize(3, __i);
     					}
     				}
     				
     				if (ScopeCode3 != null) {
     				    foreach (ScopeCode __i in ScopeCode3) {
-    						serialized += pb::CodedOutputStream.ComputeMessageSize(4, __i);
+    						size += pb::CodedOutputStream.ComputeMessageSize(4, __i);
     					}
     				}
     				
-    		    return serialized;
+    		    return size;
     		}
     } // end class ScopePattern
   
@@ -670,10 +670,10 @@ namespace Master {
     		
             private int CalcSerializedSize()
     		{
-    		    int serialized = 0;
+    		    int size = 0;
     		    
     			    if (Type != Game.ScopeCodeType.NoneScopeCodeType) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
+    					size += pb::CodedOutputStream.ComputeEnumSize(1, (int)Type);
     				}
     				
     				// Sums one tagged enum per element, which matches the unpacked form. If the
@@ -681,43 +681,43 @@ namespace Master {
     				// written.
     				if (FigureType != null) {
     				    foreach (global::Game.FigureType __i in FigureType) {
-    						serialized += pb::CodedOutputStream.ComputeEnumSize(2, (int)__i);
+    						size += pb::CodedOutputStream.ComputeEnumSize(2, (int)__i);
     					}
     				}
     				
     				if (FigureParamId != null) {
     				    foreach (string __i in FigureParamId) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(3, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(3, __i);
     					}
     				}
     				
     				if (Scope != null) {
     				    foreach (global::Game.ScopeType __i in Scope) {
-    						serialized += pb::CodedOutputStream.ComputeEnumSize(4, (int)__i);
+    						size += pb::CodedOutputStream.ComputeEnumSize(4, (int)__i);
     					}
     				}
     				
     				if (Status != null) {
     				    foreach (string __i in Status) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(5, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(5, __i);
     					}
     				}
     				
     				if (Direction != null) {
     				    foreach (global::Game.Directions __i in Direction) {
-    						serialized += pb::CodedOutputStream.ComputeEnumSize(6, (int)__i);
+    						size += pb::CodedOutputStream.ComputeEnumSize(6, (int)__i);
     					}
     				}
     				
     			    if (Flag != Game.BoolParam.NoneBoolParam) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(7, (int)Flag);
+    					size += pb::CodedOutputStream.ComputeEnumSize(7, (int)Flag);
     				}
     				
     			    if (Id != 0) {
-    					serialized += pb::CodedOutputStream.ComputeInt32Size(8, Id);
+    					size += pb::CodedOutputStream.ComputeInt32Size(8, Id);
     				}
     				
-    		    return serialized;
+    		    return size;
     		}
     } // end class ScopeCode
   
@@ -978,69 +978,69 @@ namespace Master {
     		
             private int CalcSerializedSize()
     		{
-    		    int serialized = 0;
+    		    int size = 0;
     		    
     			    if (Id != "") {
-    					serialized += pb::CodedOutputStream.ComputeStringSize(1, Id);
+    					size += pb::CodedOutputStream.ComputeStringSize(1, Id);
     				}
     				
     			    if (ActionKey != "") {
-    					serialized += pb::CodedOutputStream.ComputeStringSize(2, ActionKey);
+    					size += pb::CodedOutputStream.ComputeStringSize(2, ActionKey);
     				}
     				
     			    if (Input != Game.ActionInputType.NoneActionInputType) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(3, (int)Input);
+    					size += pb::CodedOutputStream.ComputeEnumSize(3, (int)Input);
     				}
     				
     			    if (Dir != Game.Directions.Center) {
-    					serialized += pb::CodedOutputStream.ComputeEnumSize(4, (int)Dir);
+    					size += pb::CodedOutputStream.ComputeEnumSize(4, (int)Dir);
     				}
     				
     			    if (Priority != 0) {
-    					serialized += pb::CodedOutputStream.ComputeInt32Size(5, Priority);
+    					size += pb::CodedOutputStream.ComputeInt32Size(5, Priority);
     				}
     				
     			    if (Inherit != false) {
-    					serialized += pb::CodedOutputStream.ComputeBoolSize(6, Inherit);
+    					size += pb::CodedOutputStream.ComputeBoolSize(6, Inherit);
     				}
     				
     				if (CommonAction != null) {
     				    foreach (string __i in CommonAction) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(7, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(7, __i);
     					}
     				}
     				
     				if (Action1 != null) {
     				    foreach (string __i in Action1) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(8, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(8, __i);
     					}
     				}
     				
     				if (Action2 != null) {
     				    foreach (string __i in Action2) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(9, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(9, __i);
     					}
     				}
     				
     				if (Action3 != null) {
     				    foreach (string __i in Action3) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(10, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(10, __i);
     					}
     				}
     				
     				if (Action4 != null) {
     				    foreach (string __i in Action4) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(11, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(11, __i);
     					}
     				}
     				
     				if (Action5 != null) {
     				    foreach (string __i in Action5) {
-    						serialized += pb::CodedOutputStream.ComputeStringSize(12, __i);
+    						size += pb::CodedOutputStream.ComputeStringSize(12, __i);
     					}
     				}
     				
-    		    return serialized;
+    		    return size;
     		}
     } // end class CombatAction
   #endregion
