@@ -6,9 +6,9 @@ namespace Command {
   /// </summary>
   public sealed class BeHitCommand : Google.ProtocolBuffers.Message {
     public static BeHitCommand CreateInstance () {
-      BeHitCommand new_instance = new BeHitCommand ();
-      new_instance.Finish ();
-      return new_instance;
+      BeHitCommand result = new BeHitCommand ();
+      result.Finish ();
+      return result;
     }
     public static BeHitCommand CreateEmpty() {
       return new BeHitCommand();
@@ -39,19 +39,19 @@ namespace Command {
     private static readonly BeHitCommand defaultInstance = new BeHitCommand ();
 
     public static BeHitCommand ParseFrom(byte[] data) {
-      BeHitCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      BeHitCommand result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static BeHitCommand ParseFrom(global::System.IO.Stream input) {
-      BeHitCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      BeHitCommand result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static BeHitCommand ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      BeHitCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      BeHitCommand result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

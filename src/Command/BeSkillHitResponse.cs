@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class BeSkillHitResponse : Google.ProtocolBuffers.Message {
     public static BeSkillHitResponse CreateInstance () {
-      BeSkillHitResponse new_instance = new BeSkillHitResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      BeSkillHitResponse result = new BeSkillHitResponse ();
+      result.Finish ();
+      return result;
     }
     public static BeSkillHitResponse CreateEmpty() {
       return new BeSkillHitResponse();
@@ -44,19 +44,19 @@ namespace Command {
       get { return Quabetro.Middleware.GameMaster.ReadField.GetSkillContext(SkillContextId); }
     }
     public static BeSkillHitResponse ParseFrom(byte[] data) {
-      BeSkillHitResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      BeSkillHitResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static BeSkillHitResponse ParseFrom(global::System.IO.Stream input) {
-      BeSkillHitResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      BeSkillHitResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static BeSkillHitResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      BeSkillHitResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      BeSkillHitResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

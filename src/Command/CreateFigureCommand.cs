@@ -52,9 +52,9 @@ namespace Command {
         public List<CreateFigureOption> Option = new List<CreateFigureOption>();
         public CreateFigureCommand() {}
         public static CreateFigureCommand CreateInstance() {
-            CreateFigureCommand newCreateFigureCommand__ = new CreateFigureCommand();
-            newCreateFigureCommand__.Finish();
-            return newCreateFigureCommand__;
+            CreateFigureCommand result = new CreateFigureCommand();
+            result.Finish();
+            return result;
         }
         public static CreateFigureCommand CreateEmpty() {
             return new CreateFigureCommand();
@@ -66,19 +66,19 @@ namespace Command {
         public override void Finish() {
         }
         public static CreateFigureCommand ParseFrom( byte[] data ) {
-            CreateFigureCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            CreateFigureCommand result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static CreateFigureCommand ParseFrom( Stream input ) {
-            CreateFigureCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateFigureCommand result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static CreateFigureCommand ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            CreateFigureCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateFigureCommand result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         /// <summary>
         /// Tags are field &lt;&lt; 3 | wire type; for example 157 = 19 &lt;&lt; 3 | 5 for the

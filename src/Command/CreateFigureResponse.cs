@@ -24,9 +24,9 @@ namespace Command {
         public int ObjectHash = 0;
         public CreateFigureResponse() {}
         public static CreateFigureResponse CreateInstance() {
-            CreateFigureResponse newCreateFigureResponse__ = new CreateFigureResponse();
-            newCreateFigureResponse__.Finish();
-            return newCreateFigureResponse__;
+            CreateFigureResponse result = new CreateFigureResponse();
+            result.Finish();
+            return result;
         }
         public static CreateFigureResponse CreateEmpty() {
             return new CreateFigureResponse();
@@ -38,19 +38,19 @@ namespace Command {
         public override void Finish() {
         }
         public static CreateFigureResponse ParseFrom( byte[] data ) {
-            CreateFigureResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            CreateFigureResponse result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static CreateFigureResponse ParseFrom( Stream input ) {
-            CreateFigureResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateFigureResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static CreateFigureResponse ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            CreateFigureResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateFigureResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         /// <summary>
         /// Field numbers differ from CreateFigureCommand, so the two messages cannot be parsed as

@@ -12,9 +12,9 @@ namespace Command {
         public string UiName = "";
         public CreateMapCommand() {}
         public static CreateMapCommand CreateInstance() {
-            CreateMapCommand newCreateMapCommand__ = new CreateMapCommand();
-            newCreateMapCommand__.Finish();
-            return newCreateMapCommand__;
+            CreateMapCommand result = new CreateMapCommand();
+            result.Finish();
+            return result;
         }
         public static CreateMapCommand CreateEmpty() {
             return new CreateMapCommand();
@@ -26,19 +26,19 @@ namespace Command {
         public override void Finish() {
         }
         public static CreateMapCommand ParseFrom( byte[] data ) {
-            CreateMapCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            CreateMapCommand result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static CreateMapCommand ParseFrom( Stream input ) {
-            CreateMapCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateMapCommand result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static CreateMapCommand ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            CreateMapCommand parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateMapCommand result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         /// <summary>
         /// Tag 8 is field 1 as a varint, tag 18 is field 2 as a length-delimited string; anything

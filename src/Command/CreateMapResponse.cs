@@ -11,9 +11,9 @@ namespace Command {
         public string UiName = "";
         public CreateMapResponse() {}
         public static CreateMapResponse CreateInstance() {
-            CreateMapResponse newCreateMapResponse__ = new CreateMapResponse();
-            newCreateMapResponse__.Finish();
-            return newCreateMapResponse__;
+            CreateMapResponse result = new CreateMapResponse();
+            result.Finish();
+            return result;
         }
         public static CreateMapResponse CreateEmpty() {
             return new CreateMapResponse();
@@ -25,19 +25,19 @@ namespace Command {
         public override void Finish() {
         }
         public static CreateMapResponse ParseFrom( byte[] data ) {
-            CreateMapResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            CreateMapResponse result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static CreateMapResponse ParseFrom( Stream input ) {
-            CreateMapResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateMapResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static CreateMapResponse ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            CreateMapResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            CreateMapResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         /// <summary>
         /// Only tag 18 (field 2, length-delimited) is read; a field 1 sent by a peer is skipped.

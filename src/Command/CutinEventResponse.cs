@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class CutinEventResponse : Google.ProtocolBuffers.Message {
     public static CutinEventResponse CreateInstance () {
-      CutinEventResponse new_instance = new CutinEventResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      CutinEventResponse result = new CutinEventResponse ();
+      result.Finish ();
+      return result;
     }
     public static CutinEventResponse CreateEmpty() {
       return new CutinEventResponse();
@@ -29,19 +29,19 @@ namespace Command {
     private static readonly CutinEventResponse defaultInstance = new CutinEventResponse ();
 
     public static CutinEventResponse ParseFrom(byte[] data) {
-      CutinEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      CutinEventResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static CutinEventResponse ParseFrom(global::System.IO.Stream input) {
-      CutinEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      CutinEventResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static CutinEventResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      CutinEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      CutinEventResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

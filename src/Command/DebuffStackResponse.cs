@@ -6,9 +6,9 @@ namespace Command {
   /// </summary>
   public sealed class DebuffStackResponse : Google.ProtocolBuffers.Message {
     public static DebuffStackResponse CreateInstance () {
-      DebuffStackResponse new_instance = new DebuffStackResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      DebuffStackResponse result = new DebuffStackResponse ();
+      result.Finish ();
+      return result;
     }
     public static DebuffStackResponse CreateEmpty() {
       return new DebuffStackResponse();
@@ -58,19 +58,19 @@ namespace Command {
       get { return !string.IsNullOrEmpty(EffectName); }
     }
     public static DebuffStackResponse ParseFrom(byte[] data) {
-      DebuffStackResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      DebuffStackResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static DebuffStackResponse ParseFrom(global::System.IO.Stream input) {
-      DebuffStackResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      DebuffStackResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static DebuffStackResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      DebuffStackResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      DebuffStackResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

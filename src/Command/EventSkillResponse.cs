@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class EventSkillResponse : Google.ProtocolBuffers.Message {
     public static EventSkillResponse CreateInstance () {
-      EventSkillResponse new_instance = new EventSkillResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      EventSkillResponse result = new EventSkillResponse ();
+      result.Finish ();
+      return result;
     }
     public static EventSkillResponse CreateEmpty() {
       return new EventSkillResponse();
@@ -30,19 +30,19 @@ namespace Command {
     private static readonly EventSkillResponse defaultInstance = new EventSkillResponse ();
 
     public static EventSkillResponse ParseFrom(byte[] data) {
-      EventSkillResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      EventSkillResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static EventSkillResponse ParseFrom(global::System.IO.Stream input) {
-      EventSkillResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      EventSkillResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static EventSkillResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      EventSkillResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      EventSkillResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class HealEventResponse : Google.ProtocolBuffers.Message {
     public static HealEventResponse CreateInstance () {
-      HealEventResponse new_instance = new HealEventResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      HealEventResponse result = new HealEventResponse ();
+      result.Finish ();
+      return result;
     }
     public static HealEventResponse CreateEmpty() {
       return new HealEventResponse();
@@ -28,19 +28,19 @@ namespace Command {
     private static readonly HealEventResponse defaultInstance = new HealEventResponse ();
 
     public static HealEventResponse ParseFrom(byte[] data) {
-      HealEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      HealEventResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static HealEventResponse ParseFrom(global::System.IO.Stream input) {
-      HealEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      HealEventResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static HealEventResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      HealEventResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      HealEventResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class LoseLifeCommand : Google.ProtocolBuffers.Message {
     public static LoseLifeCommand CreateInstance () {
-      LoseLifeCommand new_instance = new LoseLifeCommand ();
-      new_instance.Finish ();
-      return new_instance;
+      LoseLifeCommand result = new LoseLifeCommand ();
+      result.Finish ();
+      return result;
     }
     public static LoseLifeCommand CreateEmpty() {
       return new LoseLifeCommand();
@@ -28,19 +28,19 @@ namespace Command {
     private static readonly LoseLifeCommand defaultInstance = new LoseLifeCommand ();
 
     public static LoseLifeCommand ParseFrom(byte[] data) {
-      LoseLifeCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      LoseLifeCommand result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static LoseLifeCommand ParseFrom(global::System.IO.Stream input) {
-      LoseLifeCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      LoseLifeCommand result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static LoseLifeCommand ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      LoseLifeCommand new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      LoseLifeCommand result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

@@ -32,9 +32,9 @@ namespace Command {
         /// CreateInstance.
         /// </summary>
         public static OverlayViewFadeResponse CreateInstance() {
-            OverlayViewFadeResponse newOverlayViewFadeResponse__ = new OverlayViewFadeResponse();
-            newOverlayViewFadeResponse__.Finish();
-            return newOverlayViewFadeResponse__;
+            OverlayViewFadeResponse result = new OverlayViewFadeResponse();
+            result.Finish();
+            return result;
         }
         public static OverlayViewFadeResponse CreateEmpty() {
             return new OverlayViewFadeResponse();
@@ -46,19 +46,19 @@ namespace Command {
         public override void Finish() {
         }
         public static OverlayViewFadeResponse ParseFrom( byte[] data ) {
-            OverlayViewFadeResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            OverlayViewFadeResponse result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static OverlayViewFadeResponse ParseFrom( Stream input ) {
-            OverlayViewFadeResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            OverlayViewFadeResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static OverlayViewFadeResponse ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            OverlayViewFadeResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            OverlayViewFadeResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         /// <summary>
         /// Reads fields until the input ends or an end-group tag; later copies of a scalar field

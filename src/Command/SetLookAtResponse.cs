@@ -19,9 +19,9 @@ namespace Command {
         public SetLookAtResponse.Types.LookAtSetting LookAtSetting = SetLookAtResponse.Types.LookAtSetting.ForceLook;
         public SetLookAtResponse() {}
         public static SetLookAtResponse CreateInstance() {
-            SetLookAtResponse newSetLookAtResponse__ = new SetLookAtResponse();
-            newSetLookAtResponse__.Finish();
-            return newSetLookAtResponse__;
+            SetLookAtResponse result = new SetLookAtResponse();
+            result.Finish();
+            return result;
         }
         public static SetLookAtResponse CreateEmpty() {
             return new SetLookAtResponse();
@@ -33,19 +33,19 @@ namespace Command {
         public override void Finish() {
         }
         public static SetLookAtResponse ParseFrom( byte[] data ) {
-            SetLookAtResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( data );
-            return parseFrom__;
+            SetLookAtResponse result = CreateInstance();
+            result.MergeFrom( data );
+            return result;
         }
         public static SetLookAtResponse ParseFrom( Stream input ) {
-            SetLookAtResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            SetLookAtResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public static SetLookAtResponse ParseFrom( Google.ProtocolBuffers.CodedInputStream input ) {
-            SetLookAtResponse parseFrom__ = CreateInstance();
-            parseFrom__.MergeFrom( input );
-            return parseFrom__;
+            SetLookAtResponse result = CreateInstance();
+            result.MergeFrom( input );
+            return result;
         }
         public override void MergeFrom( CodedInputStream input ) {
             uint tag = 0;

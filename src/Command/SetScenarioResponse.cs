@@ -6,11 +6,11 @@ namespace Command {
   /// </summary>
   public sealed class SetScenarioResponse : Google.ProtocolBuffers.Message {
     public static SetScenarioResponse CreateInstance () {
-      SetScenarioResponse new_instance = new SetScenarioResponse ();
+      SetScenarioResponse result = new SetScenarioResponse ();
       // Finish is empty here, so this gives the same state as CreateEmpty; the two differ only if
       // Finish gains work.
-      new_instance.Finish ();
-      return new_instance;
+      result.Finish ();
+      return result;
     }
     public static SetScenarioResponse CreateEmpty() {
       return new SetScenarioResponse();
@@ -37,19 +37,19 @@ namespace Command {
     /// initializer default.
     /// </summary>
     public static SetScenarioResponse ParseFrom(byte[] data) {
-      SetScenarioResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      SetScenarioResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static SetScenarioResponse ParseFrom(global::System.IO.Stream input) {
-      SetScenarioResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      SetScenarioResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static SetScenarioResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      SetScenarioResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      SetScenarioResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class UpdateTargetResponse : Google.ProtocolBuffers.Message {
     public static UpdateTargetResponse CreateInstance () {
-      UpdateTargetResponse new_instance = new UpdateTargetResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      UpdateTargetResponse result = new UpdateTargetResponse ();
+      result.Finish ();
+      return result;
     }
     public static UpdateTargetResponse CreateEmpty() {
       return new UpdateTargetResponse();
@@ -36,19 +36,19 @@ namespace Command {
       get { return TargetFigureId == 0; }
     }
     public static UpdateTargetResponse ParseFrom(byte[] data) {
-      UpdateTargetResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      UpdateTargetResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static UpdateTargetResponse ParseFrom(global::System.IO.Stream input) {
-      UpdateTargetResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      UpdateTargetResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static UpdateTargetResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      UpdateTargetResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      UpdateTargetResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 

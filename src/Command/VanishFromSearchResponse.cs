@@ -5,9 +5,9 @@ namespace Command {
   /// </summary>
   public sealed class VanishFromSearchResponse : Google.ProtocolBuffers.Message {
     public static VanishFromSearchResponse CreateInstance () {
-      VanishFromSearchResponse new_instance = new VanishFromSearchResponse ();
-      new_instance.Finish ();
-      return new_instance;
+      VanishFromSearchResponse result = new VanishFromSearchResponse ();
+      result.Finish ();
+      return result;
     }
     public static VanishFromSearchResponse CreateEmpty() {
       return new VanishFromSearchResponse();
@@ -28,19 +28,19 @@ namespace Command {
     private static readonly VanishFromSearchResponse defaultInstance = new VanishFromSearchResponse ();
 
     public static VanishFromSearchResponse ParseFrom(byte[] data) {
-      VanishFromSearchResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (data);
-      return new_instance;
+      VanishFromSearchResponse result = CreateInstance ();
+      result.MergeFrom (data);
+      return result;
     }
     public static VanishFromSearchResponse ParseFrom(global::System.IO.Stream input) {
-      VanishFromSearchResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      VanishFromSearchResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
     public static VanishFromSearchResponse ParseFrom(Google.ProtocolBuffers.CodedInputStream input) {
-      VanishFromSearchResponse new_instance = CreateInstance ();
-      new_instance.MergeFrom (input);
-      return new_instance;
+      VanishFromSearchResponse result = CreateInstance ();
+      result.MergeFrom (input);
+      return result;
     }
 
 
