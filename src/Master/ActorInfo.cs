@@ -10,9 +10,9 @@ namespace Master {
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
   public sealed class ActorInfo : pb::Message {
     public static ActorInfo CreateInstance() {
-      ActorInfo __instance = new ActorInfo();
-      __instance.Finish();
-      return __instance;
+      ActorInfo result = new ActorInfo();
+      result.Finish();
+      return result;
     }
 
     public static ActorInfo CreateEmpty() { return new ActorInfo(); }
@@ -48,19 +48,19 @@ namespace Master {
     }
 
     public static ActorInfo ParseFrom(byte[] data) {
-      ActorInfo __instance = ActorInfo.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      ActorInfo result = ActorInfo.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ActorInfo ParseFrom(global::System.IO.Stream input) {
-      ActorInfo __instance = ActorInfo.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      ActorInfo result = ActorInfo.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ActorInfo ParseFrom(pb::CodedInputStream input) {
-      ActorInfo __instance = ActorInfo.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      ActorInfo result = ActorInfo.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

@@ -29,9 +29,9 @@ namespace Master {
         /// overloads start from it.
         /// </summary>
         public static AiThinkingPatternTable CreateInstance() {
-      AiThinkingPatternTable __FieldList__ = new AiThinkingPatternTable();
-      __FieldList__.Finish();
-      return __FieldList__;
+      AiThinkingPatternTable result = new AiThinkingPatternTable();
+      result.Finish();
+      return result;
     }
     
     public static AiThinkingPatternTable CreateEmpty() {
@@ -52,19 +52,19 @@ namespace Master {
     }
     
     public static AiThinkingPatternTable ParseFrom(byte[] data) {
-        AiThinkingPatternTable __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        AiThinkingPatternTable result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static AiThinkingPatternTable ParseFrom(global::System.IO.Stream input) {
-        AiThinkingPatternTable __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        AiThinkingPatternTable result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static AiThinkingPatternTable ParseFrom(pb::CodedInputStream input) {
-        AiThinkingPatternTable __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        AiThinkingPatternTable result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     /// <summary>

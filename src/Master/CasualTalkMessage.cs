@@ -12,9 +12,9 @@ namespace Master {
   public sealed class CasualTalkMessage : pb::Message {
 
     public static CasualTalkMessage CreateInstance() {
-      CasualTalkMessage __instance = new CasualTalkMessage();
-      __instance.Finish();
-      return __instance;
+      CasualTalkMessage result = new CasualTalkMessage();
+      result.Finish();
+      return result;
     }
 
     public static CasualTalkMessage CreateEmpty() { return new CasualTalkMessage(); }
@@ -46,19 +46,19 @@ namespace Master {
     }
 
     public static CasualTalkMessage ParseFrom(byte[] data) {
-      CasualTalkMessage __instance = CasualTalkMessage.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      CasualTalkMessage result = CasualTalkMessage.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static CasualTalkMessage ParseFrom(global::System.IO.Stream input) {
-      CasualTalkMessage __instance = CasualTalkMessage.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      CasualTalkMessage result = CasualTalkMessage.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static CasualTalkMessage ParseFrom(pb::CodedInputStream input) {
-      CasualTalkMessage __instance = CasualTalkMessage.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      CasualTalkMessage result = CasualTalkMessage.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

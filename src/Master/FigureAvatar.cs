@@ -16,9 +16,9 @@ namespace Master {
     /// CreateEmpty skips that step.
     /// </summary>
     public static FigureAvatar CreateInstance() {
-      FigureAvatar __instance = new FigureAvatar();
-      __instance.Finish();
-      return __instance;
+      FigureAvatar result = new FigureAvatar();
+      result.Finish();
+      return result;
     }
 
     public static FigureAvatar CreateEmpty() { return new FigureAvatar(); }
@@ -64,19 +64,19 @@ namespace Master {
     }
 
     public static FigureAvatar ParseFrom(byte[] data) {
-      FigureAvatar __instance = FigureAvatar.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      FigureAvatar result = FigureAvatar.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static FigureAvatar ParseFrom(global::System.IO.Stream input) {
-      FigureAvatar __instance = FigureAvatar.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      FigureAvatar result = FigureAvatar.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static FigureAvatar ParseFrom(pb::CodedInputStream input) {
-      FigureAvatar __instance = FigureAvatar.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      FigureAvatar result = FigureAvatar.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

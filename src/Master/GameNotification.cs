@@ -22,9 +22,9 @@ namespace Master {
     public bool UndisplayOnPlayer = false;
     
         public static GameNotification CreateInstance() {
-      GameNotification __FieldList__ = new GameNotification();
-      __FieldList__.Finish();
-      return __FieldList__;
+      GameNotification result = new GameNotification();
+      result.Finish();
+      return result;
     }
     
     public static GameNotification CreateEmpty() {
@@ -45,19 +45,19 @@ namespace Master {
     }
     
     public static GameNotification ParseFrom(byte[] data) {
-        GameNotification __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        GameNotification result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static GameNotification ParseFrom(global::System.IO.Stream input) {
-        GameNotification __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        GameNotification result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static GameNotification ParseFrom(pb::CodedInputStream input) {
-        GameNotification __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        GameNotification result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     /// <summary>

@@ -25,9 +25,9 @@ namespace Master {
     public List<InputKeyMappingOption> Option = new List<InputKeyMappingOption>();
     
         public static InputKeyMapping CreateInstance() {
-      InputKeyMapping __FieldList__ = new InputKeyMapping();
-      __FieldList__.Finish();
-      return __FieldList__;
+      InputKeyMapping result = new InputKeyMapping();
+      result.Finish();
+      return result;
     }
     
     public static InputKeyMapping CreateEmpty() {
@@ -48,19 +48,19 @@ namespace Master {
     }
     
     public static InputKeyMapping ParseFrom(byte[] data) {
-        InputKeyMapping __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        InputKeyMapping result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static InputKeyMapping ParseFrom(global::System.IO.Stream input) {
-        InputKeyMapping __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyMapping result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static InputKeyMapping ParseFrom(pb::CodedInputStream input) {
-        InputKeyMapping __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyMapping result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     /// <summary>
@@ -244,9 +244,9 @@ namespace Master {
     public Game.ItemShortcutData.Types.ShortcutType Shortcut = Game.ItemShortcutData.Types.ShortcutType.Main;
     
         public static InputKeyMappingOption CreateInstance() {
-      InputKeyMappingOption __FieldList__ = new InputKeyMappingOption();
-      __FieldList__.Finish();
-      return __FieldList__;
+      InputKeyMappingOption result = new InputKeyMappingOption();
+      result.Finish();
+      return result;
     }
     
     public static InputKeyMappingOption CreateEmpty() {
@@ -267,19 +267,19 @@ namespace Master {
     }
     
     public static InputKeyMappingOption ParseFrom(byte[] data) {
-        InputKeyMappingOption __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        InputKeyMappingOption result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static InputKeyMappingOption ParseFrom(global::System.IO.Stream input) {
-        InputKeyMappingOption __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyMappingOption result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static InputKeyMappingOption ParseFrom(pb::CodedInputStream input) {
-        InputKeyMappingOption __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyMappingOption result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     public override void MergeFrom(pb::CodedInputStream input) {
@@ -353,9 +353,9 @@ namespace Master {
     public List<string> Layers = new List<string>();
     
         public static InputMapDefaultLayer CreateInstance() {
-      InputMapDefaultLayer __FieldList__ = new InputMapDefaultLayer();
-      __FieldList__.Finish();
-      return __FieldList__;
+      InputMapDefaultLayer result = new InputMapDefaultLayer();
+      result.Finish();
+      return result;
     }
     
     public static InputMapDefaultLayer CreateEmpty() {
@@ -376,19 +376,19 @@ namespace Master {
     }
     
     public static InputMapDefaultLayer ParseFrom(byte[] data) {
-        InputMapDefaultLayer __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        InputMapDefaultLayer result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static InputMapDefaultLayer ParseFrom(global::System.IO.Stream input) {
-        InputMapDefaultLayer __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputMapDefaultLayer result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static InputMapDefaultLayer ParseFrom(pb::CodedInputStream input) {
-        InputMapDefaultLayer __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputMapDefaultLayer result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     public override void MergeFrom(pb::CodedInputStream input) {
@@ -468,9 +468,9 @@ namespace Master {
     public string InputIconId = "";
     
         public static InputKeyBinding CreateInstance() {
-      InputKeyBinding __FieldList__ = new InputKeyBinding();
-      __FieldList__.Finish();
-      return __FieldList__;
+      InputKeyBinding result = new InputKeyBinding();
+      result.Finish();
+      return result;
     }
     
     public static InputKeyBinding CreateEmpty() {
@@ -491,19 +491,19 @@ namespace Master {
     }
     
     public static InputKeyBinding ParseFrom(byte[] data) {
-        InputKeyBinding __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        InputKeyBinding result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static InputKeyBinding ParseFrom(global::System.IO.Stream input) {
-        InputKeyBinding __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyBinding result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static InputKeyBinding ParseFrom(pb::CodedInputStream input) {
-        InputKeyBinding __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputKeyBinding result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     public override void MergeFrom(pb::CodedInputStream input) {
@@ -609,9 +609,9 @@ namespace Master {
     public List<string> Layers = new List<string>();
     
         public static InputOperationCode CreateInstance() {
-      InputOperationCode __FieldList__ = new InputOperationCode();
-      __FieldList__.Finish();
-      return __FieldList__;
+      InputOperationCode result = new InputOperationCode();
+      result.Finish();
+      return result;
     }
     
     public static InputOperationCode CreateEmpty() {
@@ -632,19 +632,19 @@ namespace Master {
     }
     
     public static InputOperationCode ParseFrom(byte[] data) {
-        InputOperationCode __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        InputOperationCode result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static InputOperationCode ParseFrom(global::System.IO.Stream input) {
-        InputOperationCode __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputOperationCode result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static InputOperationCode ParseFrom(pb::CodedInputStream input) {
-        InputOperationCode __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        InputOperationCode result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     public override void MergeFrom(pb::CodedInputStream input) {

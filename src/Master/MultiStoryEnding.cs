@@ -10,9 +10,9 @@ namespace Master {
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
   public sealed class MultiStoryEnding : pb::Message {
     public static MultiStoryEnding CreateInstance() {
-      MultiStoryEnding __instance = new MultiStoryEnding();
-      __instance.Finish();
-      return __instance;
+      MultiStoryEnding result = new MultiStoryEnding();
+      result.Finish();
+      return result;
     }
 
     public static MultiStoryEnding CreateEmpty() { return new MultiStoryEnding(); }
@@ -40,19 +40,19 @@ namespace Master {
     }
 
     public static MultiStoryEnding ParseFrom(byte[] data) {
-      MultiStoryEnding __instance = MultiStoryEnding.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      MultiStoryEnding result = MultiStoryEnding.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static MultiStoryEnding ParseFrom(global::System.IO.Stream input) {
-      MultiStoryEnding __instance = MultiStoryEnding.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      MultiStoryEnding result = MultiStoryEnding.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static MultiStoryEnding ParseFrom(pb::CodedInputStream input) {
-      MultiStoryEnding __instance = MultiStoryEnding.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      MultiStoryEnding result = MultiStoryEnding.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     override public void MergeFrom(pb::CodedInputStream input) {

@@ -24,9 +24,9 @@ namespace Master {
     public string ActionSkillId = "";
     
         public static ShortEventInfo CreateInstance() {
-      ShortEventInfo __FieldList__ = new ShortEventInfo();
-      __FieldList__.Finish();
-      return __FieldList__;
+      ShortEventInfo result = new ShortEventInfo();
+      result.Finish();
+      return result;
     }
     
     public static ShortEventInfo CreateEmpty() {
@@ -47,19 +47,19 @@ namespace Master {
     }
     
     public static ShortEventInfo ParseFrom(byte[] data) {
-        ShortEventInfo __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(data);
-      return __FieldList__;
+        ShortEventInfo result = CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static ShortEventInfo ParseFrom(global::System.IO.Stream input) {
-        ShortEventInfo __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        ShortEventInfo result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static ShortEventInfo ParseFrom(pb::CodedInputStream input) {
-        ShortEventInfo __FieldList__ = CreateInstance();
-      __FieldList__.MergeFrom(input);
-      return __FieldList__;
+        ShortEventInfo result = CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     #region GeneratedMessage members
     /// <summary>

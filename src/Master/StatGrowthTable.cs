@@ -12,9 +12,9 @@ namespace Master {
   public sealed class StatGrowthTable : pb::Message {
 
     public static StatGrowthTable CreateInstance() {
-      StatGrowthTable __instance = new StatGrowthTable();
-      __instance.Finish();
-      return __instance;
+      StatGrowthTable result = new StatGrowthTable();
+      result.Finish();
+      return result;
     }
 
     public static StatGrowthTable CreateEmpty() { return new StatGrowthTable(); }
@@ -43,19 +43,19 @@ namespace Master {
     }
 
     public static StatGrowthTable ParseFrom(byte[] data) {
-      StatGrowthTable __instance = StatGrowthTable.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      StatGrowthTable result = StatGrowthTable.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static StatGrowthTable ParseFrom(global::System.IO.Stream input) {
-      StatGrowthTable __instance = StatGrowthTable.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      StatGrowthTable result = StatGrowthTable.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static StatGrowthTable ParseFrom(pb::CodedInputStream input) {
-      StatGrowthTable __instance = StatGrowthTable.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      StatGrowthTable result = StatGrowthTable.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     /// <summary>

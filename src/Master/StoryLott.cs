@@ -16,9 +16,9 @@ namespace Master {
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
   public sealed class StoryLott : pb::Message {
     public static StoryLott CreateInstance() {
-      StoryLott __instance = new StoryLott();
-      __instance.Finish();
-      return __instance;
+      StoryLott result = new StoryLott();
+      result.Finish();
+      return result;
     }
 
     public static StoryLott CreateEmpty() { return new StoryLott(); }
@@ -44,19 +44,19 @@ namespace Master {
     }
 
     public static StoryLott ParseFrom(byte[] data) {
-      StoryLott __instance = StoryLott.CreateInstance();
-      __instance.MergeFrom(data);
-      return __instance;
+      StoryLott result = StoryLott.CreateInstance();
+      result.MergeFrom(data);
+      return result;
     }
     public static StoryLott ParseFrom(global::System.IO.Stream input) {
-      StoryLott __instance = StoryLott.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      StoryLott result = StoryLott.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
     public static StoryLott ParseFrom(pb::CodedInputStream input) {
-      StoryLott __instance = StoryLott.CreateInstance();
-      __instance.MergeFrom(input);
-      return __instance;
+      StoryLott result = StoryLott.CreateInstance();
+      result.MergeFrom(input);
+      return result;
     }
 
     override public void MergeFrom(pb::CodedInputStream input) {
