@@ -234,46 +234,46 @@ namespace CharacterSystem
 		/// <summary>
 		/// オブジェクトの部位キー取得、部位名括弧[]の名前優先、親から部位Rootを探す、自身に達したら"None"。
 		/// </summary>
-		/// <param name="obj">オブジェクト、親</param>
-		public string GetPartsKey(Transform obj)
+		/// <param name="partTransform">オブジェクト、親</param>
+		public string GetPartsKey(Transform partTransform)
 		{
 			// A bracketed key in the object's name takes priority over the hierarchy walk.
-			string key = obj.ExtractBracketString();
+			string key = partTransform.ExtractBracketString();
 			if (string.IsNullOrEmpty(key) == false)
 			{
 				return key;
 			}
 
-			return getPartsGroupKey(obj);
+			return getPartsGroupKey(partTransform);
 		}
 
 		/// <summary>
 		/// 部位のKey取得
 		/// </summary>
-		private string getPartsGroupKey(Transform obj)
+		private string getPartsGroupKey(Transform partTransform)
 		{
 			// This check comes before the ModelRoot check, so if ModelRoot is this transform the
 			// result is "None".
-			if (transform == obj)
+			if (transform == partTransform)
 			{
 				return "None";
 			}
-			if (ModelRoot == obj)
+			if (ModelRoot == partTransform)
 			{
 				return BODY_PARTS_KEY;
 			}
 
 			foreach (var group in partsGroups_)
 			{
-				if (group.Root == obj)
+				if (group.Root == partTransform)
 				{
 					return group.Key;
 				}
 			}
 
-			// Walks up one parent at a time. obj is expected to sit under this transform so the
-			// walk ends here.
-			return getPartsGroupKey(obj.transform.parent);
+			// Walks up one parent at a time. partTransform is expected to sit under this transform so
+			// the walk ends here.
+			return getPartsGroupKey(partTransform.transform.parent);
 		}
 	}
 }
