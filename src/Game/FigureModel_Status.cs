@@ -1344,7 +1344,7 @@ namespace Game
         reflectFiguresChangeParams(changeParams, Party.Members);
       }
       else {
-        reflectFiguresChangeParams(changeParams, (IReadOnlyFigureModel)this);
+        reflectFiguresChangeParams(changeParams, this);
       }
     }
 
