@@ -1722,7 +1722,7 @@ namespace Game
       get {
         var list = new List<string>();
         foreach (var figure in aroundSearchDataList_) {
-          list.Add($"[{figure.Figure.Template.Name}:{figure.FigureId}] Visible: {figure.IsVisible} InSight: {figure.InSight} Dist: {Math.Round((double)figure.Distance, 1, MidpointRounding.AwayFromZero)}");
+          list.Add($"[{figure.Figure.Template.Name}:{figure.FigureId}] Visible: {figure.IsVisible} InSight: {figure.InSight} Dist: {Math.Round(figure.Distance, 1, MidpointRounding.AwayFromZero)}");
         }
         return list;
       }
