@@ -1178,7 +1178,7 @@ namespace Game
     {
       get;
       private set;
-    } = new UniqueId(0);
+    } = new UniqueId(UniqueId.DEFAULT_VALUE);
 
     BeHitData IReadOnlyFigureModel.LastBeHitData => LastBeHitData;
     /// <summary>

@@ -14,7 +14,7 @@ namespace Game
     {
       get;
       private set;
-    } = new UniqueId(0);
+    } = new UniqueId(UniqueId.DEFAULT_VALUE);
 
     IReadOnlyUniqueId IReadOnlyFigureModel.TargetFigureId => TargetFigureId;
     public IReadOnlyFigureModel TargetFigure { get => Field.Instance.GetFigure(TargetFigureId.Value); }

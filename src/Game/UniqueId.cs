@@ -18,7 +18,7 @@ namespace Game
         /// <summary>
         /// Zero or any negative value counts as unset, because only values above zero pass IsValid.
         /// </summary>
-        public int Value { get; private set; } = 0;
+        public int Value { get; private set; } = DEFAULT_VALUE;
         /// <summary>
         /// Negative values are reported as DEFAULT_VALUE here, while Value itself still returns
         /// them unchanged.
