@@ -374,8 +374,7 @@ namespace Game {
 				// Unnamed groups are numbered before named ones, so group 3 is Id and group 2 is
 				// Key.
 				var id = m.Groups[3].Value;
-				var isChange = !string.IsNullOrEmpty(id);
-				if (isChange) {
+				if (!string.IsNullOrEmpty(id)) {
 					var changeId = id.ToInt();
 					var changeItem = G.FindItemById(changeId, true);
 					name = changeItem.Name;

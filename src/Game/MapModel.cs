@@ -286,8 +286,7 @@ namespace Game
                 var getItem = GetDropItems(lottId)[0];
 
                 // 最大所持数を超えていない場合
-                var isOverPossessItem = GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(getItem.TemplateId);
-                if (isOverPossessItem) continue;
+                if (GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(getItem.TemplateId)) continue;
 
                 // 同じアイテムがある場合
                 if (getItems.AnyFast(id => id.TemplateId == getItem.TemplateId)) continue;

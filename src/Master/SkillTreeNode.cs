@@ -134,8 +134,7 @@ namespace Master {
         }
         
         result += desc;
-        var shouldVrtlineFeed = index++ % 2 == 0 && autoShiftLine;
-        if (shouldVrtlineFeed)
+        if (index++ % 2 == 0 && autoShiftLine)
         {
           result += "\n";
         }
