@@ -167,17 +167,14 @@ namespace Game
       // Distance's result is divided by the search range.
       var distance = Position.Distance(Field.Instance.GetFigure(figureId).Position);
       var distanceRate = distance / SearchInfo.Range;
-      var distanceScore = 1f - distanceRate;
-
-      return distanceScore;
+      return 1f - distanceRate;
     }
 
     private float getAngleScore(int figureId) {
       var maxAngle = 180f;
       var angle = Direction.GetAngle(Position, Forward, Field.Instance.GetFigure(figureId).Position);
       var angleRate = angle / maxAngle;
-      var angleScore = 1f - angleRate;
-      return angleScore;
+      return 1f - angleRate;
     }
 
     /// <summary>

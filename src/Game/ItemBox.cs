@@ -194,8 +194,7 @@ namespace Game {
 
 		public (IReadOnlyItemData, bool) ConsumeItem(int itemTemplateId, int count = 1) {
 			if (tryGetItem(itemTemplateId, out var data)) {
-				(var consumedData, bool result) = consumeItem(data.Id, count);
-				return (consumedData, result);
+				return consumeItem(data.Id, count);
 			} else {
 				throw new KeyNotFoundException(string.Format("ConsumeItem ItemTemplateId is not found. ItemTemplateId: {0}", itemTemplateId));
 			}
