@@ -434,8 +434,8 @@ namespace Game {
     /// </summary>
     public void Migrate() {
       if (Version != CurrentVersion) {
-        var m = Marker.D("Homeデータのマイグレーションを行いました, {0}=>{1}").Format(Version, CurrentVersion);
-        Logger.Warn(m.Text, "");
+        var migrationMessage = Marker.D("Homeデータのマイグレーションを行いました, {0}=>{1}").Format(Version, CurrentVersion);
+        Logger.Warn(migrationMessage.Text, "");
         Version = CurrentVersion;
       }
     }
