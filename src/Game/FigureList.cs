@@ -18,8 +18,8 @@ namespace Game
 
 		public FigureList( IEnumerable<AroundSearchData> list )
 		{
-			foreach (var d in list)
-				this.Add(d.Figure);
+			foreach (var searchData in list)
+				this.Add(searchData.Figure);
 		}
 
 		/// <summary>
