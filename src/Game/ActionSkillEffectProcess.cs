@@ -358,9 +358,9 @@ namespace Game
             // AddComponentSingle reuses one controller per owner, so repeated recover effects add
             // stagings to the same controller.
             var outlineColor = ownerObject_.AddComponentSingle<BuffOutlineColorController>();
-            foreach (var om in effectObject_.GetComponentsInChildren<BuffOutlineColorAnimationProcess>())
+            foreach (var animationProcess in effectObject_.GetComponentsInChildren<BuffOutlineColorAnimationProcess>())
             {
-                outlineColor.AddNewStaging(om);
+                outlineColor.AddNewStaging(animationProcess);
             }
             outlineColor.BindAnimationMaterialOnce(outlineColor.AnimationMaterial);
             outlineColor.AddOutlineData(new BuffOutlineData{ BuffName = "BuffOutlineColorAnimationProcess"}, BuffOutlineStagings.Animation);
