@@ -56,52 +56,52 @@ public class FigurePushBox : FigureCommandResponseHandler
 	protected override void afterInit()
 	{
 		// Range(0, 31) covers layers 0 to 30, and only named layers are kept.
-		IEnumerable<int> source = from layerIndex in Enumerable.Range(0, 31)
+		IEnumerable<int> namedLayers = from layerIndex in Enumerable.Range(0, 31)
 			where LayerMask.LayerToName(layerIndex) != string.Empty
 			select layerIndex;
 		int objectLayer = LayerMask.NameToLayer("PushBox");
 		// Keeps only the layers that the physics collision matrix lets collide with "PushBox".
-		IEnumerable<int> source2 = from layerIndex in source
+		IEnumerable<int> collidingLayers = from layerIndex in namedLayers
 			where !Physics.GetIgnoreLayerCollision(objectLayer, layerIndex)
 			select layerIndex;
 		{
-			foreach (int item in source2)
+			foreach (int layer in collidingLayers)
 			{
-				collisionLayerMask_ |= 1 << item;
+				collisionLayerMask_ |= 1 << layer;
 				// The wall test uses the mask without ground, so standing on the floor never reads
 				// as a wall.
-				if (LayerMask.LayerToName(item) != "MapGround")
+				if (LayerMask.LayerToName(layer) != "MapGround")
 				{
-					collisionLayerMaskIgnoreGround_ |= 1 << item;
+					collisionLayerMaskIgnoreGround_ |= 1 << layer;
 				}
 			}
-			Transform transform = FindTransform("Root", base.transform);
+			Transform root = FindTransform("Root", base.transform);
 			// Without a "Root" child there are no hurt boxes to size from, so the component turns
 			// itself off.
-			if (transform == null)
+			if (root == null)
 			{
 				base.enabled = false;
 			}
 			else
 			{
-				Transform transform2 = FindTransform("[Body]PushBox", base.transform);
-				if (transform2 == null)
+				Transform pushBoxTransform = FindTransform("[Body]PushBox", base.transform);
+				if (pushBoxTransform == null)
 				{
 					// A created object has no collider, so the null check below still disables the
 					// component in that case.
-					transform2 = new GameObject("[Body]PushBox").transform;
-					transform2.parent = transform;
-					transform2.gameObject.SetLayer("HitBox", true);
-					transform2.gameObject.tag = "HitBox";
+					pushBoxTransform = new GameObject("[Body]PushBox").transform;
+					pushBoxTransform.parent = root;
+					pushBoxTransform.gameObject.SetLayer("HitBox", true);
+					pushBoxTransform.gameObject.tag = "HitBox";
 				}
-				pushBoxCollider_ = transform2.GetComponent<Collider>();
+				pushBoxCollider_ = pushBoxTransform.GetComponent<Collider>();
 				if (pushBoxCollider_ == null)
 				{
 					base.enabled = false;
 				}
 				else
 				{
-					hurtBoxColliders_ = GetColliders(transform, "HurtBox");
+					hurtBoxColliders_ = GetColliders(root, "HurtBox");
 					MonoSingleton<GameGizmos>.Instance.AddColliders(base.gameObject, "HurtBox", "#00008B4F", hurtBoxColliders_);
 					MonoSingleton<GameGizmos>.Instance.AddCollider(base.gameObject, "PushBox", "#CCFFFF4A", pushBoxCollider_);
 					MonoSingleton<GameGizmos>.Instance.AddCircle2D(base.gameObject, "PushBoxAbsoluteTerrirFieldRadius", "#CCFFFF4A", 1f);
@@ -161,34 +161,33 @@ public class FigurePushBox : FigureCommandResponseHandler
 	{
 		// With no hurt boxes the bounds stay zero-sized at the transform position, so the radius
 		// becomes 0.
-		Bounds b = new Bounds(base.transform.position, Vector3.zero);
-		Vector3 zero = Vector3.zero;
+		Bounds bounds = new Bounds(base.transform.position, Vector3.zero);
+		Vector3 meanCenter = Vector3.zero;
 		for (int i = 0; i < hurtBoxColliders_.Length; i++)
 		{
-			zero += hurtBoxColliders_[i].bounds.center;
+			meanCenter += hurtBoxColliders_[i].bounds.center;
 		}
 		if (hurtBoxColliders_.Length != 0)
 		{
-			zero /= (float)hurtBoxColliders_.Length;
+			meanCenter /= (float)hurtBoxColliders_.Length;
 			// Growing from the mean of the hurt box centres, rather than from the transform
 			// position, keeps the origin out of the bounds unless a box covers it.
-			b = new Bounds(zero, Vector3.zero);
+			bounds = new Bounds(meanCenter, Vector3.zero);
 		}
 		for (int j = 0; j < hurtBoxColliders_.Length; j++)
 		{
-			b.Encapsulate(hurtBoxColliders_[j].bounds);
+			bounds.Encapsulate(hurtBoxColliders_[j].bounds);
 		}
 		// Converts to the transform's local space by dividing by lossyScale. For example, bounds
 		// centre y 1.5, position y 0 and scale 2 give a local y of 0.75.
-		Vector3 center = new Vector3((b.center.x - base.transform.position.x) / base.transform.lossyScale.x, (b.center.y - base.transform.position.y) / base.transform.lossyScale.y, (b.center.z - base.transform.position.z) / base.transform.lossyScale.z);
-		Vector3 size = new Vector3(b.size.x / base.transform.lossyScale.x, b.size.y / base.transform.lossyScale.y, b.size.z / base.transform.lossyScale.z);
+		Vector3 center = new Vector3((bounds.center.x - base.transform.position.x) / base.transform.lossyScale.x, (bounds.center.y - base.transform.position.y) / base.transform.lossyScale.y, (bounds.center.z - base.transform.position.z) / base.transform.lossyScale.z);
+		Vector3 size = new Vector3(bounds.size.x / base.transform.lossyScale.x, bounds.size.y / base.transform.lossyScale.y, bounds.size.z / base.transform.lossyScale.z);
 		pushBoxBounds_ = new Bounds(center, size);
 		// Half of the wider horizontal extent. For example, size x 0.8 and z 1.2 give a radius of
 		// 0.6.
 		pushBoxRadius_ = ((!(pushBoxBounds_.size.x > pushBoxBounds_.size.z)) ? (pushBoxBounds_.size.z * 0.5f) : (pushBoxBounds_.size.x * 0.5f));
 		Collider collider = pushBoxCollider_;
-		Collider collider2 = collider;
-		CapsuleCollider capsuleCollider = collider2 as CapsuleCollider;
+		CapsuleCollider capsuleCollider = collider as CapsuleCollider;
 		if (capsuleCollider != null)
 		{
 			if (QuabetroSetting.HackFigurePushBoxAutoResize)
@@ -200,7 +199,7 @@ public class FigurePushBox : FigureCommandResponseHandler
 			Center = capsuleCollider.gameObject.transform.position;
 			return;
 		}
-		BoxCollider boxCollider = collider2 as BoxCollider;
+		BoxCollider boxCollider = collider as BoxCollider;
 		if (boxCollider != null)
 		{
 			if (QuabetroSetting.HackFigurePushBoxAutoResize)
@@ -218,7 +217,7 @@ public class FigurePushBox : FigureCommandResponseHandler
 
 	public void SetEnable(bool enabled)
 	{
-		if ((bool)pushBoxCollider_)
+		if (pushBoxCollider_)
 		{
 			pushBoxCollider_.enabled = enabled;
 		}
@@ -244,17 +243,16 @@ public class FigurePushBox : FigureCommandResponseHandler
 		}
 		// Broad pass: a sphere of the push radius finds candidates, and each non-self hit triggers
 		// a query shaped like the push box.
-		int num = Physics.OverlapSphereNonAlloc(nextWorldPosition, pushBoxRadius_, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
-		for (int i = 0; i < num; i++)
+		int candidateCount = Physics.OverlapSphereNonAlloc(nextWorldPosition, pushBoxRadius_, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+		for (int i = 0; i < candidateCount; i++)
 		{
 			if (Contains(tempRaycastBuffer_[i]))
 			{
 				continue;
 			}
-			int num2 = 0;
+			int hitCount = 0;
 			Collider collider = pushBoxCollider_;
-			Collider collider2 = collider;
-			CapsuleCollider capsuleCollider = collider2 as CapsuleCollider;
+			CapsuleCollider capsuleCollider = collider as CapsuleCollider;
 			if (capsuleCollider != null)
 			{
 				Vector3 axis;
@@ -274,28 +272,28 @@ public class FigurePushBox : FigureCommandResponseHandler
 					throw new Exception("Capsule push box direction error");
 				}
 				Vector3 vector = axis * capsuleCollider.height * 0.5f;
-				num2 = Physics.OverlapCapsuleNonAlloc(nextWorldPosition - vector, nextWorldPosition + vector, capsuleCollider.radius, tempRaycastBuffer2_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+				hitCount = Physics.OverlapCapsuleNonAlloc(nextWorldPosition - vector, nextWorldPosition + vector, capsuleCollider.radius, tempRaycastBuffer2_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 			}
 			else
 			{
-				BoxCollider boxCollider = collider2 as BoxCollider;
+				BoxCollider boxCollider = collider as BoxCollider;
 				if (boxCollider != null)
 				{
 					// size * 0.5 is passed as half extents, taken from the collider's local size.
-					num2 = Physics.OverlapBoxNonAlloc(nextWorldPosition, boxCollider.size * 0.5f, tempRaycastBuffer2_, boxCollider.transform.rotation, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+					hitCount = Physics.OverlapBoxNonAlloc(nextWorldPosition, boxCollider.size * 0.5f, tempRaycastBuffer2_, boxCollider.transform.rotation, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 				}
 				else
 				{
-					SphereCollider sphereCollider = collider2 as SphereCollider;
+					SphereCollider sphereCollider = collider as SphereCollider;
 					if (sphereCollider != null)
 					{
-						num2 = Physics.OverlapSphereNonAlloc(nextWorldPosition, sphereCollider.radius, tempRaycastBuffer2_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+						hitCount = Physics.OverlapSphereNonAlloc(nextWorldPosition, sphereCollider.radius, tempRaycastBuffer2_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 					}
 				}
 			}
 			// This reuses a second buffer so that tempRaycastBuffer_, still being iterated above,
 			// is not overwritten.
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < hitCount; j++)
 			{
 				if (!Contains(tempRaycastBuffer2_[j]))
 				{
@@ -316,21 +314,19 @@ public class FigurePushBox : FigureCommandResponseHandler
 		// The argument only selects the candidates. The penetration is measured at the collider's
 		// current pose, and the result is offset from the current transform position.
 		List<Collider> overlapColliders = GetOverlapColliders(position);
-		Vector3 b = Vector3.zero;
+		Vector3 push = Vector3.zero;
 		for (int i = 0; i < overlapColliders.Count; i++)
 		{
 			Vector3 direction;
 			float distance;
-			bool flag = Physics.ComputePenetration(pushBoxCollider_, pushBoxCollider_.transform.position, pushBoxCollider_.transform.rotation, overlapColliders[i], overlapColliders[i].transform.transform.position, overlapColliders[i].transform.rotation, out direction, out distance);
-			if (flag)
+			if (Physics.ComputePenetration(pushBoxCollider_, pushBoxCollider_.transform.position, pushBoxCollider_.transform.rotation, overlapColliders[i], overlapColliders[i].transform.transform.position, overlapColliders[i].transform.rotation, out direction, out distance))
 			{
 				// Pushes from several overlaps add up, so two walls at an angle combine into a
 				// diagonal push.
-				b += direction * distance;
+				push += direction * distance;
 			}
 		}
-		Vector3 result = base.transform.position + b;
-		return result;
+		return base.transform.position + push;
 	}
 
 	public bool IsWallExistingBetweenTarget(Vector3 position)
@@ -339,8 +335,8 @@ public class FigurePushBox : FigureCommandResponseHandler
 		{
 			return false;
 		}
-		int num = Physics.OverlapSphereNonAlloc(position, pushBoxRadius_, tempRaycastBuffer_, collisionLayerMaskIgnoreGround_, QueryTriggerInteraction.Ignore);
-		for (int i = 0; i < num; i++)
+		int candidateCount = Physics.OverlapSphereNonAlloc(position, pushBoxRadius_, tempRaycastBuffer_, collisionLayerMaskIgnoreGround_, QueryTriggerInteraction.Ignore);
+		for (int i = 0; i < candidateCount; i++)
 		{
 			if (Contains(tempRaycastBuffer_[i]))
 			{
@@ -350,8 +346,7 @@ public class FigurePushBox : FigureCommandResponseHandler
 			float distance;
 			// The push box is placed at the queried position here, unlike the other methods, so
 			// this tests the target spot itself.
-			bool flag = Physics.ComputePenetration(pushBoxCollider_, position, pushBoxCollider_.transform.rotation, tempRaycastBuffer_[i], tempRaycastBuffer_[i].transform.position, tempRaycastBuffer_[i].transform.rotation, out direction, out distance);
-			if (flag)
+			if (Physics.ComputePenetration(pushBoxCollider_, position, pushBoxCollider_.transform.rotation, tempRaycastBuffer_[i], tempRaycastBuffer_[i].transform.position, tempRaycastBuffer_[i].transform.rotation, out direction, out distance))
 			{
 				// Any single penetration is enough; depth is ignored.
 				return true;
@@ -366,10 +361,9 @@ public class FigurePushBox : FigureCommandResponseHandler
 		{
 			return Vector3.zero;
 		}
-		int num = 0;
+		int hitCount = 0;
 		Collider collider = pushBoxCollider_;
-		Collider collider2 = collider;
-		CapsuleCollider capsuleCollider = collider2 as CapsuleCollider;
+		CapsuleCollider capsuleCollider = collider as CapsuleCollider;
 		if (capsuleCollider != null)
 		{
 			Vector3 axis;
@@ -389,26 +383,26 @@ public class FigurePushBox : FigureCommandResponseHandler
 			}
 			Vector3 vector = axis * capsuleCollider.height * 0.5f;
 			// The shape query fills tempRaycastBuffer_ directly, with no broad sphere pass first.
-			num = Physics.OverlapCapsuleNonAlloc(position - vector, position + vector, capsuleCollider.radius, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+			hitCount = Physics.OverlapCapsuleNonAlloc(position - vector, position + vector, capsuleCollider.radius, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 		}
 		else
 		{
-			BoxCollider boxCollider = collider2 as BoxCollider;
+			BoxCollider boxCollider = collider as BoxCollider;
 			if (boxCollider != null)
 			{
-				num = Physics.OverlapBoxNonAlloc(position, boxCollider.size * 0.5f, tempRaycastBuffer_, boxCollider.transform.rotation, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+				hitCount = Physics.OverlapBoxNonAlloc(position, boxCollider.size * 0.5f, tempRaycastBuffer_, boxCollider.transform.rotation, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 			}
 			else
 			{
-				SphereCollider sphereCollider = collider2 as SphereCollider;
+				SphereCollider sphereCollider = collider as SphereCollider;
 				if (sphereCollider != null)
 				{
-					num = Physics.OverlapSphereNonAlloc(position, sphereCollider.radius, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
+					hitCount = Physics.OverlapSphereNonAlloc(position, sphereCollider.radius, tempRaycastBuffer_, collisionLayerMask_, QueryTriggerInteraction.Ignore);
 				}
 			}
 		}
-		Vector3 zero = Vector3.zero;
-		for (int i = 0; i < num; i++)
+		Vector3 push = Vector3.zero;
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (Contains(tempRaycastBuffer_[i]))
 			{
@@ -418,17 +412,16 @@ public class FigurePushBox : FigureCommandResponseHandler
 			float distance;
 			// Penetration uses the collider's current pose; the position argument only placed the
 			// query shape.
-			bool flag = Physics.ComputePenetration(pushBoxCollider_, pushBoxCollider_.transform.position, pushBoxCollider_.transform.rotation, tempRaycastBuffer_[i], tempRaycastBuffer_[i].transform.position, tempRaycastBuffer_[i].transform.rotation, out direction, out distance);
-			if (flag)
+			if (Physics.ComputePenetration(pushBoxCollider_, pushBoxCollider_.transform.position, pushBoxCollider_.transform.rotation, tempRaycastBuffer_[i], tempRaycastBuffer_[i].transform.position, tempRaycastBuffer_[i].transform.rotation, out direction, out distance))
 			{
-				zero += direction * distance;
+				push += direction * distance;
 			}
 		}
 		if (QuabetroSetting.HackGetVelocityAfterCheckingCollisionZeroOfY)
 		{
 			// Removes vertical push so that overlaps only move the character horizontally.
-			zero.y = 0f;
+			push.y = 0f;
 		}
-		return zero;
+		return push;
 	}
 }
