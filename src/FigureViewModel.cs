@@ -3622,14 +3622,14 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     /// </summary>
     bool hasShortEventStart(ShortEventStartCommand cmd)
     {
-        var flag = false;
-        flag |= figure_.IsSameFigureId(cmd.OwnerFigureId);
-        flag |= figure_.IsSameFigureId(cmd.PartnerFigureId);
+        var concerned = false;
+        concerned |= figure_.IsSameFigureId(cmd.OwnerFigureId);
+        concerned |= figure_.IsSameFigureId(cmd.PartnerFigureId);
         
         var figure = Field.Instance.GetFigure(cmd.OwnerFigureId);
-        flag |= figure.Party.HasPartyMember(figure_.Id);
+        concerned |= figure.Party.HasPartyMember(figure_.Id);
         
-        return flag;
+        return concerned;
     }
 
     void doShortEventStart(ShortEventStartCommand cmd)
@@ -3641,15 +3641,15 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
 
     bool hasShortEventEnd(ShortEventEndCommand cmd)
     {
-        var flag = false;
-        flag |= figure_.IsSameFigureId(cmd.FigureId);
+        var concerned = false;
+        concerned |= figure_.IsSameFigureId(cmd.FigureId);
 
         var figure = Field.Instance.GetFigure(cmd.FigureId);
-        flag |= figure.Party.HasPartyMember(figure_.Id);
+        concerned |= figure.Party.HasPartyMember(figure_.Id);
 
         // End only applies to figures currently in a performance.
-        flag &= figure_.IsInPerformance;
-        return flag;
+        concerned &= figure_.IsInPerformance;
+        return concerned;
     }
 
     void doShortEventEnd(ShortEventEndCommand cmd)
