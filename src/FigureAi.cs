@@ -293,9 +293,9 @@ public class FigureAi : FigureCommandResponseHandler
         }
     }
 
-    private void onChangeInfightState(bool flag)
+    private void onChangeInfightState(bool isInfight)
     {
-        EventName eventName = flag ? EventName.InfightStart : EventName.InfightEnd;
+        EventName eventName = isInfight ? EventName.InfightStart : EventName.InfightEnd;
         doOnChangeInfightState(eventName).Forget();
     }
 
@@ -542,21 +542,21 @@ public class FigureAi : FigureCommandResponseHandler
     /// <summary>
     /// ターゲットが変更可能になった（スキルを発動し終わる。腕を振り終えた、など）
     /// </summary>
-    /// <param name="flag"></param>
-    private void onCanChangeTarget(bool flag)
+    /// <param name="canChangeTarget"></param>
+    private void onCanChangeTarget(bool canChangeTarget)
     {
-        Logger.Log($"{figureData_.LogHeader} ターゲットが変更できる通知。 {flag}", "onCanChangeTarget");
+        Logger.Log($"{figureData_.LogHeader} ターゲットが変更できる通知。 {canChangeTarget}", "onCanChangeTarget");
         behaviorTree_.SendEvent(EventNames.GetName(EventName.CanChangeTarget));
     }
 
     /// <summary>
     /// 近くにいるエネミーがプレイヤーをターゲットしたので、戦たたかわないといけねになった
     /// </summary>
-    /// <param name="flag"></param>
-    private void onTargetYourselfWithNearFigure(bool flag)
+    /// <param name="isTargeted"></param>
+    private void onTargetYourselfWithNearFigure(bool isTargeted)
     {
-        Logger.Log($"{figureData_.LogHeader} onInRangedAndTargeted {flag}", "onTargetedStatusChanged");
-        if (flag)
+        Logger.Log($"{figureData_.LogHeader} onInRangedAndTargeted {isTargeted}", "onTargetedStatusChanged");
+        if (isTargeted)
         {
             behaviorTree_.SendEvent(EventNames.GetName(EventName.DefenseModeStart));
         }

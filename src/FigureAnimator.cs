@@ -263,10 +263,10 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
         controller_.PlayWithIdleIfNeeded();
     }
 
-    private void onGimmickEvent(bool flag)
+    private void onGimmickEvent(bool isStart)
     {
-        controller_.SetForceUpperBodyStateToIdle(flag);
-        if (flag)
+        controller_.SetForceUpperBodyStateToIdle(isStart);
+        if (isStart)
         {
             controller_.PlayWithIdle();
         }
@@ -301,9 +301,9 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
     /// Waits until after the last FixedUpdate so the movement flags settle before the last
     /// animation is replayed; the await ends if the object is destroyed.
     /// </summary>
-    private async UniTaskVoid onChangeInPerformance(bool flag)
+    private async UniTaskVoid onChangeInPerformance(bool isPerformanceStart)
     {
-        if (flag)
+        if (isPerformanceStart)
         {
             resetLastMove();
             
@@ -608,9 +608,9 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
 
     // ノーマル/戦闘中
 
-    private void onChangeInfightState(bool flag)
+    private void onChangeInfightState(bool isInfight)
     {
-        if (flag)
+        if (isInfight)
         {
             updateInfightTime();
         }
@@ -620,7 +620,7 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
     /// Updates the idle name every time, but plays the battle in or out motion only when nothing
     /// else owns the animation and no collabo session is active.
     /// </summary>
-    private async UniTask onAfterChangeInfightState(bool flag)
+    private async UniTask onAfterChangeInfightState(bool isInfight)
     {
         controller_.ChangeIdleState(getIdleState());
 
@@ -647,7 +647,7 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
                 this.GetCancellationTokenOnDestroy());
         }
 
-        if (flag)
+        if (isInfight)
         {
             controller_.PlayForUpperBody(
                 CharacterAnimator.GetStateName(CharacterAnimator.SubStateType.System, "BattleIdleIn"),

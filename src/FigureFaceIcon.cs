@@ -205,8 +205,8 @@ public partial class FigureFaceIcon : MonoBehaviour
 	}
 
 	// 対象指定されている
-    void onTargetedBySomeone(bool flag) {
-        isTargeted_ = flag;
+    void onTargetedBySomeone(bool isTargeted) {
+        isTargeted_ = isTargeted;
 
         if(isTargeted_) {
             statusUiPlayable_.Play("In");

@@ -128,9 +128,9 @@ public class FigureHurtBox : FigureCommandResponseHandler
     /// <summary>
     /// ギミック時の処理
     /// </summary>
-    private void onGimmickEvent(bool flag)
+    private void onGimmickEvent(bool isStart)
     {
-        if (flag)
+        if (isStart)
         {
             setBodyHurtBoxLayer(LayerTagPack.GhostHurtBox.Index);
         }

@@ -542,10 +542,10 @@ public class FigureMover : FigureCommandResponseHandler
 		updateRotation(quaternion);
 	}
 
-	public void SetRun(bool flag)
+	public void SetRun(bool isRun)
 	{
-		lastIsRunCash_ = flag;
-		figureViewModel_.UpdateRun(flag);
+		lastIsRunCash_ = isRun;
+		figureViewModel_.UpdateRun(isRun);
 	}
 
 	public void StopAgent()
@@ -959,9 +959,9 @@ public class FigureMover : FigureCommandResponseHandler
 		}
 	}
 
-	void onChangeInPerformance(bool flag)
+	void onChangeInPerformance(bool isPerformanceStart)
     {
-		if (flag)
+		if (isPerformanceStart)
 		{
 			StopAgent();
 		}

@@ -3085,9 +3085,9 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         isEnterDeathZone_ = true;
     }
 
-    public void UpdateRun(bool flag)
+    public void UpdateRun(bool isRun)
     {
-        if (flag)
+        if (isRun)
         {
             if (!figure_.Status.HasStatusActive("Run") &&
                 !figure_.StaminaGauge.IsEmpty &&

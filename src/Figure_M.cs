@@ -653,9 +653,9 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     /// <summary>
     ///   <para>戦闘状態が変更した時の処理</para>
     /// </summary>
-    private void onChangeInfightState(bool flag)
+    private void onChangeInfightState(bool isInfight)
     {
-        if (flag)
+        if (isInfight)
         {
             CharaAnime.ClearPose();
         }

@@ -162,9 +162,9 @@ public class FullScreenOverlayView : UiMediatorMember
     
 
     // ゲームポーズ状態
-    void doGamePause(bool flag)
+    void doGamePause(bool isPaused)
     {
-        if(flag)
+        if(isPaused)
         {
             show("GamePause");
         }
