@@ -71,8 +71,8 @@ public class AmuletModal : Modal
     {
         for (int i = 0; i < amuletFoodTemplateIdList.Count; i++)
         {
-            var obj = ingredientObjPool_.CreateOrReuse();
-            var owner = obj.GetComponentSafe<IngredientObjectButton>();
+            var ingredientObject = ingredientObjPool_.CreateOrReuse();
+            var owner = ingredientObject.GetComponentSafe<IngredientObjectButton>();
             var template = G.FindItemById(amuletFoodTemplateIdList[i]);
             var effectFrom = template.Desc;//未取得から取得時に変わるお守りの場合はここに第一段階の効果が入る
             var effectTo = string.Empty;//未取得から取得時に変わるお守りの場合はここに第二段階の効果が入る

@@ -45,8 +45,8 @@ public class FigureDangerMarker : FigureCommandResponseHandler
 
     private async UniTaskVoid createMarker()
     {
-        var obj = await gameBoard_.CreateFieldUi("FigureDangerMarker");
-        marker_ = obj.transform;
+        var markerObject = await gameBoard_.CreateFieldUi("FigureDangerMarker");
+        marker_ = markerObject.transform;
         if (hasLeftWorld_)
         {
             Destroy(marker_.gameObject);
@@ -64,7 +64,7 @@ public class FigureDangerMarker : FigureCommandResponseHandler
         
         // Only X and Z are constrained, so the marker keeps its fixed height of 0.05 above the
         // ground.
-        PositionConstraint constraint = obj.AddComponent<PositionConstraint>();
+        PositionConstraint constraint = markerObject.AddComponent<PositionConstraint>();
         constraint.translationAxis = Axis.X | Axis.Z;
         ConstraintSource src = new ConstraintSource
         {

@@ -99,13 +99,13 @@ public class FigureGenerateCollider : MonoBehaviour
     private Mesh GeneratePrimitiveMesh(PrimitiveType type)
     {
         //　プリミティブを作る
-        GameObject obj = GameObject.CreatePrimitive(type);
+        GameObject primitive = GameObject.CreatePrimitive(type);
 
         // メッシュを取得する
-        Mesh m = obj.GetComponent<MeshFilter>().sharedMesh;
+        Mesh m = primitive.GetComponent<MeshFilter>().sharedMesh;
 
         // 余分になったプリミティブを消す
-        DestroyImmediate(obj);
+        DestroyImmediate(primitive);
 
         return m;
     }

@@ -84,18 +84,18 @@ public class FigureModeMarker : FigureCommandResponseHandler
 
     private async UniTaskVoid createFormationMarker()
     {
-        var obj = await gameBoard_.CreateFieldUi(IsDirection ? "FigureDirectionMarker" : "FigureModeMarker");
-        marker_ = obj.transform;
+        var markerObject = await gameBoard_.CreateFieldUi(IsDirection ? "FigureDirectionMarker" : "FigureModeMarker");
+        marker_ = markerObject.transform;
 
         marker_.transform.position = new Vector3(0, 0.05f, 0);
-        spriteRenderer_ = obj.GetComponent<SpriteRenderer>();
+        spriteRenderer_ = markerObject.GetComponent<SpriteRenderer>();
         var bodyCollider = figure_.PushBox as CapsuleCollider;
         if (bodyCollider as object != null)
         {
             marker_.transform.localScale = Vector3.one * bodyCollider.radius * 2;
         }
         
-        PositionConstraint constraint = obj.AddComponent<PositionConstraint>();
+        PositionConstraint constraint = markerObject.AddComponent<PositionConstraint>();
         constraint.translationAxis = Axis.X | Axis.Z;
         ConstraintSource src = new ConstraintSource
         {

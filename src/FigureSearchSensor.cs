@@ -170,12 +170,12 @@ public class FigureSearchSensor : FigureSensor {
     private SearchRangePainter createSearchRangePainter(string name) {
         // The painter sits slightly above the figure's feet, aligned with it, and starts hidden
         // until a range change shows it.
-        var obj = new GameObject("searchInfo["+ name +"]");
-        obj.transform.SetParent(figure_.Transform);
-        obj.transform.localEulerAngles = Vector3.zero;
-        obj.transform.localPosition = Vector3.up * 0.1f;
-        var painter = obj.AddComponent<SearchRangePainter>();
-        obj.SetActive(false);
+        var painterObject = new GameObject("searchInfo["+ name +"]");
+        painterObject.transform.SetParent(figure_.Transform);
+        painterObject.transform.localEulerAngles = Vector3.zero;
+        painterObject.transform.localPosition = Vector3.up * 0.1f;
+        var painter = painterObject.AddComponent<SearchRangePainter>();
+        painterObject.SetActive(false);
         return painter;
     }
 }

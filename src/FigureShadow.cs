@@ -30,8 +30,8 @@ public class FigureShadow : FigureCommandResponseHandler
 
     async UniTaskVoid createShadow()
     {
-        var obj = await gameBoard_.CreateFieldUi("CharacterShadow");
-        shadow_ = obj.transform;
+        var shadowObject = await gameBoard_.CreateFieldUi("CharacterShadow");
+        shadow_ = shadowObject.transform;
         Collider bodyCollider = figure_.PushBox;
         if (bodyCollider is CapsuleCollider capsule)
         {

@@ -677,9 +677,9 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     /// </summary>
     private GameObject makeCorrectDirCenterObject()
     {
-        var obj = new GameObject("CorrectDirCenter");
-        obj.transform.SetParent(transform);
-        var pc = obj.AddComponentSingle<ParentConstraint>();
+        var correctDirCenter = new GameObject("CorrectDirCenter");
+        correctDirCenter.transform.SetParent(transform);
+        var pc = correctDirCenter.AddComponentSingle<ParentConstraint>();
 
         if (Avatar.TryGetParts(AvatarPartsInfo.AvatarPartsType.Center, out var center))
         {
@@ -701,6 +701,6 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
         pc.constraintActive = true;
 
 
-        return obj;
+        return correctDirCenter;
     }
 }
