@@ -29,15 +29,15 @@ public class ChantMagicCircleWithCenter : MonoBehaviour
         //魔法陣進捗用
         Quabetro.Middleware.GameMaster.Player.OnUpdateRequiredPlanTask.Subscribe(res =>
         {
-            foreach (var val in res)
+            foreach (var task in res)
             {
                 //進捗状況更新
-                if (val.PlanTaskId == PlanTaskId)
+                if (task.PlanTaskId == PlanTaskId)
                 {
-                    switch (val.Progress)
+                    switch (task.Progress)
                     {
                         case 0.5f:
-                            volumeChange(val.Progress);
+                            volumeChange(task.Progress);
                             Animator.Play("043_BigMagicCircle50");
                             break;
 
@@ -52,7 +52,7 @@ public class ChantMagicCircleWithCenter : MonoBehaviour
                             // has finished, so repeated updates do not restart it.
                             if (!Animator.GetCurrentAnimatorStateInfo(0).IsName("043_BigMagicCircle100") && magicCircleCompleted == false)
                             {
-                                volumeChange(val.Progress);
+                                volumeChange(task.Progress);
                                 Animator.Play("043_BigMagicCircle100");
                             }
                             break;

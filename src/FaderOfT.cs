@@ -37,9 +37,9 @@ public class Fader<T> : IFader where T : Renderer
 			foreach(var v in targets_)
 			{
 				if(!default_.TryGetValue(v, out var def)) continue;
-				var val = v.GetFloat(alphatFade_);
-				val = math.min(def, val + rate);
-				v.SetFloat(alphatFade_, val);
+				var alpha = v.GetFloat(alphatFade_);
+				alpha = math.min(def, alpha + rate);
+				v.SetFloat(alphatFade_, alpha);
 			}
 
 			cur += rate;
@@ -54,10 +54,10 @@ public class Fader<T> : IFader where T : Renderer
 		{
 			foreach(var v in targets_)
 			{
-				var val = v.GetFloat(alphatFade_);
+				var alpha = v.GetFloat(alphatFade_);
 				// FadeOut has no lower clamp and subtracts from whatever the current value is.
-				val -= rate;
-				v.SetFloat(alphatFade_, val);
+				alpha -= rate;
+				v.SetFloat(alphatFade_, alpha);
 			}
 
 			cur -= rate;

@@ -124,11 +124,11 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
             value = (lastMoveZ_ * 7f + value * 1f) / 8f;
             // Snaps to a whole blend value once it is within 0.01, so the smoothing settles
             // exactly instead of creeping toward the target forever.
-            foreach (var num in clampList_)
+            foreach (var clampValue in clampList_)
             {
-                if (Mathf.Abs(value - num) < 0.01f)
+                if (Mathf.Abs(value - clampValue) < 0.01f)
                 {
-                    value = num;
+                    value = clampValue;
                     break;
                 }
             }
@@ -180,11 +180,11 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
         {
             value = (lastMoveX_ * 7f + value * 1f) / 8f;
 
-            foreach (var num in clampList_)
+            foreach (var clampValue in clampList_)
             {
-                if (Mathf.Abs(value - num) < 0.01f)
+                if (Mathf.Abs(value - clampValue) < 0.01f)
                 {
-                    value = num;
+                    value = clampValue;
                     break;
                 }
             }

@@ -396,13 +396,13 @@ public class FigureEffectCreator : FigureCommandResponseHandler
 			var hasProcess = tryGetSpecialCancelProcess(activeEntryKey, out var process);
 			// The entry key list can hold objects destroyed elsewhere; destroyEffect returns on
 			// null.
-			foreach (var obj in effectCache_[activeEntryKey].ToArray())
+			foreach (var effect in effectCache_[activeEntryKey].ToArray())
 			{
 				if (hasProcess)
 				{
-					process.Process(obj);
+					process.Process(effect);
 				}
-				destroyEffect(obj);
+				destroyEffect(effect);
 			}
 
 			effectCache_.Remove(activeEntryKey);

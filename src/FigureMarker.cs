@@ -192,9 +192,9 @@ public class FigureMarker : MonoBehaviour, IReadOnlyFigureMarker, IEventInvokabl
     /// </summary>
     public void ClearDummy()
     {
-        foreach (Transform obj in transform)
+        foreach (Transform child in transform)
         {
-            obj.gameObject.SetActive(false);
+            child.gameObject.SetActive(false);
         }
     }
     

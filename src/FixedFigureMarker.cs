@@ -53,9 +53,9 @@ public class FixedFigureMarker : MonoBehaviour, IReadOnlyFigureMarker
 
     public void ClearDummy()
     {
-        foreach (Transform obj in transform)
+        foreach (Transform child in transform)
         {
-            obj.gameObject.SetActive(false);
+            child.gameObject.SetActive(false);
         }
     }
 }
