@@ -27,33 +27,33 @@ public class AvatarInfo : IDisposable
     ParentConstraint parentConstraint_;
 
 
-    public AvatarInfo(GameObject obj)
+    public AvatarInfo(GameObject avatar)
     {
-        MaterialPainter = obj.GetComponent<MaterialPainter>();
+        MaterialPainter = avatar.GetComponent<MaterialPainter>();
         MaterialPainter.Init();
 
-        CharacterOperator.Init(obj);
+        CharacterOperator.Init(avatar);
 
         // The constraint is added once here and reused; SetSyncPosition and ClearSyncPosition only
         // change its sources.
-        parentConstraint_ = obj.AddComponentSingle<ParentConstraint>();
+        parentConstraint_ = avatar.AddComponentSingle<ParentConstraint>();
 
         // PuppetMaster取得の固有処理
-        Transform root = obj.transform.parent == null ? obj.transform : obj.transform.parent;
+        Transform root = avatar.transform.parent == null ? avatar.transform : avatar.transform.parent;
         // PuppetMaster is searched from the parent when there is one, so a ragdoll rig placed as a
         // sibling of the model is found too.
         RMPuppetMaster = root.GetComponentInChildren<PuppetMaster>();
 
-        RMLookAtController = obj.GetComponent<LookAtController>();
-        RMLookAtIK = obj.GetComponent<LookAtIK>();
-        RMGazePoint = obj.GetComponent<LookAtIkGazePoint>();
-        avatarPartsInfo_ = obj.GetComponent<AvatarPartsInfo>();
+        RMLookAtController = avatar.GetComponent<LookAtController>();
+        RMLookAtIK = avatar.GetComponent<LookAtIK>();
+        RMGazePoint = avatar.GetComponent<LookAtIkGazePoint>();
+        avatarPartsInfo_ = avatar.GetComponent<AvatarPartsInfo>();
 
         // A missing AvatarPartsInfo is only logged; the part lookups below then return false or a
         // fallback key instead of throwing.
         if (avatarPartsInfo_ == null)
         {
-            Debug.LogError($"{obj.name} Get AvatarPartsInfo Fail");
+            Debug.LogError($"{avatar.name} Get AvatarPartsInfo Fail");
         }
 
         // When the Center part is missing, ModelCenter stays null, so callers must check it before
@@ -64,7 +64,7 @@ public class AvatarInfo : IDisposable
         }
         else
         {
-            Debug.LogException(new Exception($"{obj.name} : 中心点の Transform 'Center' が見つからない"));
+            Debug.LogException(new Exception($"{avatar.name} : 中心点の Transform 'Center' が見つからない"));
         }
     }
 
@@ -113,11 +113,11 @@ public class AvatarInfo : IDisposable
     /// Without parts info the key comes from the bracketed part of the transform name, and falls
     /// back to "Body" when that is empty.
     /// </summary>
-    public string GetPartsKey(Transform obj)
+    public string GetPartsKey(Transform part)
     {
         if (avatarPartsInfo_ == null)
         {
-            var name = obj.ExtractBracketString();
+            var name = part.ExtractBracketString();
             if (!string.IsNullOrEmpty(name))
             {
                 return name;
@@ -126,7 +126,7 @@ public class AvatarInfo : IDisposable
             return "Body";
         }
 
-        return avatarPartsInfo_.GetPartsKey(obj);
+        return avatarPartsInfo_.GetPartsKey(part);
     }
 
     /// <summary>
