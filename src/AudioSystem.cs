@@ -972,8 +972,7 @@ public class AudioSystem : MonoSingleton<AudioSystem>
             {
                 return default;
             }
-            T result = lots[Rand(lots.Length)];
-            return result;
+            return lots[Rand(lots.Length)];
         }
     }
     public enum MixerGroupType

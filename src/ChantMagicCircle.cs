@@ -25,8 +25,7 @@ public class ChantMagicCircle : MonoBehaviour
 		Quabetro.Middleware.GameMaster.Player.OnUpdateRequiredPlanTask.Subscribe(res =>
 		{
 			// Only switches one way, from prepare to active; it never goes back.
-			var complete = res.Any(val => val.PlanTaskId == PlanTaskId && val.Completed);
-			if (complete)
+			if (res.Any(task => task.PlanTaskId == PlanTaskId && task.Completed))
 			{
 				Prepare.SetActive(false);
 				Activate.SetActive(true);

@@ -764,8 +764,7 @@ public class FigureAnimator : FigureCommandResponseHandler, ISyncAnimationObserv
     /// </summary>
     private void playAnimation(string stateName, float transitionDuration = 0.25f, string layerName = "")
     {
-        var result = controller_.Play(stateName, layerName, transitionDuration);
-        if (result)
+        if (controller_.Play(stateName, layerName, transitionDuration))
         {
             updateInfightTime();
             controller_.Ex.CancelFreeze();

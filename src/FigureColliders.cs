@@ -363,8 +363,7 @@ public class FigureColliders : MonoBehaviour
         }
 
         // The offset is applied to the requested position.
-        var resultPosition = position + writeResult;
-        return resultPosition;
+        return position + writeResult;
     }
     /// <summary>指定場所に移動した際に、衝突判定がゼロになるかチェック</summary>
     public bool IsWallExistingBetweenTarget(Vector3 nextWorldPosition)

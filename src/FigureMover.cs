@@ -871,8 +871,7 @@ public class FigureMover : FigureCommandResponseHandler
                 /** resultの高さをオンナビ高さかNavMesh補正済みカメラ踏み外し対策高さにLerpで微調整 */
                 result.y = Vector3.Lerp(result, navMeshOnGroundCastCache_.point, 0.05f).y;
             }
-            var ret = (result - collider.transform.position) / Time.fixedDeltaTime;
-            return ret;
+            return (result - collider.transform.position) / Time.fixedDeltaTime;
 
         }
         catch(System.Exception)
