@@ -911,10 +911,10 @@ public class FigureDebugInfo : FigureCommandResponseHandler
                 changePrams_.Add(index++, figure.DebugChangeParamText(l));
             }
 
-            int index2 = figureDebugInfo.PageIndex;
+            int pageIndex = figureDebugInfo.PageIndex;
             figureDebugInfo.SetMessage("[ChangeParams情報]", isStartMessage: true);
             
-            figureDebugInfo.SetMessage(changePrams_[index2]);
+            figureDebugInfo.SetMessage(changePrams_[pageIndex]);
             
             // Cleared every frame so the next frame's Add calls do not hit existing keys.
             changePrams_.Clear();

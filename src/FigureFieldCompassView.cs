@@ -152,9 +152,9 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
                 var effectRectTransform = redEffectRectTransform_;
                 var iconRectTransform = iconRectTransform_;
 
-                var vector3 = new Vector3( 0, 0, -angle );
-                iconRectTransform.localEulerAngles = vector3;
-                effectRectTransform.localEulerAngles = vector3;
+                var eulerAngles = new Vector3( 0, 0, -angle );
+                iconRectTransform.localEulerAngles = eulerAngles;
+                effectRectTransform.localEulerAngles = eulerAngles;
             }
 
             bool isActive;

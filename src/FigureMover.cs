@@ -850,15 +850,15 @@ public class FigureMover : FigureCommandResponseHandler
             }
 
             /** x,zが同一座標かどうか */
-            var position2 = new Vector2(expectPosition.x, expectPosition.z);
-            var infoPosition2 = new Vector2(info.position.x, info.position.z);
+            var expectPositionXZ = new Vector2(expectPosition.x, expectPosition.z);
+            var infoPositionXZ = new Vector2(info.position.x, info.position.z);
             // When the NavMesh point and the prediction differ by less than about 3 cm in x and z,
             // the prediction is kept so small moves are not snapped away.
-            bool isSamePosition2 = (infoPosition2 - position2).sqrMagnitude < 0.001f;
+            bool isSamePositionXZ = (infoPositionXZ - expectPositionXZ).sqrMagnitude < 0.001f;
 
             /** Vector.normalizedだとちょっと移動できない */
             var result = expectPosition;
-            if (!isSamePosition2)
+            if (!isSamePositionXZ)
             {
                 result.x = info.position.x;
                 result.z = info.position.z;

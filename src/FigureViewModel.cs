@@ -952,24 +952,24 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
                 break;
 
             case SkillEventType.PlaySe:
-                var ps = new PlaySoundResponse()
+                var playSe = new PlaySoundResponse()
                 {
                     PlayType = PlaySoundResponse.Types.PlayType.Se,
                     SoundName = skillEvent.Key,
                     DelayFrame = skillEvent.StartF,
                 };
-                send(ps);
+                send(playSe);
                 break;
 
             case SkillEventType.PlayVoice:
-                var ps2 = new PlaySoundResponse()
+                var playVoice = new PlaySoundResponse()
                 {
                     PlayType = PlaySoundResponse.Types.PlayType.Voice,
                     SoundName = skillEvent.Key,
                     DelayFrame = skillEvent.StartF,
                     AvatarKey = figure_.Template.Avatar.AvatarKey,
                 };
-                send(ps2);
+                send(playVoice);
                 break;
 
             case SkillEventType.PlayBgm:
