@@ -35,7 +35,7 @@ public class AudioSystemObject : MonoBehaviour
                 case PlayTiming.ONACTIVE:
                     return true;
                 case PlayTiming.DISTANCE:
-                    if( (bool)MonoSingleton<AudioSystem>.Instance )
+                    if( MonoSingleton<AudioSystem>.Instance )
                     {
                         // Squared values are compared to avoid a square root. A distance of 0
                         // plays only at the listener's exact position.

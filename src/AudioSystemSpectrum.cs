@@ -24,7 +24,7 @@ public class AudioSystemSpectrum : MonoBehaviour
         {
             sb.AppendLine( "<color=yellow>cache:" + cacheInfo + "</color> " );
         }
-        if( (bool)MonoSingleton<TELSALIA.PauseSystem>.Instance )
+        if( MonoSingleton<TELSALIA.PauseSystem>.Instance )
         {
             sb.AppendLine( MonoSingleton<TELSALIA.PauseSystem>.Instance.DebugInformation );
         }
