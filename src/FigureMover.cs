@@ -619,7 +619,7 @@ public class FigureMover : FigureCommandResponseHandler
 				return 1.0f;
 
 			case Master.FigureTemplate.Types.WeightType.Medium:
-				return ON_GROUND_ANGLE_FROM_Y;
+				return 50.0f;
 
 			case Master.FigureTemplate.Types.WeightType.Heavy:
 				return 150.0f;
