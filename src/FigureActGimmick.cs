@@ -222,11 +222,11 @@ public class FigureActGimmick : FigureCommandResponseHandler
             {
                 // The parent's result is cached under this child too, so later colliders under the
                 // same parent end at the first cache hit.
-                var ret = TryGetGimmick(target.transform.parent, out gimmick);
+                var found = TryGetGimmick(target.transform.parent, out gimmick);
                 gimmickSearchCache_.Add(
                     target,
-                    new GimmickSearchCacheData(target, ret, gimmick));
-                return ret;
+                    new GimmickSearchCacheData(target, found, gimmick));
+                return found;
             }
 
             gimmick = null;

@@ -400,18 +400,18 @@ public class FigureAi : FigureCommandResponseHandler
         // 全てのイベントは戦術の更新 として扱われているので、以下のようにキーを設定する
         behaviorTree_.SendEvent($"{tacticsKey.ToPascal()}");
         var tactics = BlackBoard.Tactics;
-        bool ret = false;
+        bool updated = false;
         // isToOne selects the figure's own command slot; false updates the team command.
         if (isToOne)
         {
-            ret = tactics.UpdateSelfCommand(tacticsKey);
+            updated = tactics.UpdateSelfCommand(tacticsKey);
         }
         else
         {
-            ret = tactics.UpdateTeamCommand(tacticsKey);
+            updated = tactics.UpdateTeamCommand(tacticsKey);
         }
 
-        if (ret)
+        if (updated)
         {
             // The view model is only told to start tactics behaviour after a successful update.
             figureViewModel_.StartTacticsBehavior();
@@ -421,7 +421,7 @@ public class FigureAi : FigureCommandResponseHandler
             Logger.Log($"[{name}] 指示:\"{tacticsKey}\"はビヘイビアツリーに存在しない", "CharacterAi");
         }
 
-        return ret;
+        return updated;
     }
 
 
