@@ -29,7 +29,7 @@ public class EnvQuery : MonoBehaviour
         tests_ = tests;
         generator_ = GeneratorType == EnvQueryGeneratorType.SimpleGrid
             ? new EnvQueryGeneratorSimpleGrid(Radius, SpaceBetween)
-            : (EnvQueryGenerator)new EnvQueryGeneratorOnCircle(Radius, SpaceBetween);
+            : new EnvQueryGeneratorOnCircle(Radius, SpaceBetween);
     }
 
     public Vector3 CalculateBestResultPosition()

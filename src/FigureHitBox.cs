@@ -247,7 +247,7 @@ public class FigureHitBox : FigureCommandResponseHandler
             skill.Execute(data, res.ActiveFrame);
             // The subscriptions are tied to the spawned object and end when it is destroyed.
             GameMaster.FigureAll.OnBeSkillHit.Subscribe(skill.DoSkillHit).AddTo(skillObject);
-            ((ISkillEventViewModel)figureViewModel_).OnRemoveRangeSkillEvent.Subscribe(skill.DoRemoveSkill).AddTo(skillObject);
+            figureViewModel_.OnRemoveRangeSkillEvent.Subscribe(skill.DoRemoveSkill).AddTo(skillObject);
         }
     }
 

@@ -169,7 +169,7 @@ public class FigurePushBox : FigureCommandResponseHandler
 		}
 		if (hurtBoxColliders_.Length != 0)
 		{
-			meanCenter /= (float)hurtBoxColliders_.Length;
+			meanCenter /= hurtBoxColliders_.Length;
 			// Growing from the mean of the hurt box centres, rather than from the transform
 			// position, keeps the origin out of the bounds unless a box covers it.
 			bounds = new Bounds(meanCenter, Vector3.zero);
