@@ -190,8 +190,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
             }
             if (figure_.InteractionContext.MapId > 0)
             {
-                var m = G.FindMapTemplateById(figure_.InteractionContext.MapId, true);
-                text = text.Replace("{MapName}", m.Name);
+                var map = G.FindMapTemplateById(figure_.InteractionContext.MapId, true);
+                text = text.Replace("{MapName}", map.Name);
             }                
             updateInteractionSubject_.OnNext(text);
         }
@@ -236,8 +236,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     public void UseItem(IReadOnlyItemData item)
     {
         onUseItemSubject_.OnNext(item.Id);
-        var a = G.FindActionSkillById(item.Template.ActionSkillIdOnUse, true);
-        if (figure_.SequenceActionReserve(a))
+        var actionSkill = G.FindActionSkillById(item.Template.ActionSkillIdOnUse, true);
+        if (figure_.SequenceActionReserve(actionSkill))
         {
             playAction();
         }
@@ -317,7 +317,7 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         }
 
         var skillTreeNode = character.GetCurrentSkillTreeNode(item);
-        var a = skillTreeNode.ActionSkill;
+        var actionSkill = skillTreeNode.ActionSkill;
 
         if (direct)
         {
@@ -328,18 +328,18 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
                 MonoSingleton<AudioSystem>.Instance.PlayGameUI( "091_Error");
                 return;
             }
-            var sctx = Game.Field.Instance.CreateSkillContext(a.Id,figure_.Id);
+            var sctx = Game.Field.Instance.CreateSkillContext(actionSkill.Id,figure_.Id);
             var opt = new SkillEventOption()
             {
                 SkillForward = figure_.Forward,
                 SkillPosition = figure_.Position,
                 SkillContextId = sctx.Id,
             };
-            execActionSkillEvent(a, SkillEventCodeType.PlaySkillEventCode, opt);
+            execActionSkillEvent(actionSkill, SkillEventCodeType.PlaySkillEventCode, opt);
         }
         else
         {
-            if (!figure_.SequenceActionReserve(a, false)) return;
+            if (!figure_.SequenceActionReserve(actionSkill, false)) return;
             playAction();
         }
         
@@ -1207,9 +1207,9 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (!skillEvent.IsValidSkillId) return;
 
-        var a = G.FindActionSkillById(skillEvent.SkillId, true);
+        var actionSkill = G.FindActionSkillById(skillEvent.SkillId, true);
         // The event's Force flag defaults to true when it is not set.
-        if (figure_.SequenceActionReserve(a, skillEvent.Force.TrueFalseOrDefault(true)))
+        if (figure_.SequenceActionReserve(actionSkill, skillEvent.Force.TrueFalseOrDefault(true)))
         {
             playAction();
         }
@@ -1219,8 +1219,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (!skillEvent.IsValidSkillId) return;
         
-        var a = G.FindActionSkillById(skillEvent.SkillId, true);
-        if (figure_.ActionReserve(a, ActionReserveType.Standard, ""))
+        var actionSkill = G.FindActionSkillById(skillEvent.SkillId, true);
+        if (figure_.ActionReserve(actionSkill, ActionReserveType.Standard, ""))
         {
             playAction();
         }
@@ -1230,8 +1230,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (!skillEvent.IsValidSkillId) return;
         
-        var a = G.FindActionSkillById(skillEvent.SkillId, true);
-        if (figure_.SequenceActionReserve(a))
+        var actionSkill = G.FindActionSkillById(skillEvent.SkillId, true);
+        if (figure_.SequenceActionReserve(actionSkill))
         {
             playAction();
         }
@@ -1245,13 +1245,13 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (!skillEvent.IsValidSkillId) return;
         
-        var a = G.FindActionSkillById(skillEvent.SkillId, true);
-        if (a.HitScopePatternIds.Valid() && figure_.LastBeHitData.IsValid)
+        var actionSkill = G.FindActionSkillById(skillEvent.SkillId, true);
+        if (actionSkill.HitScopePatternIds.Valid() && figure_.LastBeHitData.IsValid)
         {
             var enemy = Game.Field.Instance.GetFigure(figure_.LastBeHitData.AttackFigureId);
-            if (enemy.MatchScopePattern(a.HitScopePatternIds, figure_.Id))
+            if (enemy.MatchScopePattern(actionSkill.HitScopePatternIds, figure_.Id))
             {
-                if (figure_.SequenceActionReserve(a))
+                if (figure_.SequenceActionReserve(actionSkill))
                 {
                     playAction();
                 }
@@ -1677,8 +1677,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
                 FigureAll.StartSyncAnimation(figure_.LastHitFigureId.Value, collabo.OwnerSyncAnimationType);
             }
 
-            var a = G.FindActionSkillById(collabo.OwnerStartActionSkillId, true);
-            if (figure_.SequenceActionReserve(a, true))
+            var actionSkill = G.FindActionSkillById(collabo.OwnerStartActionSkillId, true);
+            if (figure_.SequenceActionReserve(actionSkill, true))
             {
                 playAction();
             }
@@ -2434,8 +2434,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         // Death variant of the asset plays when the last-hit partner is already dead.
         if (shortEvent.IsDeath)
         {
-            var pf = Field.Instance.GetFigure(partnerFigureId);
-            if (pf.IsDeath)
+            var partnerFigure = Field.Instance.GetFigure(partnerFigureId);
+            if (partnerFigure.IsDeath)
             {
                 assetName += "Death";
             }
@@ -2849,8 +2849,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
         {
             if (!string.IsNullOrEmpty(item.Template.ActionSkillIdOnGet))
             {
-                var a = G.FindActionSkillById(item.Template.ActionSkillIdOnGet, true);
-                if (figure_.ActionReserve(a, ActionReserveType.Standard, ""))
+                var actionSkill = G.FindActionSkillById(item.Template.ActionSkillIdOnGet, true);
+                if (figure_.ActionReserve(actionSkill, ActionReserveType.Standard, ""))
                 {
                     playAction();
                 }
@@ -3320,9 +3320,9 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
             GameManager.Ui.Emoticon(":UpdateTargetForMonster", figure_.Id);
         }
 
-        var arg = FigureAll.UpdateTarget(figure_.Id, targetFigureId);
+        var response = FigureAll.UpdateTarget(figure_.Id, targetFigureId);
 
-        send(arg);
+        send(response);
         return true;
     }
 
@@ -4223,8 +4223,8 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     {
         if (!string.IsNullOrEmpty(item.Template.ActionSkillIdOnGet))
         {
-            var a = G.FindActionSkillById(item.Template.ActionSkillIdOnGet, true);
-            if (figure_.ActionReserve(a, ActionReserveType.Standard, ""))
+            var actionSkill = G.FindActionSkillById(item.Template.ActionSkillIdOnGet, true);
+            if (figure_.ActionReserve(actionSkill, ActionReserveType.Standard, ""))
             {
                 playAction();
             }
