@@ -125,11 +125,11 @@ public class AnimateStateObjectControlReceiver : MonoBehaviour
 
         if (gameObject.TryGetComponent<Animator>(out var myAnimator))
         {
-            var beb = myAnimator.GetBehaviours<AnimateStateObjectController>();
+            var controllers = myAnimator.GetBehaviours<AnimateStateObjectController>();
 
-            foreach (var it in beb)
+            foreach (var controller in controllers)
             {
-                it.SetControlReceiver(this);
+                controller.SetControlReceiver(this);
             }
         }
     }

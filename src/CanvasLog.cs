@@ -18,9 +18,9 @@ public class CanvasLog : MonoBehaviour
         // number of simultaneous messages.
         if (waitingTexts_.Count == 0)
         {
-            var logObject_ = GameObject.Instantiate(original_, this.transform);
-            var logComponent_ = logObject_.GetComponent<CanvasLogText>();
-            waitingTexts_.Enqueue(logComponent_);
+            var logObject = GameObject.Instantiate(original_, this.transform);
+            var logComponent = logObject.GetComponent<CanvasLogText>();
+            waitingTexts_.Enqueue(logComponent);
         }
 
         var result = waitingTexts_.Dequeue();

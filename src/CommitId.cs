@@ -8,8 +8,8 @@ public class CommitId : MonoBehaviourEx
 
     void Start()
     {
-        string commitId_ = GameSetting.CommitId;
+        string commitId = GameSetting.CommitId;
         // An empty or missing id shows no label text at all.
-        this.commitId_.SetText(commitId_.IsNullOrEmpty() ? string.Empty : "Commit Id: " + GameSetting.CommitId, true);
+        this.commitId_.SetText(commitId.IsNullOrEmpty() ? string.Empty : "Commit Id: " + GameSetting.CommitId, true);
     }
 }

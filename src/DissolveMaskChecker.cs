@@ -62,8 +62,8 @@ public class DissolveMaskChecker : MonoBehaviour
                 {
                     if (!dissDic.ContainsKey(hit.transform))
                     {
-                        var droparatop = hit.transform.GetComponent<DissolveReciver>();
-                        dissDic.Add(hit.transform, droparatop);
+                        var receiver = hit.transform.GetComponent<DissolveReciver>();
+                        dissDic.Add(hit.transform, receiver);
                     }
                     // The null-conditional skips cached colliders that have no receiver.
                     dissDic[hit.transform]?.DissolveRequest(screenPos);

@@ -33,8 +33,8 @@ public class Fader : MonoBehaviour
       Board.color = Color.black;
     }
 
-    int alphaTo_ = 1;
-    await fadeProcess(alphaTo_, duration);
+    int alphaTo = 1;
+    await fadeProcess(alphaTo, duration);
   }
 
   async UniTask fadeProcess(float goalAlpha, float duration)
@@ -68,8 +68,8 @@ public class Fader : MonoBehaviour
       Board.color = option.Color;
     }
 
-    int alphaTo_ = 0;
-    await fadeProcess(alphaTo_, duration);
+    int alphaTo = 0;
+    await fadeProcess(alphaTo, duration);
   }
 
   public class Option
