@@ -242,8 +242,8 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
         // on each update. It is disposed with the GameObject.
         if (updateGameProgressionDisposable_ is null)
         {
-            var da = Home.Instance.OnUpdateGameProgression.Subscribe(onUpdateKeyCountDatabase);
-            updateGameProgressionDisposable_ = da.AddTo(gameObject);
+            var subscription = Home.Instance.OnUpdateGameProgression.Subscribe(onUpdateKeyCountDatabase);
+            updateGameProgressionDisposable_ = subscription.AddTo(gameObject);
         }
     }
 
@@ -268,12 +268,12 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
     {
         // A collider that is already present is kept as it is. The small trigger sphere is added
         // only when none exists.
-        var c = gameObject.GetComponent<Collider>();
-        if (c == null)
+        var collider = gameObject.GetComponent<Collider>();
+        if (collider == null)
         {
-            var s = gameObject.AddComponent<SphereCollider>();
-            s.isTrigger = true;
-            s.radius = 0.1f;
+            var sphere = gameObject.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 0.1f;
         }
     }
 
@@ -536,18 +536,18 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
     /// <returns></returns>
     public static BoxCollider CreateAutoActGimmcikArea(float sizeX, float sizeZ)
     {
-        var t = new GameObject();
-        t.tag = "AutoActGimmickArea";
+        var areaObject = new GameObject();
+        areaObject.tag = "AutoActGimmickArea";
         // The auto-activation tag and layer must match what Awake applies to activationArea_ for
         // the recognizer to treat both the same way.
-        t.layer = LayerTagPack.PushBoxOnly.Index;
-        var c = t.AddComponent<BoxCollider>();
-        c.isTrigger = true;
-        c.size = new Vector3(sizeX, 1f, sizeZ);
+        areaObject.layer = LayerTagPack.PushBoxOnly.Index;
+        var box = areaObject.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(sizeX, 1f, sizeZ);
         // The centre is raised by half the height so that the one-unit-tall box sits on the ground
         // instead of straddling it.
-        c.center = new Vector3(0f, 0.5f, 0f);
-        return c;
+        box.center = new Vector3(0f, 0.5f, 0f);
+        return box;
     }
 }
 

@@ -33,10 +33,10 @@ public class FigureInteractionSensor : FigureSensor {
             foreach (var colliderInfo in colliders
                          .OrderBy(c => Vector3.Distance(transform.position, c.transform.position))) {
                 //壁にあたってるかチェック
-                var c = getRayHitsBetweenTarget(colliderInfo, LayerTagPack.FieldLayerMask);
+                var hits = getRayHitsBetweenTarget(colliderInfo, LayerTagPack.FieldLayerMask);
                 // Only wall or ground hits count as blocking; other hits on the field layer do
                 // not.
-                var isWallHit = c.Where(v => v.transform.IsEveryWallAndGround()).Valid();
+                var isWallHit = hits.Where(v => v.transform.IsEveryWallAndGround()).Valid();
                 var dist = calcPlaneDistance(transform.position, colliderInfo.transform.position);
 
                 //スポットの場合

@@ -59,11 +59,11 @@ public class FigureSearchSensor : FigureSensor {
     }
 
     public override void SetupSubscribe() {
-        var s_search = figureData_.ObserveEveryValueChanged(f => f.SearchInfo.Range);
-        var s_angle = figureData_.ObserveEveryValueChanged(f => f.SearchInfo.Angle);
+        var rangeChanges = figureData_.ObserveEveryValueChanged(f => f.SearchInfo.Range);
+        var angleChanges = figureData_.ObserveEveryValueChanged(f => f.SearchInfo.Angle);
         // Range and angle changes share one handler; the emitted value is ignored and current data
         // is read again.
-        Observable.Merge(s_search, s_angle).Subscribe(onChangeSearchRange).AddTo(gameObject);
+        Observable.Merge(rangeChanges, angleChanges).Subscribe(onChangeSearchRange).AddTo(gameObject);
     }
 
     private void onChangeSearchRange(float a) {
