@@ -175,8 +175,7 @@ public class CampGimmick : BaseGimmick
     {
         foreach (var info in performanceInfos)
         {
-            var infoLocal = info;
-            info.Figure.Transform.SetPosition(infoLocal.SeatData.SittingPosition.position);
+            info.Figure.Transform.SetPosition(info.SeatData.SittingPosition.position);
             // 透明度フェードイン
             info.Figure.Avatar.MaterialPainter.FadeIn(0.5f).ForgetWithErrorHandling();
             info.Figure.Transform.LookAtAroundAxis(transform, Vector3.up);
@@ -281,8 +280,7 @@ public class CampGimmick : BaseGimmick
     {
         if (Home.Info.Player.Inventory.KeyItem.HealPotion.Count > beforePotionCount)
         {
-            var g = GameMaster.Instance;
-            g.ShowCutin("RecoveryPosion", Home.Info.Player.Id);
+            GameMaster.Instance.ShowCutin("RecoveryPosion", Home.Info.Player.Id);
         }
     }
 
