@@ -169,20 +169,20 @@ public abstract class BaseEnvironmentObject : MonoBehaviour
             attackInfo.Params.SetExtraDamage(e.ExtraDamages);
 
             // スキルの予備動作を使用しない前提で作成
-            var d = 0;
+            var attack = 0;
             if(elem == SkillElement.All)
             {
-                d = attackInfo.Params.TotalAttack;
+                attack = attackInfo.Params.TotalAttack;
             }
             else
             {
                 var param = attackInfo.Params.GetAttackParam(elem);
                 // A single element counts only its own attack and extra attack.
-                d = param.Attack +param.ExtraAttack;
+                attack = param.Attack +param.ExtraAttack;
             }
 
             // FixedDamage is added once per damage event, so two damage events add it twice.
-            damage += d + attackInfo.Params.FixedDamage;
+            damage += attack + attackInfo.Params.FixedDamage;
         }
 
         return new DamageResult() { Damage = damage };

@@ -146,13 +146,13 @@ public class FigureActGimmick : FigureCommandResponseHandler
     IOrderedEnumerable<IActGimmick> getNearGimmickList(float range)
     {
         // A range of zero or below means the default 3-unit search radius.
-        float r = range > 0 ? range : getGimmickRange;
+        float searchRange = range > 0 ? range : getGimmickRange;
         // Only the first count entries are valid; with more than 1000 overlapping colliders the
         // extra ones are dropped.
-        var count = Physics.OverlapSphereNonAlloc(position, r, findGimmickColliderBuffer_);
+        var count = Physics.OverlapSphereNonAlloc(position, searchRange, findGimmickColliderBuffer_);
 
         GameGizmos.Instance.AddSetting(nameof(FigureActGimmick), GameGizmos.GizmosType.Sphere, new Color(0.8f, 0, 0, 0.5f), 5f);
-        GameGizmos.Instance.Add(nameof(FigureActGimmick), position, r);
+        GameGizmos.Instance.Add(nameof(FigureActGimmick), position, searchRange);
 
         if (DebugGimmickLog)
         {
