@@ -160,7 +160,7 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     /// Each of these signals makes the enemy leave fog of war once; they require fogOfWarInfo_ to
     /// be set.
     /// </summary>
-    private void buu(bool _) => fogOfWarInfo_.ExitFogOfWarOnce();    // 攻撃を受けた
-    private void buv(AlertSignalResponse _) => fogOfWarInfo_.ExitFogOfWarOnce();   // アラート信号
-    private void buw(BehaviorSignalResponse _) => fogOfWarInfo_.ExitFogOfWarOnce(); // 行動信号
+    private void exitFogOfWarOnBeHit(bool _) => fogOfWarInfo_.ExitFogOfWarOnce();    // 攻撃を受けた
+    private void exitFogOfWarOnAlertSignal(AlertSignalResponse _) => fogOfWarInfo_.ExitFogOfWarOnce();   // アラート信号
+    private void exitFogOfWarOnBehaviorSignal(BehaviorSignalResponse _) => fogOfWarInfo_.ExitFogOfWarOnce(); // 行動信号
 }
