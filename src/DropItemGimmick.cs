@@ -180,7 +180,7 @@ public class DropItemGimmick : BaseGimmick, Quabetro.Gimmick.IDispenser, IDispen
         for (int t = 0; t <= frame; t++)
         {
             // Horizontal position follows the eased curve while height follows the parabola.
-            points[t] = new Vector3(points[t].x, bul(t), points[t].z);
+            points[t] = new Vector3(points[t].x, heightAt(t), points[t].z);
         }
         
         foreach (var point in points)
@@ -192,7 +192,7 @@ public class DropItemGimmick : BaseGimmick, Quabetro.Gimmick.IDispenser, IDispen
         interactionEntity_.EnableInteraction();
         Light?.SetActive(true);
         
-        float bul(int t)
+        float heightAt(int t)
         {
             return start.y + v0 * t + a * t * t /2;
         }

@@ -94,7 +94,7 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
         {
             heartBeatState_ = HeartBeat.HeartBeat;
             // Each damage in the 25% to 50% band restarts the blink loop, ending any earlier one.
-            blinkingAlpha2( 8, 8, RedEffectCanvasGroup ).Forget();
+            blinkingAlpha( 8, 8, RedEffectCanvasGroup ).Forget();
         }
     }
 
@@ -202,7 +202,7 @@ public class FigureFieldCompassView : FigureCommandResponseHandler
         }
     }
 
-    private async UniTaskVoid blinkingAlpha2(int delayFrame,int activeFrame,CanvasGroup canvasGroup)
+    private async UniTaskVoid blinkingAlpha(int delayFrame,int activeFrame,CanvasGroup canvasGroup)
     {
         var cts = this.GetCancellationTokenOnDestroy();
         var generation = ++blinkGeneration_;
