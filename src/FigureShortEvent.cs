@@ -255,7 +255,7 @@ public class FigureShortEvent : FigureCommandResponseHandler
 
                 // Without warp, Origin, Goal and Fixed marker objects are built and fed to the
                 // tween clips; they are destroyed when the director stops.
-                if (track is TransformTweenTrack ttt && !info.IsWarp)
+                if (track is TransformTweenTrack tweenTrack && !info.IsWarp)
                 {
                     // 短編イベント アクションスクリプタブルオブジェクト / アクション / ShortEventInfo / ShortEventKey
                     var originObj = new GameObject($"[{GetType()}]{cmd.AssetName}{track.name}{ORIGIN}");
@@ -287,7 +287,7 @@ public class FigureShortEvent : FigureCommandResponseHandler
                     fixedObj.transform.position = fixedPos;
                     figureMovePositions_.Add(fixedObj);
                     
-                    foreach (var clip in ttt.GetClips())
+                    foreach (var clip in tweenTrack.GetClips())
                     {
                         if (clip.asset is TransformTweenClip tPc)
                         {

@@ -20,7 +20,7 @@ public class FigureSkillHitEffect : FigureCommandResponseHandler
     private void doReceiveDamage(Command.DamageResponse res)
     {
         var pos = res.HitPosition.ToUnity();
-        var att = res.HurtPosition.ToUnity();
+        var hurtPosition = res.HurtPosition.ToUnity();
         // The rate scale is multiplied by a per-avatar or per-shield factor, depending on the
         // damage type.
         var scale = getEffectScaleMultiplier(res.HitDamageRate);
@@ -29,13 +29,13 @@ public class FigureSkillHitEffect : FigureCommandResponseHandler
             case Command.DamageResponse.Types.DamageRepType.Damaged:
                 var avatar = figureData_.Template.Avatar;
                 scale *= avatar.DamagedEffectScale;
-                createEffect(avatar.DamagedEffect, pos, att, scale).ForgetWithErrorHandling();
+                createEffect(avatar.DamagedEffect, pos, hurtPosition, scale).ForgetWithErrorHandling();
                 break;
             case Command.DamageResponse.Types.DamageRepType.Blocked:
                 // Block effects come from the left-hand equipment.
                 var equipment = figureData_.Inventory.Equipment.LeftHand;
                 scale *= equipment.EquipmentParam.BlockedEffectScale;
-                createEffect(equipment.EquipmentParam.BlockedEffect, pos, att, scale).ForgetWithErrorHandling();
+                createEffect(equipment.EquipmentParam.BlockedEffect, pos, hurtPosition, scale).ForgetWithErrorHandling();
                 break;
         }
     }

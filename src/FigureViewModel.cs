@@ -462,10 +462,10 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
     /// </summary>
     bool reactionReserveAndPlayIfNeeded(string reactionKey)
     {
-        FigureReaction fr; 
-        var exist = figure_.TryGetReaction(reactionKey, out fr);
+        FigureReaction reaction; 
+        var exist = figure_.TryGetReaction(reactionKey, out reaction);
 
-        if(exist && figure_.ActionReserve(fr))
+        if(exist && figure_.ActionReserve(reaction))
         {
             playAction();
             return true;
@@ -2086,9 +2086,9 @@ public class FigureViewModel : BaseViewModel, IFigureViewModel
             cmd.Option.Add(CreateFigureOption.LeaveFromWorldOnDeath);
         }
         
-        if (GameMaster.GameBoard.CreateFigure(cmd, out var cfr))
+        if (GameMaster.GameBoard.CreateFigure(cmd, out var createdFigure))
         {
-            figure_.UpdateSummonFigureIds(cfr.FigureId);
+            figure_.UpdateSummonFigureIds(createdFigure.FigureId);
         }
     }
 

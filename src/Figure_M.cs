@@ -321,10 +321,10 @@ public partial class Figure : MonoBehaviour, IReadOnlyFigure, ISyncPosition
     }
     private Vector3 getValidPositionByAStarMesh(Vector3 position){
         try{
-            var nn = AstarPath.active.GetNearest(position);
+            var nearest = AstarPath.active.GetNearest(position);
             // Snaps to the nearest A* node only if it is at least 0.1 away; closer results keep
             // the given position.
-            Vector3 validPosition = (nn.position-position).magnitude < 0.1f ? position: nn.position;
+            Vector3 validPosition = (nearest.position-position).magnitude < 0.1f ? position: nearest.position;
             return validPosition;
         }catch(Exception){
             return position;

@@ -156,10 +156,10 @@ public class FootGrounder : MonoBehaviour
 			footInfo_ = info.ToArray();
 		}
 
-		for (var exe = 0; exe < footInfo_.Length; exe++)
+		for (var footIndex = 0; footIndex < footInfo_.Length; footIndex++)
 		{
-			footInfo_[exe].Update( grounderFBBIK_.solver.legs );
-			var footToGround = footInfo_[exe].DistanceFromGround;
+			footInfo_[footIndex].Update( grounderFBBIK_.solver.legs );
+			var footToGround = footInfo_[footIndex].DistanceFromGround;
 
 			// FBBIKで足がコライダを検知しない場合除外.
 			if (footToGround == float.MaxValue) continue;
@@ -172,23 +172,23 @@ public class FootGrounder : MonoBehaviour
 				{
 					// Footstep effect plays only on the transition into contact, not every frame
 					// the foot stays grounded.
-					if ( !footInfo_[exe].IsGrounded )
+					if ( !footInfo_[footIndex].IsGrounded )
 					{
-						footInfo_[exe].SetGround( true );
+						footInfo_[footIndex].SetGround( true );
 
 						// Leg index 0 is treated as the left foot.
-						if (exe == 0) // Left
+						if (footIndex == 0) // Left
 						{
-							TELSALIA.EffectSystem.Instance.PlayEffect("999_TestFootsteps", footInfo_[exe].GroundPosition);
+							TELSALIA.EffectSystem.Instance.PlayEffect("999_TestFootsteps", footInfo_[footIndex].GroundPosition);
 						}
-						else if (exe == 1) // Right
+						else if (footIndex == 1) // Right
                         {
 						}
 					}
 				}
 				else
 				{
-					footInfo_[exe].SetGround( false );
+					footInfo_[footIndex].SetGround( false );
 				}
 			}
 		}
