@@ -80,19 +80,19 @@ public class BonusPercentage : MonoBehaviourEx
             {
                 // Whole values step by 1 and fractional ones by 0.1 up to the next integer: from
                 // 2.95 the step is 0.05 to reach 3.
-                var inv = current_ % 1;
-                if (inv == 0)
+                var fraction = current_ % 1;
+                if (fraction == 0)
                     value = 1;
                 else
-                    value = inv + 0.1f > 1 ? 1 - inv : 0.1f;
+                    value = fraction + 0.1f > 1 ? 1 - fraction : 0.1f;
             }
             else if (current_ > to_)
             {
-                var inv = current_ % 1;
-                if (inv == 0)
+                var fraction = current_ % 1;
+                if (fraction == 0)
                     value = -1;
                 else
-                    value = inv - 0.1f < 0 ? -inv : -0.1f;
+                    value = fraction - 0.1f < 0 ? -fraction : -0.1f;
             }
 
             current_ += value;
