@@ -22,7 +22,7 @@ public class ActionEventStateMachineBehaviour : StateMachineBehaviour
     {
         // Frames are counted at a fixed 60 fps to match AnimationFrameEvent.Frame, whatever the
         // clip's own rate. A 1.5 s state gives 90 frames.
-        totalFrame_ = (int)(stateInfo.length * 60f);
+        totalFrame_ = (int)(stateInfo.length * GameSetting.Frame);
         // Reset on each entry so events fire again on re-entry. Entries that compare equal throw
         // on ToDictionary.
         frameEventTriggered_ = FrameEvents.ToDictionary(x => x, _ => false);
