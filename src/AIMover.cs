@@ -57,22 +57,22 @@ public class AIMover : MonoBehaviour {
 			agent.canMove = true;
 			agent.maxSpeed = maxSpeed;
 
-			List<Vector3> pathss = new List<Vector3>();
+			List<Vector3> path = new List<Vector3>();
 			if(IsUseBulePaths == true) {
-				pathss = agent.NextCorners;
+				path = agent.NextCorners;
 				// Direction to the next corner plus the avoidance direction, normalised and scaled
 				// to a fixed speed of 3; an empty corner list throws here.
-				rig.velocity = ((pathss[0] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
+				rig.velocity = ((path[0] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
 				// Snapping the agent back to where the Rigidbody left the body keeps the planned
 				// path starting from the real position.
 				agent.Teleport(transform.position, false);
 			}
             else {
-				agent.GetRemainingPath(pathss, out bool stale);
+				agent.GetRemainingPath(path, out bool stale);
 
 				// Index 1 is used because the remaining path starts with the current position; a
 				// path with fewer than two points throws here.
-				rig.velocity = ((pathss[1] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
+				rig.velocity = ((path[1] - transform.position).normalized + rvoController.velocity.normalized).normalized * 3;
 				agent.Teleport(transform.position, false);
 			}
 		}
