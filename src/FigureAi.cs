@@ -999,8 +999,7 @@ public class FigureAi : FigureCommandResponseHandler
         // Keys 1 to 9 send key1 to key9, and the tenth pass maps Alpha0 to key0.
         for (int i = 0; i < 10; i++)
         {
-            int value = (int)KeyCode.Alpha1;
-            var keyCode = i < 9 ? (KeyCode)(value + i) : KeyCode.Alpha0;
+            var keyCode = i < 9 ? (KeyCode)((int)KeyCode.Alpha1 + i) : KeyCode.Alpha0;
             if (Input.GetKeyDown(keyCode))
             {
                 behaviorTree_.SendEvent(string.Format("key{0}", (i + 1) < 10 ? i + 1 : 0));
