@@ -225,7 +225,7 @@ public class CampGimmick : BaseGimmick
         // run.
         if (cookResult.Success)
         {
-            GameMaster.Player.ConsumeItem(1011, 1);
+            GameMaster.Player.ConsumeItem(KeyItem.CAMP_ITEM_TEMPLATE_ID, 1);
         }
 
         await GameManager.Ui.OverlayImageFade(Command.OverlayViewFadeResponse.Types.FadeType.FadeIn, Color.black, 0.6f);

@@ -187,7 +187,7 @@ namespace RenriRia.Debug
                     var figureId = target.GetId();
                     var figure = GameMaster.ReadField.GetFigure(figureId);
                     //直接フィギュアの金額を増やせば、Changeが発動してしまうので、直接デバック用の関数で金額を増やす
-                    GameMaster.GameDebug.AddItem(target.GetId(), 6101, 100);
+                    GameMaster.GameDebug.AddItem(target.GetId(), KeyItem.GOLD_ITEM_TEMPLATE_ID, 100);
                     Debug.Log($"{figure.Template.Name} に お金100を追加する");
                 }
             };
@@ -201,7 +201,7 @@ namespace RenriRia.Debug
                     var figureId = target.GetId();
                     var figure = GameMaster.ReadField.GetFigure(figureId);
                     //直接フィギュアの金額を増やせば、Changeが発動してしまうので、直接デバック用の関数で金額を増やす
-                    GameMaster.GameDebug.AddItem(target.GetId(), 6101, 1000);
+                    GameMaster.GameDebug.AddItem(target.GetId(), KeyItem.GOLD_ITEM_TEMPLATE_ID, 1000);
                     Debug.Log($"{figure.Template.Name} に お金1000を追加する");
                 }
             };
@@ -256,7 +256,7 @@ namespace RenriRia.Debug
                     {
                         new()
                         {
-                            TemplateId = 6101, // お金
+                            TemplateId = KeyItem.GOLD_ITEM_TEMPLATE_ID, // お金
                             Count = goldCount // 指定したTemplateIdのアイテムの個数
                         }
                     };
