@@ -262,7 +262,7 @@ namespace Game
     /// <param name="count">指定数</param>
     public bool Consume(int count = 1)
     {
-      // 【機能追加】 32.デバッグモードを追加する　>　[D]消費に制限を加えない #44
+      // 【機能追加】 デバッグモードを追加する　>　[D]消費に制限を加えない
       if (NotConsume) { return true;}
       
       // A partial consume is refused outright: with Count 2, Consume(3) returns false and leaves
