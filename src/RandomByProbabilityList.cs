@@ -21,8 +21,8 @@ public class RandomByProbabilityList
         var power = Mathf.Pow(10, getBiggestDigitElement(ProbabilityList));
         var probabilityList = ProbabilityList.Select((x) => (int)(x * power)).ToList();
 
-        var bonus = 0;
-        var cumulativeProbabilityList = probabilityList.Select((x) => bonus += x).ToList();
+        var runningTotal = 0;
+        var cumulativeProbabilityList = probabilityList.Select((x) => runningTotal += x).ToList();
         // The upper bound of the integer Random.Range is exclusive, so the roll spans 1 to the
         // total inclusive.
         int random = Random.Range(1, cumulativeProbabilityList.Max() + 1);
@@ -54,9 +54,8 @@ public class RandomByProbabilityList
         if (floatProbabilityStringList.Count == 0) {
             return 0;
         }
-        var digitString = floatProbabilityStringList.Select((x) => { return x.Split('.')[1].Length; }).ToList();
+        var digitCounts = floatProbabilityStringList.Select((x) => { return x.Split('.')[1].Length; }).ToList();
 
-        var maxDigit = digitString.Max();
-        return maxDigit;
+        return digitCounts.Max();
     }
 }
