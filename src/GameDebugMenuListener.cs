@@ -78,15 +78,15 @@ public class GameDebugMenuListener
             CodeStage.AdvancedFPSCounter.AFPSCounter.AddToScene(true);
         }
 
-        var atps = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
-        atps.FontSize = 20;
-        atps.memoryCounter.Enabled = false;
-        atps.fpsCounter.Style = FontStyle.Normal;
-        atps.fpsCounter.Anchor = CodeStage.AdvancedFPSCounter.Labels.LabelAnchor.UpperRight;
-        atps.fpsCounter.MinMax = false;
-        atps.deviceInfoCounter.Enabled = false;
-        atps.AutoScale = true;
-        atps.OperationMode = defaultMode;
+        var afpsCounter = CodeStage.AdvancedFPSCounter.AFPSCounter.Instance;
+        afpsCounter.FontSize = 20;
+        afpsCounter.memoryCounter.Enabled = false;
+        afpsCounter.fpsCounter.Style = FontStyle.Normal;
+        afpsCounter.fpsCounter.Anchor = CodeStage.AdvancedFPSCounter.Labels.LabelAnchor.UpperRight;
+        afpsCounter.fpsCounter.MinMax = false;
+        afpsCounter.deviceInfoCounter.Enabled = false;
+        afpsCounter.AutoScale = true;
+        afpsCounter.OperationMode = defaultMode;
     }
 
     public void ShowFps()
@@ -183,14 +183,14 @@ public class GameDebugMenuListener
                 DebugMenu.Instance.ArgumentField.SetUp(count =>
                 {
                     // Invalid input only logs; the field stays open for another try.
-                    if (!int.TryParse(count, out var num))
+                    if (!int.TryParse(count, out var floorCount))
                     {
                         Logger.Log("入力が無効です。\n無効な入力：" + count);
                         return;
                     }
                     
                     DebugMenu.Instance.ArgumentField.Close();
-                    GameManager.GoToNextFloor(num);
+                    GameManager.GoToNextFloor(floorCount);
                 }, "回数を入力してください");
                 return;
             }
@@ -619,8 +619,8 @@ public class GameDebugMenuListener
 
         public async UniTask AddAreaFromMeta()
         {
-            var s = G.FindMapStageById(Id, true);
-            var metaMaps = G.FindMetaMapById(s.MetaMapId, false);
+            var mapStage = G.FindMapStageById(Id, true);
+            var metaMaps = G.FindMetaMapById(mapStage.MetaMapId, false);
             foreach (var meta in metaMaps)
             {
                 // Adds the area sets that each meta map referenced by this stage places as
@@ -773,12 +773,12 @@ public class GameDebugMenuListener
         DebugMenu.Instance.ArgumentField.Open();
         DebugMenu.Instance.ArgumentField.SetUp(seed =>
         {
-            if (!int.TryParse(seed, out var num))
+            if (!int.TryParse(seed, out var seedValue))
             {
                 Logger.Log($"入力されたシード値が無効です。\n入力されたシード値：{seed}");
                 return;
             }
-            DungeonGenerator.DebugSeed = num;
+            DungeonGenerator.DebugSeed = seedValue;
             GameManager.LoadMap(0);
         }, "シード値を入力してください");
     }
@@ -953,8 +953,8 @@ public class GameDebugMenuListener
             // matches.
             var key = keys.FirstOrDefault(v => data.Id.Contains(v));
             var res = new Command.CutinEventResponse() { AvatarKey = key, CutinId = data.Id };
-            var c = Object.FindObjectOfType<CutinEventView>().GetComponent<ICutinEventViewDebug>();
-            c.ShowCutIn(res);
+            var cutinEventView = Object.FindObjectOfType<CutinEventView>().GetComponent<ICutinEventViewDebug>();
+            cutinEventView.ShowCutIn(res);
         });
     }
 
@@ -964,8 +964,8 @@ public class GameDebugMenuListener
         var ids = G.CasualTalkMessages.Select(v => v.Id).Distinct().ToList();
         DebugMenu.OpenTree(Game.Marker.T("雑談一覧"), ids, idx =>
         {
-            var data = ids[idx];
-            GameMaster.CasualTalkSystem.Talk(data);
+            var talkId = ids[idx];
+            GameMaster.CasualTalkSystem.Talk(talkId);
         });
     }
 
