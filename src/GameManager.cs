@@ -224,9 +224,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         if (Input.GetKeyDown(KeyCode.F4))
         {
-            var result = GameMaster.GameDebug.ChangeNotPlayersInFight();
-
-            if (result)
+            if (GameMaster.GameDebug.ChangeNotPlayersInFight())
             {
                 FindObjectOfType<CanvasLog>().Log($"デバッグ機能：プレイヤー以外のFigureは戦闘可能状態に変更");
             }
@@ -422,8 +420,7 @@ public class GameManager : MonoSingleton<GameManager>
                 gimmick.SetDropItems(res.Items);
                 // A gimmick whose Init returns false is destroyed instead of being placed, so only
                 // successfully initialised drops ever appear in the world.
-                var result = await gimmick.Init();
-                if (result)
+                if (await gimmick.Init())
                 {
                     gimmick.SetPosition(res.Position.ToUnity());
                 }
@@ -518,9 +515,7 @@ public class GameManager : MonoSingleton<GameManager>
                 var gimmick = await Singleton<Toybox>.Instance.CreateGimmick<DropItemGimmick>(prefabAddr,
                     this.GetCancellationTokenOnDestroy());
                 gimmick.SetDropItems(item);
-                var result = await gimmick.Init();
-
-                if (result)
+                if (await gimmick.Init())
                 {
                     gimmick.SetPositionByDegree(position, itemDegree[item]).Forget();
                 }
