@@ -495,8 +495,8 @@ public class GameManager : MonoSingleton<GameManager>
             // This is integer division, so the jitter is ±(90 / count) whole degrees. With 4 items
             // it is ±22, and once count passes 90 it becomes 0, so every item lands exactly on its
             // base angle. The int overload of Random.Range excludes the upper bound.
-            var tureDegree = 90 / count;
-            d += UnityEngine.Random.Range(-tureDegree, tureDegree);
+            var jitterDegree = 90 / count;
+            d += UnityEngine.Random.Range(-jitterDegree, jitterDegree);
             // itemDegree is keyed by the DropItemInfo instance itself. Every entry in items is a
             // separately constructed object, so each item keeps its own angle even when two of
             // them share a TemplateId and a Count.
