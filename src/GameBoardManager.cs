@@ -89,9 +89,7 @@ public class GameBoardManager : BaseViewModel
         else
         {
             if (NotSpawnEnemy) return null;
-            var tempId = cmd.FigureTemplateId;
-            var figureType = cmd.AdditionalFigureType;
-            figure = Field.Instance.CreateFigure(tempId, cmd.RegionType, cmd.GroupId, additionalFigureType: figureType, inventoryId: cmd.InventoryId);
+            figure = Field.Instance.CreateFigure(cmd.FigureTemplateId, cmd.RegionType, cmd.GroupId, additionalFigureType: cmd.AdditionalFigureType, inventoryId: cmd.InventoryId);
         }
 
         // Every branch that reaches here has assigned figure; the null cases returned earlier.
@@ -209,8 +207,7 @@ public class GameBoardManager : BaseViewModel
 
         // Runs on both paths, after the field exists.
         Field.Instance.Map.Initialize();
-        var res = new CreateMapResponse() { UiName = cmd.UiName };
-        send(res);
+        send(new CreateMapResponse() { UiName = cmd.UiName });
     }
 
     /// <summary>
