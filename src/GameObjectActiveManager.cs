@@ -101,27 +101,27 @@ public class GameObjectActiveManager : MonoBehaviour
                     // cached, so this class never changes it.
                     var ignoreObjName = ignoreGameObjectNames.Split(',');
                     var ignoreObjNameTrim = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(ignoreObjName, p => p.Trim()));
-                    List<GameObject> list = new List<GameObject>();
+                    List<GameObject> children = new List<GameObject>();
                     var objCount = transform.childCount;
                     for (var i = 0; i < objCount; i++)
                     {
-                        var obj = transform.GetChild(i).gameObject;
+                        var child = transform.GetChild(i).gameObject;
                         //  もし無視オブジェクトの名前に含まれていたら飛ばす
-                        if (System.Array.IndexOf(ignoreObjNameTrim, obj.gameObject.name) != -1)
+                        if (System.Array.IndexOf(ignoreObjNameTrim, child.gameObject.name) != -1)
                         {
                             continue;
                         }
-                        list.Add(obj);
+                        children.Add(child);
                         //  領域の計算のための最大最小値計算
                         {
-                            areaMinWidth_ = Mathf.Min(areaMinWidth_, obj.transform.position.x);
-                            areaMaxWidth = Mathf.Max(areaMaxWidth, obj.transform.position.x);
-                            areaMinHeight_ = Mathf.Min(areaMinHeight_, obj.transform.position.z);
-                            areaMaxHeight = Mathf.Max(areaMaxHeight, obj.transform.position.z);
+                            areaMinWidth_ = Mathf.Min(areaMinWidth_, child.transform.position.x);
+                            areaMaxWidth = Mathf.Max(areaMaxWidth, child.transform.position.x);
+                            areaMinHeight_ = Mathf.Min(areaMinHeight_, child.transform.position.z);
+                            areaMaxHeight = Mathf.Max(areaMaxHeight, child.transform.position.z);
                         }
                     }
-                    childGameObjects_ = list.ToArray();
-                    childGameObjectLength_ = list.Count;
+                    childGameObjects_ = children.ToArray();
+                    childGameObjectLength_ = children.Count;
 
                     //  ***** 範囲ごとに分けたオブジェクトをテーブルに挿入する ****
                     {
@@ -134,10 +134,10 @@ public class GameObjectActiveManager : MonoBehaviour
                         //  ***** 配列数加算ループ ****
                         for (int i = 0; i < childGameObjectLength_; i++)
                         {
-                            var obj = childGameObjects_[i];
+                            var child = childGameObjects_[i];
                             //  ***** 原点から何個ブロック離れているか ****
-                            var blockPositionX = Mathf.FloorToInt((Mathf.CeilToInt(areaMinWidth_ - obj.transform.position.x) / areaBlockWidth_));
-                            var blockPositionZ = Mathf.FloorToInt((Mathf.CeilToInt(areaMinHeight_ - obj.transform.position.z) / areaBlockHeight_));
+                            var blockPositionX = Mathf.FloorToInt((Mathf.CeilToInt(areaMinWidth_ - child.transform.position.x) / areaBlockWidth_));
+                            var blockPositionZ = Mathf.FloorToInt((Mathf.CeilToInt(areaMinHeight_ - child.transform.position.z) / areaBlockHeight_));
                             var blockPosition = new Vector2Int(blockPositionX, blockPositionZ);
                             if (!sortingTable.ContainsKey(blockPosition))
                             {
