@@ -101,9 +101,8 @@ public class GetItemMessagePlayer
 
         if (!item.IsKeyIngredient)
         {
-            string statuString = string.Empty;
             await info_.GetSpecialItemMessage.SetMessage(item.Name,AppUtil.GetRarityColor(item.GetRarityColor()),count,item.Desc,item.Icon,
-                statuString, item.IsKeyIngredient);
+                string.Empty, item.IsKeyIngredient);
         }
 
         if (!playGetItemSe(info_.FirstGetItemMessageSe))
