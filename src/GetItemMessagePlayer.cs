@@ -158,9 +158,9 @@ public class GetItemMessagePlayer
         UnityEngine.Color iconColor = AppUtil.GetRarityColor(item.GetRarityColor());
         // The name is wrapped in a rich-text colour tag for its rarity, for example
         // <color=#FF0000FF>name</color>.
-        var messageRef = "<color=#" + ColorUtility.ToHtmlStringRGBA(iconColor) + ">" + item.Name + "</color>";
+        var coloredName = "<color=#" + ColorUtility.ToHtmlStringRGBA(iconColor) + ">" + item.Name + "</color>";
         
-        GameManager.Ui.RightMessage(messageRef, UiAction.UiCommonAction.GetItemIconAddress(item.Icon), count, se, RightMessageResponse.Types.Decoration.Normal, waitOther);
+        GameManager.Ui.RightMessage(coloredName, UiAction.UiCommonAction.GetItemIconAddress(item.Icon), count, se, RightMessageResponse.Types.Decoration.Normal, waitOther);
     }
 
     /// <summary>
