@@ -11,7 +11,7 @@ public static class HackPatchExtension
     public static int FootholdTrapTemplateId => 1002;
 
     /// <summary>
-    /// Same ID that IsMarcille checks, so change both together.
+    /// The ID that IsMarcille checks.
     /// </summary>
     public static int MarcilleTempleteId => 100002;
 
@@ -40,7 +40,7 @@ public static class HackPatchExtension
     /// <summary>
     /// マルシルのテンプレートIDか
     /// </summary>
-    public static bool IsMarcille(this int self) => self == 100002;
+    public static bool IsMarcille(this int self) => self == MarcilleTempleteId;
 
     /// <summary>
     /// PlayTaskTableIDがプレイ終了が遅延する必要があるPlayTaskかどうか
