@@ -33,9 +33,9 @@ public static class HackPatchExtension
     /// <summary>
     /// レッドドラゴンのテンプレートIDか
     /// </summary>
-    public static bool IsRedDragon(this int sel) => 
-        sel == 100038 ||
-        sel == 100040;
+    public static bool IsRedDragon(this int self) => 
+        self == 100038 ||
+        self == 100040;
 
     /// <summary>
     /// マルシルのテンプレートIDか
