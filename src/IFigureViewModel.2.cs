@@ -243,7 +243,7 @@ public interface IFigureViewModel : ICommandExecuter, IObservableFigureViewModel
     /// <summary>
     /// 移動状態を設定する
     /// </summary>
-    public void UpdateRun(bool flag);
+    public void UpdateRun(bool isRunning);
     /// <summary>
     /// ワープ
     /// </summary>

@@ -119,8 +119,8 @@ public interface IFigureViewModel : IDisposable, ICommandExecuter, IObservableFi
     void UpdateForceFacePosWhenWalk(float x, float z);
     void UpdatePosition(UnityEngine.Vector3 position, UnityEngine.Vector3 forward);
     void ResetFallPosition();
-    void UpdateOnGround(bool flag);
-    void UpdateRun(bool flag);
+    void UpdateOnGround(bool onGround);
+    void UpdateRun(bool isRunning);
     #endregion
 
     void EnterDeathZone();
