@@ -169,10 +169,7 @@ public class HitGrassData : MonoBehaviour
     /// </summary>
     private void checkLastInterationTime()
     {
-        bool outTime = false;
-        outTime = Time.time - LastInterationCacheRemoveTime > InterationCacheKeepTime;
-
-        if (outTime)
+        if (Time.time - LastInterationCacheRemoveTime > InterationCacheKeepTime)
         {
             LastInterationCacheRemoveTime = Time.time;
             InterationCache = new Dictionary<Quabetro.RangeSkill.ISkillEntity, bool>();
