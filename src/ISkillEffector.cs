@@ -15,12 +15,12 @@ public interface ISkillEffector
             return null;
         }
 
-        var obj = await Singleton<Toybox>.Instance.CreateEffect(PrefabName, token, parent);
+        var effect = await Singleton<Toybox>.Instance.CreateEffect(PrefabName, token, parent);
         // The effect spawns at the parent's position and is then detached, so it stays in place in
         // the world and does not follow the parent.
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.SetParent(null);
-        var ret = obj.GetComponent<SimpleAutoDestroyEffect>();
+        effect.transform.localPosition = Vector3.zero;
+        effect.transform.SetParent(null);
+        var ret = effect.GetComponent<SimpleAutoDestroyEffect>();
 
         return ret;
     }
