@@ -20,8 +20,6 @@ public interface ISkillEffector
         // the world and does not follow the parent.
         effect.transform.localPosition = Vector3.zero;
         effect.transform.SetParent(null);
-        var ret = effect.GetComponent<SimpleAutoDestroyEffect>();
-
-        return ret;
+        return effect.GetComponent<SimpleAutoDestroyEffect>();
     }
 }
