@@ -11,6 +11,6 @@ public interface IFigureAreaEventHandler : IAreaEventHandler
   public void OnEnterByPlayer(IReadOnlyFigure figure) {}
   public void OnExitByPlayer(IReadOnlyFigure figure) {}
 
-  public void OnStayByFigure(IReadOnlyFigure figure_) {}
-  public void OnStayByPlayer(IReadOnlyFigure figure_) {}
+  public void OnStayByFigure(IReadOnlyFigure figure) {}
+  public void OnStayByPlayer(IReadOnlyFigure figure) {}
 }
