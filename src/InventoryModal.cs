@@ -102,9 +102,9 @@ public class InventoryModal : Modal, UiSettingTarget
     
     private IEnumerable<IReadOnlyItemData> getCurrentFocusTypeList()
     {
-        IEnumerable<IReadOnlyItemData> getItems =
+        IEnumerable<IReadOnlyItemData> ownedItems =
             GameMaster.ReadField.Player.Inventory.ItemBox.SortItems.Where(item => !item.IsEmpty);
-        IEnumerable<IReadOnlyItemData> typeMatchItemList = getItems.Where(
+        IEnumerable<IReadOnlyItemData> typeMatchItemList = ownedItems.Where(
             item => itemTypePanel_.IsIncludeInCurrentFocusType(G.FindItemById(item.TemplateId).ItemType));
 
         IEnumerable<IReadOnlyItemData> showableItem = typeMatchItemList.Where(item => !UiCommonAction.IsNotShowOnUi(item.TemplateId));
