@@ -107,9 +107,7 @@ public class InventoryModal : Modal, UiSettingTarget
         IEnumerable<IReadOnlyItemData> typeMatchItemList = ownedItems.Where(
             item => itemTypePanel_.IsIncludeInCurrentFocusType(G.FindItemById(item.TemplateId).ItemType));
 
-        IEnumerable<IReadOnlyItemData> showableItem = typeMatchItemList.Where(item => !UiCommonAction.IsNotShowOnUi(item.TemplateId));
-        
-        return showableItem;
+        return typeMatchItemList.Where(item => !UiCommonAction.IsNotShowOnUi(item.TemplateId));
     }
 
     public override void OnLShoulderButtonClick(InputAction.CallbackContext context)
