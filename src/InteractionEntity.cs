@@ -163,9 +163,9 @@ public class InteractionEntity : MonoBehaviour, IInteractionEntity
 
         instance.SetLayer("PushBox", true);
 
-        var interactionJudgArea = instance.AddComponent<InteractionEntity>();
+        var interactionEntity = instance.AddComponent<InteractionEntity>();
 
-        interactionJudgArea.InteractionType = interactionType;
+        interactionEntity.InteractionType = interactionType;
 
         if(parent)
         {
@@ -179,6 +179,6 @@ public class InteractionEntity : MonoBehaviour, IInteractionEntity
 
         instance.SetActive(true);
 
-        return interactionJudgArea;
+        return interactionEntity;
     }
 }
