@@ -81,7 +81,6 @@ public class ItemInfoUiPanel : MonoBehaviour
     /// <returns></returns>
     private async UniTask setIcon(string iconName)
     {
-        var icon = await Toybox.Instance.LoadItemIcon(iconName, this.GetCancellationTokenOnDestroy());
-        this.itemIcon_.sprite = icon;
+        this.itemIcon_.sprite = await Toybox.Instance.LoadItemIcon(iconName, this.GetCancellationTokenOnDestroy());
     }
 }
