@@ -107,7 +107,7 @@ public class ItemObject : CustomizedButtonPool<ItemObject>
             return;
         }
         //料理アイテムだった場合そのまま食べれる状態にする
-        else if (Element.ItemData.TemplateId == 1011)
+        else if (Element.ItemData.TemplateId == Game.KeyItem.CAMP_ITEM_TEMPLATE_ID)
         {
             await GameMaster.CookingSystem.UseCookingItem();
             return;
