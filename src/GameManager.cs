@@ -97,7 +97,7 @@ public class GameManager : MonoSingleton<GameManager>
     {
         Singleton<ShopGenerator>.Instance.RePickAllShop();
         GameMaster.Instance.DungeonEscape();
-        LoadMap(10999);
+        LoadMap(GameBoot.HomeMapId);
     }
 
     public static void LoadMap(int mapId = 0)
@@ -205,7 +205,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         if (Input.GetKeyDown(KeyCode.F2))
         {
-            var item = GameMaster.GameDebug.AddItem(GameMaster.ReadField.Player.Id, 1003, 1);
+            var item = GameMaster.GameDebug.AddItem(GameMaster.ReadField.Player.Id, KeyItem.HEAL_POTION_ITEM_TEMPLATE_ID, 1);
             var figure = GameMaster.ReadField.Player;
             Debug.Log($"{figure.Template.Name} に 1003(回復瓶) アイテムを追加 Count: {item.Count}");
             FindObjectOfType<CanvasLog>().Log($"デバッグ機能：プレイヤーに回復瓶を追加");
@@ -436,10 +436,10 @@ public class GameManager : MonoSingleton<GameManager>
                 var items = new List<Command.DropItemResponse.Types.DropItemInfo>();
                 foreach (var itemInfo in res.Items)
                 {
-                    // Template 6101 drops as one pickup carrying its full Count. Every other
+                    // Gold drops as one pickup carrying its full Count. Every other
                     // template is split into Count separate pickups of 1, so a count of 5 scatters
                     // five gimmicks. A Count of 0 or less adds nothing for that item.
-                    if (itemInfo.TemplateId == 6101)
+                    if (itemInfo.TemplateId == KeyItem.GOLD_ITEM_TEMPLATE_ID)
                     {
                         items.Add(new Command.DropItemResponse.Types.DropItemInfo
                         {
