@@ -1036,13 +1036,13 @@ public class GameDebugMenuListener
             {
                 // Sets the story node to run and then loads the fixed test map.
                 Narrative.StoryNodeInfoNodeId = storyNodeIds[index];
-                GameManager.LoadMap(10117);
+                GameManager.LoadMap(StoryProgressManager.DEBUG_MAP_ID);
             });
         }));
         nodes.Add(("\tシナリオコマンドテスト",() => 
         {
             Narrative.StoryNodeInfoNodeId = "sto9999_999";
-            GameManager.LoadMap(10117);
+            GameManager.LoadMap(StoryProgressManager.DEBUG_MAP_ID);
         }));
         nodes.Add(("\tシナリオ再生テスト",() => 
         {
