@@ -502,7 +502,7 @@ public class Player : BaseViewModel
             // Repays by taking the fee item and the same count of item 6103, which PaymentForRetry
             // grants as the debt marker.
             GameMaster.Player.ConsumeItem(itemTemplateId, debtRepaymentAmount);
-            GameMaster.Player.ConsumeItem(6103, debtRepaymentAmount);
+            GameMaster.Player.ConsumeItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, debtRepaymentAmount);
         }
     }
     /// <summary>
@@ -524,7 +524,7 @@ public class Player : BaseViewModel
         else if (EnabledDebt)
         {
             // 借金扱いでアイテムを獲得する
-            AddItem(6103, num, AddItemResponse.Types.AcquisitionType.PickUp);
+            AddItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, num, AddItemResponse.Types.AcquisitionType.PickUp);
         }
     }
 
