@@ -473,17 +473,17 @@ public class Player : BaseViewModel
     public bool PaymentForRetryIfNeeded(out string text)
     {
         var itemTemplate = Field.Instance.Map.LostItemOnRetry;
-        var num = Field.Instance.Map.LostItemAmountOnRetry;
+        var amount = Field.Instance.Map.LostItemAmountOnRetry;
         text = String.Empty;
         // Three outcomes: enough items, so the fee is charged; short but debt enabled, so the fee
         // is lent; otherwise empty text and false.
-        if (Figure.Inventory.ItemBox.HaveEnoughItem(itemTemplate.Id, num))
+        if (Figure.Inventory.ItemBox.HaveEnoughItem(itemTemplate.Id, amount))
         {
-            text = $"死体回収および蘇生代として\n【{itemTemplate.Name} x {num}】を徴収致します。";
+            text = $"死体回収および蘇生代として\n【{itemTemplate.Name} x {amount}】を徴収致します。";
         }
         else if (EnabledDebt)
         {
-            text = $"死体回収および蘇生代が不足しているため\n【{itemTemplate.Name} x {num}】 を貸付致します。";
+            text = $"死体回収および蘇生代が不足しているため\n【{itemTemplate.Name} x {amount}】 を貸付致します。";
         }
         return !string.IsNullOrEmpty(text);
     }
@@ -494,8 +494,8 @@ public class Player : BaseViewModel
     {
         // This reads the default config from G, whereas the IfNeeded text methods read the current
         // map's values, so the shown names or amounts may differ from what is charged.
-        BasicRule.MapConfig.Types.LostItemOnRetry loir = G.MapConfig.DefaultLostItemOnRetry;
-        var itemTemplateId = loir.ItemTemplateId;
+        BasicRule.MapConfig.Types.LostItemOnRetry lostItemOnRetry = G.MapConfig.DefaultLostItemOnRetry;
+        var itemTemplateId = lostItemOnRetry.ItemTemplateId;
         if (Figure.Inventory.KeyItem.RepaymentRequiredAndRepayable)
         {
             var debtRepaymentAmount = Figure.Inventory.KeyItem.Debt.Count;
@@ -511,20 +511,20 @@ public class Player : BaseViewModel
     public void PaymentForRetry()
     {
         //所持アイテムで死体回収金額を借款充当。
-        BasicRule.MapConfig.Types.LostItemOnRetry loir = G.MapConfig.DefaultLostItemOnRetry;
-        var itemTemplateId = loir.ItemTemplateId;
-        var num = loir.Amount;
+        BasicRule.MapConfig.Types.LostItemOnRetry lostItemOnRetry = G.MapConfig.DefaultLostItemOnRetry;
+        var itemTemplateId = lostItemOnRetry.ItemTemplateId;
+        var amount = lostItemOnRetry.Amount;
         // When debt is taken, the fee item is not consumed; only the 6103 marker is added, at the
         // fee amount.
-        if (Figure.Inventory.ItemBox.HaveEnoughItem(itemTemplateId, num))
+        if (Figure.Inventory.ItemBox.HaveEnoughItem(itemTemplateId, amount))
         {
             //所持金消費
-            ConsumeItem(itemTemplateId, num);
+            ConsumeItem(itemTemplateId, amount);
         }
         else if (EnabledDebt)
         {
             // 借金扱いでアイテムを獲得する
-            AddItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, num, AddItemResponse.Types.AcquisitionType.PickUp);
+            AddItem(KeyItem.DEBT_ITEM_TEMPLATE_ID, amount, AddItemResponse.Types.AcquisitionType.PickUp);
         }
     }
 
