@@ -17,7 +17,7 @@ public static class ListExtensions
 
     public static void Enqueue<T>(this IList<T> self, T item)
     {
-        ((ICollection<T>)self).Add(item);
+        self.Add(item);
     }
 
     public static T Peek<T>(this IList<T> self)
