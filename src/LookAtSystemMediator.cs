@@ -191,8 +191,8 @@ public class LookAtSystemMediator : MonoBehaviour
         // Skips adding when such a rule is already listed, avoiding a duplicate setup.
         if (!additionRuleList_.Any(r => r is PartyMemberLookAySystemAddition))
         {
-            var listAddition = gameObject.AddComponentSingle<PartyMemberLookAySystemAddition>();
-            additionRuleList_.Add(listAddition);
+            var partyMemberAddition = gameObject.AddComponentSingle<PartyMemberLookAySystemAddition>();
+            additionRuleList_.Add(partyMemberAddition);
         }
     }
 
