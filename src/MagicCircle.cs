@@ -14,7 +14,7 @@ public class MagicCircle : MonoBehaviour
 		Quabetro.Middleware.GameMaster.Player.OnUpdateRequiredPlanTask.Subscribe(res =>
 		{
 			// Follows task 10004 both ways, so the circle can return to prepare.
-			var complete = res.Any(val => val.PlanTaskId == 10004 && val.Completed);
+			var complete = res.Any(task => task.PlanTaskId == 10004 && task.Completed);
 			if (complete)
 			{
 				Prepare.SetActive(false);
