@@ -22,10 +22,10 @@ public abstract class Map : MonoBehaviour, IReadOnlyMap
         // are ignored.
         PartalWaysDic.Clear();
         // FindObjectsOfTypeAll also returns inactive objects and loaded assets.
-        var allways = Resources.FindObjectsOfTypeAll(typeof(PatrolWay));
-        if (allways.Valid())
+        var allWays = Resources.FindObjectsOfTypeAll(typeof(PatrolWay));
+        if (allWays.Valid())
         {
-            foreach (PatrolWay way in allways)
+            foreach (PatrolWay way in allWays)
             {
                 if (!PartalWaysDic.ContainsKey(way.Name))
                 {
@@ -35,18 +35,18 @@ public abstract class Map : MonoBehaviour, IReadOnlyMap
         }
 
         ShelterPointList.Clear();
-        var shelterPointObj = GameObject.FindGameObjectsWithTag("ShelterPoint").ToList();
-        if (shelterPointObj.Valid())
+        var shelterPointObjects = GameObject.FindGameObjectsWithTag("ShelterPoint").ToList();
+        if (shelterPointObjects.Valid())
         {
-            foreach (var shelterPoints in shelterPointObj)
+            foreach (var shelterPoint in shelterPointObjects)
             {
-                ShelterPointList.Add(shelterPoints.transform);
+                ShelterPointList.Add(shelterPoint.transform);
             }
         }
 
         // The navmesh is built only when the A* data has graphs.
-        var pathfinder = AstarPath.active.data;
-        if (pathfinder.graphs.Valid())
+        var astarData = AstarPath.active.data;
+        if (astarData.graphs.Valid())
         {
             await NavmeshCreator.CreateNavmesh();
         }
@@ -59,19 +59,19 @@ public abstract class Map : MonoBehaviour, IReadOnlyMap
     public Transform[] GetPatrolPoints(string patrolWayName)
     {
         // An unknown name or an empty way gives an empty array, never null.
-        if (!PartalWaysDic.TryGetValue(patrolWayName, out var pw))
+        if (!PartalWaysDic.TryGetValue(patrolWayName, out var patrolWay))
         {
             Logger.LogWarning($"[{name}] 探してる「{patrolWayName}」は Map にありません。もう一つ確認お願い致します。", "Patrol");
             return new Transform[0];
         }
 
-        if (pw == null || pw.PatrolPoints.IsZero())
+        if (patrolWay == null || patrolWay.PatrolPoints.IsZero())
         {
             Logger.LogError("パトロールポイントがない");
             return new Transform[0];
         }
 
-        return pw.PatrolPoints;
+        return patrolWay.PatrolPoints;
     }
     
     public List<Transform> GetShelterPoints()
