@@ -198,14 +198,14 @@ public partial class MapPage : Page, UiSettingTarget
     {
         if (context.performed)
         {
-            var v = context.ReadValue<Vector2>();
+            var stickInput = context.ReadValue<Vector2>();
             // Stick input of magnitude 0.2 or less counts as no movement, so a resting stick does
             // not drift the map.
-            if (v.magnitude <= DeadZone)
+            if (stickInput.magnitude <= DeadZone)
             {
-                v = Vector2.zero;
+                stickInput = Vector2.zero;
             }
-            padDisplacement_ = v;
+            padDisplacement_ = stickInput;
         }
         // Release resets the displacement; without this the camera would keep moving at the last
         // stick value.
