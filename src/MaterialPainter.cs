@@ -133,7 +133,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
     /// シェーダの処理を行う
     /// (エフェクトマスターから流れてくるイベントで呼ばれる)
     /// </summary>
-    public async UniTask DoMaterialProcess(string materialName, MaterialSettingEventResponse.Types.Type resType, GameObject targetObject, string avatarKey, int active_f = 0)
+    public async UniTask DoMaterialProcess(string materialName, MaterialSettingEventResponse.Types.Type resType, GameObject targetObject, string avatarKey, int activeFrame = 0)
     {
         // テクスチャを適用対象の番号にあわせてロードしてくる
         Material originMaterial = null;
@@ -149,7 +149,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
         {
             materialName = materialName,
             Painter = this,
-            ActiveFrame = active_f
+            ActiveFrame = activeFrame
         };
 
         // シェーダの処理
