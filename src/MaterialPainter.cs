@@ -194,8 +194,8 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
             
 
             var targetMaterialList = target.sharedMaterials.ToList();
-            var isSame = targetMaterialList.AnyFast(mat => mat && mat.name.Contains(newMaterial.name)) == false;
-            if (isSame)
+            var notYetAdded = targetMaterialList.AnyFast(mat => mat && mat.name.Contains(newMaterial.name)) == false;
+            if (notYetAdded)
             {
                 targetMaterialList.Add(newMaterial);
                 target.materials = targetMaterialList.ToArray();
@@ -246,8 +246,8 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
     private void doRemove(Material originMaterial, ShaderProcessData data)
     {
         // 事前処理を行うか
-        var useSpecialShadowProcess = tryGetSpecialShaderProcess(originMaterial, out var paintShaderProcess);
-        if (useSpecialShadowProcess)
+        var useSpecialProcess = tryGetSpecialShaderProcess(originMaterial, out var paintShaderProcess);
+        if (useSpecialProcess)
         {
             paintShaderProcess.BeforeRemove(data).Forget();
         }
@@ -258,7 +258,7 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
         {
 
             // SpecialShaderProcess
-            if (useSpecialShadowProcess)
+            if (useSpecialProcess)
             {
 
                 paintShaderProcess.Remove(target, data).Forget();
