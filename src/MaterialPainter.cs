@@ -678,16 +678,16 @@ public class MaterialPainter : MonoBehaviour, IMaterialOperator, ICharacterEffec
     {
         var result = new List<Material>();
 
-        foreach (var r in RendererCache)
+        foreach (var renderer in RendererCache)
         {
-            if (mesh != null && r != mesh) continue;
-            foreach (var m in r.materials)
+            if (mesh != null && renderer != mesh) continue;
+            foreach (var material in renderer.materials)
             {
-                var originName = m.name.Split('(')[0].TrimEnd();
+                var originName = material.name.Split('(')[0].TrimEnd();
                 if (!materialName.IsNullOrEmpty() && originName != materialName) continue;
                 // そのシェーダにプロパティがあるか
-                if (m.HasProperty(propertyName) == false) continue;
-                result.Add(m);
+                if (material.HasProperty(propertyName) == false) continue;
+                result.Add(material);
             }
         }
 
