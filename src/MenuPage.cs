@@ -59,9 +59,9 @@ public class MenuPage : Page, UiSettingTarget
         //メニュー初期化
         menuButtonTemplate_.ReleaseAll();
         // メニューボタンをリスト化
-        var ress = param.ButtonInfoList.Select(createMenuButton).ToList();
+        var buttons = param.ButtonInfoList.Select(createMenuButton).ToList();
         // The focus goes to the first button, so an empty ButtonInfoList throws here.
-        CommonAction.Select(ress.First());
+        CommonAction.Select(buttons.First());
 
         // 一番したのボタンヒント
         createButtonHintUnderMenu(param.ButtonHintUnderMenu);
@@ -69,10 +69,10 @@ public class MenuPage : Page, UiSettingTarget
 
     private MenuButton createMenuButton(MenuButtonInfo info)
     {
-        var ress = menuButtonTemplate_.CloneSelf();
-        setButtonInfo(ress, info);
-        ress.SetDisable(info.IsDisable);
-        return ress;
+        var button = menuButtonTemplate_.CloneSelf();
+        setButtonInfo(button, info);
+        button.SetDisable(info.IsDisable);
+        return button;
     }
 
     private void createButtonHintUnderMenu(List<ButtonInfoContainer.ButtonInfoStruct>? buttonInfoUnderMenu)
