@@ -108,8 +108,8 @@ public class MemberInfoModal : Modal, UiSettingTarget
   private IReadOnlyFigureModel getFigureModel()
   {
     // Looks the member up by TemplateId in party order and returns the first match.
-    var partys = GameMaster.Player.Party.Members;
-    foreach (var model in partys)
+    var members = GameMaster.Player.Party.Members;
+    foreach (var model in members)
     {
       if (model.TemplateId != figureTemplateId_) continue;
       return model;
