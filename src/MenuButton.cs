@@ -53,7 +53,7 @@ public class MenuButton : CustomizedButtonPool<MenuButton>
     {
         // Disabling blocks clicks and grays the text in one step, so both always change together.
         interactable = !isDisable;
-        Color c = isDisable ? Color.gray : defaultMsgColor_;
-        messageText_.SetColor(c);
+        Color messageColor = isDisable ? Color.gray : defaultMsgColor_;
+        messageText_.SetColor(messageColor);
     }
 }
