@@ -12,7 +12,7 @@ public class MeshCombiner : MonoBehaviour
 
     void meshCombine()
     {
-        MeshFilter[] enables = gameObject.GetComponentsInChildren<MeshFilter>(); //子物件全都加進來
+        MeshFilter[] meshFilters = gameObject.GetComponentsInChildren<MeshFilter>(); //子物件全都加進來
 
         Dictionary<string, Material> singleMaterial = new Dictionary<string, Material>();
         Dictionary<int, string> multipleMatKeyMappingKeyName = new Dictionary<int, string>();
@@ -20,18 +20,18 @@ public class MeshCombiner : MonoBehaviour
         Dictionary<int, List<Mesh>> multipleMatKeyMappingMeshes = new Dictionary<int, List<Mesh>>();
 
         Dictionary<string, List<CombineInstance>> combineInstancesDic = new Dictionary<string, List<CombineInstance>>();
-        for (int i = 0; i < enables.Length; i++)
+        for (int i = 0; i < meshFilters.Length; i++)
         {
 
             // Static objects are skipped and left in place, since their meshes are not merged
             // here.
-            if (enables[i].gameObject.isStatic)
+            if (meshFilters[i].gameObject.isStatic)
             {
-                Logger.Log("Fail to combine mesh =>" + enables[i].gameObject.name, "MeshCombiner");
-                Logger.LogWarning(enables[i].gameObject.name + " was \"Static\".You could set this object non-static and this mesh will be combine with other meshes", "MeshCombiner");
+                Logger.Log("Fail to combine mesh =>" + meshFilters[i].gameObject.name, "MeshCombiner");
+                Logger.LogWarning(meshFilters[i].gameObject.name + " was \"Static\".You could set this object non-static and this mesh will be combine with other meshes", "MeshCombiner");
                 continue;
             }
-            if (!enables[i].TryGetComponent<MeshRenderer>(out var renderer))
+            if (!meshFilters[i].TryGetComponent<MeshRenderer>(out var renderer))
                 continue;
 
             // The materials property hands back instanced copies, while sharedMaterials below is
@@ -41,7 +41,7 @@ public class MeshCombiner : MonoBehaviour
                 Material[] mats = renderer.sharedMaterials;
                 // The key includes the filter's own instance ID, so renderers with many materials
                 // are never merged with each other.
-                int key = enables[i].GetInstanceID() + mats.Select(i => i.GetInstanceID()).Sum();
+                int key = meshFilters[i].GetInstanceID() + mats.Select(i => i.GetInstanceID()).Sum();
 
 
                 if (!multipleMaterials.ContainsKey(key))
@@ -57,16 +57,16 @@ public class MeshCombiner : MonoBehaviour
                     multipleMatKeyMappingMeshes.Add(key, new List<Mesh>());
                 }
 
-                advanceCombine(multipleMatKeyMappingMeshes[key], enables[i], renderer);
+                advanceCombine(multipleMatKeyMappingMeshes[key], meshFilters[i], renderer);
             }
             else
             {
                 //使用一個Material，直接比較合併
                 CombineInstance instance = new CombineInstance();
-                instance.mesh = enables[i].mesh;
+                instance.mesh = meshFilters[i].mesh;
                 // The world matrix bakes each mesh into world space, and the combined object is
                 // left at the origin under this transform.
-                instance.transform = enables[i].transform.localToWorldMatrix;
+                instance.transform = meshFilters[i].transform.localToWorldMatrix;
 
                 var singleMat = renderer.sharedMaterial;
                 // Single-material meshes are grouped by material name, so two different materials
@@ -87,7 +87,7 @@ public class MeshCombiner : MonoBehaviour
                 }
             }
 
-            var lights = enables[i].gameObject.GetComponentsInChildren<Light>();
+            var lights = meshFilters[i].gameObject.GetComponentsInChildren<Light>();
             if (lights != null)
             {
                 foreach (var light in lights)
@@ -100,19 +100,19 @@ public class MeshCombiner : MonoBehaviour
 
             // Destroy is deferred, so the sources stay until the end of the frame and are not
             // listed again.
-            if (enables[i].gameObject == gameObject)
+            if (meshFilters[i].gameObject == gameObject)
             {
                 Destroy(renderer);
-                Destroy(enables[i]);
+                Destroy(meshFilters[i]);
             }
             else
             {
-                foreach (var child in enables[i].GetComponentsInChildren<Transform>(true))
+                foreach (var child in meshFilters[i].GetComponentsInChildren<Transform>(true))
                 {
                     if (child.gameObject.isStatic && !child.parent.gameObject.isStatic)
                         child.SetParent(this.transform);
                 }
-                Destroy(enables[i].gameObject);
+                Destroy(meshFilters[i].gameObject);
             }
         }
 
@@ -159,25 +159,25 @@ public class MeshCombiner : MonoBehaviour
             go.layer = LayerMask.NameToLayer(SetToLayerName);   //設定LAYER
             MeshFilter mf = go.AddComponent<MeshFilter>();
 
-            List<CombineInstance> com_instances = new List<CombineInstance>();
+            List<CombineInstance> combineInstances = new List<CombineInstance>();
 
             foreach (var mesh in multipleMatKeyMappingMeshes[key])
             {
-                CombineInstance com_instance = new CombineInstance();
-                com_instance.mesh = mesh;
-                com_instance.subMeshIndex = 0;
+                CombineInstance combineInstance = new CombineInstance();
+                combineInstance.mesh = mesh;
+                combineInstance.subMeshIndex = 0;
                 // The part meshes already hold world positions from advanceCombine, so the
                 // identity matrix is used here.
-                com_instance.transform = Matrix4x4.identity;
+                combineInstance.transform = Matrix4x4.identity;
 
-                com_instances.Add(com_instance);
+                combineInstances.Add(combineInstance);
             }
 
             mf.mesh = new Mesh();
             mf.mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
             // Merging without joining submeshes keeps one submesh per part, and these are matched
             // to the materials in order.
-            mf.mesh.CombineMeshes(com_instances.ToArray(), false);
+            mf.mesh.CombineMeshes(combineInstances.ToArray(), false);
 
             MeshRenderer renderer = go.AddComponent<MeshRenderer>();
             renderer.sharedMaterials = mats;
