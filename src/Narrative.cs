@@ -61,10 +61,10 @@ public class Narrative
         //自由歩行中にNarrativeが消されれるのを防ぎつつ、デバッグ時にシチュエーション情報を確認する用
         if(!Narrative.StoryNodeInfoNodeId.IsNullOrEmpty()){
             Debug.Log($"[{GetType()}] デバッグシチュエーション {Narrative.StoryNodeInfoNodeId} のストーリー確認");
-            var sni = Game.G.FindStoryNodeInfoById(Narrative.StoryNodeInfoNodeId);
+            var storyNodeInfo = Game.G.FindStoryNodeInfoById(Narrative.StoryNodeInfoNodeId);
             // The debug node's own situation actors are used rather than the story's current node.
-            var sn = new StoryNode { Type = sni.StoryInfo.Type, ScreenPlay = sni.SituationActors };
-            return new List<StoryNode> { sn };
+            var storyNode = new StoryNode { Type = storyNodeInfo.StoryInfo.Type, ScreenPlay = storyNodeInfo.SituationActors };
+            return new List<StoryNode> { storyNode };
         }
 
         Debug.Log($"[{GetType()}] ステージ {map.Id} のストーリーを抽選");
@@ -91,9 +91,9 @@ public class Narrative
         stories.AddRange(getRandomInProgressStoriesByType(map.Id, StoryInfo.Types.Type.Ensemble, map.EnsembleStory));
         stories.AddRange(getRandomInProgressStoriesByType(map.Id, StoryInfo.Types.Type.Common, map.CommonStory));
 
-        foreach (var st in stories)
+        foreach (var storyInfo in stories)
         {
-            Debug.Log($"[{GetType()}] {st.Id}({Story.GetStoryCurrentNode(st.Id).Id}) が抽選された (seed={Seed})");
+            Debug.Log($"[{GetType()}] {storyInfo.Id}({Story.GetStoryCurrentNode(storyInfo.Id).Id}) が抽選された (seed={Seed})");
         }
         return stories;
     }
@@ -122,10 +122,10 @@ public class Narrative
         var pcg = new Pcg(Seed);
         // One int from count to count + extraCount. For example, count 2 and extraCount 1 give two
         // or three stories.
-        var ah = pcg.NextInts(1, count, count + extraCount + 1)[0];
+        var drawCount = pcg.NextInts(1, count, count + extraCount + 1)[0];
         var lott = G.FindStoryLottById(lottoId);
         int retryLimit = 0;
-        while (result.Count < ah)
+        while (result.Count < drawCount)
         {
             var storyInfo = lott.GetStoryInfo(pcg);
             // A draw is kept only if it is new and its story is in progress. Duplicates and other
@@ -142,7 +142,7 @@ public class Narrative
                 if (retryLimit > 100)
                 {
                     Logger.LogWarning(
-                        $"{mapId} の抽選ロット {lott.Id} で進行中の {type} ストーリーが {ah} 未満だった," +
+                        $"{mapId} の抽選ロット {lott.Id} で進行中の {type} ストーリーが {drawCount} 未満だった," +
                         $" {result.Count} 個しか抽選されなかった");
                     break;
                 }
@@ -213,8 +213,8 @@ public class Narrative
         // match.
         if (UniqueId.IsValid(context.FigureId))
         {
-            var f = Field.Instance.GetFigure(context.FigureId);
-            param.Key = f.Template.CustomParamId;
+            var figure = Field.Instance.GetFigure(context.FigureId);
+            param.Key = figure.Template.CustomParamId;
         }
         
         //剥取イベント
