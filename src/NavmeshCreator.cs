@@ -31,11 +31,11 @@ public static class NavmeshCreator
     {
         // FirstOrDefault may give null; the Prefab checks below then throw.
         var template = G.MapTemplates.FirstOrDefault(x => x.Id == GameMaster.ReadField.Map.TemplateId);
-        var gridGraphList = AstarPath.active.data.graphs;
-        foreach (var gridGraph in gridGraphList)
+        var graphs = AstarPath.active.data.graphs;
+        foreach (var graph in graphs)
         {
             // Every graph is cast to RecastGraph; any other graph type throws here.
-            var recastGraph = (RecastGraph)gridGraph;
+            var recastGraph = (RecastGraph)graph;
 
             recastGraph.SnapForceBoundsToScene();
 
@@ -46,12 +46,12 @@ public static class NavmeshCreator
 
             // Graph names containing "Player" get finer cells on these maps; the order of checks
             // decides which tile size applies.
-            if (gridGraph.name.Contains("Player") && template.Prefab.Contains("TavernTest"))
+            if (graph.name.Contains("Player") && template.Prefab.Contains("TavernTest"))
             {
                 recastGraph.cellSize = 0.05f;
                 recastGraph.editorTileSize = 9;
             }
-            else if (gridGraph.name.Contains("Player") && template.Prefab.Contains("RedDragon"))
+            else if (graph.name.Contains("Player") && template.Prefab.Contains("RedDragon"))
             {
                 recastGraph.cellSize = 0.05f;
                 recastGraph.editorTileSize = 30;
@@ -95,28 +95,28 @@ public static class NavmeshCreator
             return targetPosition;
         }
 
-        var nn = NavmeshUtility.GetNearest(oriPosition, seeker.graphMask);
-        if (nn.node == null)
+        var nearest = NavmeshUtility.GetNearest(oriPosition, seeker.graphMask);
+        if (nearest.node == null)
         {
             return targetPosition;
         }
 
         // (x,z)で距離チェック
         var oriPosVec2 = new Vector2(oriPosition.x, oriPosition.z);
-        var nearestPointVec2 = new Vector2(nn.position.x, nn.position.z);
+        var nearestPointVec2 = new Vector2(nearest.position.x, nearest.position.z);
         // Only moves in x,z when the squared distance is over 0.001, i.e. about 0.03 units.
         if ((nearestPointVec2 - oriPosVec2).sqrMagnitude > 0.001f)
         {
-            targetPosition.x = nn.position.x;
-            targetPosition.z = nn.position.z;
+            targetPosition.x = nearest.position.x;
+            targetPosition.z = nearest.position.z;
         }
 
         // Y座標を強制
         var yPosDiffVal = 0.01f;
         // Height snaps only when off by more than 0.01, to leave tiny slope jitter alone.
-        if (Mathf.Abs(oriPosition.y - nn.position.y) > yPosDiffVal)
+        if (Mathf.Abs(oriPosition.y - nearest.position.y) > yPosDiffVal)
         {
-            targetPosition.y = nn.position.y;
+            targetPosition.y = nearest.position.y;
         }
 
         return targetPosition;
