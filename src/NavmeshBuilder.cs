@@ -9,10 +9,10 @@ public class NavmeshBuilder : MonoBehaviour
     /// <summary>
     /// Replaces the kept list with this single surface and rebuilds only it.
     /// </summary>
-    public void GenerateNavMeshSurface(NavMeshSurface navMeshSurfaces)
+    public void GenerateNavMeshSurface(NavMeshSurface navMeshSurface)
     {
         navMeshSurfaces_.Clear();
-        navMeshSurfaces_.Add(navMeshSurfaces);
+        navMeshSurfaces_.Add(navMeshSurface);
         navMeshSurfaces_[0].BuildNavMesh();
     }
 
