@@ -31,19 +31,19 @@ public class ObjectlDestroyer : MonoSingleton<ObjectlDestroyer>
 		if (isSave && 0 < monitoringFrameCount_)
 		{
 			samplingData_ = new List<int>();
-			foreach (GameObject obj in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+			foreach (GameObject sceneObject in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
 			{
-				foreach (SamplingData tg in SamplingNames)
+				foreach (SamplingData sampling in SamplingNames)
 				{
 					// Entries that exclude active objects only match inactive ones.
-					if (!tg.isIncludingActive && obj.activeSelf)
+					if (!sampling.isIncludingActive && sceneObject.activeSelf)
 					{
 						continue;
 					}
 
-					if (obj.name == tg.name)
+					if (sceneObject.name == sampling.name)
 					{
-						samplingData_.Add(obj.GetInstanceID());
+						samplingData_.Add(sceneObject.GetInstanceID());
 						break;
 					}
 				}
@@ -62,18 +62,18 @@ public class ObjectlDestroyer : MonoSingleton<ObjectlDestroyer>
 
 		//動的に生成されたオブジェクトを取得
 		SortedDictionary<int, GameObject> gameObjs = new SortedDictionary<int, GameObject>();
-		foreach (GameObject obj in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+		foreach (GameObject sceneObject in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
 		{
-			foreach (SamplingData tg in SamplingNames)
+			foreach (SamplingData sampling in SamplingNames)
 			{
-				if (!tg.isIncludingActive && obj.activeSelf)
+				if (!sampling.isIncludingActive && sceneObject.activeSelf)
 				{
 					continue;
 				}
-				if (obj.name == tg.name)
+				if (sceneObject.name == sampling.name)
 				{
 					// Add throws if an id repeats, but each object is found only once per scan.
-					gameObjs.Add(obj.GetInstanceID(), obj);
+					gameObjs.Add(sceneObject.GetInstanceID(), sceneObject);
 					break;
 				}
 			}
