@@ -45,12 +45,12 @@ public class ParticleCollisionEffect : MonoBehaviour
         // Every live particle spawns a ground effect every frame, not just on collision.
         for (var i = 0; i < numParticlesAlive; i++)
         {
-            var p = particleArray[i];
+            var particle = particleArray[i];
 
             // ローカル座標をワールド座標に変換
-            var position = this.transform.TransformPoint(p.position);
+            var position = this.transform.TransformPoint(particle.position);
             // 速度はベクトルとして変換する（位置のオフセットは含めない）
-            var velocity = this.transform.TransformVector(p.velocity);
+            var velocity = this.transform.TransformVector(particle.velocity);
 
             // エフェクト再生
             EffectSystem.Instance.PlayParticleGround(effectName_, position, velocity, scale_);
