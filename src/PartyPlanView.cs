@@ -44,7 +44,7 @@ public class PartyPlanView : MonoBehaviourEx, Ui.UiMediator.UiSetting.IMediatorS
       .AddTo( this.gameObject );
   }
 
-  private void open( StartPartyPlanResponse obj )
+  private void open( StartPartyPlanResponse response )
   {
     Logger.Log( "PartyPlanView: open", "hoge" );
     this.isOpen_ = true;
@@ -54,7 +54,7 @@ public class PartyPlanView : MonoBehaviourEx, Ui.UiMediator.UiSetting.IMediatorS
     inProgressTactics_.Open();
   }
 
-  private void close( EndPartyPlanResponse obj )
+  private void close( EndPartyPlanResponse response )
   {
     this.doClose().Forget();
   }
