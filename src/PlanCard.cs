@@ -106,12 +106,12 @@ public class PlanCard : MonoBehaviourEx
     }
   }
 
-  private void onEndPartyPlan( EndPartyPlanResponse obj )
+  private void onEndPartyPlan( EndPartyPlanResponse response )
   {
     // Cleared before the animation so PartyPlanView waits until the end animation finishes.
     this.EndPlanAnimated = false;
 
-    var marcilleId = obj.FigureIds.FirstOrDefaultFast( v => GameMaster.ReadField.GetFigure( v ).TemplateId.IsMarcille() );
+    var marcilleId = response.FigureIds.FirstOrDefaultFast( v => GameMaster.ReadField.GetFigure( v ).TemplateId.IsMarcille() );
     var marcille = GameMaster.ReadField.GetFigure( marcilleId );
     // A dead character already set EndPlanAnimated in onDeathAnimation, so no end animation is
     // played.
@@ -145,9 +145,9 @@ public class PlanCard : MonoBehaviourEx
     this.EndPlanAnimated = true;
   }
 
-  private void onDeathAnimation( Command.DeathResponse obj )
+  private void onDeathAnimation( Command.DeathResponse response )
   {
-    var marcille = GameMaster.ReadField.GetFigure( obj.FigureId );
+    var marcille = GameMaster.ReadField.GetFigure( response.FigureId );
     if ( !marcille.TemplateId.IsMarcille() )
     {
       return;
@@ -161,9 +161,9 @@ public class PlanCard : MonoBehaviourEx
     this.EndPlanAnimated = true;
   }
 
-  private void onReviveAnimation( Command.ReviveResponse obj )
+  private void onReviveAnimation( Command.ReviveResponse response )
   {
-    var marcille = GameMaster.ReadField.GetFigure( obj.FigureId );
+    var marcille = GameMaster.ReadField.GetFigure( response.FigureId );
     if ( !marcille.TemplateId.IsMarcille() )
     {
       return;
@@ -173,7 +173,7 @@ public class PlanCard : MonoBehaviourEx
     this.card_.SetSprite( sprite, true );
   }
 
-  private void startPlanAnimation( StartPartyPlanResponse obj )
+  private void startPlanAnimation( StartPartyPlanResponse response )
   {
     this.planCompleted_ = false;
 
@@ -204,24 +204,24 @@ public class PlanCard : MonoBehaviourEx
     this.uiPlayable_.Play( "Completed" );
   }
 
-  private void endPlanAnimation( ChangePlanResponse obj )
+  private void endPlanAnimation( ChangePlanResponse response )
   {
     this.EndPlanAnimated = false;
 
-    var minotaur = GameMaster.ReadField.GetFigure( obj.FigureId );
+    var minotaur = GameMaster.ReadField.GetFigure( response.FigureId );
     if ( !minotaur.TemplateId.IsMinotaur() )
     {
       return;
     }
 
     // 何も値が入っていないとき作戦失敗で終了演出が出る
-    if ( obj.PlanKey.IsNullOrEmpty() )
+    if ( response.PlanKey.IsNullOrEmpty() )
     {
       this.doOnEndAnimation( minotaur ).Forget();
       return;
     }
 
-    var planKey = obj.PlanKey;
+    var planKey = response.PlanKey;
     this.spriteName_ = $"Card{minotaur.Template.CustomParamId}{planKey}";
     var sprite       = this.spriteAtlas_.GetSpriteByCache( this.spriteName_ );
     this.card_.SetSprite( sprite, true );
