@@ -75,16 +75,16 @@ public class PartyStatusView : MonoBehaviourEx, IMediatorSettingMember
 
     private void onChangeExtraEquipment()
     {
-        foreach (var hp in hpBarList_)
+        foreach (var hpBar in hpBarList_)
         {
-            hp.UpdateSkillSet();
+            hpBar.UpdateSkillSet();
         }
     }
 
     private void createFigureFaceIcon(CreateFigureResponse res)
     {
-        var obj   = figureFaceIconPool_.CreateOrReuse();
-        var hpBar = obj.GetComponent<FigureFaceIcon>();
+        var iconObject = figureFaceIconPool_.CreateOrReuse();
+        var hpBar      = iconObject.GetComponent<FigureFaceIcon>();
         hpBar.SetFigureTemplateId(res);
         hpBarList_.Add(hpBar);
     }
@@ -97,11 +97,11 @@ public class PartyStatusView : MonoBehaviourEx, IMediatorSettingMember
     /// </summary>
     private void checkPartyIndex()
     {
-        var parties = Home.Info.Party;
-        var list    = gameObject.GetComponentsInChildren<FigureFaceIcon>().Where(v => v.gameObject.activeSelf).ToList();
-        foreach (var memberData in parties)
+        var partyMembers = Home.Info.Party;
+        var activeIcons  = gameObject.GetComponentsInChildren<FigureFaceIcon>().Where(v => v.gameObject.activeSelf).ToList();
+        foreach (var memberData in partyMembers)
         {
-            var findMember = list.Find(v => v.FigureId == memberData.Id);
+            var findMember = activeIcons.Find(v => v.FigureId == memberData.Id);
             findMember?.transform.SetAsLastSibling();
         }
     }
