@@ -94,14 +94,14 @@ public class PartySkillViewModal : Modal, UiSettingTarget
     // Identical amulets collapse into one entry per template. The count text appears only for
     // duplicates, so 3 copies show "3" and a single copy shows nothing.
     var groupedAmulets = amulets.GroupBy(a => a.Template);
-    foreach (var items in groupedAmulets)
+    foreach (var amuletGroup in groupedAmulets)
     {
-      var singleData = items.Key;
+      var amuletTemplate = amuletGroup.Key;
       skillList.Add(new SkillSelectionContainer.SkillSelectionInfo
       {
-        SkillData = singleData,
+        SkillData = amuletTemplate,
         UpdateSkillInfo = partySkillViewSkillInfo_.Set,
-        Count = items.Count() > 1 ? items.Count().ToString() : string.Empty,
+        Count = amuletGroup.Count() > 1 ? amuletGroup.Count().ToString() : string.Empty,
       });
     }
 
