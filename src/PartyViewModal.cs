@@ -65,8 +65,7 @@ public class PartyViewModal : Modal, UiSettingTarget
         foreach (var member in Quabetro.Middleware.GameMaster.Player.Party.Members)
         {
             var pool = member.IsPlayer ? playerInfoPanel_ : partyMemberPanelPool_;
-            var memberIndex = index;
-            var panel = setPartyMemberPanel(pool, member, memberIndex);
+            var panel = setPartyMemberPanel(pool, member, index);
             panel.Info.SetButtonInteractable(PartyMemberDataInfo.ButtonType.Skill, false);
             panel.Info.SetButtonInteractable(PartyMemberDataInfo.ButtonType.Equipment, member.IsPlayer);
             infoPanelList_.Add(panel);
