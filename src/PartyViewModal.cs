@@ -177,8 +177,8 @@ public class PartyViewModal : Modal, UiSettingTarget
         // panel.
         await openAnotherModal(async () => { await GameManager.Ui.OpenModal<InventoryModal>(null); });
 
-        var equipmentBtn = playerPanel_.Info.GetEquipmentButtons();
-        CommonAction.Select(equipmentBtn[equipmentIndex]);
+        var equipmentButtons = playerPanel_.Info.GetEquipmentButtons();
+        CommonAction.Select(equipmentButtons[equipmentIndex]);
     }
 
     public override void OnWestButtonClick(InputAction.CallbackContext context)
