@@ -78,23 +78,23 @@ public class PlayerHudView : MonoBehaviourEx, Ui.UiMediator.UiSetting.IMediatorS
 
     private void setButtonHintInfo()
     {
-        var list = new List<BrowserUi.CommonComponent.ButtonInfoContainer.ButtonInfoStruct>();
-        list.Add(new BrowserUi.CommonComponent.ButtonInfoContainer.ButtonInfoStruct()
+        var buttonHints = new List<BrowserUi.CommonComponent.ButtonInfoContainer.ButtonInfoStruct>();
+        buttonHints.Add(new BrowserUi.CommonComponent.ButtonInfoContainer.ButtonInfoStruct()
             {Message = "使用", ButtonType = UiAction.GamePadIconFactory.QuabetroGamePadIconType.DPadAll});
 
-        buttonInfoContainer_.SetInfo(list);
+        buttonInfoContainer_.SetInfo(buttonHints);
     }
 
     private void updateItemSlots(int index)
     {
         // The animation is chosen from the old index, so it must be picked before currentIndex_ is
         // overwritten.
-        var animtion = getSelectionAnimation(index);
-        if (animtion != string.Empty)
+        var selectionAnimation = getSelectionAnimation(index);
+        if (selectionAnimation != string.Empty)
         {
-            currentItemInfo_.Play(animtion);
-            lastItemInfo_.Play(animtion);
-            nextItemInfo_.Play(animtion);
+            currentItemInfo_.Play(selectionAnimation);
+            lastItemInfo_.Play(selectionAnimation);
+            nextItemInfo_.Play(selectionAnimation);
         }
 
         currentIndex_ = index;
