@@ -32,10 +32,10 @@ public class PoolBehaviour: MonoBehaviour
 		return pool.Create(parent, setActive);
 	}
 
-	public void Release(GameObject obj)
+	public void Release(GameObject pooledObject)
 	{
 		init();
-		pool.Release(obj);
+		pool.Release(pooledObject);
 	}
 
 	public void ReleaseAll()
