@@ -10,13 +10,13 @@ public class ResourceCache : MonoSingleton<ResourceCache>
         internal readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
 
         /// <summary>
-        /// Moves obj under the cache (so off its old parent) and keeps it there, inactive, as the prefab for name.
+        /// Moves prefab under the cache (so off its old parent) and keeps it there, inactive, as the prefab for name.
         /// </summary>
-        public void Register(string name, GameObject obj)
+        public void Register(string name, GameObject prefab)
         {
-            obj.SetActive(false);
-            obj.transform.SetParent(HasInstance ? Instance.transform : null, false);
-            Prefabs[name] = obj;
+            prefab.SetActive(false);
+            prefab.transform.SetParent(HasInstance ? Instance.transform : null, false);
+            Prefabs[name] = prefab;
         }
     }
 
