@@ -10,8 +10,8 @@ public class ResourceCacheRegister : MonoBehaviour
 				// Ends only if Register moves each child off this transform; otherwise it never
 				// exits.
 				while (transform.childCount > 0) {
-					var obj = transform.GetChild(0).gameObject;
-					ResourceCache.PreloadResource.Register(obj.name, obj);
+					var child = transform.GetChild(0).gameObject;
+					ResourceCache.PreloadResource.Register(child.name, child);
 				}
 
 				Destroy(gameObject);
