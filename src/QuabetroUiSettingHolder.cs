@@ -66,9 +66,9 @@ public class QuabetroUiSettingHolder : MonoBehaviour
   bool tryUseSetting(string uiName)
   {
     if (uiName.IsNullOrEmpty()) return false;
-    if (Game.G.TryGetUiSettingById(uiName, out UiSetting s))
+    if (Game.G.TryGetUiSettingById(uiName, out UiSetting setting))
     {
-      applySetting(s);
+      applySetting(setting);
       return true;
     }
 
