@@ -18,13 +18,13 @@ public class RecoverBuffOutlineMaterialProcess : SubmeshProcess
     public override UniTask BeforeAdd(Material material, ShaderProcessData data)
     {
         // The controller is reused when present; the material is bound to it only once.
-        var cont = data.Painter.gameObject.GetComponent<BuffOutlineColorController>();
-        if (cont == null)
+        var colorController = data.Painter.gameObject.GetComponent<BuffOutlineColorController>();
+        if (colorController == null)
         {
-            cont = data.Painter.gameObject.AddComponentSingle<BuffOutlineColorController>();
+            colorController = data.Painter.gameObject.AddComponentSingle<BuffOutlineColorController>();
         }
 
-        cont.BindAnimationMaterialOnce(material);
+        colorController.BindAnimationMaterialOnce(material);
 
         return UniTask.CompletedTask;
     }
@@ -67,12 +67,12 @@ public class RecoverBuffOutlineMaterialProcess : SubmeshProcess
     // 取っているデータを削除
     public override UniTask BeforeRemove(ShaderProcessData data)
     {
-        var cont = data.Painter.gameObject.GetComponent<BuffOutlineColorController>();
-        if (cont)
+        var colorController = data.Painter.gameObject.GetComponent<BuffOutlineColorController>();
+        if (colorController)
         {
             // The outline is removed under the animation process name, not the buff's material
             // name.
-            cont.RemoveOutline(nameof(BuffOutlineColorAnimationProcess));
+            colorController.RemoveOutline(nameof(BuffOutlineColorAnimationProcess));
         }
         return UniTask.CompletedTask;
     }
