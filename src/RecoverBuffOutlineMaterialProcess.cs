@@ -52,8 +52,8 @@ public class RecoverBuffOutlineMaterialProcess : SubmeshProcess
         {
             List<Material> currentMats = renderer.sharedMaterials.ToList();
             //ここでフィルターをかける
-            bool isDuplicateNotBuffOutlineColor = !currentMats.AnyFast(mat => mat && mat.name.Contains(data.materialName));
-            if (isDuplicateNotBuffOutlineColor)
+            bool notYetAdded = !currentMats.AnyFast(mat => mat && mat.name.Contains(data.materialName));
+            if (notYetAdded)
             {
                 renderer.materials = renderer.materials.Append(material).ToArray();
             }
