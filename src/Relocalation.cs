@@ -6,11 +6,11 @@ public class Relocalation : MonoBehaviour
     [Button("RunAllRelocalationInScene(not work at prefab editor mode)")]
     private void runAllRelocalationInScene()
     {
-        var localtions = FindObjectsOfType<Relocalation>();
+        var relocalations = FindObjectsOfType<Relocalation>();
 
-        foreach (var loc in localtions)
+        foreach (var relocalation in relocalations)
         {
-            loc.Run();
+            relocalation.Run();
         }
     }
 
