@@ -67,10 +67,9 @@ public class ResidentUiSystem : MonoBehaviour
         // list order.
         foreach (var prefabName in prefabs_)
         {
-            var p = prefabName;
             var i = index;
             index++;
-            await doCreatePrefab(p, i);
+            await doCreatePrefab(prefabName, i);
         }
 
         CanvasGroup.alpha = 1f;
