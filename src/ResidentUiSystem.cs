@@ -87,15 +87,15 @@ public class ResidentUiSystem : MonoBehaviour
 
     private async UniTask doCreatePrefab(string prefabName, int index)
     {
-        var g = await Toybox.Instance.CreateUi(prefabName, this.GetCancellationTokenOnDestroy(), this.transform);
+        var uiObject = await Toybox.Instance.CreateUi(prefabName, this.GetCancellationTokenOnDestroy(), this.transform);
 
         // The created views are instantiated outside Zenject, so their injections are filled in
         // here by hand.
-        container_.InjectGameObject(g);
+        container_.InjectGameObject(uiObject);
 
-        g.transform.SetSiblingIndex(index);
+        uiObject.transform.SetSiblingIndex(index);
 
-        if (g.TryGetComponent(out Ui.UiMediator.UiSetting.IMediatorSettingMember member))
+        if (uiObject.TryGetComponent(out Ui.UiMediator.UiSetting.IMediatorSettingMember member))
         {
             GameManager.Ui.AddControlUi(member);
         }
