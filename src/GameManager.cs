@@ -491,16 +491,16 @@ public class GameManager : MonoSingleton<GameManager>
             // Items sit evenly around a circle from a random start angle. With 4 items and a start
             // of 30, the base angles are 30, 120, 210 and 300, since Lerp(0, 360, i / count) steps
             // by 360 / count.
-            float d = degree + Mathf.Lerp(0, 360, (float)i / count);
+            float itemAngle = degree + Mathf.Lerp(0, 360, (float)i / count);
             // This is integer division, so the jitter is ±(90 / count) whole degrees. With 4 items
             // it is ±22, and once count passes 90 it becomes 0, so every item lands exactly on its
             // base angle. The int overload of Random.Range excludes the upper bound.
             var jitterDegree = 90 / count;
-            d += UnityEngine.Random.Range(-jitterDegree, jitterDegree);
+            itemAngle += UnityEngine.Random.Range(-jitterDegree, jitterDegree);
             // itemDegree is keyed by the DropItemInfo instance itself. Every entry in items is a
             // separately constructed object, so each item keeps its own angle even when two of
             // them share a TemplateId and a Count.
-            itemDegree.Add(item, d);
+            itemDegree.Add(item, itemAngle);
 
             // The int overload of Random.Range excludes its maximum, so randomFrame is always in
             // 0..totalFrame-1 and always matches a key created above.
