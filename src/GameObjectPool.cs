@@ -18,31 +18,31 @@ public class GameObjectPool
     /// </summary>
     public GameObject Create(GameObject parent = null, bool setActive = true)
     {
-        GameObject g = null;
-        while (free_.Count > 0 && g == null) g = free_.Pop();
+        GameObject copy = null;
+        while (free_.Count > 0 && copy == null) copy = free_.Pop();
         var parentTransform = parent != null ? parent.transform : template_.transform.parent;
-        if (g == null) g = Object.Instantiate(template_, parentTransform, false);
+        if (copy == null) copy = Object.Instantiate(template_, parentTransform, false);
         else
         {
             // A reused copy goes last, as a new one does, so that a list rebuilt keeps its order.
-            if (g.transform.parent != parentTransform) g.transform.SetParent(parentTransform, false);
-            g.transform.SetAsLastSibling();
+            if (copy.transform.parent != parentTransform) copy.transform.SetParent(parentTransform, false);
+            copy.transform.SetAsLastSibling();
         }
-        used_.Add(g);
-        g.SetActive(setActive);
-        return g;
+        used_.Add(copy);
+        copy.SetActive(setActive);
+        return copy;
     }
 
-    public void Release(GameObject g)
+    public void Release(GameObject copy)
     {
-        if (g == null || !used_.Remove(g)) return;
-        g.SetActive(false);
-        free_.Push(g);
+        if (copy == null || !used_.Remove(copy)) return;
+        copy.SetActive(false);
+        free_.Push(copy);
     }
 
     public void ReleaseAll()
     {
-        foreach (var g in used_.ToArray()) Release(g);
+        foreach (var copy in used_.ToArray()) Release(copy);
         used_.Clear();
     }
 
@@ -51,8 +51,8 @@ public class GameObjectPool
     /// </summary>
     public void DestroyAll()
     {
-        foreach (var g in used_) if (g != null) Object.Destroy(g);
-        foreach (var g in free_) if (g != null) Object.Destroy(g);
+        foreach (var copy in used_) if (copy != null) Object.Destroy(copy);
+        foreach (var copy in free_) if (copy != null) Object.Destroy(copy);
         used_.Clear();
         free_.Clear();
     }
