@@ -574,19 +574,19 @@ public class GameDebugMenuListener
 
         DebugMenu.OpenTree(Game.Marker.T("Select Area"), items.Select(v => v.Item1).ToList(), i =>
         {
-            (var msg,var area) = items[i];
+            (var label,var area) = items[i];
             DungeonGenerator.DebugAreaName = area.FileName;
 
             // The label is "map name/stage id/area name", so element 1 is the stage id. A map name
             // containing '/' would move it to another index.
-            DungeonGenerator.UnitTestParam_.StageId = msg.Split("/")[1].ToInt();
+            DungeonGenerator.UnitTestParam_.StageId = label.Split("/")[1].ToInt();
             DungeonGenerator.UnitTestParam_.AvailableSection.Clear();
             foreach (var lot in area.Lots)
             {
                 // Each lot draws one section name by weight, so repeated loads of the same area
                 // can produce different section sets.
-                var key = new WeightedLotteryBox<string>(lot.SectionLot.Select(v => (v.Name, v.Weight))).Pick();
-                DungeonGenerator.UnitTestParam_.AvailableSection.Add(key);
+                var sectionName = new WeightedLotteryBox<string>(lot.SectionLot.Select(v => (v.Name, v.Weight))).Pick();
+                DungeonGenerator.UnitTestParam_.AvailableSection.Add(sectionName);
             }
             // Reloads the current map so the DungeonGenerator debug area and test parameters set
             // above take effect.
@@ -626,9 +626,9 @@ public class GameDebugMenuListener
                 // Adds the area sets that each meta map referenced by this stage places as
                 // objects. Objects with a default Id are ignored.
                 var metaMap = await Quabetro.Dungeon.Tiled.TmxPool.Get<Quabetro.Dungeon.Tiled.IMetaData>(default, meta.Name);
-                var items = metaMap.GetObjects<Quabetro.Dungeon.Tiled.MetaMap.IAreaSet>().Where(b => b.Id != default)
+                var areaSets = metaMap.GetObjects<Quabetro.Dungeon.Tiled.MetaMap.IAreaSet>().Where(b => b.Id != default)
                     .SelectMany(d => G.FindAreaSetById(d.Id));
-                Areas.AddRange(items);
+                Areas.AddRange(areaSets);
             }
         }
     }
@@ -1237,10 +1237,10 @@ public class GameDebugMenuListener
         
         DebugMenu.OpenTree(Game.Marker.T("進行度変更: " + storyId), treeNodes, index =>
         {
-            var selectNodeType = treeNodes[index];
-            if (selectNodeType.Contains("↓ "))
+            var selectedEntry = treeNodes[index];
+            if (selectedEntry.Contains("↓ "))
             {
-                var nodeId = selectNodeType.Substring("↓ ".Length, selectNodeType.Length - "↓ ".Length);
+                var nodeId = selectedEntry.Substring("↓ ".Length, selectedEntry.Length - "↓ ".Length);
                 // Pops the pushed stack until the chosen node is current. The chosen id comes from
                 // GetPushedStoryNodeIds, so the loop stops once that node is on top.
                 while (Home.Narrative.Story.GetStoryCurrentNode(storyId).Id != nodeId)
@@ -1257,11 +1257,11 @@ public class GameDebugMenuListener
                 return;
             }
 
-            if (selectNodeType.Contains("↑ "))
+            if (selectedEntry.Contains("↑ "))
             {
                 // The "↑ " prefix is stripped to get the node id, which is pushed directly on top
                 // of the current progress.
-                Home.Narrative.Story.PushStoryNode(selectNodeType.Substring("↑ ".Length, selectNodeType.Length - "↑ ".Length));
+                Home.Narrative.Story.PushStoryNode(selectedEntry.Substring("↑ ".Length, selectedEntry.Length - "↑ ".Length));
                 
                 DebugMenu.Instance.Close(3);
                 action.Invoke();
