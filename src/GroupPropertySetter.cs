@@ -98,10 +98,10 @@ public class GroupPropertySetter : MonoBehaviour
             try
             {
                 //マテリアルがなかったらエラーが出る
-                var rd = targetObj.GetComponentSafe<Renderer>();
+                var renderer = targetObj.GetComponentSafe<Renderer>();
                 // Must run before checkDefaultValue, which finds defaults by this renderer id.
-                checkObject(targetObj, rd.GetInstanceID());
-                targetRenderers_.Add(rd);
+                checkObject(targetObj, renderer.GetInstanceID());
+                targetRenderers_.Add(renderer);
                 break;//複数のrendererコンポーネントで複数のmaterial持っている場合、最初に見つけたマテリアルだけに検索を加える(renderer.materials）
             }
             catch (Exception e)
@@ -128,19 +128,19 @@ public class GroupPropertySetter : MonoBehaviour
             ControlList[i].MaterialDatas = new Dictionary<int, object>();
         }
 
-        foreach (var rd in targetRenderers_)
+        foreach (var renderer in targetRenderers_)
         {
             // The block holds only this renderer's overrides, not the material's own values, so
             // captured values come from those overrides.
-            rd.GetPropertyBlock(props_);
+            renderer.GetPropertyBlock(props_);
             for (int i = 0; i < ControlList.Count; i++)
             {
                 //バフとの連携するとき,defaultValueが同じと言う間違いが出ないように対応する
                 ControlList[i].PropertyKeyUid = Shader.PropertyToID(ControlList[i].PropertyKey);
 
-                ControlList[i].ControlRenderers.Add(rd);
+                ControlList[i].ControlRenderers.Add(renderer);
 
-                var targetInstanceId = rd.GetInstanceID();
+                var targetInstanceId = renderer.GetInstanceID();
                 // A DefaultValueSetter entry for this renderer takes priority over the value read
                 // from the block.
                 var value = checkDefaultValue(targetInstanceId, ControlList[i].SetPropertyType);
@@ -245,50 +245,50 @@ public class GroupPropertySetter : MonoBehaviour
                 case PropertyType.Int:
                     if (intControlValue_ != IntControlValue)
                     {
-                        foreach (var rd in ControlList[i].ControlRenderers)
+                        foreach (var renderer in ControlList[i].ControlRenderers)
                         {
                             // Reading the block first keeps this renderer's other overrides when
                             // it is written back.
-                            rd.GetPropertyBlock(props_);
+                            renderer.GetPropertyBlock(props_);
                             if (this.MultiplyIntOrFloatValue)
                             {
-                                if (!ControlList[i].MaterialDatas.ContainsKey(rd.GetInstanceID()))
+                                if (!ControlList[i].MaterialDatas.ContainsKey(renderer.GetInstanceID()))
                                 {
                                     continue;
                                 }
-                                props_.SetInt(ControlList[i].PropertyKeyUid, (int)ControlList[i].MaterialDatas[rd.GetInstanceID()] * IntControlValue);
+                                props_.SetInt(ControlList[i].PropertyKeyUid, (int)ControlList[i].MaterialDatas[renderer.GetInstanceID()] * IntControlValue);
                             }
                             else
                             {
                                 props_.SetInt(ControlList[i].PropertyKeyUid, IntControlValue); 
                             }
                                 
-                            rd.SetPropertyBlock(props_);
+                            renderer.SetPropertyBlock(props_);
                         }
                     }
                     continue;
                 case PropertyType.Float:
                     if (floatControlValue_ != FloatControlValue)
                     {
-                        foreach (var rd in ControlList[i].ControlRenderers)
+                        foreach (var renderer in ControlList[i].ControlRenderers)
                         {
-                            rd.GetPropertyBlock(props_);
+                            renderer.GetPropertyBlock(props_);
                             // In multiply mode the written value is the captured base times the
                             // control. For example, a base of 0.5 and a FloatControlValue of 2
                             // writes 1.0. Renderers without a captured base are skipped.
                             if (this.MultiplyIntOrFloatValue)
                             {
-                                if (!ControlList[i].MaterialDatas.ContainsKey(rd.GetInstanceID()))
+                                if (!ControlList[i].MaterialDatas.ContainsKey(renderer.GetInstanceID()))
                                 {
                                     continue;
                                 }
-                                props_.SetFloat(ControlList[i].PropertyKeyUid, (float)ControlList[i].MaterialDatas[rd.GetInstanceID()] * FloatControlValue);
+                                props_.SetFloat(ControlList[i].PropertyKeyUid, (float)ControlList[i].MaterialDatas[renderer.GetInstanceID()] * FloatControlValue);
                             }
                             else
                             {
                                 props_.SetFloat(ControlList[i].PropertyKeyUid, FloatControlValue);
                             }
-                            rd.SetPropertyBlock(props_);
+                            renderer.SetPropertyBlock(props_);
                         }
                     }
                     // The cache is updated after the loop, so the comparison above still saw the
@@ -298,11 +298,11 @@ public class GroupPropertySetter : MonoBehaviour
                 case PropertyType.Vertex:
                     if (vertexControlValue_ != VertexControlValue)
                     {
-                        foreach (var rd in ControlList[i].ControlRenderers)
+                        foreach (var renderer in ControlList[i].ControlRenderers)
                         {
-                            rd.GetPropertyBlock(props_);
+                            renderer.GetPropertyBlock(props_);
                             props_.SetVector(ControlList[i].PropertyKeyUid, VertexControlValue);
-                            rd.SetPropertyBlock(props_);
+                            renderer.SetPropertyBlock(props_);
                         }
                     }
                     vertexControlValue_ = VertexControlValue;
@@ -310,11 +310,11 @@ public class GroupPropertySetter : MonoBehaviour
                 case PropertyType.Color:
                     if (colorControlValue_ != ColorControlValue)
                     {
-                        foreach (var rd in ControlList[i].ControlRenderers)
+                        foreach (var renderer in ControlList[i].ControlRenderers)
                         {
-                            rd.GetPropertyBlock(props_);
+                            renderer.GetPropertyBlock(props_);
                             props_.SetColor(ControlList[i].PropertyKeyUid, ColorControlValue);
-                            rd.SetPropertyBlock(props_);
+                            renderer.SetPropertyBlock(props_);
                         }
                     }
                     colorControlValue_ = ColorControlValue;
