@@ -174,7 +174,7 @@ public class GroupPropertySetter : MonoBehaviour
     }
 
     // defaultValueの上書き
-    private void checkObject(GameObject g, int matId)
+    private void checkObject(GameObject targetObject, int matId)
     {
         // With a null or empty setter list, no default is tagged.
         if (DefaultValueSetter == null || DefaultValueSetter.Count == 0)
@@ -186,7 +186,7 @@ public class GroupPropertySetter : MonoBehaviour
         // their old matId.
         for (int i = 0; i < DefaultValueSetter.Count; i++)
         {
-            if (DefaultValueSetter[i].TargetGameobject == g)
+            if (DefaultValueSetter[i].TargetGameobject == targetObject)
             {
                 DefaultValueSetter[i].matId = matId;
                 return;
