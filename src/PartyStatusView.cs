@@ -30,8 +30,8 @@ public class PartyStatusView : MonoBehaviourEx, IMediatorSettingMember
 
     private void onCreateCharacter(CreateFigureResponse res)
     {
-        // Only group 1 members get an icon; characters of any other group are ignored here.
-        if (res.FigureData.Party.GroupId != 1)
+        // Only members of the player's group get an icon; characters of any other group are ignored here.
+        if (res.FigureData.Party.GroupId != Game.PartyModel.PlayerGroupId)
         {
             return;
         }
