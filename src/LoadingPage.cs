@@ -73,9 +73,9 @@ public class LoadingPage : Page
     private void Update()
     {
         var time = Time.realtimeSinceStartup - stertTime_;
-        var ts = System.TimeSpan.FromSeconds(time);
+        var elapsed = System.TimeSpan.FromSeconds(time);
         // Hours are not wrapped at 24 because TimeSpan.Hours is 0 to 23; 90061 seconds shows as
         // 01:01:01.
-        TimeText.text = $"{ts.Hours:00}:{ts.Minutes:00}:{ts.Seconds:00}";
+        TimeText.text = $"{elapsed.Hours:00}:{elapsed.Minutes:00}:{elapsed.Seconds:00}";
     }
 }

@@ -68,9 +68,9 @@ public class PlayTimeIndicatorView : MonoBehaviour
 
         beforeTimerState = currentTimerState;
 
-        var ts = stopWatch.Elapsed;
+        var elapsed = stopWatch.Elapsed;
         // Only Minutes and Seconds are shown, so the display wraps to 00:00 every hour.
-        playTime_.SetText("{0:00}:{1:00}", ts.Minutes, ts.Seconds);
+        playTime_.SetText("{0:00}:{1:00}", elapsed.Minutes, elapsed.Seconds);
     }
 
     private void inputInvisible()
