@@ -243,7 +243,7 @@ public interface IFigureViewModel : ICommandExecuter, IObservableFigureViewModel
     /// <summary>
     /// 移動状態を設定する
     /// </summary>
-    public void UpdateRun(bool isRunning);
+    public void UpdateRun(bool isRun);
     /// <summary>
     /// ワープ
     /// </summary>

@@ -120,7 +120,7 @@ public interface IFigureViewModel : IDisposable, ICommandExecuter, IObservableFi
     void UpdatePosition(UnityEngine.Vector3 position, UnityEngine.Vector3 forward);
     void ResetFallPosition();
     void UpdateOnGround(bool onGround);
-    void UpdateRun(bool isRunning);
+    void UpdateRun(bool isRun);
     #endregion
 
     void EnterDeathZone();
