@@ -306,24 +306,24 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
 
         public bool IsCross()
         {
-            var flag = IsCrossSub();
-            if (flag)
+            var isCross = IsCrossSub();
+            if (isCross)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_Cross_E.ToString());
             }
 
-            return flag;
+            return isCross;
         }
 
         public bool IsTRoad()
         {
-            var flag = IsTRoadSub();
-            if (flag)
+            var isTRoad = IsTRoadSub();
+            if (isTRoad)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_TRoad_D.ToString());
             }
 
-            return flag;
+            return isTRoad;
         }
 
         /// <summary>
@@ -333,8 +333,8 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
         /// </summary>
         public virtual bool IsCorner()
         {
-            var flag = IsCornerSub();
-            if (flag)
+            var isCorner = IsCornerSub();
+            if (isCorner)
             {
                 if (InnerDirection.HasUp && InnerDirection.HasRight)
                 {
@@ -384,51 +384,51 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 }
             }
 
-            return flag;
+            return isCorner;
         }
 
         public bool IsSingleGrid()
         {
-            var flag = IsSingleGridSub();
-            if (flag)
+            var isSingleGrid = IsSingleGridSub();
+            if (isSingleGrid)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_CornerSingleGrid_F.ToString());
             }
 
-            return flag;
+            return isSingleGrid;
         }
 
         public bool IsEndPoint()
         {
-            var flag = IsEndPointSub();
-            if (flag)
+            var isEndPoint = IsEndPointSub();
+            if (isEndPoint)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_EndPoint_C.ToString());
             }
 
-            return flag;
+            return isEndPoint;
         }
 
         public bool IsHorizontalStraight()
         {
-            var flag = IsHorizontalStraightSub();
-            if (flag)
+            var isHorizontalStraight = IsHorizontalStraightSub();
+            if (isHorizontalStraight)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_HorizontalStraight_C.ToString());
             }
 
-            return flag;
+            return isHorizontalStraight;
         }
 
         public bool IsVerticalStraight()
         {
-            var flag = IsVerticalStraightSub();
-            if (flag)
+            var isVerticalStraight = IsVerticalStraightSub();
+            if (isVerticalStraight)
             {
                 FlagData.AddFlag(CommonWallFlags.ObjectType_VerticalStraight_C.ToString());
             }
 
-            return flag;
+            return isVerticalStraight;
         }
 
         /// <summary>
