@@ -87,17 +87,17 @@ namespace Quabetro.Dungeon.Tiled
 
             // The index of the first cell not starting with "0" becomes x and y, e.g. index 23
             // with width 10 gives (3, 2).
-            var dif = cha(data, width, height);
+            var startOffset = firstNonZeroOffset(data, width, height);
 
-            rect.x = dif.x;
-            rect.y = dif.y;
+            rect.x = startOffset.x;
+            rect.y = startOffset.y;
 
             Array.Reverse(data);
 
-            var dif2 = cha(data.ToArray(), width, height);
+            var endOffset = firstNonZeroOffset(data.ToArray(), width, height);
 
-            rect.width = width - dif2.x - rect.x;
-            rect.height = height - dif2.y - rect.y;
+            rect.width = width - endOffset.x - rect.x;
+            rect.height = height - endOffset.y - rect.y;
 
             return rect;
         }
@@ -132,7 +132,7 @@ namespace Quabetro.Dungeon.Tiled
         /// Returns (0, 0) both when the first cell is non-zero and when every cell starts with "0".
         /// Throws if any cell is empty.
         /// </summary>
-        private static Vector2Int cha(string[] data, int width, int height)
+        private static Vector2Int firstNonZeroOffset(string[] data, int width, int height)
         {
             var v = 0;
             for (int i = 0; i < data.Length; i++)
