@@ -63,8 +63,7 @@ namespace Quabetro.Dungeon
             }
             else
             {
-                var item = Pick();
-                return item;
+                return Pick();
             }
         }
     }

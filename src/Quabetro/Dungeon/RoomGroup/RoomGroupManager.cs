@@ -61,8 +61,7 @@ namespace Quabetro.Dungeon.RoomGroup
             var room = RoomGroupDataHelper.FindRoomWithPosition(gameObject.transform.position);
             if (room != null)
             {
-                var result = room.AddNewItemIntoRoom(gameObject);
-                if (result)
+                if (room.AddNewItemIntoRoom(gameObject))
                 {
                     if (autoSetRoomGroupProcess)
                     {
@@ -91,8 +90,7 @@ namespace Quabetro.Dungeon.RoomGroup
             var room = RoomGroupDataHelper.FindRoomWithRoomGroupId(roomGroupId);
             if (room != null)
             {
-                var result = room.AddNewItemIntoRoom(gameObject);
-                if (result)
+                if (room.AddNewItemIntoRoom(gameObject))
                 {
                     if (autoSetRoomGroupProcess)
                     {

@@ -105,8 +105,7 @@ namespace Quabetro.Dungeon.Tiled
 			{
 				// ScaleOffset is added on every read and never stored, so a value read and then
 				// set back picks up the offset twice.
-				var v = new Vector2Int((int)rect_.width + ScaleOffset.x,  (int)rect_.height + ScaleOffset.y);
-				return v;
+				return new Vector2Int((int)rect_.width + ScaleOffset.x,  (int)rect_.height + ScaleOffset.y);
 			}
 			set
 			{

@@ -1112,8 +1112,7 @@ namespace Quabetro.Dungeon.Tiled
 
                 WeightedLotteryBox<AttachRoom> box = new(attachRooms);
 
-                Lot l = box.Pick().ToLot();
-                return l;
+                return box.Pick().ToLot();
             }
 
             async UniTask<Tmx> selectTmx(string name)

@@ -109,8 +109,7 @@ namespace Quabetro.Dungeon.Tiled
         public static T Parse<T>(string text,string fileName) where T : class,ITmx
         {
             var xDoc = XDocument.Parse(text);
-            var c = parse<T>(xDoc, fileName);
-            return c;
+            return parse<T>(xDoc, fileName);
         }
 
         private static T parse<T>(XDocument xDoc, string fileName) where T : class, ITmx

@@ -56,8 +56,7 @@ namespace Quabetro.Dungeon.Tiled
         private static async UniTask<T> getObject<T>(CancellationToken token, string fileName) where T : class, ITmx
         {
             var asset = await getXml(token, fileName);
-            var tmx = TmxParser.Parse<T>(asset.text,fileName);
-            return tmx;
+            return TmxParser.Parse<T>(asset.text,fileName);
         }
 
         /// <summary>

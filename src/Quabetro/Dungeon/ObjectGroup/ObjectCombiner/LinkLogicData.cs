@@ -263,8 +263,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                 return null;
             }
             
-            var targetLinkLogic = LinkLogics[random];
-            return targetLinkLogic;
+            return LinkLogics[random];
         }
         
         

@@ -85,8 +85,7 @@ namespace Quabetro.Dungeon.Theme.TileHeightProcess
         /// <param name="datas"></param>
         public UsableFourDirectionLength CheckUseableLength(List<UsedTileData> datas, Dictionary<int, List<AroundTileDataBase>> allTileAroundDatas)
         {
-            var result = CheckUseableLengthSub(datas, allTileAroundDatas);
-            return result;
+            return CheckUseableLengthSub(datas, allTileAroundDatas);
         }
 
         /// <summary>

@@ -201,9 +201,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
 
         public IEnumerable<Master.Extension.Lot> Finalize(Master.MapStage masterData, IEnumerable<string> blackList, int budget)
         {
-            var lots = assignFile(masterData, blackList, budget);
-
-            return lots;
+            return assignFile(masterData, blackList, budget);
         }
 
         private IEnumerable<Master.Extension.Lot> assignFile(Master.MapStage masterData,

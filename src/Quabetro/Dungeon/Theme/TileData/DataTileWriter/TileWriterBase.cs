@@ -413,8 +413,7 @@ namespace Quabetro.Dungeon.Theme.TileData.DataTileWriter
 
         protected virtual UsedTileData CreateUsedTileData(TileWriterData lastData)
         {
-            var result = CreateUsedTileDataSub(lastData);
-            return result;
+            return CreateUsedTileDataSub(lastData);
         }
 
         protected virtual UsedTileData CreateUsedTileDataSub(TileWriterData lastData)
