@@ -321,9 +321,9 @@ namespace Quabetro.Dungeon.Cubic
                     foreach (var n in diagonals)
                     {
                         Vector2Int point = (n.To.Position - from.Position).ToVector2Int();
-                        var dir = n.To.Tmx.GetConnection(Util.CalcDiagonal(n.Dir, point).Reverse()).IsOpen;
+                        var isOpen = n.To.Tmx.GetConnection(Util.CalcDiagonal(n.Dir, point).Reverse()).IsOpen;
 
-                        if (dir)
+                        if (isOpen)
                         {
                             continue;
                         }

@@ -79,7 +79,7 @@ namespace Quabetro.Dungeon.Tiled
 
             if (!(reference is null))
             {
-                var result = Direction switch
+                var isOnEdge = Direction switch
                 {
                     Direction.North => OriginalPosition.z == 0,
                     Direction.South => OriginalPosition.z.Equals(reference.MapSize.y - 1),
@@ -87,7 +87,7 @@ namespace Quabetro.Dungeon.Tiled
                     Direction.East => OriginalPosition.x.Equals(reference.MapSize.x - 1),
                     _ => throw new Exception(Game.Marker.D($"不明な型:{Direction}\n{this}").Text),
                 };
-                if (!result)
+                if (!isOnEdge)
                 {
                     throw new Exception(Game.Marker.D($"接続ポイントはマップの端に接していなければなりません.\n{this}").Text);
                 }

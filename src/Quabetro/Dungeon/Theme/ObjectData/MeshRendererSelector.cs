@@ -107,8 +107,8 @@ namespace Quabetro.Dungeon.Theme.ObjectData
         /// </summary>
         public override bool IsMatch(Transform target)
         {
-            var ret = base.IsMatch(target);
-            if (!ret)
+            var isMatch = base.IsMatch(target);
+            if (!isMatch)
             {
                 if (target.parent != null)
                 {
@@ -119,7 +119,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                         return true;
                 }
             }
-            return ret;
+            return isMatch;
         }
     }
 

@@ -44,12 +44,12 @@ namespace Quabetro.Dungeon.Tiled.MetaMap {
                 bool connectable(Direction a, Direction b) {
                     var dirsA = from.Next.Count(v => v.Dir.Equals(a) && (!(v.To is Ladder) || v.Hierarchy.Equals(floorDiff)));
                     var dirsB = to.Next.Count(v => v.Dir.Equals(b) && (!(v.To is Ladder) || v.Hierarchy.Equals(floorDiff)));
-                    var result = dirsA == 0 && dirsB == 0;
-                    if (result) {
+                    var bothFree = dirsA == 0 && dirsB == 0;
+                    if (bothFree) {
                         dirA = a;
                         dirB = b;
                     }
-                    return result;
+                    return bothFree;
                 }
 
                 // If the first pair fits, the second is not tried, so dirA and dirB hold the first
