@@ -183,18 +183,18 @@ namespace Quabetro.Dungeon.Map
             List<TextMeshPro> texts = new(labels.Count());
             foreach (var item in labels)
             {
-                GameObject obj = new(item.Value) { layer = Container.gameObject.layer };
-                obj.transform.position = item.Key;
-                obj.transform.SetlocalRotationX(45f);
-                obj.transform.SetlocalRotationY(-45f);
-                obj.transform.SetParent(labels_);
-                TextMeshPro text = obj.AddComponent<TextMeshPro>();
+                GameObject label = new(item.Value) { layer = Container.gameObject.layer };
+                label.transform.position = item.Key;
+                label.transform.SetlocalRotationX(45f);
+                label.transform.SetlocalRotationY(-45f);
+                label.transform.SetParent(labels_);
+                TextMeshPro text = label.AddComponent<TextMeshPro>();
                 text.fontSize = 24f;
                 text.alignment = TextAlignmentOptions.BottomRight;
                 text.SetText(item.Value);
                 texts.Add(text);
 
-                obj.GetComponent<MeshRenderer>().sortingOrder = 100;
+                label.GetComponent<MeshRenderer>().sortingOrder = 100;
             }
 
             setLabelWidth(texts).Forget();
@@ -254,18 +254,18 @@ namespace Quabetro.Dungeon.Map
                             continue;
                         }
 
-                        var obj = Instantiate(cell, heightMap);
-                        obj.name = $"{x}, {y}, {z}";
+                        var cellObject = Instantiate(cell, heightMap);
+                        cellObject.name = $"{x}, {y}, {z}";
                         // Centred in the tile and lifted 0.01 so the fog sits just above the floor
                         // plane.
                         Vector3 position = new(x + 0.5f, z + 0.01f, -y - 0.5f);
-                        obj.transform.position = position;
+                        cellObject.transform.position = position;
                         
-                        obj.GetComponent<MeshFilter>().sharedMesh = mesh;
+                        cellObject.GetComponent<MeshFilter>().sharedMesh = mesh;
                         // Accessing .material creates a per-renderer material copy, one for each
                         // fog cell.
-                        obj.GetComponent<MeshRenderer>().material.mainTexture = sprite.texture;
-                        cells.Add(new Cell() { position = new(x, y, z), obj = obj });
+                        cellObject.GetComponent<MeshRenderer>().material.mainTexture = sprite.texture;
+                        cells.Add(new Cell() { position = new(x, y, z), obj = cellObject });
 
                         // Yields about once per 60 fps frame budget (16 ms) so a large map does
                         // not stall a frame.

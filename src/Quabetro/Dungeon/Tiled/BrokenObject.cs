@@ -25,15 +25,15 @@ namespace Quabetro.Dungeon.Tiled
 				// References that did not produce a scene object are skipped.
 				if (objects.TryGetValue(r as Object, out target) == false) continue;
 
-				global::BreakableObject obj;
-				if (self.TryGetComponent<global::BreakableObject>(out obj))
+				global::BreakableObject breakable;
+				if (self.TryGetComponent<global::BreakableObject>(out breakable))
 				{
 
 					if (target.TryGetComponent<IWorker>(out var worker))
 					{
 						// Breaking the object fires the linked worker's event. Each matching
 						// reference sets the extra process again, so the last one set wins.
-						obj.SetExtraProcess(() => ((IEventInvokable)worker).InvokeEvent());
+						breakable.SetExtraProcess(() => ((IEventInvokable)worker).InvokeEvent());
 					}
 				}
 			}

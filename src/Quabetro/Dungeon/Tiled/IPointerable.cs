@@ -32,7 +32,7 @@ namespace Quabetro.Dungeon.Tiled
 
       // An explicit Target takes precedence over Key; with only a Key, a random TeleportPoint with
       // the same key is chosen.
-      var obj =
+      var destination =
         Target != 0 ?
           References
             .FirstOrDefault(v =>
@@ -54,14 +54,14 @@ namespace Quabetro.Dungeon.Tiled
             .RandomAt()
         ;
 
-      if (obj == null)
+      if (destination == null)
       {
         throw new System.Exception(Game.Marker.D($"移動先を確定できません.\n参照がない、もしくは {nameof(Key)} に対応する移動先がありません.\n{this}").Text);
       }
 
       // When the target has no spawned object, a new child at its position (raised by Height) is
       // used instead.
-      allObjects.TryGetValue(obj, out var target);
+      allObjects.TryGetValue(destination, out var target);
 
       foreach (var pointerable in g.GetComponentsInChildren<Protocol.ITargetTransForm>())
       {
@@ -70,7 +70,7 @@ namespace Quabetro.Dungeon.Tiled
         var point = new GameObject($"{nameof(IPointerable)}.Pointer");
         point.transform.SetParent(g.transform);
 
-        var pos = obj.UnityPosition();
+        var pos = destination.UnityPosition();
         point.transform.position = pos + Vector3.up * Height;
 
         pointerable.Target = target == null ? point.transform : target.transform;

@@ -28,10 +28,10 @@ namespace Quabetro.Dungeon.Tiled
       // The first character of the first attribute names the switch: 'A' is index 0, 'C' is index
       // 2.
       int idx = element.FirstAttribute.Value.First() -'A';
-      bool val = element.LastAttribute.Value.Equals("true");
+      bool isOn = element.LastAttribute.Value.Equals("true");
 
       // Insert requires earlier switches to be parsed first; an index past the list end throws.
-      Switches.Insert(idx, val);
+      Switches.Insert(idx, isOn);
     }
   }
 }
