@@ -33,8 +33,7 @@ namespace Quabetro.Dungeon.Tiled
     {
       // Direction is read from the element's last attribute, so attribute order in the tile map
       // matters.
-      string val = element.LastAttribute.Value;
-      Dir = Enum.Parse<Direction>(val);
+      Dir = Enum.Parse<Direction>(element.LastAttribute.Value);
     }
   }
 

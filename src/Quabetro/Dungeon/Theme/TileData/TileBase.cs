@@ -1143,7 +1143,6 @@ namespace Quabetro.Dungeon.Theme.TileData
                if (Application.isPlaying) return;
                for (int i = 0; i < mapData.Count; i++)
                {
-                    var obj = mapData[i];
                     mapData[i].DumpToFile(string.Format("{0}_{1}.tmx" , title, i));
                }
           }
