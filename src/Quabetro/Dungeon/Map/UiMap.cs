@@ -58,14 +58,14 @@ namespace Quabetro.Dungeon.Map
         /// </summary>
         public Transform GetHeightMap(int height)
         {
-            Transform ret = Container.Find($"{height}");
+            Transform map = Container.Find($"{height}");
 
-            if(ret is null)
+            if(map is null)
             {
-                ret = new GameObject($"{height}").transform;
-                ret.parent = Container;
-                ret.localRotation = Quaternion.Euler(Vector3.zero);
-                maps_.Add(ret);
+                map = new GameObject($"{height}").transform;
+                map.parent = Container;
+                map.localRotation = Quaternion.Euler(Vector3.zero);
+                maps_.Add(map);
 
                 // Names are level numbers, so ordering by ToInt sorts the levels numerically
                 // rather than as text.
@@ -76,7 +76,7 @@ namespace Quabetro.Dungeon.Map
                 }
             }
 
-            return ret;
+            return map;
         }
 
         public void UpHeightMap()

@@ -259,14 +259,14 @@ namespace Quabetro.Dungeon.ObjectGroup
         /// </summary>
         public virtual bool CheckIsInLazyZone(GroupPoint groupPoint, float distance,float lazyUpdateDistance = -1)
         {
-            var temp = lazyUpdateDistance;
+            var lazyDistance = lazyUpdateDistance;
             if (lazyUpdateDistance is -1)
             {
-                temp = LazyUpdateDistance;
+                lazyDistance = LazyUpdateDistance;
             }
             
             // distance is squared: with 80 the limit is 6400, and with 30 it is 900.
-            if (distance >= Mathf.Pow(temp, 2))
+            if (distance >= Mathf.Pow(lazyDistance, 2))
             {
                 LazyIdleProcessList.Add(groupPoint);
                 return true;

@@ -278,17 +278,17 @@ namespace Quabetro.Dungeon.Theme
             toFloorList.AddRange(allTileTypes.Where(i => i.ToString().Contains(edge_) || i.ToString().Contains(handrail_))
                 .Select(i =>
                 {
-                    var tmp = i.ToString();
-                    if (tmp.Contains(edge_))
+                    var typeName = i.ToString();
+                    if (typeName.Contains(edge_))
                     {
-                        return tmp.Replace(edge_, floorStr_);
+                        return typeName.Replace(edge_, floorStr_);
                     }
-                    if (tmp.Contains(handrail_))
+                    if (typeName.Contains(handrail_))
                     {
-                        return tmp.Replace(handrail_, floorStr_);
+                        return typeName.Replace(handrail_, floorStr_);
                     }
 
-                    if (tmp.Contains(floorStr_))
+                    if (typeName.Contains(floorStr_))
                     {
                         hasFloor = true;
                     }

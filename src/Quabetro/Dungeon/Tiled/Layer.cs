@@ -53,8 +53,8 @@ namespace Quabetro.Dungeon.Tiled
 		{
 			// Anchor is the first non-zero cell in row-major order; an all-empty layer yields
 			// index 0, so the anchor becomes (0, 0).
-			var tmp = data_.FirstOrDefault(v => v != 0);
-			var key = Array.IndexOf(data_, tmp);
+			var firstNonZero = data_.FirstOrDefault(v => v != 0);
+			var key = Array.IndexOf(data_, firstNonZero);
 
 			// The index is split by Width, matching the row layout.
 			this.Anchor.x = key % this.Width;

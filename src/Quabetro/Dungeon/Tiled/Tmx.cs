@@ -980,7 +980,7 @@ namespace Quabetro.Dungeon.Tiled
             List<string> bl = blackList?.ToList();
             // The chosen room is blacklisted before nesting so it cannot attach into itself.
             bl?.Add(lot.FileName);
-            IEnumerable<Lot> res = await room.SetAttachRooms(token
+            IEnumerable<Lot> nestedLots = await room.SetAttachRooms(token
                 , v => !(v.Type.IsNullOrEmpty()) && !v.IsLoser && !v.IsFoodBank
                        && (v.Prob == 0 || Randomizer.RandomProb(v.Prob))
                 , masterData
@@ -1033,7 +1033,7 @@ namespace Quabetro.Dungeon.Tiled
             // Note: ルートタイルの確率を 100% に...したら重複の可能性が出るので, サブタイルのロストを無効化 & 確率を 0% に..
             if (freeRatio)
             {
-                foreach (Lot l in res)
+                foreach (Lot l in nestedLots)
                 {
                     l.ClearRatio();
                 }
@@ -1044,7 +1044,7 @@ namespace Quabetro.Dungeon.Tiled
             }
 
             List<Lot> result = new();
-            result.AddRange(res);
+            result.AddRange(nestedLots);
             // The nested lots come first and this room's lot last.
             result.Add(lot);
             return result;

@@ -59,10 +59,10 @@ namespace Quabetro.Dungeon.ObjectGroup.InsideCheck
             entity.YMoveRange = YMoveRange;
             entity.ReturnFalseWhenOnTheTop = ReturnFalseWhenOnTheTop;
 
-            bool ret = insideCheckProcess_.IsInside(entity);
+            bool isInside = insideCheckProcess_.IsInside(entity);
             // Read back after the check, since the check classes write it into entity.
             OnLineClosestPoint = entity.OnLineClosestPoint;
-            return ret;
+            return isInside;
         }
 
         public void SetMaxMoveablePosition(Vector3 maxMoveDistance)

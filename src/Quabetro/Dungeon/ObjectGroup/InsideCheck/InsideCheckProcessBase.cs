@@ -28,23 +28,23 @@ namespace Quabetro.Dungeon.ObjectGroup.InsideCheck
         }
         protected bool IsOnTheTop(InsideCheckDataEntity entity)
         {
-            bool ret = false;
+            bool isOnTop = false;
             // A player above the check point counts as on top straight away, before any sub
             // positions are looked at.
             if(entity.CheckPosition.y < entity.PlayerPosition.y)
             {
-                ret = true;
-                return ret;
+                isOnTop = true;
+                return isOnTop;
             }
             for (int i = 0; i < entity.SubCheckPositions.Count(); ++i)
             {
                 if (entity.SubCheckPositions[i].y > entity.CheckPosition.y)
                 {
-                    ret = true;
+                    isOnTop = true;
                     break;
                 }
             }
-            return ret;
+            return isOnTop;
         }
 
         protected bool IsObjectIsOnBehind(InsideCheckDataEntity entity)

@@ -63,18 +63,18 @@ namespace Quabetro.Dungeon.Theme.Item
 
                     if (Application.isPlaying)
                     {
-                        int[] reval = Randomizer.Shuffle(list).ToArray();
-                        int index2 = reval[Randomizer.RandomRange(0, reval.Length - 1)];
-                        result = TemplateObjects[index2];
+                        int[] shuffledIndexes = Randomizer.Shuffle(list).ToArray();
+                        int pickedIndex = shuffledIndexes[Randomizer.RandomRange(0, shuffledIndexes.Length - 1)];
+                        result = TemplateObjects[pickedIndex];
                     }
                     else
                     {
                         //https://stackoverflow.com/questions/19040531/shuffling-with-linq-orderby-random
-                        int[] reval = list.OrderBy(_ => System.Guid.NewGuid()).ToArray();
+                        int[] shuffledIndexes = list.OrderBy(_ => System.Guid.NewGuid()).ToArray();
                         // Here the upper bound is exclusive, so every entry of the shuffled list
                         // can be picked.
-                        int index2 = reval[UnityEngine.Random.Range(0, reval.Length)];
-                        result = TemplateObjects[index2];
+                        int pickedIndex = shuffledIndexes[UnityEngine.Random.Range(0, shuffledIndexes.Length)];
+                        result = TemplateObjects[pickedIndex];
                     }
                 }
                 else

@@ -366,7 +366,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                 var lotteryBox = new WeightedLotteryBox<Master.AreaSet>(lots);
                 var pickedFilles = new List<string>(areas_.Count());
 
-                var ret = new List<Master.Extension.Lot>(areas_.Count());
+                var assignedLots = new List<Master.Extension.Lot>(areas_.Count());
                 foreach (var v in areas_.Shuffle())
                 {
                     Master.AreaSet picked = null;
@@ -380,7 +380,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     v.SectionLots = picked.Lots;
 
                     pickedFilles.Add(picked.FileName);
-                    ret.Add(picked.ToLot());
+                    assignedLots.Add(picked.ToLot());
 
                     Logger.Log($"position: {v.Position}, type: {v.GetType().Name}, fileName: {picked.FileName}, point: {picked.Ratio}, {nameof(picked.Food)}: {picked.Food}", "CubicDungeonGenerator");
                     // The budget is checked after the lot is assigned, so the last area can push
@@ -392,7 +392,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     }
                 }
 
-                return ret;
+                return assignedLots;
 
                 Master.AreaSet pick(IArea a)
                 {
@@ -436,7 +436,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
 
                 var pickedFilles = new List<string>(areas.Count());
 
-                var ret = new List<Master.Extension.Lot>(areas.Count());
+                var assignedLots = new List<Master.Extension.Lot>(areas.Count());
                 foreach (var a in areas.Shuffle())
                 {
                     Master.AreaSet picked = null;
@@ -450,12 +450,12 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     a.SectionLots = picked.Lots;
 
                     pickedFilles.Add(picked.FileName);
-                    ret.Add(picked.ToLot());
+                    assignedLots.Add(picked.ToLot());
 
                     Logger.Log($"position: {a.Position}, type: {a.GetType().Name}, fileName: {picked.FileName}, point: {picked.Ratio}, {nameof(picked.Food)}: {picked.Food}", LogPrefix);
                 }
 
-                return ret;
+                return assignedLots;
 
                 // 1. 抽選 BOX から区画を抽選.
                 // 2. 区画の付加設定を読む.
@@ -533,7 +533,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     return Enumerable.Empty<Master.Extension.Lot>();
                 }
 
-                var ret = new List<Master.Extension.Lot>();
+                var assignedLots = new List<Master.Extension.Lot>();
                 foreach (var v in masterData.FixedAreas
                                             .Where(v => !IArea.ReservedNames.Exists(r => v.Name.Contains(r)))
                                             .Distinct())
@@ -550,10 +550,10 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     // FileName. Names handled later can pick the same areas again and overwrite
                     // them.
                     var takes = areas_.Shuffle().Take(count);
-                    ret.AddRange(assign(takes, id, blackList));
+                    assignedLots.AddRange(assign(takes, id, blackList));
                 }
 
-                return ret;
+                return assignedLots;
             }
         }
 

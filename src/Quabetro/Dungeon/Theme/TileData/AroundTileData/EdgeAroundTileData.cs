@@ -764,15 +764,15 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
         /// <returns></returns>
         protected override bool IsCornerSub()
         {
-            bool res = false;
+            bool isCorner = false;
             // 入り組んだ状況なら直進以外なら角と見る
             if ((this.InnerDirection.HasLeft || this.InnerDirection.HasRight) && this.InnerDirection.HasUp
                 || (this.InnerDirection.HasLeft || this.InnerDirection.HasRight) && this.InnerDirection.HasDown)
             {
-                res = true;
+                isCorner = true;
             }
 
-            if (res && HasHeightMap)
+            if (isCorner && HasHeightMap)
             {
                 // 横方向が測られている場合は、角判定外とする
                 if (this.InnerDirection.HasLeft && this.InnerDirection.HasRight
@@ -801,7 +801,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 return false;
             }
 
-            return res;
+            return isCorner;
         }
 
         /// <summary>
@@ -813,9 +813,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             // A corner found by IsCornerSub is then split into A or B. The first matching pair of
             // blocked sides, in the order up-right, up-left, left-down, right-down, decides which
             // cells are looked at.
-            bool res = IsCornerSub();
+            bool isCorner = IsCornerSub();
             // 判定が取れた場合外部判定を行う
-            if (res)
+            if (isCorner)
             {
                 // height同期
                 if (HasHeightMap)
@@ -945,7 +945,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 }
             }
 
-            return res;
+            return isCorner;
         }
 
     }
