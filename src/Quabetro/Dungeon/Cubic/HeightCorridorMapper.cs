@@ -384,7 +384,7 @@ namespace Quabetro.Dungeon.Cubic
 
             var stairs = new AreaStair()
             {
-                Position = (Vector3Int) spiralCenter + offset - stairExtend / 2 - potalExtend,
+                Position = spiralCenter + offset - stairExtend / 2 - potalExtend,
                 Scale = stairsScale,
                 Rotate = dir.ToAngle(),
                 Hierarchy = height,

@@ -154,7 +154,7 @@ namespace Quabetro.Dungeon.Patterned
             var corner = Vector3.zero;
             corner.x = start.x;
             corner.z = end.z;
-            var preDir = ((Vector3)corner - (Vector3)start).normalized;
+            var preDir = (corner - (Vector3)start).normalized;
             var magnitude = Mathf.RoundToInt(Vector3.Distance(corner, start));
             for (int dist = 0; dist <= magnitude; dist++)
             {

@@ -1352,7 +1352,7 @@ namespace Quabetro.Dungeon.Tiled
 
                 // The four mesh corners are the origin, the x extent, the y extent and the full
                 // scale.
-                List<Vector2> ps = new() { Vector2.zero, new((float)(fow.Scale.x), 0), new(0, (float)(fow.Scale.y)), fow.Scale };
+                List<Vector2> ps = new() { Vector2.zero, new(fow.Scale.x, 0), new(0, fow.Scale.y), fow.Scale };
 
                 fow.AddMesh(ps.Select(p => new Vector3(p.x, 0, p.y)).ToArray());
 

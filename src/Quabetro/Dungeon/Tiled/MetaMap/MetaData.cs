@@ -581,7 +581,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
         {
             public LadderAreas(IEnumerable<IArea> areas)
             {
-                areas_ = areas.Where(v => (v as IArea) is Ladder);
+                areas_ = areas.Where(v => v is Ladder);
             }
 
             public override IEnumerable<Master.Extension.Lot> Assign(Master.MapStage masterData, IEnumerable<string> blackList)

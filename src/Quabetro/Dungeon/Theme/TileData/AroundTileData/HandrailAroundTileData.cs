@@ -100,9 +100,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 (InnerDirection.UsedLeft || (InnerDirection.Left.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[1, 0]) == false) || InnerDirection.Left.IsEdge() || InnerDirection.HasLeft || InnerDirection.Left > 0) && InnerDirection.HasRight,
                 (InnerDirection.UsedRight || (InnerDirection.Right.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[1, 2]) == false) || InnerDirection.Right.IsEdge() || InnerDirection.HasRight || InnerDirection.Right > 0) && InnerDirection.HasLeft,
                 InnerDirection.Left.IsEdge() && InnerDirection.Right.IsEdge(),
-                (int)InnerDirection.Left > DeepTileTypeBorder && (int)InnerDirection.Right > DeepTileTypeBorder,
-                (int)InnerDirection.Right > DeepTileTypeBorder && InnerDirection.HasLeft,
-                (int)InnerDirection.Left > DeepTileTypeBorder && InnerDirection.HasRight,
+                InnerDirection.Left > DeepTileTypeBorder && InnerDirection.Right > DeepTileTypeBorder,
+                InnerDirection.Right > DeepTileTypeBorder && InnerDirection.HasLeft,
+                InnerDirection.Left > DeepTileTypeBorder && InnerDirection.HasRight,
             };
 
             // A horizontal run is taken when any listed pattern holds. Each pattern needs
@@ -171,9 +171,9 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 (InnerDirection.UsedUp || (InnerDirection.Up.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[0, 1]) == false) || InnerDirection.Up.IsEdge() || InnerDirection.HasUp || InnerDirection.Up > 0) && InnerDirection.HasDown,
                 (InnerDirection.UsedDown || (InnerDirection.Down.IsBalustrade() && IsHeightSameWithCenter(AroundHeightMapInfo[2, 1]) == false) || InnerDirection.Down.IsEdge() || InnerDirection.HasDown || InnerDirection.Down > 0) && InnerDirection.HasUp,
                 InnerDirection.Up.IsEdge() && InnerDirection.Down.IsEdge(),
-                (int)InnerDirection.Up > DeepTileTypeBorder && (int)InnerDirection.Down > DeepTileTypeBorder,
-                (int)InnerDirection.Up > DeepTileTypeBorder && InnerDirection.HasDown,
-                (int)InnerDirection.Down > DeepTileTypeBorder && InnerDirection.HasUp
+                InnerDirection.Up > DeepTileTypeBorder && InnerDirection.Down > DeepTileTypeBorder,
+                InnerDirection.Up > DeepTileTypeBorder && InnerDirection.HasDown,
+                InnerDirection.Down > DeepTileTypeBorder && InnerDirection.HasUp
             };
 
             // In this list the HasDown and HasUp conditions qualify the whole first two patterns,
