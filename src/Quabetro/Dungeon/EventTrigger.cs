@@ -85,23 +85,23 @@ namespace Quabetro.Dungeon
 
                 // The first target holding a minotaur marker is moved to the front of its
                 // trigger's list, so it is invoked first.
-                var smerir = servers_.FirstOrDefault(v => v.target.Targets.Exists(a =>
+                var minotaurTrigger = servers_.FirstOrDefault(v => v.target.Targets.Exists(a =>
                 {
                     var marker = a.GetComponent<FigureMarker>();
                     if (marker == null) { return false; }
 
                     return marker.FigureTemplateId.IsMinotaur();
                 })).target;
-                if (smerir != null)
+                if (minotaurTrigger != null)
                 {
                     // Targets without a FigureMarker are skipped.
-                    var figure = smerir.Targets.First(v =>
+                    var figure = minotaurTrigger.Targets.First(v =>
                     {
                         var marker = v.GetComponent<FigureMarker>();
                         return marker != null && marker.FigureTemplateId.IsMinotaur();
                     });
-                    smerir.Targets.Remove(figure);
-                    smerir.Targets.Insert(0, figure);
+                    minotaurTrigger.Targets.Remove(figure);
+                    minotaurTrigger.Targets.Insert(0, figure);
                 }
             }
         }

@@ -29,32 +29,32 @@ namespace Quabetro.Dungeon
 		/// </summary>
 		public bool IsSame(Vector2 a, Vector2 b)
 		{
-			var a_param = new Rect();
+			var sectionA = new Rect();
 			for (int i = 0; i < sections_.Count; i++)
 			{
 				if (sections_[i].Contains(a))
 				{
-					a_param = sections_[i];
+					sectionA = sections_[i];
 					break;
 				}
 			}
 
-			var b_param = new Rect();
+			var sectionB = new Rect();
 			for (int i = 0; i < sections_.Count; i++)
 			{
 				if (sections_[i].Contains(b))
 				{
-					b_param = sections_[i];
+					sectionB = sections_[i];
 
 					// Overlapping sections: b matches if any section containing it equals the
 					// first section found for a.
-					if (b_param.Equals(a_param))
+					if (sectionB.Equals(sectionA))
 					{
 						return true;
 					}
 				}
 			}
-			return a_param.Equals(b_param);
+			return sectionA.Equals(sectionB);
 		}
 
 

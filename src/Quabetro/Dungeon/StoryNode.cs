@@ -16,11 +16,11 @@ namespace Quabetro.Dungeon
             var splitted = prompt.Split(":");
             var id = splitted[0];
             var idx = splitted[1];
-            var wkInfo = Game.G.FindStoryInfoById(id);
+            var storyInfo = Game.G.FindStoryInfoById(id);
             return new StoryNode()
             {
-                Type = wkInfo.Type,
-                ScreenPlay = wkInfo.AllNodes[idx.ToInt() - 1].SituationActors
+                Type = storyInfo.Type,
+                ScreenPlay = storyInfo.AllNodes[idx.ToInt() - 1].SituationActors
             };
         }
 

@@ -266,10 +266,10 @@ namespace Quabetro.Dungeon.Theme
 				var wallSingleOffset = new Vector2Int(StartPoint.x + CheckOffset.x, StartPoint.y + CheckOffset.y);
 				for (var i = 0; i < Pattern.width; ++i)
 				{
-					var check1 = new Vector2Int(wallSingleOffset.x + i * CheckOffset.x, wallSingleOffset.y);
-					var check2 = new Vector2Int(wallSingleOffset.x, wallSingleOffset.y + i * CheckOffset.y);
-					if (AvoidTypes.Contains(map.GetTile(check1))) return false;
-					if (AvoidTypes.Contains(map.GetTile(check2))) return false;
+					var rowPoint = new Vector2Int(wallSingleOffset.x + i * CheckOffset.x, wallSingleOffset.y);
+					var columnPoint = new Vector2Int(wallSingleOffset.x, wallSingleOffset.y + i * CheckOffset.y);
+					if (AvoidTypes.Contains(map.GetTile(rowPoint))) return false;
+					if (AvoidTypes.Contains(map.GetTile(columnPoint))) return false;
 				}
 			}
 

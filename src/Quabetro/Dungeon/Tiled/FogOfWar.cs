@@ -47,9 +47,9 @@ namespace Quabetro.Dungeon.Tiled
             g.name += $" ({Id})";
 
             // マージン
-            var pp = Margin?.Split(',')?.Select(v => v.ToFloat());
+            var margins = Margin?.Split(',')?.Select(v => v.ToFloat());
             // Pads the parsed margin to four values so later per-corner reads never run short.
-            normalizeMargin_(ref pp);
+            normalizeMargin_(ref margins);
 
             // 手動配置の場合、Pointsにマッピングされたデータを頂点情報と見なす
             if (FogData != null)
@@ -83,17 +83,17 @@ namespace Quabetro.Dungeon.Tiled
                 PointsToMesh(g);
             }
 
-            var fff = g.GetComponentInChildren<AnimationFogVoid>();
-            if (fff != null)
+            var fogVoid = g.GetComponentInChildren<AnimationFogVoid>();
+            if (fogVoid != null)
             {
                 // An unset colour is Color.clear, so black is used in its place.
                 if (FogColor == Color.clear)
                 {
-                    fff.SetFogColor(Color.black);
+                    fogVoid.SetFogColor(Color.black);
                 }
                 else
                 {
-                    fff.SetFogColor(FogColor);
+                    fogVoid.SetFogColor(FogColor);
                 }
             }
 

@@ -33,8 +33,8 @@ namespace Quabetro.Dungeon.Tiled
                     // 0:武器庫、2:開けた場所に配置
                     var v = Position;
                     // Marks the rectangle from Position across Scale with value 1.
-                    var pp = layer.Set((int)v.x, (int)(v.x + Scale.x), (int)v.y, (int)(v.y + Scale.y), 1);
-                    MappedTile.AddRange(pp.Select(i => new KeyValuePair<Layer, Vector2Int>(layer, i)));
+                    var markedPositions = layer.Set((int)v.x, (int)(v.x + Scale.x), (int)v.y, (int)(v.y + Scale.y), 1);
+                    MappedTile.AddRange(markedPositions.Select(i => new KeyValuePair<Layer, Vector2Int>(layer, i)));
                     break;
             }
         }

@@ -54,9 +54,9 @@ namespace Quabetro.Dungeon.Tiled
 			{
 				// Rejects fractional x or z unless CanFloating. For example, 2.5 throws on a
 				// non-floating object, while 3 or a value close to 1 passes.
-				var cond1 = !Mathf.Approximately(value.x, 1) && value.x % 1 != 0;
-				var cond2 = !Mathf.Approximately(value.z, 1) && value.z % 1 != 0;
-				if (!CanFloating && (cond1 || cond2))
+				var xIsFractional = !Mathf.Approximately(value.x, 1) && value.x % 1 != 0;
+				var zIsFractional = !Mathf.Approximately(value.z, 1) && value.z % 1 != 0;
+				if (!CanFloating && (xIsFractional || zIsFractional))
 				{
 					throw new Exception($"小数点 ({value.x}, {value.z}) が代入されました。\nこのオブジェクトは小数点を許容しません\n{ToString()}");
 				}

@@ -1250,12 +1250,12 @@ namespace Quabetro.Dungeon.Tiled
                         // each rectangle becomes four corners in the mesh's xz plane.
                         Vector2 p = fog.position - child.First().position;
                         p.y = -p.y;
-                        Vector2 pp = fog.size;
-                        pp.y = -pp.y;
+                        Vector2 farCorner = fog.size;
+                        farCorner.y = -farCorner.y;
 
                         points.Add(Vector2.zero + p);
                         points.Add(new Vector2(fog.width, 0) + p);
-                        points.Add(pp + p);
+                        points.Add(farCorner + p);
                         points.Add(new Vector2(0, -fog.height) + p);
                     }
 

@@ -54,15 +54,15 @@ namespace Quabetro.Dungeon.Tiled
         CanFloating = true;
       }
 
-      var vec2 = CalculateMappingPosition();
-      MappingPosition = vec2;
-      var tile = (TileTypes)layer.Get(vec2.x, vec2.y);
+      var mappingPosition = CalculateMappingPosition();
+      MappingPosition = mappingPosition;
+      var tile = (TileTypes)layer.Get(mappingPosition.x, mappingPosition.y);
 
       // Only wall tiles in the WallB..WallP range or WallA are replaced; other tiles are left as
       // they are.
       if (TileTypes.WallB <= tile && tile <= TileTypes.WallP || tile == TileTypes.WallA)
       {
-        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallWithTorch, false);
+        layer.Set(mappingPosition.x, mappingPosition.y, (int)TileTypes.WallWithTorch, false);
         IsInWall = true;
       }
     }
@@ -100,13 +100,13 @@ namespace Quabetro.Dungeon.Tiled
         CanFloating = true;
       }
 
-      var vec2 = CalculateMappingPosition();
-      MappingPosition = vec2;
+      var mappingPosition = CalculateMappingPosition();
+      MappingPosition = mappingPosition;
 
-      if (Util.IsVoidOrUndefined(layer.Get(vec2.x, vec2.y)))
+      if (Util.IsVoidOrUndefined(layer.Get(mappingPosition.x, mappingPosition.y)))
       {
-        layer.Set(vec2.x, vec2.y, (int)TileTypes.WallWithTorch, false);
-        MappedTile.Add(new KeyValuePair<Layer, Vector2Int>(layer, vec2));
+        layer.Set(mappingPosition.x, mappingPosition.y, (int)TileTypes.WallWithTorch, false);
+        MappedTile.Add(new KeyValuePair<Layer, Vector2Int>(layer, mappingPosition));
         IsInWall = true;
       }
     }

@@ -311,9 +311,9 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
 
             // Only the alpha list is copied. The arch-fade list object is handed to alphaFade
             // itself, so after this alphaFade holds the list topdownArchFade used to own.
-            var topemp = alphaFade.Data.ProcessList.ToList();
+            var alphaListCopy = alphaFade.Data.ProcessList.ToList();
             alphaFade.Data.ProcessList = topdownArchFade.Data.ProcessList;
-            topdownArchFade.Data.ProcessList = topemp;
+            topdownArchFade.Data.ProcessList = alphaListCopy;
 
 			// Flags are refreshed only after both lists are in place, so each process sees its
 			// final list.
@@ -372,9 +372,9 @@ namespace Quabetro.Dungeon.ObjectGroup.ExtraProcess
 
 			// Both lists are copied here, so neither fade process keeps the other's original list
 			// object.
-			var topemp = topdownArchFade.Data.ProcessList.ToList();
+			var archListCopy = topdownArchFade.Data.ProcessList.ToList();
 			topdownArchFade.Data.ProcessList = alphaFade.Data.ProcessList.ToList();
-			alphaFade.Data.ProcessList = topemp;
+			alphaFade.Data.ProcessList = archListCopy;
 
 			alphaFade.RefreshProcessFlag();
 			topdownArchFade.RefreshProcessFlag();

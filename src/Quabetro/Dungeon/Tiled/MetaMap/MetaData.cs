@@ -599,7 +599,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     throw new Exception(Marker.D($"はしご区画に使用する AreaSet 名が未指定です.\n").Text);
                 }
 
-                var rets = new List<Master.Extension.Lot>();
+                var assignedLots = new List<Master.Extension.Lot>();
                 foreach (var v in areas_)
                 {
                     // The id is the LadderAreas prefix followed by the ladder height; a prefix of
@@ -607,10 +607,10 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     var id = $"{masterData.LadderAreas}{(v as Ladder).Height}";
 
                     // Each ladder is assigned alone, so duplicate tracking does not span ladders.
-                    rets.AddRange(assign(new[] { v }, id, blackList));
+                    assignedLots.AddRange(assign(new[] { v }, id, blackList));
                 }
 
-                return rets;
+                return assignedLots;
             }
         }
 

@@ -664,7 +664,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
         /// <returns>true:判定成功</returns>
         protected override bool IsTRoadSub()
         {
-            bool isRes = false;
+            bool isTRoad = false;
             bool[] flags =
             {
                 this.InnerDirection.HasLeft
@@ -680,13 +680,13 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 && this.InnerDirection.HasLeft
                 && this.InnerDirection.HasRight,
             };
-            isRes = flags.Contains(true);
+            isTRoad = flags.Contains(true);
 
 
             // With a height map a T-junction also needs nothing out of range and the three arms at
             // one common height matching the centre. The arm sets are tried left, right, up, down,
             // and the first match returns.
-            if (isRes && HasHeightMap)
+            if (isTRoad && HasHeightMap)
             {
                 // 範囲外がある場合はT字路にはならない
                 if (OuterDirection.HasAnyDirection())
@@ -755,7 +755,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
             }
 
 
-            return isRes;
+            return isTRoad;
         }
 
         /// <summary>
