@@ -10,10 +10,8 @@ namespace Quabetro.Dungeon.Tiled
 
         public void Filtering(object param)
         {
-            var dd = param as IEnumerable<int>;
-
             // Items the lottery does not choose are flagged as losers. Nothing is removed.
-            var winers = lotteryMachine_.Screening(collection_, dd);
+            var winers = lotteryMachine_.Screening(collection_, param as IEnumerable<int>);
             var loser = collection_.Where(v => !winers.Contains(v)).ToList();
 
             foreach (var l in loser)
