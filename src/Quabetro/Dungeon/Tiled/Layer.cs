@@ -4201,17 +4201,17 @@ namespace Quabetro.Dungeon.Tiled
 								// (0, 0) all nine offsets run, including itself.
 								if(!(i == 0 && z == 0 && targetTileData.sqrMagnitude > 0))
 								{
-									logic(targetTileData, z, i);
+									replaceOnMatch(targetTileData, z, i);
 								}
 							}
 						}
 					}
 					else
 					{
-						logic(targetTileData, 0, -1);
-						logic(targetTileData, 0, 1);
-						logic(targetTileData, -1, 0);
-						logic(targetTileData, 1, 0);
+						replaceOnMatch(targetTileData, 0, -1);
+						replaceOnMatch(targetTileData, 0, 1);
+						replaceOnMatch(targetTileData, -1, 0);
+						replaceOnMatch(targetTileData, 1, 0);
 					}
 
 				}
@@ -4219,7 +4219,7 @@ namespace Quabetro.Dungeon.Tiled
 
 			// When the neighbour matches, the start and/or the neighbour are replaced; an id of 0
 			// or less leaves that side alone.
-			void logic(Vector2Int statPoint, int xDirection, int yDirection)
+			void replaceOnMatch(Vector2Int statPoint, int xDirection, int yDirection)
 			{
 				if(IsTargetType(statPoint.x + xDirection, statPoint.y + yDirection, data.NextMatchTileTypes))
 				{
