@@ -221,7 +221,7 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                 int pickIndex = Randomizer.RandomChoice(probabilities);
                 var pickedPartData = usablePart[pickIndex];
 
-                var pickedLogicDataNow = new PickedLogicData()
+                return new PickedLogicData()
                 {
                     GroupName = pickedLogicData.RootGroupName,
                     LinkLogic = pickedLogicData,
@@ -229,8 +229,6 @@ namespace Quabetro.Dungeon.ObjectGroup.ObjectCombiner
                     SubGroupInfos = pickedLogicData.SubGroupInfos,
                     PartInfo = pickedPartData
                 };
-
-                return pickedLogicDataNow;
             }
         }
 

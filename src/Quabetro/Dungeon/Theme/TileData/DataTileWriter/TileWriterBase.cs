@@ -420,7 +420,7 @@ namespace Quabetro.Dungeon.Theme.TileData.DataTileWriter
         {
             // Mixes lastData for HeightMap and lastData_ for the rest; both are the same object
             // when called from WriteDataSub.
-            var usedTileData = new UsedTileData()
+            return new UsedTileData()
             {
                 Layer = lastData_.NextLayer,
                 HeightMap = lastData.NextHeightMap,
@@ -428,7 +428,6 @@ namespace Quabetro.Dungeon.Theme.TileData.DataTileWriter
                 TilePosition = lastData_.LastAroundTileData.CenterPosition,
                 AroundTileData = lastData_.LastAroundTileData
             };
-            return usedTileData;
         }
     }
 
