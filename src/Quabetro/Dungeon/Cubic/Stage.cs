@@ -454,14 +454,14 @@ namespace Quabetro.Dungeon.Cubic
                 {
                     for (int z = 0; z < tmx.Size.y; z++)
                     {
-                        int val = map.Get(x, z);
+                        int tileId = map.Get(x, z);
 
                         // On the lowest piece, floor value 1 is replaced by 3, and on the top map
                         // value 10 is replaced by 3 when the piece is also the first.
-                        if (isFirst && val == 1)
-                            val = 3;
+                        if (isFirst && tileId == 1)
+                            tileId = 3;
 
-                        layer.Set(spiralPoint.x - tmx.Size.x / 2 + x, spiralPoint.z - tmx.Size.y / 2 + z, val);
+                        layer.Set(spiralPoint.x - tmx.Size.x / 2 + x, spiralPoint.z - tmx.Size.y / 2 + z, tileId);
                     }
                 }
 
@@ -474,16 +474,16 @@ namespace Quabetro.Dungeon.Cubic
                     {
                         for (int z = 0; z < tmx.Size.y; z++)
                         {
-                            int val = map.Get(x, z);
+                            int tileId = map.Get(x, z);
                             // Zero cells of the top map are skipped so they do not overwrite what
                             // the floor map already wrote.
-                            if (val == 0)
+                            if (tileId == 0)
                                 continue;
 
-                            if (isFirst && val == 10)
-                                val = 3;
+                            if (isFirst && tileId == 10)
+                                tileId = 3;
 
-                            layer.Set(spiralPoint.x - tmx.Size.x / 2 + x, spiralPoint.z - tmx.Size.y / 2 + z, val);
+                            layer.Set(spiralPoint.x - tmx.Size.x / 2 + x, spiralPoint.z - tmx.Size.y / 2 + z, tileId);
                         }
                     }
                 }
