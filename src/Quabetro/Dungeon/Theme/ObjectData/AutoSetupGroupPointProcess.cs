@@ -48,11 +48,11 @@ namespace Quabetro.Dungeon.Theme.ObjectData
             // The first ObjectCheckProcess entry that matches decides which transforms get a
             // GroupPoint; IsDefaultObject is last and matches anything, so the fallback below is
             // reached only if that list changes.
-            foreach (var obj in ObjectDataCore.ObjectCheckProcess)
+            foreach (var checkProcess in ObjectDataCore.ObjectCheckProcess)
             {
-                if (obj.IsMatch(data.transform))
+                if (checkProcess.IsMatch(data.transform))
                 {
-                    obj.MatchProcess(data.transform, setupGroupPoint);
+                    checkProcess.MatchProcess(data.transform, setupGroupPoint);
                     return;
                 }
             }

@@ -144,23 +144,23 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 			// The shared collector must be emptied here. Otherwise meshes from the previous target
 			// would be registered again on this one.
 			shaderProcessData_.Clear();
-			foreach (var obj in groupObjects)
+			foreach (var groupObject in groupObjects)
 			{
 				if (processSameNameObjectOnly)
 				{
-					foreach (Transform prt in obj.transform)
+					foreach (Transform child in groupObject.transform)
 					{
-						if (prt.name != target.name)
+						if (child.name != target.name)
 						{
 							continue;
 						}
 
-						shaderProcess(prt.gameObject, shaderProcessData_);
+						shaderProcess(child.gameObject, shaderProcessData_);
 					}
 				}
 				else
 				{
-					shaderProcess(obj, shaderProcessData_);
+					shaderProcess(groupObject, shaderProcessData_);
 				}
 			}
 

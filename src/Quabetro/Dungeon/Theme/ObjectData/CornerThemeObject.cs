@@ -28,7 +28,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                 // The Tmx y axis grows downward while Unity z grows forward, so y is negated. The
                 // height is added so the prop sits on top of the layer.
                 Vector3 position = new Vector3(data.Key.x, ProcessData.Map.UnityY + ProcessData.Map.Height, -data.Key.y);
-                GameObject obj = null;
+                GameObject cornerObject = null;
                 Vector3 angle=Vector3.zero;
                 var cornerData = data.Value.Corner;
                 var minimapData = data.Value.MiniMap;
@@ -57,7 +57,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                             // Moves from the tile's top-left point to the tile centre, e.g. key
                             // (3,2) lands at x 3.5 and z -2.5.
                             Vector3 cornerPos = position + new Vector3(0.5f, 0, -0.5f);
-                            obj = Instantiate(cornerData.Pattern.Prop, cornerPos, new Quaternion(), Container);
+                            cornerObject = Instantiate(cornerData.Pattern.Prop, cornerPos, new Quaternion(), Container);
                             switch (cornerData.CornerType)
                             {
                                 case CornerTypes.UpRight:
@@ -119,10 +119,10 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                                     }
                                     break;
                             }
-                            obj.transform.localRotation = Quaternion.Euler(angle);
+                            cornerObject.transform.localRotation = Quaternion.Euler(angle);
 
                             if(ShowDebugInfo)
-                                obj.name = string.Format("Corner: {0} Key{1},{2}| {3} | {4},{5} |Rotation{6}", cornerData.CornerType,data.Key.width, data.Key.height, cornerData.CornerType, cornerData.Pattern.width, cornerData.Pattern.height, angle.y);
+                                cornerObject.name = string.Format("Corner: {0} Key{1},{2}| {3} | {4},{5} |Rotation{6}", cornerData.CornerType,data.Key.width, data.Key.height, cornerData.CornerType, cornerData.Pattern.width, cornerData.Pattern.height, angle.y);
                             if (useMinimap)
                             {
                                 // The minimap layer index is Height * HierarchyCount + Hierarchy,
@@ -149,24 +149,24 @@ namespace Quabetro.Dungeon.Theme.ObjectData
 
                     default:
                         // Non-corner types produce no object, so they must skip the marker and
-                        // add-on steps, which all expect obj to be set.
+                        // add-on steps, which all expect cornerObject to be set.
                         continue;
                 }
 
                 
-                CheckObjectThemeMarker(obj, checker);
-                checkDataAddOn?.AddOnMainProcess(obj);
+                CheckObjectThemeMarker(cornerObject, checker);
+                checkDataAddOn?.AddOnMainProcess(cornerObject);
                 // Main add-ons run twice: once with the object alone and once with its Tmx
                 // position and layer, so that position-aware add-ons such as auto-removal get the
                 // grid cell.
                 checkDataAddOn?.AddOnMainProcess(new AutoRemoveCheckData()
                 {
-                    CheckObject = obj,
+                    CheckObject = cornerObject,
                     LayerData=ProcessData.Map,
                     TmxPosition=new Vector2Int(data.Key.x,data.Key.y)
                 });
 
-                checkDarkZoneParts(cornerTypes, obj, false);
+                checkDarkZoneParts(cornerTypes, cornerObject, false);
             }
         }
 

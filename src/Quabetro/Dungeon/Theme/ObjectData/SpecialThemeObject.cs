@@ -92,7 +92,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                 var cornerData = data.Value.Corner;
                 var minimapData = data.Value.MiniMap;
                 Vector3 position = new Vector3(data.Key.x, ProcessData.Map.UnityY + ProcessData.Map.Height, -data.Key.y);
-                GameObject obj = null;
+                GameObject cornerObject = null;
                 Vector3 angle = Vector3.zero;
                 int leftType = ProcessData.WallMap.Get(data.Key.x - 1, data.Key.y);
                 int rightType = ProcessData.WallMap.Get(data.Key.x + 1, data.Key.y);
@@ -102,18 +102,18 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                 Vector3 pos = position + new Vector3(0.5f, 0, -0.5f);
                 switch (cornerData.CornerType){
                     case CornerTypes.WallGrid:
-                        obj = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
+                        cornerObject = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
                         if (!isNotWalkable)
                         {
                             // Walkable grid walls take a random quarter turn for variety.
                             // Randomizer.RandomRange(0, 3) indexes rotateList.
                             angle = new Vector3(0, -rotateList[Randomizer.RandomRange(0, 3)], 0);
-                            obj.transform.localRotation = Quaternion.Euler(0, angle.y, 0);
+                            cornerObject.transform.localRotation = Quaternion.Euler(0, angle.y, 0);
                         }
                         break;
                     case CornerTypes.TRoad:
                         {
-                            obj = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
+                            cornerObject = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
                             // Width 3 marks a horizontal T, and the sign of height or width gives
                             // the side the stem faces. "A" to "C" are the neighbours read
                             // clockwise from the chosen angle.
@@ -156,13 +156,13 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                                 }
                             }
                             if(ShowDebugInfo)
-                                obj.name = string.Format("{0} | [{1},{2}] angle[{3}]", cornerData.CornerType, cornerData.Pattern.width, cornerData.Pattern.height, Mathf.Abs(angle.y));
+                                cornerObject.name = string.Format("{0} | [{1},{2}] angle[{3}]", cornerData.CornerType, cornerData.Pattern.width, cornerData.Pattern.height, Mathf.Abs(angle.y));
                         }
                         break;
                     case CornerTypes.Cross:
-                        obj = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
+                        cornerObject = Instantiate(cornerData.Pattern.Prop, pos, new Quaternion(), Container);
                         if (ShowDebugInfo)
-                            obj.name = string.Format("{0}", cornerData.CornerType);
+                            cornerObject.name = string.Format("{0}", cornerData.CornerType);
                         cornerTypes.Add("A", rightType);
                         cornerTypes.Add("B", upType);
                         cornerTypes.Add("C", leftType);
@@ -174,7 +174,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                 }
 
                 // This applies to every type, so Cross and non-rotated WallGrid reset to angle 0.
-                obj.transform.localRotation = Quaternion.Euler(0, angle.y, 0);
+                cornerObject.transform.localRotation = Quaternion.Euler(0, angle.y, 0);
                 if (useMinimap && !isNotWalkable)
                 {
                     if ((MiniMap as IMakeMiniMapIconable)?.MakeMiniMapIcon(
@@ -276,15 +276,15 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                     }
                 }
 
-                CheckObjectThemeMarker(obj);
-                checkDataAddOn?.AddOnMainProcess(obj);
+                CheckObjectThemeMarker(cornerObject);
+                checkDataAddOn?.AddOnMainProcess(cornerObject);
                 checkDataAddOn?.AddOnMainProcess(new AutoRemoveCheckData()
                 {
-                    CheckObject = obj,
+                    CheckObject = cornerObject,
                     LayerData = ProcessData.Map,
                     TmxPosition = new Vector2Int(data.Key.x, data.Key.y)
                 }) ;
-                checkDarkZoneParts(cornerTypes, obj,isNotWalkable);
+                checkDarkZoneParts(cornerTypes, cornerObject,isNotWalkable);
             }
         }
 
