@@ -61,15 +61,13 @@ namespace Quabetro.Dungeon
                 // Id 0 means no link and is never registered.
                 if (serverId == 0) { return; }
 
-                var one = (serverId, target);
-                servers_.Add(one);
+                servers_.Add((serverId, target));
             }
 
             public static void AddReceiver(GameObject target, IEnumerable<int> receiverId)
             {
                 // Only positive receiver ids can match a server.
-                var one = (receiverId: receiverId.Where(v => v > 0), target);
-                receivers_.Add(one);
+                receivers_.Add((receiverId: receiverId.Where(v => v > 0), target));
             }
 
             public static void Link()
