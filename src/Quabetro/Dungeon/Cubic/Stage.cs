@@ -188,14 +188,14 @@ namespace Quabetro.Dungeon.Cubic
 
             // The first area is the one at one cell in from the west and north edges. If none
             // exists, the area at the middle index of the list ordered by x + z is used instead.
-            var bot = areas.FirstOrDefault(v => v.Position.x.Equals(westEnd + 1) && v.Position.z.Equals(northEnd + 1));
+            var firstArea = areas.FirstOrDefault(v => v.Position.x.Equals(westEnd + 1) && v.Position.z.Equals(northEnd + 1));
 
-            if (bot == null)
+            if (firstArea == null)
             {
-                bot = areas.OrderBy(v => v.Position.x + v.Position.z).ToList() [areas.Count() / 2];
+                firstArea = areas.OrderBy(v => v.Position.x + v.Position.z).ToList() [areas.Count() / 2];
             }
 
-            var origin = bot;
+            var origin = firstArea;
 
             origin.Tmx.Position = calcFirstPosition(origin);
 

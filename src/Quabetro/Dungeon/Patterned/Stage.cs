@@ -218,8 +218,8 @@ namespace Quabetro.Dungeon.Patterned
                     var exit = to.GetConnection(dir, 0);
                     // The far end of the master corridor. The new area's exit on the same side is
                     // joined to it, so the inserted area passes the route through.
-                    var no = from.AreaId.Equals(path.From) ? path.To : path.From;
-                    var oldTo = fixedAreas.Find(v => v.AreaId.Equals(no));
+                    var farEndAreaId = from.AreaId.Equals(path.From) ? path.To : path.From;
+                    var oldTo = fixedAreas.Find(v => v.AreaId.Equals(farEndAreaId));
                     var oldToConnection = oldTo.GetConnection(dir.Reverse(), 0);
                     var pos= oldTo.Position + oldToConnection.FixPosition(width);
                     

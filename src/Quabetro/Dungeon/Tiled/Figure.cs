@@ -251,8 +251,8 @@ namespace Quabetro.Dungeon.Tiled
 
         void ISetupByStageId.Apply(GameObject g, int stageId)
         {
-            var si = Game.G.FindMapStageById(stageId);
-            g.GetComponent<FigureMarker>().Cmd.MonsterLevel = si.MonsterLevel;
+            var mapStage = Game.G.FindMapStageById(stageId);
+            g.GetComponent<FigureMarker>().Cmd.MonsterLevel = mapStage.MonsterLevel;
         }
 
         void IFilterableByStageId.Filtering(int stageId)

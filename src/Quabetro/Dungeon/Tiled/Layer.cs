@@ -560,12 +560,12 @@ namespace Quabetro.Dungeon.Tiled
 				(x, z) = ((int)(origin.x + result.x - offset.x), (int)(origin.z + result.z - offset.z));
 			} while(targets.Any(v => !v.IsVoid(x, z, x + (int)size.x, z + (int)size.y)) && deg.CanPick);
 
-			var ds = default(Direction);
+			var slideDir = default(Direction);
 			// それでも見つからない場合は処理を停止
 			if(!deg.CanPick)
 			{
 				if(subDirs == null
-				   || (ds = Randomizer.RandomAt(subDirs)) == Direction.None)
+				   || (slideDir = Randomizer.RandomAt(subDirs)) == Direction.None)
 				{
 					return (0, 0);
 				}
@@ -575,20 +575,20 @@ namespace Quabetro.Dungeon.Tiled
 				(x, z) = ((int)(origin.x + vector.x - offset.x), (int)(origin.z + vector.z - offset.z));
 				var dir = vector.ToDirection();
 				Logger.Log("水平探索候補. " + subDirs.ToText(","), $"{nameof(Layer)}.{nameof(FindPlacedPosition)}");
-				Logger.Log($"確定. {(ds)}", $"{nameof(Layer)}.{nameof(FindPlacedPosition)}");
+				Logger.Log($"確定. {(slideDir)}", $"{nameof(Layer)}.{nameof(FindPlacedPosition)}");
 				// When the vector's own direction is among subDirs it wins over the random pick,
 				// so the sliding continues forward.
 				if(subDirs.Contains(dir))
 				{
-					Logger.Log($"{ds} に延伸. ", $"{nameof(Layer)}.{nameof(FindPlacedPosition)}");
-					ds = dir;
+					Logger.Log($"{slideDir} に延伸. ", $"{nameof(Layer)}.{nameof(FindPlacedPosition)}");
+					slideDir = dir;
 				}
 
 				// Steps one cell at a time until the footprint is empty or leaves [0, size-limited
 				// extent] of the first layer. The first target's dimensions stand for all targets.
 				do
 				{
-					switch(ds)
+					switch(slideDir)
 					{
 						case Direction.North:
 							z--;
@@ -603,7 +603,7 @@ namespace Quabetro.Dungeon.Tiled
 							x--;
 							break;
 						default:
-							throw new Exception(Game.Marker.D($"不正な方角:{ds}").Text);
+							throw new Exception(Game.Marker.D($"不正な方角:{slideDir}").Text);
 					}
 				} while(targets.Any(v => !v.IsVoid(x, z, x + (int)size.x, z + (int)size.y))
 				        && CSharpExtensions.IsRange(x, 0, targets.First().Width - (int)size.x)
@@ -612,7 +612,7 @@ namespace Quabetro.Dungeon.Tiled
 				// After a free cell is found, it moves one corridor length further in the same
 				// direction to leave room for a corridor, then checks again.
 				var length = MetaData.CalcCorridorLength();
-				switch(ds)
+				switch(slideDir)
 				{
 					case Direction.North:
 						z -= length;

@@ -158,15 +158,15 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             }
 
             var diagonal = new AreaLinkerForDiagonal();
-            foreach (var ds in areas)
+            foreach (var area in areas)
             {
-                diagonal.CalcNext(ds);
+                diagonal.CalcNext(area);
             }
 
             var vertical = new AreaLinkerForVertical();
-            foreach (var ds in areas)
+            foreach (var area in areas)
             {
-                vertical.CalcNext(ds);
+                vertical.CalcNext(area);
             }
 
             // These three test layouts skip link validation; every other layout throws on the
@@ -192,10 +192,10 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             }
 
             // Activation runs only after all linking and validation have finished.
-            foreach (var ds in areas)
+            foreach (var area in areas)
             {
-                Logger.Log($"[{ds.FileName}]レイヤーの有効化処理", "Activate");
-                ds.Activate();
+                Logger.Log($"[{area.FileName}]レイヤーの有効化処理", "Activate");
+                area.Activate();
             }
         }
 
