@@ -91,14 +91,14 @@ namespace Quabetro.Dungeon
         static async UniTask<Vector2Int> getSize(CancellationToken token, string fileName)
         {
             // Matches by substring, so the first file name containing fileName is used.
-            var n = TmxPool.SituationFiles.FirstOrDefault(v => v.Contains(fileName));
-            if(n == null)
+            var situationFile = TmxPool.SituationFiles.FirstOrDefault(v => v.Contains(fileName));
+            if(situationFile == null)
             {
                 throw new FileNotFoundException($"シチュエーションのファイル名リストに {fileName} が見つからなかった");
             }
-            var t = await TmxPool.Get<Tmx>(token, n);
-            var size = t.Size;
-            TmxPool.Release(t);
+            var tmx = await TmxPool.Get<Tmx>(token, situationFile);
+            var size = tmx.Size;
+            TmxPool.Release(tmx);
             return size;
         }
 

@@ -230,9 +230,9 @@ namespace Quabetro.Dungeon.Tiled
             DefaultHealthRate = actor.DefaultHealthRate;
 
             // The role's drop settings replace the figure's own item lottery.
-            var m = this as IItemLot;
-            m.Lottery = actor.DropLott;
-            m.Fixed = actor.DropSet;
+            var itemLot = this as IItemLot;
+            itemLot.Lottery = actor.DropLott;
+            itemLot.Fixed = actor.DropSet;
         }
 
         void IIdentificationTag.Apply(GameObject g) =>

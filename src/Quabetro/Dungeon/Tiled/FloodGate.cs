@@ -20,11 +20,11 @@ namespace Quabetro.Dungeon.Tiled
 
         void ILinkable.Link(GameObject self, Dictionary<Object, GameObject> objects)
         {
-            var m = (this as ILinkable);
+            var linkable = (this as ILinkable);
             var eventTrigger = self.GetComponent<IEventTrigger>();
             // Only spawned objects referenced by this gate become its event targets.
             eventTrigger.Targets.AddRange(objects
-                .Where(v => m.References.Contains(v.Key))
+                .Where(v => linkable.References.Contains(v.Key))
                 .Select(v => v.Value));
 
             // A gate that starts open skips the animation and opens immediately once linked.

@@ -46,9 +46,9 @@ namespace Quabetro.Dungeon.Tiled
         void IMappable.Mapping(Layer target)
         {
             createMappingId();
-            var n = IHierarchy.ToNaturalHeight((int)target.Height, target.Hierarchy);
-            var m = IHierarchy.ToNaturalHeight(LayerNo, Hierarchy);
-            var h = n - m; // パレット上の高さ
+            var targetHeight = IHierarchy.ToNaturalHeight((int)target.Height, target.Hierarchy);
+            var ownHeight = IHierarchy.ToNaturalHeight(LayerNo, Hierarchy);
+            var h = targetHeight - ownHeight; // パレット上の高さ
             if (mappingId_.Count <= h)
             {
                 throw new System.Exception(Game.Marker.D($"[{GetType().Name}] {nameof(mappingId_)} に {h} 階部分のデータがありません.\n{this}").Text);

@@ -180,12 +180,12 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
 
                 default:
                     // Only the first non-empty message is reported.
-                    var r = areas.Select(v => IAreaLinker.Validate(v))
+                    var firstError = areas.Select(v => IAreaLinker.Validate(v))
                                  .Where(v => !v.IsNullOrEmpty())
                                  .FirstOrDefault();
-                    if (!r.IsNullOrEmpty())
+                    if (!firstError.IsNullOrEmpty())
                     {
-                        throw new Exception(Marker.D($"[{FileName}] {r}").Text);
+                        throw new Exception(Marker.D($"[{FileName}] {firstError}").Text);
                     }
 
                     break;
