@@ -175,7 +175,7 @@ namespace Quabetro.Dungeon
 						safeArea.width = Math.Max(safeArea.width, tPos.x - safeArea.x);
 						safeArea.height = Math.Max(safeArea.height, -tPos.y - safeArea.y);
 					}
-					if (obj.Gid == 361)
+					if (obj.Gid == (int)TileTypes.Start)
 					{
 						var t = new TeleportPoint
 						{
@@ -360,7 +360,7 @@ namespace Quabetro.Dungeon
 				var hierarchy = source.Hierarchy + 1;
 				var layer = this.Tmx.GetLayer(source.LayerNo, hierarchy);
 				if (!Tiled.Util.IsWall(layer.Get((int)torch.TiledPosition().x, (int)torch.TiledPosition().y))) continue;
-				if (torch.Gid == 24) continue;
+				if (torch.Gid == (int)TileTypes.TorchGround) continue;
 
 				var upperTorch = new Torch
 				{

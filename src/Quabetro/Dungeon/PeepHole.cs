@@ -23,7 +23,7 @@ namespace Quabetro.Dungeon
         public override Quaternion UnityRotate()
         {
             // Gid 349 is turned an extra 90 degrees on top of the offset.
-            return Gid == 349 ? Quaternion.Euler(0, 90 + RotateOffset, 0) : Quaternion.Euler(0, RotateOffset, 0);
+            return Gid == (int)TileTypes.PeeHoleLR ? Quaternion.Euler(0, 90 + RotateOffset, 0) : Quaternion.Euler(0, RotateOffset, 0);
         }
 
         public override (GameObject Prefab, string AddressiblePath) UnityPrefab(Palette palette = null)

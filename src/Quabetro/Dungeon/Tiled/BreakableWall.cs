@@ -33,7 +33,7 @@ namespace Quabetro.Dungeon.Tiled
 		public override Quaternion UnityRotate()
 		{
 			// Gid 289 gets an extra 90-degree turn on top of the offset.
-			return (this.Gid == 289) ? Quaternion.Euler(0, 90 + RotateOffset, 0) :  Quaternion.Euler(0, RotateOffset, 0);
+			return (this.Gid == (int)TileTypes.BreakableWallLR) ? Quaternion.Euler(0, 90 + RotateOffset, 0) :  Quaternion.Euler(0, RotateOffset, 0);
 		}
 
 		public void Mapping(Layer layer)

@@ -33,7 +33,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Gid 282 turns the wall 90 degrees. Every other Gid uses only RotateOffset.
         /// </summary>
-        public override Quaternion UnityRotate() => Gid == 282 ? 
+        public override Quaternion UnityRotate() => Gid == (int)TileTypes.CollapseWallLR ? 
             Quaternion.Euler(0, 90 + RotateOffset, 0) : Quaternion.Euler(0, RotateOffset, 0);
 
         void ILinkable.Link(IEnumerable<IObject> objects)

@@ -33,7 +33,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Gid 361 marks the player tile.
         /// </summary>
-        public bool IsPlayer => Gid == 361;
+        public bool IsPlayer => Gid == (int)TileTypes.Start;
 
         public bool RemoveIfNearTheStart { get; protected set; }
 

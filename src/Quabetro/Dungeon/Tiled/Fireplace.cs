@@ -26,7 +26,7 @@ namespace Quabetro.Dungeon.Tiled
         /// <summary>
         /// Gid 298 is the variant turned 90 degrees.
         /// </summary>
-        public override Quaternion UnityRotate() => Gid == 298 ?
+        public override Quaternion UnityRotate() => Gid == (int)TileTypes.FireplaceLR ?
             Quaternion.Euler(0, 90 + RotateOffset, 0) : Quaternion.Euler(0, RotateOffset, 0);
 
         protected override void createMappingId()

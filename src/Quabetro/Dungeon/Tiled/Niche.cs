@@ -19,7 +19,7 @@ namespace Quabetro.Dungeon.Tiled
 		override public Quaternion UnityRotate()
 		{
 			// Gid 300 gets an extra 90 degrees on top of RotateOffset.
-			return Gid == 300 ? Quaternion.Euler(0f, 90 + RotateOffset, 0f) : Quaternion.Euler(0f, RotateOffset, 0f);
+			return Gid == (int)TileTypes.NicheLR ? Quaternion.Euler(0f, 90 + RotateOffset, 0f) : Quaternion.Euler(0f, RotateOffset, 0f);
 		}
 
 		override protected void mapping(Layer target, int height)

@@ -49,7 +49,7 @@ namespace Quabetro.Dungeon.Tiled
     public void Mapping(Layer layer)
     {
       // Objects with this gid are allowed to float.
-      if (Gid == 24)
+      if (Gid == (int)TileTypes.TorchGround)
       {
         CanFloating = true;
       }
@@ -95,7 +95,7 @@ namespace Quabetro.Dungeon.Tiled
     /// </summary>
     public void Mapping(Layer layer, TileTypes tileTypes)
     {
-      if (Gid == 24)
+      if (Gid == (int)TileTypes.TorchGround)
       {
         CanFloating = true;
       }
