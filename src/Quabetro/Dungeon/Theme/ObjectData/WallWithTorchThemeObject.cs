@@ -221,7 +221,7 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                     if (styleForProcess != TileTypes.TorchGround)
                     {
                         // Wall tile detect
-                        bool cfg(TileTypes tile) => ((int)tile >= 61 && (int)tile <= 80) || tile == TileTypes.WallA;
+                        bool isWallTile(TileTypes tile) => ((int)tile >= 61 && (int)tile <= 80) || tile == TileTypes.WallA;
                         // Tile y grows downward, so y-1 is the tile above.
                         var wallDetectMapTop = ProcessData.Map.Get(checkPosition.x, checkPosition.y - 1);
                         var wallDetectMapBottom = ProcessData.Map.Get(checkPosition.x, checkPosition.y + 1);
@@ -229,8 +229,8 @@ namespace Quabetro.Dungeon.Theme.ObjectData
                         var wallDetectMapRight = ProcessData.Map.Get(checkPosition.x + 1, checkPosition.y);
 
                         //上下、もしくは左右に壁がある場合、横の壁を生成する
-                        if ((cfg((TileTypes)wallDetectMapTop) && cfg((TileTypes)wallDetectMapBottom)) ||
-                            (cfg((TileTypes)wallDetectMapLeft) && cfg((TileTypes)wallDetectMapRight)))
+                        if ((isWallTile((TileTypes)wallDetectMapTop) && isWallTile((TileTypes)wallDetectMapBottom)) ||
+                            (isWallTile((TileTypes)wallDetectMapLeft) && isWallTile((TileTypes)wallDetectMapRight)))
                         {
                             //左右の壁
                             tryCreateSideWall(new int[] { wallDetectMapLeft, wallDetectMapTop }, Data.Wall, structure.WallLeftContainer, styleForProcess);
