@@ -1239,19 +1239,19 @@ namespace Quabetro.Dungeon.Tiled
 				switch(pData.Value)
 				{
 					case 777:
-						WWalkCollComObject(pData.Key, -1, 999, false, gridData, nextCheckTypes);
-						WWalkCollComObject(pData.Key, 1, 999, true, gridData, nextCheckTypes);
+						markHorizontalRun(pData.Key, -1, 999, false, gridData, nextCheckTypes);
+						markHorizontalRun(pData.Key, 1, 999, true, gridData, nextCheckTypes);
 						break;
 					case 666:
-						WWalkCollComObject(pData.Key, 1, 999, false, gridData, nextCheckTypes);
+						markHorizontalRun(pData.Key, 1, 999, false, gridData, nextCheckTypes);
 						break;
 					case 888:
-						WDirWalkCollComObject(pData.Key, 1, 777, false, gridData, nextCheckTypes);
-						WDirWalkCollComObject(pData.Key, -1, 777, true, gridData, nextCheckTypes);
+						markVerticalRun(pData.Key, 1, 777, false, gridData, nextCheckTypes);
+						markVerticalRun(pData.Key, -1, 777, true, gridData, nextCheckTypes);
 						break;
 					case 999:
-						WDirWalkCollComObject(pData.Key, 1, 777, false, gridData, nextCheckTypes);
-						WDirWalkCollComObject(pData.Key, -1, 777, false, gridData, nextCheckTypes);
+						markVerticalRun(pData.Key, 1, 777, false, gridData, nextCheckTypes);
+						markVerticalRun(pData.Key, -1, 777, false, gridData, nextCheckTypes);
 						break;
 				}
 			}
@@ -1267,13 +1267,13 @@ namespace Quabetro.Dungeon.Tiled
 						var right = new Vector2Int(dir.End.x, (int)dir.Position.z);
 						if(gridData.Get(left.x, left.y) == 0)
 						{
-							WWalkCollComObject(left, -1, 999, true, gridData, nextCheckTypes);
-							WWalkCollComObject(left, 1, 999, true, gridData, nextCheckTypes);
+							markHorizontalRun(left, -1, 999, true, gridData, nextCheckTypes);
+							markHorizontalRun(left, 1, 999, true, gridData, nextCheckTypes);
 						}
 						if(gridData.Get(right.x, right.y) == 0)
 						{
-							WWalkCollComObject(right, -1, 999, true, gridData, nextCheckTypes);
-							WWalkCollComObject(right, 1, 999, true, gridData, nextCheckTypes);
+							markHorizontalRun(right, -1, 999, true, gridData, nextCheckTypes);
+							markHorizontalRun(right, 1, 999, true, gridData, nextCheckTypes);
 						}
 						break;
 					case AxisTypes.Vertical:
@@ -1282,13 +1282,13 @@ namespace Quabetro.Dungeon.Tiled
 
 						if(gridData.Get(top.x, top.y) == 0)
 						{
-							WDirWalkCollComObject(top, 1, 777, true, gridData, nextCheckTypes);
-							WDirWalkCollComObject(top, -1, 777, true, gridData, nextCheckTypes);
+							markVerticalRun(top, 1, 777, true, gridData, nextCheckTypes);
+							markVerticalRun(top, -1, 777, true, gridData, nextCheckTypes);
 						}
 						if(gridData.Get(end.x, end.y) == 0)
 						{
-							WDirWalkCollComObject(end, 1, 777, true, gridData, nextCheckTypes);
-							WDirWalkCollComObject(end, -1, 777, true, gridData, nextCheckTypes);
+							markVerticalRun(end, 1, 777, true, gridData, nextCheckTypes);
+							markVerticalRun(end, -1, 777, true, gridData, nextCheckTypes);
 						}
 						break;
 				}
@@ -1404,7 +1404,7 @@ namespace Quabetro.Dungeon.Tiled
 							lastTileValue = nextXId;
 						}
 
-						wwProcess(new Vector2Int(x, z), 1, list, lastTileValue);
+						horizontalProcess(new Vector2Int(x, z), 1, list, lastTileValue);
 
 						resetProcessInfo();
 
@@ -1418,10 +1418,10 @@ namespace Quabetro.Dungeon.Tiled
 							lastTileValue = nextZId;
 						}
 
-						var count = dirwProcess(new Vector2Int(x, z), list, lastTileValue);
+						var count = verticalProcess(new Vector2Int(x, z), list, lastTileValue);
 						// After the vertical walk it continues horizontally in -x from the cell
 						// where the vertical part ended.
-						wwProcess(new Vector2Int(x, z + count), -1, list, lastTileValue);
+						horizontalProcess(new Vector2Int(x, z + count), -1, list, lastTileValue);
 
 						resetProcessInfo();
 
@@ -1544,7 +1544,7 @@ namespace Quabetro.Dungeon.Tiled
 			}
 
 			// 光を地上に照射している場合に、入射点に向かって進む
-			void wwProcess(Vector2Int startPoint, int checkDirection, List<Vector2Int> groupTileds, int lastValue)
+			void horizontalProcess(Vector2Int startPoint, int checkDirection, List<Vector2Int> groupTileds, int lastValue)
 			{
 				//収束対象の値をローカル変数に保存
 				lastTileValue = lastValue;
@@ -1606,7 +1606,7 @@ namespace Quabetro.Dungeon.Tiled
 
 			// 下水に流れる光を照射している場合に、厳しい入射点まで進む 
 			//垂直
-			int dirwProcess(Vector2Int startPoint, List<Vector2Int> groupTileds, int lastValue)
+			int verticalProcess(Vector2Int startPoint, List<Vector2Int> groupTileds, int lastValue)
 			{
 				//収束対象の値をローカル変数に保存
 				lastTileValue = lastValue;
@@ -1712,7 +1712,7 @@ namespace Quabetro.Dungeon.Tiled
 		/// <param name="direction"></param>
 		/// <param name="setValue"></param>
 		/// <param name="allowFloor"></param>
-		void WWalkCollComObject(Vector2Int startPoint, int direction, int setValue, bool allowFloor, GridData<int> gridData, TileTypes[] nextCheckTypes)
+		void markHorizontalRun(Vector2Int startPoint, int direction, int setValue, bool allowFloor, GridData<int> gridData, TileTypes[] nextCheckTypes)
 		{
 			var currL = 0;
 			var pos = new Vector2Int(startPoint.x + currL, startPoint.y);
@@ -1738,13 +1738,13 @@ namespace Quabetro.Dungeon.Tiled
 				   && checkIsUsableTile(otherSidePos1.x, otherSidePos1.y, gridData)
 				   && gridData.Get(otherSidePos1.x, otherSidePos1.y) == 0)
 				{
-					WDirWalkCollComObject(otherSidePos1, -1, 777, false, gridData, nextCheckTypes);
+					markVerticalRun(otherSidePos1, -1, 777, false, gridData, nextCheckTypes);
 				}
 				if(IsTargetType(otherSidePos2.x, otherSidePos2.y, nextCheckTypes)
 				   && checkIsUsableTile(otherSidePos2.x, otherSidePos2.y, gridData)
 				   && gridData.Get(otherSidePos2.x, otherSidePos2.y) == 0)
 				{
-					WDirWalkCollComObject(otherSidePos2, 1, 777, false, gridData, nextCheckTypes);
+					markVerticalRun(otherSidePos2, 1, 777, false, gridData, nextCheckTypes);
 				}
 
 				if(!(checkIsUsableTile(pos.x, pos.y, gridData) && currV == 0) || !checkIsPosValid(pos))
@@ -1755,10 +1755,10 @@ namespace Quabetro.Dungeon.Tiled
 		}
 
 		/// <summary>
-		/// The vertical partner of WWalkCollComObject. A cell where a horizontal branch leaves is
+		/// The vertical partner of markHorizontalRun. A cell where a horizontal branch leaves is
 		/// set to 888 so the junction stays marked.
 		/// </summary>
-		void WDirWalkCollComObject(Vector2Int startPoint, int direction, int setValue, bool allowFloor, GridData<int> gridData, TileTypes[] nextCheckTypes)
+		void markVerticalRun(Vector2Int startPoint, int direction, int setValue, bool allowFloor, GridData<int> gridData, TileTypes[] nextCheckTypes)
 		{
 			var currL = 0;
 			var pos = new Vector2Int(startPoint.x, startPoint.y + currL);
@@ -1784,14 +1784,14 @@ namespace Quabetro.Dungeon.Tiled
 				   && gridData.Get(otherSidePos1.x, otherSidePos1.y) == 0)
 				{
 					gridData.Set(pos.x, pos.y, oriTypeValue, false);
-					WWalkCollComObject(otherSidePos1, -1, wallTypeValue, false, gridData, nextCheckTypes);
+					markHorizontalRun(otherSidePos1, -1, wallTypeValue, false, gridData, nextCheckTypes);
 				}
 				if(IsTargetType(otherSidePos2.x, otherSidePos2.y, nextCheckTypes)
 				   && checkIsUsableTile(otherSidePos2.x, otherSidePos2.y, gridData)
 				   && gridData.Get(otherSidePos2.x, otherSidePos2.y) == 0)
 				{
 					gridData.Set(pos.x, pos.y, oriTypeValue, false);
-					WWalkCollComObject(otherSidePos2, 1, wallTypeValue, false, gridData, nextCheckTypes);
+					markHorizontalRun(otherSidePos2, 1, wallTypeValue, false, gridData, nextCheckTypes);
 				}
 
 				if(!(checkIsUsableTile(pos.x, pos.y, gridData) && currV == 0) || !checkIsPosValid(pos))
