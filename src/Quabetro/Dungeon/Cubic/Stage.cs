@@ -133,8 +133,7 @@ namespace Quabetro.Dungeon.Cubic
                 var point = new Vector2Int(from.Tmx.Position.x + offset.x, from.Tmx.Position.z + offset.y);
                 // A stacked area is placed only if its whole footprint is empty on that layer.
                 // Otherwise generation fails for this try.
-                var voided = layer.IsVoid(point.x, point.y, point.x + target.Tmx.Size.x, point.y + target.Tmx.Size.y);
-                if (voided)
+                if (layer.IsVoid(point.x, point.y, point.x + target.Tmx.Size.x, point.y + target.Tmx.Size.y))
                 {
                     target.Tmx.Position = new Vector3Int(point.x, target.Position.y, point.y);
                     layer.Mapping(target.Tmx, TileTypes.Area2, true);

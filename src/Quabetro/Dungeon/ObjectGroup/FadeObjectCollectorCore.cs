@@ -302,8 +302,7 @@ namespace Quabetro.Dungeon.ObjectGroup
                 for (int j = 0; j < bounds.Count(); j++)
                 {
                     insideCheckDataEntity.Bounds = bounds[j];
-                    bool insideCheck = point.IsInsideBound(insideCheckDataEntity);
-                    if (insideCheck)
+                    if (point.IsInsideBound(insideCheckDataEntity))
                     {
                         isInsideBounds = true;
                         break;

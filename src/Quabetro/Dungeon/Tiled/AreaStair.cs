@@ -130,8 +130,7 @@ namespace Quabetro.Dungeon.Tiled
 				{
 					// Only wall tiles are overwritten and recorded. Floor tiles inside the
 					// footprint are left as they are.
-					bool isWall = Util.IsWall(layer.Get(i,j));
-					if (isWall)
+					if (Util.IsWall(layer.Get(i,j)))
 					{
 						layer.Set(i, j, 401);
 						MappedTile.Add(new KeyValuePair<Layer, Vector2Int>(layer, new Vector2Int(i, j)));

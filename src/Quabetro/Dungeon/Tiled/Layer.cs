@@ -3165,8 +3165,7 @@ namespace Quabetro.Dungeon.Tiled
 						if(item.IsLeftCorner)
 						{
 							var leftCorner = new Vector2Int(item.Start.x - 1, (int)item.Position.z);
-							var isLeftUsableTile = IsTargetType(leftCorner.x, leftCorner.y, checkDataPack.UseableTileTypes);
-							if(isLeftUsableTile)
+							if(IsTargetType(leftCorner.x, leftCorner.y, checkDataPack.UseableTileTypes))
 							{
 								wallGridTypeProcess(leftCorner, datas, specialPatternPack, specialMiniMapPatternPack, checkDataPack, usedTilePropDic);
 							}
@@ -3174,8 +3173,7 @@ namespace Quabetro.Dungeon.Tiled
 						if(item.IsRightCorner)
 						{
 							var rightCorner = new Vector2Int(item.End.x, (int)item.Position.z);
-							var isRightUsableTile = IsTargetType(rightCorner.x, rightCorner.y, checkDataPack.UseableTileTypes);
-							if(isRightUsableTile)
+							if(IsTargetType(rightCorner.x, rightCorner.y, checkDataPack.UseableTileTypes))
 							{
 								wallGridTypeProcess(rightCorner, datas, specialPatternPack, specialMiniMapPatternPack, checkDataPack, usedTilePropDic);
 							}
@@ -3185,8 +3183,7 @@ namespace Quabetro.Dungeon.Tiled
 						if(item.IsLeftCorner)
 						{
 							var topCorner = new Vector2Int((int)item.Position.x, item.Start.z - 1);
-							var isTopUsableTile = IsTargetType(topCorner.x, topCorner.y, checkDataPack.UseableTileTypes);
-							if (isTopUsableTile)
+							if (IsTargetType(topCorner.x, topCorner.y, checkDataPack.UseableTileTypes))
 							{
 								wallGridTypeProcess(topCorner, datas, specialPatternPack, specialMiniMapPatternPack, checkDataPack, usedTilePropDic);
 							}
@@ -3194,8 +3191,7 @@ namespace Quabetro.Dungeon.Tiled
 						if(item.IsRightCorner)
 						{
 							var bottomCorner = new Vector2Int((int)item.Position.x, item.End.z);
-							var isBottomUsableTile = IsTargetType(bottomCorner.x, bottomCorner.y, checkDataPack.UseableTileTypes);
-							if (isBottomUsableTile)
+							if (IsTargetType(bottomCorner.x, bottomCorner.y, checkDataPack.UseableTileTypes))
 							{
 								wallGridTypeProcess(bottomCorner, datas, specialPatternPack, specialMiniMapPatternPack, checkDataPack, usedTilePropDic);
 							}

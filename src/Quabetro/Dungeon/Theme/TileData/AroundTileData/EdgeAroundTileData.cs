@@ -615,8 +615,7 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
         {
             // Any out-of-range neighbour rules out a crossing before the inner directions are
             // looked at.
-            bool isOver = this.OuterDirection.HasAnyDirection();
-            if (isOver)
+            if (this.OuterDirection.HasAnyDirection())
             {
                 return false;
             }
