@@ -320,9 +320,7 @@ namespace Quabetro.Dungeon.Cubic
                     foreach (var n in diagonals)
                     {
                         Vector2Int point = (n.To.Position - from.Position).ToVector2Int();
-                        var isOpen = n.To.Tmx.GetConnection(Util.CalcDiagonal(n.Dir, point).Reverse()).IsOpen;
-
-                        if (isOpen)
+                        if (n.To.Tmx.GetConnection(Util.CalcDiagonal(n.Dir, point).Reverse()).IsOpen)
                         {
                             continue;
                         }

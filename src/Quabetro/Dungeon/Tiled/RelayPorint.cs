@@ -45,9 +45,7 @@ namespace Quabetro.Dungeon.Tiled
 		{
 			var filtered = objects.Where(v => v is Figure).Select(v => v as Figure);
 			// Throws when no Figure uses this RouteId, so the route has no owner.
-			var hasNoOwner = filtered.All(v => !v.RouteId.Equals(RouteId));
-
-			if (hasNoOwner)
+			if (filtered.All(v => !v.RouteId.Equals(RouteId)))
 			{
 				throw new Exception(Game.Marker.D($"リンクしているキャラクターが見つかりません.\n{this}").Text);
 			}
