@@ -254,13 +254,13 @@ namespace Quabetro.Dungeon.Cubic
 
                         var layer = GetLayer(next.Position.y);
 
-                        var cp = from.Tmx.GetConnectionPosition(n.Dir) + next.CalcConnectOffset(from).ToVector3Int();
+                        var connectionPosition = from.Tmx.GetConnectionPosition(n.Dir) + next.CalcConnectOffset(from).ToVector3Int();
                         var to = n.Dir.ToVector3(length);
-                        var fp = next.Tmx.GetConnection(n.Dir.Reverse()).FixedPoisition;
+                        var nextConnectionPoint = next.Tmx.GetConnection(n.Dir.Reverse()).FixedPoisition;
                         var s = next.Tmx.Size;
 
                         var walls = next.FreeSpace(areas, to.ToDirection().ToAxis().Inverse(), to.ToDirection());
-                        var idx = Layer.FindPlacedPosition(getLayers(next), cp, to, fp, s, walls);
+                        var idx = Layer.FindPlacedPosition(getLayers(next), connectionPosition, to, nextConnectionPoint, s, walls);
                         int x = idx.x;
                         int z = idx.z;
 
@@ -269,8 +269,8 @@ namespace Quabetro.Dungeon.Cubic
                         // the failure shows up in the dump.
                         if (x == 0 && z == 0)
                         {
-                            int fx = (int)(cp.x + to.x - fp.x);
-                            int fz = (int)(cp.z + to.z - fp.z);
+                            int fx = (int)(connectionPosition.x + to.x - nextConnectionPoint.x);
+                            int fz = (int)(connectionPosition.z + to.z - nextConnectionPoint.z);
                             next.Tmx.Position = new Vector3Int(fx, next.Tmx.Position.y, fz);
                             mapping(next, TileTypes.Area10, true);
                             Dump($"FailedFindNext{tryCount}");
