@@ -731,9 +731,9 @@ namespace Quabetro.Dungeon.Tiled
                         property.SetValue(self, points);
                         break;
                     case "Enum":
-                        var at = Type.GetType(property.PropertyType.FullName);
-                        var res = Enum.Parse(at, value);
-                        property.SetValue(self, res);
+                        var enumType = Type.GetType(property.PropertyType.FullName);
+                        var enumValue = Enum.Parse(enumType, value);
+                        property.SetValue(self, enumValue);
                         break;
                     default:
                         throw new Exception($"Undefined type:{type}");
@@ -747,16 +747,16 @@ namespace Quabetro.Dungeon.Tiled
         /// </summary>
         private static System.Reflection.PropertyInfo getProperty(Type source, string propery)
         {
-            var p = source.GetProperty(propery);
-            if (p != null) return p;
+            var property = source.GetProperty(propery);
+            if (property != null) return property;
             else
             {
-                var ts = source.GetInterfaces();
-                if (ts.Count() == 0) return null;
-                foreach (var t in ts)
+                var interfaces = source.GetInterfaces();
+                if (interfaces.Count() == 0) return null;
+                foreach (var t in interfaces)
                 {
-                    var c = getProperty(t, propery);
-                    if (c != null) return c;
+                    var found = getProperty(t, propery);
+                    if (found != null) return found;
                 }
                 return null;
             }
