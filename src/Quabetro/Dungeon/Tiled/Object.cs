@@ -180,9 +180,9 @@ namespace Quabetro.Dungeon.Tiled
 		// 2Dなのでz座標を y座標にもつ
 		public Vector2 TiledPosition()
 		{
-			var upos = UnityPosition();
+			var unityPosition = UnityPosition();
 			// Undoes the z flip and moves to the rectangle centre in Tiled coordinates.
-			return new Vector2(upos.x - Scale.x/2f, -upos.z - Scale.y/2f);
+			return new Vector2(unityPosition.x - Scale.x/2f, -unityPosition.z - Scale.y/2f);
 		}
 
 		public virtual Quaternion UnityRotate() => Quaternion.Euler(0, Rotate + RotateOffset, 0);
