@@ -271,7 +271,7 @@ namespace Quabetro.Dungeon
 				}
 			}
 
-			var sa = new RectInt
+			var keptArea = new RectInt
 			{
 				x = minVec.x,
 				y = minVec.y,
@@ -280,31 +280,31 @@ namespace Quabetro.Dungeon
 			};
 			// リザルトとかででかすぎるとエラーになるので
 			// 幅と高さは固定値を最低値とする
-			sa.width = Math.Max(safeArea.width, sa.width);
-			sa.height = Math.Max(safeArea.height, sa.height);
+			keptArea.width = Math.Max(safeArea.width, keptArea.width);
+			keptArea.height = Math.Max(safeArea.height, keptArea.height);
 
 			// One tile of padding on each side. With a used top-left of (5,3), offsetVec is (4,2),
 			// so a tile at column 5 becomes column 1 and an object at x=10 moves to x=6.
 			var offset = 1;
-			sa.width += offset;
-			sa.height += offset;
+			keptArea.width += offset;
+			keptArea.height += offset;
 
 			// ほとんどのケースで問題ないと思うので
 			// 一旦、空チェックして空の場合はスキップで
 			foreach (var map in maps.Where(v => !v.IsEmpty))
 			{
 				// Layers are rebuilt into Tmx.Map in order; empty layers are dropped, not trimmed.
-				this.Tmx.Map.Add(((ILayer)map).Prune<Layer>(sa, offset));
+				this.Tmx.Map.Add(((ILayer)map).Prune<Layer>(keptArea, offset));
 			}
 			var heightMaps = this.Tmx.HeightMaps.ToList();
 			this.Tmx.HeightMaps.Clear();
 			foreach (var map in heightMaps.Where(v => !v.IsEmpty))
 			{
-				this.Tmx.HeightMaps.Add(((ILayer)map).Prune<HeightMap>(sa, offset));
+				this.Tmx.HeightMaps.Add(((ILayer)map).Prune<HeightMap>(keptArea, offset));
 			}
 
 			// リサイズで削った分だけオブジェクトの座標をずらす
-			var offsetVec = new Vector2Int(sa.xMin - offset, sa.yMin - offset);
+			var offsetVec = new Vector2Int(keptArea.xMin - offset, keptArea.yMin - offset);
 			// This runs after the layers are cut, so every object shifts by the same amount as the
 			// tiles.
 			foreach (var obj in this.Tmx.GetObjects<Object>())
