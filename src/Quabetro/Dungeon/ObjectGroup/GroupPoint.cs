@@ -435,33 +435,33 @@ namespace Quabetro.Dungeon.ObjectGroup
                         // At a fork, a link survives only if it lies on a different height and its
                         // direction has almost no sideways component on the link's own axis. The
                         // tolerance is plus or minus 0.05 on the normalized vector.
-                        var t = LinkedPoints[i];
-                        var moveVec = t.GroupPoint.transform.position - transform.position;
+                        var linkedPoint = LinkedPoints[i];
+                        var moveVec = linkedPoint.GroupPoint.transform.position - transform.position;
                         var moveDire = moveVec.normalized;
 
                         //高さが同じ場合にtrueとなる
-                        var isUp = Mathf.Approximately(t.GroupPoint.transform.position.y, transform.position.y);
+                        var isSameHeight = Mathf.Approximately(linkedPoint.GroupPoint.transform.position.y, transform.position.y);
 
                         //縦方向
-                        if (t.ToDirection is PointTypeDirection.Forward
+                        if (linkedPoint.ToDirection is PointTypeDirection.Forward
                             or PointTypeDirection.Back)
                         {
                             //ある程度Vecが横方向に無い場合は躊躇して登録する
                             if (!isValidSidePoint(moveDire.z)
-                                && !isUp)
+                                && !isSameHeight)
                             {
-                                tmpLinkedPoints_.Add(t);
+                                tmpLinkedPoints_.Add(linkedPoint);
                             }
                         }
                         //横方向
-                        else if (t.ToDirection is PointTypeDirection.Left
+                        else if (linkedPoint.ToDirection is PointTypeDirection.Left
                             or PointTypeDirection.Right)
                         {
                             //ある程度Vecが縦方向に無い場合は躊躇して登録する
                             if (!isValidSidePoint(moveDire.x)
-                                && !isUp)
+                                && !isSameHeight)
                             {
-                                tmpLinkedPoints_.Add(t);
+                                tmpLinkedPoints_.Add(linkedPoint);
                             }
                         }
                     }
