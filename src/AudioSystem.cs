@@ -720,7 +720,19 @@ public class AudioSystem : MonoSingleton<AudioSystem>
     /// <param name="volume">ボリューム</param>
     /// <param name="delayTime">再生に要する時間</param>
     public void PlaySeForChannel(string channelName, GameObject targetObject, string clipPath, float pitch = 1f, float volume = 1f, float delayTime = 0f)
-        => audioSystem_.PlaySeForChannel(channelName, targetObject, clipPath, pitch, volume, delayTime);
+    {
+        // The libraries play at once, so the delay is waited out here and the library is called with none.
+        if (delayTime > 0f)
+        {
+            UniTask.Action(async () =>
+            {
+                await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
+                audioSystem_.PlaySeForChannel(channelName, targetObject, clipPath, pitch, volume, 0f);
+            })();
+            return;
+        }
+        audioSystem_.PlaySeForChannel(channelName, targetObject, clipPath, pitch, volume, delayTime);
+    }
 
     /// <summary>
     /// SEをループ再生する.

@@ -641,15 +641,6 @@ namespace TELSALIA.CriAdx2AudioSystem
 		/// <param name="fileName"></param>
 		public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime)
 		{
-			if (delayTime > 0f)
-			{
-				UniTask.Action(async () =>
-				{
-					await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
-					PlaySeForChannel(channelName, targetGameObject, fileName, pitch, volume, 0f);
-				})();
-				return;
-			}
 			// Any sound already on the channel is stopped first, so a channel plays only one sound
 			// at a time.
 			for (int i = 0; i < MAX_AUDIOSOURCE; i++)

@@ -1274,20 +1274,9 @@ public class AudioSystemLib : AudioSystemLibBase
 	//! 汎用SE再生(指定チャンネルの再生)
 	/*! チャンネルを指定して再生するタイプ
 	 */
-	public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime)
-	{
-		if (delayTime > 0f)
-		{
-			UniTask.Action(async () =>
-			{
-				await UniTask.Delay(TimeSpan.FromSeconds(delayTime));
-				PlaySeForChannel(channelName, targetGameObject, fileName, pitch, volume, 0f);
-			})();
-			return;
-		}
+	public override void PlaySeForChannel(string channelName, GameObject targetGameObject, string fileName, float pitch, float volume, float delayTime) =>
 		doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject, AudioSystem.Instance.NowListenerType, GenSeName(fileName),
 							channelName, false, volume, pitch, 0f);
-	}
 	//! ループ用プレーヤー管理コード
 	public override void PlaySeLoop(string channelName, string fileName, GameObject targetGameObject) =>
 		doPlayAudio((targetGameObject == null) ? MixerType.GameUI : MixerType.Object, AudioSystem.MixerGroupType.SE, targetGameObject,
