@@ -295,7 +295,7 @@ public class FigurePushBox : FigureCommandResponseHandler
 			// is not overwritten.
 			for (int j = 0; j < hitCount; j++)
 			{
-				if (!Contains(tempRaycastBuffer2_[j]))
+				if (!Contains(tempRaycastBuffer2_[j]) && !list.Contains(tempRaycastBuffer2_[j]))
 				{
 					list.Add(tempRaycastBuffer2_[j]);
 				}

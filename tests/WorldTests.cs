@@ -1,3 +1,4 @@
+using Cysharp.Threading.Tasks;
 using System.Linq;
 using Quabetro.Dungeon.Map;
 using Quabetro.Middleware;
@@ -236,5 +237,38 @@ public class WorldTests
         var turned = GameMaster.ReadField.Camera.Rotation;
         Assert.InRange(turned, 85f, 95f);
         Assert.True(Vector3.Distance(PlayerPosition + Quaternion.Euler(0, turned, 0) * new Vector3(0, 0, -10), camera.transform.position) < 0.01f);
+    }
+
+    /// <summary>
+    /// A figure's push box (FigurePushBox) 50 m over the home map, sized from its hurt box under "Root", between two walls, one
+    /// 0.3 m to each side of it.
+    /// </summary>
+    static (FigurePushBox, Collider[]) pushBoxBetweenWalls()
+    {
+        Play.Home(ai: false);
+        var figure = new GameObject("Figure", typeof(FigurePushBox));
+        figure.transform.position = new Vector3(0f, 50f, 0f);
+        var root = new GameObject("Root").transform;
+        root.SetParent(figure.transform, false);
+        new GameObject("[Body]HurtBox", typeof(CapsuleCollider)) { tag = LayerTagPack.HURT_BOX_TAG }.transform.SetParent(root, false);
+        new GameObject("[Body]PushBox", typeof(CapsuleCollider)) { layer = LayerMask.NameToLayer("PushBox") }.transform.SetParent(figure.transform, false);
+        var walls = new[] { 0.3f, -0.3f }.Select(x =>
+        {
+            var wall = new GameObject("Wall", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            (wall.transform.position, wall.size) = (new Vector3(x, 50f, 0f), Vector3.one * 0.1f);
+            return (Collider)wall;
+        }).ToArray();
+        var pushBox = figure.GetComponent<FigurePushBox>();
+        pushBox.Init().Forget();
+        return (pushBox, walls);
+    }
+
+    // Each collider that the push box overlaps is listed once, however many colliders lie within its radius.
+    [Fact]
+    public void APushBoxListsEachOverlapOnce()
+    {
+        var (pushBox, walls) = pushBoxBetweenWalls();
+        var overlaps = pushBox.GetOverlapColliders(pushBox.transform.position);
+        Assert.Equal(walls, overlaps.Where(walls.Contains));
     }
 }
