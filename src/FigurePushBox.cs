@@ -308,8 +308,8 @@ public class FigurePushBox : FigureCommandResponseHandler
 	{
 		if (pushBoxCollider_ == null || !pushBoxCollider_.enabled)
 		{
-			// A disabled push box returns the world origin, not the current position.
-			return Vector3.zero;
+			// A disabled push box leaves the figure where it is.
+			return base.transform.position;
 		}
 		// The argument only selects the candidates. The penetration is measured at the collider's
 		// current pose, and the result is offset from the current transform position.

@@ -271,4 +271,13 @@ public class WorldTests
         var overlaps = pushBox.GetOverlapColliders(pushBox.transform.position);
         Assert.Equal(walls, overlaps.Where(walls.Contains));
     }
+
+    // A push box switched off (SetEnable(false)) leaves the figure where it stands when asked for a valid position.
+    [Fact]
+    public void ASwitchedOffPushBoxLeavesTheFigureWhereItStands()
+    {
+        var (pushBox, _) = pushBoxBetweenWalls();
+        pushBox.SetEnable(false);
+        Assert.Equal(pushBox.transform.position, pushBox.GetValidPositionByCollision(pushBox.transform.position + Vector3.right));
+    }
 }
