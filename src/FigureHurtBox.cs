@@ -165,12 +165,10 @@ public class FigureHurtBox : FigureCommandResponseHandler
     /// </summary>
     private void setBodyHurtBoxLayer(int layer)
     {
-        // When the dummy capsule exists, it is the only collider whose layer changes. The body
-        // hurt boxes keep their layer.
+        // The dummy capsule, when it exists, changes layer along with the body hurt boxes.
         if (dummyCapsuleHurtBox_)
         {
             dummyCapsuleHurtBox_.gameObject.layer = layer;
-            return;
         }
 
         foreach (var c in bodyHurtBox_)
