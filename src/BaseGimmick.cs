@@ -331,9 +331,7 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
                     //地面にいない場合は真下の地面座標、それ以外は指定された座標に移動
                     Ray ray = new Ray(transform.position, Vector3.down);
                     RaycastHit hitInfo;
-                    // The value from LayerMask.NameToLayer is a layer index, but here it is passed
-                    // where Raycast expects a layer mask.
-                    if (!figure.Data.OnGround && Physics.Raycast(ray, out hitInfo, Mathf.Infinity, LayerMask.NameToLayer("Field")))
+                    if (!figure.Data.OnGround && Physics.Raycast(ray, out hitInfo, Mathf.Infinity, LayerMask.GetMask("Field")))
                     {
                         figure.Transform.position = hitInfo.point;
                     }

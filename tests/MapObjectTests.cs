@@ -146,4 +146,19 @@ public class MapObjectTests
         Assert.True(Play.Until(() => new Vector2(through.x - PlayerAt.x, through.z - PlayerAt.z).magnitude < 0.2f));
         Assert.True(Play.Until(() => PlayerFigure.PushBox.enabled));
     }
+
+    // Floor 5's crack, hung a metre over the floor, acted on by the player in the air: its warp puts him down on the ground
+    // under it (its first rows' ground ray) instead of through it.
+    [Fact]
+    public void TheCrackPutsAnAirbornePlayerOnTheGroundUnderIt()
+    {
+        Play.Floor(5);
+        var crack = Object.FindObjectOfType<CustomGimmick>();
+        crack.transform.position += Vector3.up;
+        PlayerFigure.Transform.position += Vector3.up * 3f;
+        Assert.True(Play.Until(() => !PlayerFigure.Data.OnGround, 10));
+        Cysharp.Threading.Tasks.UniTaskExtensions.Forget(crack.ActGimmick(PlayerFigure));
+        var under = crack.transform.position;
+        Assert.True(Play.Until(() => new Vector2(under.x - PlayerAt.x, under.z - PlayerAt.z).magnitude < 0.2f, 60));
+    }
 }
