@@ -364,8 +364,7 @@ public abstract class BaseGimmick : MonoBehaviourEx, IActGimmick, ITiledObject, 
                         animator = GetComponent<Animator>();
                     }
 
-                    // This reads IsWait from PlayAnimation, not from PlayObjectAnimation.
-                    if (gimmickExtendedData.PlayAnimation.IsWait)
+                    if (gimmickExtendedData.PlayObjectAnimation.IsWait)
                     {
                         await animator.PlayAsync(gimmickExtendedData.PlayObjectAnimation.StateName);
                     }
