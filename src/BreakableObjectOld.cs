@@ -215,11 +215,11 @@ public class BreakableObjectOld : BaseEnvironmentObject
 
         if (context.Valid && context.ActionSkill.IsDamage)
         {
-            // Find returns null when the skill has no Damage event, and ev.Amount then throws.
+            // Find returns null when the skill has no Damage event; the amount is then 0.
             var ev          = context.ActionSkill.OnHitSkillEvents.Find(e => e.Type == SkillEventType.Damage);
             var attackInfo  = context.OwnerFigure.CreateAttackInfo(AttackInfo.None);
             // Damage is the owner's total attack plus the event amount, e.g. 40 + 10 gives 50.
-            var damage      = attackInfo.Params.TotalAttack + ev.Amount;
+            var damage      = attackInfo.Params.TotalAttack + (ev?.Amount ?? 0);
             var isAttack    = true;
 
             // Ownerless contexts skip the figure-type filter and stay attackable.
