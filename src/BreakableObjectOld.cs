@@ -194,7 +194,7 @@ public class BreakableObjectOld : BaseEnvironmentObject
             forceBurst_    = 1.5f;
 
             // 衝突位置を自機の座標から取得する
-            ContactPosition = damageInfo.Context.OwnerFigure.Position.ToUnity();
+            ContactPosition = damageInfo.Context.ValidOwnerFigure ? damageInfo.Context.OwnerFigure.Position.ToUnity() : skillEntity.Info.CurrentPosition;
 
             extraForceDirection_ = (transform.position - ContactPosition).normalized * 1000f;
             objectBreak();
@@ -217,7 +217,7 @@ public class BreakableObjectOld : BaseEnvironmentObject
         {
             // Find returns null when the skill has no Damage event; the amount is then 0.
             var ev          = context.ActionSkill.OnHitSkillEvents.Find(e => e.Type == SkillEventType.Damage);
-            var attackInfo  = context.OwnerFigure.CreateAttackInfo(AttackInfo.None);
+            var attackInfo  = context.ValidOwnerFigure ? context.OwnerFigure.CreateAttackInfo(AttackInfo.None) : AttackInfo.None;
             // Damage is the owner's total attack plus the event amount, e.g. 40 + 10 gives 50.
             var damage      = attackInfo.Params.TotalAttack + (ev?.Amount ?? 0);
             var isAttack    = true;
