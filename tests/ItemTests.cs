@@ -371,6 +371,19 @@ public class ItemTests
         Assert.Equal(new[] { "Amulet of guard", "Amulet of vigour" }, texts.Where(t => t.StartsWith("Amulet"))); // as held
     }
 
+    // A choice from lott 7511 (four amulets, one held at most) offers only the amulets the player may still take: with two
+    // held, three asked for give the other two (and the draw ends).
+    [Fact]
+    public void AChoiceFromALottOffersNoMoreThanTheAmuletsNotHeld()
+    {
+        Play.Home();
+        GameMaster.Player.AddItem(7511, 1);
+        GameMaster.Player.AddItem(7512, 1);
+        var offered = System.Threading.Tasks.Task.Run(() => GameMaster.ReadField.Map.GetSelectDropItems(7511, 3));
+        Assert.True(offered.Wait(5000));
+        Assert.Equal(new[] { 7513, 7514 }, offered.Result.Select(i => i.TemplateId).OrderBy(id => id));
+    }
+
     // The amulets held each give their passive (haste: 20% faster, wits: cooldowns 20% shorter).
     [Fact]
     public void MainMenuShowsTheAmuletsHeld()

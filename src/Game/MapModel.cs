@@ -278,9 +278,12 @@ namespace Game
         {
             var getItems = new List<DropItemResponse.Types.DropItemInfo>();
 
-            // The loop has no attempt limit. If the lott cannot give selectCount distinct items
-            // that are under their possession cap, it never ends.
-            while (getItems.Count < selectCount)
+            // A draw gives the first entry of one of the lott's sets, so no more distinct items under
+            // their possession cap are asked for than those sets hold; fewer than selectCount may return.
+            var canGetCount = G.FindDropItemLottByIdAndSkillElementOnDeath(lottId, SkillElement.All, true).ItemSets
+                .Select(set => set.GetRandomDropItemData(rand_)[0].TemplateId).Distinct()
+                .Count(id => !GameMaster.Player.Figure.Inventory.ItemBox.HasMaxItemPossess(id));
+            while (getItems.Count < Math.Min(selectCount, canGetCount))
             {
                 // Only the first entry of each draw is considered.
                 var getItem = GetDropItems(lottId)[0];

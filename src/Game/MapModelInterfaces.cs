@@ -34,7 +34,8 @@ namespace Game
         /// </summary>
         List<DropItemResponse.Types.DropItemInfo> GetDropItems(int dropItemLottId = 0, int dropItemSetId = 0, SkillElement damageElementOnDeath = SkillElement.All);
         /// <summary>
-        /// Draws selectCount choices from the lottery, 3 unless told otherwise.
+        /// Draws selectCount choices from the lottery, 3 unless told otherwise; fewer when it has fewer
+        /// distinct items under their possession cap.
         /// </summary>
         List<DropItemResponse.Types.DropItemInfo> GetSelectDropItems(int lottId, int selectCount = 3);
         List<DropItemResponse.Types.DropItemInfo> UpdateSelectDropItems(List<DropItemResponse.Types.DropItemInfo> dropItemInfos, int lottId);
