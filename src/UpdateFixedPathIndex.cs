@@ -39,8 +39,8 @@ public class UpdateFixedPathIndex : ActionBase
                 break;
             case UpdateMode.Random:
                 int len = blackBoard_.PatrolPoints.PatrolPoints.Length;
-                // Every index except the current one, so the next point always differs. A
-                // single-point route leaves this empty, and indexing it throws.
+                // Every index except the current one, so the next point differs whenever the route
+                // has another; a single-point route keeps its only point.
                 var indices = new List<int>();
                 for (var i = 0; i < len; i++)
                 {
@@ -49,6 +49,10 @@ public class UpdateFixedPathIndex : ActionBase
                         continue;
                     }
                     indices.Add(i);
+                }
+                if (indices.Count == 0)
+                {
+                    break;
                 }
                 var index = indices[UnityEngine.Random.Range(0, indices.Count)];
                 blackBoard_.FixedPathIndex = index;

@@ -89,6 +89,22 @@ public class AiTests
         Assert.True(Play.Until(() => Vector3.Distance(slime.Position.ToUnity(), alarm) < 0.5f, 400));
     }
 
+    // A slime's patrol step to a random other point of its route, on a route of one point, keeps that point and succeeds.
+    [Fact]
+    public void ARandomPatrolStepOnAOnePointRouteKeepsItsPoint()
+    {
+        Play.Home(ai: false);
+        var slime = Slime(Player.Position.X + 2f, Player.Position.Z);
+        EngineLoop.RunFrames(5);
+        var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+        ai.BlackBoard.PatrolPoints = new GameObject("route").AddComponent<PatrolWay>();
+        ai.BlackBoard.PatrolPoints.SetPoint(ai.transform);
+        var step = new UpdateFixedPathIndex { Mode = UpdateFixedPathIndex.UpdateMode.Random, Owner = ai.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>(), GameObject = ai.gameObject };
+        step.OnAwake();
+        Assert.Equal(BehaviorDesigner.Runtime.Tasks.TaskStatus.Success, step.OnUpdate());
+        Assert.Equal(0, ai.BlackBoard.FixedPathIndex);
+    }
+
     // The mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
     // and south play it for the player on his locked-on target (a slime beside him, or a nearer foe); its hit (5) starts the
     // short event "CombatFinisher" with the target as partner, whose timeline's signals hit it with the finishing blow (20)
