@@ -404,6 +404,19 @@ public class FlowTests
         Assert.Equal(1, saved().GameProgression.PlayerProgression.GetAmount("KilledBoss"));
     }
 
+    // A counter keeps through a save the time it was set (a second into the game): loaded again at once, its time has not
+    // run out.
+    [Fact]
+    public void ACounterLoadedAgainKeepsTheTimeItWasSet()
+    {
+        Play.Home();
+        EngineLoop.RunFrames(60);
+        Home.Instance.SetGameProgression("MetTheTrader", 2);
+        Assert.True(StateSerializer.SaveHome());
+        var saved = HomeModel.ParseFrom(File.ReadAllBytes(SavePath(StateSerializer.GetHomeInfoFilename())));
+        Assert.False(saved.GameProgression.PlayerProgression.KeyAmountRecords.Single(r => r.Key == "MetTheTrader").IsSetTimeElapsed);
+    }
+
     [Fact]
     public void EachFloorChangeAutosavesTheFloorThatTheNextLoadRestores()
     {

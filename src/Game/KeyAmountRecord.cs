@@ -142,6 +142,9 @@ public sealed class KeyAmountRecord : Message, IReadOnlyKeyAmountRecord
 				case 16:
 					input.ReadInt32(ref Amount);
 					break;
+				case 24:
+					input.ReadInt32(ref setTime_);
+					break;
 			}
 		}
 	}
@@ -155,6 +158,10 @@ public sealed class KeyAmountRecord : Message, IReadOnlyKeyAmountRecord
 		if (Amount != 0)
 		{
 			output.WriteInt32(2, Amount);
+		}
+		if (setTime_ != 0)
+		{
+			output.WriteInt32(3, setTime_);
 		}
 	}
 
@@ -173,6 +180,10 @@ public sealed class KeyAmountRecord : Message, IReadOnlyKeyAmountRecord
 		if (Amount != 0)
 		{
 			size += CodedOutputStream.ComputeInt32Size(2, Amount);
+		}
+		if (setTime_ != 0)
+		{
+			size += CodedOutputStream.ComputeInt32Size(3, setTime_);
 		}
 		return size;
 	}
