@@ -29,10 +29,11 @@ namespace Game
         public bool IsSameOwnerFigureId(int figureId) => figureId == OwnerFigureId;
         
         /// <summary>
-        /// Only the skill id is set here. OwnerFigureId keeps its current value.
+        /// Sets the owner figure and the skill id.
         /// </summary>
         public void Init(int ownerFigureId, string actionSkillTemplateId)
         {
+            OwnerFigureId = ownerFigureId;
             ActionSkillId = actionSkillTemplateId;
         }
     }
