@@ -52,4 +52,28 @@ public class ThemeTests
         var at = GameMaster.ReadField.Player.Position.ToUnity();
         Assert.Equal((2.3f, 0f), (Mathf.Round(at.x * 100f) / 100f, at.y));
     }
+
+    // A generator left on AutoDetect (as a scene may have it) builds as Production: the first floor (MapTemplate 10001)
+    // gets its theme's floor tiles from the theme and room-group managers beside it, not the palette's wall bases.
+    [Fact]
+    public void AGeneratorOnAutoDetectDressesTheFloorWithTheTheme()
+    {
+        Play.Home();
+        var generator = new GameObject("DungeonGenerator", typeof(Quabetro.Dungeon.Theme.ThemeManager), typeof(Quabetro.Dungeon.RoomGroup.RoomGroupManager))
+            .AddComponent<Quabetro.Dungeon.DungeonGenerator>();
+        (generator.Environment, generator.FogEnabled) = (Quabetro.Dungeon.DungeonGenerator.EnvironmentTypes.AutoDetect, false);
+        try
+        {
+            var task = generator.Generate(System.Threading.CancellationToken.None, 10001);
+            for (var i = 0; i < 600 && task.Status == Cysharp.Threading.Tasks.UniTaskStatus.Pending; i++) EngineLoop.RunFrames(1);
+            task.GetAwaiter().GetResult();
+            Assert.Empty(generator.Stage.Find("WallBases").Cast<Transform>());
+            Assert.NotEmpty(generator.Stage.Find("Floors").Cast<Transform>());
+        }
+        finally
+        {
+            Object.Destroy(generator.gameObject);
+            EngineLoop.RunFrames(1);
+        }
+    }
 }

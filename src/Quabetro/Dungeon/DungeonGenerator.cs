@@ -342,11 +342,12 @@ namespace Quabetro.Dungeon
 			var paletteName = string.IsNullOrEmpty(DebugPalette) ? masterData.Palette : DebugPalette;
 			Palette = await Singleton<Toybox>.Instance.Create<Palette>("Tiled/Palette/" + paletteName, token, transform); 
 
+			// AutoDetect on the component resolves to Production; otherwise a non-AutoDetect
+			// static Env overrides the inspector value. It is resolved before the theme is set up,
+			// which prepares the theme and room managers only for Production.
+			Environment = this.Environment == EnvironmentTypes.AutoDetect ? EnvironmentTypes.Production : (Env == EnvironmentTypes.AutoDetect ? this.Environment : Env);
 			await setTheme(token, masterData.DefaultGlobalVolume);
 			
-			// AutoDetect on the component resolves to Production; otherwise a non-AutoDetect
-			// static Env overrides the inspector value.
-			Environment = this.Environment == EnvironmentTypes.AutoDetect ? EnvironmentTypes.Production : (Env == EnvironmentTypes.AutoDetect ? this.Environment : Env);
 			masterData.Detect();
 			IDungeonGenerator.Param generatorParam = new IDungeonGenerator.Param()
 			{
