@@ -302,9 +302,9 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
         }
 
         /// <summary>
-        /// Returns zero unless some other neighbour of this area is already placed; then the offset
-        /// aligns this area's connection with that placed neighbour, allowing CorridorMax of
-        /// corridor between them.
+        /// Returns zero unless a neighbour of this area is already placed on a side square to the
+        /// direction of from; then the offset aligns this area's connection with that placed
+        /// neighbour, allowing CorridorMax of corridor between them.
         /// </summary>
         public Vector2Int CalcConnectOffset(IArea from)
         {
@@ -319,16 +319,19 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     .ToVector2Int() - Tmx.GetConnection(dir, 0).FixedPoisition.ToVector2Int();
                 if (dir == Direction.North || dir == Direction.South)
                 {
-                    // With no placed east or west neighbour, FirstOrDefault gives null and
-                    // placedConnectionPosition throws.
-                    var x = (placedConnectionPosition(nexts.Where(v => v.Dir == Direction.East || v.Dir == Direction.West).FirstOrDefault()) -
+                    // With no placed east or west neighbour there is nothing to align with, and
+                    // the offset stays zero.
+                    var placed = nexts.FirstOrDefault(v => v.Dir == Direction.East || v.Dir == Direction.West);
+                    if (placed == null) return Vector2Int.zero;
+                    var x = (placedConnectionPosition(placed) -
                              offset + new Vector2Int(MetaData.CorridorMax, 0)).x;
                     return new Vector2Int(x, 0);
                 }
                 else if (dir == Direction.East || dir == Direction.West)
                 {
-                    var y = (placedConnectionPosition(nexts.Where(v => v.Dir == Direction.North || v.Dir == Direction.South)
-                        .FirstOrDefault()) - offset + new Vector2Int(0, MetaData.CorridorMax)).y;
+                    var placed = nexts.FirstOrDefault(v => v.Dir == Direction.North || v.Dir == Direction.South);
+                    if (placed == null) return Vector2Int.zero;
+                    var y = (placedConnectionPosition(placed) - offset + new Vector2Int(0, MetaData.CorridorMax)).y;
                     return new Vector2Int(0, y);
                 }
                 else
