@@ -123,4 +123,14 @@ public class DungeonTests
         var (from, next, _) = Column();
         Assert.Equal(Vector2Int.zero, next.CalcConnectOffset(from));
     }
+
+    // Placed south of the area it comes from, the area is free to go on south when the cell south of it is empty
+    // (and west, the first free side across).
+    [Fact]
+    public void AnAreaWithAnEmptyCellSouthOfItIsFreeToTheSouth()
+    {
+        var (from, next, _) = Column();
+        Assert.Equal(new[] { Direction.South, Direction.West },
+            next.FreeSpace(new[] { from, next }, Quabetro.Dungeon.Tiled.AxisTypes.Horizontal, Direction.South));
+    }
 }

@@ -223,8 +223,8 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
             switch (dir)
             {
                 case Direction.North:
-                    // North is +z here, though Dir treats negative z as north.
-                    self.z += 1;
+                    // North is -z, as Dir treats it.
+                    self.z -= 1;
                     var target = areas.FirstOrDefault(v => v.Position == self);
                     if (target == null || target.Tmx.Position.IsZero())
                     {
@@ -233,7 +233,7 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
 
                     break;
                 case Direction.South:
-                    self.z -= 1;
+                    self.z += 1;
                     target = areas.FirstOrDefault(v => v.Position == self);
                     if (target == null || target.Tmx.Position.IsZero())
                     {
@@ -279,8 +279,8 @@ namespace Quabetro.Dungeon.Tiled.MetaMap
                     break;
                 case AxisTypes.Vertical:
                     var vertical = areas.Where(v => !v.Equals(this) && v.Position.y == this.Position.y && v.Position.x == this.Position.x);
-                    // Here north is z-1, the opposite of the first step. The list may hold the
-                    // same direction twice.
+                    // Here north is z-1, as in the first step. The list may hold the same
+                    // direction twice.
                     if (vertical.FirstOrDefault(v => v.Position.z == this.Position.z - 1) == null)
                     {
                         list.Add(Direction.North);
