@@ -1,10 +1,16 @@
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Quabetro.Dungeon.Theme.TileData;
+using Quabetro.Dungeon.Theme.TileData.AroundTileData;
+using Quabetro.Dungeon.Theme.TileData.Flag;
 using Quabetro.Middleware;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using Xunit;
+using HeightMap = Quabetro.Dungeon.Tiled.HeightMap;
+using Layer = Quabetro.Dungeon.Tiled.Layer;
+using TileTypes = Quabetro.Dungeon.Tiled.TileTypes;
 
 // The theme dressing of the dungeon floors: the generator's theme pass (Production) with the theme the host registers.
 [Collection("Engine")]
@@ -75,5 +81,22 @@ public class ThemeTests
             Object.Destroy(generator.gameObject);
             EngineLoop.RunFrames(1);
         }
+    }
+
+    // A handrail in a run up and down (no height map), with floor left and right of it that goes on above it on the left:
+    // it faces away from that floor, down, as it faces away from a floor on one side only.
+    [Fact]
+    public void AHandrailBesideFloorThatGoesOnAboveItFacesDown()
+    {
+        var layer = new Layer(5, 5);
+        foreach (var (x, y, tile) in new[] { (1, 1, TileTypes.FloorA), (1, 2, TileTypes.FloorA), (3, 2, TileTypes.FloorA),
+                     (2, 1, TileTypes.HandrailA), (2, 2, TileTypes.HandrailA), (2, 3, TileTypes.HandrailA) })
+            layer.Set(x, y, (int)tile);
+        var none = new int[0];
+        var catalogs = new MapChipCatalogs { FloorTypes = none, WallTypes = none, WaterTypes = none, EdgeTypes = none, HandrailTypes = new[] { (int)TileTypes.HandrailA } };
+        var rail = AroundTileDataFactory.CreateAroundTileData(layer, new HeightMap(5, 5), new Vector2Int(2, 2), catalogs);
+        rail.FlagCheck(catalogs);
+        Assert.Contains(CommonWallFlags.FaceTo_Down.ToString(), rail.FlagData.Flags);
+        Assert.DoesNotContain(CommonWallFlags.FaceTo_Up.ToString(), rail.FlagData.Flags);
     }
 }

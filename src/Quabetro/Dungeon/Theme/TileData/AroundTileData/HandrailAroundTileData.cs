@@ -466,12 +466,12 @@ namespace Quabetro.Dungeon.Theme.TileData.AroundTileData
                 if (rightUpIsFloor || leftUpIsFloor)
                 {
                     FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
-                    FlagData.AddFlag(CommonWallFlags.FaceTo_Up.ToString());
+                    FlagData.AddFlag(CommonWallFlags.FaceTo_Down.ToString());
                 }
                 else if (leftDownIsFloor || rightDownIsFloor)
                 {
                     FlagData.AddFlag(CommonWallFlags.SideDirection_Single.ToString());
-                    FlagData.AddFlag(CommonWallFlags.FaceTo_Down.ToString());
+                    FlagData.AddFlag(CommonWallFlags.FaceTo_Up.ToString());
                 }
             }
             else
