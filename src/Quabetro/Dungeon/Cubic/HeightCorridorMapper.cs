@@ -63,8 +63,9 @@ namespace Quabetro.Dungeon.Cubic
             var type = randomType();
 
             var rotateDir = path_.Dir;
-            // In the compact form the start direction is first turned 180 degrees, so the first
-            // flight faces back along the corridor.
+            // In the compact form the start direction is first turned 90 degrees (false asks for
+            // the quarter turn), so the flights run across the corridor: the 8-wide side of the
+            // well lies along it, and each landing's long side spans both flights.
             if (isMinimum)
                 rotateDir = RotateDirection(rotateDir, type, !isMinimum);
             
