@@ -108,15 +108,14 @@ public class PlanCard : MonoBehaviourEx
 
   private void onEndPartyPlan( EndPartyPlanResponse response )
   {
-    // Cleared before the animation so PartyPlanView waits until the end animation finishes.
-    this.EndPlanAnimated = false;
-
     var marcilleId = response.FigureIds.FirstOrDefaultFast( v => GameMaster.ReadField.GetFigure( v ).TemplateId.IsMarcille() );
     var marcille = GameMaster.ReadField.GetFigure( marcilleId );
     // A dead character already set EndPlanAnimated in onDeathAnimation, so no end animation is
     // played.
     if ( marcille.IsDeath ) return;
 
+    // Cleared before the animation so PartyPlanView waits until the end animation finishes.
+    this.EndPlanAnimated = false;
     this.doOnEndAnimation( marcille ).Forget();
   }
 

@@ -181,6 +181,24 @@ public class CombatTests
         Assert.True(Play.Until(() => !GameScene.Screen().Contains("Strike twice"), 300));
     }
 
+    // The knight (whose card the plan view shows) falls for good during the plan: his card turns dead, and when the plan
+    // ends the banner goes without waiting for the card's end animation.
+    [Fact]
+    public void ThePlansBannerGoesWhenThePlanEndsAfterTheKnightFell()
+    {
+        Play.Home(ai: false);
+        summon(140004);
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/select");
+        Assert.True(Play.Until(() => GameScene.Screen().Contains("Strike twice 0/2"), 30));
+        var knight = GameMaster.ReadField.Player.Party.Members.Single(m => m.TemplateId == 100002);
+        var deaths = new List<int>();
+        using var _ = GameMaster.FigureAll.OnDeath.Subscribe(res => deaths.Add(res.FigureId));
+        ((FigureModel)knight).Kill(loseLife: true);
+        Assert.True(Play.Until(() => deaths.Contains(knight.Id), 60));
+        Assert.True(GameMaster.Player.EndPartyPlan());
+        Assert.True(Play.Until(() => !GameScene.Screen().Contains("Strike twice"), 300));
+    }
+
     // The player's rally (a Cutin skill event) has the game master show the cut-in "AdventurerCombatRally"; the resident
     // CutinEventView builds its banner with the message, and releases it when it has played.
     [Fact]
