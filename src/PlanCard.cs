@@ -205,13 +205,13 @@ public class PlanCard : MonoBehaviourEx
 
   private void endPlanAnimation( ChangePlanResponse response )
   {
-    this.EndPlanAnimated = false;
-
     var minotaur = GameMaster.ReadField.GetFigure( response.FigureId );
     if ( !minotaur.TemplateId.IsMinotaur() )
     {
       return;
     }
+
+    this.EndPlanAnimated = false;
 
     // 何も値が入っていないとき作戦失敗で終了演出が出る
     if ( response.PlanKey.IsNullOrEmpty() )
