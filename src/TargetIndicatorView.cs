@@ -53,6 +53,10 @@ public class TargetIndicatorView :
                    GameMaster.Player.Party.HasPartyMember(v.FigureId))
             .Subscribe(v => createIcon(v).Forget())
             .AddTo(gameObject);
+
+        GameMaster.FigureAll.OnLeaveFromWorld
+            .Subscribe(onLeaveFromWorld)
+            .AddTo(gameObject);
         
         GameMaster.Instance.OnAmbientEventNotice
             .Subscribe(onAmbientEventNotice)
