@@ -102,7 +102,7 @@ public class GroupPropertySetter : MonoBehaviour
                 // Must run before checkDefaultValue, which finds defaults by this renderer id.
                 checkObject(targetObj, renderer.GetInstanceID());
                 targetRenderers_.Add(renderer);
-                break;//複数のrendererコンポーネントで複数のmaterial持っている場合、最初に見つけたマテリアルだけに検索を加える(renderer.materials）
+                //複数のrendererコンポーネントで複数のmaterial持っている場合、最初に見つけたマテリアルだけに検索を加える(renderer.materials）
             }
             catch (Exception e)
             {

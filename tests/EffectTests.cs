@@ -65,6 +65,29 @@ public class EffectTests
         Assert.True(Play.Until(() => !decal, 90));
         Assert.Null(named("CombatHitSpark"));
     }
+
+    // A group property setter drives its shader property through property blocks on the renderers of all its control
+    // objects: its Float entry "_Glow" follows FloatControlValue on both meshes.
+    [Fact]
+    public void AGroupPropertySetterDrivesEachControlObjectsRenderer()
+    {
+        Play.Home();
+        var meshes = new[] { new GameObject("A", typeof(MeshRenderer)), new GameObject("B", typeof(MeshRenderer)) };
+        var group = new GameObject("Group");
+        group.SetActive(false);
+        var setter = group.AddComponent<GroupPropertySetter>();
+        setter.ControlObjects.AddRange(meshes);
+        setter.ControlList.Add(new GroupPropertySetter.SetInfo { SetPropertyType = GroupPropertySetter.PropertyType.Float, PropertyKey = "_Glow" });
+        group.SetActive(true);
+        setter.FloatControlValue = 0.5f;
+        EngineLoop.RunFrames(1);
+        var block = new MaterialPropertyBlock();
+        foreach (var mesh in meshes)
+        {
+            mesh.GetComponent<MeshRenderer>().GetPropertyBlock(block);
+            Assert.Equal(0.5f, block.GetFloat("_Glow"));
+        }
+    }
     // On floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
     // the bolt: it breaks the king's body (FigureBodyPartsInfo), whose reaction's animation "Action.CrownFall" bursts its
     // jelly into fragments that fly off (FragmentController) and knocks its crown off (DropPartsModule: the loose crown);
