@@ -266,6 +266,7 @@ public class GroupPropertySetter : MonoBehaviour
                             renderer.SetPropertyBlock(props_);
                         }
                     }
+                    intControlValue_ = IntControlValue;
                     continue;
                 case PropertyType.Float:
                     if (floatControlValue_ != FloatControlValue)

@@ -88,6 +88,27 @@ public class EffectTests
             Assert.Equal(0.5f, block.GetFloat("_Glow"));
         }
     }
+
+    // Its Int entry follows IntControlValue there and back: set to 3, then to 0 again, the renderer's block holds 0.
+    [Fact]
+    public void AGroupPropertySettersIntValueGoesBackToZero()
+    {
+        Play.Home();
+        var mesh = new GameObject("A", typeof(MeshRenderer));
+        var group = new GameObject("Group");
+        group.SetActive(false);
+        var setter = group.AddComponent<GroupPropertySetter>();
+        setter.ControlObjects.Add(mesh);
+        setter.ControlList.Add(new GroupPropertySetter.SetInfo { SetPropertyType = GroupPropertySetter.PropertyType.Int, PropertyKey = "_Mode" });
+        group.SetActive(true);
+        setter.IntControlValue = 3;
+        EngineLoop.RunFrames(1);
+        setter.IntControlValue = 0;
+        EngineLoop.RunFrames(1);
+        var block = new MaterialPropertyBlock();
+        mesh.GetComponent<MeshRenderer>().GetPropertyBlock(block);
+        Assert.Equal(0, block.GetInt("_Mode"));
+    }
     // On floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
     // the bolt: it breaks the king's body (FigureBodyPartsInfo), whose reaction's animation "Action.CrownFall" bursts its
     // jelly into fragments that fly off (FragmentController) and knocks its crown off (DropPartsModule: the loose crown);
