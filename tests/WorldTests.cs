@@ -222,6 +222,15 @@ public class WorldTests
         Assert.Equal(AudioSystem.ListenerType.Player, AudioSystem.Instance.NowListenerType);
     }
 
+    // The game camera opens with its lens's own field of view: the camera adjuster's offset is 0 until it is moved.
+    [Fact]
+    public void TheGameCameraOpensWithItsLensFieldOfView()
+    {
+        Play.Home();
+        var driver = Object.FindObjectOfType<Quabetro.CameraSystem.CinemachineCameraDriver>();
+        Assert.Equal(driver.DefaultCameraFov, Camera.main.fieldOfView);
+    }
+
     // The game camera follows the player and turns about it as the field's camera turns (the right stick turns it).
     [Fact]
     public void TheGameCameraFollowsThePlayerAndTurnsWithTheFieldCamera()

@@ -173,7 +173,7 @@ namespace Quabetro.CameraSystem
 
         #region Debug用変数(デバッグシーンのみ使用)
         public static Vector3 DebugFollowOffset = Vector3.zero;
-        public static float DebugCameraFov = 30;
+        public static float DebugCameraFov = 0;
         #endregion
 
         #region Engine method
@@ -189,9 +189,9 @@ namespace Quabetro.CameraSystem
 
             SwitchCamera( CinemachineCameraTypes.Default, false, false, false, false, false );
 
-            // Applies the static debug FOV to whichever camera Default resolved to. If there is
-            // none, it goes to Camera.main.
-            SetCameraFOV( DebugCameraFov );
+            // Adds the static debug FOV offset to the lens of whichever camera Default resolved to.
+            // If there is none, it goes to Camera.main.
+            ChangeCameraFOV( DebugCameraFov );
 
             // On every blend finish, clones of event cameras that are no longer current are
             // destroyed, and the current type is recorded as the last event type.
