@@ -214,8 +214,8 @@ namespace Quabetro.Dungeon.Map
         }
 
         /// <summary>
-        /// Rebuilds the fog tiles per floor. Existing height maps are destroyed first, but cells_
-        /// is not cleared.
+        /// Rebuilds the fog tiles per floor. Existing height maps are destroyed first, and cells_
+        /// and debugIcons_ are cleared with them.
         /// </summary>
         async public UniTask Create(CancellationToken token, IEnumerable<Layer> grids, IReadOnlyCollection<KeyValuePair<Vector3, string>> labels, IEnumerable<Tmx> tmxes)
         {
@@ -224,6 +224,9 @@ namespace Quabetro.Dungeon.Map
                 Destroy(maps_[0].gameObject);
                 maps_.RemoveAt(0);
             }
+            // The old levels' fog cells and debug icons are destroyed with them.
+            cells_.Clear();
+            debugIcons_.Clear();
 
             GameObject cell = await Toybox.Instance.LoadAsset<GameObject>("Dungeon/UiMap/Cell", token);
 
@@ -280,8 +283,8 @@ namespace Quabetro.Dungeon.Map
                 // セル情報を登録
                 if (cells_.TryGetValue(height, out HashSet<Cell> cs))
                 {
-                    // A level can already exist in cells_ from an earlier Create, in which case
-                    // the new cells are merged into it.
+                    // A level can already exist in cells_ from an earlier layer of the same level,
+                    // in which case the new cells are merged into it.
                     cs.AddRange(cells);
                 }
                 else
