@@ -184,6 +184,19 @@ public class WorldTests
         Assert.True(fogged(10, 3));
     }
 
+    // The floor map built again holds the new floor's fog cells: the old levels go, not the cells built in their place.
+    [Fact]
+    public void TheFloorMapBuiltAgainKeepsItsNewFog()
+    {
+        Dungeon();
+        var map = Object.FindObjectOfType<UiMap>();
+        var layer = new Quabetro.Dungeon.Tiled.Layer(2, 2);
+        for (var i = 0; i < 4; i++) layer.Data[i] = 1;
+        _ = map.Create(default, new[] { layer }, new System.Collections.Generic.KeyValuePair<Vector3, string>[0], new Quabetro.Dungeon.Tiled.Tmx[0]);
+        EngineLoop.RunFrames(2);
+        Assert.Equal(4, map.GetHeightMap(0).childCount);
+    }
+
     // Entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM. The
     // volumes start as the Sound row gives them; the debug menu's 音量 rows mute one and restore it.
     [Fact]

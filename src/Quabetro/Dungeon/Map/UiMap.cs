@@ -221,6 +221,9 @@ namespace Quabetro.Dungeon.Map
         {
             while (maps_.Count > 0)
             {
+                // Taken out of the container first: Destroy waits for the frame's end, and until
+                // then GetHeightMap would find the old level by name and build into it.
+                maps_[0].SetParent(null);
                 Destroy(maps_[0].gameObject);
                 maps_.RemoveAt(0);
             }
