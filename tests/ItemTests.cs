@@ -250,6 +250,15 @@ public class ItemTests
         Assert.Equal(16, hits.First());
     }
 
+    // The equipment list's scroll update, with nothing selected on the home map, leaves the list where it is.
+    [Fact]
+    public void TheEquipmentListScrollUpdateWithNothingSelectedLeavesTheList()
+    {
+        Play.Home();
+        UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(null);
+        Assert.Null(Record.Exception(() => new UiAction.GridLayoutGroupElementCountSettingData().UpdatePosition()));
+    }
+
     // The third floor's chest gives the large potion (lott 7502), which the item slot takes beside the potion; the
     // d-pad's right and left pick the next and the previous, down drinks the one picked.
     [Fact]

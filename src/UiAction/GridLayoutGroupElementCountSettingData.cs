@@ -106,13 +106,14 @@ namespace UiAction
         /// </summary>
         public void UpdatePosition()
         {
-            // Needs a selected object; a null currentSelectedGameObject is not guarded here.
             var currentEventSystem = EventSystem.current;
             if( currentEventSystem == null )
             {
                 Debug.LogWarning("EventSystem.current は null です。 スクロール更新しない");
                 return;
             }
+            // With nothing selected there is nothing to scroll to, so the content stays put.
+            if( currentEventSystem.currentSelectedGameObject == null ) { return; }
 
             var selected = currentEventSystem.currentSelectedGameObject.transform.RectTransform();
             var scrollRT = scrollRect_.transform.RectTransform();
