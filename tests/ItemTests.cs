@@ -521,6 +521,17 @@ public class ItemTests
         Assert.Empty(Browser.Instance.Modals);
     }
 
+    // The member screens' stat rows: a row reused after showing a tinted entry shows an entry of no colour of its own in
+    // the row's own colour again.
+    [Fact]
+    public void AStatRowReusedAfterATintedEntryShowsAnUntintedOneInItsOwnColour()
+    {
+        var rows = RenriRia.AddressableAssets.Addressables.Blank("Ui/DescValuePairContainer").GetComponent<BrowserUi.CommonComponent.DescValuePairContainer>();
+        rows.SetInfo(new() { new BrowserUi.CommonComponent.DescValuePairContainer.Info<int> { Desc = "攻撃力", Value = 12, Color = Color.red } });
+        rows.SetInfo(new() { new BrowserUi.CommonComponent.DescValuePairContainer.Info<int> { Desc = "攻撃力", Value = 14 } });
+        Assert.DoesNotContain(rows.GetComponentsInChildren<TMPro.TMP_Text>(true), t => t.color == Color.red);
+    }
+
     [Fact]
     public void TheMemberScreenPutsTheSkillPickedIntoThePlayersSlotPicked()
     {

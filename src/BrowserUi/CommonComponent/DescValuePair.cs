@@ -67,6 +67,16 @@ namespace BrowserUi.CommonComponent
             desc_.color = color;
             value_.color = color;
         }
+
+        /// <summary>
+        /// 文字色を source と同じにする
+        /// </summary>
+        /// <param name="source">色の元</param>
+        public void SetColor(DescValuePair source)
+        {
+            desc_.color = source.desc_.color;
+            value_.color = source.value_.color;
+        }
         
     }
 }

@@ -43,7 +43,7 @@ namespace BrowserUi.CommonComponent
             
             public Color GetColor() => Color;
             /// <summary>
-            /// 文字色(default なら変更しない)
+            /// 文字色(default なら行の元の色)
             /// </summary>
             public Color Color = default;
         }
@@ -77,11 +77,15 @@ namespace BrowserUi.CommonComponent
             {
                 var instance = descValuePairPool_.CloneSelf();
                 instance.Set(info.GetDesc(), info.GetValue());
-                // A default colour means no change, so a reused row can keep the colour it had
-                // before.
+                // A default colour means the row's own colour, the one the pool's template keeps,
+                // so a reused row does not keep the colour it had before.
                 if (info.GetColor() != default)
                 {
                     instance.SetColor(info.GetColor());
+                }
+                else
+                {
+                    instance.SetColor(descValuePairPool_);
                 }
             }
             // Shown only after all rows are filled, even when the list is empty.
