@@ -66,6 +66,18 @@ public class EffectTests
         Assert.Null(named("CombatHitSpark"));
     }
 
+    /// <summary>A group property setter with one entry of the given type and key, for the given control objects.</summary>
+    static GroupPropertySetter groupPropertySetter(GroupPropertySetter.PropertyType type, string key, params GameObject[] controlObjects)
+    {
+        var group = new GameObject("Group");
+        group.SetActive(false);
+        var setter = group.AddComponent<GroupPropertySetter>();
+        setter.ControlObjects.AddRange(controlObjects);
+        setter.ControlList.Add(new GroupPropertySetter.SetInfo { SetPropertyType = type, PropertyKey = key });
+        group.SetActive(true);
+        return setter;
+    }
+
     // A group property setter drives its shader property through property blocks on the renderers of all its control
     // objects: its Float entry "_Glow" follows FloatControlValue on both meshes.
     [Fact]
@@ -73,12 +85,7 @@ public class EffectTests
     {
         Play.Home();
         var meshes = new[] { new GameObject("A", typeof(MeshRenderer)), new GameObject("B", typeof(MeshRenderer)) };
-        var group = new GameObject("Group");
-        group.SetActive(false);
-        var setter = group.AddComponent<GroupPropertySetter>();
-        setter.ControlObjects.AddRange(meshes);
-        setter.ControlList.Add(new GroupPropertySetter.SetInfo { SetPropertyType = GroupPropertySetter.PropertyType.Float, PropertyKey = "_Glow" });
-        group.SetActive(true);
+        var setter = groupPropertySetter(GroupPropertySetter.PropertyType.Float, "_Glow", meshes);
         setter.FloatControlValue = 0.5f;
         EngineLoop.RunFrames(1);
         var block = new MaterialPropertyBlock();
@@ -95,12 +102,7 @@ public class EffectTests
     {
         Play.Home();
         var mesh = new GameObject("A", typeof(MeshRenderer));
-        var group = new GameObject("Group");
-        group.SetActive(false);
-        var setter = group.AddComponent<GroupPropertySetter>();
-        setter.ControlObjects.Add(mesh);
-        setter.ControlList.Add(new GroupPropertySetter.SetInfo { SetPropertyType = GroupPropertySetter.PropertyType.Int, PropertyKey = "_Mode" });
-        group.SetActive(true);
+        var setter = groupPropertySetter(GroupPropertySetter.PropertyType.Int, "_Mode", mesh);
         setter.IntControlValue = 3;
         EngineLoop.RunFrames(1);
         setter.IntControlValue = 0;
@@ -109,6 +111,7 @@ public class EffectTests
         mesh.GetComponent<MeshRenderer>().GetPropertyBlock(block);
         Assert.Equal(0, block.GetInt("_Mode"));
     }
+
     // On floor 2 (F1 keeps the party alive among the slimes) the player walks towards the slime king, locks on and fires
     // the bolt: it breaks the king's body (FigureBodyPartsInfo), whose reaction's animation "Action.CrownFall" bursts its
     // jelly into fragments that fly off (FragmentController) and knocks its crown off (DropPartsModule: the loose crown);
