@@ -105,6 +105,23 @@ public class AiTests
         Assert.Equal(0, ai.BlackBoard.FixedPathIndex);
     }
 
+    // A slime's turn to its front left ends facing between ahead and its left, not its right.
+    [Fact]
+    public void ATurnToTheFrontLeftFacesLeftOfAhead()
+    {
+        Play.Home(ai: false);
+        var slime = Slime(Player.Position.X + 2f, Player.Position.Z);
+        EngineLoop.RunFrames(5);
+        var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+        var (ahead, left) = (ai.transform.forward, -ai.transform.right);
+        var turn = new Quabetro.BehaviorDesigner.RotateToTarget { Direction = Quabetro.BehaviorDesigner.RotateToTarget.Directions.FrontLeft, MaxAngle = 1f, RotateDegree = 90f, Owner = ai.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>(), GameObject = ai.gameObject, Transform = ai.transform };
+        turn.OnAwake();
+        turn.OnStart();
+        turn.OnUpdate();
+        Assert.Equal(45f, Vector3.Angle(ahead, ai.transform.forward), 1);
+        Assert.Equal(45f, Vector3.Angle(left, ai.transform.forward), 1);
+    }
+
     // The mage's attack skill is the finisher: with the shoulder held, the stick to the right (the second member's attack)
     // and south play it for the player on his locked-on target (a slime beside him, or a nearer foe); its hit (5) starts the
     // short event "CombatFinisher" with the target as partner, whose timeline's signals hit it with the finishing blow (20)

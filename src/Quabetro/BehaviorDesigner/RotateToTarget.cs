@@ -94,10 +94,10 @@ namespace Quabetro.BehaviorDesigner
 						targetDirection_ = transform.right;
 						break;
 					case Directions.FrontLeft:
-						targetDirection_ = Quaternion.Euler(0f, 45f, 0f) * transform.forward;
+						targetDirection_ = Quaternion.Euler(0f, -45f, 0f) * transform.forward;
 						break;
 					case Directions.FrontRight:
-						targetDirection_ = Quaternion.Euler(0f, -45f, 0f) * transform.forward;
+						targetDirection_ = Quaternion.Euler(0f, 45f, 0f) * transform.forward;
 						break;
 					case Directions.None:
 					default:
