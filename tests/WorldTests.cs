@@ -184,17 +184,25 @@ public class WorldTests
         Assert.True(fogged(10, 3));
     }
 
-    // The floor map built again holds the new floor's fog cells: the old levels go, not the cells built in their place.
+    // The floor map built again, before the floor starts, holds the new floor's fog cells (the old levels go, not the
+    // cells built in their place), and the start hides its debug items once, so the fog shows.
     [Fact]
     public void TheFloorMapBuiltAgainKeepsItsNewFog()
     {
-        Dungeon();
-        var map = Object.FindObjectOfType<UiMap>();
+        Play.Home();
+        EngineLoop.RunFrames(90);
+        var home = GameMaster.Instance;
+        Play.Walk(new Vector2(0f, 6.5f));
+        UnityEngine.InputSystem.InputSystem.Press("<Gamepad>/buttonSouth");
+        UiMap map = null;
+        Assert.True(Play.Until(() => GameMaster.Instance != home && (map = Object.FindObjectsOfType<UiMap>().FirstOrDefault(m => m.transform.root.name != "Tavern")) != null, 1200));
         var layer = new Quabetro.Dungeon.Tiled.Layer(2, 2);
         for (var i = 0; i < 4; i++) layer.Data[i] = 1;
         _ = map.Create(default, new[] { layer }, new System.Collections.Generic.KeyValuePair<Vector3, string>[0], new Quabetro.Dungeon.Tiled.Tmx[0]);
-        EngineLoop.RunFrames(2);
+        Assert.True(Play.Until(() => GameMaster.Instance.GameStarted, 1200));
+        EngineLoop.RunFrames(5);
         Assert.Equal(4, map.GetHeightMap(0).childCount);
+        Assert.All(map.GetHeightMap(0).Cast<Transform>(), cell => Assert.True(cell.gameObject.activeSelf));
     }
 
     // Entering a floor plays its stage's BGM (looped, on the BGM mixer) and the new-area SE; the home has no BGM. The

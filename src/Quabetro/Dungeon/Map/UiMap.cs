@@ -303,9 +303,10 @@ namespace Quabetro.Dungeon.Map
             createTmxArea(token, tmxes);
 
             // Set to true so that the toggle on game start flips it to false. That hides the debug
-            // items and shows the fog.
+            // items and shows the fog. The toggle of an earlier Create is dropped, so it flips once.
             debugIconVisible_ = true;
-            Quabetro.Middleware.GameMaster.Instance.OnGameStart.Subscribe(_ => DebugIconChangeActive()).AddTo(gameObject);
+            gameStartToggle_?.Dispose();
+            gameStartToggle_ = Quabetro.Middleware.GameMaster.Instance.OnGameStart.Subscribe(_ => DebugIconChangeActive()).AddTo(gameObject);
             // The map's player icon stands for the floor's player: fog clears around it.
             GameManager.GameBoard.OnCreatePlayer.Subscribe(player => { SetPlayer(); player_.GetComponent<UiMapIcon>().Source = player.Transform; }).AddTo(gameObject);
         }
@@ -435,6 +436,7 @@ namespace Quabetro.Dungeon.Map
                         ) && o is not Tiled.Torch && o is not Tiled.Connection;
 
         private bool debugIconVisible_ = false;
+        private IDisposable? gameStartToggle_;
         /// <summary>
         /// Flips debug mode. Debug items show when it is on, while the fog shows when it is off,
         /// except for cells listed in ignoerCells_.
