@@ -87,8 +87,11 @@ public class DeliveryPlace : MonoBehaviour
 	/// </summary>
 	void onLeaveFromWorld(LeaveFromWorldResponse res)
 	{
-        // Only the cache entry is dropped. figureIds_ is left unchanged.
-        effectCache_.Remove(res.FigureId);
+        // The figure's effect goes with its cache entry. figureIds_ is left unchanged.
+        if(effectCache_.Remove(res.FigureId, out var effect))
+        {
+            Toybox.Release(effect);
+        }
 	}
 
 	/// <summary>
