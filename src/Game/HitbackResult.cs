@@ -9,7 +9,7 @@ namespace Game
 		public bool NeedGuardCrushReaction;
 
 		/// <summary>
-		/// HitbackLevel.None means no knockback; the info lookup is only meaningful when valid.
+		/// HitbackLevel.NoneHitbackLevel means no knockback; the info lookup is only meaningful when valid.
 		/// </summary>
 		public bool IsValid => HitbackLevel != HitbackLevel.NoneHitbackLevel;
 		public Master.FigureHitbackInfo HitbackInfo => G.FindFigureHitbackInfoByIdAndHitbackLevel(FigureParamId, HitbackLevel);
