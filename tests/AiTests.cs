@@ -22,6 +22,15 @@ public class AiTests
         return GameMaster.ReadField.GetFigure(GameMaster.GameBoard.CreateFigure(cmd).FigureId);
     }
 
+    /// <summary>The AI of a slime made 2 m beside the player on the home map, with the figures' AI off, for one of its tree's tasks.</summary>
+    static FigureAi StandingSlimeAi()
+    {
+        Play.Home(ai: false);
+        var slime = Slime(Player.Position.X + 2f, Player.Position.Z);
+        EngineLoop.RunFrames(5);
+        return Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+    }
+
     static float Distance(IReadOnlyFigureModel a, IReadOnlyFigureModel b) => Vector3.Distance(a.Position.ToUnity(), b.Position.ToUnity());
 
     static void Walk(float x, float y, int frames)
@@ -93,10 +102,7 @@ public class AiTests
     [Fact]
     public void ARandomPatrolStepOnAOnePointRouteKeepsItsPoint()
     {
-        Play.Home(ai: false);
-        var slime = Slime(Player.Position.X + 2f, Player.Position.Z);
-        EngineLoop.RunFrames(5);
-        var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+        var ai = StandingSlimeAi();
         ai.BlackBoard.PatrolPoints = new GameObject("route").AddComponent<PatrolWay>();
         ai.BlackBoard.PatrolPoints.SetPoint(ai.transform);
         var step = new UpdateFixedPathIndex { Mode = UpdateFixedPathIndex.UpdateMode.Random, Owner = ai.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>(), GameObject = ai.gameObject };
@@ -109,10 +115,7 @@ public class AiTests
     [Fact]
     public void ATurnToTheFrontLeftFacesLeftOfAhead()
     {
-        Play.Home(ai: false);
-        var slime = Slime(Player.Position.X + 2f, Player.Position.Z);
-        EngineLoop.RunFrames(5);
-        var ai = Object.FindObjectOfType<GameBoard>().GetFigure(slime.Id).Transform.GetComponent<FigureAi>();
+        var ai = StandingSlimeAi();
         var (ahead, left) = (ai.transform.forward, -ai.transform.right);
         var turn = new Quabetro.BehaviorDesigner.RotateToTarget { Direction = Quabetro.BehaviorDesigner.RotateToTarget.Directions.FrontLeft, MaxAngle = 1f, RotateDegree = 90f, Owner = ai.GetComponent<BehaviorDesigner.Runtime.BehaviorTree>(), GameObject = ai.gameObject, Transform = ai.transform };
         turn.OnAwake();
